@@ -1,0 +1,34 @@
+using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Activity.MultipleChecklist;
+using Balance = PRIRONOR.Calralio.Properties.Balance;
+using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DDrive
+{
+    /// <summary>
+    /// D_DRIVE cleaning checklist; every item offers only Done or Not applicable.
+    /// </summary>
+    public class DDriveCleaningList : IDDriveCleaningList, IMultipleBaseChecklist, IUniqueExtension
+    {
+        /// <summary>
+        /// A new array per call, so the lists never share option objects.
+        /// </summary>
+        private static IChecklistItemOption[] CreateOptions()
+        {
+            return new IChecklistItemOption[]
+            {
+                new ChecklistItemOption
+                {
+                    // The names are resource keys of the form Balance:Key, not display text.
+                    Name = "Balance:ChecklistResultDone",
+                    RelatedResult = ExecutorResult.DONE
+                },
+                new ChecklistItemOption
+                {
+                    Name = "Balance:NA",
+                    RelatedResult = ExecutorResult.NOT_APPLICABLE
+                }
+            };
+        }
+    }
+}

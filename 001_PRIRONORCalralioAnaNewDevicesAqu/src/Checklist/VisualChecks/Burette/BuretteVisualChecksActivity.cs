@@ -1,0 +1,32 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using PRIRONOR.Calralio.Record;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.Burette
+{
+    /// <summary>
+    /// Visual checks for Burette modules, with the module type selected by ModuleType.
+    /// </summary>
+    public class BuretteVisualChecksActivity : AquariusModuleChecklistBaseActivity
+    {
+        public override string Name => AquariusText.BuretteVisualChecksTitle;
+        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.Burette;
+
+        /// <summary>
+        /// The section id must be unique among the activities.
+        /// </summary>
+        protected override string SectionId => "BuretteVisualChecks";
+        protected override string SectionTitle => "";
+
+        public BuretteVisualChecksActivity(IBuretteVisualChecksList checklist, ICore core,
+            IDeviceCommunication deviceCommunication, IConnectedModuleManager moduleManager, IRecordService recordService, IArmService armService)
+            : base(checklist, core, deviceCommunication, moduleManager, recordService, armService)
+        {
+
+        }
+    }
+}

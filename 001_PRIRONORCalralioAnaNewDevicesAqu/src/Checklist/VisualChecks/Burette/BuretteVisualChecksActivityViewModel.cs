@@ -1,0 +1,20 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.Burette
+{
+    public class BuretteVisualChecksActivityViewModel : AquariusModuleChecklistBaseActivityViewModel
+    {
+        protected override string InstructionText => AquariusText.ModulesVisualChecksInstruction;
+        /// <summary>
+        /// This is a key, not literal link text.
+        /// </summary>
+        protected override string ChecklistServiceManualNumber => "InspectionSopLink";
+
+        public BuretteVisualChecksActivityViewModel(BuretteVisualChecksActivity activity, IMediaManager mediaManager)
+            : base(activity, mediaManager)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
+using PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
+{
+    public class AquariusSignatureSerializer : XMLSerializer
+    {
+        protected override string getElementName(ICustomerReportItem customerReportItem)
+        {
+            return "Signature";
+        }
+
+        /// <summary>
+        /// Attribute values are concatenated without escaping, so quotes or ampersands in the id,
+        /// title or signature value reach the XML unchanged.
+        /// </summary>
+        protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem,
+            bool inclAttributeType)
+        {
+            var result = " Key=\"" + customerReportItem.getItemId() + "\"" +
+                         " Label=\"" + customerReportItem.getTitle()+ "\"";
+            // Items that are not signatures still get Key and Label, just without SignatureData.
+            var customerReportSignature = customerReportItem as ICustomerReportSignature;
+            if (customerReportSignature != null)
+            {
+                result = result + " SignatureData=\"" + customerReportSignature.SignatureValue + "\"";
+            }
+
+            return result;
+        }
+    }
+}

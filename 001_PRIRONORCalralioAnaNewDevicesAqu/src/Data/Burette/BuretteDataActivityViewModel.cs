@@ -1,0 +1,21 @@
+using PRIRONOR.Calralio.CommonBaseLoggersHighLevelFunctions.Loggers;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using Microsoft.Practices.ServiceLocation;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette
+{
+    /// <summary>
+    /// Typed constructor parameter lets the container inject BuretteDataActivity for this view
+    /// model.
+    /// </summary>
+    public class BuretteDataActivityViewModel :
+        ModifyMultipleDataActivityViewModel
+    {
+        public BuretteDataActivityViewModel(BuretteDataActivity activity, IEventNotifier eventNotifier) : 
+            base(activity, eventNotifier)
+        {
+        }
+    }
+}

@@ -1,0 +1,19 @@
+using System.Windows.Controls;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette.SetCounters
+{
+  /// <summary>
+  /// Interaction logic for  SetCountersActivityView.xaml
+  /// </summary>
+  public partial class SetCountersActivityView : UserControl
+  {
+    /// <summary>
+    /// Code-behind only loads the XAML.
+    /// </summary>
+    public SetCountersActivityView()
+    {
+      InitializeComponent();
+    }
+  }
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.DeviceProperties;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.LocalStyleDsmExtensions.Resource;
+using PRIRONOR.Calralio.CommonBaseServicesHighLevelFunctions.Globalisation;
+using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions;
+using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions.FilterList.FilterDataList;
+using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions.Resources;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump
+{
+    /// <summary>
+    /// Interaction logic for DPumpDataActivityView.xaml
+    /// </summary>
+    public partial class DPumpDataActivityView : UserControl
+    {
+        /// <summary>
+        /// Must call InitializeComponent first so the XAML-defined content exists.
+        /// </summary>
+        public DPumpDataActivityView()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

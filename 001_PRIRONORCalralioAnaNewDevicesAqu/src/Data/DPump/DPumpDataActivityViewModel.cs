@@ -1,0 +1,22 @@
+using PRIRONOR.Calralio.CommonBaseLoggersHighLevelFunctions.Loggers;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using Microsoft.Practices.ServiceLocation;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump
+{
+    /// <summary>
+    /// Typed constructor parameter lets the container resolve DPumpDataActivity for this view
+    /// model.
+    /// </summary>
+    public class DPumpDataActivityViewModel :
+        ModifyMultipleDataActivityViewModel
+    {
+        public DPumpDataActivityViewModel(DPumpDataActivity activity, IEventNotifier eventNotifier) : 
+            base(activity, eventNotifier)
+        {
+        }
+
+    }
+}

@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.DeviceProperties;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.LocalStyleDsmExtensions.Resource;
+using PRIRONOR.Calralio.CommonBaseServicesHighLevelFunctions.Globalisation;
+using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions;
+using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions.FilterList.FilterDataList;
+using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions.Resources;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DSensor
+{
+    /// <summary>
+    /// Interaction logic for DSensorDataActivityView.xaml
+    /// </summary>
+    public partial class DSensorDataActivityView : UserControl
+    {
+        /// <summary>
+        /// Loads the XAML markup. Named elements exist only after this call.
+        /// </summary>
+        public DSensorDataActivityView()
+        {
+            InitializeComponent();
+        }
+
+    }
+}

@@ -1,0 +1,20 @@
+using PRIRONOR.Calralio.CommonBaseLoggersHighLevelFunctions.Loggers;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using Microsoft.Practices.ServiceLocation;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DSensor
+{
+    /// <summary>
+    /// Typed constructor parameter lets the container supply the DSensorDataActivity instance.
+    /// </summary>
+    public class DSensorDataActivityViewModel :
+        ModifyMultipleDataActivityViewModel
+    {
+        public DSensorDataActivityViewModel(DSensorDataActivity activity, IEventNotifier eventNotifier) : 
+            base(activity, eventNotifier)
+        {
+        }
+    }
+}

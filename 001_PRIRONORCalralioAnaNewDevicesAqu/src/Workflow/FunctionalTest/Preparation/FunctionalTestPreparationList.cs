@@ -1,0 +1,13 @@
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Preparation
+{
+    /// <summary>
+    /// Has no members of its own; it exists only to satisfy IFunctionalTestPreparationList for
+    /// PreparationActivity.
+    /// </summary>
+    public class FunctionalTestPreparationList : IFunctionalTestPreparationList
+    {
+
+    }
+}

@@ -1,0 +1,25 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist;
+using static PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklist.Cleaning.DDrive
+{
+    /// <summary>
+    /// Uses the shared modules cleaning instruction, the same texts the DSens and DPump cleaning
+    /// view models supply.
+    /// </summary>
+    public class DDriveWorkflowCleaningActivityViewModel : AquariusModuleChecklistBaseActivityViewModel
+    {
+        #region PROPERTIES
+
+        protected override string InstructionText => ModulesCleaningInstruction;
+        protected override string ChecklistServiceManualNumber => "MaintenancePreparationInstruction";
+        public override string ServiceManualText => PmWorkInstruction;
+
+        #endregion
+
+        public DDriveWorkflowCleaningActivityViewModel(DDriveWorkflowCleaningActivity activity, IMediaManager mediaManager)
+            : base(activity, mediaManager)
+        {
+        }
+    }
+}

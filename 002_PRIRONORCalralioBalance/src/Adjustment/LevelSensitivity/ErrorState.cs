@@ -1,0 +1,33 @@
+namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
+{
+    /// <summary>
+    /// Represents the error state of a test.
+    /// </summary>
+    public enum ErrorState
+    {
+        /// <summary>
+        /// No error.
+        /// </summary>
+        NoError = 0,
+
+        /// <summary>
+        /// No valid weight.
+        /// </summary>
+        NoValidWeight,
+
+        /// <summary>
+        /// Wrong balance unit.
+        /// </summary>
+        WrongBalanceUnit,
+
+        /// <summary>
+        /// Wrong DSM unit.
+        /// </summary>
+        WrongDsmUnit,
+
+        /// <summary>
+        /// Instrument busy
+        /// </summary>
+        InstrumentBusy,
+    }
+}

@@ -1,0 +1,17 @@
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Style.Animation;
+using PRIRONOR.Calralio.Style.Colours;
+
+namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity
+{
+    public partial class InternalServiceSensitivityAdjustmentActivityView
+    {
+        /// <summary>
+        /// Shows the internal service sensitivity adjustment.
+        /// </summary>
+        public InternalServiceSensitivityAdjustmentActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

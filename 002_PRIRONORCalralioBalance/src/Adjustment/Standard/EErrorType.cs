@@ -1,0 +1,57 @@
+using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
+using PRIRONOR.Singularity.Platform.Windows.Resources;
+using System.Resources;
+using System.Windows;
+
+namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
+{
+    /// <summary>
+    ///     Possible errors the StandardAdjustmentExecutor can have.
+    /// </summary>
+    public enum EErrorType
+    {
+        /// <summary>
+        ///     No error
+        /// </summary>
+        None,
+
+        /// <summary>
+        ///     The timeout has occured
+        /// </summary>
+        TimeOut,
+
+        /// <summary>
+        /// The adjustment was cancelled.
+        /// </summary>
+        Cancel,
+
+        /// <summary>
+        /// The built-in weight cannot be used for this adjustment.
+        /// </summary>
+        BuiltinWeightNotSupported,
+
+        /// <summary>
+        ///     The adjustment is not available
+        /// </summary>
+        AdjustmentNotAvailable,
+
+        /// <summary>
+        /// Loading calibration or adjustment data failed.
+        /// </summary>
+        CalibrationAdjustmentLoadError,
+        /// <summary>
+        ///     The instrument is busy
+        /// </summary>
+        Busy,
+
+        /// <summary>
+        ///     The adjustment has been aborted during execution
+        /// </summary>
+        Aborted,
+
+        /// <summary>
+        ///     Generic errors
+        /// </summary>
+        Failed
+    }
+}

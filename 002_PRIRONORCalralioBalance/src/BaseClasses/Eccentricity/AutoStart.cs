@@ -1,0 +1,24 @@
+using PRIRONOR.Singularity.Composition;
+using System.ComponentModel.DataAnnotations;
+using PRIRONOR.Calralio.Balance.Properties;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
+{
+    /// <summary>
+    ///     Eccentricity autostart service list.
+    /// </summary>
+    public enum AutoStart
+    {
+        /// <summary>
+        /// Autostart function is not activated
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "Inactive")]
+        Inactive,
+
+        /// <summary>
+        /// Autostart function is activated
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "Active")]
+        Active
+    }
+}

@@ -1,0 +1,38 @@
+using System.ComponentModel.DataAnnotations;
+using System.ComponentModel.DataAnnotations.Schema;
+using System.Xml.Serialization;
+using PRIRONOR.Calralio.Balance.Properties;
+using PRIRONOR.Singularity.Composition;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
+{
+    /// <summary>
+    ///     The type of the weighing pan.
+    /// </summary>
+    public enum PanType
+    {
+        /// <summary>
+        /// No Weighing Pan
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "None")]
+        None,
+
+        /// <summary>
+        /// Round Weighing Pan
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "Round")]
+        Round,
+
+        /// <summary>
+        /// Rectangular Weighing Pan
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "Rectangular")]
+        Rectangular,
+
+        /// <summary>
+        /// Star-shaped Weighing Pan
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "StarShape")]
+        StarShape
+    }
+}

@@ -1,0 +1,42 @@
+using PRIRONOR.Calralio.Balance.Properties;
+using System.ComponentModel.DataAnnotations;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
+{
+    /// <summary>
+    /// The linearity methods that are allowed for linearity tests on the balance.
+    /// </summary>
+    public enum LinearityMethod
+    {
+        /// <summary>
+        /// Weight is max weighing range of the balance.
+        /// </summary>
+        /// <remarks>
+        /// 3 external weights are used for linearity tests.
+        /// If the device has been delivered with internal weights, then the external weights are fitting their classification.<br/>
+        /// If no internal weights are available, then the weights have OIML class plus on proposal from the sensor manufacturer.
+        /// </remarks>
+        [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")]
+        ThreePointExternal,
+
+        /// <summary>
+        /// Weight is calculated according to Minimum Weight Table or maximum 10 Kg.
+        /// </summary>
+        /// <remarks>
+        /// 3 internal weights are used for linearity tests.
+        /// </remarks>
+        [Display(ResourceType = typeof(Text), Name = "ThreePointInternal")]
+        ThreePointInternal,
+
+        /// <summary>
+        /// Weight is max weighing range of the balance.
+        /// </summary>
+        /// <remarks>
+        /// 5 external weights are used for linearity tests with max 2000 digits and the 4 equal weights approach.
+        /// If the device has been delivered with internal weights, then the external weights are fitting their classification.<br/>
+        /// If no internal weights are available, then the weights have OIML class plus on proposal from the sensor manufacturer.
+        /// </remarks>
+        [Display(ResourceType = typeof(Text), Name = "FivePointExternal")]
+        FivePointExternal
+    }
+}

@@ -1,0 +1,163 @@
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
+{
+    /// <summary>
+    ///     The state LinearityState published by the
+    ///     <see cref="LinearityExecutor" />.
+    /// </summary>
+    public enum LinearityState
+    {
+        /// <summary>
+        /// Initial value before any state is published.
+        /// </summary>
+        None,
+
+        /// <summary>
+        /// Waiting for the adjustment to be started.
+        /// </summary>
+        AwaitingStart,
+
+        /// <summary>
+        /// Settings confirmed; the executor may proceed.
+        /// </summary>
+        SettingsConfirmed,
+
+        /// <summary>
+        ///     Switching modes
+        /// </summary>
+        SwitchingMode,
+
+        /// <summary>
+        ///     Awaiting mode switch approval at the indicator
+        /// </summary>
+        AwaitingApprovedModeSwitch,
+
+        /// <summary>
+        ///     Zeroing the balance for starting the adjustment
+        /// </summary>
+        Zeroing,
+
+        /// <summary>
+        ///     Starting the adjustment (read the adjustment value)
+        /// </summary>
+        StartingAdjustment,
+
+        /// <summary>
+        ///     Performing the adjustment at the indicator
+        /// </summary>
+        PerformingAdjustmentInternally,
+
+        /// <summary>
+        ///     Waiting for the pan to be empty so that initial zeroing may occur
+        /// </summary>
+        EmptyPan,
+
+        /// <summary>
+        ///     Taking a final measurement on empty pan
+        /// </summary>
+        EmptyPanMeasurement,
+
+        /// <summary>
+        ///     Waits for the user to push the pan for the "no free load" test 
+        /// </summary>
+        PushPan,
+
+        /// <summary>
+        ///     Waiting for the user to place weight #1 to take the first measurement
+        /// </summary>
+		PutWeightOne,
+
+        /// <summary>
+        ///     Measurement WeightOne
+        /// </summary>
+		MeasurementOne,
+
+        /// <summary>
+        ///     Waiting for the user to place weight #2 to take the second measurement
+        /// </summary>
+		PutWeightTwo,
+
+        /// <summary>
+        ///     Measurement WeightTwo
+        /// </summary>
+		MeasurementTwo,
+
+        /// <summary>
+        ///     Waiting for the user to place weight #3 to take the third measurement
+        /// </summary>
+		PutWeightThree,
+
+        /// <summary>
+        ///     Measurement WeightThree
+        /// </summary>
+		MeasurementThree,
+
+        /// <summary>
+        ///     Waiting for the user to place weight #4 to take the fourth measurement
+        /// </summary>
+		PutWeightFour,
+
+        /// <summary>
+        ///     Measurement WeightFour
+        /// </summary>
+		MeasurementFour,
+
+        /// <summary>
+        ///     Waiting for the user to remove weight #1 to take the second part measurement of equal weight approach
+        /// </summary>
+		RemoveWeightOne,
+
+        /// <summary>
+        ///     Measurement 5
+        /// </summary>
+		MeasurementFive,
+
+        /// <summary>
+        ///     Waiting for the user to remove weight #4 to take the third part measurement of equal weight approach
+        /// </summary>
+		RemoveWeightFour,
+
+        /// <summary>
+        ///     Measurement Six
+        /// </summary>
+		MeasurementSix,
+
+        /// <summary>
+        ///     Waiting for the user to remove weight #3 to take the fourth part measurement of equal weight approach
+        /// </summary>
+		RemoveWeightThree,
+
+        /// <summary>
+        ///     Measurement Seven
+        /// </summary>
+		MeasurementSeven,
+
+        /// <summary>
+        ///     Waiting for the user to remove weight #2 to take the fifth part measurement of equal weight approach
+        /// </summary>
+		RemoveWeightTwo,
+
+        /// <summary>
+        ///     Measurement Eight
+        /// </summary>
+		MeasurementEight,
+
+        /// <summary>
+        ///     Waits for the user to acknowledge the end of the test
+        /// </summary>
+        ReadyToFinish,
+
+        /// <summary>
+        ///     Timeout occured or Cancel was pressed
+        /// </summary>
+        /// <remarks>
+        ///     The IExecutor is done with executing because it has
+        ///     been canceled or the timeout has occured.
+        /// </remarks>
+        Finished
+    }
+
+    /// <summary>
+    /// Callback that receives each LinearityState change.
+    /// </summary>
+    public delegate void LinearityStateEventHandler(LinearityState linearityState);
+}

@@ -1,0 +1,17 @@
+using PRIRONOR.Calralio.Style.Controls;
+using PRIRONOR.Calralio.Style.StyleResources;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Absolute
+{
+  public partial class LinearityAbsoluteBaseTestActivityView : ActivityView
+  {
+    /// <summary>
+    /// Code-behind only loads the XAML.
+    /// </summary>
+    public LinearityAbsoluteBaseTestActivityView()
+    {
+      InitializeComponent();
+
+    }
+  }
+}

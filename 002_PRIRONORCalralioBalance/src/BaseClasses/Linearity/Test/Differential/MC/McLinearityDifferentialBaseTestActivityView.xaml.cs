@@ -1,0 +1,22 @@
+using System.Windows.Controls;
+using PRIRONOR.Calralio.Balance.CBM;
+using PRIRONOR.Calralio.Balance.CBM.ViewElements;
+using PRIRONOR.Calralio.Style;
+using PRIRONOR.Calralio.Style.Controls;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential.MC
+{
+    /// <summary>
+    /// Interaction logic for McLinearityDifferentialBaseTestActivityView.xaml
+    /// </summary>
+    public partial class McLinearityDifferentialBaseTestActivityView : ActivityView
+    {
+        /// <summary>
+        /// Parameterless constructor that loads the XAML-defined layout.
+        /// </summary>
+        public McLinearityDifferentialBaseTestActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

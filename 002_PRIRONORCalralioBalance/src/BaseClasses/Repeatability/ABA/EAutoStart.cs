@@ -1,0 +1,24 @@
+using PRIRONOR.Calralio.Balance.Properties;
+using PRIRONOR.Singularity.Composition;
+using System.ComponentModel.DataAnnotations;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
+{
+    /// <summary>
+    ///     Repeatability autostart service list.
+    /// </summary>
+    public enum EAutoStart
+    {
+        /// <summary>
+        /// Autostart function is not activated
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "Inactive")]
+        Inactive,
+
+        /// <summary>
+        /// Autostart function is activated
+        /// </summary>
+        [Display(ResourceType = typeof(Text), Name = "Active")]
+        Active
+    }
+}

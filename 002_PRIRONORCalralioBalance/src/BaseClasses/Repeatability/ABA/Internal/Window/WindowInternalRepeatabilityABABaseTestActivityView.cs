@@ -1,0 +1,12 @@
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal.Window
+{
+    /// <summary>
+    /// Reuses the base view layout unchanged.
+    /// </summary>
+    public class WindowInternalRepeatabilityAbaBaseTestActivityView : InternalRepeatabilityAbaBaseTestActivityView
+    {
+        public WindowInternalRepeatabilityAbaBaseTestActivityView()
+        {
+        }
+    }
+}

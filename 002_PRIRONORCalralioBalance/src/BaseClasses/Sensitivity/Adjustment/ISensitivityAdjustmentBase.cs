@@ -1,0 +1,149 @@
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
+using System.Threading;
+using System.Threading.Tasks;
+
+using PRIRONOR.Calralio.Balance.Weighing;
+
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
+{
+    using PRIRONOR.Calralio.Balance.Services;
+
+    #region Helper Enums
+
+    /// <summary>
+    /// Special errors of this extension, often interpretable by the workflow as a chapter condition.
+    /// </summary>
+    public enum EErrorType
+    {
+        /// <summary>
+        /// None is 0 so that a default EErrorType means no error. Keep it first when adding
+        /// members.
+        /// </summary>
+        None = 0,
+        TimeOut,
+        Cancel,
+        BuiltinWeightNotSupported,
+        AdjustmentNotAvailable,
+        CalibrationAdjustmentLoadError,
+        /// <summary>
+        /// Busy, Aborted and Failed are separate members, so a workflow condition can tell each
+        /// apart from Cancel and TimeOut.
+        /// </summary>
+        Busy,
+        Aborted,
+        Failed
+    }
+
+    /// <summary>
+    /// Possible states of an adjustment.
+    /// </summary>
+    public enum SensitivityAdjustmentState
+    {
+        /// <summary>
+        /// Code may compare or store these states by their numeric value, so add new states at the
+        /// end to keep existing values unchanged.
+        /// </summary>
+        Activated,
+        Started,
+        Finished,
+        AwaitingSettingsConfirmation,
+        SettingsConfirmed,
+        SwitchingMode,
+        AwaitingApprovedModeSwitch,
+
+        // Internal Sensitivity Sequence Screens
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.TakingMeasurementStepName))]
+        TakingMeasurement,
+
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.PushInternalWeightStepName))]
+        PushInternalWeight,
+
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.UnloadingInternalWeightStepName))]
+        UnloadingInternalWeight,
+
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.LoadingInternalWeightStepName))]
+        LoadingInternalWeight,
+        
+        // External Sensitivity Sequence Screens
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.TakingMeasurementStepName))]
+        TakingMeasurementExt,
+
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.LoadExternalWeightStepName))]
+        LoadExternalWeight,
+
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.UnloadExternalWeightStepName))]
+        UnloadExternalWeight,
+
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.TakingMeasurementStepName))]
+        TakingMeasurementExtUnload,
+ 
+        //First Screen of Adjustment
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Properties.Text.StartingAdjustmentInstruction))]
+        AdjustmentProceeding,
+
+        ReadyToFinish,
+        /// <summary>
+        /// LftDevice has no Display attribute, so no localized label is attached to it.
+        /// </summary>
+        LftDevice
+    }
+
+    /// <summary>
+    /// Requests that are started asynchronously.
+    /// </summary>
+    public enum AsyncRequest
+    {
+        None,
+        Repeat
+    }
+
+    /// <summary>
+    /// Comparison status of weighing system and BestLoad DSM
+    /// </summary>
+    public enum ErrorState
+    {
+        NoError,
+        NoValidWeight,
+        WrongBalanceUnit,
+        WrongDsmUnit,
+        InstrumentBusy
+    }
+
+    #endregion
+
+    /// <summary>
+    /// This is the shared contract that lets other extensions drive a sensitivity adjustment
+    /// without referring to its implementation.
+    /// </summary>
+    public interface ISensitivityAdjustmentBase: INotifyPropertyChanged, ISharedExtension
+    {
+        ExecutorResult Result { get; }
+
+        SensitivityAdjustmentState State { get; set; }
+
+        /// <summary>
+        /// ErrorType is a method, so it gives the error kind at the moment of the call and is
+        /// meaningful once Execute has finished.
+        /// </summary>
+        EErrorType ErrorType();
+
+        Task Execute(CancellationToken cancellationToken);
+
+        /// <summary>
+        /// EnsureModeAsync brings the balance into the mode the adjustment needs, which is what the
+        /// SwitchingMode and AwaitingApprovedModeSwitch states track.
+        /// </summary>
+        Task EnsureModeAsync(CancellationToken cancellationToken);
+
+        string ResultString { get; set; }
+
+        /// <summary>
+        /// Check HasResult before reading Result or ResultString.
+        /// </summary>
+        bool HasResult { get; }
+        bool ShowMeasurements { get; }
+
+        Weight ReferenceWeight { get; set; }
+    }
+}

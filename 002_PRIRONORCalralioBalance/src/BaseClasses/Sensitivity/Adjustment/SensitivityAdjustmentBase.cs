@@ -1,0 +1,145 @@
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
+{
+    using DynamicBalanceStatus;
+    using PRIRONOR.Calralio.Balance.Weighing;
+    using PRIRONOR.Calralio.Languages;
+    using System;
+    using System.Collections.Generic;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using Weighings.Preservation.StabilitySettings;
+
+    public abstract class SensitivityAdjustmentBase : ObservableObject, ISensitivityAdjustmentBase, ISharedExtension
+    {
+        private SensitivityAdjustmentState _state;
+        private readonly IBalance _balance;
+        private readonly IBalanceModeManager _balanceModeManager;
+        public string ResultString { get; set; } = string.Empty;
+        public virtual bool HasResult { get { return true; } }
+        public abstract Task Execute(CancellationToken cancellationToken);
+        public abstract Task EnsureModeAsync(CancellationToken cancellationToken);
+
+        /// <summary>
+        /// Current state
+        /// </summary>
+        public SensitivityAdjustmentState State
+        {
+            get { return _state; }
+            set
+            {
+                // No equality check, so every assignment raises PropertyChanged, even for the same
+                // value; the activity's UpdateStepLog filters repeats through _lastState.
+                _state = value;
+                RaisePropertyChanged(() => State);
+            }
+        }
+
+        /// <summary>
+        /// The IBalance
+        /// </summary>
+        protected IBalance Balance {  get { return _balance; } }
+
+        /// <summary>
+        /// The current balancemode
+        /// </summary>
+        protected IBalanceModeManager BalanceModeManager { get { return _balanceModeManager;} }
+
+        public ExecutorResult Result { get; protected set; }
+
+        private EErrorType _typeOfError;
+
+        /// <summary>
+        /// return wich error
+        /// </summary>
+        /// <returns></returns>
+        public EErrorType ErrorType()
+        {
+            // Exposed as a method and set through the write-only TypeOfError, so only derived
+            // classes can change it.
+            return _typeOfError;
+        }
+
+        /// <summary>
+        /// Type of error
+        /// </summary>
+        protected EErrorType TypeOfError
+        {
+            set { _typeOfError = value; }
+        }
+
+        /// <summary>
+        /// Gets auto-property
+        /// </summary>
+        public Weight ReferenceWeight { get; set; }
+
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public SensitivityAdjustmentBase(IBalance balance, IBalanceModeManager balanceModeManager)
+        {
+            if (balance == null) throw new ArgumentNullException("balance");
+            if (balanceModeManager == null) throw new ArgumentNullException("balanceModeManager");
+            _balanceModeManager = balanceModeManager;
+            _balance = balance;
+
+        }
+
+        /// <summary>
+        /// new response on result
+        /// </summary>
+        /// <param name="data"></param>
+        protected virtual void OnNewResponse(IReadOnlyList<string> data)
+        {
+            //R:0/1/2/3/4/5;0/4 Autocal/Extcal ref/Extcal G/Extcal A/MC A/Monitoring check	0 = (GPS/LARS standard) 1 = (GPS) 
+            //	2 = (GWP) 3 = (GLP) 4 = GDP)		PAE	M.Ax./ ID code Measured value	Option legic
+            //C:(+++883.9466 g)	Calibration results output with deviation from target value (in case of manual	
+            //	calibration with known calibration weight, see coding custom-specific calibration procedure), 	
+            //	Output triggered by “¨CR1000¨“, “¨CR2000¨“, “¨CR4000 ¨“, “¨CR4000 1¨“ or ¨CR2800 1¨
+
+            //D:(??)  only debug info
+
+            switch (data[(int)EIndexAdjustmentResult.Indentifier])
+            {
+                case "C":
+                    // The delta is kept as the raw reply text; the activity later swaps the
+                    // decimal separator and adds " %".
+                    ResultString = data[(int)EIndexAdjustmentResult.DeltaValue];
+                    State = SensitivityAdjustmentState.TakingMeasurement;
+                    break;
+                case "D":
+                    State = SensitivityAdjustmentState.TakingMeasurement;
+                    break;
+                case "R":
+                    switch (data[(int)EIndexAdjustmentResult.OddEven])
+                    {
+                        // Checked before the parity rule: "1" with an empty Pae field asks for the
+                        // internal weight, not ActivateAdjustment.
+                        case "1" when data[(int)EIndexAdjustmentResult.Pae] == string.Empty:
+                            //Indicates weigting mode IntCal or CoC please prompt for weight
+                            State = SensitivityAdjustmentState.PushInternalWeight;
+                            break;
+                        default:
+                            // int.Parse throws FormatException on a non-numeric field. Even codes
+                            // with empty Pae go to printing, otherwise to success; odd codes with
+                            // empty Pae activate adjustment, otherwise ask for an external weight,
+                            // e.g. "3" with a value becomes PushExternalWeight.
+                            if (int.Parse(data[(int)EIndexAdjustmentResult.OddEven]) % 2 == 0)
+                                State = data[(int)EIndexAdjustmentResult.Pae] == string.Empty ? SensitivityAdjustmentState.ActivatePrinting : SensitivityAdjustmentState.CalibrationSucceed;
+                            else
+                                State = data[(int)EIndexAdjustmentResult.Pae] == string.Empty ? SensitivityAdjustmentState.ActivateAdjustment : SensitivityAdjustmentState.PushExternalWeight;
+                            break;
+                    }
+                    break;
+                default:
+                    throw new ArgumentOutOfRangeException();
+            }
+        }
+
+        /// <summary>
+        ///     Must this adjustment display measurements to the user
+        ///     Default value is true
+        /// </summary>
+        public virtual bool ShowMeasurements { get { return true; } }
+    }
+}

@@ -1,0 +1,12 @@
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsFoundTest
+{
+    /// <summary>
+    /// Activity base for as-found tests, bound to an AsFoundTestBaseExecutable.
+    /// </summary>
+    public class AsFoundTestBaseActivity : Workflow.WorkflowExecutableActivity
+    {
+        protected AsFoundTestBaseActivity(AsFoundTestBaseExecutable workflowExecutable)
+            : base(workflowExecutable)
+        {}
+    }
+}

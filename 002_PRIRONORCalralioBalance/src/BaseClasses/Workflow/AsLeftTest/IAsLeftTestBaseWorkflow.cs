@@ -1,0 +1,27 @@
+namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest
+{
+    using System.ComponentModel;
+
+    using PRIRONOR.Calralio.Workflow;
+
+    /// <summary>
+    /// Test chapter states
+    /// </summary>
+    public enum AsLeftTestState
+    {
+        /// <summary>
+        /// A failed initial test leads on to repair or adjustment options and then to a retest.
+        /// </summary>
+        InitialTesting,
+        RepairOption,
+        AdjustmentOption,
+        Adjusting,
+        Retesting
+    }
+
+    public interface IAsLeftTestBaseWorkflow : IWorkflow, ICompletable, INamed, IInitializable, IDataProducer, INotifyPropertyChanged
+    {
+        AsLeftTestState State { get; }
+    }
+
+}

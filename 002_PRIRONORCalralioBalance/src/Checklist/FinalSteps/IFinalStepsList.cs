@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Common;
+
+namespace PRIRONOR.Calralio.Balance.Checklist.FinalSteps
+{
+    /// <summary>
+    /// In service final steps checklist extension concrete interface
+    /// </summary>
+    public interface IFinalStepsList : IUniqueExtension
+    {
+        /// <summary>
+        /// Gets the checklist items of the checklist
+        /// </summary>
+        /// <value>The checklist items</value>
+        IEnumerable<IChecklistItem> Checklist { get; }
+    }
+}

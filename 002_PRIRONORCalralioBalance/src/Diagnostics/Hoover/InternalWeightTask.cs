@@ -1,0 +1,12 @@
+namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
+{
+    /// <summary>
+    /// Steps of an internal weight move; Idle means no move is under way.
+    /// </summary>
+    public enum InternalWeightTask
+    {
+        Up,
+        Down,
+        Idle
+    }
+}

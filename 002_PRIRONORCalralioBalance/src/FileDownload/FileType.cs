@@ -1,0 +1,18 @@
+using System.ComponentModel.DataAnnotations;
+using PRIRONOR.Calralio.Balance.Properties;
+
+namespace PRIRONOR.Calralio.Balance.FileDownload
+{
+    /// <summary>
+    /// Kinds of file that can be downloaded from the balance, with localized names.
+    /// </summary>
+    public enum FileType
+    {
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.CellDataFile))]
+        CellDataFile,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.AnalogPcbDataFile))]
+        AnalogPcbDataFile,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.DeviceConfigurationFile))]
+        DeviceConfigurationFile,
+    }
+}

@@ -1,0 +1,34 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace PRIRONOR.Calralio.Balance
+{
+    /// <summary>
+    /// Inclination states
+    /// </summary>
+    public enum InclinationState
+    {
+        /// <summary>
+        /// Sensor not available
+        /// </summary>
+        [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))]
+        SensorNotAvailable,
+
+        /// <summary>
+        /// Sensor within limits
+        /// </summary>
+        [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))]
+        WithinLimits,
+
+        /// <summary>
+        /// Sensor outside limits
+        /// </summary>
+        [Display(Name = "OutsideLimits", ResourceType = typeof(Properties.Text))]
+        OutsideLimits,
+
+        /// <summary>
+        /// Sensor error
+        /// </summary>
+        [Display(Name = "SensorError", ResourceType = typeof(Properties.Text))]
+        SensorError
+    }
+}

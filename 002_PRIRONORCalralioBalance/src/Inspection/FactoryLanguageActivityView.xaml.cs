@@ -1,0 +1,16 @@
+using PRIRONOR.Calralio.Style.Controls;
+using System.Windows.Controls;
+
+namespace PRIRONOR.Calralio.Balance.Inspection
+{
+    public partial class FactoryLanguageActivityView : ActivityView
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML layout.
+        /// </summary>
+        public FactoryLanguageActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

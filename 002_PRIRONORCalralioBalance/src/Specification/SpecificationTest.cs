@@ -1,0 +1,13 @@
+namespace PRIRONOR.Calralio.Balance.Specification
+{
+    /// <summary>
+    /// Tests that GetTestSpecification can pick.
+    /// </summary>
+    public enum SpecificationTest
+    {
+        Repeatability,
+        RepeatabilityAbaMC,
+        RepeatabilityAbaWindowMC,
+        LevelSensitivityAxWindowMC
+    }
+}

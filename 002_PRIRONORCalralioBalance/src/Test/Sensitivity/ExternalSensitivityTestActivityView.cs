@@ -1,0 +1,20 @@
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
+using PRIRONOR.Singularity.Platform.CommonUI.Controls;
+
+namespace PRIRONOR.Calralio.Balance.Test.Sensitivity
+{
+    /// <summary>
+    /// Service activity for External sensitivity test.
+    /// </summary>
+    public class ExternalSensitivityTestActivityView
+        : SensitivityTestBaseActivityView
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ExternalSensitivityTestActivityView"/> class.
+        /// </summary>
+        public ExternalSensitivityTestActivityView()
+        {
+            
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test.MC;
+using PRIRONOR.Singularity.Platform.CommonUI.Presentation;
+
+namespace PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate
+{
+    /// <summary>
+    /// View model for McService service activity.
+    /// </summary>
+    public class McCertificateSensitivityTestActivityViewModel
+        : McSensitivityBaseTestActivityViewModel
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="McCertificateSensitivityTestActivityViewModel"/> class.
+        /// </summary>
+        /// <param name="activity">The balance test service activity.</param>
+        /// <param name="eventNotifier">
+        /// The event notifier.
+        /// Resolved from dependency injection container.
+        /// </param>
+        /// <exception cref="ArgumentNullException">
+        /// ArgumentNullException will be thrown when <code>activity</code> is null.
+        /// </exception>
+        public McCertificateSensitivityTestActivityViewModel(McCertificateSensitivityTestActivity activity, IEventNotifier eventNotifier, IMediaManager mediaManager)
+            : base(activity, eventNotifier, mediaManager)
+        {
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System.ComponentModel.DataAnnotations;
+using PRIRONOR.Calralio.Balance.Properties;
+
+namespace PRIRONOR.Calralio.Balance.Weighing
+{
+    /// <summary>
+    /// Auto zero on or off, with localized names.
+    /// </summary>
+    public enum AutoZero
+    {
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.On))]
+        On,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.Off))]
+        Off
+    }
+}

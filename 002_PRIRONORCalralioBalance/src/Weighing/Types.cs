@@ -1,0 +1,390 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace PRIRONOR.Calralio.Balance.Weighing
+{
+    /// <summary>
+    /// Container for all kind of WeighingMode configurations
+    /// </summary>
+    public enum WeighingMode
+    {
+        /// <summary>
+        /// Not Available
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")]
+        Na,
+        /// <summary>
+        /// Normal weighing mode
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Universal")]
+        NormalWeighing,
+        /// <summary>
+        /// Dosing weighing mode
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Dosing")]
+        Dosing,
+        /// <summary>
+        /// Fixed filter mode
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "SensorMode")]
+        FixedFilter,
+        /// <summary>
+        /// Check weighing mode
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name =
+            "CheckWeighing")]
+        CheckWeighing,
+        /// <summary>
+        /// Dynamic mode
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")]
+        DynamicWeighing,
+    }
+
+    /// <summary>
+    /// Container for all kind of Unit configurations
+    /// </summary>
+    public enum Unit
+    {
+        /// <summary>
+        /// Unsupported
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")]
+        Unsupported,
+        /// <summary>
+        /// None
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "None")]
+        None,
+        /// <summary>
+        /// Gram
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "G")]
+        Gram,
+        /// <summary>
+        /// Kilogram
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Kg")]
+        Kilogram,
+        /// <summary>
+        /// ton
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "T")]
+        Ton,
+        /// <summary>
+        /// Milligram
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Mg")]
+        Milligram,
+        /// <summary>
+        /// Microgram
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ug")]
+        Microgram,
+        /// <summary>
+        /// Carat
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ct")]
+        Carat,
+        /// <summary>
+        /// Newton
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "N")]
+        Newton,
+        /// <summary>
+        /// Pound
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Lb")]
+        Pound,
+        /// <summary>
+        /// Ounce
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Oz")]
+        Ounce,
+        /// <summary>
+        /// Troy Ounce
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ozt")]
+        TroyOunce,
+        /// <summary>
+        /// Grain
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Gn")]
+        Grain,
+        /// <summary>
+        /// Pennyweight
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Dwt")]
+        Pennyweight,
+        /// <summary>
+        /// Momme
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Mom")]
+        Momme,
+        /// <summary>
+        /// Mesghal
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Msg")]
+        Mesghal,
+        /// <summary>
+        /// Tael Hongkong
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tlh")]
+        TaelHongkong,
+        /// <summary>
+        /// Tael Singapore
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tls")]
+        TaelSingapore,
+        /// <summary>
+        /// Tael Taiwan
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tlt")]
+        TaelTaiwan,
+        /// <summary>
+        /// Tical
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tcl")]
+        Tical,
+        /// <summary>
+        /// Tola
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tola")]
+        Tola,
+        /// <summary>
+        /// Baht
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Baht")]
+        Baht,
+        /// <summary>
+        /// Pounds and ounces
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "LbOz")]
+        PoundOunces,
+        /// <summary>
+        /// Piece
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Pcs")]
+        Piece,
+        /// <summary>
+        /// Percentage
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Percent")]
+        Percent,
+        /// <summary>
+        /// Custom unit one
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "CustomUnit1")]
+        CustomOne,
+        /// <summary>
+        /// Custom unit two
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")]
+        CustomTwo,
+        /// <summary>
+        /// Currency unit one
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")]
+        CurrencyOne,
+        /// <summary>
+        /// Currency unit two
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")]
+        CurrencyTwo
+    }
+
+    /// <summary>
+    /// Container for all kind of balance readability configurations
+    /// </summary>
+    public enum Readability
+    {
+        /// <summary>
+        /// Not Available
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")]
+        Na,
+        /// <summary>
+        /// One digit after decimal point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "OneD")]
+        R1D,
+        /// <summary>
+        /// Two digits after decimal point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "TenD")]
+        R10D,
+        /// <summary>
+        /// Three digits after decimal point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "HundredD")]
+        R100D,
+        /// <summary>
+        /// Four digits after decimal point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "ThousandD")]
+        R1000D,
+        /// <summary>
+        /// Two fixed point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "TwoD")]
+        R2D,
+        /// <summary>
+        /// Five fixed point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "FiveD")]
+        R5D,
+        /// <summary>
+        /// Twenty fixed point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "TwentyD")]
+        R20D,
+        /// <summary>
+        /// Fifty fixed point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")]
+        R50D,
+        /// <summary>
+        /// Two hundred fixed point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "TwoHundredD")]
+        R200D,
+        /// <summary>
+        /// Five hundred fixed point
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")]
+        R500D
+    }
+
+    /// <summary>
+    /// Container for all kind of releasing time configurations
+    /// </summary>
+    public enum ValueRelease
+    {
+        /// <summary>
+        /// Not Available
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")]
+        Na,
+        /// <summary>
+        /// Very fast
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "VeryFast")]
+        VeryFast,
+        /// <summary>
+        /// Fast
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Fast")]
+        Fast,
+        /// <summary>
+        /// Reliably and fast
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "ReliableAndFast")]
+        ReliablyAndFast,
+        /// <summary>
+        /// Reliably
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Reliable")]
+        Reliably,
+        /// <summary>
+        /// Very reliably
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")]
+        VeryReliably
+    }
+
+    /// <summary>
+    /// Container for all kind of balance weight class configurations
+    /// </summary>
+    public enum WeightClass
+    {
+        /// <summary>
+        /// WorkingStandard
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "WorkingStandard")]
+        WorkingStandard,
+        /// <summary>
+        /// E1
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "E1")]
+        E1,
+        /// <summary>
+        /// E2
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "E2")]
+        E2,
+        /// <summary>
+        /// F1
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "F1")]
+        F1,
+        /// <summary>
+        /// F2
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "F2")]
+        F2,
+        /// <summary>
+        /// M1
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "M1")]
+        M1,
+        /// <summary>
+        /// M2
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "M2")]
+        M2,
+        /// <summary>
+        /// M3
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "M3")]
+        M3,
+        /// <summary>
+        /// Astm000
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm000")]
+        Astm000,
+        /// <summary>
+        /// Astm00
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm00")]
+        Astm00,
+        /// <summary>
+        /// Astm0
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm0")]
+        Astm0,
+        /// <summary>
+        /// Astm1
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm1")]
+        Astm1,
+        /// <summary>
+        /// Astm2
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm2")]
+        Astm2,
+        /// <summary>
+        /// Astm3
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm3")]
+        Astm3,
+        /// <summary>
+        /// Astm4
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm4")]
+        Astm4,
+        /// <summary>
+        /// Astm5
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm5")]
+        Astm5,
+        /// <summary>
+        /// Astm6
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm6")]
+        Astm6,
+        /// <summary>
+        /// Astm7
+        /// </summary>
+        [Display(ResourceType = typeof(Properties.Text), Name = "Astm7")]
+        Astm7
+    }
+}

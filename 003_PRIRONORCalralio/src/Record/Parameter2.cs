@@ -1,0 +1,11 @@
+namespace PRIRONOR.Calralio.Record
+{
+    /// <summary>
+    /// Report row made of a key and its value.
+    /// </summary>
+    public class Parameter2
+    {
+        public string Key { get; set; }
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PRIRONOR.Calralio.Record
+{
+    /// <summary>
+    /// Report table header that carries the column keys.
+    /// </summary>
+    public class TableHeaderMcLinDiff
+    {
+        public string[] Keys { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace PRIRONOR.Calralio.Record
+{
+    /// <summary>
+    /// Report table row that carries the cell values.
+    /// </summary>
+    public class TableRowWeighingSettingsReport
+    {
+        public string[] Values { get; set; }
+    }
+}

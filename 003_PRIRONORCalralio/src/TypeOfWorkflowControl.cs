@@ -1,0 +1,33 @@
+namespace PRIRONOR.Calralio
+{
+    /// <summary>
+    /// Helper value used to clearify the type of workflow control
+    /// </summary>
+    public enum TypeOfWorkflowControl
+    {
+        /// <summary>
+        /// Zero means no workflow control has been set.
+        /// </summary>
+        None = 0,
+        /// <summary>
+        /// Continue the workflow.
+        /// </summary>
+        Continue,
+        /// <summary>
+        /// Suspend the workflow.
+        /// </summary>
+        Suspend,
+        /// <summary>
+        /// Repeat the current step.
+        /// </summary>
+        Repeat,
+        /// <summary>
+        /// Stop the workflow.
+        /// </summary>
+        Stop,
+        /// <summary>
+        /// The workflow hit an error.
+        /// </summary>
+        Error
+    }
+}

@@ -1,0 +1,10 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate
+{
+    public enum ServiceDateActivityState
+    {
+        LoadDateState,
+        ReadyState,
+        IdleState,
+        ErrorState
+    }
+}

@@ -1,0 +1,26 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.MCP
+{
+    /// <summary>
+    /// MCP device control state
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    public enum McpDeviceCtrlState
+    {
+        /// <summary>
+        /// The ready state.
+        /// </summary>
+        Ready,
+
+        /// <summary>
+        /// The running state.
+        /// </summary>
+        Running,
+
+        /// <summary>
+        /// The state if an error occurs.
+        /// </summary>
+        Error
+    }
+}

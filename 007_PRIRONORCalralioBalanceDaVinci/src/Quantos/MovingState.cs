@@ -1,0 +1,22 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
+{
+    [ExcludeFromCodeCoverage]
+    public enum MovingState
+    {
+        /// <summary>
+        /// Idle comes first and therefore is the default value of this enum.
+        /// </summary>
+        Idle,
+        Ready,
+        Running,
+        Error,
+
+        TestError,
+        TestOkay,
+
+        TestRunning,
+        VialRequested
+    }
+}

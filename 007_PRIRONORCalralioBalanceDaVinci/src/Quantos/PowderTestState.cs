@@ -1,0 +1,32 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
+{
+    [ExcludeFromCodeCoverage]
+    public enum PowderTestState
+    {
+        /// <summary>
+        /// Only the first member is pinned to zero; the rest count up by declaration order, so
+        /// insert new states at the end.
+        /// </summary>
+        EnterPowderTestData = 0,
+        IdleState,
+        InPreparationState,
+        DosingState,
+        ErrorState,
+        ReadyToFinish,
+        SetZeroErrorState,
+        InZeroingState,
+        MotorMoving,
+        RfIdDataReading,
+        SwitchingMode,
+        TestHeadDataAndMoveState,
+        InWrongHeadTypeState,
+        InNoDosagesAvailableState,
+        InDosagesLess10State,
+        NoVialFoundState,
+        WrongUnitState,
+        DoorProblemsState,
+        Finished
+    }
+}

@@ -1,0 +1,26 @@
+using System.Diagnostics.CodeAnalysis;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.TerminalTest
+{
+    /// <summary>
+    /// The activity state.
+    /// </summary>
+    [ExcludeFromCodeCoverage]
+    public enum ActivityState
+    {
+        /// <summary>
+        /// The ready state.
+        /// </summary>
+        ReadyToFinish,
+
+        /// <summary>
+        /// The running test state.
+        /// </summary>
+        RunningTest,
+
+        /// <summary>
+        /// The test not supported state.
+        /// </summary>
+        TestNotSupported
+    }
+}

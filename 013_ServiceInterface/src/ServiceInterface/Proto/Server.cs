@@ -1,0 +1,90 @@
+using System;
+using System.Reflection;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using Grpc.Core;
+using EvtetoGrpc;
+
+
+
+namespace ServiceInterface.Proto
+{
+    /// <summary>
+    /// Hosts the gRPC telegram stream service over SSL and reports IsEnabled changes to observers.
+    /// </summary>
+    internal class Server : ObservableObject
+    {
+        private Grpc.Core.Server _server;
+        private Task _task;
+
+        private SslServerCredentials _credentials;
+        private int _port;
+
+
+
+        public bool IsEnabled
+        {
+            get
+            {
+                // Reads the startup task, so it is only valid after Startup; once that task
+                // finishes the value turns false.
+                return _task.Status == TaskStatus.Running;
+            }
+        }
+
+        private static string GetCaFromResource(string path)
+        {
+
+            // Takes the certificate text from an embedded resource; the path must match the
+            // default namespace plus folder and file name.
+            Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(path);
+            var tr = new StreamReader(stream);
+            return tr.ReadToEnd();
+        }
+
+        public static SslServerCredentials CreateSslServerCredentials()
+        {
+            var keyCertPair = new KeyCertificatePair(GetCaFromResource("ServiceInterface.Proto.server.csr"), GetCaFromResource("ServiceInterface.Proto.server.key"));
+            var sslServerCredentias = new SslServerCredentials(new[] { keyCertPair });
+            return sslServerCredentias;
+        }
+
+        /// <summary>
+        /// Builds the server but does not bind the port; nothing listens until Startup.
+        /// </summary>
+        public Server(ILars3TelegramStreamProxy proxy, string host, int port)
+        {
+            _port = port;
+            _credentials = CreateSslServerCredentials();
+
+            _server = new Grpc.Core.Server
+            {
+                Services = { LarsTelegramStream.BindService(new LarsTelegramStreamService(proxy)) },
+                Ports = { new ServerPort(host, port, _credentials) }
+            };
+        }
+
+        public void Startup()
+        {
+            _task = Task.Run(() =>
+            {
+                // Start runs on a worker task, so IsEnabled is raised from that thread, not the
+                // caller's.
+                Console.WriteLine("Service starts at Task thread ID: {0}", Thread.CurrentThread.ManagedThreadId);
+                _server.Start();
+                RaisePropertyChanged("IsEnabled");
+            });
+        }
+
+        public void Shutdown()
+        {
+            // Stops the gRPC server before waiting on the start task; the instance is unusable
+            // afterwards because _server is cleared.
+            _server.ShutdownAsync().Wait();
+            _task.Wait();
+            _server = null;
+            RaisePropertyChanged("IsEnabled");
+        }
+    }
+}

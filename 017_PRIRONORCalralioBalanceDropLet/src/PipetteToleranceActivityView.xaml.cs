@@ -1,0 +1,17 @@
+using System.Windows;
+using PRIRONOR.Calralio.Style.Controls;
+using Prism.Events;
+
+namespace PRIRONOR.Calralio.Balance.DropLet
+{
+    public partial class PipetteToleranceActivityView : ActivityView
+    {
+        /// <summary>
+        /// View for the pipette tolerance activity.
+        /// </summary>
+        public PipetteToleranceActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Regions;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Test.InterfaceTest
+{
+    public partial class InterfaceTestBaseActivityView
+    {
+        /// <summary>
+        /// Empty view; the XAML declares no content.
+        /// </summary>
+        public InterfaceTestBaseActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

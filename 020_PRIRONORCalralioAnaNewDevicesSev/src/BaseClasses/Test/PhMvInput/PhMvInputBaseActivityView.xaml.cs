@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Regions;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Test.PhMvInput
+{
+    public partial class PhMvInputBaseActivityView
+    {
+        /// <summary>
+        /// Empty view; the XAML declares no content.
+        /// </summary>
+        public PhMvInputBaseActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

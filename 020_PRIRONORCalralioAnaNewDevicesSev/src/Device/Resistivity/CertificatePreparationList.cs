@@ -1,0 +1,14 @@
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistivity
+{
+    /// <summary>
+    /// Resistivity devices need no certificate preparation entries.
+    /// </summary>
+    public class CertificatePreparationList :  ICertificatePreparationList
+    {
+        public CertificatePreparationList() 
+        {
+        }
+    }
+}

@@ -1,0 +1,59 @@
+#region Using Directives
+
+using System.Windows;
+using System.Windows.Controls;
+using PRIRONOR.Calralio.DataModels;
+using PRIRONOR.Calralio.DataModels.Arms;
+using PRIRONOR.Calralio.DataModels.Arms.Measurements;
+using PRIRONOR.Calralio.DataModels.ArmsConfigurations;
+using PRIRONOR.Calralio.DataModels.Devices;
+using PRIRONOR.Calralio.DSM;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using PRIRONOR.Calralio.Style;
+using PRIRONOR.Calralio.Style.Components.Customer;
+using PRIRONOR.Calralio.Style.Components.Customer.Choices.ButtonGrid;
+using PRIRONOR.Calralio.Style.Components.Headers;
+using PRIRONOR.Calralio.Style.Components.Headers.Interfaces;
+using PRIRONOR.Calralio.Style.Components.Toolbars;
+using PRIRONOR.Calralio.Style.Controls;
+using PRIRONOR.Calralio.Style.Helpers;
+using PRIRONOR.Calralio.Style.Templates;
+using PRIRONOR.Calralio.Style.Templates.DSM;
+using PRIRONOR.Calralio.Workflow;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Converters;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Plugins;
+
+#endregion
+namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTestsReport
+{
+    /// <summary>
+    /// Activity showing the report of the functional tests.
+    /// </summary>
+    public class FunctionalTestsReportActivity : DrabeBexBaseWorkflowExecutableActivity
+    {
+        
+        #region ******************** Properties ********************
+
+        /// <summary>
+        /// Gets the user rights node.
+        /// </summary>
+        protected override string UserRightsNode => "DRM/ApplicationSettings/Application/View1/ServiceDocument116";
+
+        #endregion ******************** Properties ********************
+
+
+        #region ******************** Constructor ********************
+        /// <summary>
+        /// Initializes a new instance of the FunctionalTestsReportActivity class.
+        /// </summary>
+        public FunctionalTestsReportActivity(FunctionalTestsReportExecutable executable, ICore core, IDrabeBexCommunication drabeBexCommunication, IDsmService dsmService, IArmService armService)
+            : base(executable, core, drabeBexCommunication, dsmService, armService)
+        {
+        }
+
+
+        #endregion ******************** Constructor ********************
+
+      
+    }
+}

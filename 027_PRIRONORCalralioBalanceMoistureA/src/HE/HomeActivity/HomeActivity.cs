@@ -1,0 +1,14 @@
+namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE.HomeActivity
+{
+    public class HomeActivity : Balance.MoistureAnalyzer.HomeActivity
+    {
+        /// <summary>
+        /// Narrows the balance state to HEBalanceState, so this start screen can only be built with
+        /// this model's state.
+        /// </summary>
+        public HomeActivity(ICore core, HEBalanceState balanceState)
+            : base(core, balanceState)
+        {
+        }
+    }
+}

@@ -1,0 +1,65 @@
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Application;
+using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
+using PRIRONOR.Calralio.Device;
+using PRIRONOR.Calralio.DSM;
+using PRIRONOR.Calralio.Insight;
+using PRIRONOR.Calralio.Log;
+using PRIRONOR.Calralio.Login;
+using PRIRONOR.Calralio.Record;
+using PRIRONOR.Calralio.Sics;
+using PRIRONOR.Calralio.Sics.Balance;
+using PRIRONOR.Calralio.Test;
+using System;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Autosampler;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.MenuItems.Bookmarks;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.Ambient;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.BulkDensity.Prepare;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData;
+using PRIRONOR.Calralio.Balance.SampleChanger;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.Maintenance;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.SpecialCalibration.EmptyPanAdjustment;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.SpecialCalibration.MultiAlibiAdjustment;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.SpecialCalibration.SingleAlibiAdjustment;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.SpecialCalibration.ThreeZeroWeightAdjustment;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.FixedCondition;
+using PRIRONOR.Calralio.Balance.Statistic;
+using PRIRONOR.Calralio.Balance.Weighing;
+using PRIRONOR.Calralio.Balance.Workflow;
+using PRIRONOR.Calralio.WorkflowBase.Workflow;
+using PRIRONOR.Singularity.Collections;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow;
+
+namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
+{
+    /// <summary>
+    /// Weight provider for the moisture analyzer: both overloads of GetCurrentWeight are routed to
+    /// the SI-unit read of the base provider, so callers always receive SI weight samples.
+    /// </summary>
+    public class WeightProvider : Sics.Balance.WeightProvider
+    {
+        public WeightProvider(ISicsClient sicsClient)
+            : base(sicsClient)
+        {
+        }
+
+        /// <summary>
+        /// With no timeout given, a timeout of 500 is passed on, the same value a caller would pass
+        /// to the overload that takes a timeout.
+        /// </summary>
+        public override async Task<IWeightSample> GetCurrentWeight(System.Threading.CancellationToken cancellationToken)
+        {
+            return await GetCurrentSiWeight(cancellationToken, 500);
+        }
+
+        /// <summary>
+        /// The caller's timeout is forwarded unchanged to GetCurrentSiWeight; the cancellation
+        /// token is passed through as well.
+        /// </summary>
+        public override async Task<IWeightSample> GetCurrentWeight(System.Threading.CancellationToken cancellationToken, int timeout)
+        {
+            return await GetCurrentSiWeight(cancellationToken, timeout);
+        }
+    }
+}

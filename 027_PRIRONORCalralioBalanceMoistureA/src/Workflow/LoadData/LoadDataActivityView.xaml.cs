@@ -1,0 +1,27 @@
+using System.Windows;
+using PRIRONOR.Calralio.Workflow;
+using PRIRONOR.Singularity.Presentation.Drawing;
+using PRIRONOR.Singularity.Presentation.Controls;
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Balance.Properties;
+using PRIRONOR.Calralio.Style.Controls;
+using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
+using PRIRONOR.Calralio.Style.Controls.Activity;
+using System.Windows.Media.Animation;
+using PRIRONOR.Singularity.Geometry;
+using System.Windows.Controls;
+using PRIRONOR.Calralio.Settings;
+
+namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData
+{
+    public partial class LoadDataActivityView : Calralio.Style.Controls.ActivityView
+    {
+        /// <summary>
+        /// View with no code of its own; its content comes from the ActivityView base control.
+        /// </summary>
+        public LoadDataActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

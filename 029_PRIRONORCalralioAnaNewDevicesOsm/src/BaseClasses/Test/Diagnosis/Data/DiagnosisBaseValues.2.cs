@@ -1,0 +1,26 @@
+using System.Collections.Generic;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Osmanthus;
+using PRIRONOR.Calralio.Base;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.Data
+{
+    /// <summary>
+    /// Values exposes the diagnosis data that InitializeWithNewValues replaces from reference
+    /// records.
+    /// </summary>
+    public interface IDiagnosisData
+    {
+        DiagnosisBaseValues Values { get; }
+
+        void InitializeWithNewValues(IReferenceBaseRecord[] referenceBaseRecord);
+    }
+
+    /// <summary>
+    /// Maps each filter position to its display text.
+    /// </summary>
+    public interface IFilterPositionEnumTexts
+    {
+        IReadOnlyDictionary<EDiagFilterPos, string> EnumTexts { get; }
+    }
+}

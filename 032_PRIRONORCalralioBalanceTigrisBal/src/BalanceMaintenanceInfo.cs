@@ -1,0 +1,21 @@
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace PRIRONOR.Calralio.Balance.TigrisBalances
+{
+    public class BalanceMaintenanceInfo : Sics.Balance.BalanceMaintenanceInfo
+    {
+        public BalanceMaintenanceInfo(Sics.ISicsClient sicsClient)
+            : base(sicsClient)
+        { }
+
+        /// <summary>
+        /// No service provider address is reported, so callers always get an empty array and never
+        /// null.
+        /// </summary>
+        public override Task<string[]> GetServiceProviderAddress(CancellationToken cancellationToken)
+        {
+            return Task.FromResult(new string[] { });
+        }
+    }
+}
