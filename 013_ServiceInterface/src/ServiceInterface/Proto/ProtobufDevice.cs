@@ -697,8 +697,6 @@ namespace ServiceInterface.Proto
                 case MNotification.PayloadOneofCase.Methodstate:
                     break;
                 case MNotification.PayloadOneofCase.None:
-                case MNotification.PayloadOneofCase.Update:
-                case MNotification.PayloadOneofCase.Serviceevent:
                 default:
                     _log.Debug("Received unknown notification");
                     break;
@@ -779,8 +777,6 @@ namespace ServiceInterface.Proto
                 case MNotification.PayloadOneofCase.Methodstate:
                     break;
                 case MNotification.PayloadOneofCase.None:
-                case MNotification.PayloadOneofCase.Update:
-                case MNotification.PayloadOneofCase.Serviceevent:
                 default:
                     _log.Debug("Received unknown notification");
                     break;
