@@ -1,6 +1,5 @@
 using System.Windows;
 using PRIRONOR.Calralio.Style.Controls;
-using Prism.Events;
 
 namespace PRIRONOR.Calralio.Balance.DropLet
 {

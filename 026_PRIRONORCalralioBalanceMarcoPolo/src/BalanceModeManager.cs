@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
-using Prism.Events;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo
 {

@@ -28,7 +28,6 @@ using PRIRONOR.Calralio.Balance.Statistic;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Singularity.Collections;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer

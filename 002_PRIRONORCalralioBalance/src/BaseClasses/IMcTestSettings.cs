@@ -3,10 +3,8 @@ using System.Xml.Serialization;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
 using PRIRONOR.Calralio.Balance.Validation.StaticValidation;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Platform.Configuration;
 using System.ComponentModel.DataAnnotations.Schema;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Singularity.Exceptions;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses
 {

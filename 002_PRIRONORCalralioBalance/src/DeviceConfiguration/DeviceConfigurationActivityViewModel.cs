@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using Prism.Commands;
-using Prism.Events;
 using Prism.Interactivity.InteractionRequest;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Style.Controls;

@@ -1,15 +1,9 @@
 using System;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using PRIRONOR.Singularity.Logging;
-using PRIRONOR.Singularity.Composition;
-using PRIRONOR.Singularity.Platform.CommonUI;
-using PRIRONOR.Singularity.Platform.CommonUI.Presentation;
-using PRIRONOR.Singularity.Platform.CommonViews;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Singularity;
 using Prism.Interactivity.InteractionRequest;
 using Prism.Commands;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using PRIRONOR.Calralio.Balance.Domain;
 using PRIRONOR.Calralio.Balance.Service.Balances;
 using Prism.Commands;
-using Prism.Regions;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 
 namespace PRIRONOR.Calralio.Balance.TypeData

@@ -15,7 +15,6 @@ using PRIRONOR.Calralio.Model;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using Prism.Commands;
-using Prism.Events;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity

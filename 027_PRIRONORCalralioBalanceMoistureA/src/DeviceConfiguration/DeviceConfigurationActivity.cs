@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.Balance.FileDownload;
 using PRIRONOR.Calralio.Encryption;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Sics;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DeviceConfiguration
 {

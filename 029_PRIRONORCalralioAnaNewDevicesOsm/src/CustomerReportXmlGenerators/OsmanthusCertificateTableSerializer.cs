@@ -1,4 +1,3 @@
-using PRIRONOR.Lars.FileList;
 using PRIRONOR.Lars.FileList.Catalogs;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.CustomerReportFunctions;

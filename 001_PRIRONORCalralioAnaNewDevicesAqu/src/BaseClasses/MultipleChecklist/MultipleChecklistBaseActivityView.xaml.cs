@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Style.Controls;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.MultipleChecklist
 {

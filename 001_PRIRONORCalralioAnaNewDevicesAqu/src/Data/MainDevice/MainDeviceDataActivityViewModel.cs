@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.CommonBaseLoggersHighLevelFunctions.Loggers;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using Microsoft.Practices.ServiceLocation;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
 

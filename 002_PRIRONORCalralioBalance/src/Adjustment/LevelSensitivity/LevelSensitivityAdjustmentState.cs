@@ -1,4 +1,3 @@
-using PRIRONOR.Singularity.Composition;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
 {

@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Controls;
-using Prism.Regions;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Linearity
 {

@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Style.Controls;
-using Prism.Regions;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Linearity
 {

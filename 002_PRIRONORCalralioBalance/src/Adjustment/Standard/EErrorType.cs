@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
-using PRIRONOR.Singularity.Platform.Windows.Resources;
 using System.Resources;
 using System.Windows;
 

@@ -1,4 +1,3 @@
-using PRIRONOR.Singularity.Composition;
 using System.ComponentModel.DataAnnotations;
 using PRIRONOR.Calralio.Balance.Properties;
 

@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Expressions.Simple;
 using System.Collections.ObjectModel;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity

@@ -4,7 +4,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
 using PRIRONOR.Calralio.Balance.Validation.StaticValidation;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Platform.Configuration;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
 {

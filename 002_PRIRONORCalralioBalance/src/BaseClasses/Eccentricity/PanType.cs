@@ -2,7 +2,6 @@ using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Singularity.Composition;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
 {

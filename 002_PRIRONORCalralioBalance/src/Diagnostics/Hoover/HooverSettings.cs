@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using PRIRONOR.Singularity.Composition;
 
 namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
-using PRIRONOR.Singularity;
 
 namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 {

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
-using PRIRONOR.Singularity.Platform.CommonUI.Controls;
 
 namespace PRIRONOR.Calralio.Balance.Test.Sensitivity
 {

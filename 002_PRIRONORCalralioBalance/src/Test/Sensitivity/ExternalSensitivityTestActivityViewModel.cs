@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using PRIRONOR.Singularity.Logging;
-using PRIRONOR.Singularity.Platform.CommonUI.Presentation;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;

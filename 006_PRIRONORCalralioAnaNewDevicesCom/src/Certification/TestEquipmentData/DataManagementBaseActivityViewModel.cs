@@ -14,7 +14,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.TestEq
 
     using Prism.Commands;
     using Prism.Interactivity.InteractionRequest;
-    using Prism.Mvvm;
 
     using Properties;
 

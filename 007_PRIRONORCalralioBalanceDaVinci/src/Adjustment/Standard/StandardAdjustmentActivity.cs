@@ -20,7 +20,6 @@ using PRIRONOR.Calralio.Balance.Tasks;
 using PRIRONOR.Calralio.Balance.Types.KeyValue;
 using PRIRONOR.Calralio.Services;
 using Prism.Commands;
-using Prism.Events;
 using DateRange = PRIRONOR.Calralio.ComponentModel.DataAnnotations.DateRange;
 using RangeAttribute = PRIRONOR.Calralio.ComponentModel.DataAnnotations.RangeAttribute;
 

@@ -16,7 +16,6 @@ using PRIRONOR.Calralio.Services;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.ViewModel;
 using Prism.Commands;
-using Prism.Events;
 using DateRange = PRIRONOR.Calralio.ComponentModel.DataAnnotations.DateRange;
 
 #nullable disable

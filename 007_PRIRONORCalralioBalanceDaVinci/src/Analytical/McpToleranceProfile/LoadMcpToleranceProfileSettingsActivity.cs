@@ -10,8 +10,6 @@ using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Record.Parts;
 using PRIRONOR.Calralio.Services;
 using PRIRONOR.Calralio.Sics;
-using Prism.Events;
-using Prism.Services.Dialogs;
 using PRIRONOR.Calralio.Balance.DaVinci.Messaging;
 using PRIRONOR.Calralio.Balance.Exceptions;
 using PRIRONOR.Calralio.Style.Interfaces;

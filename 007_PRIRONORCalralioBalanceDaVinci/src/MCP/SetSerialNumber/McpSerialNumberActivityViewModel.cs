@@ -2,7 +2,6 @@ using System;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
 using Prism.Commands;
-using Prism;
 using System.ComponentModel;
 using System.Diagnostics;
 using PRIRONOR.Calralio.Logging;

@@ -13,7 +13,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Applications;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Singularity.Composition;
 using PRIRONOR.Calralio.Balance.Properties;
 using System.ComponentModel;
 

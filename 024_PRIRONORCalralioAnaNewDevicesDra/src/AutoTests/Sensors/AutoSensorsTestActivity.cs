@@ -14,7 +14,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.Properties;
 using jalraRio;
 using PRIRONOR.Calralio.Record;
-using Prism.Logging;
 using Base.Exceptions;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors

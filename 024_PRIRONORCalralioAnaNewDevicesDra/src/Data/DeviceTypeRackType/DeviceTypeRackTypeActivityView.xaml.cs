@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Style.DialogManager;
-using Prism.Regions;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Ana.ComponentModel;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Device.Balance;

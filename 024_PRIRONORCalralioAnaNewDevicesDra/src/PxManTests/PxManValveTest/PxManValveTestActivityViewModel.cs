@@ -3,8 +3,6 @@ using System.Windows;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using Prism.Commands;
-using Prism.Events;
-using Prism.Regions;
 using System.Collections.ObjectModel;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.DeviceInfo;
 using PRIRONOR.Calralio.Workflow;
 using System;
 using System.Threading.Tasks;
-using PRIRONOR.Singularity.Collections;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData
 {

@@ -1,14 +1,11 @@
 using System.Windows;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Singularity.Presentation.Drawing;
-using PRIRONOR.Singularity.Presentation.Controls;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Style.Controls.Activity;
 using System.Windows.Media.Animation;
-using PRIRONOR.Singularity.Geometry;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Settings;
 

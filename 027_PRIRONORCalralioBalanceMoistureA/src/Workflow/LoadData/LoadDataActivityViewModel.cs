@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.Windows;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.IAMlite.Activity;
-using PRIRONOR.Singularity.Collections;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData;
 using PRIRONOR.Calralio.Workflow;
 

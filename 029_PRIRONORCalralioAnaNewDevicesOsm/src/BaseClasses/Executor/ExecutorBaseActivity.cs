@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using Prism.Modularity;
 using ServiceInterface;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;

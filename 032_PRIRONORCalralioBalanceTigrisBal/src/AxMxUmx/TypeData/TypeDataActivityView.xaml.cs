@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Events;
-using Prism.Events;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.TypeData
 {

@@ -1,5 +1,4 @@
 using Prism.Commands;
-using Prism.Events;
 using IMediaManager = PRIRONOR.Calralio.IMediaManager;
 using PRIRONOR.Calralio.Events;
 using PRIRONOR.Calralio.Balance.Events.Checklist;

@@ -24,10 +24,6 @@ using PRIRONOR.Calralio.Analytical.ServiceFramework.AssetManagementHelper.AssetA
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
 using balanceText = PRIRONOR.Calralio.Balance.Properties.Text;
 using PRIRONOR.Calralio.AnaNewDevices.Analytical.CommonBalanceProperties.CustomerReportIds;
-using PRIRONOR.Singularity;
-using PRIRONOR.Singularity.Collections;
-using PRIRONOR.Singularity.Events;
-using PRIRONOR.Singularity.Serialization.Json;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump;
 using PRIRONOR.Calralio.Tool.Xml;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist;

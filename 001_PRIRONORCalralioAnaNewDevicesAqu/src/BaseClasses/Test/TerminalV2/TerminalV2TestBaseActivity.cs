@@ -18,10 +18,6 @@ using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Analytical.DeviceProcessing.ModuleDataProvider;
 using PRIRONOR.Calralio.Analytical.ServiceFramework.AssetManagementHelper.AssetAttributeProvider;
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
-using PRIRONOR.Singularity;
-using PRIRONOR.Singularity.Collections;
-using PRIRONOR.Singularity.Events;
-using PRIRONOR.Singularity.Serialization.Json;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.TerminalV2;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.TerminalV2

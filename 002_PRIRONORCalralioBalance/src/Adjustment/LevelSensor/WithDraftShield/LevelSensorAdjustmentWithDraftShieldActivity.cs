@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using Prism.Commands;
-using Prism.Regions;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensor.WithDraftShield
 {

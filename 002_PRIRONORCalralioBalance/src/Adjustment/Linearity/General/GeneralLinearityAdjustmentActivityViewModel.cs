@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Style.Controls;
-using Prism.Regions;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Linearity.General
 {

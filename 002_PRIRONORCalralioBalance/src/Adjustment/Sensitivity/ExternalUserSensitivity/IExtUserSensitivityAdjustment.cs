@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Composition;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity
 {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations.Schema;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Platform.Configuration;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
 {

@@ -1,4 +1,3 @@
-using PRIRONOR.Singularity.Expressions.Simple;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test
 {

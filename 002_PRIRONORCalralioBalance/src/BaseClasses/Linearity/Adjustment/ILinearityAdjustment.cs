@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Composition;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
 {

@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Expressions.Simple;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
 {

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Singularity.Composition;
 using System.ComponentModel.DataAnnotations;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA

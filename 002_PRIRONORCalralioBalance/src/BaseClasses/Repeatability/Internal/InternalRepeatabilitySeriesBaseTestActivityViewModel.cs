@@ -12,7 +12,6 @@ using System.Windows;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal;
 using PRIRONOR.Calralio.Media;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
 {

@@ -7,7 +7,6 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
     using System.Threading;
     using System.Threading.Tasks;
     using Logging;
-    using Prism.Events;
     using PRIRONOR.Calralio.Record;
     using Localization;
     using PRIRONOR.Calralio.Balance.Record;

@@ -1,9 +1,7 @@
-using Microsoft.Practices;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Weighing;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using Prism.Regions;
 using System;
 using System.Linq.Expressions;
 using System.Windows;

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Singularity.Platform.Prism;
 using System;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test

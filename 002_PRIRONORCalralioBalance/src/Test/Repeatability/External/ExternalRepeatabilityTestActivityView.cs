@@ -1,7 +1,5 @@
 using System.Windows;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External;
-using PRIRONOR.Singularity.Platform.CommonUI.Composition;
-using PRIRONOR.Singularity.Platform.CommonUI.Controls;
 
 namespace PRIRONOR.Calralio.Balance.Test.Repeatability.External
 {

@@ -1,6 +1,3 @@
-using PRIRONOR.Singularity.Logging;
-using PRIRONOR.Singularity.Platform.CommonUI.Presentation;
-using PRIRONOR.Singularity.Platform.CommonViews;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Logging;

@@ -1,6 +1,5 @@
 using System;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test.MC;
-using PRIRONOR.Singularity.Platform.CommonUI.Presentation;
 
 namespace PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate
 {

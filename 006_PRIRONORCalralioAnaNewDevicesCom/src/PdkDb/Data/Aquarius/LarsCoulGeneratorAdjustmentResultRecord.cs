@@ -1,4 +1,3 @@
-using PRIRONOR.Zenlalio.Calralio.AquariusCommon.XML;
 using System.Xml.Serialization;
 
 #pragma warning disable 1591

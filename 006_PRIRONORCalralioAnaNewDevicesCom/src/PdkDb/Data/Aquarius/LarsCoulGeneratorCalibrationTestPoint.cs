@@ -1,5 +1,4 @@
 using System;
-using PRIRONOR.Zenlalio.Calralio.AquariusCommon.XML;
 
 #pragma warning disable 1591
 

@@ -1,4 +1,3 @@
-using PRIRONOR.Zenlalio.Calralio.AquariusCommon.XML;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius
 {

@@ -1,4 +1,3 @@
-using PRIRONOR.Zenlalio.Calralio.AquariusCommon.XML;
 
 #pragma warning disable 1591
 

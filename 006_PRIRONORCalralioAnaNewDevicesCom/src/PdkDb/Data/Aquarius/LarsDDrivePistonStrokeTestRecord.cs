@@ -1,4 +1,3 @@
-using PRIRONOR.Zenlalio.Calralio.AquariusCommon.XML;
 using System;
 using System.Linq;
 using System.Xml.Serialization;

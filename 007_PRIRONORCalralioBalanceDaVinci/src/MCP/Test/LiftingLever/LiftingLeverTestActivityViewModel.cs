@@ -2,7 +2,6 @@ using System;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
-using Prism;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.LiftingLever
 {

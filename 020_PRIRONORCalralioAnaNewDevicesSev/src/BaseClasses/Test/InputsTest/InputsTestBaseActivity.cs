@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Models;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM;
-using Prism.Logging;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Test.InputsTest
 {

@@ -1,7 +1,4 @@
 using System.Windows.Controls;
-using Prism.Events;
-using Prism.Ioc;
-using Prism.Regions;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Test.InterfaceTest
 {

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Executo
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
-using Prism.Logging;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Test.PhTempNtc30kOhm
 {

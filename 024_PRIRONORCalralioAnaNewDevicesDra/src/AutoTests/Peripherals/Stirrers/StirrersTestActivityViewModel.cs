@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using Prism.Commands;
-using Prism.Regions;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.Checklist.Configuration;
 using PRIRONOR.Calralio.Properties;

@@ -1,6 +1,5 @@
 using System.Windows;
 using Prism.Commands;
-using Prism.Events;
 using IMediaManager = PRIRONOR.Calralio.IMediaManager;
 using PRIRONOR.Calralio.Balance.Events;
 using PRIRONOR.Calralio.Balance.Properties;

@@ -2,7 +2,6 @@ using System;
 using Editors = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Editors;
 using PRIRONOR.Calralio.CustomerReportFunctions.Extensions;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
-using PRIRONOR.Wcf.DsmCore.WorkflowBase.Interfaces;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchange.Data

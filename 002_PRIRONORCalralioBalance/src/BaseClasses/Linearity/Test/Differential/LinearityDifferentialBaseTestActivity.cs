@@ -9,7 +9,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Parameters;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using Prism.Services.Dialogs;
 using System;
 using System.Threading;
 using System.Threading.Tasks;

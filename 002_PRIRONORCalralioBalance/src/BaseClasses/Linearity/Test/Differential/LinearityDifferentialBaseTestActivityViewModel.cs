@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 
 using Prism.Commands;
-using Prism.Regions;
 
 using PRIRONOR.Calralio.Style.Controls;
 

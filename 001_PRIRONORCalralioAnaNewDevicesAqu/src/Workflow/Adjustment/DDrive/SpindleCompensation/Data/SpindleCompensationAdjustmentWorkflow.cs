@@ -23,7 +23,6 @@ using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Service;
 using PRIRONOR.Calralio.WorkflowBase.Service.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Common.Utilities;
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Adjustment.DDrive.SpindleCompensation.Data
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using PRIRONOR.Common.Utilities;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Modules;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Properties;

@@ -1,4 +1,3 @@
-using Prism.Mvvm;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.Report.DefineModules
 {

@@ -1,6 +1,5 @@
 using System;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal;
-using PRIRONOR.Singularity.Platform.CommonUI.Presentation;
 
 namespace PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.Internal
 {

@@ -13,7 +13,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     using Functionsm;
     using LogicalInterconnectDiagram;
     using Logs;
-    using Prism.Events;
     using Workflow.DefineModules.Data;
     using HardwareContainer = Functionsm.HardwareContainer;
 
