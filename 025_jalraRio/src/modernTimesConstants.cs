@@ -185,6 +185,13 @@ public enum EModernTimes_Channel
     eModernTimes_ChannelPressureSensor = 133,// command activity and registration only
     eModernTimes_ChannelMotionSensor = 134,	// command activity and registration only
     eModernTimes_ChannelValveSequenceLeakTest = 135,   // command activity and registration only
+    eModernTimes_ChannelLK1 = 136,
+    eModernTimes_ChannelLK2 = 137,
+    eModernTimes_ChannelTestbox = 138,
+    eModernTimes_ChannelLaser = 139,
+    eModernTimes_ChannelRotationPosSensor = 140,
+    eModernTimes_ChannelRackSensorDriverBoard = 141,
+    eModernTimes_ChannelRackSensorDriverBoardEeprom = 142,
 
     /// <summary>
     /// Implicitly 136, one past the last channel. A new channel added above it changes this count.
@@ -221,6 +228,7 @@ public enum EModernTimes_ChannelType
     eModernTimes_ChannelTypeKF_StopValve = 5,
     eModernTimes_ChannelTypeKF_AirPump = 6,
     eModernTimes_ChannelTypeKF_HeatingTube = 7,
+    eModernTimes_ChannelTypeSimple = 8,
     eCoulometerboard_ChannelTypeGeneratorCell = 32,
     eModernTimes_ChannelTypeLongTermTestDongle = 250,
     /// <summary>

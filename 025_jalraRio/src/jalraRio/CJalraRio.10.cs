@@ -14,12 +14,12 @@ namespace jalraRio
         private DrabeBexError saveZAdjustment(bool manualAdj, bool bLars)
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;
             }
-            EDrabeBexTOL_TypeSpecific tos = (bLars == true)? EDrabeBexTOL_TypeSpecific.maxZAdjustLars : EDrabeBexTOL_TypeSpecific.maxZAdjustEM;
+            EDrabeBexTOL_TypeSpecific tos = (bLars == true)? EDrabeBexTOL_TypeSpecific.maxTowerAdjustmentLARS : EDrabeBexTOL_TypeSpecific.maxTowerAdjustment;
 
             int maxAdjValue = getTypeSpecificTOL(tos, getDeviceFamilyFromRackType(this.rack));
             // Despite its name, this flag stays true only when every one of the first four entries
@@ -187,7 +187,7 @@ namespace jalraRio
         /// </summary>
         public UInt32 getBeakerHeightInMM()
         {
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 return 0;
             }
@@ -227,7 +227,7 @@ namespace jalraRio
         public DrabeBexError startRotationAdjustmentFromLARS()
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;
@@ -268,7 +268,7 @@ namespace jalraRio
                     return ifail;
                 }
                 // get old absolute position
-                this.rotationHomePosition = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ);
+                this.rotationHomePosition = this.getAbsPosition((uint)motors.towerA);
                 // isRotationAdjInitialized treats this value as set once it is above
                 // INVALID_VALUE_INT.
                 this.rotationDefaultPositionSteps = this.rotationHomePosition - this.rotationOldAdjustValue;
@@ -290,7 +290,7 @@ namespace jalraRio
         {
             var results = new FinalInspectionMotorAdjustmentResults();
             results.error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 results.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 results.pos = 0;
@@ -306,7 +306,7 @@ namespace jalraRio
                     return results;
                 }
                 // rotationAdj move rotation
-                int newPosition = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ);
+                int newPosition = this.getAbsPosition((uint)motors.towerA);
                 // This check is always true here, because any other family has already returned.
                 if (df == EDrabeBexDeviceFamily.KF)
                 {
@@ -322,7 +322,7 @@ namespace jalraRio
                     // When the move fails, a fatal error reported by the receiver thread takes
                     // precedence. Otherwise a timeout is reported, but pos is still filled from
                     // the actual position.
-                    if (this.gotoTestPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ, newPosition, true, true, ref shortTimeout).isSet())
+                    if (this.gotoTestPosition((uint)motors.towerA, newPosition, true, true, ref shortTimeout).isSet())
                     {
                         // was last msg fatalError
                         if (this.receiverThread.isFatalError() == true)
@@ -336,7 +336,7 @@ namespace jalraRio
                     // This must use the same formula as the KF branch of
                     // saveRotationAdjustmentFromLARS, so that the displayed value matches the
                     // stored one.
-                    results.pos = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ) - rotationHomePosition + rotationOldAdjustValue;
+                    results.pos = this.getAbsPosition((uint)motors.towerA) - rotationHomePosition + rotationOldAdjustValue;
                 }
             }
             catch (CDeviceAdapterException ex)
@@ -358,7 +358,7 @@ namespace jalraRio
         public DrabeBexError saveRotationAdjustmentFromLARS()
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;
@@ -376,7 +376,7 @@ namespace jalraRio
                 if (df == EDrabeBexDeviceFamily.KF)
                 {
                     // get new absolute position
-                    newAdjValue = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ) - this.rotationHomePosition + this.rotationOldAdjustValue;
+                    newAdjValue = this.getAbsPosition((uint)motors.towerA) - this.rotationHomePosition + this.rotationOldAdjustValue;
                 }
                 else if (df == EDrabeBexDeviceFamily.PX)
                 {
@@ -385,7 +385,7 @@ namespace jalraRio
                     {
                         return error;
                     }
-                    newAdjValue = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ) - this.rotationDefaultPositionSteps;
+                    newAdjValue = this.getAbsPosition((uint)motors.towerA) - this.rotationDefaultPositionSteps;
                 }
                 // set newAdjValue valid within limits
                 error = checkLimitsRotationAdj(newAdjValue, df);
@@ -418,7 +418,7 @@ namespace jalraRio
         public DrabeBexError startRotationAdjustmentPX()
         {
             pxRaRes = new DrabeBexPXRotationAdjRes();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 pxRaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return pxRaRes.error;
@@ -455,7 +455,7 @@ namespace jalraRio
         {
             var results = new FinalInspectionMotorAdjustmentResults();
             results.error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 results.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return results;
@@ -473,7 +473,7 @@ namespace jalraRio
             }
             try
             {
-                int newPosition = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ);
+                int newPosition = this.getAbsPosition((uint)motors.towerA);
                 if (up == true)
                 {
                     newPosition -= 6;// rotationAdjustUp
@@ -486,7 +486,7 @@ namespace jalraRio
 
                 // Unlike the KF step, a failed move returns at once with pos and adjOffset set to
                 // 0.
-                results.error = this.gotoTestPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ, newPosition, false, true, ref shortTimeout);
+                results.error = this.gotoTestPosition((uint)motors.towerA, newPosition, false, true, ref shortTimeout);
                 if (results.error.isSet())
                 {
                     results.pos = 0;
@@ -497,7 +497,7 @@ namespace jalraRio
                 results.pos = (int)this.getLiftPosDMM(EDrabeBexTower.eDrabeBexTower_TowerA); // return upper lift stepper position in DMM here
                 results.adjOffset = results.pos - this.pxRaRes.defaultRotatePosFromHomeDMM;
 
-                UInt32 sensorValue = this.getSensorValue(EModernTimes_SensorStateTest.RotationPositionTowerA);
+                UInt32 sensorValue = (UInt32)this.getSensorValue(EModernTimes_SensorStateTest.RotationPositionTowerA);
                 // The light barrier must read 0, meaning interrupted, at the adjusted position.
                 // pos and adjOffset are still returned along with the error.
                 if (sensorValue != 0)
@@ -532,7 +532,7 @@ namespace jalraRio
                 this.pxRaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_UnableToStart, EDrabeBexErrorSource.eDrabeBexErrorSource_RotationAdjustment, EDrabeBexErrorDetail.eDrabeBexErrorDetail_AdjPreReq_Initialize);
                 return this.pxRaRes;
             }
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 this.pxRaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return this.pxRaRes;
@@ -549,7 +549,7 @@ namespace jalraRio
                 pxRaRes.rotateOffsetFromHomeDMM = pxRaRes.rotateAbsPosFromHomeDMM - this.pxRaRes.defaultRotatePosFromHomeDMM;
                 // The step position is recorded now, before determinePXRotateOffsetSteps moves the
                 // tower away.
-                pxRaRes.rotateAbsPosFromHomeSteps = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ);
+                pxRaRes.rotateAbsPosFromHomeSteps = this.getAbsPosition((uint)motors.towerA);
 
                 // true selects the DMM limits, because this offset is measured in lift DMM.
                 pxRaRes.error = this.checkLimitsRotationAdj_PX(pxRaRes.rotateOffsetFromHomeDMM, true);
@@ -557,7 +557,7 @@ namespace jalraRio
                 {
                     return pxRaRes;
                 }
-                UInt32 sensorValue = this.getSensorValue(EModernTimes_SensorStateTest.RotationPositionTowerA);
+                UInt32 sensorValue = (UInt32)this.getSensorValue(EModernTimes_SensorStateTest.RotationPositionTowerA);
                 if (sensorValue != 0)
                 {
                     // this is an error; we expect to see the barrier interrupted here
@@ -611,7 +611,7 @@ namespace jalraRio
             {
                 return error;
             }
-            this.pxRaRes.defaultRotatePosSteps = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_2_ROTATION_ADJ) + this.getMotorAdjustment(206);
+            this.pxRaRes.defaultRotatePosSteps = this.getAbsPosition((uint)motors.towerA) + this.getMotorAdjustment(206);
             this.pxRaRes.rotateOffsetSteps = this.pxRaRes.defaultRotatePosSteps - pxRaRes.rotateAbsPosFromHomeSteps;
             this.pxRaRes.rotateOffsetAbsPosSteps = pxRaRes.defaultRotatePosSteps + pxRaRes.rotateOffsetSteps;
             // false selects the step limits, since this offset is in motor steps.
@@ -632,7 +632,7 @@ namespace jalraRio
         public DrabeBexError checkRotationAdjustment()
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;
@@ -687,7 +687,7 @@ namespace jalraRio
         private DrabeBexError resetRotationAdj(bool resetMech)
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;
@@ -813,7 +813,7 @@ namespace jalraRio
         private DrabeBexError initPXVialDetectionAdj(uint rackPos)
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;
@@ -895,7 +895,7 @@ namespace jalraRio
             {
                 // The vial sensor must read 0, meaning nothing detected, at this height before the
                 // range is checked. Otherwise nothing is saved.
-                UInt32 sensorValue = this.getSensorValue(EModernTimes_SensorStateTest.VialSensor);
+                UInt32 sensorValue = (UInt32)this.getSensorValue(EModernTimes_SensorStateTest.VialSensor);
                 if (sensorValue != 0)
                 {
                     error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_SensorValue, EDrabeBexErrorSource.eDrabeBexErrorSource_PXVialDetection, EDrabeBexErrorDetail.eDrabeBexErrorDetail_BeakerDetectedUnexpectedly_PXVialSensor);
@@ -922,7 +922,7 @@ namespace jalraRio
         public DrabeBexError startRinsingStationAdj()
         {
             rsaRes = new DrabeBexRinsingStationAdjRes();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 rsaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return rsaRes.error;
@@ -946,7 +946,7 @@ namespace jalraRio
                 }
                 // getMotorAdjustmentValue returns -999999 if the read fails, and that value would
                 // go into the default position.
-                rsaRes.defaultPosition = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_1_TOWER) - this.getMotorAdjustmentValue(204);
+                rsaRes.defaultPosition = this.getAbsPosition((uint)motors.armA) - this.getMotorAdjustmentValue(204);
             }
             catch (CDeviceAdapterException ex)
             {
@@ -969,7 +969,7 @@ namespace jalraRio
                 this.rsaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_Internal);
                 return this.rsaRes;
             }
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 this.rsaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return this.rsaRes;
@@ -982,7 +982,7 @@ namespace jalraRio
                     this.rsaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_WrongType, EDrabeBexErrorSource.eDrabeBexErrorSource_HwConfig, EDrabeBexErrorDetail.eDrabeBexErrorDetail_DetectPXFunctionBoard);
                     return this.rsaRes;
                 }
-                rsaRes.absPosition = this.getAbsPosition((uint)MotorIDs.MOTOR_ID_1_TOWER);
+                rsaRes.absPosition = this.getAbsPosition((uint)motors.armA);
                 rsaRes.adjValue = rsaRes.absPosition - rsaRes.defaultPosition;
                 this.rsaRes.error = this.checkLimitsRinsingStationAdj(this.rsaRes.adjValue);
                 if (this.rsaRes.error.isSet())
@@ -1035,7 +1035,7 @@ namespace jalraRio
         private DrabeBexError resetPXAdj(UInt32 motorId, int adjValue, bool resetMech = true)
         {
             DrabeBexError error = new DrabeBexError();
-            if (!this.connectionstate.connected)
+            if (!connectionstate.connected)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NoConnection);
                 return error;

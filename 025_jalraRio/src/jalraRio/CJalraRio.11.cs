@@ -57,15 +57,15 @@ namespace jalraRio
                 // overwrites tower A's error.
                 if (!bLars)
                 {
-                    int pos = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_TowerMotorA);
+                    int pos = getAbsPosition((int)motors.towerA);
                     if (pos > POS.moveTowerUpBeforeRackDrive)
-                        res.error = gotoTestPosition((int)EModernTimes_MotorId.eModernTimes_TowerMotorA, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
+                        res.error = gotoTestPosition((int)motors.towerA, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
 
                     if (device.getTowerType((uint)EDrabeBexTower.eDrabeBexTower_TowerB).m_bTowerAvailable)
                     {
-                        pos = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_TowerMotorB);
+                        pos = getAbsPosition((int)motors.towerB);
                         if (pos > POS.moveTowerUpBeforeRackDrive)
-                            res.error = gotoTestPosition((int)EModernTimes_MotorId.eModernTimes_TowerMotorB, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
+                            res.error = gotoTestPosition((int)motors.towerB, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
                     }
 
 
@@ -81,7 +81,7 @@ namespace jalraRio
                 }
 
                 // 1. get Absolute Position of Motor 
-                int pos1 = res.pos1 = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor);
+                int pos1 = res.pos1 = getAbsPosition((int)motors.rack);
                 // -999999 is the value getAbsPosition returns when it could not read the position.
                 // A device-reported error takes precedence; an internal GetAbsPosition error is
                 // recorded only when the device reported none.
@@ -112,7 +112,7 @@ namespace jalraRio
                 clearBuffer();
 
                 // 2. first drive rack to forth row (with correct direction)
-                res.error = gotoTestPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor, rackTestPos, bLars, false, ref tmp);  // rack pos 1000
+                res.error = gotoTestPosition((int)motors.rack, rackTestPos, bLars, false, ref tmp);  // rack pos 1000
                 res.pos2 = tmp;
                 if (res.error.isSet()) // soft stop received
                 {
@@ -170,7 +170,7 @@ namespace jalraRio
                         break;
                 }
 
-                res.error = gotoTestPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor, rackPosFullturn, bLars, false, ref tmp);
+                res.error = gotoTestPosition((int)motors.rack, rackPosFullturn, bLars, false, ref tmp);
                 res.pos3 = tmp;
                 if (res.error.isSet()) // soft stop received
                 {
@@ -206,7 +206,7 @@ namespace jalraRio
                         break;
                 }
 
-                res.error = gotoTestPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor, rackPosFullturn, bLars, false, ref tmp);
+                res.error = gotoTestPosition((int)motors.rack, rackPosFullturn, bLars, false, ref tmp);
                 res.pos4 = tmp;
                 if (res.error.isSet()) // soft stop received
                 {
@@ -309,7 +309,7 @@ namespace jalraRio
             uint nrOfLastRow = (uint)(RackParameters.getLastBeakerOuterRow(rackType.type) - 1);
             posFI = 35;
             EModernTimes_Direction dir = EModernTimes_Direction.eModernTimes_Backward;
-            if (nrOfLastRow < 5 || rackType.type == EDrabeBexRackType.eDrabeBexRackType_NotAvailable)
+            if (nrOfLastRow < 5 || rackType.type == EModernTimes_RackType.eModernTimes_RackType_None)
             {
                 res.success = false;
                 res.fullTurn = false;
@@ -356,7 +356,7 @@ namespace jalraRio
                 res.slowSpeed = false;
                 return res;
             }
-            res.pos4 = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor);
+            res.pos4 = getAbsPosition((int)motors.rack);
             // goto first position
             res.error = moveRackToPosition(1, dir);
             if (res.error.isSet())
@@ -368,7 +368,7 @@ namespace jalraRio
                 res.slowSpeed = false;
                 return res;
             }
-            res.pos3 = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor);
+            res.pos3 = getAbsPosition((int)motors.rack);
             // goto fourth position
             res.error = moveRackToPosition(2, EModernTimes_Direction.eModernTimes_Forward);
             if (res.error.isSet())
@@ -390,7 +390,7 @@ namespace jalraRio
             }
             #endregion
 
-            res.pos1 = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor);
+            res.pos1 = getAbsPosition((int)motors.rack);
 
             device.sendMotorTestCommand(0, 1, 7, posFI);// set position feedback interval for eModernTimes_MotorId.eModernTimes_RackMotor
             // give device some time to set correct position feedback ...
@@ -398,7 +398,7 @@ namespace jalraRio
             clearBuffer();
             // The target is pos1 plus rackTestPosFI, relative to row 3. gotoTestPosition writes
             // the position it actually reached into res.pos2.
-            res.error = gotoTestPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor, res.pos1 + rackTestPosFI, false, true, ref res.pos2);
+            res.error = gotoTestPosition((int)motors.rack, res.pos1 + rackTestPosFI, false, true, ref res.pos2);
             if (res.error.isSet()) // soft stop received
             {
                 res.success = false;
@@ -427,7 +427,7 @@ namespace jalraRio
                 res.homeSensor = false;
                 return res;
             }
-            res.pos5 = getAbsPosition((int)EModernTimes_MotorId.eModernTimes_RackMotor);
+            res.pos5 = getAbsPosition((int)motors.rack);
             // After the reset to home, the rack home sensor must read 0. This is the opposite of
             // the 1 expected at the test position.
             if (device.getSensorValueTest((int)EModernTimes_SensorId.eModernTimes_RackHomePositionSensor) != 0)
@@ -917,7 +917,7 @@ namespace jalraRio
                         res.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NotPresent, "Arm A", "");
                         return res;
                     }
-                    motorId = (uint)EModernTimes_MotorId.eModernTimes_RackArmMotor;
+                    motorId = (uint)motors.armA;
                 }
 
                 if (towerId == EDrabeBexTower.eDrabeBexTower_TowerB)
@@ -929,7 +929,7 @@ namespace jalraRio
                         res.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NotPresent, "Arm B", "");
                         return res;
                     }
-                    motorId = (uint)EModernTimes_MotorId.eModernTimes_RackArmMotorTowerB;
+                    motorId = (uint)motors.armB;
                 }
                 if (motorId == 0)
                 {

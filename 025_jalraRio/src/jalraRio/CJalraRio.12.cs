@@ -217,7 +217,7 @@ namespace jalraRio
         {
             try
             {
-                EModernTimes_SensorStateTest sensorId = (towerId == EDrabeBexTower.eDrabeBexTower_TowerB) ? (EModernTimes_SensorStateTest.eModernTimesSensorStateTest_BeakerB) : (EModernTimes_SensorStateTest.eModernTimesSensorStateTest_BeakerA);
+                EModernTimes_SensorStateTest sensorId = (towerId == EDrabeBexTower.eDrabeBexTower_TowerB) ? (EModernTimes_SensorStateTest.BeakerDetectionTowerB) : (EModernTimes_SensorStateTest.BeakerDetectionTowerA);
                 if (device.getSensorValueTest((uint)sensorId) != 1)
                 {
                     return false;

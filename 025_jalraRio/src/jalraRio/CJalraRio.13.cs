@@ -681,7 +681,7 @@ namespace jalraRio
         public bool isCoverUpPresent(EDrabeBexCoverUp coverUp)
         {
             // Values at or below None, or at or above Start, are rejected before the mapping.
-            if (coverUp <= EDrabeBexCoverUp.eDrabeBexCoverUp_None || coverUp >= EDrabeBexCoverUp.eDrabeBexCoverUp_Start)
+            if (coverUp <= EDrabeBexCoverUp.eDrabeBexCoverUp_None || coverUp >= EDrabeBexCoverUp.eDrabeBexCoverUp_MAX)
                 return false;
             EModernTimes_Channel channel = coverUpToChannel(coverUp);
             if (channel == EModernTimes_Channel.eModernTimes_ChannelNone)
@@ -691,7 +691,7 @@ namespace jalraRio
 
         public bool isDataReaderPresent(EDrabeBexDataOptionReader reader)
         {
-            if (reader <= EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_None || reader >= EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Start)
+            if (reader <= EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_None || reader >= EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_MAX)
                 return false;
             EModernTimes_Channel channel = dataReaderToChannel(reader);
             if (channel == EModernTimes_Channel.eModernTimes_ChannelNone)

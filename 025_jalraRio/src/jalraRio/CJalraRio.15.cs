@@ -64,7 +64,7 @@ namespace jalraRio
 
             // The enum range check excludes the Invalid and Last sentinels. Any value at or beyond
             // them is rejected before the device is touched.
-            if ((pump <= EDrabeBexPump.eDrabeBexPump_Invalid) || (pump >= EDrabeBexPump.eDrabeBexPump_Last))
+            if ((pump <= EDrabeBexPump.eDrabeBexPump_None) || (pump >= EDrabeBexPump.eDrabeBexPump_MAX))
             {
                 res.oneWire = false;
                 res.pumpAPresent = false;
@@ -342,7 +342,7 @@ namespace jalraRio
 
             res.detection = true;
 
-            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_Invalid) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_Last))
+            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_None) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_MAX))
             {
                 res.success = false;
                 res.detection = false;
@@ -593,7 +593,7 @@ namespace jalraRio
             if (!connectionstate.connected)
                 return false;
 
-            if ((pump <= EDrabeBexPump.eDrabeBexPump_Invalid) || (pump >= EDrabeBexPump.eDrabeBexPump_Last))
+            if ((pump <= EDrabeBexPump.eDrabeBexPump_None) || (pump >= EDrabeBexPump.eDrabeBexPump_MAX))
                 return false;
 
             try
@@ -635,7 +635,7 @@ namespace jalraRio
             if (!connectionstate.connected)
                 return false;
 
-            if ((pump <= EDrabeBexPump.eDrabeBexPump_Invalid) || (pump >= EDrabeBexPump.eDrabeBexPump_Last))
+            if ((pump <= EDrabeBexPump.eDrabeBexPump_None) || (pump >= EDrabeBexPump.eDrabeBexPump_MAX))
                 return false;
 
             try
@@ -676,7 +676,7 @@ namespace jalraRio
             if (!connectionstate.connected)
                 return false;
 
-            if ((pump <= EDrabeBexPump.eDrabeBexPump_Invalid) || (pump >= EDrabeBexPump.eDrabeBexPump_Last))
+            if ((pump <= EDrabeBexPump.eDrabeBexPump_None) || (pump >= EDrabeBexPump.eDrabeBexPump_MAX))
                 return false;
 
             try
@@ -709,7 +709,7 @@ namespace jalraRio
         /// </returns>
         public bool isStirrerPresent(EDrabeBexStirrer stirrer )
         {
-            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_Invalid) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_Last))
+            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_None) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_MAX))
                 return false;
 
             return getChannelPresent(stirrerToChannel(stirrer));
@@ -745,7 +745,7 @@ namespace jalraRio
         /// </returns>
         private bool isPumpPresent(EDrabeBexPumpTestMode mode, EDrabeBexPump pump)
         {
-            if ((pump <= EDrabeBexPump.eDrabeBexPump_Invalid) || (pump >= EDrabeBexPump.eDrabeBexPump_Last))
+            if ((pump <= EDrabeBexPump.eDrabeBexPump_None) || (pump >= EDrabeBexPump.eDrabeBexPump_MAX))
                 return false;
 
             EModernTimes_Channel pumpAToTest = pumpToChannel(pump, false);
@@ -772,7 +772,7 @@ namespace jalraRio
         /// </returns>
         public EModernTimes_ChannelType getPumpType(EDrabeBexPump pump)
         {
-            if ((pump <= EDrabeBexPump.eDrabeBexPump_Invalid) || (pump >= EDrabeBexPump.eDrabeBexPump_Last))
+            if ((pump <= EDrabeBexPump.eDrabeBexPump_None) || (pump >= EDrabeBexPump.eDrabeBexPump_MAX))
                 return EModernTimes_ChannelType.eModernTimes_ChannelTypeUnknown;
 
            EModernTimes_Channel pumpAToTest = pumpToChannel(pump, false);
@@ -788,7 +788,7 @@ namespace jalraRio
         /// </returns>
         public EModernTimes_ChannelType getStirrerType(EDrabeBexStirrer stirrer)
         {
-            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_Invalid) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_Last))
+            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_None) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_MAX))
                 return EModernTimes_ChannelType.eModernTimes_ChannelTypeUnknown;
 
 
@@ -924,7 +924,7 @@ namespace jalraRio
 
         private bool isValid (EDrabeBexPump pump)
         {
-            return (pump > EDrabeBexPump.eDrabeBexPump_Invalid) && (pump < EDrabeBexPump.eDrabeBexPump_Last);
+            return (pump > EDrabeBexPump.eDrabeBexPump_None) && (pump < EDrabeBexPump.eDrabeBexPump_MAX);
         }
 
         /// <summary>
@@ -945,7 +945,7 @@ namespace jalraRio
             try
             {
                 // Line 1 (OvenTube) has priority. Line 2 is only used when line 1 is not present.
-                if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube) > 0)
+                if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1) > 0)
                 {
                     // The rate is set to 100 and confirmed before the channel is switched on. If
                     // the rate command fails, the tube is not started.
@@ -953,17 +953,17 @@ namespace jalraRio
                     if (res.isSet())
                         return res;
 
-                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube, true);
+                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1, true);
                     // The wait has no timeout argument and its result is not checked.
                     this.receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState);
                 }
-                else if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube2) > 0)
+                else if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2) > 0)
                 {
                     res = this.setKFHeatingTubeRate(100, true);
                     if (res.isSet())
                         return res;
 
-                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube2, true);
+                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2, true);
                     this.receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState);
                 }
                 else
@@ -997,18 +997,18 @@ namespace jalraRio
 
             try
             {
-                if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube) > 0)
+                if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1) > 0)
                 {
                     // When stopping, the rate is set to 23 before switching off. Any error from
                     // that step is returned, but the channel is still switched off.
                     res = this.setKFHeatingTubeRate(23);
-                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube, false);
+                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1, false);
                     this.receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState);
                 }
-                else if(this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube2) > 0)
+                else if(this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2) > 0)
                 {
                     res = this.setKFHeatingTubeRate(23, true);
-                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube2, false);
+                    this.device.setChannelState((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2, false);
                     this.receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState);
                 }
                 else
@@ -1041,8 +1041,8 @@ namespace jalraRio
             // line2 can be used for any oven! this mech supports any physical oven!
             EModernTimes_Channel heatingTubeChannel 
                 = (EModernTimes_Channel)((true == isHeatingTube2) 
-                                             ? EModernTimes_Channel.eModernTimes_ChannelOvenTube2 
-                                             : EModernTimes_Channel.eModernTimes_ChannelOvenTube);
+                                             ? EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2 
+                                             : EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1);
             
             try
             {
@@ -1097,13 +1097,13 @@ namespace jalraRio
                 // channel 65 is used as line1 and channel 66 is used as line2
                 // line1 is the heating tube
                 // line2 can be used for any oven! this mech supports any physical oven!
-                if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube) > 0)
+                if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1) > 0)
                 {
                     // Unit 30 reads line 1 and unit 31 reads line 2, following the same order of
                     // priority as the start and stop methods.
                     res = this.device.getOvenTestCommand(/*UnitId*/ 30);
                 }
-                else if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelOvenTube2) > 0)
+                else if (this.device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2) > 0)
                 {
                     res = this.device.getOvenTestCommand(/*UnitId*/ 31);
                 }

@@ -155,7 +155,7 @@ namespace jalraRio
             try
             {
                 // The device numbers pumps by pxPumpToPumpIndex, not by the enum value.
-                return device.getSensorValueTest((uint)EModernTimes_SensorStateTest.PXPump_GetNrOfPumpStarts, pxPumpToPumpIndex(pump));
+                return device.getSensorValueTest((uint)EModernTimes_SensorStateTest.GetPumpNrOfStarts, pxPumpToPumpIndex(pump));
             }
             catch (CDeviceAdapterException e)
             {
@@ -170,7 +170,7 @@ namespace jalraRio
         {
             try
             {
-                return device.getSensorValueTest((uint)EModernTimes_SensorStateTest.PXPump_GetOperatingTime, pxPumpToPumpIndex(pump));
+                return device.getSensorValueTest((uint)EModernTimes_SensorStateTest.GetPumpOperatingTime, pxPumpToPumpIndex(pump));
             }
             catch (CDeviceAdapterException e)
             {
@@ -189,7 +189,7 @@ namespace jalraRio
             {
                 // Reset commands go through setSensorValueTest with a command code in place of a
                 // sensor id.
-                device.setSensorValueTest((uint)EModernTimes_Commands.PXPump_ResetNrOfPumpStarts, pxPumpToPumpIndex(pump));
+                device.setSensorValueTest((uint)EModernTimes_SensorStateTest.ResetPumpNrOfStarts, pxPumpToPumpIndex(pump));
             }
             catch (CDeviceAdapterException e)
             {
@@ -207,7 +207,7 @@ namespace jalraRio
 
             try
             {
-                device.setSensorValueTest((uint)EModernTimes_Commands.PXPump_ResetOperatingTime, pxPumpToPumpIndex(pump));
+                device.setSensorValueTest((uint)EModernTimes_SensorStateTest.ResetPumpOperatingTime, pxPumpToPumpIndex(pump));
             }
             catch (CDeviceAdapterException e)
             {
@@ -225,7 +225,7 @@ namespace jalraRio
 
             try
             {
-                device.setSensorValueTest((uint)EModernTimes_Commands.PXValve_ResetNrOfValveCycles, pxValveToValveIndex(valve));
+                device.setSensorValueTest((uint)EModernTimes_SensorStateTest.ResetValveNrOfStarts, pxValveToValveIndex(valve));
             }
             catch (CDeviceAdapterException e)
             {
@@ -250,7 +250,7 @@ namespace jalraRio
             DrabeBexError tmpErr = new DrabeBexError();
 
             // detect all valves
-            bool pxValvesDetected = detectAllPXValves(ref tmpErr);
+            var pxValvesDetected = detectAllPXValves(ref tmpErr);
             // A detection error is kept in err, and it takes priority over the valve-state error
             // below.
             err = tmpErr;
@@ -1045,7 +1045,7 @@ namespace jalraRio
         {
             try
             {
-                return device.getSensorValueTest((uint)EModernTimes_Commands.PXSafetyCover_GetState) == 1;
+                return device.getSensorValueTest((uint)EModernTimes_SensorStateTest.CoverSensor) == 1;
             }
             catch (CDeviceAdapterException e)
             {
@@ -1090,7 +1090,7 @@ namespace jalraRio
         {
             try
             {
-                return (device.getChannelPresent((uint)EModernTimes_CommandsWV1.Pump_Pressure) == 1) ? true : false;
+                return (device.getChannelPresent((uint)EModernTimes_Channel.eModernTimes_ChannelPressureSensor) == 1) ? true : false;
             }
             catch (CDeviceAdapterException e)
             {

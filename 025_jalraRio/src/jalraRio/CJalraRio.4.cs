@@ -904,28 +904,28 @@ namespace jalraRio
 
                 // Channels are tried in a fixed order: air pumps at 61 and 62, then air valves at
                 // 63 and 64. Only the first match is driven.
-                if (device.getChannelPresent(61u) > 0 && device.getChannelOneWireType(61u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirPump)
+                if (device.getChannelPresent(61u) > 0 && device.getChannelOneWireType(61u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_AirPump)
                 {
                     device.setChannelSpeed(61u, (UInt32)rate, 0);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelSpeed, rackTestPos);
                     device.setChannelState(61u, true);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
                 }
-                else if (device.getChannelPresent(62u) > 0 && device.getChannelOneWireType(62u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirPump)
+                else if (device.getChannelPresent(62u) > 0 && device.getChannelOneWireType(62u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_AirPump)
                 {
                     device.setChannelSpeed(62u, (UInt32)rate, 0);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelSpeed, rackTestPos);
                     device.setChannelState(62u, true);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
                 }
-                else if (device.getChannelPresent(63u) > 0 && device.getChannelOneWireType(63u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirValve)
+                else if (device.getChannelPresent(63u) > 0 && device.getChannelOneWireType(63u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_StopValve)
                 {
                     device.setChannelSpeed(63u, (UInt32)rate, 0);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelSpeed, rackTestPos);
                     device.setChannelState(63u, true);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
                 }
-                else if (device.getChannelPresent(64u) > 0 && device.getChannelOneWireType(64u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirValve)
+                else if (device.getChannelPresent(64u) > 0 && device.getChannelOneWireType(64u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_StopValve)
                 {
                     device.setChannelSpeed(64u, (UInt32)rate, 0);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelSpeed, rackTestPos);
@@ -962,22 +962,22 @@ namespace jalraRio
                 device.setOvenTestCommand(20, 0x00);
                 receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdOvenTestCommand, rackTestPos);
 
-                if (device.getChannelPresent(61u) > 0 && device.getChannelOneWireType(61u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirPump)
+                if (device.getChannelPresent(61u) > 0 && device.getChannelOneWireType(61u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_AirPump)
                 {
                     device.setChannelState(61u, false);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
                 }
-                else if (device.getChannelPresent(62u) > 0 && device.getChannelOneWireType(62u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirPump)
+                else if (device.getChannelPresent(62u) > 0 && device.getChannelOneWireType(62u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_AirPump)
                 {
                     device.setChannelState(62u, false);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
                 }
-                else if (device.getChannelPresent(63u) > 0 && device.getChannelOneWireType(63u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirValve)
+                else if (device.getChannelPresent(63u) > 0 && device.getChannelOneWireType(63u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_StopValve)
                 {
                     device.setChannelState(63u, false);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
                 }
-                else if (device.getChannelPresent(64u) > 0 && device.getChannelOneWireType(64u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirValve)
+                else if (device.getChannelPresent(64u) > 0 && device.getChannelOneWireType(64u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_StopValve)
                 {
                     device.setChannelState(64u, false);
                     receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState, rackTestPos);
@@ -1043,7 +1043,7 @@ namespace jalraRio
             {
                 if (device.getChannelPresent(61u) > 0)
                 {
-                    if (device.getChannelOneWireType(61u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirPump)
+                    if (device.getChannelOneWireType(61u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_AirPump)
                     {
                         // No acknowledge is awaited here, unlike in stopGasFlow.
                         device.setChannelState(61u, false);
@@ -1055,7 +1055,7 @@ namespace jalraRio
                 }
                 else if (device.getChannelOneWireType(62u) > 0)
                 {
-                    if (device.getChannelOneWireType(62u) == (int)EModernTimes_1WireId.eModernTimes_1WireId_AirPump)
+                    if (device.getChannelOneWireType(62u) == (int)EModernTimes_ChannelType.eModernTimes_ChannelTypeKF_AirPump)
                     {
                         device.setChannelState(62u, false);
                     }

@@ -1174,7 +1174,7 @@ namespace jalraRio
 
             // Only values strictly between eDrabeBexStirrerNone and eDrabeBexStirrerLast are
             // valid.
-            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrerNone) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrerLast ) )
+            if ((stirrer <= EDrabeBexStirrer.eDrabeBexStirrer_None) || (stirrer >= EDrabeBexStirrer.eDrabeBexStirrer_MAX ) )
             {
                 Result.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_InvalidParam, "Stirrer", stirrer.ToString());
                 return Result;

@@ -608,7 +608,7 @@ namespace jalraRio
 		private bool startTestAllowed(EDrabeBexTestState testState)
 		{
 			if (
-				(testState == EDrabeBexTestState.none) ||
+				(testState == EDrabeBexTestState.notStarted) ||
 				(testState == EDrabeBexTestState.finished) ||
 				(testState == EDrabeBexTestState.canceled))
 			{
@@ -1273,7 +1273,7 @@ namespace jalraRio
 
 			try
 			{
-				result.voltage = device.getSensorValueTest((uint)EModernTimes_SensorStateTest.MAIN_VOLTAGE);
+				result.voltage = device.getSensorValueTest((uint)EModernTimes_SensorStateTest.ADC_Voltage);
 				result.voltage_success = true;
 				if ((result.voltage < TOL.supplyVoltage_min) || (result.voltage > TOL.supplyVoltage_max))
 				{
@@ -1288,7 +1288,7 @@ namespace jalraRio
 						(float)TOL.supplyVoltage_max / 1000, "V", 1);
 				}
 
-				result.current = device.getSensorValueTest((uint)EModernTimes_SensorStateTest.MAIN_CURRENT);
+				result.current = device.getSensorValueTest((uint)EModernTimes_SensorStateTest.ADC_Current);
 				result.current_success = true;
 				if ((result.current < TOL.supplyCurrent_min) || (result.current > TOL.supplyCurrent_max))
 				{

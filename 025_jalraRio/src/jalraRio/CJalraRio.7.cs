@@ -111,20 +111,20 @@ namespace jalraRio
             }
 
             switch (mtOp.m_boardInSlot0) {
-                case (int)EModernTimes_BoardInSlot.FunctionOption: diag.functionOptionBoard1_available = true; break;
-                case (int)EModernTimes_BoardInSlot.DataOption: diag.dataOptionBoard_available = true; break;
-                case (int)EModernTimes_BoardInSlot.None: break;
+                case (int)EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Function: diag.functionOptionBoard1_available = true; break;
+                case (int)EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Data: diag.dataOptionBoard_available = true; break;
+                case (int)EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Empty: break;
             }
             switch (mtOp.m_boardInSlot1) {
-                case (int)EModernTimes_BoardInSlot.FunctionOption: 
+                case (int)EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Function: 
                     // Two function option boards are only recognized when slot 0 already held one;
                     // a single function board in slot 1 alone still sets board 1, not board 2.
                     if(diag.functionOptionBoard1_available)
                         diag.functionOptionBoard2_available = true;
                     diag.functionOptionBoard1_available = true; 
                     break;
-                case (int)EModernTimes_BoardInSlot.DataOption: diag.dataOptionBoard_available = true; break;
-                case (int)EModernTimes_BoardInSlot.None: break;
+                case (int)EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Data: diag.dataOptionBoard_available = true; break;
+                case (int)EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Empty: break;
             }
             diag.hardwareRevisionSlot0 = (uint)mtOp.m_boardRevisionInSlot0;
             diag.hardwareRevisionSlot1 = (uint)mtOp.m_boardRevisionInSlot1;
@@ -136,18 +136,18 @@ namespace jalraRio
             // with integer division; an odd count such as 3 yields 1.
             diag.nrOfPumps = (uint)(mtOp.m_nofPumps / 2); //conversion due to change from Lars to Hardware
             
-            if ((mtOp.m_availableOptions & (int)EModernTimes_AvailableOptionsMask.KfBoardMask) > 0)
+            if ((mtOp.m_availableOptions & (int)EModernTimes_AvailableOption.eModernTimesAvailable_KF_FunctionBoard) > 0)
                 diag.kfBoard_available = true;
             else
                 diag.kfBoard_available = false;
-            if ((mtOp.m_availableOptions & (int)EModernTimes_AvailableOptionsMask.OvenPowerBoardMask) > 0)
+            if ((mtOp.m_availableOptions & (int)EModernTimes_AvailableOption.eModernTimesAvailable_KF_OvenPowerBoard) > 0)
                 diag.ovenPowerBoard_available = true;
             else
                 diag.ovenPowerBoard_available = false;
 
             // The PX detection calls are only made when the PX function board bit is set;
             // otherwise the other PX flags keep their initialized values.
-            if ((mtOp.m_availableOptions & (int)EModernTimes_AvailableOptionsMask.PxFunctionBoardMask) > 0) {
+            if ((mtOp.m_availableOptions & (int)EModernTimes_AvailableOption.eModernTimesAvailable_PX_FunctionBoard) > 0) {
                 diag.pxFunctionBoard_available = true;
                 diag.pxFunctionBoard = getPXFunctionBoardInfo();
                 diag.rfidRackManager_available = isRFIDRackManagerAvailable();
@@ -1022,7 +1022,7 @@ namespace jalraRio
             {
                 // A fatal error is only fetched in Initialization or Service state; in other
                 // states an empty error is returned.
-                if (device.getState() == (int)EModernTimes_State.Initialization || device.getState() == (int)EModernTimes_State.Service)
+                if (device.getState() == (int)EModernTimes_State.Initilizing || device.getState() == (int)EModernTimes_State.Service)
                 {
                     ModernTimesFatalError err = device.getLastError();
                     DrabeBexFatalError fatal = new DrabeBexFatalError();

@@ -206,8 +206,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4);
-          armHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1);
+          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
+          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
         }
         // Tower moves happen after the positions are stored, so they cannot change the rack and
         // arm reference values.
@@ -263,7 +263,7 @@ namespace jalraRio
           // Used to fold the rack offset into the shortest signed distance.
           int cycleLength = isSize250 ? 5220 : 12840;
 
-          int calRackValue = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4) - rackHomingPos;
+          int calRackValue = getAbsPosition((uint)motors.rack) - rackHomingPos;
 
           // Wraps the raw difference into the range of half a revolution either way, so a position
           // just past the home point is not read as almost a whole turn. Example with 12840: a raw
@@ -290,20 +290,20 @@ namespace jalraRio
           }
 
           // save adjustment
-          DrabeBexError rackErr = saveMotorAdjustment((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4, calRackValue);
+          DrabeBexError rackErr = saveMotorAdjustment((uint)motors.rack, calRackValue);
           if (rackErr.isSet())
             return rackErr;
         }
 
         //save arm adjustment
-        EDrabeBexTOL_TypeSpecific tolerance = bLars ? EDrabeBexTOL_TypeSpecific.maxAvrgXYAdjustmentLARS : EDrabeBexTOL_TypeSpecific.maxAvrgXYAdjustment;
+        EDrabeBexTOL_TypeSpecific tolerance = bLars ? EDrabeBexTOL_TypeSpecific.maxArmAdjustmentLARS : EDrabeBexTOL_TypeSpecific.maxArmAdjustment;
         int maxAvrgArmAdjustment = getTypeSpecificTOL(tolerance, hwConfig.deviceFamily);
 
         // Both arm offsets are measured against the same armHomingPos, which was taken from arm
         // drive S1; arm B is therefore judged relative to the arm A reference.
         if (diagResults.PCA9575_Y1_available)
         {
-          int calArmAValue = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1) - armHomingPos;
+          int calArmAValue = getAbsPosition((uint)motors.armA) - armHomingPos;
 
           // The limit depends on bLars: the LARS path uses its own tolerance, the other path the
           // regular average XY tolerance.
@@ -313,13 +313,13 @@ namespace jalraRio
             armAAdjLimitErr.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Arm A", "Adjustment value: " + calArmAValue + " (Limit: " + maxAvrgArmAdjustment + ")");
             return armAAdjLimitErr;
           }
-          DrabeBexError armErr = saveMotorAdjustment((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1, calArmAValue);
+          DrabeBexError armErr = saveMotorAdjustment((uint)motors.armA, calArmAValue);
           if (armErr.isSet())
             return armErr;
         }
         if (diagResults.PCA9575_Y2_available)
         {
-          int calArmBValue = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S2) - armHomingPos;
+          int calArmBValue = getAbsPosition((uint)motors.armB) - armHomingPos;
 
           if (Math.Abs(calArmBValue) > maxAvrgArmAdjustment)
           {
@@ -327,7 +327,7 @@ namespace jalraRio
             armBAdjLimitErr.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Arm B", "Adjustment value: " + calArmBValue + " (Limit: " + maxAvrgArmAdjustment + ")");
             return armBAdjLimitErr;
           }
-          DrabeBexError armErr = saveMotorAdjustment((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S2, calArmBValue);
+          DrabeBexError armErr = saveMotorAdjustment((uint)motors.armB, calArmBValue);
           if (armErr.isSet())
             return armErr;
         }
@@ -351,8 +351,8 @@ namespace jalraRio
         // update homing positions
         if (hwConfig.deviceFamily != EDrabeBexDeviceFamily.GT)
         {
-          rackHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4);
-          armHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1);
+          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
+          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
         }
       }
       catch (CDeviceAdapterException e) { err.handleException(e.Message); e.finalize(); }
@@ -408,8 +408,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4);
-          armHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1);
+          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
+          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
         }
 
       }
@@ -483,8 +483,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4);
-          armHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1);
+          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
+          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
         }
       }
       catch (CDeviceAdapterException e) { err.handleException(e.Message); e.finalize(); }
@@ -543,8 +543,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4);
-          armHomingPos = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1) - getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1);
+          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
+          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
         }
       }
       catch (CDeviceAdapterException e) { err.handleException(e.Message); e.finalize(); }
@@ -571,15 +571,15 @@ namespace jalraRio
       {
         // The rack drive is always reset; arm drives only when diagnostics report them. Stops at
         // the first failed save, leaving later motors unchanged.
-        List<uint> xyAdjStepperMotors = new List<uint>() { (uint)EDrabeBexStepperMotors.StepperMotor_RackDrive_S4 };
+        List<uint> xyAdjStepperMotors = new List<uint>() { (uint)motors.rack };
         DrabeBexDiagnosticsResults diagResults = runDiagnostics();
         if (diagResults.PCA9575_Y1_available)
         {
-          xyAdjStepperMotors.Add((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S1);
+          xyAdjStepperMotors.Add((uint)motors.armA);
         }
         if (diagResults.PCA9575_Y2_available)
         {
-          xyAdjStepperMotors.Add((uint)EDrabeBexStepperMotors.StepperMotor_ArmDrive_S2);
+          xyAdjStepperMotors.Add((uint)motors.armB);
         }
 
         // save reset to all available motors
@@ -619,11 +619,11 @@ namespace jalraRio
       try
       {
         // get stepper motors
-        List<uint> zStepperMotors = new List<uint>() { (uint)EDrabeBexStepperMotors.StepperMotor_TowerDrive_S5 };
+        List<uint> zStepperMotors = new List<uint>() { (uint)motors.towerA };
         DrabeBexDiagnosticsResults diagResults = runDiagnostics();
         if (diagResults.PCA9575_Z2_available)
         {
-          zStepperMotors.Add((uint)EDrabeBexStepperMotors.StepperMotor_TowerAdjustment_S6);
+          zStepperMotors.Add((uint)motors.towerB);
         }
 
         // save reset to all available motors
@@ -870,8 +870,8 @@ namespace jalraRio
 
     private DrabeBexError setMaxAllowedZAdjustment_PX()
     {
-      oldCalValueZ1 = getMotorAdjustmentValue((uint)EDrabeBexStepperMotors.StepperMotor_TowerDrive_S5);
-      return saveMotorAdjustment((uint)EDrabeBexStepperMotors.StepperMotor_TowerDrive_S5, TOL.maxAvrgPXTowerAdjustmentLARS);
+      oldCalValueZ1 = getMotorAdjustmentValue((uint)motors.towerA);
+      return saveMotorAdjustment((uint)motors.towerA, TOL.maxAvrgPXTowerAdjustmentLARS);
     }
 
     private DrabeBexError restoreOldZAdjustment_PX(bool bLars)
@@ -1098,7 +1098,7 @@ namespace jalraRio
       // calculate current adjustment value regarding to beaker height on Tower A
       int stepsZatBeaker;
 
-      EDrabeBexTOL_TypeSpecific tolerance = bLars ? EDrabeBexTOL_TypeSpecific.maxPXTowerAdjustmentLARS : EDrabeBexTOL_TypeSpecific.maxPXTowerAdjustment;
+      EDrabeBexTOL_TypeSpecific tolerance = bLars ? EDrabeBexTOL_TypeSpecific.maxTowerAdjustmentLARS : EDrabeBexTOL_TypeSpecific.maxTowerAdjustment;
       // The limit family is derived from the rack, not from the detected device.
       int maxPXTowerAdjustment = getTypeSpecificTOL(tolerance, getDeviceFamilyFromRackType(rack));
 
@@ -1111,7 +1111,7 @@ namespace jalraRio
         stepsZatBeaker = getLiftSteps_PXVial();
       }
 
-      int absZAdjValueTowerA = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_TowerDrive_S5);
+      int absZAdjValueTowerA = getAbsPosition((uint)motors.towerA);
       // cal value is always difference between absolut and steps
       calValuesTowerA[beaker] = absZAdjValueTowerA - stepsZatBeaker;
       defaultSamplePos = stepsZatBeaker;
@@ -1129,7 +1129,7 @@ namespace jalraRio
       // calculate current adjustment value regarding to beaker height on Tower B
       if (towerB_available)
       {
-        int absZAdjValueTowerB = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_TowerAdjustment_S6);
+        int absZAdjValueTowerB = getAbsPosition((uint)motors.towerB);
         // cal value is always difference between absolut and steps
         calValuesTowerB[beaker] = absZAdjValueTowerB - stepsZatBeaker;
         // store values for z adjustment plots
@@ -1199,14 +1199,14 @@ namespace jalraRio
         stepsZatBeaker = getLiftSteps_PXVial();
       }
 
-      int absZAdjValueTowerA = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_TowerDrive_S5);
+      int absZAdjValueTowerA = getAbsPosition((uint)motors.towerA);
       // cal value is always difference between absolut and steps
       manualCalValueZ1 = absZAdjValueTowerA - stepsZatBeaker;
 
       // calculate manual adjustment value regarding to beaker height on Tower B
       if (towerB_available)
       {
-        int absZAdjValueTowerB = getAbsPosition((uint)EDrabeBexStepperMotors.StepperMotor_TowerAdjustment_S6);
+        int absZAdjValueTowerB = getAbsPosition((uint)motors.towerB);
         // cal value is always difference between absolut and steps
         manualCalValueZ2 = absZAdjValueTowerB - stepsZatBeaker;
       }

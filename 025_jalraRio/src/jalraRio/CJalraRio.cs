@@ -121,7 +121,6 @@ namespace jalraRio
         private const int armTestPos = 2000;
         private EModernTimes_Channel m_originChannel;
         private EModernTimes_ChannelType m_originType;
-        private DrabeBexRinsingStationAdjRes rsaRes;
 
         #endregion
     }

@@ -389,10 +389,10 @@ namespace jalraRio
                 case EDrabeBexErrorSource.eDrabeBexErrorSource_OptionBoardSlot0:
                     // Any result ordered above diagResultNotPresent counts as a board present in
                     // the slot.
-                    return (diag.boardInSlot0 > EDiagnosticResult.diagResultNotPresent);
+                    return (diag.boardInSlot0 > EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Empty);
 
                 case EDrabeBexErrorSource.eDrabeBexErrorSource_OptionBoardSlot1:
-                    return (diag.boardInSlot1 > EDiagnosticResult.diagResultNotPresent);
+                    return (diag.boardInSlot1 > EModernTimes_BoardInSlot.eModernTimesBoardInSlot_Empty);
 
                 // Components without a case are reported as not available.
                 default:

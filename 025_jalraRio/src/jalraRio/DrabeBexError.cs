@@ -124,7 +124,7 @@ namespace jalraRio
         /// Example: measValue 12.3456, limits 10 and 15, unit "V", 2 digits appends " (12.35 V
         /// [Limits: 10.00 .. 15.00 V])".
         /// </summary>
-        internal void addErrorDetailMeasValue(float measValue, float lowerLimit, float upperLimit, string unit, int digitsOfPrecision)
+        internal void addErrorDetailMeasValue(float measValue, float lowerLimit, float upperLimit, string unit, int digitsOfPrecision = 0)
         {
             NumberFormatInfo nfi = new NumberFormatInfo { NumberDecimalSeparator = "." };
             string formatString = "F" + digitsOfPrecision.ToString();

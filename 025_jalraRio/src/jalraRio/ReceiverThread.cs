@@ -307,7 +307,7 @@ namespace jalraRio
         /// <param name="msgCode">the expected message code.</param>
         /// <param name="timeout">the timeout duration in milliseconds.</param>
         /// <returns>the received message or an empty message if no message could be received within specified timeout</returns>
-        public ModernTimesMessage waitForMessage(EModernTimes_MsgIdCode msgCode, int timeout)
+        public ModernTimesMessage waitForMessage(EModernTimes_MsgIdCode msgCode, int timeout = 1000)
         {
             msgReceived.Reset();
             waitMsgCode = msgCode;

@@ -24,7 +24,8 @@ public enum EModernTimes_State
     /// Moving is pinned to 11, leaving 10 unused; inserting a member before UninitilizedIdle would
     /// shift its value but not this one.
     /// </summary>
-    Moving = 11             // Moving to X-position, Y-position, Z-position
+    Moving = 11,            // Moving to X-position, Y-position, Z-position
+    Service = 12
 }
 
 /// <summary>
@@ -578,6 +579,14 @@ public enum EModernTimes_SensorStateTest
     SetFillSensSimInterval,
 
     FILLSENS_ACTOR_MAX,
+
+    /// <summary>
+    /// Main board switches, in a block of their own from 600.
+    /// </summary>
+    AIDET_ENABLE = 600,
+    RACKPOLLING_DISABLE,
+    VAH_EN,
+    eModernTimes_SensorStateOneWireBypass,
     #endregion
 
 

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Reflection;
 
-using Common;
 
 namespace jalraRio
 {
@@ -238,6 +237,11 @@ namespace jalraRio
     /// </summary>
     public enum EDrabeBexErrorCode
     {
+        /// <summary>
+        /// A command rejection without a reason code; below 400 like every rejection code.
+        /// </summary>
+        eDrabeBexErrorCode_CommandRejected = 4,
+
         eDrabeBexErrorCode_Internal = 500,
         eDrabeBexErrorCode_Timeout,
         eDrabeBexErrorCode_InvalidParam,
@@ -275,6 +279,8 @@ namespace jalraRio
         /// PXPressureLeakage is 528, the last implicitly numbered code.
         /// </summary>
         eDrabeBexErrorCode_PXPressureLeakage,
+        eDrabeBexErrorCode_EmptyRackPositionReached,
+        eDrabeBexErrorCode_SoftwareRejection,
 
         // not send to fw!
         eDrabeBexErrorCode_UserCancel = 600,
@@ -372,6 +378,8 @@ namespace jalraRio
         eDrabeBexErrorDetail_InvalidValve = 313,
         eDrabeBexErrorDetail_InvalidValveCombination = 314,
         eDrabeBexErrorDetail_ValveCurrentOutOfRange = 315,
+        eDrabeBexErrorDetail_PreReq_ValveOff = 316,
+        eDrabeBexErrorDetail_PreReq_ValveOn = 317,
         #endregion Valves
 
         eDrabeBexErrorDetail_PXHeatingTimeout=320,
@@ -415,7 +423,11 @@ namespace jalraRio
 
         notif_pxTempReached = 3,
         notif_pxSafetyCoverRemoved = 4,
-        notif_pxSafetyCoverAttached = 5
+        notif_pxSafetyCoverAttached = 5,
+        notif_testStart = 6,
+        notif_testWarning = 7,
+        notif_testFinished = 8,
+        notif_missionPlan_finished = 9
 }
 
     /// <summary>
@@ -536,5 +548,24 @@ namespace jalraRio
         eDrabeBexPump_Pump6 = 6,
 
         eDrabeBexPump_MAX
+    }
+
+    /// <summary>
+    /// Lift positions of the final inspection's tower move.
+    /// </summary>
+    public enum EDrabeBexLiftPosition
+    {
+        towerHomeFlushing,
+        towerUp
+    }
+
+    /// <summary>
+    /// State reported with the PX lamp cover lid notification; present reads 1 like the cover
+    /// sensor.
+    /// </summary>
+    public enum EDrabeBexPxSafetyCoverState
+    {
+        eDrabeBexPxLampLidRemoved = 0,
+        eDrabeBexPxLampLidPresent = 1
     }
 }
