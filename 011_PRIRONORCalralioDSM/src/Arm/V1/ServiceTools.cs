@@ -35,5 +35,32 @@ namespace PRIRONOR.Calralio.DSM.Arm.V1 {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         Calralio = 10,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        LarsIII = 11,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        TechnicianSkill = 12,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        AdvancedCalibration = 13,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Workflow = 14,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        DmsSetupReport = 15,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        Qualification = 16,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        OperationMonitor = 17,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        MasterTaskSwitch = 18,
+        
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        c_measurementReader = 19,
     }
 }
