@@ -202,6 +202,8 @@ namespace PRIRONOR.Calralio
             RegisterProperty<T, T>(modelObject, propertyName, default(Func<T, T>), default(Func<T, T>));
         }
 
+        protected override void StoreProperty(string propertyName, object value) => SetProperty(propertyName, value);
+
         protected void SetProperty(string propertyName, object value)
         {
             if (string.IsNullOrEmpty(propertyName))
@@ -226,7 +228,7 @@ namespace PRIRONOR.Calralio
             Validate(propertyName);
         }
 
-        protected T GetProperty<T>(string propertyName)
+        protected override T GetProperty<T>([System.Runtime.CompilerServices.CallerMemberName] string propertyName = null)
         {
             if (string.IsNullOrEmpty(propertyName))
             {

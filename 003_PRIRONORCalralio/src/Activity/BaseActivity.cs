@@ -1,4 +1,3 @@
-using PRIRONOR.Lars.Style;
 using PRIRONOR.Calralio.Properties;
 using System;
 using System.Threading;

@@ -74,7 +74,7 @@ namespace PRIRONOR.Calralio.History
                     _core.Context.DsmDevice.SerialNumber);
 
                 // The event order is reversed; only events named "LARS" become history items.
-                foreach (ServiceEvent serviceEvent in serviceEvents.Reverse())
+                foreach (ServiceEvent serviceEvent in Enumerable.Reverse(serviceEvents))
                 {
                     if (serviceEvent.EventName == "LARS")
                     {

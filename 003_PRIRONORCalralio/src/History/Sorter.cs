@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using PRIRONOR.Calralio.Localization;
+using System.ComponentModel;
 
 namespace PRIRONOR.Calralio.History
 {

@@ -9,7 +9,6 @@ using Prism.Commands;
 using Logger = PRIRONOR.Calralio.Logging.Logger;
 using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 using PRIRONOR.Calralio.Activity.Checklist;
-using Prism.Mvvm;
 using Prism.Interactivity.InteractionRequest;
 using System.Threading;
 using PRIRONOR.Calralio.Properties;

@@ -2,7 +2,6 @@ using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Util;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -128,9 +127,9 @@ namespace PRIRONOR.Calralio.Activity.MultipleChecklist
 
         protected override void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // As long as any item in any checklist has no checked option, the state is Confirmed;
-            // once every item has an answer it becomes Viewed.
-            State = ChecklistList.Any(checklist => checklist.Checklist.Any(item => item.Options.All(option => !option.IsChecked))) ? ChecklistActivityState.Confirmed : ChecklistActivityState.Viewed;
+            // As long as any item in any checklist has no checked option, the state is Started;
+            // once every item has an answer it becomes ReadyToFinish.
+            State = ChecklistList.Any(checklist => checklist.Checklist.Any(item => item.Options.All(option => !option.IsChecked))) ? ChecklistActivityState.Started : ChecklistActivityState.ReadyToFinish;
         }
 
         protected override ExecutorResult GetExecutorResult()
@@ -161,7 +160,7 @@ namespace PRIRONOR.Calralio.Activity.MultipleChecklist
                 {
                     // The title comes from SectionNameKey first, then SectionName, then
                     // TitleNameKey.
-                    if (checklist.SectionNameKey != string.Empty)
+                    if (!string.IsNullOrEmpty(checklist.SectionNameKey))
                     {
                         formattedResult.AppendTitle(new Title { Key = checklist.SectionNameKey });
                     }

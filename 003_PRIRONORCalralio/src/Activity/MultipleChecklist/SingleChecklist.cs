@@ -5,7 +5,7 @@ namespace PRIRONOR.Calralio.Activity.MultipleChecklist
     /// <summary>
     /// Concrete section with no extra behaviour; both constructors forward unchanged to the base.
     /// </summary>
-    public class SingleChecklist : SingleBaseChecklist, ISingleChecklist
+    public class SingleChecklist : SingleBaseChecklist, ISingleBaseChecklist
     {
         public SingleChecklist(string identifier, IChecklistItems checklistItems) : this(identifier, checklistItems, "", "", "", "", false) { }
 

@@ -297,7 +297,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
             string AttributeList = "";
 
             EValueType ValueType = customerReportItem.getValueType();
-            if ((ValueType != EValueType.Not_Set) && (ValueType != EValueType.Unknown))
+            if ((ValueType != EValueType.Empty) && (ValueType != EValueType.Unknown))
             {
                 AttributeList = " type=\"" + EValueTypeStringConverter.convertToStdString(ValueType) + "\"";
             }
@@ -321,7 +321,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
                 AttributeList = AttributeList + getAttributeListForValueElement(customerReportItem);
             }
 
-            Dictionary<string, string> MDDictionary = customerReportItem.getMetaData();
+            IDictionary<string, string> MDDictionary = customerReportItem.getMetaData();
             foreach (KeyValuePair<string, string> entry in MDDictionary)
             {
                 // Metadata keys become attribute names directly, so each key must be a valid XML

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.CustomerReportFunctions.Errors;
 
 
 namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer

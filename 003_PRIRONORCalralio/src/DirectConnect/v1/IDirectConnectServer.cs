@@ -1,11 +1,6 @@
-using BaseSLDDPluginManager;
 using Microsoft.Win32;
 using System.Management;
 using Prism.Interactivity.InteractionRequest;
-using Base_Value_Intent;
-using BaseReductionService;
-using BaseServiceModel;
-using BaseDataInterConnect;
 using System.ServiceModel;
 
 namespace PRIRONOR.Calralio.DirectConnect.v1

@@ -1,0 +1,33 @@
+namespace PRIRONOR.Calralio.Style.Controls
+{
+    /// <summary>
+    /// The state of an item shown in a list or on a home screen (a test item, a device datum, ...).
+    /// </summary>
+    public enum ItemStatus
+    {
+        Unknown,
+        Bad,
+        Error,
+        Fail,
+        Failed,
+        InProgress,
+        Invalid,
+        Neutral,
+        Normal,
+        NotApplicable,
+        NotAvailable,
+        NotInitialized,
+        NotNormal,
+        NotOk,
+        NotRun,
+        NotStarted,
+        Ok,
+        Other,
+        Pass,
+        Passed,
+        Success,
+        Undefined,
+        Valid,
+        Warning
+    }
+}
