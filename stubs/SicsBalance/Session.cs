@@ -1,0 +1,51 @@
+// Stands in for the line of a SICS balance: reads command lines (CR LF) from a byte stream and
+// writes the balance's answer lines back; a bell character is answered with a bell by the boot
+// monitor.
+namespace SicsBalance
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Text;
+
+    public class Session
+    {
+        private static readonly Encoding LineEncoding = Encoding.GetEncoding("iso-8859-1");
+        private readonly Balance _balance;
+        private readonly Action<byte[]> _write;
+        private readonly StringBuilder _line = new StringBuilder();
+
+        public Session(Balance balance, Action<byte[]> write)
+        {
+            _balance = balance;
+            _write = write;
+        }
+
+        public void Receive(byte[] buffer, int count)
+        {
+            foreach (char c in LineEncoding.GetString(buffer, 0, count))
+            {
+                if (c == '\a')
+                {
+                    Send(_balance.Answer("\a"), string.Empty);
+                }
+                else if (c == '\n')
+                {
+                    Send(_balance.Answer(_line.ToString().TrimEnd('\r')), "\r\n");
+                    _line.Clear();
+                }
+                else
+                {
+                    _line.Append(c);
+                }
+            }
+        }
+
+        private void Send(IEnumerable<string> lines, string lineEnd)
+        {
+            foreach (string line in lines)
+            {
+                _write(LineEncoding.GetBytes(line + lineEnd));
+            }
+        }
+    }
+}
