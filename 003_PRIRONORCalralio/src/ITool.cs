@@ -18,6 +18,11 @@ namespace PRIRONOR.Calralio
         /// Indicates that a tool is stopped.
         /// </summary>
         Stopped = 1,
+
+        /// <summary>
+        /// The name the tools use for a started tool while its loop runs.
+        /// </summary>
+        Running = Started,
     }
 
     /// <summary>

@@ -16,6 +16,11 @@ namespace PRIRONOR.Calralio
         /// <summary>
         /// Section holding the overall result.
         /// </summary>
-        OverAllResults
+        OverAllResults,
+
+        // The table ids the parts write; the ids are compared as text, so each is an id of its own.
+        Table, Settings, TestSetting, TestMeasurements, MeasurementResults, MeasurementSeries,
+        ResultSeries, Results, OverallResults, OverAllResult, MC_WaterfallTable, MC_RangeTable,
+        McEccentricityTestSettings, McEccentricityTestMeasurements, McEccentricityTestOutcome
     }
 }

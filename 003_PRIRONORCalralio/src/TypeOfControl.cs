@@ -16,6 +16,10 @@ namespace PRIRONOR.Calralio
         /// <summary>
         /// Controls data state.
         /// </summary>
-        DataControl
+        DataControl,
+
+        // The item ids the parts write into and look up in their reports, each an id of its own.
+        InfoTableRow, NextStepsEvaluation, BackOffice, Picture, Header, Workflow, WorkflowSection,
+        Sorting, ActivityResult, DataSection, TestStart, AsLeft
     }
 }

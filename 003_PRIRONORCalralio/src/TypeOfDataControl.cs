@@ -21,6 +21,9 @@ namespace PRIRONOR.Calralio
         /// <summary>
         /// The as-left phase is finished.
         /// </summary>
-        AsLeftFinished
+        AsLeftFinished,
+
+        // The titles the parts write into and look up in their reports, each a title of its own.
+        ToolInfo, StepContinue, AsLeftTest, HistoryToLimsDataControl, smallTestEntry, CheckPoint
     }
 }

@@ -70,6 +70,17 @@ namespace PRIRONOR.Calralio
         /// <summary>
         /// CytoDirect performance verification report.
         /// </summary>
-        CytoDirectPerformanceVerification
+        CytoDirectPerformanceVerification,
+
+        // The report types the parts name. A name is also the temporary file name and the DSM
+        // document type name, so each is a type of its own; only the "no report" names are
+        // aliases.
+        Functional, FunctionalTest, Maintenance, Maintenancereport, Preventive, PreventiveMaintenance,
+        PreventiveMaintenanceJob, Cert, Certificate_Input, InputsTest, SevenDirect, MassComparator,
+        SmartCheck, Eccentricity, McLinearityDifferential, CertificateFsk, MaintenanceFsk, RawData,
+        AquariusFunctionalTestReport, AquariusMaintenanceReport, AQUARIUS_FUNCTIONAL_TEST,
+        AQUARIUS_SINGLE_MODULE_FUNCTIONAL_TEST, Adjustment, Calibration, BuretteISO8655Calibration,
+        CYTODIRECT_MAINTENANCE, PV_REPORT,
+        NoReport = None, Undefined = None, UNDEFINED = None
     }
 }

@@ -28,6 +28,14 @@ namespace PRIRONOR.Calralio
         /// <summary>
         /// The workflow hit an error.
         /// </summary>
-        Error
+        Error,
+
+        // The controls the parts write into their reports; the report is read back by name, so
+        // each is a control of its own. NA is the unset value.
+        Pause, Suspending, NewWorkFlow, NeedAdjustment, ExternalError, Finish, FinishReport,
+        ContinueFlow, WarningControl, AsFoundRepairAndAsLeft, ServiceStickerIsPresent,
+        DeviceOutOfService, CustomerReportStoppedDueError, FinalWorkflow, ServiceDateWorkflow,
+        FinishTestSorting,
+        NA = None
     }
 }

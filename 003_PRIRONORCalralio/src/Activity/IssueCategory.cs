@@ -12,6 +12,10 @@ namespace PRIRONOR.Calralio.Activity
         /// <summary>
         /// Error level.
         /// </summary>
-        Error
+        Error,
+        /// <summary>
+        /// A hard issue is an error.
+        /// </summary>
+        Hard = Error
     }
 }

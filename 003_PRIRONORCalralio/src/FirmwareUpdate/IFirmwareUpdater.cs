@@ -58,7 +58,21 @@ namespace PRIRONOR.Calralio.FirmwareUpdate
         /// <summary>
         /// Finished with a failure.
         /// </summary>
-        UpdateFailed
+        UpdateFailed,
+
+        // The device updaters name these steps in their own words; the first step of each is
+        // the zero state, where an updater starts. Steps of one updater only are steps of their own.
+        Beginning = Uninitialized, Unknown = Uninitialized, Init = Uninitialized, Detected = Uninitialized,
+        Idle = SelectFirmware, Ready = SelectFirmware,
+        PlugUsb = InstructUpdateMode, UpdateModeRequired = InstructUpdateMode, ProceedUpdateMode = InstructUpdateMode,
+        PreparingToEnterUpdateMode = PrepareUpdateMode, CheckBootMonitor = PrepareUpdateMode,
+        SwitchingToUpdateMode = EnteringUpdateMode,
+        InUpdateMode = UpdateModeReady, UpdateModeEntered = UpdateModeReady, UpdateMode = UpdateModeReady,
+        UpdateFirmware = StartUpdating, UpdateInProgress = Updating,
+        Updated = UpdateCompleted, ProceedUpdaterFinished = UpdateCompleted,
+        Failed = UpdateFailed, ErrorRecoveryRequired = UpdateFailed,
+        IdentifyBalance = UpdateFailed + 1, SwitchDfuMode, PackingFirmware, ResetRequired, Recovering,
+        AwaitReboot, ProceedAwaitReboot, ProceedSoftwareRestart
     }
 
     /// <summary>

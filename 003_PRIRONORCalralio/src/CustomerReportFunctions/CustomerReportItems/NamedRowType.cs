@@ -75,5 +75,7 @@ namespace PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems
         /// Five labeled columns.
         /// </summary>
         LabeledFiveColumnsRow,
+        // Names the reports use: a service dates row holds a date label and a date.
+        ServiceDatesRow = TwoColumnRow, Undefined = None,
     }
 }

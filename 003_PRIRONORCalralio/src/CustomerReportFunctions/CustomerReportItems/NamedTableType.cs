@@ -82,5 +82,7 @@ namespace PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems
         /// Holds two pictures; the picture tables come after the column tables.
         /// </summary>
         TwoPictureTable,
+        // Names the reports use: the test results table holds its dates rows, two columns each.
+        TestResultsTable = TwoColumnTable, TWOCOLUMN = TwoColumnTable, THREECOLUMN = ThreeColumnTable, Undefined = None,
     }
 }

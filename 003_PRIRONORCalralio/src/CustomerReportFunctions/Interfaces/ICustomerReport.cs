@@ -48,7 +48,10 @@ namespace PRIRONOR.Calralio.CustomerReportFunctions.Interfaces
         /// The value half of a key/value pair.
         /// </summary>
         KeyValueValue,
-        TextKey // to make the value a translateable key - value is resolved by the report reader
+        TextKey, // to make the value a translateable key - value is resolved by the report reader
+        // Names the parts use for the same types.
+        String = Text, et_string = Text, et_UTF8String = Text, ProZedKey = Text,
+        Int = IntNumber, Numeric = IntNumber, Undefined = Unknown
     } // end enum
 
     /// <summary>

@@ -23,6 +23,12 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
         /// <summary>
         /// Is printed as an error
         /// </summary>
-        Error
+        Error,
+
+        // Names the serializers of the parts use for the same levels; debug output is the
+        // raw-mode ExcludeInfo level.
+        information = Info, DebugMessage = ExcludeInfo, msgTypeDebug2 = ExcludeInfo,
+        warning = Warning, WARNING = Warning, WarningMessage = Warning, eWarn = Warning, msgTypeWarn2 = Warning,
+        error = Error, ERROR = Error, ErrorMessage = Error, eError = Error, Critical = Error
     }
 } // end namespace

@@ -44,5 +44,7 @@ namespace PRIRONOR.Calralio.DirectConnect.v1
         /// </summary>
         [EnumMember]
         NotAvailable = 2,
+        // Names the balance parts use; without EnumMember they are not part of the contract.
+        Level = Leveled, NotLevel = NotLeveled,
     }
 }
