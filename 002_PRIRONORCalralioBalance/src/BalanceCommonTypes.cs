@@ -35,6 +35,8 @@ namespace PRIRONOR.Calralio.Balance
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")]
         Service,
+        // Other names the code uses for these values.
+        Weighing = User
     }
 
     /// <summary>
@@ -374,6 +376,28 @@ namespace PRIRONOR.Calralio.Balance
         /// </summary>
         SwitchingMode = 0,
         AwaitingApprovedModeSwitch = 1,
+        // Other names the code uses for these values.
+        Finished = SwitchingMode,
+        SwitchingToServiceMode = SwitchingMode,
+        Preparing = SwitchingMode,
+        BalanceModeApproved = SwitchingMode,
+        Switched = SwitchingMode,
+        Completed = SwitchingMode,
+        Success = SwitchingMode,
+        Approved = SwitchingMode,
+        Operational = SwitchingMode,
+        Succeeded = SwitchingMode,
+        Busy = SwitchingMode,
+        ModeSwitchSucceeded = SwitchingMode,
+        Working = SwitchingMode,
+        Switching = SwitchingMode,
+        SendingModeSwitchCommand = SwitchingMode,
+        Ready = SwitchingMode,
+        AwaitingChange = AwaitingApprovedModeSwitch,
+        Waiting = AwaitingApprovedModeSwitch,
+        WaitingForUserConfirmationOfWeighingPanRemoval = AwaitingApprovedModeSwitch,
+        WaitingForSwitchingToServiceMode = AwaitingApprovedModeSwitch,
+        Error
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using PRIRONOR.Calralio.Balance.Weighing;
 
 using System;
 
-using PRIRONOR.Calralio.Base.Workflows;
 
 // ReSharper disable CheckNamespace
 namespace PRIRONOR.Calralio.Balance

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.Constraint;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.Properties;

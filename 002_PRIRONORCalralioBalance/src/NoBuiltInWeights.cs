@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-using PRIRONOR.Calralio.Base.Workflows;
 
 namespace PRIRONOR.Calralio.Balance
 {

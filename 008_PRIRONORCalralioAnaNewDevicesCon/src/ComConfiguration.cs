@@ -20,7 +20,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceRs232Connector
         /// <value>
         /// The port name options.
         /// </value>
-        public static IEnumerable<string> PortNameOptions => SerialPort.GetPortNames().Reverse();
+        public static IEnumerable<string> PortNameOptions => Enumerable.Reverse(SerialPort.GetPortNames());
 
         #endregion
     }

@@ -13,6 +13,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceRs232Connector
     using DeviceInfo;
     using Microsoft.Win32;
     using PRIRONOR.Calralio.Logging;
+    using ILogger = PRIRONOR.Calralio.Logging.ILogger;
     using ServiceInterface;
     using ServiceInterface.Proto;
 

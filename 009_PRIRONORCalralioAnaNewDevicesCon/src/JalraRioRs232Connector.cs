@@ -125,7 +125,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
                         // description of the device type.
                         switch (_jalraRio.getRackType())
                         {
-                            case EModernTimes_RackType.KFSix:
+                            case EModernTimes_RackType.eModernTimes_KF_Rack_Compact_10mL_6pos:
                                 deviceIdentification.ModelName = instrumentInfo.devicePlatform + " KF Six";
                                 break;
                             default:

@@ -4,6 +4,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.G5EthernetConnector
     using PRIRONOR.Calralio.Connector;
     using PRIRONOR.Calralio.DeviceInfo;
     using PRIRONOR.Calralio.Logging;
+    using ILogger = PRIRONOR.Calralio.Logging.ILogger;
     using ServiceDiscovery;
     using ServiceInterface;
     using ServiceInterface.Proto;

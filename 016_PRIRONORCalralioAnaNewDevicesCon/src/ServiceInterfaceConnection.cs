@@ -7,6 +7,7 @@ using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using ServiceInterface;
 using ServiceDiscovery;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
 {
@@ -18,7 +19,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
     {
         private static readonly ILogger Logger = new Logger();
         private readonly ICore _core;
-        private readonly IDevice _device;
+        private readonly ServiceInterface.IDevice _device;
         private readonly ServiceDiscovery.ServiceDiscovery _serviceDiscovery;
         private SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
         private IMethod _method;
@@ -38,7 +39,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
         /// deviceIdentification and device must not be null; core and serviceDiscovery are stored
         /// as given.
         /// </summary>
-        public ServiceInterfaceConnection(DeviceIdentification deviceIdentification, IDevice device, ICore core, ServiceDiscovery.ServiceDiscovery serviceDiscovery = null)
+        public ServiceInterfaceConnection(DeviceIdentification deviceIdentification, ServiceInterface.IDevice device, ICore core, ServiceDiscovery.ServiceDiscovery serviceDiscovery = null)
         {
             if (deviceIdentification == null)
             {

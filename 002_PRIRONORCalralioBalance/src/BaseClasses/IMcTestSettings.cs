@@ -1,7 +1,6 @@
 using System.ComponentModel.DataAnnotations;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
-using PRIRONOR.Calralio.Balance.Validation.StaticValidation;
 using PRIRONOR.Calralio.Balance.Weighing;
 using System.ComponentModel.DataAnnotations.Schema;
 using PRIRONOR.Calralio.Balance.Properties;

@@ -49,6 +49,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses
         ///     The timeout has occured
         /// </summary>
         [Display(ResourceType = typeof(CommonText), Name = "Timeout")]
-        Timeout
+        Timeout,
+        // Other names the code uses for these values.
+        NotRun,
+        Cancelled = Canceled
     }
 }

@@ -357,7 +357,7 @@ namespace PRIRONOR.Calralio.Balance.Calibration
         {
             // Initialization needs the core to be executing a command. In any other core state it
             // fails immediately, before anything is sent to the balance.
-            if (_core.CoreState != CoreState.ExecutingCommand)
+            if (_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
             BalanceMode mode;
             try

@@ -11,7 +11,9 @@ namespace PRIRONOR.Calralio.Balance.Calibration
     public enum MeasurementType
     {
         Pretest=0,
-        Test=1
+        Test=1,
+        // Other names the code uses for these values.
+        PreTest = Pretest
     }
 
     public interface ICalibrationResult

@@ -2,11 +2,8 @@ using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
-using PRIRONOR.Calralio.CustomerReportItemTest;
 using PRIRONOR.Calralio.CustomerReportGenerators;
 using System.Xml.Serialization;
-using PRIRONOR.Calralio.CustomerReportGenerators.XMLGenerator;
-using PRIRONOR.Calralio.CustomerReportGenerators.SCCXMLGenerator;
 using PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator;
 using PRIRONOR.Calralio.Properties;
 

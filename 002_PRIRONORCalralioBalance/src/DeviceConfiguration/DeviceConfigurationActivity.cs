@@ -115,7 +115,7 @@ namespace PRIRONOR.Calralio.Balance.DeviceConfiguration
         /// </summary>
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != CoreState.ConnectedBalanceOnline)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

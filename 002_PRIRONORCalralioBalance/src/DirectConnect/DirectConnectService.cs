@@ -284,8 +284,8 @@ namespace PRIRONOR.Calralio.Balance.DirectConnect
                 IndicationUnit = weightSample?.DisplayUnit.LocaleInvariantAbbreviation(),
                 LevelStatus = weightSample == null
                     ? LevelStatus.NotAvailable
-                    : inclinationState == InclinationState.WithinLimits ? LevelStatus.Level :
-                    inclinationState == InclinationState.SensorNotAvailable ? LevelStatus.NotAvailable : LevelStatus.NotLevel,
+                    : inclinationState == InclinationState.WithinLimits ? LevelStatus.Leveled :
+                    inclinationState == InclinationState.SensorNotAvailable ? LevelStatus.NotAvailable : LevelStatus.NotLeveled,
                 StabilityIndicator = weightSample != null && weightSample.IsStable
             };
 

@@ -22,10 +22,10 @@ namespace PRIRONOR.Calralio.Balance.History
         {
             _activity = activity;
 
-            NameHeaderItem = new HeaderItemViewModel(this, nameof(ChangeHistoryItem.Name), Text.Name);
-            OldValueHeaderItem = new HeaderItemViewModel(this, nameof(ChangeHistoryItem.OldValue), Text.From);
-            NewValueHeaderItem = new HeaderItemViewModel(this, nameof(ChangeHistoryItem.NewValue), Text.To);
-            TimestampHeaderItem = new HeaderItemViewModel(this, nameof(ChangeHistoryItem.Timestamp), Text.DateTime);
+            NameHeaderItem = new HeaderItemViewModel(this, nameof(IChangeHistoryItem.Name), Text.Name);
+            OldValueHeaderItem = new HeaderItemViewModel(this, nameof(IChangeHistoryItem.OldValue), Text.From);
+            NewValueHeaderItem = new HeaderItemViewModel(this, nameof(IChangeHistoryItem.NewValue), Text.To);
+            TimestampHeaderItem = new HeaderItemViewModel(this, nameof(IChangeHistoryItem.Timestamp), Text.DateTime);
 
             ProceedCommand = new DelegateCommand(Proceed, CanProceed);
             _activity.PropertyChanged += _activity_PropertyChanged;

@@ -21,7 +21,7 @@ namespace PRIRONOR.Calralio.Balance.Home
         private bool _isUpdated;
         private bool _connectRecordCreated;
 
-        public override string Name => MainMenuLabel;
+        public override string Name => Properties.Text.HomeTitle;
 
         public BalanceState BalanceState
         {

@@ -244,7 +244,7 @@ namespace PRIRONOR.Calralio.Balance.Home
             {
                 // Unsubscribes while the core shuts down, so no later state event reaches this
                 // view model.
-                case CoreState.Uninitializing:
+                case CoreState.Shutdowned:
                     _core.CoreStateChanged -= _core_CoreStateChanged;
                     ReconnectStatus = "";
                     break;
@@ -264,10 +264,10 @@ namespace PRIRONOR.Calralio.Balance.Home
                 case CoreState.Uninitialized:
                     ReconnectStatus = PRIRONOR.Calralio.Properties.Text.CoreStateUninitialized;
                     break;
-                case CoreState.Discovering:
+                case CoreState.ScanningForDevice:
                     ReconnectStatus = PRIRONOR.Calralio.Properties.Text.CoreStateScanningForDevice;
                     break;
-                case CoreState.Identifying:
+                case CoreState.IdentifyingDevice:
                     ReconnectStatus = PRIRONOR.Calralio.Properties.Text.CoreStateIdentifyingDevice;
                     break;
                 case CoreState.UnloadingDevice:

@@ -2,12 +2,9 @@ using System;
 using System.Windows;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using PRIRONOR.Calralio.Balance.MassUnit;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.SettingImport;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Controls.Models.Validators;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Logging;
 

@@ -8,7 +8,7 @@ namespace PRIRONOR.Calralio.Balance.Inspection
     using Activity;
     using Connector;
     using Localization;
-    using Record;
+    using PRIRONOR.Calralio.Record;
     using Properties;
 
     public class ClearCounterActivity : BaseActivity

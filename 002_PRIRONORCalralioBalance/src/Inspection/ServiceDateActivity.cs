@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Prism.Commands;
-using UiCommon;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.Properties;
@@ -130,7 +129,7 @@ namespace PRIRONOR.Calralio.Balance.Inspection
         {
             // Activation requires the core to be Idle; any other state is treated as a missing
             // connection.
-            if (_core.CoreState != CoreState.Idle)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

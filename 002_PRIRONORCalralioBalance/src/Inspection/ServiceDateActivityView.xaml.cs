@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Style.Controls;
-using UiCommon;
 
 namespace PRIRONOR.Calralio.Balance.Inspection
 {

@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.Balance.Inspection
 
     using Localization;
 
-    using Record;
+    using PRIRONOR.Calralio.Record;
 
     public class ServiceMenuLockActivity : BaseActivity
     {

@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
 using PRIRONOR.Calralio.Style.Controls;
-using UiCommon;
 
 namespace PRIRONOR.Calralio.Balance.Inspection
 {

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Style.Controls;
-using UiCommon;
 
 namespace PRIRONOR.Calralio.Balance.Inspection
 {

@@ -15,6 +15,7 @@ using PRIRONOR.Calralio.Properties;
 using System.Xml;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.Properties;
+using PRIRONOR.Calralio.Balance.Record;
 
 
 namespace PRIRONOR.Calralio.Balance.LoadData

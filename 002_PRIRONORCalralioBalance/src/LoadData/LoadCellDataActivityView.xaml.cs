@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Style.Controls;
-using re = PRIRONOR.Calralio.Balance.Properties.Resources;
 using System;
 using System.Windows;
 using System.Windows.Controls;

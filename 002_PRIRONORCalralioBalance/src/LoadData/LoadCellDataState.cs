@@ -22,6 +22,9 @@ namespace PRIRONOR.Calralio.Balance.LoadData
         LoadedWithWarnings,
         AwaitBalanceIsReady,
         None,
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        AwaitingWeighingPanRemoval,
+        TransitionToServiceMode
     }
 }

@@ -36,26 +36,26 @@ namespace PRIRONOR.Calralio.Balance.Record
         /// Each status method asks the balance once and tags the answer with a fixed part name; the
         /// start and end pairs use different names so one record can hold both snapshots.
         /// </summary>
-        public async static Task<NamedRecordPart> GetBalanceStatusAtStartAsync(IBalance balance,
+        public async static Task<NamedRecordPart> GetBalanceStatusAtStartAsync(this IBalance balance,
                                                                    CancellationToken cancellationToken)
         {
             var balanceCondition = await balance.GetBalanceCondition(cancellationToken);
             return new NamedRecordPart("BalanceStatusAtStart", balanceCondition);
         }
 
-        public async static Task<NamedRecordPart> GetBalanceStatusAtEndAsync(IBalance balance, CancellationToken cancellationToken)
+        public async static Task<NamedRecordPart> GetBalanceStatusAtEndAsync(this IBalance balance, CancellationToken cancellationToken)
         {
             var balanceCondition = await balance.GetBalanceCondition(cancellationToken);
             return new NamedRecordPart("BalanceStatusAtEnd", balanceCondition);
         }
 
-        public async static Task<NamedRecordPart> GetAdjustmentStatusAtStartAsync(IBalance balance, CancellationToken cancellationToken)
+        public async static Task<NamedRecordPart> GetAdjustmentStatusAtStartAsync(this IBalance balance, CancellationToken cancellationToken)
         {
             var adjustmentInfo = await balance.GetAdjustmentInfo(cancellationToken);
             return new NamedRecordPart("AdjustmentStatusAtStart", adjustmentInfo);
         }
 
-        public async static Task<NamedRecordPart> GetAdjustmentStatusAtEndAsync(IBalance balance, CancellationToken cancellationToken)
+        public async static Task<NamedRecordPart> GetAdjustmentStatusAtEndAsync(this IBalance balance, CancellationToken cancellationToken)
         {
             var adjustmentInfo = await balance.GetAdjustmentInfo(cancellationToken);
             return new NamedRecordPart("AdjustmentStatusAtEnd", adjustmentInfo);

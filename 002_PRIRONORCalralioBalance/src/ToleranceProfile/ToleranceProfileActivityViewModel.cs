@@ -10,14 +10,12 @@ using System.Windows;
 using PRIRONOR.Calralio.Balance.Calibration;
 using PRIRONOR.Calralio.Balance.MinWeigh;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.ViewModels;
-using PRIRONOR.Calralio.Business.Common;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Tea.Helper;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
+using Readability = PRIRONOR.Calralio.Balance.Weighing.Readability;
 
 namespace PRIRONOR.Calralio.Balance.ToleranceProfile
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.Service.Balances;
 using PRIRONOR.Calralio.Balance.Weighing;
 
 namespace PRIRONOR.Calralio.Balance.Tools

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Service.Balances;
 using PRIRONOR.Calralio.Balance.Weighing;
 using Prism.Commands;
 
@@ -63,7 +62,7 @@ namespace PRIRONOR.Calralio.Balance.Tools
                             IsInStableSymbolVisible = false;
                             return Overload;
                         }
-                        if(_balanceDisplay.CurrentWeight.DisplayUnit == DisplayUnit.Unknown)
+                        if(_balanceDisplay.CurrentWeight.DisplayUnit == Unit.None)
                         {
                             IsInStableSymbolVisible = false;
                             return MetricUnits;

@@ -1,6 +1,4 @@
 using System.Windows;
-using PRIRONOR.Calralio.Balance.Domain;
-using PRIRONOR.Calralio.Balance.Service.Balances;
 using Prism.Commands;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 

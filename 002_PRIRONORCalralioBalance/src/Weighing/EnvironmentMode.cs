@@ -22,6 +22,12 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// Automatic is not a point on the stability scale.
         /// </summary>
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Automatic))]
-        Automatic
+        Automatic,
+        // The names the code also uses for these states.
+        VeryGood = VeryStable,
+        Good = Stable,
+        Medium = Standard,
+        Bad = Unstable,
+        VeryBad = VeryUnstable
     }
 }

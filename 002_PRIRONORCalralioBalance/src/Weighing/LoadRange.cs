@@ -8,6 +8,17 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         WeighingRange,
         Overload,
         Underload,
-        IsNotAvailable
+        IsNotAvailable,
+        // Other names the code uses for these values.
+        InRange = WeighingRange,
+        Normal = WeighingRange,
+        NormalRange = WeighingRange,
+        Weighing = WeighingRange,
+        InWeighingRange = WeighingRange,
+        // Other names the code uses for these values.
+        UnderLoad = Underload,
+        OverLoad = Overload,
+        InLoadRange = WeighingRange,
+        NoWeighingAvailable = IsNotAvailable
     }
 }

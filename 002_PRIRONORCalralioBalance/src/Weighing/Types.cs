@@ -189,7 +189,17 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// Currency unit two
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")]
-        CurrencyTwo
+        CurrencyTwo,
+        // Other names the code uses for these values.
+        Undefined = Unsupported,
+        // Other names the code uses for these values.
+        Default = None,
+        g = Gram,
+        kg = Kilogram,
+        t = Ton,
+        mg = Milligram,
+        ug = Microgram,
+        ct = Carat
     }
 
     /// <summary>
@@ -288,7 +298,13 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// Very reliably
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")]
-        VeryReliably
+        VeryReliably,
+        // The names the code also uses for these states.
+        Dynamic = VeryFast,
+        Normal = Fast,
+        Special = ReliablyAndFast,
+        Static = Reliably,
+        Fine = VeryReliably
     }
 
     /// <summary>

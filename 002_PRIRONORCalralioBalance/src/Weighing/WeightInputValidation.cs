@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using PRIRONOR.Calralio.Balance.Weight;
 using PRIRONOR.Calralio.Balance.Properties;
 namespace PRIRONOR.Calralio.Balance.Weighing
 {
@@ -14,7 +13,7 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// <param name="formatProvider">The format provider.</param>
         /// <returns>The <see cref="Weight"/>.</returns>
         /// <exception cref="ArgumentException">If no <see cref="Weight"/> can be created from the given string.</exception>
-        public static Weight.Weight FromString(string weightValue, Unit unit, IFormatProvider formatProvider = null)
+        public static Weight FromString(string weightValue, Unit unit, IFormatProvider formatProvider = null)
         {
             // Null is rejected as out of range, with a different message from malformed input.
             if (weightValue == null)
@@ -49,7 +48,7 @@ namespace PRIRONOR.Calralio.Balance.Weighing
             if (decimalSeperators > 1 || otherSeperators != 0)
                 throw new ArgumentException(Text.InputValueMustBeDecimal);
       
-            return Weight.Weight.FromString(weightValue, unit, formatProvider);
+            return Weight.FromString(weightValue, unit, formatProvider);
         }
     }
 }

@@ -1,12 +1,6 @@
-using Balance.Handler;
-using Base.Constants;
-using Base.Constants.Checklist;
-using log4net;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.CommonBaseClasses.Global;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.ServiceInterface.Balance;
 using PRIRONOR.Calralio.WorkflowBase.Checklist;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist

@@ -176,12 +176,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.CustomerReportXmlGen
                 }
                 else if (workflowSection == CertificateWorkflowSection.AsLeft)
                 {
-                    int multiDataControlIndex = GetControlIndex(TypeOfControl.MultiData);
+                    int multiDataControlIndex = GetControlIndex(TypeOfControl.DataControl);
                     if (multiDataControlIndex < 0)
                     {
                         index = ContentItem.getNoOfChildren();
                     }
-                    else if (ContentItem.getChild(multiDataControlIndex).getTitle() == TypeOfDataControl.AsLeft.ToString())
+                    else if (ContentItem.getChild(multiDataControlIndex).getTitle() == TypeOfDataControl.AsLeftStarted.ToString())
                     {
                         index = multiDataControlIndex + 1;
                     }
@@ -194,7 +194,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.CustomerReportXmlGen
                 int targetIndex = -1;
                 while (i < count)
                 {
-                    if (ContentItem.getChild(i).getItemId() == TypeOfControl.MultiData.ToString() || ContentItem.getChild(i).getTitle() == TypeOfDataControl.AsLeft.ToString())
+                    if (ContentItem.getChild(i).getItemId() == TypeOfControl.DataControl.ToString() || ContentItem.getChild(i).getTitle() == TypeOfDataControl.AsLeftStarted.ToString())
                     {
                         break;
                     }

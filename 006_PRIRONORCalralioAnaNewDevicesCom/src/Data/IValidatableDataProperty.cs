@@ -11,6 +11,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data
         bool HasUnsavedData { get; }
 
         /// <summary>
+        /// Returns whether the value has validation errors
+        /// </summary>
+        bool HasErrors { get; }
+
+        /// <summary>
         /// Sets the module and his children into same state 
         /// </summary>
         void Reset();

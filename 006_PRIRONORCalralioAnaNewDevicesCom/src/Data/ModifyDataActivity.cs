@@ -176,7 +176,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data
         protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             // Check if core has a valid connection
-            if (_core.CoreState != CoreState.WorkflowActive)
+            if (_core.CoreState != CoreState.Connected)
             {
                 // Editing a device setting needs an active workflow connection; without one,
                 // start-up stops at this point.

@@ -8,7 +8,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data
     /// <summary>
     /// Abstract Data Object.
     /// </summary>
-    public abstract class StringBaseProperty : ObservableObject
+    public abstract class StringBaseProperty : ObservableObject, IObservableDataProperty
     {
         /// <summary>
         /// Name of the Device Property.

@@ -11,6 +11,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
     /// </summary>
     public interface IDeviceCommunication
     {
+        /// <summary>
+        /// Identifies the session opened by OpenSession.
+        /// </summary>
+        byte[] SessionId { get; }
+
         Task DisconnectAsync(CancellationToken cancellationToken);
 
         Task ReconnectAsync(CancellationToken cancellationToken);
@@ -69,5 +74,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
         /// </summary>
         Task PullFile(CancellationToken cancellationToken, DeviceFileSystem fileSystem, string fileName, string localPath);
         Task DeleteFile(CancellationToken cancellationToken, DeviceFileSystem fileSystem, string fileName);
+
+        Task PerformConnectionCheck(CancellationToken cancellationToken);
+
+        Task StartSoftwareUpdate(CancellationToken cancellationToken, string filename);
+
+        bool IsDeviceDetected();
     }
 }

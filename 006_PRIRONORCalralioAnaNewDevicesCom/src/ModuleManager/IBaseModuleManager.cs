@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
-using PRIRONOR.Calralio.ExtensionManagement;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager
 {

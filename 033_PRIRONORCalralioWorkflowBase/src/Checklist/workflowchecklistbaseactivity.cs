@@ -1,20 +1,16 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using PRIRONOR.Calralio.Settings;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.DSM.Event.CheckListResult.V2;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Security;
-using PRIRONOR.Calralio.Work;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
+using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
-using PRIRONOR.Calralio.WorkflowBase.Control;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
-using CheckListResult =PRIRONOR.Calralio.DSM.Event.CheckListResult.V2;
+using Text = PRIRONOR.Calralio.Properties.Text;
 
 namespace PRIRONOR.Calralio.WorkflowBase.Checklist
 {

@@ -12,7 +12,9 @@ namespace PRIRONOR.Calralio.WorkflowBase.CreateRecord
         Created,
         CreatingFailed,
         UserHasNoRights,
-        Finished
+        Finished,
+        // Set by the device parts when files the certificate needs are missing or damaged.
+        CertificateCreationMissingFiles
     }
 
     /// <summary>

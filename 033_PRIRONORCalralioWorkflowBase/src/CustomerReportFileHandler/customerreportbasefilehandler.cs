@@ -9,7 +9,6 @@ using PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.WorkflowBase.Control;
 
 namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportFileHandler
 {

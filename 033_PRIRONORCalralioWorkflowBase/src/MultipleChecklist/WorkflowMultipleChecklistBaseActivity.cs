@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TableBuilder = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper.TableBuilder;
+using Text = PRIRONOR.Calralio.Properties.Text;
 
 namespace PRIRONOR.Calralio.WorkflowBase.MultipleChecklist
 {

@@ -8,11 +8,10 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report
 
     using PRIRONOR.Calralio.Activity;
     using PRIRONOR.Calralio.Activity.Checklist;
-    using PRIRONOR.Calralio.Activity.Rights;
     using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
     using PRIRONOR.Calralio.Record;
-    using PRIRONOR.Calralio.Roles;
     using PRIRONOR.Calralio.WorkflowBase.CreateRecord;
+    using Workflow = PRIRONOR.Calralio.Workflow;
 
     /// <summary>
     ///  The report workflow base class.

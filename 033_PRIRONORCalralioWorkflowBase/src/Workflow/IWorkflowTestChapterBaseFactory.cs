@@ -8,7 +8,44 @@ namespace PRIRONOR.Calralio.WorkflowBase.Workflow
     public enum TestChapterType
     {
         QuickTest,
-        AfterAdjustmentTest
+        AfterAdjustmentTest,
+        // The kinds the device parts' factories tell apart.
+        AdditionalTest,
+        Adjustment,
+        AfterAdjustment,
+        AsFound,
+        AsLeft,
+        AsLeftSet,
+        Calibration,
+        CalibrationChapter,
+        Certificate,
+        Chapters,
+        Default,
+        Entry,
+        External,
+        First,
+        FirstTest,
+        InitialFullTest,
+        Installation,
+        Intern,
+        Internal,
+        Introduction,
+        LinearityTest,
+        LwpSensitivity,
+        Mandatory,
+        MandatoryTest,
+        Manual,
+        Normal,
+        Part,
+        Pre,
+        Regular,
+        RegularCustomSensitivity,
+        RepeatabilityTest,
+        SettingsChapter,
+        Standard,
+        SubDevice,
+        Test,
+        VisualInspectionTest
     }
 
     public interface IWorkflowTestChapterBaseFactory

@@ -1,9 +1,5 @@
 using System;
-using PRIRONOR.Calralio.Calibration;
-using PRIRONOR.Calralio.Calibration.Studies;
-using PRIRONOR.Calralio.Watches;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.BTest.Watches;
 
 namespace PRIRONOR.Calralio.WorkflowBase.Workflow
 {

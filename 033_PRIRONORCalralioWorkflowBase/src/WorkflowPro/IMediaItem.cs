@@ -1,5 +1,4 @@
 using Prism.Commands;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Workflow;
 using PRIRONOR.Calralio.Workflow;
 using System.Windows;
 

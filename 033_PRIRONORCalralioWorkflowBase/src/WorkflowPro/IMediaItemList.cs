@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Workflow;
 using PRIRONOR.Calralio.Localization;
 
 namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro

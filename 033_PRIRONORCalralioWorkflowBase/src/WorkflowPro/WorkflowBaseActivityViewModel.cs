@@ -2,17 +2,9 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Activity.Attribute;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using Prism.Commands;
-using PRIRONOR.Calralio.Device.Zeiss.Caa;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Service;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Service.CaaCommand;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Service.CaaEvent;
-using PRIRONOR.Calralio.Style.Converters;
-using PRIRONOR.Calralio.Style.Lookup;
-using PRIRONOR.Calralio.Toolkit;
 
 namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
 {

@@ -7,21 +7,9 @@ using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.DeviceBase;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Service;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Service.WorkflowProHandler;
-using PRIRONOR.Calralio.Model.Validator;
-using PRIRONOR.Calralio.Model.Validator.Validators;
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.Style.Converters;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Lookup;
-using PRIRONOR.Calralio.Style.ViewModels;
-using PRIRONOR.Calralio.Toolkit;
-using PRIRONOR.Calralio.Validation;
-using PRIRONOR.Calralio.WorkflowBase.Slotting.Avatars.FixtureAvatar;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.ActivityConfiguration;
 
 namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
 {

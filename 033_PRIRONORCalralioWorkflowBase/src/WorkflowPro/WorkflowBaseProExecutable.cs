@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Style.Lookup;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
 

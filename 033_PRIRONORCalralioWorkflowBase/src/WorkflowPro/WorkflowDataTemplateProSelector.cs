@@ -1,14 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Device;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.HandlingSet;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.MovableProbe;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.Verification;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.WorkPiece;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.WorkPlane;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities;
 
 namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
 {

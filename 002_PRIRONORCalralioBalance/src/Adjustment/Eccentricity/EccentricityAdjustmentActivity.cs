@@ -10,8 +10,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment;
-using PRIRONOR.Calralio.Balance.Interface;
-using PRIRONOR.Calralio.Balance.Path;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Specification;
@@ -20,7 +18,6 @@ using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
-using TaskDelegates = PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Delegates.TaskDelegates;
 
 #endregion
 

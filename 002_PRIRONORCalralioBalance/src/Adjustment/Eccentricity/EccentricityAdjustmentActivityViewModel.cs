@@ -61,7 +61,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
                 {
                     // InstrumentBusy is let through so the technician can still proceed while the
                     // instrument reports busy; any other error state blocks Proceed.
-                    return ErrorState == None || ErrorState == InstrumentBusy;
+                    return ErrorState == BaseClasses.Eccentricity.ErrorState.None || ErrorState == InstrumentBusy;
                 }
             }
 
@@ -134,7 +134,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
             // Both subscriptions last as long as the activity and are never removed, so the
             // activity keeps this view model alive.
             Activity.PropertyChanged += _activity_PropertyChanged;
-            Activity.Issues.CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
 
             // The dosing system manual is offered only when the activity reports a dosing system;
             // this is read once and not refreshed.
@@ -268,7 +268,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
         {
             AwaitingSettingsConfirmation => new Instruction(ConfirmAdjustmentSettingsInstruction,
                 ClickStartInstruction),
-            ReadyToFinish or Finished => Result switch
+            ReadyToFinish or BaseClasses.Eccentricity.EccentricityState.Finished => Result switch
             {
                 ExecutorResult.Passed => new Instruction(AdjustmentResultPassed,
                     ClickFinishToCloseTheAdjustment, InstructionCharacter.CheckMark),

@@ -77,7 +77,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
         /// Adjustment and calibration is ready to finish.
         /// </summary>
         ReadyToFinish,
-
+        // Other names the code uses for these values.
+        Initialized
     }
 
     /// <summary>
@@ -173,5 +174,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
         /// Instrument busy
         /// </summary>
         InstrumentBusy,
+        // Other names the code uses for these values.
+        None = NoError
     }
 }

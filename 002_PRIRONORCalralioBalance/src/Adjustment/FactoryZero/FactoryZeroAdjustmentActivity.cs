@@ -116,7 +116,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
         #region Abstract
         protected override async System.Threading.Tasks.Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            if(_core.CoreState != CoreState.Online)
+            if(_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
 
             await base.OnInitializeAsync(cancellationToken);

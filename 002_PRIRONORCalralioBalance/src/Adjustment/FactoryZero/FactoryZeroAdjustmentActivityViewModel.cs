@@ -3,7 +3,6 @@ using System.ComponentModel;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.Properties;

@@ -117,7 +117,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.HeightStop
         /// </summary>
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != CoreState.Online)
+            if (_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
 
             await base.OnInitializeAsync(cancellationToken);

@@ -29,5 +29,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         /// Instrument busy
         /// </summary>
         InstrumentBusy,
+        // Other names the code uses for these values.
+        None = NoError
     }
 }

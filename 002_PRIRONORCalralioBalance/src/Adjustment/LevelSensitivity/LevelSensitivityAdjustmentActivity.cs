@@ -2,18 +2,14 @@ using System;
 using System.Runtime.CompilerServices;
 using System.Windows;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.Adjustment.Common;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Response;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using System.Threading.Tasks;
 using System.Threading;
-using PRIRONOR.Calralio.Balance.Interaction;
-using PRIRONOR.Calralio.Instruction;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
 {
@@ -154,7 +150,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         {
             get
             {
-                return WeightLeftRear?.ToString(DisplayUnit, addUnitSuffix: true, adjustAutoPrint: true);
+                return WeightLeftRear?.ToString(DisplayUnit, true);
             }
         }
 
@@ -162,7 +158,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         {
             get
             {
-                return WeightLeftFront?.ToString(DisplayUnit, addUnitSuffix: true, adjustAutoPrint: true);
+                return WeightLeftFront?.ToString(DisplayUnit, true);
             }
         }
 
@@ -170,7 +166,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         {
             get
             {
-                return WeightCenter?.ToString(DisplayUnit, addUnitSuffix: true, adjustAutoPrint: true);
+                return WeightCenter?.ToString(DisplayUnit, true);
             }
         }
 
@@ -178,7 +174,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         {
             get
             {
-                return WeightRightRear?.ToString(DisplayUnit, addUnitSuffix: true, adjustAutoPrint: true);
+                return WeightRightRear?.ToString(DisplayUnit, true);
             }
         }
 
@@ -186,7 +182,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         {
             get
             {
-                return WeightRightFront?.ToString(DisplayUnit, addUnitSuffix: true, adjustAutoPrint: true);
+                return WeightRightFront?.ToString(DisplayUnit, true);
             }
         }
 
@@ -230,7 +226,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         protected async override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             #region check for valid connection
-            if (_core.CoreState != CoreState.Online)
+            if (_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
             #endregion
             #region check for valid balance unit

@@ -100,6 +100,11 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         /// <summary>
         ///     The operator finished the adjustment.
         /// </summary>
-        ReadyToFinish
+        ReadyToFinish,
+        // Other names the code uses for these values.
+        SwitchedMode,
+        InProgress,
+        CommunicationIssues,
+        NotActivated
     }
 }

@@ -1,17 +1,8 @@
 using System;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
-using Ext.Exceptions.Exceptions;
-using Ext.Logging.Logger;
-using Ext.SicsClient.Sics;
-using Ext.SicsClient.Sics.Output.XmlOutput.SubCommands;
-using Ext.SicsClient.Sics.Output.XmlOutput.SubCommands.Parameters;
-using MediaManager;
 using System.Threading.Tasks;
-using Encryption;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.WorkflowBase.ArmService;
-using PRIRONOR.Calralio.Balance.DSM.Arm;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportFileHandler;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.CustomerReportFileHandler
@@ -30,7 +21,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.CustomerReportFileHandler
         {
             switch (typeOfReport)
             {
-                case TypeOfReport.MassComparator:
+                case TypeOfReport.MassComparatorCertificate:
                     MassComparatorReport massComparatorReport = new MassComparatorReport(GetActCustomerReport());
 
                     // The signature and device information must be awaited before the report is
@@ -45,16 +36,16 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.CustomerReportFileHandler
                     await ExportReportAsync();
                     // The local file is deleted only after the export completes. An exception
                     // during export skips the deletion.
-                    DeleteFile(TypeOfReport.MassComparator);
+                    DeleteFile(TypeOfReport.MassComparatorCertificate);
                     break;
 
                 // The SmartCheck report carries no signature and no device information. Report
                 // types that are not listed are ignored without notice.
-                case TypeOfReport.SmartCheck:
+                case TypeOfReport.SmartCheckReport:
                     Balance.CustomerReportXmlGenerators.SmartCheckBaseReport SmartCheckBaseReport = new Balance.CustomerReportXmlGenerators.SmartCheckBaseReport(GetActCustomerReport());
                     SmartCheckBaseReport.GenerateSmartCheckBaseReport(GetFinalizedReportPath());
                     await ExportReportAsync();
-                    DeleteFile(TypeOfReport.SmartCheck);
+                    DeleteFile(TypeOfReport.SmartCheckReport);
                     break;
             }
         }

@@ -7,7 +7,6 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.HardwareException;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
 using CommonText = PRIRONOR.Calralio.Properties.Text;
@@ -52,13 +51,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
             // otherwise TestWeight and Tolerance are never registered.
             if (UnitMethods.IsSupported(DisplayUnit))
             {
-                RegisterProperty(
+                RegisterProperty<Weight, string>(
                      Activity.Settings,
                      nameof(EccentricityBaseSettings.TestWeight),
                      (str) => WeightInputValidation.FromString(str, DisplayUnit),
                      (weight) => weight?.ToString(DisplayUnit, true));
 
-                RegisterProperty(
+                RegisterProperty<Weight, string>(
                     Activity.Settings,
                     nameof(EccentricityBaseSettings.Tolerance),
                     (str) => WeightInputValidation.FromString(str, DisplayUnit),

@@ -239,6 +239,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         /// <summary>
         /// Terminal state.
         /// </summary>
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        ReadyToInit,
+        SwitchingModeCompleted,
+        // Other names the code uses for these values.
+        NotReady
     }
 }

@@ -30,6 +30,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         /// <summary>
         ///     Instrument is busy
         /// </summary>
-        InstrumentBusy
+        InstrumentBusy,
+        // Other names the code uses for these values.
+        None = NoError
     }
 }

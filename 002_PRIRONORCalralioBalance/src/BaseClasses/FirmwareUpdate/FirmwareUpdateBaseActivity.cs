@@ -122,7 +122,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
 
             // In these two states the identification may have changed, so the archive is reloaded
             // and Firmwares is raised for the list to refresh.
-            if (_firmwareUpdater.State == FirmwareUpdaterState.WaitingForUserFirmwareSelection || _firmwareUpdater.State == FirmwareUpdaterState.WaitingForEthernetConfiguration)
+            if (_firmwareUpdater.State == FirmwareUpdaterState.SelectFirmware || _firmwareUpdater.State == FirmwareUpdaterState.AskForEthernetInterface)
             {
                  CurrentTask = _firmwareArchive.InitializeAsync(_firmwareUpdater.Identification, CancellationTokenSource.Token);
                 await CurrentTask;
@@ -203,7 +203,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
         /// <summary>
         /// Leaving during an upload counts as unsaved data.
         /// </summary>
-        public override bool HasUnsavedData => (_firmwareUpdater.State == FirmwareUpdaterState.UploadingFirmware);
+        public override bool HasUnsavedData => (_firmwareUpdater.State == FirmwareUpdaterState.Updating);
 
         protected override void Dispose(bool disposing)
         {

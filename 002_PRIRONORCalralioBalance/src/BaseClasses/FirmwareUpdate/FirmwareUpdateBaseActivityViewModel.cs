@@ -35,11 +35,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
             {
                 switch (_activity.State)
                 {
-                    case FirmwareUpdaterState.Ready:
+                    case FirmwareUpdaterState.UpdateCompleted:
                         return new Instruction(_activity.Instruction, InstructionCharacter.Ok);
-                    case FirmwareUpdaterState.NothingToDo:
+                    case FirmwareUpdaterState.UpdateFailed:
                         return new Instruction(_activity.Instruction, InstructionCharacter.Interrogation);
-                    case FirmwareUpdaterState.WaitingForEthernetConfiguration:
+                    case FirmwareUpdaterState.AskForEthernetInterface:
                         return new Instruction(_activity.Instruction, Text.PleaseAnswerTheQuestion);
                     default:
                         return new Instruction(_activity.Instruction);
@@ -55,9 +55,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
 
         public bool HasChecklistTitle => _activity.ChecklistTitle != null;
 
-        public bool IsPluginImageVisible => _activity.State == FirmwareUpdaterState.ReadyToUpload;
+        public bool IsPluginImageVisible => _activity.State == FirmwareUpdaterState.UpdateModeReady;
 
-        public bool IsEthernetGridVisible => _activity.State == FirmwareUpdaterState.WaitingForEthernetConfiguration;
+        public bool IsEthernetGridVisible => _activity.State == FirmwareUpdaterState.AskForEthernetInterface;
 
         private Availability _ethernetAvailability;
 
@@ -80,7 +80,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
 
         public int ProgressPercent => _activity.ProgressPercent;
 
-        public bool HasProgress => _activity.State == FirmwareUpdaterState.UploadingFirmware;
+        public bool HasProgress => _activity.State == FirmwareUpdaterState.Updating;
 
         public string InterfaceName
         {
@@ -94,8 +94,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
         }
 
         public IEnumerable<String> AvailableInterfaceNames => _activity.AvailableInterfaceNames;
-        public bool CanSelectInterface => _activity.State == FirmwareUpdaterState.WaitingForUserInterfaceSelection;
-        public bool CanSelectFirmware => _activity.State == FirmwareUpdaterState.WaitingForUserFirmwareSelection;
+        public bool CanSelectInterface => _activity.State == FirmwareUpdaterState.SelectInterface;
+        public bool CanSelectFirmware => _activity.State == FirmwareUpdaterState.SelectFirmware;
         #endregion
 
         public DelegateCommand ProceedCommand { get; }
@@ -110,8 +110,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
             {
                 switch (_activity.State)
                 {
-                    case FirmwareUpdaterState.Ready:
-                    case FirmwareUpdaterState.NothingToDo:
+                    case FirmwareUpdaterState.UpdateCompleted:
+                    case FirmwareUpdaterState.UpdateFailed:
                         return Text.Finish;
                     default:
                         return Text.Next;
@@ -183,18 +183,18 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
                 {
                     // The static identification has to be set before UpdateAsync, which uses it to
                     // reload the archive.
-                    case FirmwareUpdaterState.WaitingForEthernetConfiguration:
+                    case FirmwareUpdaterState.AskForEthernetInterface:
                         GenerateAndSetStaticIdentification();
                         await _activity.UpdateAsync();
                         break;
-                    case FirmwareUpdaterState.WaitingForListDownload:
-                    case FirmwareUpdaterState.WaitingForUserInterfaceSelection:
-                    case FirmwareUpdaterState.ReadyToUpload:
-                    case FirmwareUpdaterState.WaitingForUserFirmwareSelection:
+                    case FirmwareUpdaterState.Uninitialized:
+                    case FirmwareUpdaterState.SelectInterface:
+                    case FirmwareUpdaterState.UpdateModeReady:
+                    case FirmwareUpdaterState.SelectFirmware:
                         await _activity.UpdateAsync();
                         break;
-                    case FirmwareUpdaterState.Ready:
-                    case FirmwareUpdaterState.NothingToDo:
+                    case FirmwareUpdaterState.UpdateCompleted:
+                    case FirmwareUpdaterState.UpdateFailed:
                         _activity.Finish();
                         break;
 
@@ -233,28 +233,28 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
         /// </summary>
         protected virtual bool CanProceed()
         {
-            if (_activity.State == FirmwareUpdaterState.WaitingForUserFirmwareSelection && _activity.SelectedFirmware != null)
+            if (_activity.State == FirmwareUpdaterState.SelectFirmware && _activity.SelectedFirmware != null)
             {
                 return true;
             }
 
-            if (_activity.State == FirmwareUpdaterState.WaitingForEthernetConfiguration && EthernetAvailability != Availability.NotDefined)
+            if (_activity.State == FirmwareUpdaterState.AskForEthernetInterface && EthernetAvailability != Availability.NotDefined)
             {
                 return true;
             }
 
-            if (_activity.State == FirmwareUpdaterState.WaitingForUserInterfaceSelection && !string.IsNullOrEmpty(_activity.InterfaceName))
+            if (_activity.State == FirmwareUpdaterState.SelectInterface && !string.IsNullOrEmpty(_activity.InterfaceName))
             {
                 return true;
             }
 
-            if (_activity.State == FirmwareUpdaterState.ReadyToUpload || _activity.State == FirmwareUpdaterState.WaitingForListDownload || _activity.State == FirmwareUpdaterState.NothingToDo)
+            if (_activity.State == FirmwareUpdaterState.UpdateModeReady || _activity.State == FirmwareUpdaterState.Uninitialized || _activity.State == FirmwareUpdaterState.UpdateFailed)
             {
                 return true;
             }
 
 
-            return _activity.State == FirmwareUpdaterState.Ready;
+            return _activity.State == FirmwareUpdaterState.UpdateCompleted;
         }
 
         /// <summary>
@@ -275,7 +275,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate
 
         private bool CanRestart()
         {
-            return _activity.State == FirmwareUpdaterState.NothingToDo;
+            return _activity.State == FirmwareUpdaterState.UpdateFailed;
         }
 
         /// <summary>

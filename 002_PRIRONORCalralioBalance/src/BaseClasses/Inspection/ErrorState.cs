@@ -23,6 +23,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Inspection
         /// <summary>
         ///     The serial number is invalid.
         /// </summary>
-        InvalidSerialNumber
+        InvalidSerialNumber,
+        // Other names the code uses for these values; a configuration is a state of its own.
+        ConnectionError = NoConnection,
+        ExecutionFailed = InvalidSerialNumber,
+        ConfigurationRequired
     }
 }

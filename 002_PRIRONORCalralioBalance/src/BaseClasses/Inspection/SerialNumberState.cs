@@ -32,6 +32,16 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Inspection
         /// <summary>
         ///     The operator finished the inspection
         /// </summary>
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        Idle = Editing,
+        Waiting = Editing,
+        WritingSerialNumber = Loading,
+        FinishingState = Loading,
+        MeasuringError = Error,
+        SerialNumberWritten = Finished,
+        FinishState = Finished,
+        InServiceMode,
+        InUserMode
     }
 }

@@ -47,7 +47,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
         /// <param name="internalStandardAdjustment">The internal standard adjustment</param>
         protected InternalWeightBaseTestActivity(IBuiltInWeights builtInWeights, IRecordService recordService,
                                                  IBalance balance, ICore core, IBalanceModeManager balanceModeManager,
-                                                 IInternalStandardAdjustment internalStandardAdjustment) : base(ChecklistActivityState.LoadingModeSwitch, recordService)
+                                                 IInternalStandardAdjustment internalStandardAdjustment) : base(ChecklistActivityState.AwaitingStart, recordService)
         {
             if (builtInWeights == null) throw new ArgumentNullException("builtInWeights");
             if (recordService == null) throw new ArgumentNullException("recordService");
@@ -142,7 +142,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
         /// </returns>
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != CoreState.Running)
+            if (_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
 
             try
@@ -200,8 +200,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
                         // the state goes back to LoadingModeSwitch.
                         if (await this._balance.IsApprovedModel(cancellationToken))
                         {
-                            await _balanceModeManager.EnsureModeAsync(BalanceMode.Service, s => State = ChecklistActivityState.ChangingMode, cancellationToken);
-                            State = ChecklistActivityState.LoadingModeSwitch;
+                            await _balanceModeManager.EnsureModeAsync(BalanceMode.Service, s => State = ChecklistActivityState.SwitchingMode, cancellationToken);
+                            State = ChecklistActivityState.AwaitingStart;
                         }
 
                         // get the number of built-in weights present in the balance.
@@ -229,7 +229,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
                         // Cancellation during the mode switch or the weight count ends the
                         // activity with a Cancel result instead of propagating.
                         Result = ExecutorResult.Cancel;
-                        State = ChecklistActivityState.Completed;
+                        State = ChecklistActivityState.Finished;
                     }
                 }
             }
@@ -375,7 +375,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
                 // outcome and enable Proceed. Any exception still reaches the caller.
                 this.Result = _internalStandardAdjustment.Result;
                 InternalWeightTestState = InternalWeightTestState.AdjustmentDone;
-                State = ChecklistActivityState.WaitingForInput;
+                State = ChecklistActivityState.Started;
             }
         }
         /// <summary>
@@ -395,7 +395,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
 
             // Reseting is set before the awaits below, so the view model blocks Proceed while
             // Finish is running.
-            State = ChecklistActivityState.Reseting;
+            State = ChecklistActivityState.Finishing;
 
             // do not check for operation cancelled at this state.
 
@@ -455,7 +455,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
             _recordService.FinishRecord(null);
 
             // Completion is signalled only after the record has been finished.
-            State = ChecklistActivityState.Completed;
+            State = ChecklistActivityState.Finished;
             RaiseCompleted();
 
             

@@ -46,18 +46,18 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
 
                 switch (_activity.State)
                 {
-                    case ChecklistActivityState.Error:
+                    case ChecklistActivityState.None:
                         return null;
-                    case ChecklistActivityState.Ready:
-                    case ChecklistActivityState.WaitingForActivation:
-                    case ChecklistActivityState.LoadingModeSwitch:
-                    case ChecklistActivityState.WaitingForInput:
+                    case ChecklistActivityState.ReadyToFinish:
+                    case ChecklistActivityState.Starting:
+                    case ChecklistActivityState.AwaitingStart:
+                    case ChecklistActivityState.Started:
                         return new Instruction(Text.InternalWeightTestInstruction);
-                    case ChecklistActivityState.Reseting:
-                    case ChecklistActivityState.Completed:
+                    case ChecklistActivityState.Finishing:
+                    case ChecklistActivityState.Finished:
                         // While finishing and after completion an empty instruction is shown.
                         return new Instruction("");
-                    case ChecklistActivityState.ChangingMode:
+                    case ChecklistActivityState.SwitchingMode:
                         return new Instruction(Text.AwaitingModeSwitchInstruction);
                     default:
                         throw new ArgumentOutOfRangeException();
@@ -148,8 +148,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
                 // The weight buttons appear only in built-in weight mode, and they are hidden
                 // during a mode switch or after an error.
                 return Mode == Mode.BuiltInWeights
-                       && _activity.State != ChecklistActivityState.ChangingMode
-                       && _activity.State != ChecklistActivityState.Error;
+                       && _activity.State != ChecklistActivityState.SwitchingMode
+                       && _activity.State != ChecklistActivityState.None;
             }
         }
 
@@ -184,7 +184,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
             if (Mode == Mode.InternalAdjustmentFallback)
             {
                 if (InternalWeightTestState == InternalWeightTestState.AdjustmentDone &&
-                    _activity.State != ChecklistActivityState.Reseting)
+                    _activity.State != ChecklistActivityState.Finishing)
                 {
                     return true;
                 }

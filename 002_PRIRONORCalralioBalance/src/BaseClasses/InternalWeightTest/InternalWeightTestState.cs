@@ -12,7 +12,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
         /// <summary>
         /// Internal adjustment mode ( fallback )
         /// </summary>
-        InternalAdjustmentFallback
+        InternalAdjustmentFallback,
+        // Other names the code uses for these values.
+        BuiltInWeights = Standard
     }
 
     /// <summary>

@@ -230,7 +230,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
                 // When the connection is lost while the core is in the Activity state, the
                 // activity completes at once. In any other core state it goes on to set
                 // AwaitingStart below.
-                if (_core.CoreState == CoreState.Activity)
+                if (_core.CoreState == CoreState.Disconnected)
                 {
                     RaiseCompleted();
                     return;
@@ -399,7 +399,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
                         // The loop only waits and retries when the core is still in the Activity
                         // state. In any other state it falls through and tries the next read right
                         // away, without any delay.
-                        if (_core.CoreState == CoreState.Activity)
+                        if (_core.CoreState == CoreState.Disconnected)
                         {
                             await Task.Delay(3000, cancellationToken);
                             continue;
@@ -524,7 +524,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
                 _items = new ChecklistItem[1]
                 {
                     new ChecklistItem("A)", "LevelSensorAdjustmentResult", "Balance:LevelSensorAdjustmentResult",
-                    CreateOptions(), required: true)
+                    CreateOptions(), true)
                 };
             }
             else

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Style.ApplicationService;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Record.Parts;
 using PRIRONOR.Calralio.Connector;
 using System;
 using System.Collections.Generic;
@@ -16,7 +15,6 @@ using System.Threading.Tasks;
 using System.Xml;
 using PRIRONOR.Calralio.Balance.Record;
 using CommonText = PRIRONOR.Calralio.Properties.Text;
-using ArmState =  PRIRONOR.Calralio.DSM.Arm.V1.State;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData
 {

@@ -40,6 +40,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         /// <summary>
         /// Zeroing failed.
         /// </summary>
-        ZeroFailed
+        ZeroFailed,
+        // Other names the code uses for these values.
+        None = NoError
     }
 }

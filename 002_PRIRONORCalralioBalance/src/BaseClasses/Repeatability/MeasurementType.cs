@@ -59,6 +59,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         /// <summary>
         /// CLast
         /// </summary>
-        CLast
+        CLast,
+        // Other names the code uses for these values.
+        PreTest = Pretest
     }
 }

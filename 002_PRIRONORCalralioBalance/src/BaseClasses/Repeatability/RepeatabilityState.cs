@@ -118,6 +118,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         /// </summary>
         AwaitingTestWeightUnloadUndo,
         AwaitingWithoutTestWeightUndo,
-        AwaitingTestWeightTakeoverRequestUndo
+        AwaitingTestWeightTakeoverRequestUndo,
+        // Other names the code uses for these values.
+        Initial,
+        PreValidate,
+        BalanceError,
+        SettingBalanceMode,
+        Created,
+        AwaitingServiceSwitch,
+        NotStarted
     }
 }

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
-using PRIRONOR.Calralio.Balance.Services;
 using PRIRONOR.Calralio.Balance.Weighing;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard

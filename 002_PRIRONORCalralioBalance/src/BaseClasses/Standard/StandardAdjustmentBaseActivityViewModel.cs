@@ -12,7 +12,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Windows.Threading;
 using PRIRONOR.Calralio.Balance.Adjustment;
-using PRIRONOR.Calralio.Custom.Events;
 using BalanceText = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
@@ -303,11 +302,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
             {
                 // Weights are shown as strings in DisplayUnit and parsed back with the same unit;
                 // a null weight converts to a null string.
-                RegisterProperty<Weight, string>(_activity.Settings, () => ReferenceWeight,
+                RegisterProperty<Weight, string>(_activity.Settings, nameof(ReferenceWeight),
                     str => Weight.FromString(str, DisplayUnit), weight => weight?.ToString(DisplayUnit, true));
-                RegisterProperty<Weight, string>(_activity.Settings, () => ConventionalWeight,
+                RegisterProperty<Weight, string>(_activity.Settings, nameof(ConventionalWeight),
                     str => Weight.FromString(str, DisplayUnit), weight => weight?.ToString(DisplayUnit, true));
-                RegisterProperty<string>(_activity.Settings, () => WeightClassString);
+                RegisterProperty<string>(_activity.Settings, nameof(WeightClassString));
             }
 
             // Proceed also re-evaluates when ReferenceWeight changes, since validation errors from

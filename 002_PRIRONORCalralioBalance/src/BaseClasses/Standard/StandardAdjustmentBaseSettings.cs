@@ -1,6 +1,4 @@
 using System;
-using PRIRONOR.Calralio.Balance.Helpers;
-using PRIRONOR.Calralio.Balance.Helpers.SerializationData;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;

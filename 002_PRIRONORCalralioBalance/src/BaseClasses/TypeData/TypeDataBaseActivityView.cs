@@ -1,10 +1,6 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.Balance.Communication;
-using PRIRONOR.Calralio.Balance.WorkflowFramework.Interfaces;
-using PRIRONOR.Calralio.Balance.WorkflowStorage.Model.TT.DataAccessLayer.EntityFrameworkCoreImplementation;
-using PRIRONOR.Calralio.Balance.WorkflowStorage.Model.TT.WorkflowActivities.TypeDataActivities;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData

@@ -125,7 +125,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData {
                 try {
                     // The command is sent without the cancellation token, so cancelling takes
                     // effect only at the final commands.
-                    await new TextCommand( _sicsClient, command ).ExecuteAsync();
+                    await new TextCommand( _sicsClient, command ).ExecuteAsync(CancellationToken.None);
                     // A command that fails with a syntax or parsing error is logged and skipped.
                     // It is not counted, so progress can end below 100.
                     ElementsProcessed++;

@@ -72,7 +72,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData
 
             var parser = new TypeDataParser();
 
-            var fileContents = _fileStore.ReadAllText(FileStorePartition.LocalConfiguration, Path.Combine("mfmt.txt"));
+            var fileContents = _fileStore.ReadAllText(FileStorePartition.Dsm, Path.Combine("mfmt.txt"));
 
             // A parse failure leaves all fields null, so the store stays uninitialized and
             // Initialize can be retried.

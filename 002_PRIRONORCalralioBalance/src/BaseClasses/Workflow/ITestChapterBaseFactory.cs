@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow
 {
-    using PRIRONOR.Calralio.Extension;
 
     /// <summary>
     /// A concrete balance chapter factory extends this interface is charge of creating specific balance chapter

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.Common;
 
 namespace PRIRONOR.Calralio.Balance.Checklist.FinalSteps
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.Common;
 
 namespace PRIRONOR.Calralio.Balance.Checklist.Inspection
 {

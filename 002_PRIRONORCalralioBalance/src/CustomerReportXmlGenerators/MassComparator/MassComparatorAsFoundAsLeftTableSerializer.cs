@@ -61,7 +61,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
                             isTableSupported = true;
                             break;
                         default:
-                            writeLog(eLogMsgType.information, "<!-- ", "CustomerReportItem " + customerReportItem.getClassName() +
+                            writeLog(eLogMsgType.Info, "<!-- ", "CustomerReportItem " + customerReportItem.getClassName() +
                                      " with " + NoOfColumns +
                                      " columns is not supported", "-->");
                             break;
@@ -70,7 +70,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
             }
             else
             {
-                writeLog(eLogMsgType.information, "<!-- ", "CustomerReportItem " + customerReportItem.getClassName() +
+                writeLog(eLogMsgType.Info, "<!-- ", "CustomerReportItem " + customerReportItem.getClassName() +
                          " is not a AsFoundAsLeftTable", "-->");
             }
 
@@ -127,7 +127,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
                 {
                     // Reached only when an eight-column item is not of the exact
                     // GroupedColumnTable type.
-                    writeLog(eLogMsgType.warning, "<!--", "CustomerReportItem " + customerReportItem.getClassName() +
+                    writeLog(eLogMsgType.Warning, "<!--", "CustomerReportItem " + customerReportItem.getClassName() +
                              " is not supported by " + this.GetType().Name, "-->");
                     // we have not supported the Table by now so return false
                     return false;
@@ -162,11 +162,11 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
             }
             else
             {
-                writeLog(eLogMsgType.warning, "<!-- ", "Table without Row", "-->");
+                writeLog(eLogMsgType.Warning, "<!-- ", "Table without Row", "-->");
             }
             if (0 >= NoOfColums)
             {
-                writeLog(eLogMsgType.warning, "<!-- ", "Table without Columns", "-->");
+                writeLog(eLogMsgType.Warning, "<!-- ", "Table without Columns", "-->");
             }
 
             // The label is prefixed with the localized "as found" or "as left" text, so both
@@ -264,7 +264,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
             {
                 // Children that are not Row items are left out of the output, so the half-table
                 // can hold fewer rows than the item has children.
-                writeLog(eLogMsgType.error, "<!-- ", "Exclude " + RowCandidate.GetType().Name + " from the table", "-->");
+                writeLog(eLogMsgType.Error, "<!-- ", "Exclude " + RowCandidate.GetType().Name + " from the table", "-->");
             }
         }
 
@@ -294,7 +294,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
                 return " Label=\"" + label + "\"";
             }
             // Without an item, no Label attribute is written and only a warning is logged.
-            writeLog(eLogMsgType.warning, "<!-- ", "Can't create AttributeString for a TableElemet, if CustomerReportItem doesn't exist", "-->");
+            writeLog(eLogMsgType.Warning, "<!-- ", "Can't create AttributeString for a TableElemet, if CustomerReportItem doesn't exist", "-->");
             return "";
         }
     }

@@ -51,7 +51,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
             {
                 // Non-table items only produce a log entry; the outputs keep their defaults,
                 // meaning unsupported with -1 columns.
-                writeLog(eLogMsgType.information, "<!-- ", "CustomerReportItem " + customerReportItem.getClassName() + " is not a Table",
+                writeLog(eLogMsgType.Info, "<!-- ", "CustomerReportItem " + customerReportItem.getClassName() + " is not a Table",
                          "-->");
             }
         }

@@ -6,10 +6,8 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Activity.NodeActivities;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.SystemMonitor;
 
 namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 {

@@ -2,13 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using PRIRONOR.Calralio.Activity.Views;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using PRIRONOR.Calralio.Striker;
 
 namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 {

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 
 namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 {
-    using PRIRONOR.Calralio.Balance.Services;
 
     #region Helper Enums
 
@@ -44,7 +43,11 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         AwaitingApprovedModeSwitch,
         ReadyToFinish,
         AwaitStartDelayTime,
-        PrepareAwaitStartDelayTime
+        PrepareAwaitStartDelayTime,
+        // Other names the code uses for these values.
+        WaitingForInstrument,
+        WaitingForInstrumentAndForceBalance,
+        Off
     }
 
     public enum HooverTasks

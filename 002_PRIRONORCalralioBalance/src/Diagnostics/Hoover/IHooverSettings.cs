@@ -57,7 +57,10 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.AbaTestBlu))]
         AbaTestBlu,
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.DialWeights))]
-        DialWeights
+        DialWeights,
+        // Other names the code uses for these values.
+        Mode1,
+        Off
     }
 
     public enum HooverStartWeight

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Report.UVVisCertificate;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.Report.SettingsReport

@@ -1,5 +1,3 @@
-using EventMgr;
-using PRIRONOR.Calralio.DataManager;
 using PRIRONOR.Calralio.Style;
 using PRIRONOR.Calralio.WorkflowBase;
 

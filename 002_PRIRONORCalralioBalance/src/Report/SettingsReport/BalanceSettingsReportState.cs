@@ -21,6 +21,21 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
         ReadyToFinish,
         Finished,
         EditModeNew,
-        ModeResume
+        ModeResume,
+        /// <summary>
+        /// The report of the chosen mode is being built (the as-left values read); Loaded or
+        /// LoadFailed follows, each with the report that the screen shows from then on.
+        /// </summary>
+        Load,
+        LoadFailed,
+        Loaded,
+
+        // Other names the code uses for these values.
+        NoDeviceOrConnectionError = DeviceNotInDsm,
+        NoPermission = UserHasNoRights,
+        ReportAvailable = ModeResume,
+        NoReportAvailable = AwaitingAsFoundFile,
+        AsFoundReportAvailable = EditAsFound,
+        AsLeftReportAvailable = AsLeftFileLoaded,
     }
 }

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Service.DaVinci;
 using PRIRONOR.Calralio.Style;
 
 namespace PRIRONOR.Calralio.Balance.Report.SettingsReport

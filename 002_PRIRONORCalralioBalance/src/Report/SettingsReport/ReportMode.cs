@@ -11,6 +11,18 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
         AsFound,
         AsLeft,
         AsFoundAndAsLeft,
-        SaveDone
+        SaveDone,
+        /// <summary>
+        /// A restored report that is only shown until an as-left file is chosen (file import).
+        /// </summary>
+        View,
+        /// <summary>
+        /// A report built from a chosen as-found file, open for editing (file import).
+        /// </summary>
+        Edit,
+
+        // Other names the code uses for these values.
+        None = ModeNone,
+        AsFoundAsLeft = AsFoundAndAsLeft,
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using PRIRONOR.Calralio.DataManager;
 using PRIRONOR.Calralio.Style;
 
 namespace PRIRONOR.Calralio.Balance.Report.SettingsReport

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Comm;
 using System;
 using System.Xml.Serialization;
 using System.Xml;

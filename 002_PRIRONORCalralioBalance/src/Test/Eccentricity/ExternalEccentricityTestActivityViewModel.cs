@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test;
-using PRIRONOR.Calralio.Balance.BaseClasses.Print;
 
 namespace PRIRONOR.Calralio.Balance.Test.Eccentricity
 {

@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.Balance.Test.Sensitivity
             // This handler is attached in addition to whatever the base class subscribes, so both
             // run on each activity change.
             this.Activity.PropertyChanged += this._activity_PropertyChanged;
-            this.Activity.Issues.CollectionChanged += SensitivityTestBaseActivityViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)this.Activity.Issues).CollectionChanged += SensitivityTestBaseActivityViewModel_CollectionChanged;
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.TestEq
 {
     using System;
 
-    using PRIRONOR.Calralio.Utilities;
 
     /// <summary>
     /// Holds a pair of nullable service dates and the defaults they reset to; subclasses supply the

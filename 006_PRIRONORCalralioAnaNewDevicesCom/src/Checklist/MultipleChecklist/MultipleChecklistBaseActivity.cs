@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleCh
 		public override async Task Finish()
 		{
 			// Finish is only valid once every item is marked.
-			if (State != ChecklistActivityState.AllItemsMarked)
+			if (State != ChecklistActivityState.ReadyToFinish)
 			{
 				// Must never get here
 				throw new InvalidOperationException();
@@ -57,8 +57,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleCh
 				// checklist can still finish.
 				if (_core.CoreState == CoreState.Connected)
 				{
-					State = ChecklistActivityState.WaitForReconnect;
-					await _deviceCommunication.ReconnectAsync();
+					State = ChecklistActivityState.Reconnecting;
+					await _deviceCommunication.ReconnectAsync(CancellationTokenSource.Token);
 				}
 			}
 			catch
@@ -68,7 +68,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleCh
 			finally
 			{
 				// Restores the marked state even after a failure, so the base Finish check passes.
-				State = ChecklistActivityState.AllItemsMarked;
+				State = ChecklistActivityState.ReadyToFinish;
 			}
 
 			await base.Finish();

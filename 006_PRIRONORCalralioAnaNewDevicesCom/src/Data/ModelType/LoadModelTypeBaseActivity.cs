@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Instructionset;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Logging;

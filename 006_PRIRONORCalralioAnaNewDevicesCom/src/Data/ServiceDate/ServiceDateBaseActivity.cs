@@ -14,6 +14,7 @@ using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using PRIRONOR.Calralio.Activity.Events;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Connector;

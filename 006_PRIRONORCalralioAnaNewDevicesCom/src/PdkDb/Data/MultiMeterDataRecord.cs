@@ -1,3 +1,5 @@
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
+
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data
 {
     /// <summary>

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.CustomerReportGenerators;
-using PRIRONOR.Calralio.DSM.Api;
 using PRIRONOR.Calralio.Style.Converter;
 using System;
 using System.Collections.Generic;
@@ -11,12 +10,10 @@ using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
-using PRIRONOR.Calralio.WorkflowBase.Report.CheckList;
 using PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate;
 using PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps;
 using DSM = PRIRONOR.Calralio.DSM;
 using Calralio = PRIRONOR.Calralio;
-using PRIRONOR.Calralio.Utils;
 
 namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport
 {

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
-using PRIRONOR.Calralio.Configuration.Session;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Workflow;
@@ -123,7 +122,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             // A running core connection is needed for both the DSM and the rights lookups.
-            if (_core.CoreState != CoreState.Running)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Properties;
-using ActivityViewModel = PRIRONOR.Calralio.Style.Controls.ActivityViewModel;
 
 namespace PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport
 {

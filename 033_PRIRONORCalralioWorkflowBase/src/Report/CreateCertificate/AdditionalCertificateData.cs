@@ -25,5 +25,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate
         ReferenceWeightCalibrationDueDate,
         [Display(ResourceType = typeof(WorkflowBaseText), Name = "RemarksTitle")]
         Remarks,
+        // The key under which the device parts' service date step writes its next service date.
+        HealthCheck,
     }
 }

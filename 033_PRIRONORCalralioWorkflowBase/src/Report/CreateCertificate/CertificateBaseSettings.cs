@@ -193,19 +193,19 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate
             // NullReferenceException at the Length test below.
             if (minimumLength > 0 && string.IsNullOrEmpty(inputString))
             {
-                throw new ArgumentException(string.Format(WorkflowBaseText.ArgumentExceptionEmptyFieldNotAllowed));
+                throw new ArgumentException(string.Format(WorkflowBaseText.ArgumentExceptionEmptyFieldNotAllowed, string.Empty));
             }
 
             var validString = inputString;
 
             if (inputString.Length < minimumLength)
             {
-                throw new ArgumentException(string.Format(WorkflowBaseText.ArgumentExceptionMinCharacters, minimumLength));
+                throw new ArgumentException(string.Format(WorkflowBaseText.ArgumentExceptionMinCharacters, string.Empty, minimumLength));
             }
 
             if (validString.Length > maximumLength)
             {
-                throw new ArgumentException(string.Format(WorkflowBaseText.ArgumentExceptionMaxCharacters, maximumLength));
+                throw new ArgumentException(string.Format(WorkflowBaseText.ArgumentExceptionMaxCharacters, string.Empty, maximumLength));
             }
         }
 

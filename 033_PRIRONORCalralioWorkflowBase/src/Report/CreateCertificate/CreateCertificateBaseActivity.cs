@@ -41,7 +41,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate
             // The report section is written only on the first proceed; later calls while the
             // activity is already started go straight to the base, so no duplicate section is
             // added.
-            if (State == WorkflowExecutableActivityState.NotStarted)
+            if (State == CreateRecordState.WaitForCreating)
             {
                 // Runs before the section is built, so an override can still change Settings that
                 // end up in the report.

@@ -1,5 +1,10 @@
 namespace PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps
 {
+    using System;
+    using System.ComponentModel.DataAnnotations;
+    using System.Linq;
+    using System.Reflection;
+
     using global::PRIRONOR.Calralio.Activity.Checklist;
     using PRIRONOR.Calralio.WorkflowBase.Properties;
 
@@ -29,11 +34,23 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps
         }
 
         /// <summary>
-        /// Gets the checklist.
+        /// Gets the checklist: one item for each next step that has a label (Suspend, Continue,
+        /// Finish), labelled with it. Each call builds new items, so a reset starts unchecked.
         /// </summary>
         /// <value>
         /// The checklist.
         /// </value>
-        public abstract System.Collections.Generic.IEnumerable<IChecklistItem> Checklist { get; }
+        public virtual System.Collections.Generic.IEnumerable<IChecklistItem> Checklist
+        {
+            get
+            {
+                return Enum.GetValues(typeof(NextStepResult)).Cast<NextStepResult>()
+                    .Where(step => step != NextStepResult.None)
+                    .Select(step => new { Step = step, Label = typeof(NextStepResult).GetField(step.ToString()).GetCustomAttribute<DisplayAttribute>() })
+                    .Where(step => step.Label != null)
+                    .Select((step, index) => (IChecklistItem)new DefineNextStepsItem((index + 1).ToString(), step.Step.ToString(), step.Label.GetName(), this.CreateOptions(), step.Step))
+                    .ToList();
+            }
+        }
     }
 }

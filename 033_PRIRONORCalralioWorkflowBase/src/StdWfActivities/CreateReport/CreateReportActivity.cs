@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Prism.Commands;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.Style.Controls.Events;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
 
 namespace PRIRONOR.Calralio.WorkflowBase.StdWfActivities.CreateReport

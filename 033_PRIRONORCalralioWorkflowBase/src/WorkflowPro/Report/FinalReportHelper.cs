@@ -4,6 +4,7 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.WorkflowBase.Properties;
+using Text = PRIRONOR.Calralio.Properties.Text;
 
 namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report
 {

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.UM;
 using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report

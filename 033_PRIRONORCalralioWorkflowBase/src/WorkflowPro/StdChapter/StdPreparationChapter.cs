@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using PRIRONOR.Calralio.Device.Zeiss.Caa.Device.Base;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.StdWfActivities.Preparation;
 

@@ -47,7 +47,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensor.WithDraftShield
                 EventNotifier.Publish(new ConnectionRequiredEvent());
                 // The activity completes only if the core is actually disconnected. Otherwise it
                 // stays active after publishing the event.
-                if (_core.CoreState == CoreState.Disconnect)
+                if (_core.CoreState == CoreState.Disconnected)
                 {
                     RaiseCompleted();
                 }

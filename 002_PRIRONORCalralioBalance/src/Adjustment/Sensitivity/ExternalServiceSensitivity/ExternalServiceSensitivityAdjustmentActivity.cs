@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Security;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
 using PRIRONOR.Calralio.Balance.Specification;

@@ -3,9 +3,7 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Transfer;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.ComponentModel;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivity
 {

@@ -4,9 +4,7 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Settings;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.UserInterface.Settings;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
 

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Balance.Connector.UI;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Balance.UserInterface.Settings;
-using PRIRONOR.Calralio.Balance.DataProcessing;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity
 {

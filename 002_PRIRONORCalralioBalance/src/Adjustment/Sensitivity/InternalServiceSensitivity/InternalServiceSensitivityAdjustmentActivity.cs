@@ -51,7 +51,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensit
         {
             // Requires the core to be performing auto-detect mode; in any other state a connection
             // is required.
-            if (_core.CoreState != CoreState.AutoDetectModePerforming)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

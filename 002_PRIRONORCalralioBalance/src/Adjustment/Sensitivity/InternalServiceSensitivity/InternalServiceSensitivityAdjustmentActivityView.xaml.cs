@@ -1,6 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Style.Animation;
-using PRIRONOR.Calralio.Style.Colours;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity
 {

@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Balance.UserInterface.Settings;
-using PRIRONOR.Calralio.Balance.DataProcessing;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity
 {

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Specification.Tests;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
@@ -51,7 +50,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivi
 		{
 			// Initialization only goes ahead while the core is performing auto-detect mode; in any
 			// other state the activity asks for a connection.
-			if (_core.CoreState != CoreState.AutoDetectModePerforming)
+			if (_core.CoreState != CoreState.Connected)
 			{
 				throw new ConnectionRequiredException();
 			}

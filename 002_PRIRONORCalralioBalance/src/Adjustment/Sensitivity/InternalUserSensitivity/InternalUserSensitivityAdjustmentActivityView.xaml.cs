@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Style.Animation;
 using System.Windows;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity

@@ -5,14 +5,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.ComponentModel;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Style.ComponentModel;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Security;
 using NamedRecordPart = PRIRONOR.Calralio.Record.NamedRecordPart;
 
 namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
@@ -154,7 +151,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
         {
             // Initialisation only goes ahead while the core reports Busy; any other state is
             // treated as no connection.
-            if (_core.CoreState != CoreState.Busy)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

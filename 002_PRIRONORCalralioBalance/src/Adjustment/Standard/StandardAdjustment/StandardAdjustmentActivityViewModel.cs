@@ -362,10 +362,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
       {
         // Text is parsed into a Weight in the display unit and shown back with that unit; a null
         // weight is shown as null.
-        RegisterProperty(_activity.Settings, "ReferenceWeight",
+        RegisterProperty<Weight, string>(_activity.Settings, "ReferenceWeight",
           str => WeightInputValidation.FromString(str, DisplayUnit, null),
           weight => weight?.ToString(DisplayUnit, true));
-        RegisterProperty(_activity.Settings, "ConventionalWeight",
+        RegisterProperty<Weight, string>(_activity.Settings, "ConventionalWeight",
           str => WeightInputValidation.FromString(str, DisplayUnit, null),
           weight => weight?.ToString(DisplayUnit, true));
         RegisterProperty<string>(_activity.Settings, "WeightClassString");

@@ -1,11 +1,8 @@
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
-using EventNotifierInterface;
-using MediaManager;
 using Prism.Commands;
 using System.ComponentModel;
-using PRIRONOR.Calralio.WorkflowBase.Daemon;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
 {
@@ -45,7 +42,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
             // The view model subscribes to the activity for its whole lifetime, because every
             // state change has to refresh the commands and the bound properties.
             Activity.PropertyChanged += _activity_PropertyChanged;
-            Activity.Issues.CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
         }
 
         #endregion

@@ -16,6 +16,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
             None,
             Normal,
             Biggest,
+            // Other names the code uses for these values.
+            Pass,
+            Fail
         }
 
         #region Construction and destruction                

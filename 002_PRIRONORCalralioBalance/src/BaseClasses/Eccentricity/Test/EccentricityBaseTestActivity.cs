@@ -76,7 +76,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test
 		{
 			// The test needs an operational core connection before any specification is loaded or
 			// any state is reset.
-			if (_core.CoreState != CoreState.Operational)
+			if (_core.CoreState != CoreState.Connected)
 			{
 				throw new ConnectionRequiredException();
 			}

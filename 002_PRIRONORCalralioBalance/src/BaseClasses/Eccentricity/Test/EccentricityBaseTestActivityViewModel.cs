@@ -1,8 +1,5 @@
 using Prism.Commands;
-using PRIRONOR.Calralio.Activity.Notifier;
-using PRIRONOR.Calralio.Style.Commands;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Balance.Notifier;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Weighing;
 
@@ -132,7 +129,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test
 
 			OpenSopCommand = new DelegateCommand(OpenSop);
 
-			Activity.Issues.CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(EccentricityActivityViewModel_CollectionChanged);
+			((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += new System.Collections.Specialized.NotifyCollectionChangedEventHandler(EccentricityActivityViewModel_CollectionChanged);
 		}
 
 		private void _activity_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)

@@ -12,7 +12,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
     {
         #region Constructor
 
-        public LinearityBase2AdjustmentActivity(ILinearityAdjustment adjustment, ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core, IBalanceModeManager balanceModeManager, PRIRONOR.Calralio.Record.IRecordService recordService, IBalance balance, PRIRONOR.Calralio.Common.Events.IEventNotifier eventNotifier)
+        public LinearityBase2AdjustmentActivity(ILinearityAdjustment adjustment, ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core, IBalanceModeManager balanceModeManager, PRIRONOR.Calralio.Record.IRecordService recordService, IBalance balance, PRIRONOR.Calralio.IEventNotifier eventNotifier)
             : base(adjustment, testSpecificationProvider, builtInWeights, core, balanceModeManager, recordService, balance, eventNotifier)
         {
         }

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Sics;
 
-using PRIRONOR.Calralio.Common;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
 {

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.Instrumentation;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Specification;

@@ -153,7 +153,27 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         ///     The IExecutor is done with executing because it has
         ///     been canceled or the timeout has occured.
         /// </remarks>
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        AdjustmentProceeding,
+        PushedPanCorrect,
+        PushedPanIncorrect,
+        MeasuredOneCorrect,
+        MeasuredOneIncorrect,
+        MeasuredTwoCorrect,
+        MeasuredTwoIncorrect,
+        MeasuredThreeCorrect,
+        MeasuredThreeIncorrect,
+        MeasuredFourCorrect,
+        MeasuredFourIncorrect,
+        PutWeightTwoCorrect,
+        PutWeightTwoIncorrect,
+        PutWeightFourCorrect,
+        PutWeightFourIncorrect,
+        PulledPanCorrect,
+        PulledPanIncorrect,
+        ParkedPanCorrect,
+        ParkedPanIncorrect
     }
 
     /// <summary>

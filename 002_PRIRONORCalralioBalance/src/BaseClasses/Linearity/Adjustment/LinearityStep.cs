@@ -1,5 +1,4 @@
 using System;
-using PRIRONOR.Calralio.Common;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
 {

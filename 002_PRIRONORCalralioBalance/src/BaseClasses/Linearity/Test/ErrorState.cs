@@ -35,6 +35,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
         /// <summary>
         /// The instrument is busy.
         /// </summary>
-        InstrumentBusy
+        InstrumentBusy,
+        // Other names the code uses for these values.
+        None = NoError
     }
 }

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
-using PRIRONOR.Calralio.Balance.Validation.DynamicValidation;
 using PRIRONOR.Calralio.Balance.Weighing;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test

@@ -4,9 +4,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.BaseClasses.Confirmation;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Repository.Entities.Configuration;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
@@ -273,10 +271,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
             {
                 // The text is parsed into a Weight in DisplayUnit. Null weights show as null
                 // instead of throwing.
-                RegisterProperty(Activity.Settings, nameof(TestWeight), 
+                RegisterProperty<Weight, string>(Activity.Settings, nameof(TestWeight), 
                                  value => WeightInputValidation.FromString(value, DisplayUnit), 
                                  weight => weight?.ToString(DisplayUnit, true));
-                RegisterProperty(Activity.Settings, nameof(Tolerance), 
+                RegisterProperty<Weight, string>(Activity.Settings, nameof(Tolerance), 
                                  value => WeightInputValidation.FromString(value, DisplayUnit), 
                                  weight => weight?.ToString(DisplayUnit, true));
             }
@@ -293,7 +291,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
             CancelConfirmationRequest = new InteractionRequest<IConfirmation>();
             SettingsChangedCommentRequest = new InteractionRequest<IConfirmation>();
             Activity.PropertyChanged += _activity_PropertyChanged;
-            activity.Issues.CollectionChanged += LinearityTestActivityViewModel_Issues_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)activity.Issues).CollectionChanged += LinearityTestActivityViewModel_Issues_CollectionChanged;
         }
 
         /// <summary>

@@ -75,6 +75,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
         /// Waiting for acknowledgement, then terminal.
         /// </summary>
         ReadyToFinish,
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        SwitchingModeFailure,
+        PreloadRequest,
+        TestWeightRequest,
+        Initialized
     }
 }

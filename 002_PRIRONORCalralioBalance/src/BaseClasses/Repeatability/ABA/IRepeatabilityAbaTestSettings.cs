@@ -1,14 +1,28 @@
 using System;
+using System.ComponentModel.DataAnnotations;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
+using PRIRONOR.Calralio.Balance.BaseClasses.Test;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
 {
     /// <summary>
+    /// The Display attributes resolve these names as resource keys in Properties.Text, so renaming
+    /// a member leaves its label unchanged, but renaming the key string breaks the lookup.
+    /// </summary>
+    public enum EMethod
+    {
+        [Display(ResourceType = typeof(Properties.Text), Name = "ABA")]
+        Aba,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Combined")]
+        Combined
+    }
+
+    /// <summary>
     /// Settings of the ABA repeatability method and of the device behaviour around it; each value
     /// reaches the balance only on ApplySettings.
     /// </summary>
-    public interface IRepeatabilityAbaTestSettings : IRepeatabilityBaseSettings
+    public interface IRepeatabilityAbaTestSettings : IRepeatabilityBaseSettings, ITestBaseSettings
     {
         /// <summary>
         /// Specified the 'ABA' repeatability test method
@@ -48,5 +62,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
         /// The changes will be propagated forward to the balance's repeatability settings once the<see cref="ITestSettings.ApplySettings()"/> is called.
         /// </remarks>
         Weight ToleranceAba { get; set; }
+
+        /// <summary>
+        /// MeasurementUnit and TestWeightD are read-only, so they are derived from the other
+        /// settings rather than entered.
+        /// </summary>
+        decimal TestWeightD { get; }
     }
 }

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Verification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;

@@ -3,18 +3,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.BaseClasses.Executor;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal;
-using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal.Executor;
-using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal.Executor.Data;
-using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal.Executor.Data.External;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Service;
-using PRIRONOR.Calralio.Balance.Signals;
-using PRIRONOR.Calralio.Balance.Signals.Data.AdjustmentMode;
-using PRIRONOR.Calralio.Balance.Signals.Data.Version;
-using PRIRONOR.Calralio.Balance.Signals.Static;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
@@ -22,11 +13,12 @@ using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.WorkflowBase;
-using PRIRONOR.THB.Util;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
 using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
 {
@@ -39,7 +31,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
         #region Fields
 
         private static readonly ILogger Logger = new Logger();
-        private static readonly Issue ReadabilityIssue = new Issue(IssueCategory.Hard, Text.ReadabilityWarning);
+        private static readonly Issue ReadabilityIssue = new Issue(IssueCategory.Error, Text.ReadabilityWarning);
         private static readonly decimal TargetWeightTolerance = 0.4m;
         private readonly ICustomerReportFileHandler _customerReportFileHandler;
         private readonly IBalanceModeManager _balanceModeManager;
@@ -169,7 +161,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
         /// <param name="cancellationToken">The cancellation token.</param>
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != CoreState.SICS)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }
@@ -382,7 +374,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
                 currentWeightSample = null;
                 ErrorState = ErrorState.WrongBalanceUnit;
             }
-            else if (currentWeightSample.Reading == null || currentWeightSample.LoadRange != IndicatedWeightLoadRange.InRange)
+            else if (currentWeightSample.Reading == null || currentWeightSample.LoadRange != LoadRange.InRange)
             {
                 // While switching mode, an invalid or out-of-range reading is tolerated without
                 // raising NoValidWeight. The sample is kept, but a null Reading still leaves all

@@ -66,10 +66,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
 
             // Undo availability depends on the recorded measurements, so it is re-evaluated
             // whenever that collection changes.
-            RepeatTestActivity.ExternalRepeatTestResult.ReadOnlyTestMeasurements.CollectionChanged += RepeatabilityMeasurements_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)RepeatTestActivity.ExternalRepeatTestResult.ReadOnlyTestMeasurements).CollectionChanged += RepeatabilityMeasurements_CollectionChanged;
 
             // A change in the activity's issues can change whether Proceed is allowed.
-            Activity.Issues.CollectionChanged += ExternalRepeatabilityTestActivityViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += ExternalRepeatabilityTestActivityViewModel_CollectionChanged;
         }
 
         private void ExternalRepeatabilityTestActivityViewModel_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
@@ -317,10 +317,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
             {
                 if (Activity.State == RepeatabilityState.AwaitingStart)
                 {
-                    // Pending settings edits are committed before the test starts, and the view is
-                    // then reloaded from the model values.
-                    if (RepeatTestSettings.HasModifications)
-                        RepeatTestSettings.Finish();
+                    // Settings edits reach the model as they are made; the view is reloaded from
+                    // the model values before the test starts.
                     ResetToModelValues();
                     try
                     {

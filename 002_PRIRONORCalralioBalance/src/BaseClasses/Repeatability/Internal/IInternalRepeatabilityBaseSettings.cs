@@ -30,7 +30,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
         Stable,
 
         [Display(ResourceType = typeof(Properties.Text), Name = nameof(Fixed))]
-        Fixed
+        Fixed,
+        // Other names the code uses for these values.
+        Accepted,
+        Automatic
     }
 
     /// <summary>

@@ -126,7 +126,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
         /// </summary>
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != Record.CoreState.Connected)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }
@@ -396,7 +396,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                 // Always tries to remove the internal weight on exit. CancellationToken.None lets
                 // the unload still run after the run token was cancelled; its errors are ignored
                 // so that they cannot hide the original exception.
-                if (_core.CoreState == Record.CoreState.Connected)
+                if (_core.CoreState == CoreState.Connected)
                 {
                     try
                     {

@@ -3,15 +3,11 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.ModeManagment;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.DigitalWeighingSystem;
 using PRIRONOR.Calralio.Localization;
-using PRIRONOR.Calralio.Loader;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Balance.ActivityConstraints;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
 {
@@ -54,7 +50,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
         /// </summary>
         private const int secondsOneHour = 3600;
 
-        private readonly CountdownTimer StartDelayTimer = new CountdownTimer();
+        private readonly StabilizationTimer StartDelayTimer = new StabilizationTimer();
         private TimeSpan _delayTimeSpan;
 
         public InternalRepeatabilitySeriesBaseTestActivity(PRIRONOR.Calralio.Record.IRecordService recordService, IBalance balance, IBalanceInfo balanceInfo, IBalanceModeManager balanceModeManager, ICore core, Weighing.IWeightProvider weightProvider, Specification.ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights) : base(recordService, balance, balanceInfo, balanceModeManager, core, weightProvider, testSpecificationProvider, builtInWeights)
@@ -71,12 +67,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
         {
             switch (e.PropertyName)
             {
-                case nameof(CountdownTimer.Counter):
+                case nameof(StabilizationTimer.Counter):
                     _delayTimeSpan = _delayTimeSpan.Subtract(new TimeSpan(0, 0, 1));
                     DelayTimeForDisplayString = _delayTimeSpan.ToString();
 
                     break;
-                case nameof(CountdownTimer.IsFinished):
+                case nameof(StabilizationTimer.IsFinished):
                     _delayTimeSpan = new TimeSpan(0, 0, 0);
                     DelayTimeForDisplayString = _delayTimeSpan.ToString();
 

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.Balance.ModeManagment;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Loader;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal

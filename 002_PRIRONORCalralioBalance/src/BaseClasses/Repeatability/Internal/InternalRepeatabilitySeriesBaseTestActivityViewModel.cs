@@ -1,17 +1,11 @@
 using System.Collections.ObjectModel;
 using Prism.Commands;
-using PRIRONOR.Calralio.Activity.Extensions;
-using PRIRONOR.Calralio.BaseServices.InstructionalData;
-using PRIRONOR.Calralio.BaseServices.UserManager;
-using PRIRONOR.Calralio.Balance.ExternalServices.LegalMetrologyFramework;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Services.WeightManager;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Style.Controls;
 using System.Windows;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal;
-using PRIRONOR.Calralio.Media;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
 {

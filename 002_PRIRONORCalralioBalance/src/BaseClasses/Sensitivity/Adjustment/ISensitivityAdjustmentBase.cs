@@ -7,7 +7,6 @@ using PRIRONOR.Calralio.Balance.Weighing;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
 {
-    using PRIRONOR.Calralio.Balance.Services;
 
     #region Helper Enums
 
@@ -86,7 +85,16 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         /// <summary>
         /// LftDevice has no Display attribute, so no localized label is attached to it.
         /// </summary>
-        LftDevice
+        LftDevice,
+        // Other names the code uses for these values.
+        Initial,
+        NotStarted,
+        AdjustmentCorrectionCalculated,
+        AdjustmentCorrectionConfirmed,
+        ActivatePrinting,
+        CalibrationSucceed,
+        ActivateAdjustment,
+        PushExternalWeight
     }
 
     /// <summary>

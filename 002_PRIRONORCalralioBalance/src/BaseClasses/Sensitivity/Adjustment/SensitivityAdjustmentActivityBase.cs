@@ -11,7 +11,6 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
     using Localization;
     using PRIRONOR.Calralio.Balance.Record;
     using Activity;
-    using Languages;
 
     /// <summary>
     /// Adjustment for Calibration

@@ -1,13 +1,10 @@
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
 {
-    using DynamicBalanceStatus;
     using PRIRONOR.Calralio.Balance.Weighing;
-    using PRIRONOR.Calralio.Languages;
     using System;
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
-    using Weighings.Preservation.StabilitySettings;
 
     public abstract class SensitivityAdjustmentBase : ObservableObject, ISensitivityAdjustmentBase, ISharedExtension
     {

@@ -7,10 +7,8 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Workflow.Sensitivity.Test;
 using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
-using PRIRONOR.Calralio.CustomerReportFunctions.File;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.Record;
@@ -18,6 +16,8 @@ using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Localization;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
 {
@@ -202,7 +202,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
             // all abstract base classes that nominally inherit from StartableActivity expect
             // the instrument connection to be open, hence we check for it here
 
-            if (Core.CoreState != CoreState.RT)
+            if (Core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Converters;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
 using System.Windows;

@@ -11,34 +11,12 @@ using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Logging;
 using System.Collections.Generic;
 using System.Collections;
-using PRIRONOR.Calralio.Balance.Weighing.Kernel;
-using PRIRONOR.Calralio.Balance.BaseClasses.Format;
-using PRIRONOR.Calralio.Balance.Server.Settings;
-using PRIRONOR.Calralio.Balance.Settings;
 using PRIRONOR.Calralio.Balance.BaseClasses;
-using PRIRONOR.Calralio.Balance.Regions;
-using PRIRONOR.Calralio.Connector.WorkFlow;
-using PRIRONOR.Calralio.Balance.BaseClasses.Info;
 using System.Threading.Tasks;
 
-using PRIRONOR.Calralio.Components.Balance.Weighing.Weight;
-using PRIRONOR.Calralio.Components.Balance.Weighing;
-using PRIRONOR.Calralio.Components.Balance.Info;
 using PRIRONOR.Calralio.Activity;
 
-using PRIRONOR.Calralio.Balance.Settings;
-using PRIRONOR.Calralio.Balance.Weighing.Kernel.Weighing;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Server.MeasurementData;
-using PRIRONOR.Calralio.Balance.Server.Tests.Statistics;
-using PRIRONOR.Calralio.Balance.Test.Eccentricity.Mahine;
-using PRIRONOR.Calralio.Balance.Test.Eccentricity.Model;
-using PRIRONOR.Calralio.Balance.Server.Format;
-using PRIRONOR.Calralio.Balance.Server.MeasurementData.Applications;
-using PRIRONOR.Calralio.Balance.Server.Factory;
-using PRIRONOR.Calralio.Balance.Server.WorkflowExecutors.Tests.MeasurementDataDispose;
-using PRIRONOR.Calralio.Balance.Weighing.Environment;
-using PRIRONOR.Calralio.Media.Reader;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
 {

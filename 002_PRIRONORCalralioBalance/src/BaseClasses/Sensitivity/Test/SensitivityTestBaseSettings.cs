@@ -85,13 +85,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
 						if (ReferenceWeight == null && _specification.Capacity2 != null)
 						{
 							throw new BalanceCapacityException(
-								string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, (_specification.Capacity1.ToString(_specification.Unit, showAbbreviation: true) + _specification.Unit.LocaleInvariantAbbreviation())) +
+								string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, (_specification.Capacity1.ToString(_specification.Unit, true) + _specification.Unit.LocaleInvariantAbbreviation())) +
 								Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
 						}
 						else
 						{
 							throw new BalanceCapacityException(
-								string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, (_specification.Capacity1.ToString(_specification.Unit, showAbbreviation: true) + _specification.Unit.LocaleInvariantAbbreviation()))
+								string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, (_specification.Capacity1.ToString(_specification.Unit, true) + _specification.Unit.LocaleInvariantAbbreviation()))
 								);
 						}
 					}
@@ -126,13 +126,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
 						if (ConventionalWeight == null && _specification.Capacity2 != null)
 						{
 							throw new BalanceCapacityException(
-								string.Format(Text.WeightCannotExceedBalanceCapacityOf, (_specification.Capacity1.ToString(_specification.Unit, showAbbreviation: true) + _specification.Unit.LocaleInvariantAbbreviation())) +
+								string.Format(Text.WeightCannotExceedBalanceCapacityOf, (_specification.Capacity1.ToString(_specification.Unit, true) + _specification.Unit.LocaleInvariantAbbreviation())) +
 								Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
 						}
 						else
 						{
 							throw new BalanceCapacityException(
-								string.Format(Text.WeightCannotExceedBalanceCapacityOf, (_specification.Capacity1.ToString(_specification.Unit, showAbbreviation: true) + _specification.Unit.LocaleInvariantAbbreviation()))
+								string.Format(Text.WeightCannotExceedBalanceCapacityOf, (_specification.Capacity1.ToString(_specification.Unit, true) + _specification.Unit.LocaleInvariantAbbreviation()))
 								);
 						}
 					}
@@ -164,13 +164,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
 						if (Tolerance == null && _specification.Capacity2 != null)
 						{
 							throw new BalanceCapacityException(
-								string.Format(Text.ToleranceExceedBalanceCapacity, (_specification.Capacity1.ToString(_specification.Unit, showAbbreviation: true) + _specification.Unit.LocaleInvariantAbbreviation())) +
+								string.Format(Text.ToleranceExceedBalanceCapacity, (_specification.Capacity1.ToString(_specification.Unit, true) + _specification.Unit.LocaleInvariantAbbreviation())) +
 								Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
 						}
 						else
 						{
 							throw new BalanceCapacityException(
-								string.Format(Text.ToleranceExceedBalanceCapacity, (_specification.Capacity1.ToString(_specification.Unit, showAbbreviation: true) + _specification.Unit.LocaleInvariantAbbreviation()))
+								string.Format(Text.ToleranceExceedBalanceCapacity, (_specification.Capacity1.ToString(_specification.Unit, true) + _specification.Unit.LocaleInvariantAbbreviation()))
 								);
 						}
 					}

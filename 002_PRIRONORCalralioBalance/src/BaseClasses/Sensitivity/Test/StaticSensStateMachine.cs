@@ -51,7 +51,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
 
         AwaitingWeightTakeoverRequestNoValidWeight,
         ReadyToFinish,
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        Uninitialized,
+        Startup
     }
 
     /// <summary>
@@ -89,7 +92,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         NoValidWeight,
         WrongBalanceUnit,
         WrongDsmUnit,
-        InstrumentBusy
+        InstrumentBusy,
+        // Other names the code uses for these values.
+        None = NoError,
+        // Other names the code uses for these values.
+        Ok = NoError
     }
 
 }

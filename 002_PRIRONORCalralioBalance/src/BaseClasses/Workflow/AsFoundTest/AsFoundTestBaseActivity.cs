@@ -3,7 +3,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsFoundTest
     /// <summary>
     /// Activity base for as-found tests, bound to an AsFoundTestBaseExecutable.
     /// </summary>
-    public class AsFoundTestBaseActivity : Workflow.WorkflowExecutableActivity
+    public class AsFoundTestBaseActivity : PRIRONOR.Calralio.Workflow.WorkflowExecutableActivity
     {
         protected AsFoundTestBaseActivity(AsFoundTestBaseExecutable workflowExecutable)
             : base(workflowExecutable)

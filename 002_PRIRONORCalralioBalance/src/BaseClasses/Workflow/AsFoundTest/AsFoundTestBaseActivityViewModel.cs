@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.BaseClasses.Default;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Workflow;

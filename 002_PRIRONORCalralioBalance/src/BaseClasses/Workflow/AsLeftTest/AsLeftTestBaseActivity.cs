@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Workflow.AsLeftTest.Checklist.IntermediateSteps;
 using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
-using PRIRONOR.Calralio.Balance.BaseClasses.Default;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Workflow.Update;
 using Prism.Commands;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Default;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Workflow.Update;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest

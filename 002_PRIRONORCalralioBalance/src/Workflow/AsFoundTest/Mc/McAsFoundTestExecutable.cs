@@ -1,8 +1,6 @@
 using System.Linq;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.BaseClasses.Device;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsFoundTest;
-using PRIRONOR.Calralio.Executable;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 

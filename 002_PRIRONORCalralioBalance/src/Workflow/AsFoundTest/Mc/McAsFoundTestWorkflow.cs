@@ -1,7 +1,5 @@
 using System.Linq;
-using PRIRONOR.Calralio.Balance.BaseClasses.Weighing.McWeighing;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Weighing.McWeighing;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow.AsFoundTest;
 using PRIRONOR.Calralio.Workflow;

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
-using WorkflowItemsGroup = PRIRONOR.Calralio.WorkflowBase.Workflow.WorkflowItemsGroup;
 
 namespace PRIRONOR.Calralio.Balance.Workflow.AsLeftTest.Mc
 {

@@ -1,10 +1,6 @@
 using System.Linq;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.BaseClasses.Device;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest;
-using PRIRONOR.Calralio.Balance.Weight;
-using PRIRONOR.Calralio.Balance.Weighing.McWeighing;
-using PRIRONOR.Calralio.Executable;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.Balance.Properties;

@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Weighing.McWeighing;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Weight;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Weighing.McWeighing;
-using PRIRONOR.Calralio.Instrument.Balance.Vault3.BalanceMinimum;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
@@ -37,7 +33,7 @@ namespace PRIRONOR.Calralio.Balance.Workflow.AsLeftTest.Mc
         /// <returns>An awaitable task.</returns>
         public override async Task InitializeAsync()
         {
-            IAdjustmentInfo adjustmentInfo = await Balance.GetAdjustmentInfo();
+            IAdjustmentInfo adjustmentInfo = await Balance.GetAdjustmentInfo(System.Threading.CancellationToken.None);
             // A missing adjustment on the balance skips testing and starts with an adjustment
             // chapter instead.
             if (!HasMissingAdjustment(adjustmentInfo))

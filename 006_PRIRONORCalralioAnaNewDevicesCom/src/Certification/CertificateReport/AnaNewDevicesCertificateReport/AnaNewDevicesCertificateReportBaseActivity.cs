@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.Util;
 using PRIRONOR.Calralio.WorkflowBase.Report;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 

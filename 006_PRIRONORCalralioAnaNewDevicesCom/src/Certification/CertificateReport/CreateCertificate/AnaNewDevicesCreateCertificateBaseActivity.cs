@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.CreateCertificate;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
-using PRIRONOR.Calralio.CustomerReportFunctions.Enums;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.WorkflowBase.CreateRecord;
 using PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate;
@@ -67,7 +66,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
         /// </summary>
         private void CreateChecksumErrorReportEntry()
         {
-            var sectionItem = new Section(TypeOfControl.CertificateTest.ToString(), TypeOfWorkflowControl.FailChecksumError.ToString());
+            var sectionItem = new Section(TypeOfControl.WorkflowControl.ToString(), TypeOfWorkflowControl.CustomerReportStoppedDueError.ToString());
             ICustomerReportItem textItem = new Text("Error", "ChecksumError");
             sectionItem.addChild(ref textItem);
             _customerReportFileHandler.AddDataToFile(sectionItem);

@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.EvaViewFunctions;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.WorkflowBase.CreateRecord;
@@ -69,7 +68,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
         /// </summary>
         protected override bool CanProceed()
         {
-            if (_activity.State == CreateRecordState.ReportCreated)
+            if (_activity.State == CreateRecordState.Created)
             {
                 return true;
             }
@@ -84,7 +83,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
         {
             get
             {
-                if (_activity.State == CreateRecordState.ReportCreated)
+                if (_activity.State == CreateRecordState.Created)
                 {
                     return Text.Finish;
                 }

@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.DefineNextSteps;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
-using PRIRONOR.Calralio.CustomerReportFunctions.Enums;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps;
@@ -69,7 +68,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
         {
             // Section keys are the enum names, so renaming those members changes the report
             // content.
-            var sectionItem = new Section(TypeOfControl.CertificateTest.ToString(), TypeOfWorkflowControl.FailChecksumError.ToString());
+            var sectionItem = new Section(TypeOfControl.WorkflowControl.ToString(), TypeOfWorkflowControl.CustomerReportStoppedDueError.ToString());
             ICustomerReportItem textItem = new Text("Error", "ChecksumError");
             sectionItem.addChild(ref textItem);
             _customerReportFileHandler.AddDataToFile(sectionItem);

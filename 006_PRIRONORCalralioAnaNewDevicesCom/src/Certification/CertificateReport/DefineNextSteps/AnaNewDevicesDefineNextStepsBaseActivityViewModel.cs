@@ -47,7 +47,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
                 {
                     // These states, including the file read and write errors, show the plain
                     // define-next-steps text.
-                    case ChecklistActivityState.Initialize:
+                    case ChecklistActivityState.AwaitingStart:
                     case ChecklistActivityState.UnableToWriteCompletedTasksToFile: 
                     case ChecklistActivityState.UnableToReadCompletedTasksFromFile:
                         return new Instruction(DefineNextStepsInstruction);

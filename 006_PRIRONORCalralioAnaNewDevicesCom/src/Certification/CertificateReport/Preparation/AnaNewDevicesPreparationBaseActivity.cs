@@ -3,9 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
-using PRIRONOR.Calralio.CustomerReportFunctions.Enums;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.WorkflowBase.Report.Preparation;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation
 {

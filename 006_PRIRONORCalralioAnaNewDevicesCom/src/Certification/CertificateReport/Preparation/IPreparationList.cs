@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIRONOR.Calralio.Activity.Checklist.Extension;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation

@@ -5,7 +5,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Maintenance.Maintena
     using System.Threading.Tasks;
 
     using PRIRONOR.Calralio.Activity;
-    using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Communication;
     using PRIRONOR.Calralio.Record;
     using PRIRONOR.Calralio.Workflow;
     using PRIRONOR.Calralio.WorkflowBase.Report;

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.Base;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius
 {

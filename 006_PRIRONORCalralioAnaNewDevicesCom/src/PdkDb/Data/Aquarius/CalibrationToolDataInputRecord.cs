@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.Base;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
 using System.Xml.Serialization;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Shared;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius
 {

@@ -6,11 +6,7 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Weighing.DeviceInterface;
-using PRIRONOR.Calralio.Balance.Weighing.DeviceInterface.Drivers.Hbm;
-using PRIRONOR.Calralio.Balance.Weighing.Ma.Elements.Base;
 using PRIRONOR.Calralio.Localization;
-using PRIRONOR.Calralio.Media;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
 #endregion
@@ -236,7 +232,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
       Activity.PropertyChanged += _activity_PropertyChanged;
       Activity.Settings.PropertyChanged += _settings_PropertyChanged;
       OpenSopCommand = new DelegateCommand(OpenSop);
-      Activity.Issues.CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
+      ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
     }
 
     private void _activity_PropertyChanged(object sender, PropertyChangedEventArgs e)

@@ -1,14 +1,9 @@
 using System;
 using System.Xml.Serialization;
-using PRIRONOR.Calralio.Balance.EventLogger;
-using PRIRONOR.Calralio.Balance.Extensions;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Specification.ConcreteSpecifications;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Weighing.DeviceInterface.Drivers.Hbm;
 using PRIRONOR.Calralio.Localization;
-using PRIRONOR.Calralio.Weighing.Ma.Elements.Base;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
 {

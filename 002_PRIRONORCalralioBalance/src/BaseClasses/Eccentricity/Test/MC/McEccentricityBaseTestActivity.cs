@@ -2,11 +2,8 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.SpecConfig;
-using PRIRONOR.Calralio.Balance.Content;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Service;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
@@ -16,6 +13,7 @@ using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Converter;
 using ReportHelper = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
 {
@@ -54,7 +52,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
             _needsCustomerReportEntry = customerReportFileHandler != null;
             _customerReportFileHandler = customerReportFileHandler;
             if (_customerReportFileHandler != null)
-                _customerReportFileHandler.SetActTypeOfCustomerReport(TypeOfReport.Eccentricity);
+                _customerReportFileHandler.SetActTypeOfCustomerReport(TypeOfReport.MassComparatorCertificate);
         }
 
         public override string Name { get { return Properties.Text.ExternalEccentricityTestTitle; } }
@@ -73,7 +71,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
         {
             // The test needs a prepared core connection. Otherwise it fails before any settings or
             // results are touched.
-            if (_core.CoreState != CoreState.PreparationCompleted)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

@@ -150,7 +150,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
         /// </summary>
         public void SetFinishState()
         {
-            if (ActLeastSquareLinState == LeastSquareLinState.ReadyToFinish && State == ChecklistActivityState.Completed)
+            if (ActLeastSquareLinState == LeastSquareLinState.ReadyToFinish && State == ChecklistActivityState.Finished)
             {
                 RaiseCompleted();
             }
@@ -165,7 +165,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
         {
             switch (State)
             {
-                case ChecklistActivityState.Executing:
+                case ChecklistActivityState.Started:
                     switch (ActLeastSquareLinState)
                     {
                         case LeastSquareLinState.LsLinError:
@@ -223,7 +223,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
                             ActLeastSquareLinState = LeastSquareLinState.ReadyToFinish;
                             // Moving to Balancestatus makes the next Proceed call run Finish,
                             // which reads the end status and saves the record.
-                            State = ChecklistActivityState.Balancestatus;
+                            State = ChecklistActivityState.ReadyToFinish;
                             break;
 
                         case LeastSquareLinState.Error:
@@ -233,7 +233,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
 
                     break;
 
-                case ChecklistActivityState.Balancestatus:
+                case ChecklistActivityState.ReadyToFinish:
                     await Finish();
                     break;
             }
@@ -313,7 +313,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             ITestSpecificationProvider testSpecificationProvider,
             IModularBalance modularBalance
            )
-            : base(ChecklistActivityState.Executing, recordService)
+            : base(ChecklistActivityState.Started, recordService)
         {
             _core = core;
             _modularBalance = modularBalance;
@@ -392,14 +392,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
                 return;
             }
 
-            State = ChecklistActivityState.Executing;
+            State = ChecklistActivityState.Started;
             ActLeastSquareLinState = LeastSquareLinState.Ready;           
         }
 
         /// <inheritdoc />
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != CoreState.Running)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }
@@ -443,7 +443,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             // start and end parts.
             _balanceEndStatus = await RecordHelper.GetBalanceStatusAtEndAsync(_modularBalance, CancellationTokenSource.Token);
             CreateRecord();
-            State = ChecklistActivityState.Completed;
+            State = ChecklistActivityState.Finished;
             RaiseCompleted();
         }
 

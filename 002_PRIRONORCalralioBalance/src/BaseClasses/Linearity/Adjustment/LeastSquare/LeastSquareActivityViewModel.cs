@@ -39,8 +39,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             {
                 switch (_activity.State)
                 {
-                    case ChecklistActivityState.Active:
-                    case ChecklistActivityState.Busy:
+                    case ChecklistActivityState.Started:
+                    case ChecklistActivityState.ReadyToFinish:
                         // Active and Busy share one branch because the sub-state, not the
                         // checklist state, decides what the technician sees.
                         if (_activity.ActLeastSquareLinState == LeastSquareLinState.LsLinRunning)

@@ -67,6 +67,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
         /// <summary>
         /// Writing to device ready
         /// </summary>
-        ReadyToWriteLsLinToDevice
+        ReadyToWriteLsLinToDevice,
+        // Other names the code uses for these values.
+        PreparingDevice,
+        PreparingDeviceFailed,
+        None
     }
 }

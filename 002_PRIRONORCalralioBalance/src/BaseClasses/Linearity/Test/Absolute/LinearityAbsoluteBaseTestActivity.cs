@@ -66,7 +66,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Absolute
           }
           // Check, if weight is unknown or out-of-range
           else if ((currentWeightSample.Reading == null)
-              || (currentWeightSample.LoadRange != LoadRangeState.InRange))
+              || (currentWeightSample.LoadRange != LoadRange.InRange))
           {
             // While the balance mode is switching, a missing or out-of-range reading is not an
             // error, so the check falls through to NoError.

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.StyleResources;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Absolute
 {

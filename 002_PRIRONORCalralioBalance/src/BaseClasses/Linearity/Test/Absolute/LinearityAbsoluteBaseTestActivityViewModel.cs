@@ -2,7 +2,6 @@ using System.ComponentModel;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.DialogServices;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Absolute
 {

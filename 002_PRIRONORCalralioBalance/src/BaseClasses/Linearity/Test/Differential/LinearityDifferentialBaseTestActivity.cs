@@ -1,11 +1,6 @@
-using PRIRONOR.Calralio.Common.WorkflowTask.Base;
 using PRIRONOR.Calralio.Encryption;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Record.Exceptions;
-using PRIRONOR.Calralio.Serial.Sics;
-using PRIRONOR.Calralio.Spec.DataAccessObjects.Specification.TestTypes;
-using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Parameters;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;

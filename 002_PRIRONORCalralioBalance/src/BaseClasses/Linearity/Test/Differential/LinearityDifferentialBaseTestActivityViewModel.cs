@@ -6,8 +6,6 @@ using Prism.Commands;
 using PRIRONOR.Calralio.Style.Controls;
 
 
-using PRIRONOR.Calralio.Balance.Context;
-using PRIRONOR.Calralio.Balance.Connectors;
 using PRIRONOR.Calralio.Balance.Weighing;
 
 
@@ -141,7 +139,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
             switch (e.PropertyName)
             {
                 case nameof(LinearityBaseTestActivity.State):
-                case nameof(MeasureActivity.ErrorState):
+                case nameof(LinearityBaseTestActivity.ErrorState):
                     #region reevaluate command status
                     ((DelegateCommandBase)ProceedCommand).RaiseCanExecuteChanged();
                     ((DelegateCommandBase)UndoCommand).RaiseCanExecuteChanged();

@@ -6,7 +6,6 @@ using System.Runtime.CompilerServices;
 
 
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Context;
 
 // ReSharper disable once CheckNamespace
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential

@@ -12,6 +12,9 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
+using ReportHelper = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.External
 {

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BalanceInformation;
-using PRIRONOR.Calralio.Balance.BaseClasses.PrintResultForm;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
@@ -17,6 +15,8 @@ using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using Section = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Section;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.ExternalCombined

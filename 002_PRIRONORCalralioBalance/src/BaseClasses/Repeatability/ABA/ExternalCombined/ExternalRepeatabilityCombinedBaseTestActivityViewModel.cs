@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
-using PRIRONOR.Calralio.Balance.Classes;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Style.Commands;
 using PRIRONOR.Calralio.Style.Controls;
 using System.ComponentModel;
 using Prism.Commands;

@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using PRIRONOR.Calralio.Balance.BaseClasses.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using Weight = PRIRONOR.Calralio.Balance.Weighing.Weight;
 

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.BaseClasses.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.Specification;
 

@@ -2,8 +2,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Communication.Interfaces;
-using PRIRONOR.Calralio.Movement.Publish;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
 

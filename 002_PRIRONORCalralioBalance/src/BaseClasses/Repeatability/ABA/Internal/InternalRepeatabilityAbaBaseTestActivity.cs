@@ -17,11 +17,18 @@ using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Converter;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal
 {
     public abstract class InternalRepeatabilityAbaBaseTestActivity : RepeatabilityAbaBaseTestActivity
     {
+        /// <summary>
+        /// The stabilization countdown ticks once a second.
+        /// </summary>
+        private const int c_oneSecondStep = 1000;
+
         private readonly IBuiltInWeights _builtInWeights;
         private RepeatabilityState _currentStateDuringOverload;
 
@@ -226,7 +233,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal
                 // Whenever the core is operational, every exit path unloads the built-in weights.
                 // CancellationToken.None keeps a cancelled run from also stopping the unload, and
                 // any unload failure is swallowed so the original exception still propagates.
-                if (Core.CoreState == CoreState.Operational)
+                if (Core.CoreState == CoreState.Connected)
                 {
                     try
                     {

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Settings;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Style.Controls;
@@ -178,17 +177,17 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
             {
                 // This maps text to Weight in DisplayUnit. A null weight is shown as null, not as
                 // zero.
-                RegisterProperty(
+                RegisterProperty<Weight, string>(
                     ((ExternalSensitivityAdjustmentActivityBase) Activity).Settings, "ReferenceWeight", 
                     str => Weight.FromString(str, DisplayUnit),
                     weight => weight?.ToString(DisplayUnit, true));
 
-                RegisterProperty(
+                RegisterProperty<Weight, string>(
                     ((ExternalSensitivityAdjustmentActivityBase) Activity).Settings, "ConventionalWeight",
                     str => Weight.FromString(str, DisplayUnit),
                     weight => weight?.ToString(DisplayUnit, true));
 
-                RegisterProperty(
+                RegisterProperty<Weight, string>(
                     ((ExternalSensitivityAdjustmentActivityBase) Activity).Settings, "Tolerance",
                     str => Weight.FromString(str, DisplayUnit),
                     weight => weight?.ToString(DisplayUnit, true));
@@ -199,7 +198,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
             OpenSopCommand = new DelegateCommand(OpenSop);
             SettingsChangedCommentRequest = new InteractionRequest<IConfirmation>();
 
-            ((ExternalSensitivityAdjustmentActivityBase)Activity).Issues.CollectionChanged
+            ((System.Collections.Specialized.INotifyCollectionChanged)((ExternalSensitivityAdjustmentActivityBase)Activity).Issues).CollectionChanged
                 += ExternalSensitivityAdjustmentActivityViewModel_CollectionChanged;
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Controls.MVVM;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test.DataStructures;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
-using PRIRONOR.Calralio.Balance.LocalHelper;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
@@ -13,6 +11,7 @@ using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test.MC
 {
@@ -131,7 +130,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test.MC
 
             // The test needs a connected core in standby; otherwise initialization fails before
             // any state is touched.
-            if (Core.CoreState != CoreState.Standby)
+            if (Core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

@@ -4,13 +4,8 @@ using System.ComponentModel;
 using Prism.Commands;
 
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Activity.Presentation;
-using PRIRONOR.Calralio.Balance.Activity;
-using PRIRONOR.Calralio.Balance.Linearity.BaseClasses;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Specification.Tolerances.BaseClasses;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Weighing.Octave;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.WorkflowBase;
 using Text = PRIRONOR.Calralio.Balance.Properties.Text;

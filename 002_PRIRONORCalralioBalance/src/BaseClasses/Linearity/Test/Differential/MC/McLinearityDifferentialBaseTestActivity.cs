@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style;
-using ActivityState = PRIRONOR.Calralio.Workflow.ActivityState;
 using ReportHelper = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using Section = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Section;
 using Table = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Table;
@@ -52,7 +51,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential.MC
         /// <param name="testSpecificationProvider">The test specification provider.</param>
         /// <param name="balanceInfo">Provices information about a balance model</param>
         /// <param name="customerReportFileHandler">Required to create a report entry for the customer report</param>
-        public McLinearityDifferentialBaseTestActivity(Record.IRecordService recordService, IBalance balance,
+        public McLinearityDifferentialBaseTestActivity(PRIRONOR.Calralio.Record.IRecordService recordService, IBalance balance,
             IBalanceModeManager balanceModeManager, ICore core, IWeightProvider weightProvider,
             ITestSpecificationProvider testSpecificationProvider, IBalanceInfo balanceInfo, ICustomerReportFileHandler customerReportFileHandler = null)
             : base(recordService, balance, balanceModeManager, core, weightProvider, testSpecificationProvider)
@@ -67,7 +66,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential.MC
             // record creation or on cancel.
             _needsCustomerReportEntry = customerReportFileHandler != null;
             _customerReportFileHandler = customerReportFileHandler;
-            _customerReportFileHandler?.SetActTypeOfCustomerReport(TypeOfReport.McLinearityDifferential);
+            _customerReportFileHandler?.SetActTypeOfCustomerReport(TypeOfReport.MassComparatorCertificate);
         }
 
         protected override async Task OnActivatedAsync(CancellationToken cancellationToken)

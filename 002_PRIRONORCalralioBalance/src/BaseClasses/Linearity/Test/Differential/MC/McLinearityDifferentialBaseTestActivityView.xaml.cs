@@ -1,6 +1,4 @@
 using System.Windows.Controls;
-using PRIRONOR.Calralio.Balance.CBM;
-using PRIRONOR.Calralio.Balance.CBM.ViewElements;
 using PRIRONOR.Calralio.Style;
 using PRIRONOR.Calralio.Style.Controls;
 

@@ -3,13 +3,8 @@ using System.ComponentModel;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
-using PRIRONOR.Calralio.Balance.BaseClasses.Media;
-using PRIRONOR.Calralio.Balance.Events;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Common.Events;
-using PRIRONOR.Calralio.Common.Media;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.InstrumentAccess.Balance.Enumerations;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential.MC

@@ -1,6 +1,4 @@
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Communication.Interfaces;
-using PRIRONOR.Calralio.Movement.Publish;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal.Window

@@ -34,7 +34,7 @@ namespace PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.Externa
             IWeightProvider weightProvider,
             ITestSpecificationProvider testSpecificationProvider,
             ICustomerReportFileHandler customerReportFileHandler)
-            : base(recordService, balance, balanceModeManager, balanceInfo, core, weightProvider, testSpecificationProvider, customerReportFileHandler, isMandatory: false)
+            : base(recordService, balance, balanceModeManager, balanceInfo, core, weightProvider, testSpecificationProvider, customerReportFileHandler, isMandatoryTest: false)
         {
         }
     }

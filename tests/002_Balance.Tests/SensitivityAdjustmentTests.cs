@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using System.IO.Ports;
+using System.Threading;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Sics;
+using SicsBalance;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.Tests
+{
+    /// <summary>
+    /// The user sensitivity adjustment with the built-in weight: the C3 command through the SICS
+    /// processor to the balance stand-in on a pseudo-terminal.
+    /// </summary>
+    public sealed class SensitivityAdjustmentTests : IDisposable
+    {
+        private readonly SicsBalance.Balance _balance = new SicsBalance.Balance { SensitivityError = 0.00005m };
+        private readonly PtyBalance _port;
+        private readonly SicsProcessor _processor;
+
+        public SensitivityAdjustmentTests()
+        {
+            _port = new PtyBalance(_balance);
+            _processor = new SicsProcessor(new ComPortInterface(_port.SlaveName, Handshake.XOnXOff), SicsProcessor.Mode.Normal) { ConnectTimeoutMs = 3000 };
+            _processor.Connect(CancellationToken.None).Wait();
+        }
+
+        public void Dispose()
+        {
+            _processor.Dispose();
+            _port.Dispose();
+        }
+
+        private InternalUserSensitivityAdjustment CreateAdjustment() =>
+            new InternalUserSensitivityAdjustment(_processor, Fake<IBalance>.Create(new Dictionary<string, Func<object[], object>>()),
+                Fake<IBalanceModeManager>.Create(new Dictionary<string, Func<object[], object>>()));
+
+        [Fact]
+        public async Task AdjustmentWithTheBuiltInWeightRemovesTheSensitivityError()
+        {
+            var adjustment = CreateAdjustment();
+
+            await adjustment.Execute(CancellationToken.None);
+
+            Assert.Equal(ExecutorResult.Passed, adjustment.Result);
+            Assert.Equal(0m, _balance.SensitivityError);
+            Assert.Equal(new[] { "1 internal 0.0100" }, _balance.AdjustmentHistory);
+        }
+
+        [Fact]
+        public async Task BalanceRefusingTheAdjustmentWithALoadOnThePanFailsIt()
+        {
+            _balance.LoadGram = 50m;
+            var adjustment = CreateAdjustment();
+
+            await adjustment.Execute(CancellationToken.None);
+
+            Assert.Equal(ExecutorResult.Failed, adjustment.Result);
+            Assert.Equal(EErrorType.Failed, adjustment.ErrorType());
+            Assert.Empty(_balance.AdjustmentHistory);
+        }
+    }
+}
