@@ -55,13 +55,12 @@ namespace PRIRONOR.Calralio.Checkweigher
                 } 
                 switch (_activity.CoreState)
                 {
-                    case CoreState.ReadyToConnect:
-                    case CoreState.ConnectionFailed:
+                    case CoreState.Ready:
+                    case CoreState.Disconnected:
                         return new Instruction(CheckweigherConnectorText.ConnectReadyInstruction);
                     case CoreState.LoadingDevice:
                         return new Instruction(PRIRONOR.Calralio.Properties.Text.CoreStateLoadingDevice);
                     case CoreState.Connecting:
-                    case CoreState.Reconnecting:
                         return new Instruction(PRIRONOR.Calralio.Properties.Text.CoreStateConnecting);
                     default:
                         return new Instruction("");
@@ -126,7 +125,7 @@ namespace PRIRONOR.Calralio.Checkweigher
         /// <summary>
         /// Gets a value indicating whether the connection params can be edited.
         /// </summary>
-        public bool IsEditable => _activity.CoreState == CoreState.ReadyToConnect || _activity.CoreState == CoreState.ConnectionFailed;
+        public bool IsEditable => _activity.CoreState == CoreState.Ready || _activity.CoreState == CoreState.Disconnected;
 
         /// <inheritdoc />
         public string Name => _activity.Name;
@@ -155,7 +154,7 @@ namespace PRIRONOR.Calralio.Checkweigher
 
         private bool CanConnect()
         {
-            return !HasErrors && (_activity.CoreState == CoreState.ReadyToConnect || _activity.CoreState == CoreState.ConnectionFailed);
+            return !HasErrors && (_activity.CoreState == CoreState.Ready || _activity.CoreState == CoreState.Disconnected);
         }
     }
 }

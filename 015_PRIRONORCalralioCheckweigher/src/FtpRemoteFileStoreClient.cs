@@ -60,7 +60,7 @@ namespace PRIRONOR.Calralio.Checkweigher
             // Mirror mode removes local files that the server no longer has, and Resume continues
             // partial local files.
             remoteFolder = Path.Combine(_basePath, remoteFolder);
-            return _client.DownloadDirectoryAsync(localFolder, remoteFolder, FtpFolderSyncMode.Mirror, FtpLocalExists.Resume, FtpVerify.None, null, null, cancellationToken);
+            return _client.DownloadDirectoryAsync(localFolder, remoteFolder, FtpFolderSyncMode.Mirror, FtpLocalExists.Append, FtpVerify.None, null, null, cancellationToken);
         }
 
         public Task UploadDirectoryAsync(string localFolder, string remoteFolder, CancellationToken cancellationToken)

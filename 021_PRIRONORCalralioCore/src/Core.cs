@@ -20,6 +20,8 @@ using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using StructureMap;
+using Container = StructureMap.Container;
+using IContainer = StructureMap.IContainer;
 
 namespace PRIRONOR.Calralio.Core
 {
@@ -91,7 +93,7 @@ namespace PRIRONOR.Calralio.Core
         {
             // All arguments are checked before anything is read or stored, so an invalid call
             // leaves the core in PendingInitialization.
-            if (CoreState != CoreState.PendingInitialization)
+            if (CoreState != CoreState.Uninitialized)
             {
                 throw new InvalidOperationException("The core was already initialized.");
             }
@@ -204,7 +206,7 @@ namespace PRIRONOR.Calralio.Core
 
             _coreContainer.Inject(_dsmSession);
 
-            CoreState = CoreState.BoundToDsm;
+            CoreState = CoreState.Ready;
         }
 
         /// <summary>
@@ -416,7 +418,7 @@ namespace PRIRONOR.Calralio.Core
                 throw new ArgumentNullException(nameof(device));
             }
 
-            if (CoreState != CoreState.ConfirmIdentificationRequired)
+            if (CoreState != CoreState.IdentifyingDevice)
             {
                 throw new InvalidOperationException();
             }
@@ -438,14 +440,14 @@ namespace PRIRONOR.Calralio.Core
             // but not connected, so the state is OnlineMenu.
             if(_context.Connector == null)
             {
-                CoreState = CoreState.OnlineMenu;
+                CoreState = CoreState.Disconnected;
             }
             else
             {
                 // The menu stays hidden while the default activity starts sticky, and is shown
                 // again afterwards whether or not a default activity exists.
                 SetMenuVisibility(false);
-                CoreState = CoreState.Online;
+                CoreState = CoreState.Connected;
             }
 
             if (_context.DefaultActivityInfo != null)
@@ -459,7 +461,7 @@ namespace PRIRONOR.Calralio.Core
 
         public Task ReconnectAsync(CancellationToken cancellationToken)
         {
-            if (CoreState != CoreState.OnlineMenu)
+            if (CoreState != CoreState.Disconnected)
             {
                 throw new InvalidOperationException();
             }
@@ -468,7 +470,7 @@ namespace PRIRONOR.Calralio.Core
 
         public Task ConnectAsync(CancellationToken cancellationToken)
         {
-            if (CoreState != CoreState.BoundToDsm && CoreState != CoreState.OnlineMenu)
+            if (CoreState != CoreState.Ready && CoreState != CoreState.Disconnected)
             {
                 throw new InvalidOperationException();
             }
@@ -477,13 +479,13 @@ namespace PRIRONOR.Calralio.Core
 
         public Task ConnectAsync(CancellationToken cancellationToken, IConnector connector)
         {
-            if (CoreState != CoreState.BoundToDsm && CoreState != CoreState.OnlineMenu)
+            if (CoreState != CoreState.Ready && CoreState != CoreState.Disconnected)
             {
                 throw new InvalidOperationException();
             }
             // In OnlineMenu an explicit connector is allowed only when the loaded context has no
             // connector yet.
-            if (CoreState == CoreState.OnlineMenu && _context.Connector != null)
+            if (CoreState == CoreState.Disconnected && _context.Connector != null)
             {
                 throw new InvalidOperationException();
             }
@@ -519,7 +521,7 @@ namespace PRIRONOR.Calralio.Core
             // ensure that there is a context.
             if (_context == null)
             {
-                CoreState = CoreState.Setup;
+                CoreState = CoreState.ScanningForDevice;
 
                 // without an active context, we can try all auto-erect connectors.
                 connectorsToTry = connector != null ? new[] { connector } : _connectors.Where(c => !c.RequiresConfiguration).ToArray();
@@ -573,7 +575,7 @@ namespace PRIRONOR.Calralio.Core
                         var devices = await _dsmService.GetDsmDevices(Connection.DeviceIdentification.SerialNumber);
                         if (devices.Length < 1)
                         {
-                            CoreState = CoreState.ConfirmIdentificationRequired;
+                            CoreState = CoreState.IdentifyingDevice;
                             return;
                         }
 
@@ -583,13 +585,13 @@ namespace PRIRONOR.Calralio.Core
                         // confirmation.
                         if (devices.Length != 1 && devices.Count(d => d.ModelName == Connection.DeviceIdentification.ModelName) != 1)
                         {
-                            CoreState = CoreState.ConfirmIdentificationRequired;
+                            CoreState = CoreState.IdentifyingDevice;
                             return;
                         }
 
                         if (devices.Length == 1 && devices.First().ModelName != Connection.DeviceIdentification.ModelName)
                         {
-                            CoreState = CoreState.ConfirmIdentificationRequired;
+                            CoreState = CoreState.IdentifyingDevice;
                             return;
                         }
 
@@ -610,23 +612,23 @@ namespace PRIRONOR.Calralio.Core
 
                         // The default activity starts only on the first connect from BoundToDsm,
                         // not when reconnecting from OnlineMenu.
-                        if (entryState == CoreState.BoundToDsm && _context.DefaultActivityInfo != null)
+                        if (entryState == CoreState.Ready && _context.DefaultActivityInfo != null)
                         {
                             await _executor.ActivateActivityAsync(_context.DefaultActivityInfo, ActivationFlags.StartSticky);
                         }
 
-                        CoreState = CoreState.Online;
+                        CoreState = CoreState.Connected;
                         return;
                     }
 
-                    CoreState = CoreState.ConfirmIdentificationRequired;
+                    CoreState = CoreState.IdentifyingDevice;
                     return;
 
                 }
                 // With an existing context, the loaded device is kept and only the connector in
                 // use is replaced.
                 _context.Connector = deviceInfo.Item1;
-                CoreState = CoreState.Online;
+                CoreState = CoreState.Connected;
             }
             catch (Exception e)
             {
@@ -687,7 +689,7 @@ namespace PRIRONOR.Calralio.Core
                 // A connection lost while online or connecting only drops the connection and keeps
                 // the loaded device in OnlineMenu. In any other state the whole device is
                 // unloaded.
-                if (CoreState == CoreState.Online || CoreState == CoreState.Connecting)
+                if (CoreState == CoreState.Connected || CoreState == CoreState.Connecting)
                 {
                     try
                     {
@@ -699,7 +701,7 @@ namespace PRIRONOR.Calralio.Core
                     }
                     finally
                     {
-                        CoreState = CoreState.OnlineMenu;
+                        CoreState = CoreState.Disconnected;
                     }
                 }
                 else
@@ -715,7 +717,7 @@ namespace PRIRONOR.Calralio.Core
 
         public async Task DisconnectAsync(CancellationToken cancellationToken)
         {
-            if (CoreState != CoreState.Online)
+            if (CoreState != CoreState.Connected)
             {
                 throw new InvalidOperationException();
             }
@@ -727,7 +729,7 @@ namespace PRIRONOR.Calralio.Core
             }
             finally
             {
-                CoreState = CoreState.OnlineMenu;
+                CoreState = CoreState.Disconnected;
             }
         }
 
@@ -759,7 +761,7 @@ namespace PRIRONOR.Calralio.Core
 
         public void LoadDeviceOffline()
         {
-            if (CoreState != CoreState.BoundToDsm)
+            if (CoreState != CoreState.Ready)
             {
                 throw new InvalidOperationException();
             }
@@ -767,7 +769,7 @@ namespace PRIRONOR.Calralio.Core
             // An empty context without a connector lets ConfirmDeviceIdentification load a device
             // that is not connected.
             _context = new Context();
-            CoreState = CoreState.ConfirmIdentificationRequired;
+            CoreState = CoreState.IdentifyingDevice;
         }
 
 
@@ -808,7 +810,7 @@ namespace PRIRONOR.Calralio.Core
                 throw new Exception(Properties.CoreText.NoAccessRights);
             }
 
-            CoreState = CoreState.DeviceLoading;
+            CoreState = CoreState.LoadingDevice;
 
             // load the device and it's corresponding services
             await Task.Run(() =>
@@ -838,9 +840,9 @@ namespace PRIRONOR.Calralio.Core
 
         public async Task UnloadDeviceAsync(CancellationToken cancellationToken)
         {
-            if (CoreState != CoreState.Online && CoreState != CoreState.OnlineMenu
-                && CoreState != CoreState.ConfirmIdentificationRequired
-                && CoreState != CoreState.BoundToDsm && CoreState != CoreState.DeviceLoading)
+            if (CoreState != CoreState.Connected && CoreState != CoreState.Disconnected
+                && CoreState != CoreState.IdentifyingDevice
+                && CoreState != CoreState.Ready && CoreState != CoreState.LoadingDevice)
             {
                 throw new InvalidOperationException();
             }
@@ -881,10 +883,10 @@ namespace PRIRONOR.Calralio.Core
             {
                 // Even on failure the container is disposed and the core ends in BoundToDsm.
                 // DeviceUnloading is raised only briefly in between.
-                CoreState = CoreState.DeviceUnloading;
+                CoreState = CoreState.UnloadingDevice;
                 _context?.Container?.Dispose();
                 _context = null;
-                CoreState = CoreState.BoundToDsm;
+                CoreState = CoreState.Ready;
                 GC.Collect();
 
             }
@@ -914,7 +916,7 @@ namespace PRIRONOR.Calralio.Core
             await _executor.ShutdownAsync();
             // The executor is shut down before the exit actions and the disconnect.
             await PerformContextExitActions();
-            if (CoreState == CoreState.Online)
+            if (CoreState == CoreState.Connected)
             {
                 try
                 {
@@ -927,7 +929,7 @@ namespace PRIRONOR.Calralio.Core
             }
 
             _coreContainer.Dispose();
-            CoreState = CoreState.ShuttedDown;
+            CoreState = CoreState.Shutdowned;
             Logger.Info("Core shutted down.");
         }
 
@@ -1020,7 +1022,7 @@ namespace PRIRONOR.Calralio.Core
 
                 // A tool that becomes inactive by itself is unsubscribed and removed from
                 // RunningTools.
-                if (tool.ToolState == ToolState.Inactive)
+                if (tool.ToolState == ToolState.Stopped)
                 {
                     tool.PropertyChanged -= Tool_PropertyChanged;
                     RunningTools.Remove(tool);

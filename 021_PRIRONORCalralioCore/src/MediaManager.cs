@@ -125,7 +125,7 @@ namespace PRIRONOR.Calralio.Core
                 // Contains is applied to the whole path, so a match in the folder name also
                 // counts. Directory.GetFiles gives no guaranteed order, so which match is "last"
                 // is not fixed.
-                var matchedFile = (Directory.GetFiles(Path.Combine(_fileStore.GetBasePath(FileStorePartition.Shared), documentPath ?? "LabTec")).Where(file => file.Contains(documentNumber))).LastOrDefault();
+                var matchedFile = (Directory.GetFiles(Path.Combine(_fileStore.GetBasePath(FileStorePartition.ServiceLibrary), documentPath ?? "LabTec")).Where(file => file.Contains(documentNumber))).LastOrDefault();
 
                 if (matchedFile != null)
                 {
@@ -147,7 +147,7 @@ namespace PRIRONOR.Calralio.Core
                 GlobalDocumentNumbers.TryGetValue(documentKey, out documentSubstring);
                 if (documentSubstring != null)
                 {
-                    var matchedFile = (Directory.GetFiles(Path.Combine(_fileStore.GetBasePath(FileStorePartition.Shared), documentPath)).Where(file => file.Contains(documentSubstring))).LastOrDefault();
+                    var matchedFile = (Directory.GetFiles(Path.Combine(_fileStore.GetBasePath(FileStorePartition.ServiceLibrary), documentPath)).Where(file => file.Contains(documentSubstring))).LastOrDefault();
 
 
                     if (matchedFile != null)

@@ -21,7 +21,7 @@ namespace PRIRONOR.Calralio.Core
         /// </summary>
         private void _core_CoreStateChanged(object sender, EventArgs e)
         {
-            if (_core.CoreState == CoreState.Closed || _core.CoreState == CoreState.Ready)
+            if (_core.CoreState == CoreState.Disconnected || _core.CoreState == CoreState.Ready)
             {
                 // Clearing removes the taps from the collection without disposing them.
                 Taps.Clear();

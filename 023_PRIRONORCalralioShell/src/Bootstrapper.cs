@@ -101,6 +101,7 @@ namespace PRIRONOR.Calralio.Shell
 
 			// Register locale resources of Calralio.Base.
 			PRIRONOR.Calralio.Localization.LocalizationManager.RegisterResourceManager(PRIRONOR.Calralio.Properties.Text.ResourceManager, "Base");
+			PRIRONOR.Calralio.Localization.LocalizationManager.RegisterResourceManager(LarsText.ResourceManager, "LARSIII");
 
 			// get the deployment info (relative path to Lars core resources tools etc.)
 			DeploymentInfo deploymentInfo = new DeploymentInfo(AppDomain.CurrentDomain.BaseDirectory);

@@ -116,8 +116,8 @@ namespace PRIRONOR.Calralio.Shell
 
             switch (this._core.CoreState)
             {
+                case CoreState.Ready:
                 case CoreState.Connected:
-                case CoreState.DeviceLoaded:
                     this.Instruction = "";
                     break;
                 case CoreState.Connecting:
@@ -195,7 +195,7 @@ namespace PRIRONOR.Calralio.Shell
         /// </summary>
         private bool CanConnect(ConnectOption connectOption)
         {
-            return this._core.CoreState == CoreState.Connected;
+            return this._core.CoreState == CoreState.Ready;
         }
 
         private void LoadDeviceOffline()
@@ -205,7 +205,7 @@ namespace PRIRONOR.Calralio.Shell
 
         private bool CanLoadDeviceOffline()
         {
-            return this._core.CoreState == CoreState.Connected;
+            return this._core.CoreState == CoreState.Ready;
         }
         
         private void OpenUserManual()

@@ -60,12 +60,12 @@ namespace PRIRONOR.Calralio.Shell
         {
             switch (this._core.CoreState)
             {
-                case CoreState.Connected:
+                case CoreState.Ready:
                     this.Status = "";
                     break;
                 // The mapping differs from the connect screen: DeviceLoaded reports connected,
                 // while Connected shows nothing.
-                case CoreState.DeviceLoaded:
+                case CoreState.Connected:
                     this.Status = Calralio.Properties.Text.CoreStateConnected;
                     break;
                 case CoreState.Connecting:
@@ -158,7 +158,7 @@ namespace PRIRONOR.Calralio.Shell
                 ConnectionRequestViewModel viewModel = this.DataContext as ConnectionRequestViewModel;
                 if (viewModel != null)
                 {
-                    if (viewModel.CoreState == CoreState.DeviceLoaded)
+                    if (viewModel.CoreState == CoreState.Connected)
                     {
                         viewModel.PropertyChanged -= this.ConnectionRequestView_PropertyChanged;
                         Window parent = Window.GetWindow(this);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Localization;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.Shell
 {

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.DeviceInfo;
 using PRIRONOR.Calralio.Localization;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.Shell
 {

@@ -5,7 +5,6 @@ using System.Linq;
 using PRIRONOR.Calralio.Shell.Properties;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using Prism.Mvvm;
 
 namespace PRIRONOR.Calralio.Shell
 {

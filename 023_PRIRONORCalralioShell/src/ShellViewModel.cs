@@ -671,7 +671,7 @@ namespace PRIRONOR.Calralio.Shell
         {
             // Once the core is shut down the close proceeds without interception; this is what
             // lets the final Shutdown call close the window instead of re-entering this handler.
-            if (this._core.CoreState == CoreState.Shutdown)
+            if (this._core.CoreState == CoreState.Shutdowned)
             {
                 return;
             }
@@ -708,7 +708,7 @@ namespace PRIRONOR.Calralio.Shell
 
             try
             {
-                await this.ConfirmAndExecuteInteraction(InteractionTrigger.DeviceDisconnecting);
+                await this.ConfirmAndExecuteInteraction(InteractionTrigger.Disconnecting);
 
                 this.CurrentActivityViewModel = null;
                 Logger.Debug($"Starting core shutdown");
@@ -814,7 +814,7 @@ namespace PRIRONOR.Calralio.Shell
                         typeof(ConnectActivity).FullName, ActivationFlags.IsUserActivity);
                     break;
 
-                case CoreState.ConnectedAndReady:
+                case CoreState.Ready:
                     this.ConnectionStatus = "Base:CoreStateReady";
                     this.DeviceStateInfo = null;
 
@@ -891,7 +891,7 @@ namespace PRIRONOR.Calralio.Shell
                     {
                         this.UpdateGroups(true);
                     }
-                    await this.ConfirmAndExecuteInteraction(InteractionTrigger.DeviceConnected);
+                    await this.ConfirmAndExecuteInteraction(InteractionTrigger.Connected);
                     break;
 
                 case CoreState.Connecting:
@@ -1044,7 +1044,7 @@ namespace PRIRONOR.Calralio.Shell
                 {
                     // A failure in the disconnect interaction is logged and the device is still
                     // unloaded.
-                    await this.ConfirmAndExecuteInteraction(InteractionTrigger.DeviceDisconnecting);
+                    await this.ConfirmAndExecuteInteraction(InteractionTrigger.Disconnecting);
                 }
                 catch (Exception ex)
                 {
@@ -1086,7 +1086,7 @@ namespace PRIRONOR.Calralio.Shell
                 miscItems.AddRange(this._core.Context.DeviceInfo.ToolInfos.Select(info =>
                     new MenuItemViewModel<ITool>(
                         this._executor,
-                        new Core.DeviceInfo.Item
+                        new Calralio.Core.DeviceInfo.Item
                         {
                             Class = "Tool",
                             Type = info.Type,
@@ -1097,7 +1097,7 @@ namespace PRIRONOR.Calralio.Shell
                 miscItems.AddRange(this._core.ToolInfos.Select(info =>
                     new MenuItemViewModel<ITool>(
                         this._executor,
-                        new Core.DeviceInfo.Item
+                        new Calralio.Core.DeviceInfo.Item
                         {
                             Class = "Tool",
                             Type = info.Type,

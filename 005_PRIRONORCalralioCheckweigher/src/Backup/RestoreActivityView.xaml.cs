@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.Style.Dialogs;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.WindowsAPICodePack.Dialogs;

@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Dialogs;
 using Prism.Commands;
 using System;
 using System.ComponentModel;

@@ -25,13 +25,13 @@ namespace PRIRONOR.Calralio.Core.DSM
 
       switch (partition)
       {
-        case FileStorePartition.DsmStorageFolder:
+        case FileStorePartition.Dsm:
           return ReadAllTextFromDsm(fileName);
 
         case FileStorePartition.ServiceLibrary:
           throw new NotImplementedException();
 
-        case FileStorePartition.LarsDsmStorageFolder:
+        case FileStorePartition.Records:
           return ReadAllTextFromRecords(fileName);
 
         default:

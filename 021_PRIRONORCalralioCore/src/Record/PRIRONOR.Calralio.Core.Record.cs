@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace PRIRONOR.Calralio.Core.Record
+namespace PRIRONOR.Calralio.Record
 {
     public class Record : PRIRONOR.Calralio.Record.RecordNode
     {

@@ -110,7 +110,7 @@ namespace PRIRONOR.Calralio.DirectConnect.v2 {
 
 		[MessageBodyMember(Name = "GetMiracalTestObjects", Namespace = "http://PRIRONOR.Calralio.DirectConnect.MiracalService/", Order = 0)]
 		public string DeviceHashcode { get; set; }
-		[MessageBodyMember(Name = "GetMiracalTestObjects", Namespace = "http://PRIRONOR.Calralio.DirectConnect.MiracalService/", Order = 1)]
+		[MessageBodyMember(Name = "TestOrderID", Namespace = "http://PRIRONOR.Calralio.DirectConnect.MiracalService/", Order = 1)]
 		public string TestOrderID { get; set; }
 
 	}

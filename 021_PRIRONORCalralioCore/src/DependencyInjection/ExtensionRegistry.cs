@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Connector;
+using StructureMap;
+
+namespace PRIRONOR.Calralio.Core.DependencyInjection
+{
+    /// <summary>
+    /// Base of the registries that load extension assemblies from the deployment's Extension
+    /// folders and register their public classes. A class that is an activity, executable, view
+    /// model, tool, driver or one of the auxiliary types (the views) is registered under its full
+    /// type name (a tool as one instance per container); any other class against each of its
+    /// interfaces and base classes, as one instance per container when it is marked ISharedExtension
+    /// or IUniqueExtension or is a device.
+    /// </summary>
+    public abstract class ExtensionRegistry : Registry
+    {
+        private static readonly List<string> ResolveFolders = new List<string>();
+
+        private static readonly Type[] NamedTypes =
+            { typeof(IActivity), typeof(IExecutable), typeof(IViewModel), typeof(ITool), typeof(IDriver) };
+
+        private static readonly Type[] NotRegisteredAgainst =
+            { typeof(ISharedExtension), typeof(IUniqueExtension), typeof(IConnector) };
+
+        static ExtensionRegistry()
+        {
+            // Extension assemblies reference each other across the Extension folders, which the
+            // runtime does not probe.
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+            {
+                string fileName = new AssemblyName(args.Name).Name + ".dll";
+                lock (ResolveFolders)
+                {
+                    string path = ResolveFolders.Select(folder => Path.Combine(folder, fileName)).FirstOrDefault(File.Exists);
+                    return path == null ? null : Assembly.LoadFrom(path);
+                }
+            };
+        }
+
+        protected ExtensionRegistry(DeploymentInfo deploymentInfo)
+        {
+            if (deploymentInfo == null)
+            {
+                throw new ArgumentNullException(nameof(deploymentInfo));
+            }
+
+            lock (ResolveFolders)
+            {
+                foreach (string folder in new[] { deploymentInfo.SharedPath, deploymentInfo.DeviceClassPath, deploymentInfo.ConnectorPath, deploymentInfo.ToolsPath })
+                {
+                    if (!ResolveFolders.Contains(folder))
+                    {
+                        ResolveFolders.Add(folder);
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// All assemblies of a folder in ordinal order of their file names; none when the folder
+        /// does not exist.
+        /// </summary>
+        protected static IEnumerable<Assembly> LoadAssemblies(string folder)
+        {
+            if (!Directory.Exists(folder))
+            {
+                return Enumerable.Empty<Assembly>();
+            }
+
+            return Directory.GetFiles(folder, "*.dll").OrderBy(file => file, StringComparer.Ordinal).Select(Assembly.LoadFrom).ToList();
+        }
+
+        /// <summary>
+        /// The assembly of that name from the first folder that holds it.
+        /// </summary>
+        protected static Assembly LoadAssembly(string name, params string[] folders)
+        {
+            string path = folders.Select(folder => Path.Combine(folder, name + ".dll")).FirstOrDefault(File.Exists);
+            if (path == null)
+            {
+                throw new FileNotFoundException("The extension assembly " + name + " was not found.", name + ".dll");
+            }
+
+            return Assembly.LoadFrom(path);
+        }
+
+        /// <summary>
+        /// The public concrete classes of the assemblies. Classes that cannot be loaded here (e.g.
+        /// views whose framework is missing) are left out.
+        /// </summary>
+        protected static IEnumerable<Type> ConcreteTypes(IEnumerable<Assembly> assemblies)
+        {
+            foreach (Assembly assembly in assemblies)
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(type => type != null).ToArray();
+                }
+
+                foreach (Type type in types.Where(type => type.IsClass && !type.IsAbstract && type.IsVisible && !type.IsGenericTypeDefinition))
+                {
+                    yield return type;
+                }
+            }
+        }
+
+        protected void RegisterTypes(IEnumerable<Assembly> assemblies, IEnumerable<Type> auxiliaryTypes)
+        {
+            Type[] namedTypes = NamedTypes.Concat(auxiliaryTypes).ToArray();
+            foreach (Type type in ConcreteTypes(assemblies))
+            {
+                Type[] names = namedTypes.Where(namedType => namedType.IsAssignableFrom(type)).ToArray();
+                foreach (Type namedType in names)
+                {
+                    if (namedType == typeof(ITool))
+                    {
+                        // One instance per container: the core stops the tool it started, and the
+                        // tool's view model, which asks for the tool's own class, gets the running one.
+                        For(type).Singleton().Use(type);
+                        For(namedType).Add("Instance of " + type.FullName, context => context.GetInstance(type)).Named(type.FullName);
+                    }
+                    else
+                    {
+                        For(namedType).Add(type).Named(type.FullName);
+                    }
+                }
+
+                if (names.Any())
+                {
+                    continue;
+                }
+
+                Type[] serviceTypes = ServiceTypes(type).ToArray();
+                if (typeof(ISharedExtension).IsAssignableFrom(type) || typeof(IUniqueExtension).IsAssignableFrom(type) || typeof(IDevice).IsAssignableFrom(type))
+                {
+                    For(type).Singleton().Use(type);
+                    foreach (Type serviceType in serviceTypes)
+                    {
+                        For(serviceType).Use("Instance of " + type.FullName, context => context.GetInstance(type));
+                    }
+                }
+                else
+                {
+                    foreach (Type serviceType in serviceTypes)
+                    {
+                        For(serviceType).Use(type);
+                    }
+                }
+            }
+        }
+
+        private static IEnumerable<Type> ServiceTypes(Type type)
+        {
+            var baseTypes = new List<Type>();
+            for (Type baseType = type.BaseType; baseType != null && baseType != typeof(object); baseType = baseType.BaseType)
+            {
+                baseTypes.Add(baseType);
+            }
+
+            return type.GetInterfaces().Concat(baseTypes).Where(serviceType =>
+                !NotRegisteredAgainst.Contains(serviceType) && !serviceType.ContainsGenericParameters &&
+                serviceType.Namespace != null && !serviceType.Namespace.StartsWith("System") && !serviceType.Namespace.StartsWith("Microsoft"));
+        }
+    }
+}

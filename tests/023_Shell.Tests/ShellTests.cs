@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.Core.Tests;
+using PRIRONOR.Calralio.Shell.Properties;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PRIRONOR.Calralio.Shell.Tests
+{
+    public class ShellTests
+    {
+        [Fact]
+        public async Task Connect_WithNoDeviceAttached_TellsTheUserToCheckTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                await program.StartAsync();
+                var viewModel = new ConnectActivityViewModel(program.Core, program.EventNotifier, program.Container.GetInstance<IMediaManager>());
+
+                // One option connects through every connector that needs no configuration, one per connector that does.
+                Assert.Equal(new[] { LarsText.ConnectDevice, "Test LAN connector" }, viewModel.ConnectOptions.Select(option => option.Name));
+                ConnectOption connectDevice = viewModel.ConnectOptions.First();
+                Assert.True(viewModel.ConnectCommand.CanExecute(connectDevice));
+
+                viewModel.ConnectCommand.Execute(connectDevice);
+                for (int i = 0; i < 100 && string.IsNullOrEmpty(viewModel.Instruction); i++)
+                {
+                    await Task.Delay(50);
+                }
+
+                Assert.Equal(string.Format(Calralio.Properties.Text.ConnectionAttemptError, Core.Properties.CoreText.CheckInstrumentIfConnectedLong), viewModel.Instruction);
+                Assert.Equal(CoreState.Ready, program.Core.CoreState);
+            }
+        }
+
+        [Fact]
+        public async Task OfflineDevice_IsLoadedAsTheUserIdentifiesIt()
+        {
+            using (var program = new Program())
+            {
+                await program.StartAsync();
+                program.Core.LoadDeviceOffline();
+                var dialog = new IdentificationRequestViewModel(program.Core, program.DsmService);
+                bool finished = false;
+                dialog.FinishInteraction = () => finished = true;
+                await dialog.Initialize();
+                Assert.Equal(LarsText.DeviceIdentificationOfflineInfo, dialog.Content);
+
+                dialog.SerialNumber = Program.SerialNumber;
+                await dialog.Initialize();
+                dialog.SelectedDevice = dialog.Devices.Single();
+                Assert.Equal("Lab One", dialog.SelectedDevice.DsmCustomer.Name);
+                dialog.AcceptCommand.Execute();
+
+                Assert.True(finished && dialog.Confirmed);
+
+                // As the shell does when the dialog is confirmed.
+                await program.Core.ConfirmDeviceIdentification(dialog.SelectedDevice);
+
+                Assert.Equal(CoreState.Disconnected, program.Core.CoreState);
+                Assert.IsType<TestDevice>(program.Core.Context.Device);
+                Assert.Null(program.Core.Connection);
+                Assert.IsType<HomeActivity>(program.Executor.CurrentActivity);
+            }
+        }
+
+        [Fact]
+        public void Settings_SaveTheChosenLanguageForTheNextStart()
+        {
+            string language = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "de");
+            bool madeLanguage = !Directory.Exists(language);
+            Directory.CreateDirectory(language);
+            File.WriteAllText(Path.Combine(language, "LARSIII.resources.dll"), "");
+            string saved = Settings.Default.Language;
+            try
+            {
+                var settings = new SettingsViewModel();
+                bool finished = false;
+                settings.FinishInteraction = () => finished = true;
+                settings.SelectedLanguage = settings.SupportedLanguages.Single(l => l.Item2 == "de");
+
+                settings.SaveAndCloseCommand.Execute();
+                Settings.Default.Reload();
+
+                Assert.Equal("de", Settings.Default.Language);
+                Assert.True(finished);
+            }
+            finally
+            {
+                Settings.Default.Language = saved;
+                Settings.Default.Save();
+                File.Delete(Path.Combine(language, "LARSIII.resources.dll"));
+                if (madeLanguage)
+                {
+                    Directory.Delete(language);
+                }
+            }
+        }
+    }
+}
