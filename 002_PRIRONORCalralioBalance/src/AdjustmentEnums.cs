@@ -20,6 +20,8 @@ namespace PRIRONOR.Calralio.Balance
         StartupFact,
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Automatic))]
         Automatic,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        NotAffected, OnOff, TemperatureWarmup, Temporary, HoursTimerExpired, AdjustmentWeightCheck
     }
 
     /// <summary>

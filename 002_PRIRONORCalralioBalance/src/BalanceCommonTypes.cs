@@ -16,7 +16,9 @@ namespace PRIRONOR.Calralio.Balance
         All = 0,
         Left = 1,
         Right = 2,
-        Top = 3
+        Top = 3,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        Both = All, Back = 4
     }
 
     /// <summary>
@@ -136,6 +138,12 @@ namespace PRIRONOR.Calralio.Balance
 
         [Display(ResourceType = typeof(Properties.Text), Name = "SqcApplication")]
         Sqc = 27,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        Standard = NormalWeighing, Totalization = Totaling,
+        Pipette = 28, InvertedWeighing, DensityLiquids, DenistySolids, DensityKit, FormulationSample, FormulationStandard, Anticheck,
+        ChequeDivider, ParticleSize, Concentration, UserProgramA, UserProgramB, UserProgramC, UserProgramD, DensityMeasurements,
+        NptIsopycnometry, NptSlidingWeights, NptPhysicalPuritySolids, NptPhysicalPurityLiquids, NptApplicationPackA1, NptApplicationPackB1,
+        NptApplicationPackC1, NptGeneral, NptGlass
     }
 
     /// <summary>
@@ -313,6 +321,14 @@ namespace PRIRONOR.Calralio.Balance
 
         [Display(ResourceType = typeof(Properties.Text), Name = "Int2x3PtFineFactoryLinearizationAdjType")]
         InternalTwoXThreePointFineFactoryLinearization = 50,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        Internal = 51, ExternalWithoutWeights, ExternalWithWeights, Linearisation, CheckPoint2, CheckPoint3, CheckPoint4, CheckPoint5,
+        CheckPoint6, CheckPoint7, SellingLimitFullLoad, Nonlinearity, PeakHoldValue, HighLowLimits, SquareRoot, RepeatabilityTest,
+        VerifyWarmup, VerifyStabilityDetection, SensitivityOffsetAdjustment, StabilityDetection, RapidWeighingEnviromental,
+        StrictWeighingEnviromental, TemperatureCharacteristic, AdjustmentWeightCheck, ZeroingRange, MonotonousTemperatureChange,
+        AutoZeroOn, AutoZeroOff, InterventionLimit, SettingAccuracy, SwitchingToTraceableService, SwitchingToUntraceableService,
+        UserSettingChanged, ResetToFactoryDefaultSettings, InclinationStateChange,
+        CalShort1, CalShort2, CalShort3, CalCalibration, SILinearization, SIUser, SIService, SIServiceExtern
     }
 
     /// <summary>
@@ -329,7 +345,9 @@ namespace PRIRONOR.Calralio.Balance
         FirstWeightApplied = 2,
         SecondWeightApplied = 3,
         Intermediate = 4,
-        Error = 5
+        Error = 5,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        AWUnlocked = 6, BWUnlocked, CWUnlocked, DWUnlocked, Unlocking, AllLocked
     }
 
     /// <summary>
@@ -363,6 +381,8 @@ namespace PRIRONOR.Calralio.Balance
         LeftRightTop = 3,
         Rotational = 4,
         Articulated = 5,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        ThreeDoor = 6, SingleDoor, MiddleDoor
     }
 
     /// <summary>
@@ -408,7 +428,9 @@ namespace PRIRONOR.Calralio.Balance
         /// <summary>
         /// None is zero, so a default-initialized value selects no built-in weight.
         /// </summary>
-        None = 0, All = 1, First = 2, Second = 3
+        None = 0, All = 1, First = 2, Second = 3,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        AW = 4, BW, CW, DW
     }
 
     /// <summary>

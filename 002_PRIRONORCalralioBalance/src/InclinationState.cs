@@ -29,6 +29,8 @@ namespace PRIRONOR.Calralio.Balance
         /// Sensor error
         /// </summary>
         [Display(Name = "SensorError", ResourceType = typeof(Properties.Text))]
-        SensorError
+        SensorError,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        InWorkingRange = WithinLimits, OutsideOfWorkingRange = OutsideLimits, NearOutOfWorkingRange = 4, InLevelingRange, OutOfRangeX
     }
 }

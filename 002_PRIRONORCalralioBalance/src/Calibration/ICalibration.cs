@@ -13,6 +13,8 @@ namespace PRIRONOR.Calralio.Balance.Calibration
         StaticByMt = 0,
         StaticBy3RdParty = 1,
         Dynamic = 2,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        External = 3, Internal, Adjustment
     }
 
     /// <summary>
@@ -58,7 +60,9 @@ namespace PRIRONOR.Calralio.Balance.Calibration
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = "InvalidDueToService")]
         InvalidDueToService,
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = "InvalidDueToSoftwareUpdate")]
-        InvalidDueToSoftwareUpdate
+        InvalidDueToSoftwareUpdate,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        NonLegally, Usable, Legally
     }
 
     public interface ICalibration

@@ -9,5 +9,7 @@ namespace PRIRONOR.Calralio.Balance.MinWeigh
         StaticWithPelnoTroCertivicate = 1,
         StaticWithThirdPartyCertivicate = 2,
         Dynamic = 3,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        None = WithoutCertivicate, Standard = 4, Formula = 5
     }
 }

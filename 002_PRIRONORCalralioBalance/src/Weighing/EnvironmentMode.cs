@@ -28,6 +28,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         Good = Stable,
         Medium = Standard,
         Bad = Unstable,
-        VeryBad = VeryUnstable
+        VeryBad = VeryUnstable,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        Extreme = 6
     }
 }

@@ -38,6 +38,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")]
         DynamicWeighing,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        AlibiMemory, FastDosing, Analytical, Optimum
     }
 
     /// <summary>
@@ -199,7 +201,10 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         t = Ton,
         mg = Milligram,
         ug = Microgram,
-        ct = Carat
+        ct = Carat,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        OunceTroy = TroyOunce, Counts = Piece, User1 = CustomOne, User2 = CustomTwo,
+        Decagram = 100, Tael, PercentNtep, Concentration, Promille, Milner, PennyweightNtep, User3, User4, User5
     }
 
     /// <summary>
@@ -261,7 +266,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// Five hundred fixed point
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")]
-        R500D
+        R500D,
+        // The names the SICS balance library (part 030) reads from and writes to the balance.
+        OneTenThousandth, OneHundredThousandth, Exactly, Analytical, Micro, Semimikro, Super, Wide, Counting, Custom
     }
 
     /// <summary>

@@ -69,7 +69,10 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
 
         protected IDsmService DsmService { get; }
 
-        protected SettingsReportFileHandler FileHandler { get; set; } = new SettingsReportFileHandler();
+        /// <summary>
+        /// Where the suspended reports and the export file are kept.
+        /// </summary>
+        public SettingsReportFileHandler FileHandler { get; set; } = new SettingsReportFileHandler();
 
         #endregion
 
@@ -360,7 +363,7 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
         /// </summary>
         protected CertificateReferenceGroup CreateCertificateReferenceGroup()
         {
-            var group = new CertificateReferenceGroup { Key = SettingsReport.KEY_CertificateReference, Label = "Balance:CertificateReference", IsEditable = true };
+            var group = new CertificateReferenceGroup { Key = SettingsReport.KEY_CertificateReference, Label = "Balance:Certificatereference", IsEditable = true };
             group.AddItem_Get();
             return group;
         }

@@ -222,9 +222,8 @@ namespace ServiceInterface.Proto
             try
             {
                 _log.Debug($"send telegram id {request.Id}");
-                // Not awaited, so a write failure does not show up here and only leads to the
-                // timeout below.
-                _responseStream.WriteAsync(new MTelegram { Request = request });
+                // Waited for, so that the next telegram is not written while this one is pending.
+                _responseStream.WriteAsync(new MTelegram { Request = request }).Wait();
 
                 if (!_responseSemaphore.Wait(readTimeout))
                 {
@@ -262,7 +261,7 @@ namespace ServiceInterface.Proto
                         _log.Debug("_requestSemaphore.Wait");
                         return;
                     }
-                    _responseStream.WriteAsync(new MTelegram { Response = response });
+                    _responseStream.WriteAsync(new MTelegram { Response = response }).Wait();
                 }
                 catch
                 {
