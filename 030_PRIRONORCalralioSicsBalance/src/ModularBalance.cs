@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance;
-using PRIRONOR.Calralio.Sics.Balance.Internal;
 
 namespace PRIRONOR.Calralio.Sics.Balance
 {
@@ -133,6 +132,22 @@ namespace PRIRONOR.Calralio.Sics.Balance
         public Task<bool> HasTopDoor(CancellationToken cancellationToken)
         {
             return _i14Reader.HasTopDoor(SicsClient, cancellationToken);
+        }
+
+        /// <summary>
+        /// The keys that work the doors sit on the terminal: a balance without a terminal of its
+        /// own has none.
+        /// </summary>
+        public async Task<bool> HasDoorKeys(CancellationToken cancellationToken)
+        {
+            try
+            {
+                return await _i14Reader.GetTerminalSerialNumberAsync(SicsClient, cancellationToken) != null;
+            }
+            catch (InvalidOperationException)
+            {
+                return false;
+            }
         }
     }
 }

@@ -88,7 +88,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
             _activity = activity;
 
             // Editing and connecting are allowed only while the core is idle.
-            IsEditable = _core.CoreState == CoreState.Idle;
+            IsEditable = _core.CoreState == CoreState.Ready;
 
             _core.CoreStateChanged += _core_CoreStateChanged;
 
@@ -99,7 +99,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
             _connector = (LanSicsConnector)_core.Connectors.Single(c => c.GetType().Name == nameof(LanSicsConnector));
 
             RegisterProperty<string>(LanConfiguration, nameof(Host));
-            RegisterProperty(LanConfiguration, nameof(Port), FromString, i => i.ToString());
+            RegisterProperty<int, string>(LanConfiguration, nameof(Port), FromString, i => i.ToString());
 
             // CanConnect is re-evaluated whenever Host or Port changes.
             ConnectCommand.ObservesProperty(() => Host).ObservesProperty(() => Port);
@@ -141,7 +141,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
         /// </summary>
         private void _core_CoreStateChanged(object sender, EventArgs e)
         {
-            IsEditable = _core.CoreState == CoreState.Idle;
+            IsEditable = _core.CoreState == CoreState.Ready;
             RaisePropertyChanged(nameof(IsEditable));
 
             ConnectCommand.RaiseCanExecuteChanged();
@@ -149,7 +149,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
             switch(_core.CoreState)
             {
                 // Connected shows the same text as Idle.
-                case CoreState.Idle:
+                case CoreState.Ready:
                 case CoreState.Connected:
                     Instruction = new Instruction(SicsConnectorText.ConnectOverLan);
                     break;

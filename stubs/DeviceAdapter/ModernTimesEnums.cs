@@ -367,6 +367,15 @@ public enum EModernTimes_DeviceType
     PX_250H = 11,
     PX_420 = 12,
     NOF_TYPES,
+    GT_Pro = 20,
+    GT_Max,
+    DT_Calibrator,
+    DrabeBex_AIR,
+    DrabeBex_LMK,
+    DrabeBex_PX_60_MLP,
+    DrabeBex_PX_200,
+    DrabeBex_Dental,
+    DrabeBex_PX_Generic,
     TYPE_NONE = 0xFF
 }
 
@@ -421,7 +430,44 @@ public enum EModernTimes_RackType
     eModernTimes_PX_Rack_Single,
     eModernTimes_PX_Rack_420_60,
     eModernTimes_PX_Rack_420_32,
-    eModernTimes_No_Rack = 0xFF
+    RACK_4_PP,
+    GT_Hood,
+    GT_XL_Hood,
+    GT_Hood_XXL,
+    GT_XL_Hood_Low,
+    GT_Hood_Low,
+    GT_PRO_Hood_V3,
+    GT_PRO_Hood_XXL,
+    GT_Max_Hood_V3,
+    GT_Max_Pro_Hood_V3,
+    GT_Max_Hood_XXL,
+    GT_Max_Pro_Hood_XXL,
+    TWIST_Hood_V3,
+    TWIST_Hood_XXL,
+    IM_Canopy,
+    IM_Canopy_XXL,
+    IM_Canopy_Max,
+    IM_Canopy_XL_Hood,
+    IM_XS_Hood,
+    IM_XS_Hood_Low,
+    LMK_Hood,
+    LMK_XL_Hood,
+    TWIST_PX_60_MLP,
+    TWIST_PX_200,
+    TWIST_PX_200_Speed,
+    TWIST_Dental,
+    TWIST_PX_Generic,
+    TWIST_PX_Generic_Speed,
+    TWIST_PX_25_DP,
+    TWIST_PX_40_DP,
+    eModernTimes_No_Rack = 0xFF,
+
+    /// <summary>
+    /// The names the device classes give the answer for no rack present (getRackType answers None).
+    /// </summary>
+    eModernTimes_RackType_racknone = eModernTimes_RackType_None,
+    eWithoutRack = eModernTimes_RackType_None,
+    ModernTimes_RackType_NotFound = eModernTimes_RackType_None
 }
 
 public enum EModernTimes_RackFamily

@@ -126,8 +126,9 @@ namespace ProtobufInstrument
                         break;
                     case MRequest.PayloadOneofCase.Cancelmethodrequest:
                         var cancelRun = Run(request.Cancelmethodrequest.Handle);
-                        var cancelled = cancelRun != null && cancelRun.State == EMethodState.KRunning;
-                        if (cancelled)
+                        // Cancelling a run that has ended already is granted and changes nothing.
+                        var cancelled = cancelRun != null;
+                        if (cancelled && cancelRun.State == EMethodState.KRunning)
                         {
                             End(request.Cancelmethodrequest.Handle, cancelRun, EMethodError.KAborded);
                         }

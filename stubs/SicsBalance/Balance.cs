@@ -10,7 +10,7 @@ namespace SicsBalance
     using System.Linq;
     using System.Text;
 
-    public class Balance
+    public partial class Balance
     {
         private readonly object _lock = new object();
         private readonly HashSet<int> _unlocked = new HashSet<int>();
@@ -48,9 +48,16 @@ namespace SicsBalance
         /// </summary>
         public decimal SensitivityError { get; set; }
 
-        public List<string> AdjustmentHistory { get; } = new List<string>();
+        /// <summary>
+        /// The adjustments in the order they were made, e.g. "1 internal 0.0200" (number, kind,
+        /// deviation found in gram).
+        /// </summary>
+        public IList<string> AdjustmentHistory => _adjustments.Select(a => a.ToString()).ToList();
 
-        public bool[] DoorsOpen { get; } = new bool[2];
+        /// <summary>
+        /// The draft shield doors: left, right, back.
+        /// </summary>
+        public bool[] DoorsOpen { get; } = new bool[3];
 
         public bool InBootMonitor { get; private set; }
 
@@ -105,6 +112,12 @@ namespace SicsBalance
 
         private IList<string> Application(string code, List<string> args)
         {
+            var industrial = IndustrialAnswer(code);
+            if (industrial != null)
+            {
+                return industrial;
+            }
+
             switch (code)
             {
                 case "I0":
@@ -154,7 +167,7 @@ namespace SicsBalance
                 case "XP0400":
                     return Restart();
                 default:
-                    return new[] { "ES" };
+                    return Configure(code, args) ?? new[] { "ES" };
             }
         }
 
@@ -303,33 +316,33 @@ namespace SicsBalance
 
             decimal deviation = Math.Round(InternalWeightGram * SensitivityError, Decimals);
             SensitivityError = 0;
-            AdjustmentHistory.Add(string.Join(" ", AdjustmentHistory.Count + 1, "internal", Format(deviation)));
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, InternalWeightGram, WeighingSettings));
             return new[] { "C3 B", "C3 A" };
         }
 
         /// <summary>
-        /// "WS": the draft shield; "WS" reads, "WS 0" closes every door, "WS d" opens door d.
+        /// "WS": the draft shield. "WS" reads the doors open (0 none, 1 left, 2 right, 3 back, 4 left
+        /// and right, 5 all, 6 left and back, 7 right and back); "WS 0" closes every door, "WS 1",
+        /// "WS 2", "WS 3" open the left, right, back door, "WS 4" left and right, "WS 5" all.
         /// </summary>
         private IList<string> Doors(List<string> args)
         {
-            int door;
+            int code;
             if (args.Count == 0)
             {
-                return new[] { "WS A " + (DoorsOpen.Any(open => open) ? 1 : 0) };
+                int[] codes = { 0, 1, 2, 4, 3, 6, 7, 5 };
+                return new[] { "WS A " + codes[(DoorsOpen[0] ? 1 : 0) + (DoorsOpen[1] ? 2 : 0) + (DoorsOpen[2] ? 4 : 0)] };
             }
 
-            if (!int.TryParse(args[0], out door) || door < 0 || door > DoorsOpen.Length)
+            if (!int.TryParse(args[0], out code) || code < 0 || code > 5)
             {
                 return new[] { "WS L" };
             }
 
-            if (door == 0)
+            bool[][] opened = { new bool[3], new[] { true, false, false }, new[] { false, true, false }, new[] { false, false, true }, new[] { true, true, false }, new[] { true, true, true } };
+            for (int door = 0; door < DoorsOpen.Length; door++)
             {
-                Array.Clear(DoorsOpen, 0, DoorsOpen.Length);
-            }
-            else
-            {
-                DoorsOpen[door - 1] = true;
+                DoorsOpen[door] = code != 0 && (DoorsOpen[door] || opened[code][door]);
             }
 
             return new[] { "WS A" };

@@ -1,11 +1,12 @@
 // Stands in for the line of a SICS balance: reads command lines (CR LF) from a byte stream and
 // writes the balance's answer lines back; a bell character is answered with a bell by the boot
-// monitor.
+// monitor. While the balance streams samples, a thread sends its frames every 20 ms.
 namespace SicsBalance
 {
     using System;
     using System.Collections.Generic;
     using System.Text;
+    using System.Threading;
 
     public class Session
     {
@@ -13,6 +14,8 @@ namespace SicsBalance
         private readonly Balance _balance;
         private readonly Action<byte[]> _write;
         private readonly StringBuilder _line = new StringBuilder();
+        private readonly object _writing = new object();
+        private Thread _streamer;
 
         public Session(Balance balance, Action<byte[]> write)
         {
@@ -32,6 +35,11 @@ namespace SicsBalance
                 {
                     Send(_balance.Answer(_line.ToString().TrimEnd('\r')), "\r\n");
                     _line.Clear();
+                    if (_balance.StreamChannels != 0 && (_streamer == null || !_streamer.IsAlive))
+                    {
+                        _streamer = new Thread(Stream) { IsBackground = true, Name = "SICS balance samples" };
+                        _streamer.Start();
+                    }
                 }
                 else
                 {
@@ -40,11 +48,35 @@ namespace SicsBalance
             }
         }
 
+        private void Stream()
+        {
+            try
+            {
+                while (_balance.StreamChannels != 0)
+                {
+                    Write(_balance.Frame());
+                    Thread.Sleep(20);
+                }
+            }
+            catch (Exception)
+            {
+                // The line was closed.
+            }
+        }
+
+        private void Write(byte[] bytes)
+        {
+            lock (_writing)
+            {
+                _write(bytes);
+            }
+        }
+
         private void Send(IEnumerable<string> lines, string lineEnd)
         {
             foreach (string line in lines)
             {
-                _write(LineEncoding.GetBytes(line + lineEnd));
+                Write(LineEncoding.GetBytes(line + lineEnd));
             }
         }
     }

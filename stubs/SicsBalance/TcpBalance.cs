@@ -1,8 +1,10 @@
 // Stands in for a SICS balance on the LAN: it listens on the loopback address (port 0 takes a free
-// port) and serves every client through its own session with the same balance.
+// port) and serves every client through its own session with the same balance. Disposing it is
+// switching the balance off: the clients' lines are dropped.
 namespace SicsBalance
 {
     using System;
+    using System.Collections.Generic;
     using System.Net;
     using System.Net.Sockets;
     using System.Threading;
@@ -11,6 +13,7 @@ namespace SicsBalance
     {
         private readonly TcpListener _listener;
         private readonly Thread _acceptor;
+        private readonly List<TcpClient> _clients = new List<TcpClient>();
 
         public TcpBalance(Balance balance, int port = 0)
         {
@@ -28,6 +31,10 @@ namespace SicsBalance
         public void Dispose()
         {
             _listener.Stop();
+            lock (_clients)
+            {
+                _clients.ForEach(client => client.Close());
+            }
         }
 
         private void Accept()
@@ -42,6 +49,11 @@ namespace SicsBalance
                 catch (Exception)
                 {
                     return;
+                }
+
+                lock (_clients)
+                {
+                    _clients.Add(client);
                 }
 
                 new Thread(() => Serve(client)) { IsBackground = true, Name = "SICS balance client" }.Start();

@@ -52,6 +52,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses
         Timeout,
         // Other names the code uses for these values.
         NotRun,
-        Cancelled = Canceled
+        Cancelled = Canceled,
+        // The names the Tigris balances (part 032) use.
+        NotValid = NotRun + 1
     }
 }

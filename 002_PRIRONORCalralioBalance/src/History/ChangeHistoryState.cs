@@ -9,6 +9,8 @@ namespace PRIRONOR.Calralio.Balance.History
         SwitchingMode,
         AwaitingModeSwitch,
         Loading,
-        Ready
+        Ready,
+        // The names the Tigris balances (part 032) use.
+        Running
     }
 }

@@ -8,6 +8,8 @@ namespace PRIRONOR.Calralio.Balance.Specification
         Repeatability,
         RepeatabilityAbaMC,
         RepeatabilityAbaWindowMC,
-        LevelSensitivityAxWindowMC
+        LevelSensitivityAxWindowMC,
+        // The names the Tigris balances (part 032) use.
+        SensitivityAdjustment
     }
 }

@@ -19,6 +19,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         UnderLoad = Underload,
         OverLoad = Overload,
         InLoadRange = WeighingRange,
-        NoWeighingAvailable = IsNotAvailable
+        NoWeighingAvailable = IsNotAvailable,
+        // A range of its own that the industrial balance display (part 010) tells apart.
+        SelfLevel = 4
     }
 }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Security.Cryptography;
-using System.Text;
 using System.Xml;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 
@@ -19,15 +17,16 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb
     /// </summary>
     public static class PdkDbUtility
     {
-        private const string ChecksumAttribute = "checksum";
-
         public static pdkdb LoadPdkDb(string fileName)
         {
             var recordTypes = GetRecordTypes();
             var database = new pdkdb();
             var resources = new List<object>();
             var settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null, IgnoreWhitespace = true };
-            using (var reader = XmlReader.Create(fileName, settings))
+            // Read from a stream: a path given as text would be taken for a URI, which breaks paths that hold
+            // backslashes on other systems than Windows.
+            using (var stream = File.OpenRead(fileName))
+            using (var reader = XmlReader.Create(stream, settings))
             {
                 reader.MoveToContent();
                 database.appversion = reader.GetAttribute(nameof(pdkdb.appversion));
@@ -58,6 +57,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb
 
         public static void SavePdkDb(pdkdb database, string fileName)
         {
+            CreateDocument(database).Save(fileName);
+        }
+
+        /// <summary>
+        /// Writes the file laid out as the settings say; the checksum does not depend on the layout.
+        /// </summary>
+        public static void SavePdkDb(pdkdb database, string fileName, XmlWriterSettings settings)
+        {
+            using (var writer = XmlWriter.Create(fileName, settings))
+            {
+                CreateDocument(database).WriteTo(writer);
+            }
+        }
+
+        private static XmlDocument CreateDocument(pdkdb database)
+        {
             var document = new XmlDocument { PreserveWhitespace = true };
             using (var writer = document.CreateNavigator().AppendChild())
             {
@@ -79,8 +94,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb
                 writer.WriteEndElement();
             }
 
-            document.DocumentElement.SetAttribute(ChecksumAttribute, ComputeChecksum(document));
-            document.Save(fileName);
+            XmlChecksum.SetupCheckSum(document);
+            return document;
         }
 
         /// <summary>
@@ -91,10 +106,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb
         {
             try
             {
-                var document = new XmlDocument { PreserveWhitespace = true, XmlResolver = null };
-                document.Load(fileName);
-                var checksum = document.DocumentElement.GetAttribute(ChecksumAttribute);
-                return checksum.Length > 0 && string.Equals(checksum, ComputeChecksum(document), StringComparison.OrdinalIgnoreCase);
+                var document = new XmlDocument { XmlResolver = null };
+                using (var stream = File.OpenRead(fileName))
+                {
+                    document.Load(stream);
+                }
+
+                var checksum = document.DocumentElement.GetAttribute(XmlChecksum.ChecksumAttribute);
+                return checksum.Length > 0 && string.Equals(checksum, XmlChecksum.ComputeChecksum(document), StringComparison.OrdinalIgnoreCase);
             }
             catch (Exception e) when (e is IOException || e is XmlException || e is UnauthorizedAccessException)
             {
@@ -108,15 +127,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb
         public static bool AreCheckSumsValid(IEnumerable<string> fileNames, string path)
         {
             return fileNames.All(fileName => IsChecksumValid(Path.Combine(path, fileName)));
-        }
-
-        private static string ComputeChecksum(XmlDocument document)
-        {
-            using (var sha = SHA256.Create())
-            {
-                var hash = sha.ComputeHash(Encoding.UTF8.GetBytes(document.DocumentElement.InnerXml));
-                return string.Concat(hash.Select(b => b.ToString("x2")));
-            }
         }
 
         /// <summary>

@@ -428,7 +428,7 @@ namespace jalraRio
         {
             return DrabeBexError.convertDrabeBexErrorDetailToString(detail) + " (" + DrabeBexError.convertDrabeBexErrorSourceToString(source) + ")";
         }
-        internal static EDrabeBexErrorSource getDrabeBexErrorSource(EDrabeBexPXPump pump)
+        public static EDrabeBexErrorSource getDrabeBexErrorSource(EDrabeBexPXPump pump)
         {
             switch (pump)
             {
@@ -443,7 +443,7 @@ namespace jalraRio
         /// This must stay the exact inverse of convertErrorSourceToPXValve; valve n here must map
         /// back to the same valve there.
         /// </summary>
-        internal static EDrabeBexErrorSource getDrabeBexErrorSource(EDrabeBexPXValve valve)
+        public static EDrabeBexErrorSource getDrabeBexErrorSource(EDrabeBexPXValve valve)
         {
             switch (valve)
             {

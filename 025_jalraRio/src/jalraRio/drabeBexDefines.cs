@@ -228,6 +228,14 @@ namespace jalraRio
 
         eDrabeBexErrorSource_PXHeatingUnit = 360,
         eDrabeBexErrorSource_PXPressureLeakage = 390,
+
+        /// <summary>
+        /// Function board identifications that the device type selection looks for among the
+        /// detected components.
+        /// </summary>
+        IMN2_FLM_BOARD_TYPE = 391,
+        IMN2_FLM_BOARD_TYPE2 = 392,
+        IMN2_FLM_BOARD_HW_REVERSION = 393,
         #endregion PX
     }
 

@@ -30,6 +30,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         /// </summary>
         InstrumentBusy,
         // Other names the code uses for these values.
-        None = NoError
+        None = NoError,
+        // The names the Tigris balances (part 032) use.
+        TooManyZeroRetriesFailed = InstrumentBusy + 1, UnsupportedUnit, ZeroFailedFactory, ZeroFailedLevelSensitivity, ZeroFailedLinearity
     }
 }

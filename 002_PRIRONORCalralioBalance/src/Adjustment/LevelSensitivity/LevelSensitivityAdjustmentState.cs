@@ -185,7 +185,9 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
         /// <summary>
         /// Terminal state of the procedure.
         /// </summary>
-        Finished
+        Finished,
+        // The names the Tigris balances (part 032) use.
+        GotoRangeRetryStart, GotoTareMc, GotoZeroRetryStart, LevelOff, MountServicePan, Start, ZeroFailed
     }
 
     /// <summary>

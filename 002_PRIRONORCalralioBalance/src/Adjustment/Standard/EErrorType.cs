@@ -51,6 +51,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         /// <summary>
         ///     Generic errors
         /// </summary>
-        Failed
+        Failed,
+        // The names the Tigris balances (part 032) use.
+        FactoryRangeFailed, FactoryZeroPointFailed, InsufficientWeighingRange, Unknown, NoError = None
     }
 }

@@ -105,6 +105,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         SwitchedMode,
         InProgress,
         CommunicationIssues,
-        NotActivated
+        NotActivated,
+        // The names the Tigris balances (part 032) use.
+        Adjusting, ApplyWeight, Done, Error, ExecutionProceeding, NotStarted, Off, Completed = ReadyToFinish, Cancelled = Finished
     }
 }

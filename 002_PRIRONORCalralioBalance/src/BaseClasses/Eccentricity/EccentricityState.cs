@@ -244,6 +244,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         ReadyToInit,
         SwitchingModeCompleted,
         // Other names the code uses for these values.
-        NotReady
+        NotReady,
+        // The names the Tigris balances (part 032) use.
+        EntryPanelRemoveLoad, Idle, LoadCenter1, LoadCenter1RemoveLoad, LoadCenter2, LoadCenter2RemoveLoad, LoadCenter3, LoadCenterWaitingForStabilityMassInited, LoadLB1, LoadLB2, LoadLBWaitingForStabilityMassInited, LoadLF1, LoadLF2, LoadLFWaitingForStabilityMassInited, LoadRB1, LoadRB2, LoadRBWaitingForStabilityMassInited, LoadRF1, LoadRF2, LoadRFWaitingForStabilityMassInited, ModeSwitching, MultiTestFinished, Preload, ReadyToWeigh, WaitForStabilityLineShift1, WaitForStabilityLineShift2, WaitForStabilityLineShift3, WaitForStabilityLineShift4, WaitForStabilityLineShiftLinearityTest, WaitingForStabilityCenter1, WaitingForStabilityLeftBack, WaitingForStabilityLeftFront, WaitingForStabilityRightBack, WaitingForStabilityRightFront
     }
 }

@@ -32,6 +32,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         /// Star-shaped Weighing Pan
         /// </summary>
         [Display(ResourceType = typeof(Text), Name = "StarShape")]
-        StarShape
+        StarShape,
+        // The names the Tigris balances (part 032) use.
+        BottomLoading, CylindricalPan, SquarePan, WirePanBottomLoader
     }
 }

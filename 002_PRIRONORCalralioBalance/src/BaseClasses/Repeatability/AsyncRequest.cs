@@ -63,6 +63,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         /// <summary>
         /// Confirm the internal weight overload
         /// </summary>
-        ConfirmInternalWeightOverload
+        ConfirmInternalWeightOverload,
+        // The names the Tigris balances (part 032) use.
+        Abort, Approve, Continue, Start
     }
 }

@@ -42,6 +42,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         /// </summary>
         ZeroFailed,
         // Other names the code uses for these values.
-        None = NoError
+        None = NoError,
+        // The names the Tigris balances (part 032) use.
+        OutOfRange, WrongUnit = WrongBalanceUnit
     }
 }

@@ -126,6 +126,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         SettingBalanceMode,
         Created,
         AwaitingServiceSwitch,
-        NotStarted
+        NotStarted,
+        // The names the Tigris balances (part 032) use.
+        Aborted, CriticalPart, MeasurementPart, PreloadInit, Waiting, WaitingForAdjustmentFinish, WaitingForContinue, WaitingForMeasurementInterruptionResponse, WaitingForSetZero, WaitingForSwitchBalanceMode, WaitingForUnloadTestWeight, WaitingForWeightStable, WaitingForZeroRange, WaitingToLoadTestWeight, WaitingToRemoveTestWeight, ZeroCompensation, PlacePreloadWeight = AwaitingPreloadWeightTakeoverRequest
     }
 }

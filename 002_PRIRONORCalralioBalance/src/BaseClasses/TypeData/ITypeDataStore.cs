@@ -28,7 +28,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData
         Downloading,
         DownloadFailed,
         ReadyToFinish,
-        Finished
+        Finished,
+        // The names the Tigris balances (part 032) use.
+        FailedToEnsureTerminalMode, Switching, SwitchingFinished, TerminalMode, Completed, Canceled
     }
 
     /// <summary>

@@ -8,6 +8,9 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
     public enum CertificateWorkflowSection
     {
         AsFound,
-        AsLeft
+        AsLeft,
+        Inputs,
+        Outputs,
+        ContentSection
     }
 }

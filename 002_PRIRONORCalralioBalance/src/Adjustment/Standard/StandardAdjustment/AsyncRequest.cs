@@ -37,6 +37,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
         /// <summary>
         /// Runs the adjustment again.
         /// </summary>
-        Repeat
+        Repeat,
+        // The names the Tigris balances (part 032) use.
+        AutomaticReset, NoRequest = None, EndExecution = Repeat
     }
 }

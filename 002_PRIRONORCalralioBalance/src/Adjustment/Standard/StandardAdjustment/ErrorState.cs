@@ -32,6 +32,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
         /// </summary>
         InstrumentBusy,
         // Other names the code uses for these values.
-        None = NoError
+        None = NoError,
+        // The names the Tigris balances (part 032) use.
+        UnknownError
     }
 }

@@ -23,6 +23,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         /// <summary>
         /// Repeating weighings
         /// </summary>
-        Repeat
+        Repeat,
+        // The names the Tigris balances (part 032) use.
+        Exit, NewAdjustmentRequest, Start = None, Done = Finish, Cancel = Reset, NewAdjustmentReqAfterSuccessfulLinearity = Finish, SuccessfulLinearity = Repeat
     }
 }

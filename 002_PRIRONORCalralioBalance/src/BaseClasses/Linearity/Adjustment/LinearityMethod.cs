@@ -37,6 +37,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         /// If no internal weights are available, then the weights have OIML class plus on proposal from the sensor manufacturer.
         /// </remarks>
         [Display(ResourceType = typeof(Text), Name = "FivePointExternal")]
-        FivePointExternal
+        FivePointExternal,
+        // The names the Tigris balances (part 032) use.
+        DeltaTDefault, Enhanced, FourPoint, Off, Simplified
     }
 }

@@ -173,7 +173,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         PulledPanCorrect,
         PulledPanIncorrect,
         ParkedPanCorrect,
-        ParkedPanIncorrect
+        ParkedPanIncorrect,
+        // The names the Tigris balances (part 032) use.
+        CalTest2Start, CalTestStart, CeroTaraStart, EnsuringBalanceModeToWeighing, EnsuringBalanceModeToWeighingFinished, InitBalance, LinearityAnalysis, SetZero, Started, Test2Start, Test2StartIntPoint, Test3Start, TestStart, TestStartIntPoint, WaitForBalance, WaitForMode, ZeroEnd, ZeroStart, Results_finished = ReadyToFinish, AdjustmentRequestStop = ReadyToFinish, Select = AwaitingStart, Wait = AwaitingStart, Completed = Finished, Result_history = Finished
     }
 
     /// <summary>

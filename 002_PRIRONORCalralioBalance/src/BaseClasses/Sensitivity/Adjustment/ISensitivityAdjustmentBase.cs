@@ -31,7 +31,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         /// </summary>
         Busy,
         Aborted,
-        Failed
+        Failed,
+        // The names the Tigris balances (part 032) use.
+        EndKeyPressed = Failed + 1, Mt_Simu_Num_Persons_Fail
     }
 
     /// <summary>
@@ -94,7 +96,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         ActivatePrinting,
         CalibrationSucceed,
         ActivateAdjustment,
-        PushExternalWeight
+        PushExternalWeight,
+        // The names the Tigris balances (part 032) use.
+        Completed = ReadyToFinish, Cancelled = Finished, Canceled = Finished, Idle = NotStarted, AdjustmentExecutionProceeding = PushExternalWeight + 1, Calculate, DataCollectionProceeding, Error, ExecutorBusy, Preload, PreparingServiceMode, RemoveWeight, Stopped, SwitchedToServiceMode, SwitchingToService, SwitchingToServiceDone, SwitchingToServiceFailed, SwitchingToServiceMode, UserConfirmingAlignmentComplete, UserConfirmingCalibrationStart, UserConfirmingPerformingCalibration, UserPerformingCalibration, UserPerformingLaserAlignment, UserWeightedOk, UserZeroWeight, WaitingForUser, WaitingOperatorTest
     }
 
     /// <summary>
@@ -103,7 +107,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
     public enum AsyncRequest
     {
         None,
-        Repeat
+        Repeat,
+        // The names the Tigris balances (part 032) use.
+        NoRequest = None, InitialRun = None, EndExecution = Repeat, Finish = Repeat, SaveInformation = Repeat
     }
 
     /// <summary>
@@ -115,7 +121,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         NoValidWeight,
         WrongBalanceUnit,
         WrongDsmUnit,
-        InstrumentBusy
+        InstrumentBusy,
+        // The names the Tigris balances (part 032) use.
+        None = NoError, ModeSwitchFailed = InstrumentBusy + 1, ConnectorError, Undefined, UnknownError
     }
 
     #endregion

@@ -54,7 +54,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         Finished,
         // Other names the code uses for these values.
         Uninitialized,
-        Startup
+        Startup,
+        // The names the Tigris balances (part 032) use.
+        CheckingBalanceIn, SwitchingBalanceModeError
     }
 
     /// <summary>

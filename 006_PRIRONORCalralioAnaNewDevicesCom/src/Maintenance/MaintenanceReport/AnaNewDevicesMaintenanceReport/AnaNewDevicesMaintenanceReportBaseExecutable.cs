@@ -49,6 +49,41 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Maintenance.Maintena
 
         protected abstract void CreateCertificateWorkflow_Completed(object sender, EventArgs e);
 
+        /// <summary>
+        /// The preparation chapter is shown first and the report chapter is made ready; the device's
+        /// own chapters come in between, set up by InitializeOtherChapters.
+        /// </summary>
+        public override async Task InitializeAsync()
+        {
+            this.InitializeCustomerReportFileHandler();
+
+            this.DashBoard = this.MaintenanceReportActivity;
+            this.DashBoard.PropertyChanged += this.Dashboard_PropertyChanged;
+
+            this._preparationWorkflow = this.CreateChapterItem(this.PreparationActivityType);
+            this._preparationWorkflow.Completed += this.PreparationActivity_Completed;
+            this.Chapters.Add(this._preparationWorkflow.Chapter);
+
+            this._createMaintenanceReportWorkflow = this.CreateChapterItem(this.CreateMaintenanceReportActivityType);
+            this._createMaintenanceReportWorkflow.Completed += this.CreateCertificateWorkflow_Completed;
+
+            await this.InitializeOtherChapters();
+            await base.InitializeAsync();
+        }
+
+        /// <summary>
+        /// A chapter of its own, named after the activity, holding the activity as its one mandatory item.
+        /// </summary>
+        private ActivityWorkflowItem CreateChapterItem(Type activityType)
+        {
+            var chapter = new Chapter();
+            var item = new ActivityWorkflowItem(this._activityFactory, activityType, chapter) { IsMandatory = true };
+            chapter.Name = item.Name;
+            chapter.AddItem(item);
+            item.PropertyChanged += this.Workflow_PropertyChanged;
+            return item;
+        }
+
         private void Dashboard_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Only these two dashboard flags trigger the error handling; other property changes
