@@ -18,7 +18,9 @@ namespace PRIRONOR.Calralio.Balance
         Right = 2,
         Top = 3,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        Both = All, Back = 4
+        Both = All, Back = 4,
+        // The names the laboratory balances (part 007) use.
+        Front = Right, Side = Left
     }
 
     /// <summary>
@@ -38,7 +40,11 @@ namespace PRIRONOR.Calralio.Balance
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")]
         Service,
         // Other names the code uses for these values.
-        Weighing = User
+        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Weighing = User,
+        // The names the Tigris balances (part 032) use.
+        Adjustment = Service + 1, CReference, Mode1, ModularBalanceCompact, ProcessConnection, QuickWeighing, SingleRange, Standby, Transport, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Physical = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Measuring = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] ServiceMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Metrology = Service, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Calibration = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Standard = User,
+        // The names the laboratory balances (part 007) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Normal = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] CalibrationMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] FlowThrough = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Quantos = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] DigiDos = User
     }
 
     /// <summary>
@@ -139,7 +145,7 @@ namespace PRIRONOR.Calralio.Balance
         [Display(ResourceType = typeof(Properties.Text), Name = "SqcApplication")]
         Sqc = 27,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        Standard = NormalWeighing, Totalization = Totaling,
+        [Display(ResourceType = typeof(Properties.Text), Name = "NormalWeighingApplication")] Standard = NormalWeighing, [Display(ResourceType = typeof(Properties.Text), Name = "TotalingApplication")] Totalization = Totaling,
         Pipette = 28, InvertedWeighing, DensityLiquids, DenistySolids, DensityKit, FormulationSample, FormulationStandard, Anticheck,
         ChequeDivider, ParticleSize, Concentration, UserProgramA, UserProgramB, UserProgramC, UserProgramD, DensityMeasurements,
         NptIsopycnometry, NptSlidingWeights, NptPhysicalPuritySolids, NptPhysicalPurityLiquids, NptApplicationPackA1, NptApplicationPackB1,
@@ -328,7 +334,9 @@ namespace PRIRONOR.Calralio.Balance
         StrictWeighingEnviromental, TemperatureCharacteristic, AdjustmentWeightCheck, ZeroingRange, MonotonousTemperatureChange,
         AutoZeroOn, AutoZeroOff, InterventionLimit, SettingAccuracy, SwitchingToTraceableService, SwitchingToUntraceableService,
         UserSettingChanged, ResetToFactoryDefaultSettings, InclinationStateChange,
-        CalShort1, CalShort2, CalShort3, CalCalibration, SILinearization, SIUser, SIService, SIServiceExtern
+        CalShort1, CalShort2, CalShort3, CalCalibration, SILinearization, SIUser, SIService, SIServiceExtern,
+        // The names the Tigris balances (part 032) use.
+        DaDcAdjustment, DaDcAdjustmentInc, DetermineProportioningFactor, GreenCouponAdjustment, GreenCouponAdjustmentLevel, LinearityAdjustment, LinearityAdjustmentLevelWc, LinearityCheckAdjustment, LinearityCheckLevelAdjustment, LinearityLevelAdjustment, ReproducibilityAdjustment, ReproducibilityLevelAdjustment, ReproducibilityLevelAdjustment2, ReproducibilityLevelAdjustment3, ReproducibilityLevelAdjustment4, SensitivityAdjusmentLevelWc, SensitivityAdjusmentWc, SensitivityAdjustment, ZeroAdjustment
     }
 
     /// <summary>
@@ -382,7 +390,11 @@ namespace PRIRONOR.Calralio.Balance
         Rotational = 4,
         Articulated = 5,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        ThreeDoor = 6, SingleDoor, MiddleDoor
+        ThreeDoor = 6, SingleDoor, MiddleDoor,
+        // The names the Tigris balances (part 032) use.
+        XY, Front, OneDoorOpenHook,
+        // The names the laboratory balances (part 007) use.
+        SingleSliding = 0x10, SidePairedSliding = 0x20, NotApplicable = 0x40
     }
 
     /// <summary>
@@ -417,7 +429,11 @@ namespace PRIRONOR.Calralio.Balance
         Waiting = AwaitingApprovedModeSwitch,
         WaitingForUserConfirmationOfWeighingPanRemoval = AwaitingApprovedModeSwitch,
         WaitingForSwitchingToServiceMode = AwaitingApprovedModeSwitch,
-        Error
+        Error,
+        // The names the Tigris balances (part 032) use.
+        CalibratingToPhysicalMode, InitializingPhysicalMode, Timeout, WaitingForTheBalance, Weighing, EnsureSuccessful = Success, Ok = Success, ReadyToUse = Ready, Transitioning = SwitchingMode, Change = SwitchingMode,
+        // The names the laboratory balances (part 007) use.
+        Failed = Error, Done = Success, ModeSetupRequired = WaitingForSwitchingToServiceMode
     }
 
     /// <summary>
@@ -458,6 +474,8 @@ namespace PRIRONOR.Calralio.Balance
         Supported = 0,
         NotSupportedByHardware = 1,
         NotSupportedBySoftware = 2,
+        // The names the laboratory balances (part 007) use.
+        NodeNotSupported = NotSupportedByHardware, Unsupported = NotSupportedBySoftware
     }
 
     /// <summary>

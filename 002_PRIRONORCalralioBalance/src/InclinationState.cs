@@ -31,6 +31,8 @@ namespace PRIRONOR.Calralio.Balance
         [Display(Name = "SensorError", ResourceType = typeof(Properties.Text))]
         SensorError,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        InWorkingRange = WithinLimits, OutsideOfWorkingRange = OutsideLimits, NearOutOfWorkingRange = 4, InLevelingRange, OutOfRangeX
+        [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] InWorkingRange = WithinLimits, [Display(Name = "OutsideLimits", ResourceType = typeof(Properties.Text))] OutsideOfWorkingRange = OutsideLimits, NearOutOfWorkingRange = 4, InLevelingRange, OutOfRangeX,
+        // The names the Tigris balances (part 032) use.
+        Busy, Corrected, Enabled, Half, Incorrect, Performed, Unchanged, Undefined, Unknown, [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] None = SensorNotAvailable, [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Ok = WithinLimits, [Display(Name = "SensorError", ResourceType = typeof(Properties.Text))] Error = SensorError
     }
 }

@@ -56,7 +56,7 @@ namespace PRIRONOR.Calralio
         [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NotExecuted = NotAvailable,
         [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NothingDone = NotAvailable,
         [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NotOpened = NotAvailable,
-        [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NotPerformed = NotAvailable,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Skipped")] NotPerformed = Skipped,
         [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NotSet = NotAvailable,
         [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NotStarted = NotAvailable,
         [Display(ResourceType = typeof(Properties.Text), Name = "NotAvailable")] NotTested = NotAvailable,

@@ -52,8 +52,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses
         Timeout,
         // Other names the code uses for these values.
         NotRun,
-        Cancelled = Canceled,
+        [Display(ResourceType = typeof(CommonText), Name = "Canceled")] Cancelled = Canceled,
         // The names the Tigris balances (part 032) use.
-        NotValid = NotRun + 1
+        NotValid = NotRun + 1, Pretest_Success, Pretest_Failed, Success = Passed
     }
 }

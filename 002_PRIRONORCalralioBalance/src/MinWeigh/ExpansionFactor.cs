@@ -14,5 +14,7 @@ namespace PRIRONOR.Calralio.Balance.MinWeigh
         TwoS,
         [Display(ResourceType = typeof(Text), Name = nameof(Text.ThreeSd))]
         ThreeS,
+        // The names the Tigris balances (part 032) use.
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.OneSd))] K1 = OneS, [Display(ResourceType = typeof(Text), Name = nameof(Text.TwoSd))] K2 = TwoS, [Display(ResourceType = typeof(Text), Name = nameof(Text.ThreeSd))] K3 = ThreeS
     }
 }

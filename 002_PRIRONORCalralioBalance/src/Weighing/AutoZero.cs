@@ -11,6 +11,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Text), Name = nameof(Text.On))]
         On,
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Off))]
-        Off
+        Off,
+        // The names the Tigris balances (part 032) use.
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.On))] Enable = On, [Display(ResourceType = typeof(Text), Name = nameof(Text.Off))] Disable = Off
     }
 }

@@ -24,12 +24,16 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Automatic))]
         Automatic,
         // The names the code also uses for these states.
-        VeryGood = VeryStable,
-        Good = Stable,
-        Medium = Standard,
-        Bad = Unstable,
-        VeryBad = VeryUnstable,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryStable))] VeryGood = VeryStable,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.Stable))] Good = Stable,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.Standard))] Medium = Standard,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.Unstable))] Bad = Unstable,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryUnstable))] VeryBad = VeryUnstable,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        Extreme = 6
+        Extreme = 6,
+        // The names the Tigris balances (part 032) use.
+        Economic, Fast, Moisture, NonRespecting, Normal, Sensitive, Unspecified, Vibrating,
+        // The names the laboratory balances (part 007) use.
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryStable))] AntiDraft = VeryStable, [Display(ResourceType = typeof(Text), Name = nameof(Text.Stable))] Quiet = Stable, Reserved = Vibrating + 1
     }
 }

@@ -39,7 +39,11 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")]
         DynamicWeighing,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        AlibiMemory, FastDosing, Analytical, Optimum
+        AlibiMemory, FastDosing, Analytical, Optimum,
+        // The names the Tigris balances (part 032) use.
+        AdaptiveFilterMode, Applicate, FastestMode, FilterOff, FilterOn, Synerex, USP, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
+        // The names the laboratory balances (part 007) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Standard = NormalWeighing, Fastest = FastestMode, High = USP + 1, Quick, Smart
     }
 
     /// <summary>
@@ -193,18 +197,20 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")]
         CurrencyTwo,
         // Other names the code uses for these values.
-        Undefined = Unsupported,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")] Undefined = Unsupported,
         // Other names the code uses for these values.
-        Default = None,
-        g = Gram,
-        kg = Kilogram,
-        t = Ton,
-        mg = Milligram,
-        ug = Microgram,
-        ct = Carat,
+        [Display(ResourceType = typeof(Properties.Text), Name = "None")] Default = None,
+        [Display(ResourceType = typeof(Properties.Text), Name = "G")] g = Gram,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Kg")] kg = Kilogram,
+        [Display(ResourceType = typeof(Properties.Text), Name = "T")] t = Ton,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Mg")] mg = Milligram,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ug")] ug = Microgram,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ct")] ct = Carat,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        OunceTroy = TroyOunce, Counts = Piece, User1 = CustomOne, User2 = CustomTwo,
-        Decagram = 100, Tael, PercentNtep, Concentration, Promille, Milner, PennyweightNtep, User3, User4, User5
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ozt")] OunceTroy = TroyOunce, [Display(ResourceType = typeof(Properties.Text), Name = "Pcs")] Counts = Piece, [Display(ResourceType = typeof(Properties.Text), Name = "CustomUnit1")] User1 = CustomOne, [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")] User2 = CustomTwo,
+        Decagram = 100, Tael, PercentNtep, Concentration, Promille, Milner, PennyweightNtep, User3, User4, User5,
+        // The names the Tigris balances (part 032) use.
+        Safe, [Display(ResourceType = typeof(Properties.Text), Name = "G")] G = Gram, [Display(ResourceType = typeof(Properties.Text), Name = "G")] Grams = Gram
     }
 
     /// <summary>
@@ -268,7 +274,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")]
         R500D,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        OneTenThousandth, OneHundredThousandth, Exactly, Analytical, Micro, Semimikro, Super, Wide, Counting, Custom
+        OneTenThousandth, OneHundredThousandth, Exactly, Analytical, Micro, Semimikro, Super, Wide, Counting, Custom,
+        // The names the Tigris balances (part 032) use.
+        Disabled, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na
     }
 
     /// <summary>
@@ -307,11 +315,15 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")]
         VeryReliably,
         // The names the code also uses for these states.
-        Dynamic = VeryFast,
-        Normal = Fast,
-        Special = ReliablyAndFast,
-        Static = Reliably,
-        Fine = VeryReliably
+        [Display(ResourceType = typeof(Properties.Text), Name = "VeryFast")] Dynamic = VeryFast,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Fast")] Normal = Fast,
+        [Display(ResourceType = typeof(Properties.Text), Name = "ReliableAndFast")] Special = ReliablyAndFast,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Reliable")] Static = Reliably,
+        [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")] Fine = VeryReliably,
+        // The names the Tigris balances (part 032) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na, [Display(ResourceType = typeof(Properties.Text), Name = "VeryFast")] _1 = VeryFast, [Display(ResourceType = typeof(Properties.Text), Name = "Fast")] _2 = Fast, [Display(ResourceType = typeof(Properties.Text), Name = "ReliableAndFast")] _3 = ReliablyAndFast, [Display(ResourceType = typeof(Properties.Text), Name = "Reliable")] _4 = Reliably, [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")] _5 = VeryReliably,
+        // The names the laboratory balances (part 007) use.
+        Stable = VeryReliably + 1, PreliminaryStable, Fastest, Immediate, Reserved
     }
 
     /// <summary>

@@ -20,6 +20,6 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         [Display(ResourceType = typeof(Text), Name = "Active")]
         Active,
         // The names the Tigris balances (part 032) use.
-        No = Inactive, YesDefaultPanLocation = Active
+        [Display(ResourceType = typeof(Text), Name = "Inactive")] No = Inactive, [Display(ResourceType = typeof(Text), Name = "Active")] YesDefaultPanLocation = Active
     }
 }

@@ -52,7 +52,7 @@ namespace PRIRONOR.Calralio.Activity.Checklist
 
         // The checklist activities of the parts add steps of their own; each such name is a
         // state of its own.
-        WaitOpenDoor, DoorOpen, Failed, Success, InstructionsHeader, ChecklistHeader, WaitForRerun, Step2,
+        WaitOpenDoor, DoorOpen, Failed, Success, InstructionsHeader, ChecklistHeader, Step2,
         UnableToWriteCompletedTasksToFile, UnableToReadCompletedTasksFromFile, ChecksumError, Aborted, Running,
         PassedState, FailedState, LeakedState, ChecklistState, TestState, TestStartedState, Manual,
         FillPumpRunningState, PressureLeakageRunningState, ReadyState, VisualChecksInProgress, Canceled,
@@ -71,7 +71,7 @@ namespace PRIRONOR.Calralio.Activity.Checklist
         Reset = AwaitingStart, Start = AwaitingStart, Pending = AwaitingStart, Init = AwaitingStart,
         NotRunning = AwaitingStart, FirstStepNotComplete = AwaitingStart, WaitForStart = AwaitingStart,
         Information = AwaitingStart, ExecutionRequired = AwaitingStart, Inactive = AwaitingStart,
-        ResultQuestion = Started, DisplayContent = Started, Preparation = Started, Prepared = Started,
+        WaitForRerun = Started, ResultQuestion = Started, DisplayContent = Started, Preparation = Started, Prepared = Started,
         InProcess = Started, CheckItems = Started, SchedulerEvents = Started, TitleChooseResult = Started,
         RecordSaved = Started, ShowChecklist = Started, Perform = Started, Waiting = Started,
         OperatorConfirmed = Started, Testing = Started, RunningState = Started, Initial = Started,

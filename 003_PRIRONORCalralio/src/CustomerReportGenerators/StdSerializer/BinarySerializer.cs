@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 
 namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
 {
@@ -24,12 +24,11 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
         {
             try
             {
-                // Appending writes a second XML document after the first, which ReadFromBinaryFile
+                // Appending writes a second object graph after the first, which ReadFromBinaryFile
                 // cannot read back as one object.
                 using (Stream stream = File.Open(filePath, append ? FileMode.Append : FileMode.Create))
                 {
-                    var serializer = new DataContractSerializer(typeof(T));
-                    serializer.WriteObject(stream, objectToWrite);
+                    new BinaryFormatter().Serialize(stream, objectToWrite);
                 }
             }
             catch (Exception)
@@ -51,8 +50,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
             {
                 using (Stream stream = File.Open(filePath, FileMode.Open))
                 {
-                    var serializer = new DataContractSerializer(typeof(T));
-                    returnValue = (T)serializer.ReadObject(stream);
+                    returnValue = (T)new BinaryFormatter().Deserialize(stream);
                 }
             }
             catch (Exception)
