@@ -4,8 +4,6 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances
     using System.Threading;
     using System.Threading.Tasks;
 
-    using Balance.Weighing.Importers;
-
     using Sics;
 
     public class BalanceModeManager : ObservableObject, IBalanceModeManager, INotifyPropertyChanged, ISharedExtension

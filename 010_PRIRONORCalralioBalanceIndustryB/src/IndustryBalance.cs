@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances
             IBalanceModelDecomposer modelDecomposer,
             IEventNotifier eventNotifier,
             I14Reader i14Reader,
-            BuiltInWeights.IBuiltInWeights builtInWeights,
+            IBuiltInWeights builtInWeights,
             ICore core)
             : base(sicsClient, modelDecomposer, eventNotifier, builtInWeights, core)
         {
@@ -69,13 +69,13 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances
             }
 
             // Reached only when the command completes normally, which carries no unit.
-            return Unit.Unknown;
+            return Unit.Undefined;
         }
 
         public override async Task<IBalanceCondition> GetBalanceCondition(CancellationToken cancellationToken)
         {
             var balanceMode = await GetBalanceModeAsync(cancellationToken);
-            return new BalanceCondition(balanceMode, InclinationState.Ok);
+            return new BalanceCondition(balanceMode, InclinationState.WithinLimits, null, null);
         }
 
         public override async Task<string> GetSerialNumberAsync(CancellationToken cancellationToken)
@@ -96,7 +96,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances
                         if (data.Count != 2)
                             throw new ResponseParsingException();
                         return data[1];
-                    }, "I4", new[] { "I4" })
+                    }, "I4", "I4")
                         { TimeoutMs = 3000 }
                         .ExecuteAsync(cancellationToken);
             }

@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances
             try
             {
                 var cmd = new SingleStringReadCommand(_sicsClient, "SXI", "SX") { TimeoutMs = timeout };
-                await cmd.ExecuteAsync(cancellationToken, false);
+                await cmd.ExecuteAsync(cancellationToken);
             }
             catch (CommandFailedException ex)
             {
@@ -61,7 +61,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances
             }
 
             // A normal completion gives a sample with no value and an unknown unit.
-            return new WeightSample(null, LoadRange.Unknown, false, Unit.Unknown);
+            return new WeightSample(null, LoadRange.Unknown, false, Unit.Undefined);
         }
     }
 }

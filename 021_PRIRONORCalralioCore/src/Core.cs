@@ -610,6 +610,11 @@ namespace PRIRONOR.Calralio.Core
                             throw;
                         }
 
+                        // As in ConfirmDeviceIdentification: the device is connected before the
+                        // default activity starts, with the menu hidden meanwhile.
+                        SetMenuVisibility(false);
+                        CoreState = CoreState.Connected;
+
                         // The default activity starts only on the first connect from BoundToDsm,
                         // not when reconnecting from OnlineMenu.
                         if (entryState == CoreState.Ready && _context.DefaultActivityInfo != null)
@@ -617,7 +622,8 @@ namespace PRIRONOR.Calralio.Core
                             await _executor.ActivateActivityAsync(_context.DefaultActivityInfo, ActivationFlags.StartSticky);
                         }
 
-                        CoreState = CoreState.Connected;
+                        SetMenuVisibility(true);
+                        RefreshCoreState();
                         return;
                     }
 
@@ -821,7 +827,7 @@ namespace PRIRONOR.Calralio.Core
                 _context.Container.Configure(
                     _configExpression =>
                         _configExpression.AddRegistry(new DeviceTypeRegistry(_deploymentInfo,
-                            deviceInfo, _auxiliaryTypes)));
+                            deviceInfo, _auxiliaryTypes, _coreContainer)));
             });
             try
             {

@@ -301,6 +301,19 @@ namespace SicsBalance
                     _settings[0], _settings[1], _settings[2], _settings[3], "0 0 \"\" 0");
             }
 
+            /// <summary>
+            /// As a Tigris balance lists it: type 1 (sensitivity), trigger 1 (operator), the date and the time,
+            /// both temperatures, the reference in gram, the deviation, the settings, two reserved fields and
+            /// the inclination (1 unchanged).
+            /// </summary>
+            public string TigrisLine(int decimals)
+            {
+                string temperature = _temperature.ToString(CultureInfo.InvariantCulture);
+                return string.Join(" ", "1 1", _time.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture), temperature, temperature,
+                    _referenceGram.ToString("F" + decimals, CultureInfo.InvariantCulture), _deviation,
+                    _settings[0], _settings[1], _settings[2], _settings[3], "0 0 1");
+            }
+
             public override string ToString()
             {
                 return _number + " internal " + _deviation;

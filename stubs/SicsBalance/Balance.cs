@@ -118,6 +118,18 @@ namespace SicsBalance
                 return industrial;
             }
 
+            var modular = ModularAnswer(code, args);
+            if (modular != null)
+            {
+                return modular;
+            }
+
+            var tigris = TigrisAnswer(code, args);
+            if (tigris != null)
+            {
+                return tigris;
+            }
+
             switch (code)
             {
                 case "I0":
@@ -234,7 +246,7 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "I14 n": one line per component (here the one weighing unit) with category n: 0 role, 1
+        /// "I14 n": one line per component (see Components) with category n: 0 role, 1
         /// model, 2 type, 3 software version, 4 serial number, 5 type definition number.
         /// </summary>
         private IList<string> Identification(List<string> args)
@@ -245,8 +257,8 @@ namespace SicsBalance
                 return new[] { "I14 L" };
             }
 
-            string[] values = { "Balance", Model, "Compact", SoftwareVersion, SerialNumber, TypeDefinitionNumber };
-            return new[] { Quote("I14 A " + category + " 1", values[category]) };
+            var components = Components();
+            return components.Select((values, i) => Quote("I14 " + (i < components.Count - 1 ? "B " : "A ") + category + " " + (i + 1), values[category])).ToList();
         }
 
         private string WeightLine(string code, bool immediate)

@@ -37,38 +37,6 @@ namespace PRIRONOR.Calralio.Checkweigher.Tests
         private readonly string _basePath = Path.Combine(Path.GetTempPath(), "lars-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         private readonly DsmServerHost _dsmServer;
 
-        /// <summary>
-        /// Mono has no WPF: a view, or a view model holding a WPF collection view, fails to load the first time the
-        /// device registry asks about it, and is then taken as a type of no interface. The first device load of the
-        /// run would fail on it, so the types are asked about once here.
-        /// </summary>
-        static Program()
-        {
-            foreach (var assembly in new[] { typeof(CheckweigherDevice).Assembly, typeof(CheckweigherConnector).Assembly })
-            {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (System.Reflection.ReflectionTypeLoadException e)
-                {
-                    types = e.Types.Where(type => type != null).ToArray();
-                }
-
-                foreach (var type in types)
-                {
-                    try
-                    {
-                        typeof(IActivity).IsAssignableFrom(type);
-                    }
-                    catch (TypeLoadException)
-                    {
-                    }
-                }
-            }
-        }
-
         public Program(string skill = "81000181")
         {
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _basePath + "User");

@@ -24,7 +24,21 @@ namespace PRIRONOR.Calralio.Core.Tests
                 Assert.Equal(new[] { "Check" }, program.Core.Context.DeviceInfo.Groups.Single().Items.Select(item => item.DisplayName));
                 var device = Assert.IsType<TestDevice>(program.Core.Context.Device);
                 Assert.Equal(Program.SerialNumber, await device.GetSerialNumberAsync(CancellationToken.None));
-                Assert.IsType<HomeActivity>(program.Executor.CurrentActivity);
+                // The home activity starts once the device is connected.
+                Assert.Equal(CoreState.Connected, Assert.IsType<HomeActivity>(program.Executor.CurrentActivity).StartedIn);
+            }
+        }
+
+        [Fact]
+        public async Task DeviceContainer_ServesTheSharedClassOfAnInterface_AndKeepsTheCoresServices()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+
+                var device = (TestDevice)program.Core.Context.Device;
+                Assert.IsType<SharedTestService>(device.Service);
+                Assert.Same(program.Core, device.ActivityFactory);
             }
         }
 

@@ -155,10 +155,16 @@ namespace PRIRONOR.Calralio.Core.Tests
     {
         private readonly ICore _core;
 
-        public TestDevice(ICore core)
+        public TestDevice(ICore core, ITestService service, IActivityFactory activityFactory)
         {
             _core = core;
+            Service = service;
+            ActivityFactory = activityFactory;
         }
+
+        public ITestService Service { get; }
+
+        public IActivityFactory ActivityFactory { get; }
 
         public Task<string> GetManufacturerAsync(CancellationToken cancellationToken) => Task.FromResult("Test");
 
@@ -181,7 +187,55 @@ namespace PRIRONOR.Calralio.Core.Tests
 
     public class HomeActivity : BaseActivity
     {
+        private readonly ICore _core;
+
+        public HomeActivity(ICore core)
+        {
+            _core = core;
+        }
+
         public override string Name => "Home";
+
+        public CoreState StartedIn { get; private set; }
+
+        protected override Task OnInitializeAsync(CancellationToken cancellationToken)
+        {
+            StartedIn = _core.CoreState;
+            return Task.FromResult(0);
+        }
+    }
+
+    /// <summary>
+    /// A service with several classes in this assembly: the shared one is served although the type order puts the
+    /// others after it; the last one has no public constructor, so the container cannot build it.
+    /// </summary>
+    public interface ITestService
+    {
+    }
+
+    public class SharedTestService : ITestService, ISharedExtension
+    {
+    }
+
+    public class OtherTestService : ITestService
+    {
+    }
+
+    public class HiddenTestService : ITestService
+    {
+        internal HiddenTestService()
+        {
+        }
+    }
+
+    /// <summary>
+    /// An activity factory left in an extension assembly (as a test double of a part): the core stays the factory.
+    /// </summary>
+    public class FakeActivityFactory : IActivityFactory
+    {
+        public IActivity CreateActivity(Type type) => null;
+
+        public string GetActivityDisplayName(Type type) => "";
     }
 
     /// <summary>

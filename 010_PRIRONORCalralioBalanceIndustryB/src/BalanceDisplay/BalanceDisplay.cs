@@ -130,7 +130,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay
             {
                 State = BalanceDisplayState.Offline;
                 CurrentWeight = null;
-                CurrentInclinationState = InclinationState.No;
+                CurrentInclinationState = InclinationState.SensorNotAvailable;
             }, null);
         }
 
@@ -184,7 +184,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay
                     else
                     {
                         CurrentWeight = null;
-                        CurrentInclinationState = InclinationState.No;
+                        CurrentInclinationState = InclinationState.SensorNotAvailable;
                     }
 
                     // Polls about every 100 ms; the token makes Stop end the wait at once.
@@ -193,7 +193,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay
                 catch (Exception)
                 {
                     CurrentWeight = null;
-                    CurrentInclinationState = InclinationState.No;
+                    CurrentInclinationState = InclinationState.SensorNotAvailable;
                     State = BalanceDisplayState.Offline;
 
                     // Cancellation arrives here as an exception; the loop ends only when Stop has

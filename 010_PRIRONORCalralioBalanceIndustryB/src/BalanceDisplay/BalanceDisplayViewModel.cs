@@ -68,7 +68,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay
                             IsInStableSymbolVisible = false;
                             return MetricUnits;
                         } 
-                        if (_balanceDisplay.CurrentWeight.LoadRange == LoadRange.Default)
+                        if (_balanceDisplay.CurrentWeight.LoadRange == LoadRange.WeighingRange)
                         {
                             IsInStableSymbolVisible = !_balanceDisplay.CurrentWeight.IsStable;
                             // ReSharper disable once StringLiteralTypo
@@ -79,7 +79,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay
                         // A SelfLevel range shows OutOfLevel only when the inclination also
                         // reports out of level; otherwise dashes.
                         if (_balanceDisplay.CurrentWeight.LoadRange == LoadRange.SelfLevel &&
-                            _balanceDisplay.CurrentInclinationState == InclinationState.OutOfLevel)
+                            _balanceDisplay.CurrentInclinationState == InclinationState.OutsideLimits)
                         {
                             IsInStableSymbolVisible = false;
                             return OutOfLevel;
@@ -106,7 +106,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay
                     case BalanceDisplayState.DisplayingWeight:
                         // CurrentWeight and CurrentTareWeight are dereferenced without a null
                         // check, unlike DisplayText.
-                        if (_balanceDisplay.CurrentWeight.LoadRange == LoadRange.Default)
+                        if (_balanceDisplay.CurrentWeight.LoadRange == LoadRange.WeighingRange)
                         {
                             IsInStableSymbolVisible = !_balanceDisplay.CurrentWeight.IsStable;
                             // ReSharper disable once StringLiteralTypo

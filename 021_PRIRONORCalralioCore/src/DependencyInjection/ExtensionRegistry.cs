@@ -15,7 +15,9 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
     /// model, tool, driver or one of the auxiliary types (the views) is registered under its full
     /// type name (a tool as one instance per container); any other class against each of its
     /// interfaces and base classes, as one instance per container when it is marked ISharedExtension
-    /// or IUniqueExtension or is a device.
+    /// or IUniqueExtension or is a device. Where several classes implement one interface, the later
+    /// assembly's class is served; within one assembly a class served once per container wins over
+    /// the others.
     /// </summary>
     public abstract class ExtensionRegistry : Registry
     {
@@ -90,8 +92,8 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
         }
 
         /// <summary>
-        /// The public concrete classes of the assemblies. Classes that cannot be loaded here (e.g.
-        /// views whose framework is missing) are left out.
+        /// The public concrete classes of the assemblies that the container can build. Classes that
+        /// cannot be loaded here (e.g. views whose framework is missing) are left out.
         /// </summary>
         protected static IEnumerable<Type> ConcreteTypes(IEnumerable<Assembly> assemblies)
         {
@@ -107,17 +109,19 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
                     types = e.Types.Where(type => type != null).ToArray();
                 }
 
-                foreach (Type type in types.Where(type => type.IsClass && !type.IsAbstract && type.IsVisible && !type.IsGenericTypeDefinition))
+                foreach (Type type in types.Where(CanBeBuilt))
                 {
                     yield return type;
                 }
             }
         }
 
-        protected void RegisterTypes(IEnumerable<Assembly> assemblies, IEnumerable<Type> auxiliaryTypes)
+        /// <param name="providedTypes">The services the parent container was handed as instances: no
+        /// class of the assemblies replaces them.</param>
+        protected void RegisterTypes(IEnumerable<Assembly> assemblies, IEnumerable<Type> auxiliaryTypes, ICollection<Type> providedTypes = null)
         {
             Type[] namedTypes = NamedTypes.Concat(auxiliaryTypes).ToArray();
-            foreach (Type type in ConcreteTypes(assemblies))
+            foreach (Type type in assemblies.SelectMany(assembly => ConcreteTypes(new[] { assembly }).OrderBy(IsServedOnce)))
             {
                 Type[] names = namedTypes.Where(namedType => namedType.IsAssignableFrom(type)).ToArray();
                 foreach (Type namedType in names)
@@ -140,8 +144,8 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
                     continue;
                 }
 
-                Type[] serviceTypes = ServiceTypes(type).ToArray();
-                if (typeof(ISharedExtension).IsAssignableFrom(type) || typeof(IUniqueExtension).IsAssignableFrom(type) || typeof(IDevice).IsAssignableFrom(type))
+                Type[] serviceTypes = ServiceTypes(type).Where(serviceType => providedTypes == null || !providedTypes.Contains(serviceType)).ToArray();
+                if (IsServedOnce(type))
                 {
                     For(type).Singleton().Use(type);
                     foreach (Type serviceType in serviceTypes)
@@ -157,6 +161,27 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// A public concrete class with a public constructor. Under Mono a class whose base or field
+        /// type cannot be loaded (a view without its framework) throws when it is first looked at.
+        /// </summary>
+        private static bool CanBeBuilt(Type type)
+        {
+            try
+            {
+                return type.IsClass && !type.IsAbstract && type.IsVisible && !type.IsGenericTypeDefinition && type.GetConstructors().Length > 0;
+            }
+            catch (TypeLoadException)
+            {
+                return false;
+            }
+        }
+
+        private static bool IsServedOnce(Type type)
+        {
+            return typeof(ISharedExtension).IsAssignableFrom(type) || typeof(IUniqueExtension).IsAssignableFrom(type) || typeof(IDevice).IsAssignableFrom(type);
         }
 
         private static IEnumerable<Type> ServiceTypes(Type type)

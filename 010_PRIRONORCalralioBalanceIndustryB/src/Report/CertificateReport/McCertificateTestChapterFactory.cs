@@ -11,7 +11,6 @@ using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalOpt
 using PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate;
 using PRIRONOR.Calralio.Balance.Report.CertificateReport;
 using PRIRONOR.Calralio.Balance.Workflow;
-using PRIRONOR.Calralio.ComponentModel;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
@@ -71,41 +70,41 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Report.CertificateReport
 
             // Only tests present in finishedResults get an item, so an empty dictionary yields an
             // empty chapter; a null dictionary throws on the first ContainsKey.
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalMandatoryAbaTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityAbaMandatory))
             {
                 // The item order and the mandatory flags match the overload above, so a chapter
                 // built from finished tests keeps the same layout, only with gaps.
-                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaMandatoryTestActivity), result, true, finishedResults[MassComparatorTest.ExternalMandatoryAbaTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaMandatoryTestActivity), result, true, finishedResults[MassComparatorTest.McExternalRepeatabilityAbaMandatory]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalMandatoryCombinedTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityCombinedMandatory))
             {
-                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedMandatoryTestActivity), result, true, finishedResults[MassComparatorTest.ExternalMandatoryCombinedTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedMandatoryTestActivity), result, true, finishedResults[MassComparatorTest.McExternalRepeatabilityCombinedMandatory]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalOptionalAbaTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityAbaOptional))
             {
-                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaOptionalTestActivity), result, false, finishedResults[MassComparatorTest.ExternalOptionalAbaTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaOptionalTestActivity), result, false, finishedResults[MassComparatorTest.McExternalRepeatabilityAbaOptional]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalOptionalCombinedTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityCombinedOptional))
             {
-                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedOptionalTestActivity), result, false, finishedResults[MassComparatorTest.ExternalOptionalCombinedTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedOptionalTestActivity), result, false, finishedResults[MassComparatorTest.McExternalRepeatabilityCombinedOptional]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalEccentricityTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McEccentricity))
             {
-                result.AddItem(GetWorkflowItem(typeof(McCertificateEccentricityTestActivity), result, false, finishedResults[MassComparatorTest.ExternalEccentricityTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateEccentricityTestActivity), result, false, finishedResults[MassComparatorTest.McEccentricity]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalLinearityTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McLinearityDifferential))
             {
-                result.AddItem(GetWorkflowItem(typeof(McCertificateLinearityDifferentialTestActivity), result, false, finishedResults[MassComparatorTest.ExternalLinearityTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateLinearityDifferentialTestActivity), result, false, finishedResults[MassComparatorTest.McLinearityDifferential]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalSensitivityTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McSensitivity))
             {
-                result.AddItem(GetWorkflowItem(typeof(McCertificateSensitivityTestActivity), result, false, finishedResults[MassComparatorTest.ExternalSensitivityTest]));
+                result.AddItem(GetWorkflowItem(typeof(McCertificateSensitivityTestActivity), result, false, finishedResults[MassComparatorTest.McSensitivity]));
             }
 
             return result;

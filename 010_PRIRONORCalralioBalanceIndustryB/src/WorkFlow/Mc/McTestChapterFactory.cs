@@ -1,7 +1,5 @@
 namespace PRIRONOR.Calralio.Balance.IndustryBalances.WorkFlow.Mc
 {
-    using BuiltInWeights;
-
     using PRIRONOR.Calralio.Balance.Test.Eccentricity.MC;
     using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.External;
     using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.ExternalCombined;
@@ -20,9 +18,9 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.WorkFlow.Mc
 
         public override Chapter CreateTestChapter(TestChapterType testChapterType)
         {
-            // Only the Pre chapter starts with the certificate item.
+            // Only the as-found chapter (QuickTest) starts with the certificate item.
             var chapter = new Chapter { IsFilteredList = true };
-            if (testChapterType == TestChapterType.Pre)
+            if (testChapterType == TestChapterType.QuickTest)
             {
                 chapter.AddItem(new CertificateWorkflowItem(chapter));
             }
