@@ -21,7 +21,9 @@ namespace PRIRONOR.Calralio.Balance
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Automatic))]
         Automatic,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        NotAffected, OnOff, TemperatureWarmup, Temporary, HoursTimerExpired, AdjustmentWeightCheck
+        NotAffected, OnOff, TemperatureWarmup, Temporary, HoursTimerExpired, AdjustmentWeightCheck,
+        // The names the Tigris balances (part 032) use.
+        InclinationChange, Operator, Period, Program, Undefined, Weighing
     }
 
     /// <summary>
@@ -34,5 +36,11 @@ namespace PRIRONOR.Calralio.Balance
         Adjusted,
         NotAdjusted,
         NotApplicable,
+        // The names the Tigris balances (part 032) use.
+        NotKnown = NotReadable, NotPresent = NotApplicable, NotPerformed = NotApplicable, Forced = NotAdjusted,
+        // The names the laboratory balances (part 007) use.
+        AdjustedWithWeight = Adjusted,
+        // The names the OEM balances (part 028) use.
+        Ok = Adjusted, Done = Adjusted, NotOk = NotAdjusted, All = NotAdjusted, MeasureFail = NotAdjusted, NotAvailable = NotApplicable
     }
 }

@@ -44,7 +44,9 @@ namespace PRIRONOR.Calralio.Balance
         // The names the Tigris balances (part 032) use.
         Adjustment = Service + 1, CReference, Mode1, ModularBalanceCompact, ProcessConnection, QuickWeighing, SingleRange, Standby, Transport, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Physical = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Measuring = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] ServiceMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Metrology = Service, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Calibration = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Standard = User,
         // The names the laboratory balances (part 007) use.
-        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Normal = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] CalibrationMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] FlowThrough = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Quantos = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] DigiDos = User
+        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Normal = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] CalibrationMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] FlowThrough = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Quantos = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] DigiDos = User,
+        // The names the OEM balances (part 028) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Test = Service, PrePlot = Transport + 1, MANUFACTURED
     }
 
     /// <summary>
@@ -433,7 +435,9 @@ namespace PRIRONOR.Calralio.Balance
         // The names the Tigris balances (part 032) use.
         CalibratingToPhysicalMode, InitializingPhysicalMode, Timeout, WaitingForTheBalance, Weighing, EnsureSuccessful = Success, Ok = Success, ReadyToUse = Ready, Transitioning = SwitchingMode, Change = SwitchingMode,
         // The names the laboratory balances (part 007) use.
-        Failed = Error, Done = Success, ModeSetupRequired = WaitingForSwitchingToServiceMode
+        Failed = Error, Done = Success, ModeSetupRequired = WaitingForSwitchingToServiceMode,
+        // The names the OEM balances (part 028) use.
+        ChangeModeRequested = SwitchingMode, None = SwitchingMode, BalanceInServiceMode = SwitchingMode, UnlockNeeded = AwaitingApprovedModeSwitch
     }
 
     /// <summary>

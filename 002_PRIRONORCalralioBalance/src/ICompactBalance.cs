@@ -37,6 +37,13 @@ namespace PRIRONOR.Calralio.Balance
         Task<Tdnr> GetTdnrAsync(CancellationToken cancellationToken);
 
         /// <summary>
+        /// Gets the software version of the bridge (the weigh module's PRIRONOR-Sics)
+        /// </summary>
+        /// <param name="cancellationToken">cancellationToken</param>
+        /// <returns>the bridge software version</returns>
+        Task<string> GetBridgeSoftwareVersionAsync(CancellationToken cancellationToken);
+
+        /// <summary>
         /// Gets the CSA correction factor
         /// </summary>
         /// <param name="cancellationToken">cancellationToken</param>

@@ -33,6 +33,10 @@ namespace PRIRONOR.Calralio.Balance
         // The names the SICS balance library (part 030) reads from and writes to the balance.
         [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] InWorkingRange = WithinLimits, [Display(Name = "OutsideLimits", ResourceType = typeof(Properties.Text))] OutsideOfWorkingRange = OutsideLimits, NearOutOfWorkingRange = 4, InLevelingRange, OutOfRangeX,
         // The names the Tigris balances (part 032) use.
-        Busy, Corrected, Enabled, Half, Incorrect, Performed, Unchanged, Undefined, Unknown, [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] None = SensorNotAvailable, [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Ok = WithinLimits, [Display(Name = "SensorError", ResourceType = typeof(Properties.Text))] Error = SensorError
+        Busy, Corrected, Enabled, Half, Incorrect, Performed, Unchanged, Undefined, Unknown, [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] None = SensorNotAvailable, [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Ok = WithinLimits, [Display(Name = "SensorError", ResourceType = typeof(Properties.Text))] Error = SensorError,
+        // The names the laboratory balances (part 007) use.
+        [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] MeasuringEquipmentDeviceInToleranceDoNotCorrect = WithinLimits,
+        // The names the OEM balances (part 028) use.
+        [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] Neutral = SensorNotAvailable, [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Normal = WithinLimits
     }
 }

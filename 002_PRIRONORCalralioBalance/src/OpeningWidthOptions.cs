@@ -13,6 +13,10 @@ namespace PRIRONOR.Calralio.Balance
         /// <summary>
         /// Allows standard opening width in a certain % range.
         /// </summary>
-        Standard = 0x01
+        Standard = 0x01,
+        // The names the Tigris balances (part 032) use.
+        Percentage = 0x02, DoubleFront = 0x04, NoDoubleFront = 0x08, NoOption = None,
+        // The names the laboratory balances (part 007) use.
+        Arbitrary = Percentage
     }
 }

@@ -38,6 +38,7 @@ using EDrabeBexErrorSource = jalraRio.EDrabeBexErrorSource;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioUsbConnector;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.Executor;
+using PRIRONOR.Calralio.Localization;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex
 {
@@ -71,6 +72,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex
             // other. Only the null check above must come first.
             _core = core;
             _connection = connection;
+            // The sample changer's texts and the balance texts it shares are looked up under these
+            // prefixes (menu entries, checklist items, records).
+            LocalizationManager.RegisterResourceManager(Properties.DrabeBexText.ResourceManager, "DrabeBex");
+            LocalizationManager.RegisterResourceManager(Balance.Properties.Text.ResourceManager, "Balance");
         }
         #endregion
 

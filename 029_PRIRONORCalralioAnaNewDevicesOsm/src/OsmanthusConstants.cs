@@ -41,11 +41,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus
         public static Dictionary<EFilterType, string> ReferenceMaterialFileNameSignature =>
             new Dictionary<EFilterType, string>
             {
-                {EFilterType.Wa, "_Servicetool_WA_"},
-                {EFilterType.Pa, "_Servicetool_PA_*_"},
-                {EFilterType.Sl, "_Servicetool_SL_"},
-                {EFilterType.WaHg, "_Servicetool_PA_1A_"},
-                {EFilterType.WaCdZn, "_Servicetool_PA_2A_"}
+                {EFilterType.eFilterType_WavelengthAccuracy, "_Servicetool_WA_"},
+                {EFilterType.eFilterType_PhotometricAccuracy, "_Servicetool_PA_*_"},
+                {EFilterType.eFilterType_StrayLight, "_Servicetool_SL_"},
+                {EFilterType.eFilterType_PhotometricAccuracy1A, "_Servicetool_PA_1A_"},
+                {EFilterType.eFilterType_PhotometricAccuracy2A, "_Servicetool_PA_2A_"}
             };
 
         /// <summary>
@@ -55,9 +55,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus
         public static Dictionary<ReferenceMaterialType, EFilterType> FilterTypeFromReferenceMaterialType =>
             new Dictionary<ReferenceMaterialType, EFilterType>
             {
-                {ReferenceMaterialType.WavelengthAccuracy, EFilterType.Wa},
-                {ReferenceMaterialType.PhotometricAccuracy, EFilterType.Pa},
-                {ReferenceMaterialType.StrayLight, EFilterType.Sl}
+                {ReferenceMaterialType.WavelengthAccuracy, EFilterType.eFilterType_WavelengthAccuracy},
+                {ReferenceMaterialType.PhotometricAccuracy, EFilterType.eFilterType_PhotometricAccuracy},
+                {ReferenceMaterialType.StrayLight, EFilterType.eFilterType_StrayLight}
             };
 
         /// <summary>
@@ -68,9 +68,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus
         public static string[] ReferenceMaterialFileSignatures =>
             new[]
             {
-                $"*{ReferenceMaterialFileNameSignature[EFilterType.Wa]}*.xml",
-                $"*{ReferenceMaterialFileNameSignature[EFilterType.Pa]}*.xml",
-                $"*{ReferenceMaterialFileNameSignature[EFilterType.Sl]}*.xml"
+                $"*{ReferenceMaterialFileNameSignature[EFilterType.eFilterType_WavelengthAccuracy]}*.xml",
+                $"*{ReferenceMaterialFileNameSignature[EFilterType.eFilterType_PhotometricAccuracy]}*.xml",
+                $"*{ReferenceMaterialFileNameSignature[EFilterType.eFilterType_StrayLight]}*.xml"
             };
 
         /// <summary>

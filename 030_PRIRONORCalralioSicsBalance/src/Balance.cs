@@ -301,7 +301,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
 
         #region Identification
 
-        public Task<string> GetHardwareIdentification(CancellationToken cancellationToken)
+        public virtual Task<string> GetHardwareIdentification(CancellationToken cancellationToken)
         {
             return new SingleStringReadCommand(SicsClient, "XM0007").ExecuteAsync(cancellationToken);
         }

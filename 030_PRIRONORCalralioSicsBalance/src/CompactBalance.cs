@@ -57,6 +57,11 @@ namespace PRIRONOR.Calralio.Sics.Balance
 			return _i14Reader.GetBalanceTdnrAsync(SicsClient, cancellationToken);
 		}
 
+		public virtual Task<string> GetBridgeSoftwareVersionAsync(CancellationToken cancellationToken)
+		{
+			return _i14Reader.GetBridgeSoftwareVersionAsync(SicsClient, cancellationToken);
+		}
+
 		public async Task<decimal?> GetCsaCorrectionFactorAsync(CancellationToken cancellationToken)
 		{
 			decimal? correctionFactor = null;

@@ -367,16 +367,21 @@ public enum EModernTimes_DeviceType
     PX_250H = 11,
     PX_420 = 12,
     NOF_TYPES,
-    GT_Pro = 20,
-    GT_Max,
-    DT_Calibrator,
+    DT_Calibrator = 20,
     DrabeBex_AIR,
     DrabeBex_LMK,
     DrabeBex_PX_60_MLP,
     DrabeBex_PX_200,
     DrabeBex_Dental,
     DrabeBex_PX_Generic,
-    TYPE_NONE = 0xFF
+    TYPE_NONE = 0xFF,
+
+    /// <summary>
+    /// The names the device type screen gives the sample changers of the GT function board (with
+    /// arms): the Pro and the Max.
+    /// </summary>
+    GT_Pro = Pro,
+    GT_Max = Max
 }
 
 public enum EModernTimes_DevicePlatform

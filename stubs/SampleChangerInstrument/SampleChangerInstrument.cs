@@ -319,11 +319,20 @@ namespace SampleChanger
             reply((uint)id, parameters);
         }
 
+        /// <summary>
+        /// Where a motor stands: where a test stopped it ("AbsPosition" under the motor id, e.g. a
+        /// lift resting on a beaker), else the last position it was sent to.
+        /// </summary>
         private uint motorPosition(uint motorId)
         {
             lock (sync)
             {
+                uint[] stopped;
                 uint position;
+                if (registers.TryGetValue("AbsPosition:" + motorId, out stopped))
+                {
+                    return stopped[0];
+                }
                 return motorPositions.TryGetValue(motorId, out position) ? position : 0;
             }
         }

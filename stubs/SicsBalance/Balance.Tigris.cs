@@ -45,14 +45,15 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "XP0345" lists the system numbers (1 evaluation unit, 2 weighing module); "XP0345 2 n" gives the module
+        /// "XP0345" lists the system numbers (1 evaluation unit, 2 weighing module; the last line is the "A" one);
+        /// "XP0345 2 n" gives the module
         /// the number n, in service mode only.
         /// </summary>
         private IList<string> SystemIndex(List<string> args)
         {
             if (args.Count == 0)
             {
-                return new[] { Quote("XP0345 B 1", EvaluationUnitSystemNumber), Quote("XP0345 B 2", ModuleSystemNumber), "XP0345 A" };
+                return new[] { Quote("XP0345 B 1", EvaluationUnitSystemNumber), Quote("XP0345 A 2", ModuleSystemNumber) };
             }
 
             if (args.Count != 2 || args[0] != "2" || args[1].Length == 0)

@@ -14,5 +14,7 @@ namespace PRIRONOR.Calralio.Balance.FileDownload
         AnalogPcbDataFile,
         [Display(ResourceType = typeof(Text), Name = nameof(Text.DeviceConfigurationFile))]
         DeviceConfigurationFile,
+        // The names the OEM balances (part 028) use.
+        Log, Audit
     }
 }

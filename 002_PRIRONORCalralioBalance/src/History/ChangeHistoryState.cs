@@ -11,6 +11,6 @@ namespace PRIRONOR.Calralio.Balance.History
         Loading,
         Ready,
         // The names the Tigris balances (part 032) use.
-        Running
+        Running = Loading
     }
 }

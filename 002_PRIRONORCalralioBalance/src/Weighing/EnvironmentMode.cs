@@ -34,6 +34,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the Tigris balances (part 032) use.
         Economic, Fast, Moisture, NonRespecting, Normal, Sensitive, Unspecified, Vibrating,
         // The names the laboratory balances (part 007) use.
-        [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryStable))] AntiDraft = VeryStable, [Display(ResourceType = typeof(Text), Name = nameof(Text.Stable))] Quiet = Stable, Reserved = Vibrating + 1
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryStable))] AntiDraft = VeryStable, [Display(ResourceType = typeof(Text), Name = nameof(Text.Stable))] Quiet = Stable, Reserved = Vibrating + 1,
+        // The names the OEM balances (part 028) use.
+        Manual = Reserved + 1, Challenging, Coarse, Filling, Invalid, Weighing, IndustrialWeighingOrFilling, HighAccuracy, SortWeighing
     }
 }

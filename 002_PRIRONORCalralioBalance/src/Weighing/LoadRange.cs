@@ -21,6 +21,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         InLoadRange = WeighingRange,
         NoWeighingAvailable = IsNotAvailable,
         // A range of its own that the industrial balance display (part 010) tells apart.
-        SelfLevel = 4
+        SelfLevel = 4,
+        // The names the Tigris balances (part 032) use.
+        BuiltInWeightInProgress, OutOfRange, Range3, Unknown
     }
 }

@@ -210,7 +210,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "Ozt")] OunceTroy = TroyOunce, [Display(ResourceType = typeof(Properties.Text), Name = "Pcs")] Counts = Piece, [Display(ResourceType = typeof(Properties.Text), Name = "CustomUnit1")] User1 = CustomOne, [Display(ResourceType = typeof(Properties.Text), Name = "Unsupported")] User2 = CustomTwo,
         Decagram = 100, Tael, PercentNtep, Concentration, Promille, Milner, PennyweightNtep, User3, User4, User5,
         // The names the Tigris balances (part 032) use.
-        Safe, [Display(ResourceType = typeof(Properties.Text), Name = "G")] G = Gram, [Display(ResourceType = typeof(Properties.Text), Name = "G")] Grams = Gram
+        Safe, [Display(ResourceType = typeof(Properties.Text), Name = "G")] G = Gram, [Display(ResourceType = typeof(Properties.Text), Name = "G")] Grams = Gram,
+        // The names the OEM balances (part 028) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "Kg")] Kg = Kilogram, [Display(ResourceType = typeof(Properties.Text), Name = "None")] Unknown = None, [Display(ResourceType = typeof(Properties.Text), Name = "None")] Empty = None
     }
 
     /// <summary>
@@ -276,7 +278,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the SICS balance library (part 030) reads from and writes to the balance.
         OneTenThousandth, OneHundredThousandth, Exactly, Analytical, Micro, Semimikro, Super, Wide, Counting, Custom,
         // The names the Tigris balances (part 032) use.
-        Disabled, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na
+        Disabled, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
+        // The names the OEM balances (part 028) use.
+        Hidden = _1mg + 1, Two, Three, Four, Five
     }
 
     /// <summary>
@@ -323,7 +327,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the Tigris balances (part 032) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na, [Display(ResourceType = typeof(Properties.Text), Name = "VeryFast")] _1 = VeryFast, [Display(ResourceType = typeof(Properties.Text), Name = "Fast")] _2 = Fast, [Display(ResourceType = typeof(Properties.Text), Name = "ReliableAndFast")] _3 = ReliablyAndFast, [Display(ResourceType = typeof(Properties.Text), Name = "Reliable")] _4 = Reliably, [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")] _5 = VeryReliably,
         // The names the laboratory balances (part 007) use.
-        Stable = VeryReliably + 1, PreliminaryStable, Fastest, Immediate, Reserved
+        Stable = VeryReliably + 1, PreliminaryStable, Fastest, Immediate, Reserved,
+        // The names the OEM balances (part 028) use.
+        Off, On
     }
 
     /// <summary>
@@ -420,6 +426,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// Astm7
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "Astm7")]
-        Astm7
+        Astm7,
+        // The names the OEM balances (part 028) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "WorkingStandard")] Unknown = WorkingStandard, [Display(ResourceType = typeof(Properties.Text), Name = "WorkingStandard")] Unspecified = WorkingStandard
     }
 }

@@ -13,6 +13,14 @@ namespace PRIRONOR.Calralio.Balance.Weighing
     {
         public static readonly Weight Zero = new Weight(0m, 0);
 
+        /// <summary>
+        /// The resolutions a weight can be entered with, as the number of its decimals in grams.
+        /// </summary>
+        public enum Resolution
+        {
+            HighResolution = 9
+        }
+
         private readonly decimal _gram;
         private readonly decimal? _originalValue;
 
@@ -113,6 +121,14 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         }
 
         public string ToString(Unit unit) => ToString(unit, true);
+
+        /// <summary>
+        /// The value in the unit, followed after a space by the unit's abbreviation when addSpace is set.
+        /// </summary>
+        public string ToString(Unit unit, bool useDecimals = true, bool addSpace = true)
+        {
+            return addSpace ? ToString(unit, useDecimals) + " " + unit.LocaleInvariantAbbreviation() : ToString(unit, useDecimals);
+        }
 
         public override string ToString() => ToString(Unit, true) + " " + Unit.LocaleInvariantAbbreviation();
 

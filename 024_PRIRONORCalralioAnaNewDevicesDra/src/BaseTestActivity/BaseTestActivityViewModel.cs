@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.SerialCommunication.Services;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Record;
@@ -158,7 +157,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity
         private bool CanDo()
         {
             return
-                (ActBaseTestState == BaseTestState.Idle) ||
+                (ActBaseTestState == BaseTestState.ReadyState) ||
                 (ActBaseTestState == BaseTestState.UsbTestFailedState) ||
                 (ActBaseTestState == BaseTestState.BarcodeTestFailedState);
         }
@@ -178,7 +177,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity
         /// </summary>
         public override bool CanProceed()
         {
-            return ((ActBaseTestState == BaseTestState.Idle) ||
+            return ((ActBaseTestState == BaseTestState.ReadyState) ||
                   (ActBaseTestState == BaseTestState.UsbTestFailedState) ||
                   (ActBaseTestState == BaseTestState.UsbTestStartedState) ||
                   (ActBaseTestState == BaseTestState.LedBuzzerTestStartedState) ||

@@ -10,6 +10,8 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.Record;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
 using PRIRONOR.Calralio.Style.Converter;
 using PRIRONOR.Calralio.WorkflowBase.Checklist;
 
@@ -52,6 +54,20 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist
         }
 
         #endregion
+
+        /// <summary>
+        /// A fresh pass / fail / N/A option set (N/A checked) for one checklist item whose result
+        /// an automatic test or adjustment sets.
+        /// </summary>
+        protected static IChecklistItemOption[] CreatePassFailNaOptions()
+        {
+            return new IChecklistItemOption[]
+            {
+                new ChecklistItemOption { Name = Text.ChecklistResultPass, RelatedResult = ExecutorResult.Passed },
+                new ChecklistItemOption { Name = Text.ChecklistResultFail, RelatedResult = ExecutorResult.Failed },
+                new ChecklistItemOption { Name = Text.NA, RelatedResult = ExecutorResult.Skipped, IsChecked = true }
+            };
+        }
 
         /// <summary>
         /// Record order is title, checklist table, remarks; the record is started and finished

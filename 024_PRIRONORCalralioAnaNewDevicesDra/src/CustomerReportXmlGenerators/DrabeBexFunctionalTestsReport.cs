@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report;
+using CreateReport = PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report.CreateReport;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;

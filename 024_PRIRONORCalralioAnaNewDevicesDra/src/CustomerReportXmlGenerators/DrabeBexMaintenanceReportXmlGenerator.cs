@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
-using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.CustomerReportXmlGenerators
 {

@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.GsstReference
                 return;
             }
             this._contentLoaded = true;
-            Uri resourceLocater = new Uri("/DrabeBex;component/gsstreference/gsstreferenceactivityview.xaml", UriKind.Relative);
+            Uri resourceLocater = new Uri("/PRIRONOR.Calralio.AnaNewDevices.DrabeBex;component/gsstreference/gsstreferenceactivityview.xaml", UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

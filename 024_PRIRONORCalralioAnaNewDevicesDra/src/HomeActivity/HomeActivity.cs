@@ -1,14 +1,10 @@
 using jalraRio;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.DrabeBexCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Core;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.StylingAndNavigation.Framework.Utils.ActivityManagement;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -232,7 +228,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
             // Stirrers that are not detected still advance the counter, so the labels keep their
             // slot numbers. For example, if only the second and fifth stirrers are present, the
             // labels are "Stirrer 2" and "Stirrer 5".
-            List<EDrabeBexStirrer> stirrerList = new List<EDrabeBexStirrer> { EDrabeBexStirrer.First, EDrabeBexStirrer.Second, EDrabeBexStirrer.Third, EDrabeBexStirrer.Fourth, EDrabeBexStirrer.Fifth, EDrabeBexStirrer.Sixth };
+            List<EDrabeBexStirrer> stirrerList = new List<EDrabeBexStirrer> { EDrabeBexStirrer.eDrabeBexStirrer_Stirrer1, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer2, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer3, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer4, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer5, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer6 };
             int loopCounter = 1;
             foreach (var stirrer in stirrerList)
             {
@@ -242,14 +238,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                     var deviceStatus = new DeviceStatusValue()
                     {
                         DeviceStatusStrings = new KeyValuePair<string, string>($"Stirrer {loopCounter.ToString()}", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                        StatusValue = EDrabeBexComponentStatus.Detected
+                        StatusValue = EDrabeBexComponentStatus.optionalDetected
                     };
                     OptionalDeviceStatusList.Add(deviceStatus);
                 }
                 loopCounter++;
             }
             // Pumps are numbered by slot in the same way as stirrers, starting again at 1.
-            List<EDrabeBexPump> pumpList = new List<EDrabeBexPump> { EDrabeBexPump.First, EDrabeBexPump.Second, EDrabeBexPump.Third, EDrabeBexPump.Fourth, EDrabeBexPump.Fifth, EDrabeBexPump.Sixth };
+            List<EDrabeBexPump> pumpList = new List<EDrabeBexPump> { EDrabeBexPump.eDrabeBexPump_Pump1, EDrabeBexPump.eDrabeBexPump_Pump2, EDrabeBexPump.eDrabeBexPump_Pump3, EDrabeBexPump.eDrabeBexPump_Pump4, EDrabeBexPump.eDrabeBexPump_Pump5, EDrabeBexPump.eDrabeBexPump_Pump6 };
             loopCounter = 1;
             foreach (var pump in pumpList)
             {
@@ -259,7 +255,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                     var deviceStatus = new DeviceStatusValue()
                     {
                         DeviceStatusStrings = new KeyValuePair<string, string>($"Pump {loopCounter.ToString()}", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                        StatusValue = EDrabeBexComponentStatus.Detected
+                        StatusValue = EDrabeBexComponentStatus.optionalDetected
                     };
                     OptionalDeviceStatusList.Add(deviceStatus);
                 }
@@ -272,7 +268,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"Stop valve ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
@@ -283,7 +279,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"Heating tube ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
@@ -294,16 +290,16 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"Air pump ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
             List<EDrabeBexCoverUp> coverList = new List<EDrabeBexCoverUp>
             {
-                EDrabeBexCoverUp.Slot1,
-                EDrabeBexCoverUp.Slot2,
-                EDrabeBexCoverUp.Slot3,
-                EDrabeBexCoverUp.Slot4
+                EDrabeBexCoverUp.eDrabeBexCoverUp_coverUp1,
+                EDrabeBexCoverUp.eDrabeBexCoverUp_coverUp2,
+                EDrabeBexCoverUp.eDrabeBexCoverUp_coverUp3,
+                EDrabeBexCoverUp.eDrabeBexCoverUp_coverUp4
             };
             // The counter is reused here to count detected cover-up slots, from 0 to 4. All
             // detected slots are reported as a single row, for example "Cover up (3)" when three
@@ -322,48 +318,48 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"Cover up ({loopCounter.ToString()})", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
 
-            var sReaderOuter = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.DataReaderSampleOuter);
+            var sReaderOuter = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Rfid1);
             if (sReaderOuter)
             {
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"SmartSample (Outer) ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
-            var sReaderInner = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.DataReaderSampleInner);
+            var sReaderInner = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Rfid2);
             if (sReaderInner)
             {
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"SmartSample (Inner) ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
-            var bReaderOuter = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.DataReaderBarcodeOuter);
+            var bReaderOuter = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Barcode1);
             if (bReaderOuter)
             {
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"Barcode reader (Outer) ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
-            var bReaderInner = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.DataReaderBarcodeInner);
+            var bReaderInner = await _drabeBexCommunication.IsDataReaderPresent(CancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Barcode2);
             if (bReaderInner)
             {
                 var deviceStatus = new DeviceStatusValue()
                 {
                     DeviceStatusStrings = new KeyValuePair<string, string>($"Barcode reader (Inner) ", $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}"),
-                    StatusValue = EDrabeBexComponentStatus.Detected
+                    StatusValue = EDrabeBexComponentStatus.optionalDetected
                 };
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
@@ -378,17 +374,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
 
             switch (status)
             {
-                case EDrabeBexComponentStatus.Detected:
+                case EDrabeBexComponentStatus.optionalDetected:
                     stat = $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Detected}";
                     break;
 
-                case EDrabeBexComponentStatus.Missing:
+                case EDrabeBexComponentStatus.optionalMissing:
                     stat = $"{Properties.DrabeBexText.Optional}, {Properties.DrabeBexText.Missing}";
                     break;
-                case EDrabeBexComponentStatus.Required:
+                case EDrabeBexComponentStatus.requiredDetected:
                     stat = $"{Properties.DrabeBexText.Required}, {Properties.DrabeBexText.Detected}";
                     break;
-                case EDrabeBexComponentStatus.RequiredMissing:
+                case EDrabeBexComponentStatus.requiredMissing:
                     stat = $"{Properties.DrabeBexText.Required}, {Properties.DrabeBexText.Missing}";
                     break;
             }
@@ -652,7 +648,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                     // The lift row depends on arm availability and the arm row depends on tower
                     // availability. Each check is true when either the left or the right carousel
                     // side responds, and || stops at the first true result.
-                    bool towerExists = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.LeftCarouselTower) || await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.RightCarouselTower);
+                    bool towerExists = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA) || await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
                     if (towerExists)
                     {
                         this.PxDeviceStatistics.Add(new DrabeBexPxDeviceStatistic
@@ -663,7 +659,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                         });
                     }
 
-                    towerExists = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.LeftCarouselTower) || await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.RightCarouselTower);
+                    towerExists = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA) || await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
                     if (towerExists)
                     {
                         this.PxDeviceStatistics.Add(new DrabeBexPxDeviceStatistic

@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
             if (_contentLoaded)
                 return;
             _contentLoaded = true;
-            Uri resourceLocater = new Uri("/DrabeBex;component/homeactivity/homeactivityview.xaml", UriKind.Relative);
+            Uri resourceLocater = new Uri("/PRIRONOR.Calralio.AnaNewDevices.DrabeBex;component/homeactivity/homeactivityview.xaml", UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
         

@@ -131,7 +131,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
         {
             switch (_core.CoreState)
             {
-                case CoreState.Loading:
+                case CoreState.Ready:
                     ReconnectStatus = string.Empty;
                     // After Loading this view model stops listening to the core, so later states
                     // no longer update ReconnectStatus.

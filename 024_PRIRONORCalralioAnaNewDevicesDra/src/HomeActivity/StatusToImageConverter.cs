@@ -23,17 +23,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                 // A non-null value of any other type throws an InvalidCastException here.
                 EDrabeBexComponentStatus status = (EDrabeBexComponentStatus)value;
 
-                if(status == EDrabeBexComponentStatus.Good || status == EDrabeBexComponentStatus.GoodNa)
+                if(status == EDrabeBexComponentStatus.requiredDetected || status == EDrabeBexComponentStatus.optionalDetected)
                 {
                     statusImage = (ImageSource)Application.Current.FindResource("IcnStatusPassed");
                 }
 
-                if(status == EDrabeBexComponentStatus.GoodWarning)
+                if(status == EDrabeBexComponentStatus.requiredMissing)
                 {
                     statusImage = (ImageSource)Application.Current.FindResource("IcnStatusFailed");
                 }
 
-                if(status == EDrabeBexComponentStatus.GoodTimeoutWarning)
+                if(status == EDrabeBexComponentStatus.optionalMissing)
                 {
                     statusImage = (ImageSource)Application.Current.FindResource("IcnStatusOpen");
                 }

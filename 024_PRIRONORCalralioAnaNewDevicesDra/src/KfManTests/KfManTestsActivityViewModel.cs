@@ -190,10 +190,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
 
             // Each pair converts between the activity's float and the displayed string; text that
             // does not parse becomes null.
-            RegisterProperty(_activity, nameof(TargetOvenTemperature), FloatFromString, i => i.ToString());
-            RegisterProperty(_activity, nameof(TargetFlowRate), FloatFromString, i => i.ToString());
-            RegisterProperty(_activity, nameof(ActOvenTemperature), FloatFromString, i => i.ToString());
-            RegisterProperty(_activity, nameof(ActGasFlowRate), FloatFromString, i => i.ToString());
+            RegisterProperty<float?, string>(_activity, nameof(TargetOvenTemperature), FloatFromString, i => i.ToString());
+            RegisterProperty<float?, string>(_activity, nameof(TargetFlowRate), FloatFromString, i => i.ToString());
+            RegisterProperty<float?, string>(_activity, nameof(ActOvenTemperature), FloatFromString, i => i.ToString());
+            RegisterProperty<float?, string>(_activity, nameof(ActGasFlowRate), FloatFromString, i => i.ToString());
         }
 
         /// <summary>
@@ -356,7 +356,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
                     ActKfManTestsState == KfManTestsState.AirPumpStartedState ||
                     ActKfManTestsState == KfManTestsState.HeatingTubeStartedState ||
                     ActKfManTestsState == KfManTestsState.StopValveStartedState ||
-                    ActKfManTestsState == KfManTestsState.DefaultState ||
+                    ActKfManTestsState == KfManTestsState.ReadyState ||
                     ActKfManTestsState == KfManTestsState.AirPumpFailedState ||
                     ActKfManTestsState == KfManTestsState.HeatingTubeFailedState ||
                     ActKfManTestsState == KfManTestsState.StopValveFailedState ||

@@ -1,10 +1,8 @@
 using System.ComponentModel;
-using PRIRONOR.Calralio.AnaNewDevices.TestModule;
 using PRIRONOR.Calralio.Style;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.MechanicsTestActivity
 {
-    using Base;
     using Prism.Commands;
     using System;
     using System.Collections.ObjectModel;

@@ -5,17 +5,11 @@ using System.Globalization;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows;
-using jalraRio.UsbConnector.Types;
 using Balance = PRIRONOR.Calralio.Balance;
-using PRIRONOR.Calralio.Binding;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Events.SchedulerEvents;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.Logger.Main;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.TestExecution;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.ComSetting;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using System.Windows.Data;
@@ -225,10 +219,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
         /// </summary>
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eLeft);
-            HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eRight);
-            HasTowerA = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eLeft);
-            HasTowerB = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eRight);
+            HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eDrabeBexTower_TowerA);
+            HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eDrabeBexTower_TowerB);
+            HasTowerA = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eDrabeBexTower_TowerA);
+            HasTowerB = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eDrabeBexTower_TowerB);
             HasKfFunctionBoard = await _drabeBexCommunication.HasKfFunctionBoardAsync(CancellationTokenSource.Token);
             await base.OnInitializeAsync(cancellationToken);
         }
@@ -291,7 +285,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
             AddToErrorList(errorText, retVal1);
             SetResult(retVal1.errorCode == 0u ? ExecutorResult.Pass : ExecutorResult.Fail, test);
             if (retVal1.errorCode == 0u)
-                _actMechanicsTestState = ActMechanicsTestState = PumpStirrerManTestState.RackTestState;
+                _actMechanicsTestState = ActMechanicsTestState = PumpStirrerManTestState.RackIsTurningState;
             else
             {
                 // Message and detail are joined by one space; either may be empty.
@@ -331,7 +325,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
             var retVal1 = (jalraRio.DrabeBexError)returnvalue;
             AddToErrorList(DrabeBexText.RotateRack, retVal1);
             if (retVal1.errorCode == 0u)
-                _actMechanicsTestState = ActMechanicsTestState = PumpStirrerManTestState.RackTestState;
+                _actMechanicsTestState = ActMechanicsTestState = PumpStirrerManTestState.RackIsTurningState;
             else
             {
                 DeviceMessage = retVal1.errorMessage + " " + retVal1.errorDetail;
@@ -346,7 +340,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
             var retVal1 = (jalraRio.DrabeBexError)returnvalue;
             AddToErrorList(DrabeBexText.RotateRack, retVal1);
             if (retVal1.errorCode == 0u)
-                _actMechanicsTestState = ActMechanicsTestState = PumpStirrerManTestState.RackTestState;
+                _actMechanicsTestState = ActMechanicsTestState = PumpStirrerManTestState.RackIsTurningState;
             else
             {
                 DeviceMessage = retVal1.errorMessage + " " + retVal1.errorDetail;
@@ -394,7 +388,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
             return await Task.Run(async () =>
             {
                 return await new SynchronousExecutor(new DrabeBexCommunication(_core), drabeBexMethod, CancellationTokenSource)
-                    .Execute(sendingTimeout: 0);
+                    .Execute();
             }, CancellationTokenSource.Token);
         }
 

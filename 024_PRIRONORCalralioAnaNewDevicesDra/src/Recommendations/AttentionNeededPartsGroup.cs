@@ -5,7 +5,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Recommendations
     using System.Windows;
     using System.Xml.Serialization;
 
-    using PRIRONOR.Calralio.Style.Helpers;
 
     /// <summary>
     /// Serialized as an "AttentionNeededParts" root with each item as a "Part" element.

@@ -329,7 +329,7 @@ namespace jalraRio
             // rackTestPos, 1000, is used here as the acknowledge timeout value.
             ModernTimesMessage msg = receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdMoveRackToPosition, rackTestPos);
             uint[] to = { 0, beakerNr, (uint)direction, secondTowerFollows ? (uint)1 : 0 };
-            if (!checkReceivedMsg(msg, (uint)EModernTimes_Acknowledge.eAckOk, to))
+            if (!checkReceivedMsg(msg, (uint)EModernTimes_MsgIdCode.eModernTimes_MsgIdMoveRackToPosition, to))
             {
                 if (receiverThread.isFatalError())
                 {
@@ -411,7 +411,7 @@ namespace jalraRio
                 device.moveLiftToPosition((uint)tower, (uint)EDrabeBexLiftPosition.towerUp, 0);
                 ModernTimesMessage msgReceived = receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdMoveLiftToPosition, rackTestPos);
                 uint[] to = { (uint)tower, (uint)EDrabeBexLiftPosition.towerUp, IGNORE_PARAM };
-                if (!checkReceivedMsg(msgReceived, (uint)EModernTimes_Acknowledge.eAckOk, to))
+                if (!checkReceivedMsg(msgReceived, (uint)EModernTimes_MsgIdCode.eModernTimes_MsgIdMoveLiftToPosition, to))
                 {
                     return false;
                 }

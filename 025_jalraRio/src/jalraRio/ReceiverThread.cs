@@ -1,6 +1,7 @@
 using DeviceAdapter;
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 
 namespace jalraRio
@@ -32,9 +33,9 @@ namespace jalraRio
         private EModernTimes_MsgIdCode waitMsgCode;
         /// <summary>
         /// Index 0 is the newest entry. Entries are written by the reader thread and read by
-        /// callers with no lock.
+        /// callers with no lock. Until messages arrive every entry is the None message.
         /// </summary>
-        private ModernTimesMessage[] lastMsg = new ModernTimesMessage[5];
+        private ModernTimesMessage[] lastMsg = Enumerable.Repeat(new ModernTimesMessage { cmd = (uint)EModernTimes_MsgIdCode.eModernTimes_MsgIdNone }, 5).ToArray();
         private DrabeBexFatalError lastError = new DrabeBexFatalError();
         private DrabeBexCmdRejectionError lastCmdRejectionError = new DrabeBexCmdRejectionError();
 

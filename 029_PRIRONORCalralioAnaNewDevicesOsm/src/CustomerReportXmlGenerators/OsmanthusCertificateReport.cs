@@ -10,7 +10,7 @@ using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.CustomerReportGenerators;
 using PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer;
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.ServiceInterface;
+using Text = PRIRONOR.Calralio.Properties.Text;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps;
 using System;
@@ -50,7 +50,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators
                     // when it is the first entry under the workflow item.
                     if (test.getChild(0).getItemId() == "FinishOption")
                     {
-                        if (test.getChild(0).getTitle() == FinishTestOption.OnlyCalibration.ToString())
+                        if (test.getChild(0).getTitle() == FinishTestOption.AsFoundTest.ToString())
                         {
                             // The note about no cleaning, repair or adjustment is appended only
                             // when the finish option title equals OnlyCalibration; any other
@@ -240,11 +240,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators
             // list never appear in the section.
             List<string> sequence = new List<string>()
             {
-                EFilterType.AutoCollimator.ToString(),
-                EFilterType.PdkLamp.ToString(),
-                EFilterType.PdkLampMaster.ToString(),
-                EFilterType.Pdk.ToString(),
-                EFilterType.PdkMaster.ToString()
+                EFilterType.eFilterType_WavelengthAccuracy.ToString(),
+                EFilterType.eFilterType_PhotometricAccuracy.ToString(),
+                EFilterType.eFilterType_PhotometricAccuracy1A.ToString(),
+                EFilterType.eFilterType_PhotometricAccuracy2A.ToString(),
+                EFilterType.eFilterType_StrayLight.ToString()
             };
 
             // For each material type the as-found tools come before the as-left tools.

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.CustomerReportGenerators.BaseClasses;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
 using PRIRONOR.Calralio.CustomerReportFunctions;

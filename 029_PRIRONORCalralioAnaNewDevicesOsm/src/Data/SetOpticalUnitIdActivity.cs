@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Data
         public override void Reset()
         {
             SingleStringProperty.Reset();
-            State = ModifyDataState.NotLoaded;
+            State = ModifyDataState.Initializing;
         }
     }
 }

@@ -1,7 +1,9 @@
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
 using PRIRONOR.Calralio.Logging;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 using PRIRONOR.Calralio.Record;
 using ServiceInterface;
 using System;

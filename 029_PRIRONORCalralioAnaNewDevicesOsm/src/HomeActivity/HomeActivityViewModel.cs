@@ -154,7 +154,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.HomeActivity
         {
             switch (_core.CoreState)
             {
-                case CoreState.DeviceUnloading:
+                case CoreState.Shutdowned:
                     // The handler detaches itself once the device unloads, so this view model does
                     // not receive core events for the next device.
                     _core.CoreStateChanged -= _core_CoreStateChanged;

@@ -78,7 +78,9 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
         /// </summary>
         ReadyToFinish,
         // Other names the code uses for these values.
-        Initialized
+        Initialized,
+        // The names the OEM balances (part 028) use.
+        Done, Zero, ZeroPlusScale, SwitchingToPreplotMode = SwitchingMode, UnlockingService = AwaitingApprovedModeSwitch
     }
 
     /// <summary>
@@ -142,7 +144,9 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
         /// <summary>
         /// Failed
         /// </summary>
-        Failed
+        Failed,
+        // The names the OEM balances (part 028) use.
+        GeneralError, UnlockService, SwitchToPreplotMode, NotDoneTimedOut, NotDoneRestartRequired, NotDoneCancelled, RangeAxisTooClose, Other
     }
 
     /// <summary>

@@ -53,6 +53,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         /// </summary>
         Failed,
         // The names the Tigris balances (part 032) use.
-        FactoryRangeFailed, FactoryZeroPointFailed, InsufficientWeighingRange, Unknown, NoError = None
+        FactoryRangeFailed, FactoryZeroPointFailed, InsufficientWeighingRange, Unknown, NoError = None,
+        // The names the laboratory balances (part 007) use.
+        InternalAdjustmentAborted = Unknown + 1, TooFewPoints, ConvergenceFailed, IntervalIsTooBig, AbortedByUser, CalibrationCompleted, ConfigurationChanged,
+        // The names the OEM balances (part 028) use.
+        AggregatorHasBeenRemoved, CommandNotPossible, DeviceBusy, FromSics, Other, W, WBal, WBalTooHeavy
     }
 }

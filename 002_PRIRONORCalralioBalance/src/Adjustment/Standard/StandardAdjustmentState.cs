@@ -107,6 +107,11 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         CommunicationIssues,
         NotActivated,
         // The names the Tigris balances (part 032) use.
-        Adjusting, ApplyWeight, Done, Error, ExecutionProceeding, NotStarted, Off, Completed = ReadyToFinish, Cancelled = Finished
+        Adjusting, ApplyWeight, Done, Error, ExecutionProceeding, NotStarted, Off, Completed = ReadyToFinish, Cancelled = Finished,
+        SwitchingToServiceMode = SwitchingMode, SwitchedToServiceMode = SwitchedMode,
+        // The names the laboratory balances (part 007) use.
+        WaitingForManualStatusUpdate = ReadyToFinish, Unknown = Off + 1, Accepted, Started, AutoBegin, AutoEnd, Success, Fail,
+        // The names the OEM balances (part 028) use.
+        Adjusted, AdjustmentPaused, HandlingOfCalibration, HandlingOfUnderLoad, WaitingForStart
     }
 }

@@ -74,6 +74,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData
         /// <summary>
         /// Terminal state.
         /// </summary>
-        Finished
+        Finished,
+        // The names the Tigris balances (part 032) use.
+        BalancePrepare, CompleteBalance, ContentError, Error, Idle, InBalanceMode1, InitializationFailed, Initializing, LoadCellDataOk, LoadCellDataReady, PleaseConfigureManually, WaitingForUserInteraction, WrongLoadCellData
     }
 }

@@ -30,7 +30,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData
         ReadyToFinish,
         Finished,
         // The names the Tigris balances (part 032) use.
-        FailedToEnsureTerminalMode, Switching, SwitchingFinished, TerminalMode, Completed, Canceled
+        FailedToEnsureTerminalMode, Switching, SwitchingFinished, TerminalMode, Completed, Canceled,
+        // The names the OEM balances (part 028) use.
+        INITIALIZING = Initializing, EMPTY = AwaitingSelection
     }
 
     /// <summary>
@@ -44,7 +46,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData
         ZL,
         QL,
         ST,
-        KD
+        KD,
+        // The names the laboratory balances (part 007) use.
+        MinWeigh = KD, Stability = ST,
+        // The names the OEM balances (part 028) use.
+        Cell = KD
     }
 
     public enum TypeDataSetKey

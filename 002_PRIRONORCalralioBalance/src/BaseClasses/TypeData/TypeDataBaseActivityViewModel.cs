@@ -33,6 +33,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData
             ProceedCommand = new DelegateCommand(Proceed, CanProceed);
         }
 
+        /// <summary>
+        /// The activity the view shows; the families' view models read their own activity's values from it.
+        /// </summary>
+        protected TypeDataBaseActivity Activity => _activity;
+
         public string Name => _activity.Name;
 
         public TypeDataActivityState State => _activity.State;

@@ -15,7 +15,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
             Timeout,
             Canceled,
             Aborted,
-            Failed
+            Failed,
+            // The names the laboratory balances (part 007) use.
+            Running = InProgress
         }
 
         public HooverLog(string logMessage, EnumHooverLogState hooverLogState , DateTime timeStamp)

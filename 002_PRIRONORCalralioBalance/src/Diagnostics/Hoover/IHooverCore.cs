@@ -20,7 +20,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         /// </summary>
         None = 0,
         Failed,
-        ConnectionError
+        ConnectionError,
+        // The names the laboratory balances (part 007) use.
+        EG_ERR_HOOVER_NONE = None, EG_ERR_HOOVER_NOCONNECTION = ConnectionError, EG_ERR_HOOVER_XP0000
     }
 
     //Try to reuse the same states across extension (also used for localization).
@@ -47,7 +49,11 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         // Other names the code uses for these values.
         WaitingForInstrument,
         WaitingForInstrumentAndForceBalance,
-        Off
+        Off,
+        // The names the laboratory balances (part 007) use.
+        MovingInternalWeightToUpperRange, ExecutingEarom, InstructionWaitingStartDelay, WaitingStartDelay, StartingHooverProcess, Hooving, Complete, Idle,
+        Initializing, Ended, Aborting, Home, SelectSettings, Results, SwitchingToServiceMode, AwaitingModeSwitch, Measure, StartDelayMinutesToExternalWeight,
+        Warmup, InitHoover, GoToExternalWeight, PreparingHoover, Finishing, ShiftingHooverMotorVoltage
     }
 
     public enum HooverTasks
@@ -57,7 +63,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         ZeroLoad,
         FullLoad,
         InternalRepeatabilityZeroLoad,
-        InternalRepeatabilityFullLoad
+        InternalRepeatabilityFullLoad,
+        // The names the laboratory balances (part 007) use.
+        Start, MoveWeightsUp, MoveWeightsDown, MoveWeightsUpWaiting, MoveInternalWeightUp, MoveInternalWeightDown
     }
 
     /// <summary>
@@ -70,7 +78,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         WrongBalanceUnit,
         WrongDsmUnit,
         InstrumentBusy,
-        ConnectionError
+        ConnectionError,
+        // The names the laboratory balances (part 007) use.
+        InvalidBalanceUnitSetting = WrongBalanceUnit, UnsupportedDsmUnit = WrongDsmUnit, NotConnected = ConnectionError, ReadyForRepetitionTimerExceeded = ConnectionError + 1
     }
 
     #endregion

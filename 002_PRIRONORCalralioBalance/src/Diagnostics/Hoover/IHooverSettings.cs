@@ -23,7 +23,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.Sixth))]
         Sixth,
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.All))]
-        All
+        All,
+        // The names the laboratory balances (part 007) use.
+        [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.All))] AllWeights = All, [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.First))] weightId1 = First, [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.Second))] weightId2 = Second, [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.Third))] weightId3 = Third, [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.Fourth))] weightId4 = Fourth, [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.Fifth))] weightId5 = Fifth, [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.Sixth))] weightId6 = Sixth
     }
 
     public enum DoorMode
@@ -33,7 +35,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.RightDraftShield))]
         RightDraftShield,
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.AllDraftShields))]
-        AllDraftShields
+        AllDraftShields,
+        // The names the laboratory balances (part 007) use.
+        Tariertuer, Teiltuer, Einzeltuer
     }
 
     public enum HooverMode
@@ -60,7 +64,11 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         DialWeights,
         // Other names the code uses for these values.
         Mode1,
-        Off
+        Off,
+        // The names the laboratory balances (part 007) use.
+        GlassEnclosure, GlassEnclosureWeightOnPan, GlassEnclosure30Minutes, AdjustmentSpecificHeight, AdjustmentUpperWeight, ManualMode, EndlessLoopWeightOnPan,
+        AutomaticProcess, The20HoovingsAllWeightsTogetherInSingleStepMode, HooveringStageInSteps, ShiftingHooverMotorVoltageStage, ExternalWeights, InternalWeight,
+        DraftShieldSteps, FixedDuration
     }
 
     public enum HooverStartWeight
@@ -68,7 +76,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.ZeroLoad))]
         ZeroLoad,
         [System.ComponentModel.DataAnnotations.Display(ResourceType = typeof(PRIRONOR.Calralio.Balance.Properties.Text), Name = nameof(Properties.Text.HalfLoad))]
-        HalfLoad
+        HalfLoad,
+        // The names the laboratory balances (part 007) use.
+        Monikko_FirstWeight
     }
 
     #endregion

@@ -7,6 +7,8 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
     {
         Up,
         Down,
-        Idle
+        Idle,
+        // The names the laboratory balances (part 007) use.
+        MoveInternalWeightUp = Up, MoveInternalWeightDown = Down, NoMovement = Idle
     }
 }

@@ -11,6 +11,8 @@ namespace PRIRONOR.Calralio.Balance.Workflow.Configuration
 
         TypeDataLoaded,
 
-        ConfigurationLoaded
+        ConfigurationLoaded,
+        // The names the Tigris balances (part 032) use.
+        CalibrationApproved, Completed, Finished, LoadCellData, LoadCellDataFinished, LoadComplete, LoadLoadCell, LoadMechanical, LoadTypeData, LoadTypeDataFinished, LoadingLoadCellData, LoadingTypeData, ManualCalibrationWeight, ReadyForLoad, SaveConfiguration, Start, TypeData
     }
 }

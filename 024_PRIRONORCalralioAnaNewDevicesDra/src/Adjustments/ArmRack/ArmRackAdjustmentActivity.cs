@@ -9,7 +9,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.AnaNewDevices.Applications;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Record;
@@ -261,8 +260,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
             {
                 // With no tower argument, the default tower is queried for arm A. Arm B is queried
                 // on the UPPER tower.
-                HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token);
-                HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.UPPER);
+                HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
+                HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
                 IsKfDevice = await _drabeBexCommunication.HasKfFunctionBoardAsync(cancellationToken);
                 _instrumentInfo = await _drabeBexCommunication.GetInstrumentInfoAsync(cancellationToken);
                 await base.OnInitializeAsync(cancellationToken);

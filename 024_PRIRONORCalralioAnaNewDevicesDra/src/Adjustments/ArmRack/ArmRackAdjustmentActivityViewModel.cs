@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.JalraRios.BalanceServiceReference;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Properties;
 using Prism.Commands;

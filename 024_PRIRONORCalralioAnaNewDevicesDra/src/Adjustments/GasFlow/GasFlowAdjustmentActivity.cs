@@ -109,7 +109,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
 
         public async Task Proceed()
         {
-            if (ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentSetupState)
+            if (ActGasFlowAdjustmentState == GasFlowAdjustmentState.ReadyState)
             {
                 await StartGasFlowAdjustmentAsync();
             }

@@ -218,7 +218,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
         public override bool CanProceed()
         {
             return (
-                ActGasFlowAdjustmentState == GasFlowAdjustmentState.Ready ||
+                ActGasFlowAdjustmentState == GasFlowAdjustmentState.ReadyState ||
                 ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentFailedState ||
                 ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentSetFlowFailedState ||
                 ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentSaveFailedState ||
@@ -240,7 +240,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
             get
             {
                 if (
-                    ActGasFlowAdjustmentState == GasFlowAdjustmentState.Ready ||
+                    ActGasFlowAdjustmentState == GasFlowAdjustmentState.ReadyState ||
                     ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentFailedState ||
                     ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentSetFlowFailedState ||
                     ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentSaveFailedState ||

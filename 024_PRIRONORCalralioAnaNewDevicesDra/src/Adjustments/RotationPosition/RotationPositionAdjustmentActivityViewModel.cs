@@ -1,5 +1,4 @@
 using System;
-using System.Ana.Lab.Workflow.BaseClasses;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
@@ -65,9 +64,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RotationPosition
         /// </summary>
         public RotationPositionAdjustmentState ActRotationPositionAdjustmentState => _activity.ActRotationPositionAdjustmentState;
 
-        public System.Collections.ObjectModel.ObservableCollection<Service.Interface.TestEngine.ResultData.IDrabeBexTestStepResult> ResultsList => _activity.ResultsList;
+        public System.Collections.ObjectModel.ObservableCollection<IDrabeBexTestStepResult> ResultsList => _activity.ResultsList;
 
-        public System.Collections.ObjectModel.ObservableCollection<Service.Interface.TestEngine.Exceptions.IDrabeBexTestError> ErrorList => _activity.ErrorList;
+        public System.Collections.ObjectModel.ObservableCollection<IDrabeBexTestError> ErrorList => _activity.ErrorList;
 
         private bool IsPxDevice => _activity.IsPxDevice;
         #endregion

@@ -9,7 +9,6 @@ using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Library.RetestItem;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Record;

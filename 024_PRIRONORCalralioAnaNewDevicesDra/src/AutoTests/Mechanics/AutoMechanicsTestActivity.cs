@@ -10,9 +10,7 @@ using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Logger;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Workflow.WorkflowBase;
 using jalraRio;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
@@ -192,11 +190,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 		/// </summary>
 		protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
 		{
-			HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.DRABEBEX_TOWER_A);
-			HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.DRABEBEX_TOWER_B);
+			HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
+			HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
 
-			HasTowerA = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.DRABEBEX_TOWER_A);
-			HasTowerB = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.DRABEBEX_TOWER_B);
+			HasTowerA = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
+			HasTowerB = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
 			HasKfFunctionBoard = await _drabeBexCommunication.HasKfFunctionBoardAsync(CancellationTokenSource.Token);
 			HasPxFunctionBoard = await _drabeBexCommunication.HasPxFunctionBoardAsync(CancellationTokenSource.Token);
 
@@ -210,7 +208,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 		{
 			// Resetting the mechanics needs a connected instrument, so activation stops before any
 			// device call.
-			if (_core.CoreState != PRIRONOR.Calralio.Base.CoreState.Connected)
+			if (_core.CoreState != CoreState.Connected)
 				throw new ConnectionRequiredException();
 
 			await ResetMechanicsAsync();

@@ -14,7 +14,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.Properties;
 using jalraRio;
 using PRIRONOR.Calralio.Record;
-using Base.Exceptions;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 {
@@ -185,51 +184,46 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 			if (HasRackDrive)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "RackDetectionTest",
-						name: "DrabeBex:RackDetectionTestResult",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:RackDetectionTestResult",
+						options: CreateOptions()));
 			}
 
 			if (HasTowerA)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "BeakerDetectionTestA",
-						name: "DrabeBex:BeakerDetectionTestTowerAResultReturned",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:BeakerDetectionTestTowerAResultReturned",
+						options: CreateOptions()));
 			}
 
 			if (HasTowerB)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "BeakerDetectionTestB",
-						name: "DrabeBex:BeakerDetectionTestTowerBResultReturned",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:BeakerDetectionTestTowerBResultReturned",
+						options: CreateOptions()));
 			}
 
 			if (HasArmA)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "SmartSensorDetectionA",
-						name: "DrabeBex:SmartSensArmATestResultReturnedFromInstrument",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:SmartSensArmATestResultReturnedFromInstrument",
+						options: CreateOptions()));
 			}
 
 			if (HasArmB)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "SmartSensorDetectionB",
-						name: "DrabeBex:SmartSensArmBTestResultReturnedFromInstrument",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:SmartSensArmBTestResultReturnedFromInstrument",
+						options: CreateOptions()));
 			}
 
 			// KF and PX boards reuse the identifier BeakerDetectionTestA. SetResult and
@@ -237,29 +231,26 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 			if (HasKfFunctionBoard)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "BeakerDetectionTestA",
-						name: "DrabeBex:VialDetectionTestReturned",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:VialDetectionTestReturned",
+						options: CreateOptions()));
 			}
 
 			// The safety cover test is listed only when a PX function board is present.
 			if (HasPxFunctionBoard)
 			{
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "BeakerDetectionTestA",
-						name: "DrabeBex:VialDetectionTestReturned",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:VialDetectionTestReturned",
+						options: CreateOptions()));
 
 				items.Add(new ChecklistItem(
-						id: "",
+						index: "",
 						identifier: "SafetyCoverDetectionTest",
-						name: "DrabeBex:SafetyCoverTestResultFromTheInstrument",
-						options: CreateOptions(),
-						hasDropDownListOption: false));
+						textKey: "DrabeBex:SafetyCoverTestResultFromTheInstrument",
+						options: CreateOptions()));
 			}
 
 			// The checklist is rebuilt from the Has… flags, so those flags must be set first in
@@ -273,12 +264,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 
 		private void OnevtUserInputRequired(object sender, EDrabeBexUserInstruction e)
 		{
-			if (e == EDrabeBexUserInstruction.eDrabeBexUserInstructionPx_replace_vial)
+			if (e == EDrabeBexUserInstruction.insertVialWithoutCap)
 			{
 				ActAutoSensorsTestState = AutoSensorsTestState.PxBeakerDetectionChangeVialState;
 			}
 
-			if (e == EDrabeBexUserInstruction.eDrabeBexUserInstructionPx_remove_vial)
+			if (e == EDrabeBexUserInstruction.removeVial)
 			{
 				ActAutoSensorsTestState = AutoSensorsTestState.PxBeakerDetectionRemoveVialState;
 			}
@@ -316,14 +307,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 			// keep their previous value, false on a fresh instance.
 			if (!HasKfFunctionBoard && !HasPxFunctionBoard)
 			{
-				HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.A);
-				HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.B);
+				HasArmA = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
+				HasArmB = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
 			}
 
 			// Tower A is hidden whenever a KF or PX board is present, because those boards take
 			// over that position's checklist entries.
-			HasTowerA = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.A) && !HasPxFunctionBoard && !HasKfFunctionBoard;
-			HasTowerB = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.B);
+			HasTowerA = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA) && !HasPxFunctionBoard && !HasKfFunctionBoard;
+			HasTowerB = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
 			HasRackDrive = await _drabeBexCommunication.IsRackDriveAvailable(CancellationTokenSource.Token);
 
 			// Vial prompts are only listened for on a PX board without a rack drive. OnCancelAsync

@@ -6,6 +6,7 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.Record;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 using System;
 using System.Collections.Generic;
 using System.Linq;

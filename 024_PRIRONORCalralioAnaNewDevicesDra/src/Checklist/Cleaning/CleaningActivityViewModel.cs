@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AjanBaseClasses;
 using System;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity;
 

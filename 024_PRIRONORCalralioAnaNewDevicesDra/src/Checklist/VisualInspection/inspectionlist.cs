@@ -24,11 +24,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection
                 // inserting or reordering entries shifts those constants.
                 return new ChecklistItem[]
                        {
-                           new ChecklistItem("A)", "InspectPowerCable", nameof(DrabeBexText.InspectPowerCable), CreateOptions(), isMultipleChoice:true),
+                           new ChecklistItem("A)", "InspectPowerCable", nameof(DrabeBexText.InspectPowerCable), CreateOptions()),
 
-                           new ChecklistItem("B)", "InspectPowerSocket", nameof(DrabeBexText.InspectPowerSocket), CreateOptions(), isMultipleChoice:true),
+                           new ChecklistItem("B)", "InspectPowerSocket", nameof(DrabeBexText.InspectPowerSocket), CreateOptions()),
 
-                           new ChecklistItem("C)", "InspectUsbCable", nameof(DrabeBexText.InspectUsbCable), CreateOptions(), isMultipleChoice:true),
+                           new ChecklistItem("C)", "InspectUsbCable", nameof(DrabeBexText.InspectUsbCable), CreateOptions()),
 
                            new ChecklistItem("D)", "InspectHousingBase", nameof(DrabeBexText.InspectHousingBase), CreateOptions()),
 

@@ -7,6 +7,7 @@ using PRIRONOR.Calralio.Balance.Checklist.Inspection;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
+using Table = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Table;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 

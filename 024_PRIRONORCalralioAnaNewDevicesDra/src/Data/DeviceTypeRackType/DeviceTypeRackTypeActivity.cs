@@ -10,8 +10,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType
     using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
     using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
     using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.ModifyData;
+    using ModifyDataState = PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.ModifyData.ModifyDataState;
     using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
-    using PRIRONOR.Calralio.JalraRio;
     using PRIRONOR.Calralio.Properties;
     using PRIRONOR.Calralio.Record;
 

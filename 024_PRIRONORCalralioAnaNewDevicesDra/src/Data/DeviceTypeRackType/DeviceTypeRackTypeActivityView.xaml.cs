@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.DialogManager;
 using System.Windows;
 using System.Windows.Controls;
 

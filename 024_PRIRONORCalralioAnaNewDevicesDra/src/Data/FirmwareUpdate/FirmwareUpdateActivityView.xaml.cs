@@ -42,7 +42,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.FirmwareUpdate
             if (value != null)
             {
                 var state = (FirmwareUpdateState)value;
-                if (state == FirmwareUpdateState.IdleState || state== FirmwareUpdateState.FirmWareSelectedState)
+                if (state == FirmwareUpdateState.WaitFirmwareSelectionState || state== FirmwareUpdateState.FirmWareSelectedState)
                 {
                     return "true";
                 }

@@ -6,13 +6,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using jalraRio;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.Network;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.Record;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics
 {
@@ -180,7 +180,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics
             // order.
             PxDeviceStatistics.Clear();
 
-            bool isLiftAvailable = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.Px10x);
+            bool isLiftAvailable = await _drabeBexCommunication.IsTowerAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eDrabeBexTower_TowerA);
             if (isLiftAvailable)
             {
                 PxDeviceStatistics.Add(new DrabeBexPxDeviceStatistic()
@@ -189,10 +189,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics
                     OperatingCycles = NrOfLiftCycles.ToString(),
                     OperatingHours = "-",
                     Clear = false,
-                    DeviceId = jalraRio.EDrabeBexErrorSource.EDrabeBexErrorSource_PxDevice
+                    DeviceId = jalraRio.EDrabeBexErrorSource.eDrabeBexErrorSource_TowerA
                 });
             }
-            bool isArmAvailable = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.Px10x);
+            bool isArmAvailable = await _drabeBexCommunication.IsArmAvailable(CancellationTokenSource.Token, jalraRio.EDrabeBexTower.eDrabeBexTower_TowerA);
             if (isArmAvailable)
             {
                 PxDeviceStatistics.Add(new DrabeBexPxDeviceStatistic()
@@ -201,7 +201,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics
                     OperatingCycles = NrOfArmCycles.ToString(),
                     OperatingHours = "-",
                     Clear = false,
-                    DeviceId = jalraRio.EDrabeBexErrorSource.EDrabeBexErrorSource_Arm
+                    DeviceId = jalraRio.EDrabeBexErrorSource.eDrabeBexErrorSource_ArmA
                 });
             }
             bool isRackDriverAvailable = await _drabeBexCommunication.IsRackDriveAvailable(CancellationTokenSource.Token);
@@ -212,7 +212,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics
                     DeviceName = DrabeBexText.Rack,
                     OperatingCycles = NrOfRackMovements.ToString(),
                     OperatingHours = "-",
-                    DeviceId = jalraRio.EDrabeBexErrorSource.EDrabeBexErrorSource_PxRackDriver
+                    DeviceId = jalraRio.EDrabeBexErrorSource.eDrabeBexErrorSource_Rack
                 });
             }
 

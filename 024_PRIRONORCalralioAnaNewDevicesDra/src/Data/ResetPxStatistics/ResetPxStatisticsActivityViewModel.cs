@@ -5,13 +5,10 @@ using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance;
-using PRIRONOR.Calralio.Device.Balance;
-using PRIRONOR.Calralio.MachineConfiguration;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using PRIRONOR.Calralio.Style.Actions;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics
 {

@@ -7,6 +7,7 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ServiceDate
 {
@@ -70,7 +71,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ServiceDate
             }
             catch
             {
-                State = ServiceDateActivityState.Error;
+                State = ServiceDateActivityState.ErrorState;
             }
         }
 

@@ -1,10 +1,8 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.Network;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.ModifyData;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.Info;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Record;
 

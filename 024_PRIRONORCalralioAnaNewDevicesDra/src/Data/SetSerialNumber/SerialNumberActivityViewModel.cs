@@ -1,7 +1,5 @@
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.Network;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.ModifyData;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.Info;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.SetSerialNumber
 {

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.Network.DataBase;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;

@@ -85,41 +85,41 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor
             case DrabeBexMethods.StopRackDrive:
               return await _DrabeBexCommunication.StopRackDriveAsync(_cancellationTokenSource.Token);
             case DrabeBexMethods.RunTowerTestA:
-              return await _DrabeBexCommunication.RunTowerTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA);
+              return await _DrabeBexCommunication.RunTowerTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
             case DrabeBexMethods.RunTowerTestB:
-              return await _DrabeBexCommunication.RunTowerTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB);
+              return await _DrabeBexCommunication.RunTowerTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
             case DrabeBexMethods.RunArmTestA:
-              return await _DrabeBexCommunication.RunArmTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA);
+              return await _DrabeBexCommunication.RunArmTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
             case DrabeBexMethods.RunArmTestB:
-              return await _DrabeBexCommunication.RunArmTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB);
+              return await _DrabeBexCommunication.RunArmTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
             case DrabeBexMethods.RunRackTest:
               return await _DrabeBexCommunication.RunRackTestAsync(_cancellationTokenSource.Token);
             case DrabeBexMethods.ManOpTowerA:
-              return await _DrabeBexCommunication.ManOpTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA);
+              return await _DrabeBexCommunication.ManOpTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
             case DrabeBexMethods.ManOpTowerB:
-              return await _DrabeBexCommunication.ManOpTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB);
+              return await _DrabeBexCommunication.ManOpTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
             case DrabeBexMethods.ManOpArmA:
-              return await _DrabeBexCommunication.ManOpArmAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA);
+              return await _DrabeBexCommunication.ManOpArmAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
             case DrabeBexMethods.ManOpArmB:
-              return await _DrabeBexCommunication.ManOpArmAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB);
+              return await _DrabeBexCommunication.ManOpArmAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
             case DrabeBexMethods.MoveTowerAUp:
-              return await _DrabeBexCommunication.MoveTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA, DrabeBexTowerEndPos.TowerUp);
+              return await _DrabeBexCommunication.MoveTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA, DrabeBexTowerEndPos.TowerUp);
             case DrabeBexMethods.MoveTowerBUp:
-              return await _DrabeBexCommunication.MoveTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB, DrabeBexTowerEndPos.TowerUp);
+              return await _DrabeBexCommunication.MoveTowerAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB, DrabeBexTowerEndPos.TowerUp);
             case DrabeBexMethods.GetRackType:
               return await _DrabeBexCommunication.GetRackType(_cancellationTokenSource.Token);
             case DrabeBexMethods.RunRackDetectionTest:
               return await _DrabeBexCommunication.RunRackDetectionTestAsync(_cancellationTokenSource.Token);
             case DrabeBexMethods.RunBeakerDetectionTestA:
-              return await _DrabeBexCommunication.RunBeakerDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA);
+              return await _DrabeBexCommunication.RunBeakerDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
             case DrabeBexMethods.RunBeakerDetectionTestB:
-              return await _DrabeBexCommunication.RunBeakerDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB);
+              return await _DrabeBexCommunication.RunBeakerDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
             case DrabeBexMethods.RunPxVialDetectionTest:
               return await _DrabeBexCommunication.RunPxVialDetectionTestAsync(_cancellationTokenSource.Token);
             case DrabeBexMethods.RunSmartSensorDetectionTestA:
-              return await _DrabeBexCommunication.RunSmartSensorDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerA);
+              return await _DrabeBexCommunication.RunSmartSensorDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA);
             case DrabeBexMethods.RunSmartSensorDetectionTestB:
-              return await _DrabeBexCommunication.RunSmartSensorDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.TowerB);
+              return await _DrabeBexCommunication.RunSmartSensorDetectionTestAsync(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB);
             case DrabeBexMethods.RunPump1Test:
               // The pump, stirrer and cover tests pass the unit as a plain number, 1 to 6 for
               // pumps and stirrers and 1 to 4 for covers, while the run and stop cases further
@@ -185,13 +185,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor
             case DrabeBexMethods.ArmAAdjustmentStepIn:
               // For arm steps, true means step in and false step out. The same rule applies to the
               // PX rinsing-station arm steps below.
-              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.TowerA, true);
+              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA, true);
             case DrabeBexMethods.ArmBAdjustmentStepIn:
-              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.TowerB, true);
+              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB, true);
             case DrabeBexMethods.ArmAAdjustmentStepOut:
-              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.TowerA, false);
+              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerA, false);
             case DrabeBexMethods.ArmBAdjustmentStepOut:
-              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.TowerB, false);
+              return await _DrabeBexCommunication.ArmAdjustmentStep(_cancellationTokenSource.Token, EDrabeBexTower.eDrabeBexTower_TowerB, false);
             case DrabeBexMethods.RotateRackCw:
               return await _DrabeBexCommunication.RackAdjustmentStep(_cancellationTokenSource.Token, false);
             case DrabeBexMethods.RotateRackCcw:
@@ -236,77 +236,77 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor
               // The last argument is the direction code: 0 is used for the Cw cases and 1 for the
               // Ccw cases. The speed argument is passed through unchanged; it defaults to 0, and a
               // caller may pass null explicitly.
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump1, speed, 0);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump1, speed, 0);
             case DrabeBexMethods.RunPump2Cw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump2, speed, 0);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump2, speed, 0);
             case DrabeBexMethods.RunPump3Cw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump3, speed, 0);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump3, speed, 0);
             case DrabeBexMethods.RunPump4Cw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump4, speed, 0);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump4, speed, 0);
             case DrabeBexMethods.RunPump5Cw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump5, speed, 0);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump5, speed, 0);
             case DrabeBexMethods.RunPump6Cw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump6, speed, 0);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump6, speed, 0);
             case DrabeBexMethods.RunPump1Ccw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump1, speed, 1);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump1, speed, 1);
             case DrabeBexMethods.RunPump2Ccw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump2, speed, 1);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump2, speed, 1);
             case DrabeBexMethods.RunPump3Ccw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump3, speed, 1);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump3, speed, 1);
             case DrabeBexMethods.RunPump4Ccw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump4, speed, 1);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump4, speed, 1);
             case DrabeBexMethods.RunPump5Ccw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump5, speed, 1);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump5, speed, 1);
             case DrabeBexMethods.RunPump6Ccw:
-              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.Pump6, speed, 1);
+              return await _DrabeBexCommunication.StartPumpWithDirection(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump6, speed, 1);
             case DrabeBexMethods.StopPump1:
-              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.Pump1);
+              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump1);
             case DrabeBexMethods.StopPump2:
-              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.Pump2);
+              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump2);
             case DrabeBexMethods.StopPump3:
-              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.Pump3);
+              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump3);
             case DrabeBexMethods.StopPump4:
-              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.Pump4);
+              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump4);
             case DrabeBexMethods.StopPump5:
-              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.Pump5);
+              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump5);
             case DrabeBexMethods.StopPump6:
-              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.Pump6);
+              return await _DrabeBexCommunication.StopPump(_cancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump6);
             case DrabeBexMethods.RunStirrer1:
               // Stirrers take the same speed argument as the pumps and no direction code. A call
               // that omits speed sends 0.
-              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer1, speed);
+              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer1, speed);
             case DrabeBexMethods.RunStirrer2:
-              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer2, speed);
+              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer2, speed);
             case DrabeBexMethods.RunStirrer3:
-              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer3, speed);
+              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer3, speed);
             case DrabeBexMethods.RunStirrer4:
-              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer4, speed);
+              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer4, speed);
             case DrabeBexMethods.RunStirrer5:
-              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer5, speed);
+              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer5, speed);
             case DrabeBexMethods.RunStirrer6:
-              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer6, speed);
+              return await _DrabeBexCommunication.StartStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer6, speed);
             case DrabeBexMethods.StopStirrer1:
-              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer1);
+              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer1);
             case DrabeBexMethods.StopStirrer2:
-              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer2);
+              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer2);
             case DrabeBexMethods.StopStirrer3:
-              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer3);
+              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer3);
             case DrabeBexMethods.StopStirrer4:
-              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer4);
+              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer4);
             case DrabeBexMethods.StopStirrer5:
-              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer5);
+              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer5);
             case DrabeBexMethods.StopStirrer6:
-              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.Stirrer6);
+              return await _DrabeBexCommunication.StopStirrerAsync(_cancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer6);
             case DrabeBexMethods.RunBarcodeOuterTest:
-              return await _DrabeBexCommunication.RunBarcodeReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.DataOptionOuterScanner);
+              return await _DrabeBexCommunication.RunBarcodeReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Barcode1);
             case DrabeBexMethods.RunBarcodeInnerTest:
-              return await _DrabeBexCommunication.RunBarcodeReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.DataOptionInnerScanner);
+              return await _DrabeBexCommunication.RunBarcodeReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Barcode2);
             case DrabeBexMethods.RunBarcodePxTest:
-              return await _DrabeBexCommunication.RunBarcodeReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.DataOptionPx);
+              return await _DrabeBexCommunication.RunBarcodeReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_BarcodePX);
             case DrabeBexMethods.RunSmartSampleOuterTest:
-              return await _DrabeBexCommunication.RunRfIdReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.RfidOptionOuterTray);
+              return await _DrabeBexCommunication.RunRfIdReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Rfid1);
             case DrabeBexMethods.RunSmartSampleInnerTest:
-              return await _DrabeBexCommunication.RunRfIdReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.RfidOptionInnerTray);
+              return await _DrabeBexCommunication.RunRfIdReaderTestAsync(_cancellationTokenSource.Token, EDrabeBexDataOptionReader.eDrabeBexDataOptionReader_Rfid2);
             case DrabeBexMethods.ZAdjustmentMoveToBeaker:
               // This case reads UintValue as well, so the value set for StartZAdjustment remains
               // in effect here unless it is changed in between.
@@ -338,17 +338,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor
               // The PX pump calls take the cancellation token as their last argument rather than
               // the first, and they read the pump value from UintValue, not from the speed
               // argument.
-              return await _DrabeBexCommunication.StartPxPump(EDrabeBexPXPump.FillPump, UintValue, _cancellationTokenSource.Token);
+              return await _DrabeBexCommunication.StartPxPump(EDrabeBexPXPump.eDrabeBexPXFillPump, UintValue, _cancellationTokenSource.Token);
             case DrabeBexMethods.StartRinsePump:
-              return await _DrabeBexCommunication.StartPxPump(EDrabeBexPXPump.RinsePump, UintValue, _cancellationTokenSource.Token);
+              return await _DrabeBexCommunication.StartPxPump(EDrabeBexPXPump.eDrabeBexPXRinsePump, UintValue, _cancellationTokenSource.Token);
             case DrabeBexMethods.StartDryPump:
-              return await _DrabeBexCommunication.StartPxPump(EDrabeBexPXPump.DryPump, UintValue, _cancellationTokenSource.Token);
+              return await _DrabeBexCommunication.StartPxPump(EDrabeBexPXPump.eDrabeBexPXDryPump, UintValue, _cancellationTokenSource.Token);
             case DrabeBexMethods.StopFillPump:
-              return await _DrabeBexCommunication.StopPxPump(EDrabeBexPXPump.FillPump, _cancellationTokenSource.Token);
+              return await _DrabeBexCommunication.StopPxPump(EDrabeBexPXPump.eDrabeBexPXFillPump, _cancellationTokenSource.Token);
             case DrabeBexMethods.StopRinsePump:
-              return await _DrabeBexCommunication.StopPxPump(EDrabeBexPXPump.RinsePump, _cancellationTokenSource.Token);
+              return await _DrabeBexCommunication.StopPxPump(EDrabeBexPXPump.eDrabeBexPXRinsePump, _cancellationTokenSource.Token);
             case DrabeBexMethods.StopDryPump:
-              return await _DrabeBexCommunication.StopPxPump(EDrabeBexPXPump.DryPump, _cancellationTokenSource.Token);
+              return await _DrabeBexCommunication.StopPxPump(EDrabeBexPXPump.eDrabeBexPXDryPump, _cancellationTokenSource.Token);
             case DrabeBexMethods.StartStandardPxTest:
               return await _DrabeBexCommunication.StartPxStandardTest(_cancellationTokenSource.Token);
             case DrabeBexMethods.StartExtendedPxTest:

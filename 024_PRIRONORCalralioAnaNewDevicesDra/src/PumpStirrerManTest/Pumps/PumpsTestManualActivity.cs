@@ -351,12 +351,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps
             // before any device query is sent.
             await Task.Delay(1000, cancellationToken);
 
-            HasPump1 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.Pump1);
-            HasPump2 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.Pump2);
-            HasPump3 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.Pump3);
-            HasPump4 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.Pump4);
-            HasPump5 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.Pump5);
-            HasPump6 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.Pump6);
+            HasPump1 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump1);
+            HasPump2 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump2);
+            HasPump3 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump3);
+            HasPump4 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump4);
+            HasPump5 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump5);
+            HasPump6 = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, EDrabeBexPump.eDrabeBexPump_Pump6);
 
             _instrumentInfo = await _drabeBexCommunication.GetInstrumentInfoAsync(cancellationToken);
 

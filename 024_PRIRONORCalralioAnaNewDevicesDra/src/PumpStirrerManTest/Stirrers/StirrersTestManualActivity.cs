@@ -364,37 +364,37 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers
             if (HasStirrer1)
             {
                 itemList.Add(new ChecklistItem("0", "Stirrer1Test", "DrabeBex:Stirrer1CheckIfYouCanNotifyThePumpActivity",
-                                               CreateOptions(), translateText: true));
+                                               CreateOptions()));
             }
 
             if (HasStirrer2)
             {
                 itemList.Add(new ChecklistItem("1", "Stirrer2Test", "DrabeBex:Stirrer2CheckIfYouCanNotifyThePumpActivity",
-                                               CreateOptions(), translateText: true));
+                                               CreateOptions()));
             }
 
             if (HasStirrer3)
             {
                 itemList.Add(new ChecklistItem("2", "Stirrer3Test", "DrabeBex:Stirrer3CheckIfYouCanNotifyThePumpActivity",
-                                               CreateOptions(), translateText: true));
+                                               CreateOptions()));
             }
 
             if (HasStirrer4)
             {
                 itemList.Add(new ChecklistItem("3", "Stirrer4Test", "DrabeBex:Stirrer4CheckIfYouCanNotifyThePumpActivity",
-                                               CreateOptions(), translateText: true));
+                                               CreateOptions()));
             }
 
             if (HasStirrer5)
             {
                 itemList.Add(new ChecklistItem("4", "Stirrer5Test", "DrabeBex:Stirrer5CheckIfYouCanNotifyThePumpActivity",
-                                               CreateOptions(), translateText: true));
+                                               CreateOptions()));
             }
 
             if (HasStirrer6)
             {
                 itemList.Add(new ChecklistItem("5", "Stirrer6Test", "DrabeBex:Stirrer6CheckIfYouCanNotifyThePumpActivity",
-                                               CreateOptions(), translateText: true));
+                                               CreateOptions()));
             }
 
             _items = itemList.ToArray();
@@ -432,12 +432,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers
             await Task.Delay(1000, cancellationToken);
             // Detection results decide which checklist items OnReset creates. Items reflect the
             // HasStirrer values at the time of the reset.
-            HasStirrer1 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.Stirrer1);
-            HasStirrer2 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.Stirrer2);
-            HasStirrer3 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.Stirrer3);
-            HasStirrer4 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.Stirrer4);
-            HasStirrer5 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.Stirrer5);
-            HasStirrer6 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.Stirrer6);
+            HasStirrer1 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer1);
+            HasStirrer2 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer2);
+            HasStirrer3 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer3);
+            HasStirrer4 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer4);
+            HasStirrer5 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer5);
+            HasStirrer6 = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, EDrabeBexStirrer.eDrabeBexStirrer_Stirrer6);
             // The instrument info is kept for CreateRecord, which reads its software version.
             _instrumentInfo = await _drabeBexCommunication.GetInstrumentInfoAsync(cancellationToken);
             // The speed defaults to 50 for every stirrer, including ones not fitted. The value

@@ -12,7 +12,6 @@ using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Prism;
 using PRIRONOR.Calralio.Record;
 
 
@@ -218,7 +217,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManPumpTest
                 RinsePumpSpeed = 100;
                 DryPumpSpeed = 100;
                 _instrumentInfo = await _drabeBexCommunication.GetInstrumentInfoAsync(cancellationToken);
-                    await _drabeBexCommunication.MoveTowerToPosition(EDrabeBexTowerPositionLARS.DrabeBexTowerPositionLARS_FRONT, EDrabeBexTower.DrabeBexTower_Left, cancellationToken);
+                    await _drabeBexCommunication.MoveTowerToPosition(EDrabeBexTowerPositionLARS.towerPos_PXDrain, EDrabeBexTower.eDrabeBexTower_TowerA, cancellationToken);
                 await base.OnInitializeAsync(cancellationToken);
             }
 

@@ -5,7 +5,6 @@ using JetBrains.Annotations;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Converters;
 using Prism.Commands;
 using System.Globalization;
 using PRIRONOR.Calralio.Style;

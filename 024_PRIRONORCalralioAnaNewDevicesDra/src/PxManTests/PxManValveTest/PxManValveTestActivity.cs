@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.Executor;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.Results;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest;
@@ -311,7 +310,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         {
             // Each open or close command is followed by a full read of all eight valves, so the UI
             // shows the state the device reports rather than the state that was requested.
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_SAMPLE_1,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Sample1,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -322,7 +321,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenSampleValve2Async()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_SAMPLE_2,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Sample2,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -333,7 +332,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenWasteValveAsync()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_WASTE,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Waste,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -344,7 +343,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenRinseValve1Async()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_1,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Rinse1,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -355,7 +354,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenRinseValve2Async()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_2,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Rinse2,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -366,7 +365,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenRinseValve3Async()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_3,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Rinse3,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -377,7 +376,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenDryValveAsync()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_DRY,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Dry,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -388,7 +387,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task OpenRinseDryValveAsync()
         {
-            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_DRY,
+            await _drabeBexCommunication.OpenPXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_RinseDry,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -400,7 +399,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseSampleValve1Async()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_SAMPLE_1,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Sample1,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -411,7 +410,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseSampleValve2Async()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_SAMPLE_2,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Sample2,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -422,7 +421,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseWasteValveAsync()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_WASTE,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Waste,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -433,7 +432,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseRinseValve1Async()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_1,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Rinse1,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -444,7 +443,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseRinseValve2Async()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_2,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Rinse2,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -455,7 +454,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseRinseValve3Async()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_3,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Rinse3,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -466,7 +465,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseDryValveAsync()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_DRY,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_Dry,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }
@@ -477,7 +476,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         /// <returns></returns>
         public async Task CloseRinseDryValveAsync()
         {
-            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.PX_VALVE_RINSE_DRY,
+            await _drabeBexCommunication.ClosePXValve(jalraRio.EDrabeBexPXValve.eDrabeBexPXValve_RinseDry,
                 CancellationTokenSource.Token);
             await CheckValveStatus();
         }

@@ -1,10 +1,6 @@
 using System;
 using Prism.Commands;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Model;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Model.ServiceCalls;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.ProcedureTests.FillPumpTest;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.ProcedureTests.PressureLeakageTest;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using System.Collections.ObjectModel;

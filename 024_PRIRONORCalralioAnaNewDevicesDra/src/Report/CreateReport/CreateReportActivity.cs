@@ -94,7 +94,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report.CreateReport
             // Only components reported as required but not connected are listed, each as its
             // description followed by the "missing" text.
             List<string> requiredPartsMissing = hwDetectionResults.componentList
-                .Where(component => component.Value == EDrabeBexComponentStatus.REQUIRED_BUT_NOT_CONNECTED)
+                .Where(component => component.Value == EDrabeBexComponentStatus.requiredMissing)
                 .Select(component => component.Key.GetDescription() + " " + DrabeBexText.Missing).ToList();
 
             // An empty version string from the instrument is replaced by the N/A text so the
@@ -140,10 +140,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report.CreateReport
             // The report section is added before base.ProceedAsync, which may advance State.
             switch (State)
             {
-                case CreateRecordState.CreateReport:
+                case CreateRecordState.WaitForCreating:
                     CreateCustomerReportEntry();
                     break;
-                case CreateRecordState.Suspend:
+                case CreateRecordState.CreatingFailed:
                     var sectionTimeStamp = new Section(TypeOfControl.BackOffice.ToString(), TypeOfWorkflowControl.Finish.ToString());
                     // Round-trip style local time with four fractional digits, e.g.
                     // "2024-03-31T14:05:09.1234".

@@ -65,7 +65,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report.CreateReport
             {
                 // Suspend is the state the activity enters after report creation failed, so a
                 // failure instruction replaces the normal one.
-                if (_activity.State == CreateRecordState.Suspend)
+                if (_activity.State == CreateRecordState.CreatingFailed)
                 {
                     return new Instruction(DrabeBexText.ReportCreationFailed, InstructionCharacter.Cross);
                 }
@@ -80,9 +80,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report.CreateReport
             {
                 switch (_activity.State)
                 {
-                    case CreateRecordState.Finish:
+                    case CreateRecordState.Created:
                         return PRIRONOR.Calralio.Properties.Text.Finish;
-                    case CreateRecordState.Suspend:
+                    case CreateRecordState.CreatingFailed:
                         return PRIRONOR.Calralio.Properties.Text.Suspend;
                     default:
                         return PRIRONOR.Calralio.Properties.Text.Next;

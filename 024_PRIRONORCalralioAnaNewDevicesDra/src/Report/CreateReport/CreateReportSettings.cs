@@ -1,14 +1,10 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Report.CreateReport
 {
-    using PRIRONOR.Calralio.Style.Helpers;
 
     using System;
 
-    using PRIRONOR.Calralio.Workflow.Core;
-    using PRIRONOR.Calralio.Workflow.Core.CertificationStandards;
     using PRIRONOR.Calralio.WorkflowBase;
     using PRIRONOR.Calralio.WorkflowBase.Properties;
-    using PRIRONOR.Calralio.WorkflowBase.WorkflowMeasurementSettings;
 
     using Properties;
 

@@ -1,7 +1,6 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
 {
     using CustomerReportXmlGenerators;
-    using PRIRONOR.Calralio.DataModels;
     using PRIRONOR.Calralio.Workflow;
     using System;
     using System.Collections.Generic;

@@ -2,26 +2,11 @@
 
 using System.Windows;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.DataModels;
-using PRIRONOR.Calralio.DataModels.Arms;
-using PRIRONOR.Calralio.DataModels.Arms.Measurements;
-using PRIRONOR.Calralio.DataModels.ArmsConfigurations;
-using PRIRONOR.Calralio.DataModels.Devices;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Style;
-using PRIRONOR.Calralio.Style.Components.Customer;
-using PRIRONOR.Calralio.Style.Components.Customer.Choices.ButtonGrid;
-using PRIRONOR.Calralio.Style.Components.Headers;
-using PRIRONOR.Calralio.Style.Components.Headers.Interfaces;
-using PRIRONOR.Calralio.Style.Components.Toolbars;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Helpers;
-using PRIRONOR.Calralio.Style.Templates;
-using PRIRONOR.Calralio.Style.Templates.DSM;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Converters;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Plugins;
 
 #endregion
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTestsReport

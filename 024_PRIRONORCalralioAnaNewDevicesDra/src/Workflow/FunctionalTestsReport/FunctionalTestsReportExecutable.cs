@@ -72,6 +72,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTestsRepor
 		public override async Task InitializeAsync()
 		{
 			await base.InitializeAsync();
+			_functionalTestsWorkflow.Completed += _functionalTestsWorkflow_Completed;
+			_adjustmentsWorkflow.Completed += Workflow_Completed;
+			_testsAfterAdjustmentWorkflow.Completed += Workflow_Completed;
 		}
 
 		/// <summary>

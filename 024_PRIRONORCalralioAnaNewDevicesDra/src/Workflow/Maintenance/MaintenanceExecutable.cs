@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics;
-using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.DsmMappings;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.Adjustments;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.ClosingSteps;
@@ -169,7 +168,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.Maintenance
             Chapter chapter = new Chapter { IsFilteredList = false, Name = Name};
 
             // Preparation is optional, but only its Completed result opens the inspection stage.
-            _preparationItem = new ActivityWorkflowItem(_activityFactory, typeof(PreparationsScreenActivity), chapter)
+            _preparationItem = new ActivityWorkflowItem(_activityFactory, typeof(Checklist.Preparation.PmPreparationActivity), chapter)
             {
                 IsMandatory = false
             };
@@ -230,7 +229,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.Maintenance
                 // The decision is read from the current customer report at this moment. Continue
                 // opens functional tests, and Stop suspends and allows finishing. Any other value
                 // adds nothing, but the handler is still detached below.
-                switch (GetWorkflowControl(CustomerReportFileHandler.GetActCustomerReport()))
+                switch (GetWorkflowControl(this.CustomerReportFileHandler.GetActCustomerReport()))
                 {
                     case TypeOfWorkflowControl.Continue:
                         ActiveSubWorkflows.Add(_functionalTestsWorkflow);
@@ -320,7 +319,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.Maintenance
 
                 // Same rule as the first decision: Continue opens closing steps, and Stop suspends
                 // and allows finishing.
-                switch (GetWorkflowControl(CustomerReportFileHandler.GetActCustomerReport()))
+                switch (GetWorkflowControl(this.CustomerReportFileHandler.GetActCustomerReport()))
                 {
                     case TypeOfWorkflowControl.Continue:
                         ActiveSubWorkflows.Add(_closingStepsWorkflow);

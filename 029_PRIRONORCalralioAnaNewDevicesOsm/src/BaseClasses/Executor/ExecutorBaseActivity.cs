@@ -6,10 +6,11 @@ using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.CustomerReportXmlGen
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
-using PRIRONOR.Calralio.GenericExecutor;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 using PRIRONOR.Calralio.Record;
+using Title = PRIRONOR.Calralio.Record.Title;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -199,9 +200,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
         public string FileSignature2 => $"*{OsmanthusConstants.ReferenceMaterialFileNameSignature[ReferenceMaterialType2]}*.xml";
         public string FileSignature3 => $"*{OsmanthusConstants.ReferenceMaterialFileNameSignature[ReferenceMaterialType3]}*.xml";
 
-        public virtual CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType1 => CommonBaseClasses.PdkDb.Data.EFilterType.WavelengthAccuracyReferenceMaterial;
-        public virtual CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType2 => CommonBaseClasses.PdkDb.Data.EFilterType.PhotometricAccuracyReferenceMaterial;
-        public virtual CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType3 => CommonBaseClasses.PdkDb.Data.EFilterType.LinearityReferenceMaterial;
+        public virtual CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType1 => CommonBaseClasses.PdkDb.Data.EFilterType.eFilterType_WavelengthAccuracy;
+        public virtual CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType2 => CommonBaseClasses.PdkDb.Data.EFilterType.eFilterType_PhotometricAccuracy;
+        public virtual CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType3 => CommonBaseClasses.PdkDb.Data.EFilterType.eFilterType_PhotometricAccuracy2A;
 
         public IList<string> MissingConfigFileList { get; private set; }
 
@@ -284,7 +285,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
                         OsmanthusExecutorState = OsmanthusExecutorState.RunningState;
                         break;
 
-                    case MethodState.Ready:
+                    case MethodState.Done:
                         if(OsmanthusExecutorState == OsmanthusExecutorState.RunningState)
                             OsmanthusExecutorState = OsmanthusExecutorState.ReadingResultState;
                         break;
@@ -333,7 +334,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
                                 await Task.Delay(2000, cancellationToken);
                                 // A method error skips the result pull entirely. The run is
                                 // reported as cancelled, with Result = Error.
-                                if (_method != null && _method.GetError() != MethodError.None)
+                                if (_method != null && _method.GetError() != MethodError.NoError)
                                 {
                                     await _deviceCommunication.CancelAsync(cancellationToken);
                                     await _deviceCommunication.CleanUpAsync(cancellationToken);
@@ -406,7 +407,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
                                         var filePath = Path.Combine(directory, filename);
                                         // Pulls under the device's own file name but writes to
                                         // filePath. Only the xml file is renamed locally.
-                                        await _deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.ResultFileStorage, results[i].FileName, filePath);
+                                        await _deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.Results, results[i].FileName, filePath);
 
                                         Logger.Debug($"Finish pull {methodResults[i].FileName}");
                                     }
@@ -690,7 +691,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
                         OsmanthusExecutorState = OsmanthusExecutorState.OpenAndSendConfigFileState;
                         try
                         {
-                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, DeviceFileSystem.LocalFileStorage, FileName, FullFileName);
+                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, DeviceFileSystem.Import, FileName, FullFileName);
                         }
                         catch (Exception ex)
                         {
@@ -706,7 +707,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
                         OsmanthusExecutorState = OsmanthusExecutorState.OpenAndSendConfigFileState;
                         try
                         {
-                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, DeviceFileSystem.LocalFileStorage, FileName2, FullFileName2);
+                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, DeviceFileSystem.Import, FileName2, FullFileName2);
                         }
                         catch (Exception ex)
                         {
@@ -723,7 +724,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor
                         try
                         {
                             await _deviceCommunication.PushFile(CancellationTokenSource.Token,
-                                DeviceFileSystem.LocalFileStorage, FileName3, FullFileName3);
+                                DeviceFileSystem.Import, FileName3, FullFileName3);
                         }
                         catch (Exception ex)
                         {

@@ -13,6 +13,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.HomeActivity
     using PRIRONOR.Calralio.DSM;
     using PRIRONOR.Calralio.Localization;
     using PRIRONOR.Calralio.Logging;
+    using ILogger = PRIRONOR.Calralio.Logging.ILogger;
     using PRIRONOR.Calralio.Record;
 
     using ServiceInterface;

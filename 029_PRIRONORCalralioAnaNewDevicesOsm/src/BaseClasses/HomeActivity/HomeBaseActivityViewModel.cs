@@ -1,6 +1,5 @@
 using System;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
@@ -327,12 +326,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.HomeActivity
                 case CoreState.IdentifyingDevice:
                     ReconnectStatus = Text.CoreStateIdentifyingDevice;
                     break;
-                case CoreState.DeviceFound:
-                    break;
                 case CoreState.UnloadingDevice:
                     ReconnectStatus = Text.CoreStateUnloadingDevice;
-                    break;
-                case CoreState.Busy:
                     break;
                 default:
                     break;

@@ -7,7 +7,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.TestEquipm
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Osmanthus;
-using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
 
 

@@ -48,9 +48,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
         /// Only one standard's table is visible at a time, chosen by the current model
         /// compatibility.
         /// </summary>
-        protected override bool IsTableVisible => CurrentModelCompatibility == EModelCompatibility.StandardEuvOrg;
+        protected override bool IsTableVisible => CurrentModelCompatibility == EModelCompatibility.EUV;
 
-        public override EModelCompatibility ModelCompatibility => EModelCompatibility.StandardEuvOrg;
+        public override EModelCompatibility ModelCompatibility => EModelCompatibility.EUV;
 
         #endregion public interfaces
 

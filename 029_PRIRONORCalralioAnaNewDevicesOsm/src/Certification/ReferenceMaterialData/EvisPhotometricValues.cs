@@ -36,9 +36,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
 
         public override string TableTitle => OsmanthusText.ReferenceMaterialEvis;
 
-        protected override bool IsTableVisible => CurrentModelCompatibility == EModelCompatibility.StandardEvisOrg;
+        protected override bool IsTableVisible => CurrentModelCompatibility == EModelCompatibility.EVIS;
 
-        public override EModelCompatibility ModelCompatibility => EModelCompatibility.StandardEvisOrg;
+        public override EModelCompatibility ModelCompatibility => EModelCompatibility.EVIS;
 
         #endregion public interfaces
 

@@ -37,9 +37,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
         /// Hidden unless the current model compatibility is StandardEvisOrg.
         /// </summary>
         protected override bool IsTableVisible
-            => CurrentModelCompatibility == EModelCompatibility.StandardEvisOrg;
+            => CurrentModelCompatibility == EModelCompatibility.EVIS;
 
-        public override EModelCompatibility ModelCompatibility => EModelCompatibility.StandardEvisOrg;
+        public override EModelCompatibility ModelCompatibility => EModelCompatibility.EVIS;
 
         #endregion public interfaces
 

@@ -62,7 +62,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
         private void Initialize()
         {
             // Makes EUV the default standard, so the EUV table is shown first.
-            ModelCompatibility.Property.UpdateDefaultValue(EModelCompatibility.StandardEuvOrg);
+            ((EnumBaseProperty)ModelCompatibility.Property).UpdateDefaultValue(EModelCompatibility.EUV);
             var photometricAccuracyMethodProperty =
                 new SingleEnumProperty(new PhotometricAccuracyMethodEnumProperty(
                                                                                  OsmanthusText.PhotometricAccuracyMethod));

@@ -117,7 +117,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
         {
             switch (function)
             {
-                case TestEquipmentManagmentDataFunction.Create:
+                case TestEquipmentManagmentDataFunction.CreateNew:
                     // _isInitialized is false on the first Create and true afterwards, and the
                     // same flag goes to the reference data below.
                     DescriptionData.InitializeWithDefaultValues(_isInitialized);
@@ -140,7 +140,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
                     DescriptionData.UpdateFilterType(ReferenceMaterialType);
                     _isInitialized = true;
                     break;
-                case TestEquipmentManagmentDataFunction.Update:
+                case TestEquipmentManagmentDataFunction.Edit:
                     pdkdb database = PdkDbUtility.LoadPdkDb(fullPath);
                     // Only the first resource of the loaded database is read, and it is cast to
                     // GenericRecord before its concrete type is tested.
@@ -240,13 +240,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
                 // The first selectable property is taken to hold the photometric accuracy method.
                 switch ((EPhotometricAccuracyMethod)_photometricAccuracyData.PhotometricAccuracySelectableProperties[0].NewSelectedValue)
                 {
-                    case EPhotometricAccuracyMethod.Method1A:
+                    case EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_1A:
                         photAccuracyMethodString = "1A";
                         break;
-                    case EPhotometricAccuracyMethod.Method2A:
+                    case EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_2A:
                         photAccuracyMethodString = "2A";
                         break;
-                    case EPhotometricAccuracyMethod.MethodAlt2A:
+                    case EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_Alt:
                         photAccuracyMethodString = "Alt";
                         break;
                 }

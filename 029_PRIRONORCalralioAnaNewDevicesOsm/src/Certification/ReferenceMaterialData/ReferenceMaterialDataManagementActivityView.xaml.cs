@@ -96,7 +96,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
         /// </summary>
         public bool ShowDescriptionTable
         {
-            get { return (_activity.State == TestEquipmentDataManagementActivityState.InputTestTaskData || _activity.State == TestEquipmentDataManagementActivityState.InputReferenceData) && (ActivityFunction == TestEquipmentManagmentDataFunction.Create || ActivityFunction == TestEquipmentManagmentDataFunction.Update); }
+            get { return _activity.State == TestEquipmentDataManagementActivityState.Editing && (ActivityFunction == TestEquipmentManagmentDataFunction.CreateNew || ActivityFunction == TestEquipmentManagmentDataFunction.Edit); }
         }
 
         public bool ShowWavelengthAccuracyTable
@@ -134,7 +134,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
         /// </summary>
         public override bool ShowNewFileName
         {
-            get { return ShowDescriptionTable && DataHasNoErrors && (_activity.State == TestEquipmentDataManagementActivityState.InputTestTaskData || _activity.State == TestEquipmentDataManagementActivityState.InputReferenceData) ; }
+            get { return ShowDescriptionTable && DataHasNoErrors && _activity.State == TestEquipmentDataManagementActivityState.Editing ; }
         }
 
         public override Instruction Instruction
@@ -145,18 +145,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
                 // Create; every other combination falls back to the base instruction.
                 switch (_activity.State)
                 {
-                    case TestEquipmentDataManagementActivityState.SelectFunction:
-                    case TestEquipmentDataManagementActivityState.InputReferenceData:
+                    case TestEquipmentDataManagementActivityState.SelectingFunction:
                         switch (ActivityFunction)
                         {
-                            case TestEquipmentManagmentDataFunction.Create:
+                            case TestEquipmentManagmentDataFunction.CreateNew:
                                 return new Instruction(OsmanthusText.SelectReferenceMaterialTypeInstruction);
                         }
                         break;
-                    case TestEquipmentDataManagementActivityState.InputTestTaskData:
+                    case TestEquipmentDataManagementActivityState.Editing:
                         switch (ActivityFunction)
                         {
-                            case TestEquipmentManagmentDataFunction.Create:
+                            case TestEquipmentManagmentDataFunction.CreateNew:
                                 return new Instruction(OsmanthusText.CreateNewInstruction, OsmanthusText.ClickSaveAndCloseToSaveFile);
                         }
                         break;

@@ -301,14 +301,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
             // StrayLightData.InitializeWithNewValues reverses this when it reads more than one
             // record.
             if (strayLightRecords.Count == 1 && 
-                strayLightRecords[0].model_compatibility == EModelCompatibility.UvVisModel)
+                strayLightRecords[0].model_compatibility == EModelCompatibility.All)
             {
-                strayLightRecords[0].model_compatibility = EModelCompatibility._300_gt_model;
+                strayLightRecords[0].model_compatibility = EModelCompatibility.EUV;
 
                 var uv = strayLightRecords[0];
                 var uvVis = new ReferenceStrayLigthRecord
                 {
-                    model_compatibility = EModelCompatibility._660_gt_model,
+                    model_compatibility = EModelCompatibility.EVIS,
                     limit = uv.limit,
                     sbw = uv.sbw,
                     wavelength = uv.wavelength

@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
             // array throws.
             if (referenceBaseRecord.Length > 1) //because 300_GT and 660_GT
             {
-                ModelCompatibility.NewSelectedValue = CommonBaseClasses.PdkDb.Data.EModelCompatibility.UvVisModel;
+                ModelCompatibility.NewSelectedValue = CommonBaseClasses.PdkDb.Data.EModelCompatibility.All;
             }
             else
             {

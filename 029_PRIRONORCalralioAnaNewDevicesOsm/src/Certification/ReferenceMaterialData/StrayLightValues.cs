@@ -20,9 +20,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
             {
                 return new Dictionary<EModelCompatibility, string>
                 {
-                    {EModelCompatibility._300_gt_model, OsmanthusText.ReferenceMaterialEuv},
-                    {EModelCompatibility._660_gt_model, OsmanthusText.ReferenceMaterialEvis},
-                    {EModelCompatibility.UvVisModel, OsmanthusText.ReferenceMaterial}
+                    {EModelCompatibility.EUV, OsmanthusText.ReferenceMaterialEuv},
+                    {EModelCompatibility.EVIS, OsmanthusText.ReferenceMaterialEvis},
+                    {EModelCompatibility.All, OsmanthusText.ReferenceMaterial}
                 };
             }
         }
@@ -56,10 +56,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
                 string limit;
                 switch (CurrentModelCompatibility)
                 {
-                    case EModelCompatibility._300_gt_model:
+                    case EModelCompatibility.EUV:
                         limit = "3";
                         break;
-                    case EModelCompatibility._660_gt_model:
+                    case EModelCompatibility.EVIS:
                         limit = "4";
                         break;
                     default:

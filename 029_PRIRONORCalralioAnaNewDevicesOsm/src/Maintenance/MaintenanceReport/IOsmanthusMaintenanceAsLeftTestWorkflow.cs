@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Executor;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIRONOR.Calralio.Executor; // ExecutorResult
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport; // ICertificateAsFoundTestBaseWorkflow
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceReport

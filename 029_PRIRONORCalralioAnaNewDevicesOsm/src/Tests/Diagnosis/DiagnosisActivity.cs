@@ -49,7 +49,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
         /// A selected value cast to -1 means no diagnosis type has been chosen yet, so Proceed
         /// stays disabled until one is picked and every parameter validates.
         /// </summary>
-        public bool CanProceed() => (int)DiagnosisData.Values.DiagnosisTypeEnum.NewSelectedValue != -1 &&
+        public bool CanProceed() => Convert.ToInt32(DiagnosisData.Values.DiagnosisTypeEnum.NewSelectedValue) != -1 &&
                                     !DiagnosisData.Values.HasErrors;
 
         /// <summary>

@@ -38,7 +38,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
         /// The test settings appear only after a diagnosis type has been chosen; -1 means nothing
         /// is selected.
         /// </summary>
-        public bool ShowTestSettings => (int)DiagnosisData.Values.DiagnosisTypeEnum.NewSelectedValue != -1;
+        public bool ShowTestSettings => System.Convert.ToInt32(DiagnosisData.Values.DiagnosisTypeEnum.NewSelectedValue) != -1;
 
         /// <summary>
         /// Proceed is also blocked during result reading, which the activity's own check does not

@@ -48,17 +48,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
             {
                 new ReferenceDiagnosisRecord
                 {
-                    model_compatibility = EModelCompatibility.OsmanthusLeft,
-                    diagType = EDiagType.NonDefinedSanuvec,
-                    diagFilterPos = EDiagFilterPos.LPDF,
-                    diagGainDetect = EDiagGainDetect.INTFeedback
+                    model_compatibility = EModelCompatibility.EUV,
+                    diagType = EDiagType.eDiagType_None,
+                    diagFilterPos = EDiagFilterPos.eDiagFilterPos_0,
+                    diagGainDetect = EDiagGainDetect.eDiagGainDetect_0
                 },
                 new ReferenceDiagnosisRecord
                 {
-                    model_compatibility = EModelCompatibility.OsmanthusRight,
-                    diagType = EDiagType.NonDefinedSanuvec,
-                    diagFilterPos = EDiagFilterPos.LPDF,
-                    diagGainDetect = EDiagGainDetect.INTFeedback
+                    model_compatibility = EModelCompatibility.EVIS,
+                    diagType = EDiagType.eDiagType_None,
+                    diagFilterPos = EDiagFilterPos.eDiagFilterPos_0,
+                    diagGainDetect = EDiagGainDetect.eDiagGainDetect_0
                 }
             };
             diagDbNewFile.reference_values = oldReferenceDiagnosisValues.ToArray();
@@ -78,14 +78,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
             // place.
             switch (data.Values.ModelCompatibility)
             {
-                case EModelCompatibility.OsmanthusLeft:
+                case EModelCompatibility.EUV:
                     diagDbNewFile.reference_values[0] = newReferenceDiagValues;
                     if (rightDiagnosisValues != null)
                     {
                         diagDbNewFile.reference_values[1] = new ReferenceDiagnosisRecord(rightDiagnosisValues);
                     }
                     break;
-                case EModelCompatibility.OsmanthusRight:
+                case EModelCompatibility.EVIS:
                     if (leftDiagnosisValues != null)
                     {
                         diagDbNewFile.reference_values[0] = new ReferenceDiagnosisRecord(leftDiagnosisValues);

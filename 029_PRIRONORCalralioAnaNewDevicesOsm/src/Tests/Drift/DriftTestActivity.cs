@@ -5,7 +5,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Drift
 
     using CommonBaseClasses.DeviceCommunication;
 
-    using Base;
     using BaseClasses.CustomerReportXmlGenerators;
     using BaseClasses.Test.Drift;
 

@@ -2,7 +2,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.DriftAdditionalAsLeft
 {
     using CommonBaseClasses.DeviceCommunication;
 
-    using Base;
     using BaseClasses.CustomerReportXmlGenerators;
     using BaseClasses.Test.Drift;
 

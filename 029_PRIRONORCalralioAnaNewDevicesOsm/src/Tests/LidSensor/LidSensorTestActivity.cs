@@ -7,7 +7,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.LidSensor
     using CommonBaseClasses.PdkDb.Data;
     using CommonBaseClasses.PdkDb.Data.Osmanthus;
 
-    using Base;
     using BaseClasses.CustomerReportXmlGenerators;
     using BaseClasses.Executor;
     using PRIRONOR.Calralio.Localization;

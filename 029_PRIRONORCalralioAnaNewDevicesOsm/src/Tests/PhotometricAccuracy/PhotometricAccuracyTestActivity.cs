@@ -5,7 +5,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricAccuracy
 
     using CommonBaseClasses.PdkDb.Data;
 
-    using Base;
     using BaseClasses.CustomerReportXmlGenerators;
     using BaseClasses.Executor;
     using BaseClasses.Test.PhotometricAccuracy;
@@ -31,7 +30,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricAccuracy
         /// Only this value separates this step's reference from the 2A and 1A variants; the report
         /// test type is set just above.
         /// </summary>
-        public override EFilterType ReferenceMaterialType1 => EFilterType.PERKIN_ELMER_5_00A_NG_FILTER;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy;
 
         #endregion Protected Properties
 

@@ -8,7 +8,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricAccuracy1A
     using CommonBaseClasses.PdkDb.Data;
     using CommonBaseClasses.PdkDb.Data.Osmanthus;
 
-    using Base;
     using BaseClasses.CustomerReportXmlGenerators;
     using BaseClasses.Executor;
     using BaseClasses.Test.Drift;
@@ -39,7 +38,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricAccuracy1A
         /// Keep this in step with the noise 1A filter if both are meant to run on one inserted
         /// reference.
         /// </summary>
-        public override EFilterType ReferenceMaterialType1 => EFilterType.PERKIN_ELMER_0_00A_NG_FILTER;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy1A;
 
         #endregion Public Properties
 

@@ -6,7 +6,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricAccuracy2A
     using CommonBaseClasses.DeviceCommunication;
     using CommonBaseClasses.PdkDb.Data;
 
-    using Base;
     using BaseClasses.Executor;
     using BaseClasses.Test.PhotometricAccuracy;
 
@@ -36,7 +35,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricAccuracy2A
         /// <summary>
         /// Reference filter for the 2A variant, which sits between the 0.00A and 5.00A steps.
         /// </summary>
-        public override EFilterType ReferenceMaterialType1 => EFilterType.PERKIN_ELMER_4_00A_NG_FILTER;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy2A;
 
         #endregion Public Properties
 

@@ -1,9 +1,7 @@
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor;
-using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.ViewModels;
 using PRIRONOR.Calralio.Localization;
-using PRIRONOR.Calralio.Localization.ToolInterfaces;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricNoise

@@ -6,7 +6,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricNoise1A
     using CommonBaseClasses.DeviceCommunication;
     using CommonBaseClasses.PdkDb.Data;
 
-    using Base;
     using BaseClasses.Executor;
     using BaseClasses.Test.Drift;
     using BaseClasses.Test.PhotometricNoise;
@@ -39,7 +38,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricNoise1A
         /// The same filter is used by the 1A accuracy step, so both steps expect the same physical
         /// reference in the instrument.
         /// </summary>
-        public override EFilterType ReferenceMaterialType1 => EFilterType.PERKIN_ELMER_0_00A_NG_FILTER;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy1A;
 
         #endregion Public Properties
 

@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricNoise2A
         public override string ActivityNameTextId { get; } = "Osmanthus:PhotometricNoise2ATitle";
         protected override OsmanthusTest TestType => OsmanthusTest.PhotometricNoise2A;
 
-        public override EFilterType ReferenceMaterialType1 => EFilterType.Photometric_linearity_check_filter_3_A_0_to_Abs_A_2;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy2A;
 
         #region Construction and Destruction
 

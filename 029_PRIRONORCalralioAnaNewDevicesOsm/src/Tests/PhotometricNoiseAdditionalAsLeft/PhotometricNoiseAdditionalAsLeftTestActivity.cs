@@ -18,7 +18,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.PhotometricNoiseAdditi
     {
         protected override OsmanthusTest TestType => OsmanthusTest.PhotometricNoiseAdditionalAsLeft;
 
-        public override EFilterType ReferenceMaterialType1 => EFilterType.cAbs_2_0;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy;
 
         #region Construction and Destruction
 

@@ -1,7 +1,6 @@
 #region Using Directives
 
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor;
-using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.ViewModels;
 
 #endregion
 

@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Straylight
         public override string ActivityNameTextId { get; } = "Osmanthus:StraylightTitle";
         protected override OsmanthusTest TestType => OsmanthusTest.Straylight;
         public override string ToolText1 => OsmanthusText.StrayLight;
-        public override EFilterType ReferenceMaterialType1 => EFilterType.SNV;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_StrayLight;
 
         #region Construction and Destruction
 

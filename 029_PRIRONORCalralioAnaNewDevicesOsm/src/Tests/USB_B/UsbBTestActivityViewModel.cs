@@ -1,9 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
-using PRIRONOR.Calralio.AnaDiagnostic;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.ApiNotifyIndicator;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Controls;
 

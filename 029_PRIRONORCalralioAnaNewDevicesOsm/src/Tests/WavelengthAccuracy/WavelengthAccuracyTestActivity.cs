@@ -1,7 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.AnaDiagnostic;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
@@ -30,7 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.WavelengthAccuracy
 
         public override string ToolText1 => OsmanthusText.WavelengthAccuracy;
 
-        public override EFilterType ReferenceMaterialType1 => EFilterType.Wa;
+        public override EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_WavelengthAccuracy;
 
         public WavelengthAccuracyTestActivity(ICore core, IDeviceCommunication deviceCommunication, IRecordService recordService)
             : base(core, deviceCommunication, recordService)

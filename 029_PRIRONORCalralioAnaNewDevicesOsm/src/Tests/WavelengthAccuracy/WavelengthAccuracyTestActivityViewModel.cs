@@ -1,8 +1,6 @@
 using System.Diagnostics.CodeAnalysis;
-using PRIRONOR.Calralio.AnaDiagnostic;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.ApiNotifyIndicator;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.WavelengthAccuracy

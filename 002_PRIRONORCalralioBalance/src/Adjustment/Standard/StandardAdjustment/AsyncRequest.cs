@@ -39,6 +39,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
         /// </summary>
         Repeat,
         // The names the Tigris balances (part 032) use.
-        AutomaticReset, NoRequest = None, EndExecution = Repeat
+        AutomaticReset, NoRequest = None, EndExecution = Repeat,
+        // The names the laboratory balances (part 007) use.
+        RelevelComplete = Repeat
     }
 }

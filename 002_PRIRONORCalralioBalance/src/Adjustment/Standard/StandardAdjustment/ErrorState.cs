@@ -34,6 +34,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
         // Other names the code uses for these values.
         None = NoError,
         // The names the Tigris balances (part 032) use.
-        UnknownError
+        UnknownError,
+        // The names the laboratory balances (part 007) use.
+        GeneralMethodError
     }
 }

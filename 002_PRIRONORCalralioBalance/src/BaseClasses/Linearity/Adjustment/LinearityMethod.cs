@@ -39,6 +39,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         [Display(ResourceType = typeof(Text), Name = "FivePointExternal")]
         FivePointExternal,
         // The names the Tigris balances (part 032) use.
-        DeltaTDefault, Enhanced, FourPoint, Off, Simplified
+        DeltaTDefault, Enhanced, FourPoint, Off, Simplified,
+        // The names the laboratory balances (part 007) use.
+        ProductionLinearization, StandardCalibration, ProductionCalibration,
+        // The names the OEM balances (part 028) use.
+        Builtin, ExtraLinearity, Linearity, Nonlinear, Quadratic, SEVEN_CHANGELOAD, SIXTEEN_CHANGELOAD
     }
 }

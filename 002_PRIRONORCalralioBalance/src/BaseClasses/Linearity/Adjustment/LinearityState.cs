@@ -175,7 +175,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         ParkedPanCorrect,
         ParkedPanIncorrect,
         // The names the Tigris balances (part 032) use.
-        CalTest2Start, CalTestStart, CeroTaraStart, EnsuringBalanceModeToWeighing, EnsuringBalanceModeToWeighingFinished, InitBalance, LinearityAnalysis, SetZero, Started, Test2Start, Test2StartIntPoint, Test3Start, TestStart, TestStartIntPoint, WaitForBalance, WaitForMode, ZeroEnd, ZeroStart, Results_finished = ReadyToFinish, AdjustmentRequestStop = ReadyToFinish, Select = AwaitingStart, Wait = AwaitingStart, Completed = Finished, Result_history = Finished
+        CalTest2Start, CalTestStart, CeroTaraStart, EnsuringBalanceModeToWeighing, EnsuringBalanceModeToWeighingFinished, InitBalance, LinearityAnalysis, SetZero, Started, Test2Start, Test2StartIntPoint, Test3Start, TestStart, TestStartIntPoint, WaitForBalance, WaitForMode, ZeroEnd, ZeroStart, Results_finished = ReadyToFinish, AdjustmentRequestStop = ReadyToFinish, Select = AwaitingStart, Wait = AwaitingStart, Completed = Finished, Result_history = Finished,
+        // The names the laboratory balances (part 007) use.
+        Preparing = ZeroStart + 1, FreigabeWaageEntlasten, Ausloesen, CheckFinalLeveling, Undefined_07, Ok_08, NotOk_09, NotOk_10, Ok_11, NotOk_12, Ok_13, NotOk_14, Ok_15, NotOk_16, NotOk_17, NotOk_18, Ok_19, NotOk_20, Ok_21, NotOk_22, Ok_23, NotOk_24, NotOk_25, NotOk_26,
+        // The names the OEM balances (part 028) use.
+        SwitchingToWeighingMode = SwitchingMode, SETTINGS_MODE_BEFORE_ADJUSTMENT = SwitchingMode, ZeroingTheBalance = Zeroing, ZEROING_BEFORE_ADJUSTMENT = Zeroing, WaitingForService = StartingAdjustment, INITIALIZATION = StartingAdjustment, RunningInternalingTestWeight = PerformingAdjustmentInternally, RunningExternalTestWeight = NotOk_26 + 1, StartNextMethod, SetAdjustmentParametersIfNeeded, Adjusting, ExecutingCommand, Initialized, PreparingAdjustment, PreparingTest, Sleeping, WaitingForBoxClose, WaitingForBoxOpen, WaitingForEnteringWeight, WaitingForWeightDetail, WaitingForWeightRemoval, WarmingUp, Weighing
     }
 
     /// <summary>

@@ -18,6 +18,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
         /// Autostart function is activated
         /// </summary>
         [Display(ResourceType = typeof(Text), Name = "Active")]
-        Active
+        Active,
+        // The names the Tigris balances (part 032) use.
+        Automatic = Active
     }
 }

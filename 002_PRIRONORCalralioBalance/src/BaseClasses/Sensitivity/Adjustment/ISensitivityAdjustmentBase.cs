@@ -33,7 +33,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         Aborted,
         Failed,
         // The names the Tigris balances (part 032) use.
-        EndKeyPressed = Failed + 1, Mt_Simu_Num_Persons_Fail
+        EndKeyPressed = Failed + 1, Mt_Simu_Num_Persons_Fail, SpecificationFailed,
+        // The names the OEM balances (part 028) use.
+        C0NotCalibratedToSpec, E0OutOfSensitivity, E1Linearity, E2MaxCapChanged, E3Motor, E4HardWare, E5CalibratorMovementFailed, ErrorId_1, ErrorId_2, ErrorId_3, ErrorId_4, ErrorId_5, ErrorId_6, ErrorId_8, NotInURange
     }
 
     /// <summary>
@@ -98,7 +100,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         ActivateAdjustment,
         PushExternalWeight,
         // The names the Tigris balances (part 032) use.
-        Completed = ReadyToFinish, Cancelled = Finished, Canceled = Finished, Idle = NotStarted, AdjustmentExecutionProceeding = PushExternalWeight + 1, Calculate, DataCollectionProceeding, Error, ExecutorBusy, Preload, PreparingServiceMode, RemoveWeight, Stopped, SwitchedToServiceMode, SwitchingToService, SwitchingToServiceDone, SwitchingToServiceFailed, SwitchingToServiceMode, UserConfirmingAlignmentComplete, UserConfirmingCalibrationStart, UserConfirmingPerformingCalibration, UserPerformingCalibration, UserPerformingLaserAlignment, UserWeightedOk, UserZeroWeight, WaitingForUser, WaitingOperatorTest
+        Completed = ReadyToFinish, Cancelled = Finished, Canceled = Finished, Idle = NotStarted, AdjustmentExecutionProceeding = PushExternalWeight + 1, Calculate, DataCollectionProceeding, Error, ExecutorBusy, Preload, PreparingServiceMode, RemoveWeight, Stopped, SwitchedToServiceMode, SwitchingToService, SwitchingToServiceDone, SwitchingToServiceFailed, SwitchingToServiceMode, UserConfirmingAlignmentComplete, UserConfirmingCalibrationStart, UserConfirmingPerformingCalibration, UserPerformingCalibration, UserPerformingLaserAlignment, UserWeightedOk, UserZeroWeight, WaitingForUser, WaitingOperatorTest,
+        // The names the laboratory balances (part 007) use.
+        InitSensitivityCalibration = ReadyToFinish,
+        // The names the OEM balances (part 028) use.
+        AbortedByBalance = WaitingOperatorTest + 1, Adjusted, AdjustmentFailed, AdjustmentPassed, AdjustmentPaused, Annullert, AwaitingExternalService, DiscriminatingTest, Executed, Fail, Failed, Gode, MinusPulling, MinusToBeRemoved, MissingDependency, NotRelevantDiffWeightSetting, PlusPulling, PlusToBeRemoved, Predefined, RestoringPreviousBalanceMode, Running, SuccessfullyCompleted, SwitchingToServiceModeCompleted, SwitchingToServiceModeFailed, SwitchingToUserMode, TestWeightNotPresent, TestWeightPresent, Unit_Count_Old_NA, Waiting, WaitingForStart, WaitingForUserMode
     }
 
     /// <summary>
@@ -123,7 +129,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         WrongDsmUnit,
         InstrumentBusy,
         // The names the Tigris balances (part 032) use.
-        None = NoError, ModeSwitchFailed = InstrumentBusy + 1, ConnectorError, Undefined, UnknownError
+        None = NoError, ModeSwitchFailed = InstrumentBusy + 1, ConnectorError, Undefined, UnknownError, BalanceControlFailed,
+        // The names the laboratory balances (part 007) use.
+        No = NoError,
+        // The names the OEM balances (part 028) use.
+        OK = NoError, CanNotRepairError = BalanceControlFailed + 1, FailedToSetUserMode, MetrologicalStatusWarning, ServiceSoftwareCheckFailed, SwitchingTestMode
     }
 
     #endregion

@@ -134,6 +134,94 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         }
 
         /// <summary>
+        /// The answer lines of the last calibration command.
+        /// </summary>
+        protected List<IReadOnlyList<string>> CalibrationData { get; } = new List<IReadOnlyList<string>>();
+
+        /// <summary>
+        /// Whether the balance took the new sensitivity in the last calibration.
+        /// </summary>
+        protected bool Calibrated { get; private set; }
+
+        /// <summary>
+        /// Whether a calibration whose deviation the balance reports is accepted as it is.
+        /// </summary>
+        protected bool CalibrationTolerate { get; set; }
+
+        /// <summary>
+        /// The sensitivity factor the linearity starts from in the next calibration; null when cleared.
+        /// </summary>
+        protected decimal? LinearitySensitivityNew { get; private set; }
+
+        protected void SetCalibrated(bool calibrated)
+        {
+            Calibrated = calibrated;
+        }
+
+        protected void ClearLinearitySensitivityNew()
+        {
+            LinearitySensitivityNew = null;
+        }
+
+        protected void UpdateLinearitySensitivityNew(decimal sensitivity)
+        {
+            LinearitySensitivityNew = sensitivity;
+        }
+
+        /// <summary>
+        /// Sends a calibration command (request code and arguments in one line), hands every answer
+        /// line the filter accepts to OnNewResponse and keeps it in data, then works out the result:
+        /// the balance took the calibration when its last "R" line carries an even code. A line the
+        /// filter refuses fails the command; an error status of the balance fails the calibration.
+        /// </summary>
+        protected async Task SendCommandGetDataAndRecalc(PRIRONOR.Calralio.Sics.ISicsClient sicsClient, string command, IList<IReadOnlyList<string>> data,
+            Func<IReadOnlyList<string>, bool> isValidLine, CancellationToken cancellationToken, int timeoutMs = 100000)
+        {
+            Result = ExecutorResult.InProgress;
+            ResultString = string.Empty;
+            TypeOfError = EErrorType.None;
+            data.Clear();
+
+            int blank = command.IndexOf(' ');
+            var sicsCommand = new PRIRONOR.Calralio.Sics.ListReadCommand(sicsClient, line =>
+            {
+                if (!isValidLine(line))
+                {
+                    throw new PRIRONOR.Calralio.Sics.ResponseParsingException();
+                }
+                data.Add(line);
+                OnNewResponse(line);
+            }, blank < 0 ? command : command.Substring(0, blank)) { TimeoutMs = timeoutMs };
+            if (blank >= 0)
+            {
+                sicsCommand.AddArgumentNoQuotes(command.Substring(blank));
+            }
+
+            try
+            {
+                await sicsCommand.ExecuteAsync(cancellationToken);
+            }
+            catch (PRIRONOR.Calralio.Sics.CommandFailedException)
+            {
+                TypeOfError = EErrorType.Failed;
+                Result = ExecutorResult.Failed;
+                return;
+            }
+
+            IReadOnlyList<string> last = null;
+            foreach (var line in data)
+            {
+                if (line.Count > (int)EIndexAdjustmentResult.OddEven && line[(int)EIndexAdjustmentResult.Indentifier] == "R")
+                {
+                    last = line;
+                }
+            }
+            SetCalibrated(last != null && int.TryParse(last[(int)EIndexAdjustmentResult.OddEven], out int code) && code % 2 == 0);
+            TypeOfError = Calibrated ? EErrorType.None : EErrorType.Failed;
+            Result = Calibrated ? ExecutorResult.Passed : ExecutorResult.Failed;
+        }
+
+        /// <summary>
         ///     Must this adjustment display measurements to the user
         ///     Default value is true
         /// </summary>

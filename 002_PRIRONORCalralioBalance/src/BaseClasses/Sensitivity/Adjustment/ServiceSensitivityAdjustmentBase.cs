@@ -20,6 +20,20 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         }
         #endregion
 
+        #region Counters
+
+        /// <summary>
+        /// The locks, re-references and user sensitivity weight the balance counts during an adjustment run; the
+        /// OEM balances clear them before each run.
+        /// </summary>
+        protected int LockCount { get; set; }
+
+        protected int RereferenceCount { get; set; }
+
+        protected decimal UserSensitivityWeight { get; set; }
+
+        #endregion
+
         #region Balance Mode
 
         /// <summary>

@@ -56,7 +56,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         Uninitialized,
         Startup,
         // The names the Tigris balances (part 032) use.
-        CheckingBalanceIn, SwitchingBalanceModeError
+        CheckingBalanceIn, SwitchingBalanceModeError,
+        // The names the OEM balances (part 028) use.
+        Pending = AwaitingStart, Completed = ReadyToFinish, Proceeded = SwitchingBalanceModeError + 1, UndoCompleted, Failed, BalanceNotStandstill, FailedRepeatability, BalanceWeightValueNotZero
     }
 
     /// <summary>
@@ -98,7 +100,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         // Other names the code uses for these values.
         None = NoError,
         // Other names the code uses for these values.
-        Ok = NoError
+        Ok = NoError,
+        // The names the OEM balances (part 028) use.
+        IgnoreAllErrorState = InstrumentBusy + 1
     }
 
 }

@@ -29,9 +29,31 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
             _activityFactory = activityFactory;
         }
 
+        /// <summary>
+        /// A new report begins with the preparation: the as-found test is offered once it is
+        /// complete. A resumed report goes on where it was.
+        /// </summary>
         public override async Task InitializeAsync()
         {
             await base.InitializeAsync(); 
+
+            var chapter = new Chapter();
+            _preparationActivity = new ActivityWorkflowItem(_activityFactory, CertificatePreparationActivityType, chapter) { IsMandatory = true };
+            chapter.Name = _preparationActivity.Name;
+            chapter.AddItem(_preparationActivity);
+            _preparationActivity.Completed += _preparationActivity_Completed;
+            if (!HasAsFoundResults)
+            {
+                foreach (var asFoundChapter in AsFoundTestWorkflow.Chapters)
+                {
+                    Chapters.Remove(asFoundChapter);
+                }
+
+                ActiveSubWorkflows.Remove(AsFoundTestWorkflow);
+                UpcomingChapters.Insert(0, AsFoundTestWorkflow.Name);
+                Chapters.Insert(0, chapter);
+                UpdateIsNext();
+            }
         }
 
         protected abstract Type CertificatePreparationActivityType { get; }

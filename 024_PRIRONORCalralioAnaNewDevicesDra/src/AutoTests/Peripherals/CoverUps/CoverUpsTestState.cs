@@ -13,6 +13,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
         CoverUpTestFailedState,
         CoverUpTestRunningState,
         ReadyState,
-        ResetMechanicsState
+        ResetMechanicsState,
+        CoverUpTestDoneState
     }
 }

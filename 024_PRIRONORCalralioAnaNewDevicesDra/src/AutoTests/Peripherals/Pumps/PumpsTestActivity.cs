@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Executor.SynchronousExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Code;
 using PRIRONOR.Calralio.Record;
 using Prism.Commands;
 using System;
@@ -143,11 +142,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.Pumps
 
         public async Task Proceed()
         {
-            // The "Started" states for pumps 2 to 6 and the ready state run a test; every other
-            // state, including pump 1 started, running, failed and resetting, ends the activity.
+            // The "Started" states run the armed pump's test; every other state, including
+            // ready, running, failed and resetting, ends the activity.
             switch (this.ActPumpsTestState)
             {
-                case PumpsTestState.ReadyState:
+                case PumpsTestState.Pump1TestStartedState:
                 case PumpsTestState.Pump2TestStartedState:
                 case PumpsTestState.Pump3TestStartedState:
                 case PumpsTestState.Pump4TestStartedState:

@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using Prism.Commands;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.Activity.Checklist.Configuration;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style;
 using PRIRONOR.Calralio.Style.Controls;

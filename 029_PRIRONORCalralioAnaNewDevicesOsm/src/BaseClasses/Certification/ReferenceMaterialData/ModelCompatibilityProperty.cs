@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
                 NewSelectedValue = compatibility;
             }
         }
-        public ModelCompatibilityProperty(string propertyName, EModelCompatibility defaultSelectedValue = EModelCompatibility.Standard) : base(propertyName, defaultSelectedValue, true)
+        public ModelCompatibilityProperty(string propertyName, EModelCompatibility defaultSelectedValue = EModelCompatibility.All) : base(propertyName, defaultSelectedValue, true)
         {
 
         }

@@ -17,15 +17,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
         /// </summary>
         private ObservableCollection<Enum> _photometricAccuracyMethodList => new ObservableCollection<Enum>()
         {
-            EPhotometricAccuracyMethod.T,
-            EPhotometricAccuracyMethod.dAndI,
-            EPhotometricAccuracyMethod.dAndC0
+            EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_1A,
+            EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_2A,
+            EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_Alt
         };
         public override ObservableCollection<Enum> EnumList => _photometricAccuracyMethodList;
         #endregion
 
         #region Constructor
-        public PhotometricAccuracyMethodEnumProperty(string propertyName) : base(propertyName, EPhotometricAccuracyMethod.T, true)
+        public PhotometricAccuracyMethodEnumProperty(string propertyName) : base(propertyName, EPhotometricAccuracyMethod.ePhotometricAccuracyMethod_1A, true)
         {
         }
 

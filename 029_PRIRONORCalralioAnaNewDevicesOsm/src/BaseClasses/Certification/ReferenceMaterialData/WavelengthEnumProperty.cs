@@ -49,7 +49,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
         /// </summary>
         public void UpdateEnumList(EModelCompatibility selectedModelCompatibility)
         {
-            if (selectedModelCompatibility == EModelCompatibility.StarterS)
+            if (selectedModelCompatibility == EModelCompatibility.EUV)
             {
                 if (!(_wavelengthEnumList.Contains(WavelengthEnum.OneNineEight) || _wavelengthEnumList.Contains(WavelengthEnum.TwoTwoZero)))
                 {

@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using PRIRONOR.Calralio.Workflow;
 
-using ExecutorResult = PRIRONOR.Calralio.Workflow.ExecutorResult;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.MaintenanceReport
 {

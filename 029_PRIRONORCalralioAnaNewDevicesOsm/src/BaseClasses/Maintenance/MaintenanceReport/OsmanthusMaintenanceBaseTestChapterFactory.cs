@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceReport;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.Workflow;
-using IActivityFactory = PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.Executor.IActivityFactory;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
@@ -169,7 +168,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.Main
             IWorkflowItem item;
             if (isFinished)
             {
-                item = GetWorkflowItem(preparationActivityType, preparationChapter, isMandatory: true, initialResult: ExecutorResult.Passed);
+                item = GetWorkflowItem(preparationActivityType, preparationChapter, isMandatory: true, finishedResult: ExecutorResult.Passed);
             }
             else
             {
@@ -194,7 +193,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.Main
             IWorkflowItem item;
             if (isFinished)
             {
-                item = GetWorkflowItem(typeof(ContinueOrSuspendActivity), continueOrSuspendChapter, isMandatory: true, initialResult: ExecutorResult.Passed);
+                item = GetWorkflowItem(typeof(ContinueOrSuspendActivity), continueOrSuspendChapter, isMandatory: true, finishedResult: ExecutorResult.Passed);
             }
             else
             {
@@ -217,7 +216,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.Main
             IWorkflowItem item;
             if (isFinished)
             {
-                item = GetWorkflowItem(typeof(ContinueOrSuspendAsFoundActivity), continueOrSuspendChapter, isMandatory: true, initialResult: ExecutorResult.Passed);
+                item = GetWorkflowItem(typeof(ContinueOrSuspendAsFoundActivity), continueOrSuspendChapter, isMandatory: true, finishedResult: ExecutorResult.Passed);
             }
             else
             {

@@ -7,8 +7,6 @@ using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceReport;
 
-using ExecutorResult = PRIRONOR.Calralio.Workflow.ExecutorResult;
-using PRIRONOR.Calralio.Workflow.Data;
 using CertificateWorkflowItem = PRIRONOR.Calralio.Workflow.CertificateWorkflowItem;
 using System.Collections.Generic;
 

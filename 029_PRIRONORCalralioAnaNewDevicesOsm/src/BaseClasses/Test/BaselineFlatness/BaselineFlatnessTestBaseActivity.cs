@@ -7,7 +7,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Osmanthus;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor;
-using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
@@ -70,7 +69,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.BaselineFla
             {
                 Values = new[]
                 {
-                    $"190 - 1000 {OsmanthusTableHelper.GetEnumStringName(EOsmanthusCommonUnit.Nanometer)}",
+                    $"190 - 1000 {OsmanthusTableHelper.GetEnumStringName(EOsmanthusCommonUnit.eCommonUnit_nm)}",
                     OsmanthusTableHelper.GetMergedValueAndUnitString(
                         pdkDbResult.main_results.max_deviation,
                         pdkDbResult.main_results.max_deviation_unit),

@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Drift.UICommands;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Drift
 {

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Executor;
-using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Drift.UICommands;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 

@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
             <CertificateWorkflowSection, List<OsmanthusTest>>
         {
             {
-                CertificateWorkflowSection.RawMeasured,
+                CertificateWorkflowSection.AsFound,
                 new List<OsmanthusTest>
                 {
                     OsmanthusTest.PhotometricNoiseNoRefFile,
@@ -53,7 +53,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
                 }
             },
             {
-                CertificateWorkflowSection.RawPerformed,
+                CertificateWorkflowSection.AsLeft,
                 new List<OsmanthusTest>
                 {
                     OsmanthusTest.PhotometricNoiseNoRefFile,
@@ -69,11 +69,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
             <CertificateWorkflowSection, IReadOnlyDictionary<OsmanthusTest, ICustomerReportItem>>
         {
             {
-                CertificateWorkflowSection.RawMeasured,
+                CertificateWorkflowSection.AsFound,
                 new Dictionary<OsmanthusTest, ICustomerReportItem>()
             },
             {
-                CertificateWorkflowSection.RawPerformed,
+                CertificateWorkflowSection.AsLeft,
                 new Dictionary<OsmanthusTest, ICustomerReportItem>()
             }
         };
@@ -111,7 +111,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
 
                         // Only the measured section is checked here, because the suspended path
                         // fills nothing else.
-                        if (_testResults[CertificateWorkflowSection.RawMeasured].Any())
+                        if (_testResults[CertificateWorkflowSection.AsFound].Any())
                         {
                             return true;
                         }
@@ -137,7 +137,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
 
             GetDataFromReport(resultsFullPath);
 
-            if (_testResults[CertificateWorkflowSection.RawMeasured].Any() || _testResults[CertificateWorkflowSection.RawPerformed].Any())
+            if (_testResults[CertificateWorkflowSection.AsFound].Any() || _testResults[CertificateWorkflowSection.AsLeft].Any())
             {
                 return true;
             }
@@ -263,13 +263,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
 
             if (suspendedTables.Count > 0)
             {
-                foreach (var test in _testLists[CertificateWorkflowSection.RawMeasured])
+                foreach (var test in _testLists[CertificateWorkflowSection.AsFound])
                 {
                     // Add throws if the test is already present, so this path relies on
                     // RawMeasured being empty when it runs.
                     if (suspendedTables[0].ContainsKey(test))
                     {
-                        ((Dictionary<OsmanthusTest, ICustomerReportItem>) _testResults[CertificateWorkflowSection.RawMeasured]).Add(test, suspendedTables[0][test]);
+                        ((Dictionary<OsmanthusTest, ICustomerReportItem>) _testResults[CertificateWorkflowSection.AsFound]).Add(test, suspendedTables[0][test]);
                     }
                 }
             }

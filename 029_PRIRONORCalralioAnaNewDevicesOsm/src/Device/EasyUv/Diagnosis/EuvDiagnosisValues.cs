@@ -13,6 +13,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Device.EasyUv.Diagnosis
         /// The table is shown only while the selected compatibility is the UV model.
         /// </summary>
         protected override bool IsTableVisible => CurrentModelCompatibility == ModelCompatibility;
-        public override EModelCompatibility ModelCompatibility => EModelCompatibility.Lars_UV;
+        public override EModelCompatibility ModelCompatibility => EModelCompatibility.EUV;
     }
 }

@@ -17,14 +17,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Device.EasyUv.Diagnosis
                 // positions have their own text.
                 return new Dictionary<EDiagFilterPos, string>
                {
-                   {EDiagFilterPos.f_1 , "Osmanthus:FilterPosition1AdditionalText"},
-                   {EDiagFilterPos.f_2 , "Osmanthus:FilterPosition2AdditionalText"},
-                   {EDiagFilterPos.f_3 , "Osmanthus:FilterPosition3AdditionalText"},
-                   {EDiagFilterPos.f_4 , "Osmanthus:FilterPosition4AdditionalText"},
-                   {EDiagFilterPos.f_5 , "Osmanthus:FilterPosition5AdditionalText"},
-                   {EDiagFilterPos.f_6 , "Osmanthus:FilterPosition6AdditionalText"},
-                   {EDiagFilterPos.Home , "Osmanthus:HomePosition"},
-                   {EDiagFilterPos.Auto , "Osmanthus:Auto"},
+                   {EDiagFilterPos.eDiagFilterPos_1 , "Osmanthus:FilterPosition1AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_2 , "Osmanthus:FilterPosition2AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_3 , "Osmanthus:FilterPosition3AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_4 , "Osmanthus:FilterPosition4AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_5 , "Osmanthus:FilterPosition5AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_6 , "Osmanthus:FilterPosition6AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_7 , "Osmanthus:HomePosition"},
+                   {EDiagFilterPos.eDiagFilterPos_auto , "Osmanthus:Auto"},
                 };
             }
         }

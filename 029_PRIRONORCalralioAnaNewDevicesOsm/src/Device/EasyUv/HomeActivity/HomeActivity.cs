@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Record;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.HomeActivity;
 using PRIRONOR.Calralio.Record;
 

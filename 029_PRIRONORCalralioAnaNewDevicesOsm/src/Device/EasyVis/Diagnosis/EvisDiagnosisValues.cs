@@ -13,6 +13,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Device.EasyVis.Diagnosis
         /// The table is shown only while the selected compatibility is the visible-light model.
         /// </summary>
         protected override bool IsTableVisible => CurrentModelCompatibility == ModelCompatibility;
-        public override EModelCompatibility ModelCompatibility => EModelCompatibility.Lars_visible_light;
+        public override EModelCompatibility ModelCompatibility => EModelCompatibility.EVIS;
     }
 }

@@ -17,14 +17,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Device.EasyVis.Diagnosis
                 // list fills all six.
                 return new Dictionary<EDiagFilterPos, string>
                {
-                   {EDiagFilterPos.f_1 , "Osmanthus:Empty"},
-                   {EDiagFilterPos.f_2 , "Osmanthus:FilterPosition2AdditionalText"},
-                   {EDiagFilterPos.f_3 , "Osmanthus:FilterPosition3AdditionalText"},
-                   {EDiagFilterPos.f_4 , "Osmanthus:FilterPosition4AdditionalText"},
-                   {EDiagFilterPos.f_5 , "Osmanthus:FilterPosition5AdditionalText"},
-                   {EDiagFilterPos.f_6 , "Osmanthus:Empty"},
-                   {EDiagFilterPos.Home , "Osmanthus:HomePosition"},
-                   {EDiagFilterPos.Auto , "Osmanthus:Auto"},
+                   {EDiagFilterPos.eDiagFilterPos_1 , "Osmanthus:Empty"},
+                   {EDiagFilterPos.eDiagFilterPos_2 , "Osmanthus:FilterPosition2AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_3 , "Osmanthus:FilterPosition3AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_4 , "Osmanthus:FilterPosition4AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_5 , "Osmanthus:FilterPosition5AdditionalText"},
+                   {EDiagFilterPos.eDiagFilterPos_6 , "Osmanthus:Empty"},
+                   {EDiagFilterPos.eDiagFilterPos_7 , "Osmanthus:HomePosition"},
+                   {EDiagFilterPos.eDiagFilterPos_auto , "Osmanthus:Auto"},
                 };
             }
         }

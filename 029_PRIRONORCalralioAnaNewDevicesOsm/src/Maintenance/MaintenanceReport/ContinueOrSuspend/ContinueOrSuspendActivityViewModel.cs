@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.ContinueOrSuspend;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
-using PRIRONOR.Calralio.WorkflowBase.Report.PrintCertificate;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceReport.ContinueOrSuspend
 {

@@ -70,7 +70,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceRepor
                 }
 
                 var fullFileName = Path.Combine(CommonBaseConstants.CertificateTempPath, item.Value);
-                var listOfItems = OsmanthusTableHelper.GetMeasurementResultsTables(item.Key, fullFileName, CertificateWorkflowSection.NoSection, out ExecutorResult executorResult);
+                var listOfItems = OsmanthusTableHelper.GetMeasurementResultsTables(item.Key, fullFileName, CertificateWorkflowSection.ContentSection, out ExecutorResult executorResult);
 
                 var newSection = new CustomerReportFunctions.CustomerReportItems.Section(item.Key.ToString(), string.Empty, executorResult.ToString());
 

@@ -396,7 +396,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceRepor
                     AsFoundTestWorkflow_Completed(sender, e);
                     ActiveSubWorkflows.Remove(_asFoundTestWorkflow);
 
-                    AddTablesFromFinishedResult(_certificateReportDataManager.TestResults[CertificateWorkflowSection.CertificateAsFoundTest], _importedAsFoundResults);
+                    AddTablesFromFinishedResult(_certificateReportDataManager.TestResults[CertificateWorkflowSection.AsFound], _importedAsFoundResults);
                 }
 
                 UpdateUpcomingChapters();
@@ -754,7 +754,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceRepor
                         ActiveSubWorkflows.Remove(_asLeftTestWorkflow);
                     }
 
-                    AddTablesFromFinishedResult(_certificateReportDataManager.TestResults[CertificateWorkflowSection.CertificateAsLeftTest], _importedAsLeftResults);
+                    AddTablesFromFinishedResult(_certificateReportDataManager.TestResults[CertificateWorkflowSection.AsLeft], _importedAsLeftResults);
                 }
             }
             else if (Chapters.Contains(_asLeftTestWorkflow.Chapters.First()) &&

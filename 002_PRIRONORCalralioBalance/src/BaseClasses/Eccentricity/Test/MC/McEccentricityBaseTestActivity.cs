@@ -30,7 +30,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
         /// and 20 g.
         /// </summary>
         private const decimal Deflection = 0.1M;
-        private readonly McEccentricityTestSettings _settings = new McEccentricityTestSettings();
+        private readonly McEccentricityTestSettings _settings;
         private readonly StabilizationTimer _stabilizationTimer = new StabilizationTimer();
         private readonly ICore _core;
         private readonly IBalanceInfo _balanceInfo;
@@ -40,9 +40,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
         private EccentricityState _currentStateDuringOverload;
 
         public McEccentricityBaseTestActivity(IRecordService recordService, IBalance balance, IBalanceInfo balanceInfo, ICore core, IBalanceModeManager balanceModeManager, IWeightProvider weightProvider,
-            ITestSpecificationProvider testSpecificationProvider, ICustomerReportFileHandler customerReportFileHandler = null)
+            ITestSpecificationProvider testSpecificationProvider, ICustomerReportFileHandler customerReportFileHandler = null,
+            McEccentricityTestSettings settings = null)
             : base(recordService, balance, balanceModeManager, weightProvider, testSpecificationProvider)
         {
+            // A family may bring settings of its own kind (e.g. limits bound to its capacity).
+            _settings = settings ?? new McEccentricityTestSettings();
             if (balanceInfo == null) throw new ArgumentNullException("balanceInfo");
                 if (core == null) throw new ArgumentNullException("core");
             _balanceInfo = balanceInfo;

@@ -16,10 +16,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
         /// </summary>
         public IEnumerable<KeyValuePair<string, string>> FileSignatures => new List<KeyValuePair<string, string>>()
          {
-            new KeyValuePair<string, string>(OsmanthusText.PhotometricAccuracy1ATitle, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.PhotometricAccuracy1]),
-            new KeyValuePair<string, string>(OsmanthusText.PhotometricAccuracy2ATitle, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.PhotometricAccuracy2A]),
-            new KeyValuePair<string, string>(OsmanthusText.WavelengthAccuracy, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.WavelengthAccuracy]),
-            new KeyValuePair<string, string>(OsmanthusText.StrayLight, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.StrayLight])
+            new KeyValuePair<string, string>(OsmanthusText.PhotometricAccuracy1ATitle, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.eFilterType_PhotometricAccuracy1A]),
+            new KeyValuePair<string, string>(OsmanthusText.PhotometricAccuracy2ATitle, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.eFilterType_PhotometricAccuracy2A]),
+            new KeyValuePair<string, string>(OsmanthusText.WavelengthAccuracy, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.eFilterType_WavelengthAccuracy]),
+            new KeyValuePair<string, string>(OsmanthusText.StrayLight, OsmanthusConstants.ReferenceMaterialFileNameSignature[EFilterType.eFilterType_StrayLight])
          };
         #endregion
     }

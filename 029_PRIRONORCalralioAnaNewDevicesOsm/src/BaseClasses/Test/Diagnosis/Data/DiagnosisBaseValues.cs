@@ -8,7 +8,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Osmanthus;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.ReferenceMaterialData;
 using PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Properties;
-using PRIRONOR.Calralio.BaseUtilities;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.Data
 {
@@ -228,18 +227,18 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
             var referenceDiagnosisRecord = (ReferenceDiagnosisRecord)referenceBaseRecord;
             // The default is replaced first and Reset then copies it into the new value, so the
             // loaded record counts as saved state.
-            DiagnosisTypeEnum.Property.UpdateDefaultValue(referenceDiagnosisRecord.diagType);
+            ((EnumBaseProperty)DiagnosisTypeEnum.Property).UpdateDefaultValue(referenceDiagnosisRecord.diagType);
             DiagnosisTypeEnum.Reset();
 
             //filter position
-            FilterPositionEnum.Property.UpdateDefaultValue(referenceDiagnosisRecord.diagFilterPos);
+            ((EnumBaseProperty)FilterPositionEnum.Property).UpdateDefaultValue(referenceDiagnosisRecord.diagFilterPos);
             // Filter position and gain stay hidden while the record's type is None.
-            FilterPositionEnum.Property.UpdateDefaultVisibility(referenceDiagnosisRecord.diagType != EDiagType.None);
+            ((EnumBaseProperty)FilterPositionEnum.Property).UpdateDefaultVisibility(referenceDiagnosisRecord.diagType != EDiagType.eDiagType_None);
             FilterPositionEnum.Reset();
 
             //Gain detect
-            GainDetectEnum.Property.UpdateDefaultValue(referenceDiagnosisRecord.diagGainDetect);
-            GainDetectEnum.Property.UpdateDefaultVisibility(referenceDiagnosisRecord.diagType != EDiagType.None);
+            ((EnumBaseProperty)GainDetectEnum.Property).UpdateDefaultValue(referenceDiagnosisRecord.diagGainDetect);
+            ((EnumBaseProperty)GainDetectEnum.Property).UpdateDefaultVisibility(referenceDiagnosisRecord.diagType != EDiagType.eDiagType_None);
             GainDetectEnum.Reset();
 
             //fixWavelength
@@ -268,7 +267,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
         /// <param name="filterPositionEnumTexts">Key values for all filter position enums.</param>
         public void UpdateFilterPositionEnumTexts(IFilterPositionEnumTexts filterPositionEnumTexts)
         {
-            FilterPositionEnum.Property.UpdateFilterPositionEnumTexts(filterPositionEnumTexts);
+            ((FilterPositionEnumProperty)FilterPositionEnum.Property).UpdateFilterPositionEnumTexts(filterPositionEnumTexts);
         }
 
         #endregion Private Methods
@@ -309,13 +308,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
             switch ((EDiagType)DiagnosisTypeEnum.NewSelectedValue)
             {
                 //fixWavelength
-                case EDiagType.FixWavelength:
+                case EDiagType.eDiagType_Fix:
 
                     ShowItemsForFixWavelength();
                     break;
 
                 //scan diagnosis
-                case EDiagType.Scan:
+                case EDiagType.eDiagType_Scan:
 
                     ShowItemsForScanDiagnosis();
                     break;

@@ -30,7 +30,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
 
         public FilterPositionEnumProperty(string propertyName, string tableTitle, string xmlAttributeName,
             bool isVisible = true)
-            : base(propertyName, tableTitle, EDiagFilterPos.empty, isVisible)
+            : base(propertyName, tableTitle, EDiagFilterPos.eDiagFilterPos_0, isVisible)
         {
             XmlAttributeName = xmlAttributeName;
             // Removes the zero value of EDiagFilterPos from the choices, whichever member that is.
@@ -75,7 +75,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
 
         public GainDetectEnumProperty(string propertyName, string tableTitle, string xmlAttributeName,
             bool isVisible = true)
-            : base(propertyName, tableTitle, EDiagGainDetect.empty, isVisible)
+            : base(propertyName, tableTitle, EDiagGainDetect.eDiagGainDetect_0, isVisible)
         {
             XmlAttributeName = xmlAttributeName;
         }
@@ -107,11 +107,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
 
         public DiagnosisTypeEnumProperty(string propertyName, string xmlAttributeName,
             bool isVisible = true)
-            : base(propertyName, EDiagType.empty, isVisible)
+            : base(propertyName, EDiagType.eDiagType_None, isVisible)
         {
             XmlAttributeName = xmlAttributeName;
             //Throw enum option "empty" out of provided options.
-            _diagnosisTypeEnumList.Remove(EDiagType.empty);
+            _diagnosisTypeEnumList.Remove(EDiagType.eDiagType_None);
         }
 
         public DiagnosisTypeEnumProperty(DiagnosisTypeEnumProperty diagnosisTypeEnumProperty) : this(

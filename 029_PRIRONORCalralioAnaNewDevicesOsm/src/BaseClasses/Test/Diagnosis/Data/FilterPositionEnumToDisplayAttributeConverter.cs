@@ -60,7 +60,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
                 // The extra label in parentheses is added only when the table has an entry for
                 // this position; otherwise the display name stands alone.
                 if (temp != null && temp.EnumTexts.ContainsKey(filterPosition))
-                    filterPositionText = string.Format(" ({0})", temp.EnumTexts[filterPosition].Translate());
+                    filterPositionText = string.Format(" ({0})", LocalizationManager.Translate(temp.EnumTexts[filterPosition]));
 
                 return $"{resourceText}{filterPositionText}";
             }

@@ -1,0 +1,9 @@
+namespace PRIRONOR.Calralio.Balance.Checklist.Cleaning
+{
+    public class CleaningWithWeightChamberActivityViewModel : CleaningActivityViewModel
+    {
+        public CleaningWithWeightChamberActivityViewModel(CleaningWithWeightChamberActivity activity) : base(activity)
+        {
+        }
+    }
+}

@@ -1,0 +1,97 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using jalraRio;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ServiceDate;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.SetSerialNumber;
+using Xunit;
+using ModifyDataState = PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseClasses.ModifyData.ModifyDataState;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
+{
+    public class SerialNumberTests
+    {
+        [Fact]
+        public async Task SerialNumber_IsWrittenToTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<SerialNumberActivity>();
+
+                activity.SerialNumber = "B400000001";
+                await activity.Execute();
+
+                Assert.Equal(ModifyDataState.Finished, activity.State);
+                Assert.Equal("B400000001", program.JalraRio.getSerialNumber());
+            }
+        }
+
+        [Fact]
+        public async Task SerialNumber_NotTenLettersOrDigits_IsRefused()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<SerialNumberActivity>();
+
+                Assert.Throws<ArgumentException>(() => activity.SerialNumber = "B4000");
+                Assert.Throws<ArgumentException>(() => activity.SerialNumber = "B40000000#");
+                Assert.Equal(Program.SerialNumber, program.JalraRio.getSerialNumber());
+            }
+        }
+    }
+
+    public class ServiceDateTests
+    {
+        [Fact]
+        public async Task ServiceDate_WritesTheNextDateAndTodayAsTheLastOne()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ServiceDateActivity>();
+
+                activity.NextServiceDate = new DateTime(2031, 5, 30);
+                await activity.Finish();
+
+                Assert.Equal("30.05.2031", program.JalraRio.getNextServiceDate());
+                Assert.Equal(DateTime.Today.ToString("dd.MM.yyyy"), program.JalraRio.getLastServiceDate());
+            }
+        }
+    }
+
+    public class DeviceTypeRackTypeTests
+    {
+        /// <summary>
+        /// Without a KF or PX function board the instrument is a GT: both GT types are offered, the Pro (detected
+        /// from its arm) is chosen, with the racks that fit it; writing the pair types the instrument, which is
+        /// then reconnected.
+        /// </summary>
+        [Fact]
+        public async Task GtInstrument_IsTypedWithTheChosenTypeAndRack()
+        {
+            using (var program = new Program())
+            {
+                // The arm of tower A is in place (its home and tower sensors answer).
+                program.Instrument.Store("SensorValueTest", new uint[] { 29 }, 1);
+                program.Instrument.Store("SensorValueTest", new uint[] { 34 }, 1);
+                program.Instrument.Store("RackPresent", new uint[0], 1);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<DeviceTypeRackTypeActivity>();
+
+                Assert.Equal(new[] { EModernTimes_DeviceType.GT_Pro, EModernTimes_DeviceType.GT_Max }, activity.DeviceTypes.ToArray());
+                Assert.Equal(EModernTimes_DeviceType.GT_Pro, activity.SelectedDeviceType);
+                Assert.Contains(EModernTimes_RackType.TWIST_Hood_V3, activity.RackTypes);
+                activity.SelectedRackType = EModernTimes_RackType.TWIST_Hood_V3;
+                await activity.Execute();
+
+                Assert.Equal(ModifyDataState.Finished, activity.State);
+                Assert.Equal(EModernTimes_DeviceType.GT_Pro, program.JalraRio.getInstrumentInfo().deviceType);
+                Assert.Equal(EModernTimes_RackType.TWIST_Hood_V3, program.JalraRio.getRackType());
+                Assert.Equal(CoreState.Connected, program.Core.CoreState);
+            }
+        }
+    }
+}

@@ -1,0 +1,27 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity;
+using Xunit;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
+{
+    public class HomeTests
+    {
+        [Fact]
+        public async Task Connect_LoadsTheSampleChangerAndItsHomeScreenHidesWhatItLacks()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+
+                Assert.Equal(CoreState.Connected, program.Core.CoreState);
+                Assert.Equal("DrabeBex", program.Core.Context.DeviceInfo.Name);
+                var home = (HomeActivity.HomeActivity)program.Core.GetActActivity();
+                Assert.Equal(Program.SerialNumber, home.InstrumentInfo.serialNumber);
+                var hidden = program.Core.Context.DeviceInfoExclusionList.GetDeviceInfoExclusionList();
+                Assert.Contains(Properties.DrabeBexText.KfSpecificTestsManualTitle, hidden);
+                Assert.Contains(Properties.DrabeBexText.PxManualValveTestsTitle, hidden);
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Preparation;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTestsReport;
+using PRIRONOR.Calralio.Core;
+using Xunit;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
+{
+    public class FunctionalTestsReportTests
+    {
+        /// <summary>
+        /// The functional test report starts with its preparation; once that is done the functional tests open,
+        /// without the tests the home screen hid for this instrument (no cover-ups, no data option board).
+        /// </summary>
+        [Fact]
+        public async Task FunctionalTestsReport_OpensTheInstrumentsTestsAfterThePreparation()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(FunctionalTestsReportExecutable).FullName);
+                var workflow = (FunctionalTestsReportExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity);
+                var preparation = workflow.Chapters.Single().Items.Single();
+
+                workflow.StartItem(preparation);
+                await ((PreparationActivity)workflow.CurrentActivity).Finish();
+
+                Assert.False(workflow.Chapters[0].IsOpen);
+                Assert.Equal(new[] { DrabeBexText.BasicTestsTitle, DrabeBexText.MechanicsTestsTitle, DrabeBexText.SensorsTestsTitle, DrabeBexText.PumpTestTitle, DrabeBexText.StirrerTestTitle },
+                    workflow.Chapters[1].Items.Select(i => i.Name).ToArray());
+                Assert.Equal(new[] { Balance.Properties.Text.Adjustments, DrabeBexText.MechanicsTestsAfterAdjustmentTitle, DrabeBexText.CreateReportTitle }, workflow.UpcomingChapters.ToArray());
+                Assert.False(workflow.CanFinish);
+            }
+        }
+    }
+}
