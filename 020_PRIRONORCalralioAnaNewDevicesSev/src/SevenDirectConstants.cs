@@ -44,9 +44,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities
         // collection never affects later reads or other callers.
         return new Dictionary<EServiceTool, string>
         {
-           {EServiceTool.Voltmeter, "Servicetool_voltmeter"},
-           {EServiceTool.Id_51302410_Meter, "Servicetool_calibkit_meter_51302410"},
-            {EServiceTool.Id_51302861_ISFET, "Servicetool_calibkit_cond_ISFET_51302861"}
+           {EServiceTool.eServiceTool_Voltmeter, "Servicetool_voltmeter"},
+           {EServiceTool.eServiceTool_Temperature, "Servicetool_calibkit_meter_51302410"},
+            {EServiceTool.eServiceTool_Resistance, "Servicetool_calibkit_cond_ISFET_51302861"}
         };
       }
     }
@@ -62,9 +62,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities
         // of a file name, bounded by the text around it.
         return new Dictionary<EServiceTool, string>
         {
-          {EServiceTool.Voltmeter,"_" + ServiceToolName[EServiceTool.Voltmeter] + "_"},
-          {EServiceTool.Id_51302410_Meter,"_" + ServiceToolName[EServiceTool.Id_51302410_Meter] + "_"},
-          {EServiceTool.Id_51302861_ISFET, "_" + ServiceToolName[EServiceTool.Id_51302861_ISFET] + "_"}
+          {EServiceTool.eServiceTool_Voltmeter,"_" + ServiceToolName[EServiceTool.eServiceTool_Voltmeter] + "_"},
+          {EServiceTool.eServiceTool_Temperature,"_" + ServiceToolName[EServiceTool.eServiceTool_Temperature] + "_"},
+          {EServiceTool.eServiceTool_Resistance, "_" + ServiceToolName[EServiceTool.eServiceTool_Resistance] + "_"}
         };
       }
     }
@@ -80,9 +80,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities
         // on lookup with the indexer.
         return new Dictionary<TestEquipmentType, EServiceTool>
         {
-          {TestEquipmentType.DigitalVoltmeter, EServiceTool.Voltmeter},
-          {TestEquipmentType.MeterCalibrationKit, EServiceTool.Id_51302410_Meter},
-          {TestEquipmentType.CalibrationKitConductivity, EServiceTool.Id_51302861_ISFET}
+          {TestEquipmentType.DigitalVoltmeter, EServiceTool.eServiceTool_Voltmeter},
+          {TestEquipmentType.MeterCalibrationKit, EServiceTool.eServiceTool_Temperature},
+          {TestEquipmentType.CalibrationKitConductivity, EServiceTool.eServiceTool_Resistance}
         };
       }
     }
@@ -96,9 +96,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities
       {
         return new[]
         {
-          string.Format(@"*{0}*.xml", ServiceToolFileNameSignature[EServiceTool.Voltmeter]),
-          string.Format(@"*{0}*.xml", ServiceToolFileNameSignature[EServiceTool.Id_51302410_Meter]),
-          string.Format(@"*{0}*.xml", ServiceToolFileNameSignature[EServiceTool.Id_51302861_ISFET])
+          string.Format(@"*{0}*.xml", ServiceToolFileNameSignature[EServiceTool.eServiceTool_Voltmeter]),
+          string.Format(@"*{0}*.xml", ServiceToolFileNameSignature[EServiceTool.eServiceTool_Temperature]),
+          string.Format(@"*{0}*.xml", ServiceToolFileNameSignature[EServiceTool.eServiceTool_Resistance])
         };
       }
     }

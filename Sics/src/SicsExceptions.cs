@@ -19,6 +19,18 @@ namespace PRIRONOR.Calralio.Sics
         /// The answer line that failed the command.
         /// </summary>
         public Response Response { get; }
+
+        /// <summary>
+        /// The failure of an answer with a status other than "A"/"B": its message is the balance's error code when the
+        /// answer carries one (the second field, or the third of a longer answer, e.g. "E 1"), else "Command failed
+        /// with status X". The callers tell the errors apart by that message.
+        /// </summary>
+        public static CommandFailedException FromResponse(Response response)
+        {
+            var data = response.Data;
+            string message = data.Count < 2 ? "Command failed with status " + data[0] : data.Count > 2 ? data[2] : data[1];
+            return new CommandFailedException(response, message);
+        }
     }
 
     /// <summary>

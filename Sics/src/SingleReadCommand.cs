@@ -43,7 +43,7 @@ namespace PRIRONOR.Calralio.Sics
 
             if (response.Data[0] != "A")
             {
-                throw new CommandFailedException(response, "Command " + RequestCode + " failed with status " + response.Data[0]);
+                throw CommandFailedException.FromResponse(response);
             }
 
             _result = _parse(response.Data);

@@ -36,7 +36,7 @@ namespace PRIRONOR.Calralio.Sics
                 case "B":
                     return State.IsRunning;
                 default:
-                    throw new CommandFailedException(response, "Command " + RequestCode + " failed with status " + response.Data[0]);
+                    throw CommandFailedException.FromResponse(response);
             }
         }
     }

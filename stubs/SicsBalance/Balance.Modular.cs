@@ -4,6 +4,7 @@
 // motors and serial numbers) answer from the balance's state.
 namespace SicsBalance
 {
+    using System;
     using System.Collections.Generic;
     using System.Globalization;
     using System.Linq;
@@ -99,6 +100,39 @@ namespace SicsBalance
                     return new[] { "XP2300 A 1 8" };
                 case "XM1073":
                     return new[] { "XM1073 A" };
+                case "XP0623":
+                    return StandardAdjustment(args);
+                case "XP0622":
+                    return LinearityAdjustment(args);
+                case "INTERNAL_CAL_VALUE":
+                    return Calibration(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000, "internal");
+                case "SENSITIVITY_CALIBRATION":
+                    decimal weight = decimal.Parse(ServiceData["XP0215"].Split(' ')[0], CultureInfo.InvariantCulture);
+                    return Calibration(code, weight, Math.Abs(LoadGram - weight) <= weight / 100, "external");
+                case "LEVEL":
+                    return new[] { "LEVEL A " + (LevelChanged ? "1" : "0") };
+                case "LEGAL_REQUEST_TIMEOUT":
+                    return new[] { "LEGAL_REQUEST_TIMEOUT A 120" };
+                case "XU0014":
+                case "XU0015":
+                case "XU0016":
+                case "XU0017":
+                case "XU0019":
+                    string failure;
+                    return new[] { TerminalTestFailures.TryGetValue(code, out failure) ? code + " I " + failure : code + " A" };
+                case "XM1025":
+                    return new[] { "XM1025 A 1 CR 0 " + AlibiPcbId };
+                case "XP0704":
+                    if (args.Count == 1)
+                    {
+                        AlibiRecords = 0;
+                    }
+
+                    return new[] { "XP0704 A" + (args.Count == 0 ? " " + AlibiRecords : "") };
+                case "XM1104":
+                    return DeviceSerialNumber(args);
+                case "XM0041":
+                    return DevicePosition(args);
                 case "XP0706":
                     if (args.Count == 0)
                     {
@@ -110,6 +144,152 @@ namespace SicsBalance
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// Whether the level changed since the balance was last levelled ("LEVEL").
+        /// </summary>
+        public bool LevelChanged { get; set; }
+
+        /// <summary>
+        /// The terminal tests ("XU0014" status light ... "XU0019" keys) that fail, with the second
+        /// field of their failure answer ("1": not carried out).
+        /// </summary>
+        public Dictionary<string, string> TerminalTestFailures { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The identifier of the board holding the alibi memory ("XM1025").
+        /// </summary>
+        public char AlibiPcbId { get; set; } = 'G';
+
+        public int AlibiRecords { get; set; } = 12;
+
+        /// <summary>
+        /// The serial numbers of the modules by device id ("XM1104 id [serial]").
+        /// </summary>
+        public Dictionary<string, string> DeviceSerialNumbers { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The positions of the modules' motors by device id ("XM0041 id [position]").
+        /// </summary>
+        public Dictionary<string, string> DevicePositions { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// "XP0623 1 w": the standard adjustment with the reference weight w on the pan; the steps
+        /// (step, "R", reference, reading, deviation) and the new sensitivity. Without the weight
+        /// on the pan (within 5 %) the balance ends it ("XP0623 I").
+        /// </summary>
+        private IList<string> StandardAdjustment(List<string> args)
+        {
+            decimal reference;
+            if (args.Count != 2 || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            {
+                return new[] { "XP0623 L" };
+            }
+
+            decimal reading = GrossGram - _zero;
+            if (!Stable || Math.Abs(reading - reference) > reference / 20)
+            {
+                return new[] { "XP0623 I" };
+            }
+
+            var lines = new List<string>();
+            for (int step = 0; step < 5; step++)
+            {
+                lines.Add(string.Join(" ", "XP0623 B", step, "R", Format(reference), Format(reading), Format(reading - reference)));
+            }
+
+            SensitivityError = 0;
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings));
+            lines.Add("XP0623 A");
+            return lines;
+        }
+
+        /// <summary>
+        /// "XP0622 m": the linearity adjustment with the two built-in weights (method 1, 2 or 4), in
+        /// service mode on an empty, stable pan: each load step ("1+0", "1+2", "0+2", "0+0") with
+        /// "R" and the load; "E 1" when the pan cannot be zeroed, "E 0" when the pan is not empty.
+        /// </summary>
+        private IList<string> LinearityAdjustment(List<string> args)
+        {
+            if (args.Count != 1 || !new[] { "1", "2", "4" }.Contains(args[0]))
+            {
+                return new[] { "XP0622 L" };
+            }
+
+            if (!Stable)
+            {
+                return new[] { "XP0622 E 1" };
+            }
+
+            if (Math.Abs(GrossGram - _zero) > CapacityGram / 1000)
+            {
+                return new[] { "XP0622 E 0" };
+            }
+
+            decimal half = InternalWeightGram / 2;
+            var steps = new[] { Tuple.Create("1+0", half), Tuple.Create("1+2", InternalWeightGram), Tuple.Create("0+2", half), Tuple.Create("0+0", 0m) };
+            var lines = steps.Select(step => string.Join(" ", "XP0622 B", args[0], "R", "0", step.Item1, Format(step.Item2))).ToList();
+            SensitivityError = 0;
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(0m), TemperatureCelsius, InternalWeightGram, WeighingSettings));
+            lines.Add("XP0622 A");
+            return lines;
+        }
+
+        /// <summary>
+        /// A sensitivity calibration with the weight: a progress line, the deviation found in
+        /// percent ("C"), then the result ("R", code 0: taken, with the weight); refused ("I") when
+        /// the pan is not as the calibration needs it.
+        /// </summary>
+        private IList<string> Calibration(string code, decimal weight, bool panReady, string kind)
+        {
+            if (!Stable || !panReady)
+            {
+                return new[] { code + " I" };
+            }
+
+            string deviation = (SensitivityError * 100).ToString("0.0000", CultureInfo.InvariantCulture);
+            SensitivityError = 0;
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, deviation, TemperatureCelsius, weight, WeighingSettings));
+            return new[]
+            {
+                code + " B",
+                code + " B 1 C " + deviation + " \"\" 0",
+                code + " A 1 R 0 \"" + kind + "\" " + Format(weight)
+            };
+        }
+
+        private IList<string> DeviceSerialNumber(List<string> args)
+        {
+            string serial;
+            if (args.Count == 2)
+            {
+                if (args[1].Length == 0 || args[1].Length > 12)
+                {
+                    return new[] { "XM1104 L" };
+                }
+
+                DeviceSerialNumbers[args[0]] = args[1];
+                return new[] { "XM1104 A" };
+            }
+
+            return args.Count == 1 && DeviceSerialNumbers.TryGetValue(args[0], out serial)
+                ? new[] { "XM1104 A " + args[0] + " \"" + serial + "\"" }
+                : new[] { "XM1104 L" };
+        }
+
+        private IList<string> DevicePosition(List<string> args)
+        {
+            string position;
+            if (args.Count == 2)
+            {
+                DevicePositions[args[0]] = args[1];
+                return new[] { "XM0041 A" };
+            }
+
+            return args.Count == 1 && DevicePositions.TryGetValue(args[0], out position)
+                ? new[] { "XM0041 A " + args[0] + " " + position }
+                : new[] { "XM0041 L" };
         }
 
         private IList<string[]> Components()

@@ -6,6 +6,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.Logging;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Workflow;

@@ -2,11 +2,10 @@ using System;
 using System.Threading;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.ControlApi;
-using PRIRONOR.Calralio.DSM.Configuration;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;
+using ServiceInterface;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.HomeActivity

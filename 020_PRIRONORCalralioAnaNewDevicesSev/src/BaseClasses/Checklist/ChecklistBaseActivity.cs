@@ -6,7 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DevicesMediaPackage;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
@@ -16,6 +15,8 @@ using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.WorkflowBase.Checklist;
 using Prism.Commands;
+using ReportHelper = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Checklist
 {
@@ -80,6 +81,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
                 table.Reset();
             }
             base.OnReset();
+        }
+
+        /// <summary>
+        /// The options live in the tables, so their changes are followed there while the checklist
+        /// is active.
+        /// </summary>
+        protected override Task OnActivateAsync(CancellationToken cancellationToken)
+        {
+            foreach (var option in ChecklistTables.SelectMany(table => table.Checklist).SelectMany(item => item.Options))
+            {
+                option.PropertyChanged += Item_PropertyChanged;
+            }
+
+            return Task.FromResult(0);
+        }
+
+        protected override void OnDeactivate()
+        {
+            foreach (var option in ChecklistTables.SelectMany(table => table.Checklist).SelectMany(item => item.Options))
+            {
+                option.PropertyChanged -= Item_PropertyChanged;
+            }
         }
 
         protected override void Item_PropertyChanged(object sender, PropertyChangedEventArgs e)
@@ -195,7 +218,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
             try
             {
                 // Disconnect errors are ignored so the checklist still opens without a device.
-                if (Core.CoreState == CoreState.Ready)
+                if (Core.CoreState == CoreState.Connected)
                 {
                     await DeviceCommunication.DisconnectAsync(cancellationToken);
                 }

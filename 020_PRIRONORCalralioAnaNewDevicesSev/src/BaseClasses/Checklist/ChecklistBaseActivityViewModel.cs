@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DevicesMediaPackage;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
 using PRIRONOR.Calralio.Style.Controls;

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ChecklistItems;
 using PRIRONOR.Calralio.Localization;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Checklist

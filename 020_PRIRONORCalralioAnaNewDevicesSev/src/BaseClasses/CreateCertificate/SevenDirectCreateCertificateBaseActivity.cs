@@ -83,7 +83,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cre
             await base.OnInitializeAsync(cancellationToken);
             // The firmware version has to be read from the device, so initialization needs a ready
             // connection.
-            if (_core.CoreState != CoreState.Ready)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.HistoryDataHelpers;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;

@@ -149,13 +149,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
         /// </summary>
         public static EServiceSensorTestType[] SensorInputTestTestTypes => new[]
         {
-            EServiceSensorTestType.PhMvInput,       // Not used, just filler 
-            EServiceSensorTestType.PhMvInput,       // Not used, just filler 
-            EServiceSensorTestType.PhTempNtc30kOhm, // Not used, just filler
-            EServiceSensorTestType.PhMvInput,
-            EServiceSensorTestType.PhMvInput,
-            EServiceSensorTestType.Conductivity,
-            EServiceSensorTestType.Conductivity
+            EServiceSensorTestType.eServiceTestType_PH,       // Not used, just filler 
+            EServiceSensorTestType.eServiceTestType_PH,       // Not used, just filler 
+            EServiceSensorTestType.eServiceTestType_PH, // Not used, just filler
+            EServiceSensorTestType.eServiceTestType_PH,
+            EServiceSensorTestType.eServiceTestType_PH,
+            EServiceSensorTestType.eServiceTestType_Conductivity,
+            EServiceSensorTestType.eServiceTestType_Conductivity
         };
 
         /// <summary>
@@ -164,13 +164,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
         /// </summary>
         public static EServiceTemperatureType[] SensorInputTestTemperatureTypes => new[]
         {
-            EServiceTemperatureType.TemperaturePt1000, // Not used, not for ph_mV, just filler
-            EServiceTemperatureType.TemperaturePt1000, // Not used, not for ph_mV, just filler
-            EServiceTemperatureType.TemperaturePt1000, // Not used, not for ph_RTC, just filler
-            EServiceTemperatureType.NTC5K,
-            EServiceTemperatureType.NTC8K55,
-            EServiceTemperatureType.TemperaturePt1000, // Not used, not for conductivity, just filler
-            EServiceTemperatureType.NTC5K
+            EServiceTemperatureType.eServiceTemperatureType_PT1000, // Not used, not for ph_mV, just filler
+            EServiceTemperatureType.eServiceTemperatureType_PT1000, // Not used, not for ph_mV, just filler
+            EServiceTemperatureType.eServiceTemperatureType_PT1000, // Not used, not for ph_RTC, just filler
+            EServiceTemperatureType.eServiceTemperatureType_NTC30KOM,
+            EServiceTemperatureType.eServiceTemperatureType_NTC30KOM,
+            EServiceTemperatureType.eServiceTemperatureType_PT1000, // Not used, not for conductivity, just filler
+            EServiceTemperatureType.eServiceTemperatureType_NTC30KOM
         };
         
         /// <summary>
@@ -306,16 +306,16 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
         
         public static Dictionary<EServiceTool, string> ServiceToolTableTitle => new Dictionary<EServiceTool, string>
         {
-            {EServiceTool.DigitalVoltmeter, AnaSevenText.CertifiedDigitalVoltmeter},
-            {EServiceTool.TemperatureResistor, AnaSevenText.CertifiedTemperatureResistor},
-            {EServiceTool.ConductivityResistor, AnaSevenText.CertifiedConductivityResistor}
+            {EServiceTool.eServiceTool_Voltmeter, AnaSevenText.CertifiedDigitalVoltmeter},
+            {EServiceTool.eServiceTool_Temperature, AnaSevenText.CertifiedTemperatureResistor},
+            {EServiceTool.eServiceTool_Resistance, AnaSevenText.CertifiedConductivityResistor}
         };
 
         public static Dictionary<EServiceTool, string> ServiceToolAdditionalTableTitle => new Dictionary<EServiceTool, string>
         {
-            {EServiceTool.DigitalVoltmeter, ""},
-            {EServiceTool.TemperatureResistor, AnaSevenText.MeterCalibrationKit},
-            {EServiceTool.ConductivityResistor, AnaSevenText.ConductivityCalibrationKit}
+            {EServiceTool.eServiceTool_Voltmeter, ""},
+            {EServiceTool.eServiceTool_Temperature, AnaSevenText.MeterCalibrationKit},
+            {EServiceTool.eServiceTool_Resistance, AnaSevenText.ConductivityCalibrationKit}
         };
         
         public static string[] SensorInputTestRowTitles => new[] {
@@ -335,31 +335,31 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
 
         public static Dictionary<ETestResult, string> ChecklistResultString => new Dictionary<ETestResult, string>
         {
-            {ETestResult.Ok, AnaSevenText.Ok},
-            {ETestResult.NotOk, AnaSevenText.NotOk},
-            {ETestResult.NA, AnaSevenText.NA}
+            {ETestResult.eTestResult_Pass, AnaSevenText.Ok},
+            {ETestResult.eTestResult_Failed, AnaSevenText.NotOk},
+            {ETestResult.eTestResult_NotTested, AnaSevenText.NA}
         };
 
         public static Dictionary<EInterfaceItem, string> InterfaceTestInterfacesColumnTexts =>
             new Dictionary<EInterfaceItem, string>
             {
-                {EInterfaceItem.DisplayColors, AnaSevenText.DisplayColor},
-                {EInterfaceItem.Touchscreen, AnaSevenText.Touchscreen},
-                {EInterfaceItem.UsbPortTest, AnaSevenText.UsbPortTest},
-                {EInterfaceItem.EasyMixer, AnaSevenText.EasyMixTest},
-                {EInterfaceItem.BeepTest, AnaSevenText.BeepTest},
-                {EInterfaceItem.OnOffKey, AnaSevenText.OnOffKey}
+                {EInterfaceItem.eInterfaceItem_Display, AnaSevenText.DisplayColor},
+                {EInterfaceItem.eInterfaceItem_Touch_Panel, AnaSevenText.Touchscreen},
+                {EInterfaceItem.eInterfaceItem_USB, AnaSevenText.UsbPortTest},
+                {EInterfaceItem.eInterfaceItem_uMix, AnaSevenText.EasyMixTest},
+                {EInterfaceItem.eInterfaceItem_Beep, AnaSevenText.BeepTest},
+                {EInterfaceItem.eInterfaceItem_OnOff, AnaSevenText.OnOffKey}
             };
 
         public static Dictionary<EInterfaceItem, string> InterfaceTestRequirementColumnTexts =>
             new Dictionary<EInterfaceItem, string>
             {
-                {EInterfaceItem.DisplayColors, AnaSevenText.CorrectColorIsDisplayed},
-                {EInterfaceItem.Touchscreen, AnaSevenText.TouchscreenTestIsSuccessful},
-                {EInterfaceItem.UsbPortTest, AnaSevenText.UsbConnectionRecognized},
-                {EInterfaceItem.EasyMixer, AnaSevenText.StirrerTestIsSuccessful},
-                {EInterfaceItem.BeepTest, AnaSevenText.TestIsSuccessful},
-                {EInterfaceItem.OnOffKey, AnaSevenText.TestIsSuccessful}
+                {EInterfaceItem.eInterfaceItem_Display, AnaSevenText.CorrectColorIsDisplayed},
+                {EInterfaceItem.eInterfaceItem_Touch_Panel, AnaSevenText.TouchscreenTestIsSuccessful},
+                {EInterfaceItem.eInterfaceItem_USB, AnaSevenText.UsbConnectionRecognized},
+                {EInterfaceItem.eInterfaceItem_uMix, AnaSevenText.StirrerTestIsSuccessful},
+                {EInterfaceItem.eInterfaceItem_Beep, AnaSevenText.TestIsSuccessful},
+                {EInterfaceItem.eInterfaceItem_OnOff, AnaSevenText.TestIsSuccessful}
             };
 
         /// <summary>
@@ -615,16 +615,16 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
             // It's important that the rows always are in the same order. Therefore we are looping over all interface test items, rather than the records in the testrecord
             foreach (EInterfaceItem interfaceItem in Enum.GetValues(typeof(EInterfaceItem)))
             {
-                ETestResult checklistResult = ETestResult.NA;
+                ETestResult checklistResult = ETestResult.eTestResult_NotTested;
                 try
                 {
                     // First throws when there is no record for this item. The empty catch then
                     // keeps the row as NA.
                     InterfaceTestRecord testRecord = resultList.First(x => x.test_item == interfaceItem);
-                    if (testRecord.test_result != ETestResult.NA)
+                    if (testRecord.test_result != ETestResult.eTestResult_NotTested)
                     {
-                        testPassed &= testRecord.test_result == ETestResult.Ok ||
-                                      testRecord.test_result == ETestResult.NA;
+                        testPassed &= testRecord.test_result == ETestResult.eTestResult_Pass ||
+                                      testRecord.test_result == ETestResult.eTestResult_NotTested;
                         checklistResult = testRecord.test_result;    
                     }
                 }
@@ -658,7 +658,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
                     string statusString = finishedResults[key].getValue();
                     // Only the exact strings "Passed" and "Failed" are recognized; anything else
                     // becomes Undefined. Items that are not of type Section are skipped.
-                    EStatus status = statusString == "Passed" ? EStatus.Passed : statusString == "Failed" ? EStatus.Failed : EStatus.Undefined;
+                    EStatus status = statusString == "Passed" ? EStatus.eStatus_Passed : statusString == "Failed" ? EStatus.eStatus_Failed : EStatus.eStatus_None;
 
                     executorResults.Add(key, GetExecutorResultFromEStatus(status));
                 }
@@ -672,10 +672,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
             ExecutorResult result = ExecutorResult.Undefined;
             switch (status)
             {
-                case EStatus.Passed:
+                case EStatus.eStatus_Passed:
                     result = ExecutorResult.Passed;
                     break;
-                case EStatus.Failed:
+                case EStatus.eStatus_Failed:
                     result = ExecutorResult.Failed;
                     break;
             }
@@ -705,7 +705,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
                     // position, not the recorded value. Row 0 gives "0 °C" plus the prefix, row 1
                     // "25 °C", and so on up to row 4 at "100 °C". More than five records throws
                     // IndexOutOfRange.
-                    return TableRowTitlePrefixes[testType] + GetMergedValueAndUnitString(FixedTemperatureDecFloat[rowIndex], ECommonUnit.Degrees);
+                    return TableRowTitlePrefixes[testType] + GetMergedValueAndUnitString(FixedTemperatureDecFloat[rowIndex], ECommonUnit.eCommonUnit_Centigrade);
                 case SevenDirectTest.ConductivityResistanceInput:
                 case SevenDirectTest.PhMvInput:
                 default:
@@ -757,7 +757,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
                 IEnumerable<SingleTestEquipmentStringProperty> propertyValues;
                 // Every tool type other than TemperatureResistor is read as conductivity resistor
                 // data, and that includes DigitalVoltmeter.
-                if (serviceToolRecord.tool_type == EServiceTool.TemperatureResistor)
+                if (serviceToolRecord.tool_type == EServiceTool.eServiceTool_Temperature)
                 {
                     TemperatureResistorData t = new TemperatureResistorData();
                     t.InitializeWithNewValues(serviceToolRecord.table_values);
@@ -887,7 +887,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
         
         public static ECommonUnit GetCommonUnitFromString(String paramUnit)
         {
-            ECommonUnit commonUnit = ECommonUnit.Undefined;
+            ECommonUnit commonUnit = ECommonUnit.eCommonUnit_None;
             EnumToDisplayAttributeConverter converter = new EnumToDisplayAttributeConverter();
             foreach (var value in Enum.GetValues(typeof(ECommonUnit)))
             {

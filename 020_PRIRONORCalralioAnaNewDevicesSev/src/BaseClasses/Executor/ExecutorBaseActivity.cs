@@ -1,12 +1,11 @@
+using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.SevenDirect;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.DeviceData.Log;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
-using PRIRONOR.Calralio.Balance.DataClasses.CustomerReport;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
@@ -251,9 +250,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
         public string FileSignature3
             => $"*{SevenDirectConstants.ServiceToolFileNameSignature[ServiceToolType3]}*.xml";
 
-        public virtual EServiceTool ServiceToolType1 => EServiceTool.TypeVoltmeterCalFile;
-        public virtual EServiceTool ServiceToolType2 => EServiceTool.TypeCalKitOhm;
-        public virtual EServiceTool ServiceToolType3 => EServiceTool.TypeCalKitCond;
+        public virtual EServiceTool ServiceToolType1 => EServiceTool.eServiceTool_Voltmeter;
+        public virtual EServiceTool ServiceToolType2 => EServiceTool.eServiceTool_Temperature;
+        public virtual EServiceTool ServiceToolType3 => EServiceTool.eServiceTool_Resistance;
 
         public IList<string> MissingConfigFileList { get; private set; }
 
@@ -327,11 +326,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
             {
                 switch (e.State)
                 {
-                    case MethodState.MstRestricted:
+                    case MethodState.Running:
                         AnaSevenExecutorState = AnaSevenExecutorState.RunningState;
                         break;
 
-                    case MethodState.MstExecuting:
+                    case MethodState.Done:
                         // Without this guard an executing event that arrives before the restricted
                         // event would start reading results too early.
                         if (AnaSevenExecutorState == AnaSevenExecutorState.RunningState)
@@ -405,7 +404,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
                                             // folder under its device name, so a file of the same
                                             // name there is replaced by the parser input.
                                             await _deviceCommunication.PullFile(cancellationToken,
-                                                DeviceFileSystem.FileOutput,
+                                                DeviceFileSystem.Results,
                                                 results[0].FileName,
                                                 Path.Combine(baseDir, results[0].FileName));
 
@@ -663,7 +662,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
                         {
                             await _deviceCommunication.PushFile(
                                 CancellationTokenSource.Token,
-                                DeviceFileSystem.FileInput,
+                                DeviceFileSystem.Import,
                                 FileName,
                                 FullFileName
                             );
@@ -688,7 +687,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
                         {
                             await _deviceCommunication.PushFile(
                                 CancellationTokenSource.Token,
-                                DeviceFileSystem.FileInput,
+                                DeviceFileSystem.Import,
                                 FileName2,
                                 FullFileName2
                             );
@@ -710,7 +709,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
                         {
                             await _deviceCommunication.PushFile(
                                 CancellationTokenSource.Token,
-                                DeviceFileSystem.FileInput,
+                                DeviceFileSystem.Import,
                                 FileName3,
                                 FullFileName3
                             );
@@ -1104,8 +1103,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
                                 }
                             }
                         );
-                        allTestsPassed &= record.test_result == ETestResult.NotAssigned
-                                          || record.test_result == ETestResult.OK;
+                        allTestsPassed &= record.test_result == ETestResult.eTestResult_NotTested
+                                          || record.test_result == ETestResult.eTestResult_Pass;
                     }
                 result = allTestsPassed
                             ? ExecutorResult.Passed

@@ -24,7 +24,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Wor
             };
 
             // The item is created against the chapter it is added to on the next line.
-            var workflowItem = GetWorkflowItem(typeof(Data.ServiceDate.ServiceDateActivity), serviceDateChapter);
+            var workflowItem = GetWorkflowItem(typeof(Data.ServiceDate.ServiceDateActivity), serviceDateChapter, true);
             serviceDateChapter.AddItem(workflowItem);
 
             return serviceDateChapter;

@@ -105,12 +105,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
         {
             switch (function)
             {
-                case TestEquipmentManagmentDataFunction.CreateFile:
+                case TestEquipmentManagmentDataFunction.CreateNew:
                     _certificateData.InitializeWithDefaultValues(false);
                     _temperatureResistorData.InitializeWithDefaultValues();
                     _conductivityResistorData.InitializeWithDefaultValues();
                     break;
-                case TestEquipmentManagmentDataFunction.LoadFile:
+                case TestEquipmentManagmentDataFunction.Edit:
                     var pdkDb = PdkDbUtility.LoadPdkDb(fullPath);
                     // Only the first resource is used. The cast throws if it is not a
                     // ServiceToolRecord.
@@ -119,14 +119,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
                     // Digital voltmeter is set first and kept for any tool type other than the two
                     // kits.
                     TestEquipmentType = TestEquipmentType.DigitalVoltmeter;
-                    if (record.tool_type == EServiceTool.Balance)
+                    if (record.tool_type == EServiceTool.eServiceTool_Temperature)
                     {
                         // Kit tables are loaded before the type is switched, and only for the kit
                         // named in the file.
                         _temperatureResistorData.InitializeWithNewValues(record.table_values);
                         TestEquipmentType = TestEquipmentType.MeterCalibrationKit;
                     }
-                    else if (record.tool_type == EServiceTool.ConductivityCalibration)
+                    else if (record.tool_type == EServiceTool.eServiceTool_Resistance)
                     {
                         _conductivityResistorData.InitializeWithNewValues(record.table_values);
                         TestEquipmentType = TestEquipmentType.CalibrationKitConductivity;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.TestEquipmentData;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
-using PRIRONOR.Calralio.Base;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.TestEquipmentData
 {
@@ -74,10 +73,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
     {
       get
       {
-        return ((_activity.State == TestEquipmentDataManagementActivityState.LoadedFromFile ||
-                _activity.State == TestEquipmentDataManagementActivityState.RetrievedFromDevice) &&
-               (ActivityFunction == TestEquipmentManagmentDataFunction.ShowInstrumentDataInTable ||
-                ActivityFunction == TestEquipmentManagmentDataFunction.SaveTableContentToFile));
+        return ((_activity.State == TestEquipmentDataManagementActivityState.Editing ||
+                _activity.State == TestEquipmentDataManagementActivityState.Editing) &&
+               (ActivityFunction == TestEquipmentManagmentDataFunction.CreateNew ||
+                ActivityFunction == TestEquipmentManagmentDataFunction.Edit));
       }
     }
 
@@ -89,11 +88,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
     {
       get
       {
-        if (_activity.State == TestEquipmentDataManagementActivityState.LoadedFromFile ||
-            _activity.State == TestEquipmentDataManagementActivityState.RetrievedFromDevice)
+        if (_activity.State == TestEquipmentDataManagementActivityState.Editing ||
+            _activity.State == TestEquipmentDataManagementActivityState.Editing)
         {
-          if (ActivityFunction == TestEquipmentManagmentDataFunction.ShowInstrumentDataInTable ||
-              ActivityFunction == TestEquipmentManagmentDataFunction.SaveTableContentToFile)
+          if (ActivityFunction == TestEquipmentManagmentDataFunction.CreateNew ||
+              ActivityFunction == TestEquipmentManagmentDataFunction.Edit)
           {
             return TestEquipmentType == TestEquipmentType.MeterCalibrationKit;
           }
@@ -111,11 +110,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
     {
       get
       {
-        if (_activity.State == TestEquipmentDataManagementActivityState.LoadedFromFile ||
-            _activity.State == TestEquipmentDataManagementActivityState.RetrievedFromDevice)
+        if (_activity.State == TestEquipmentDataManagementActivityState.Editing ||
+            _activity.State == TestEquipmentDataManagementActivityState.Editing)
         {
-          if (ActivityFunction == TestEquipmentManagmentDataFunction.ShowInstrumentDataInTable ||
-              ActivityFunction == TestEquipmentManagmentDataFunction.SaveTableContentToFile)
+          if (ActivityFunction == TestEquipmentManagmentDataFunction.CreateNew ||
+              ActivityFunction == TestEquipmentManagmentDataFunction.Edit)
           {
             return TestEquipmentType == TestEquipmentType.CalibrationKitConductivity;
           }
@@ -134,8 +133,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
       {
         return ShowCertificateTable &&
                DataHasNoErrors &&
-               (_activity.State == TestEquipmentDataManagementActivityState.LoadedFromFile ||
-                _activity.State == TestEquipmentDataManagementActivityState.RetrievedFromDevice);
+               (_activity.State == TestEquipmentDataManagementActivityState.Editing ||
+                _activity.State == TestEquipmentDataManagementActivityState.Editing);
       }
     }
 
@@ -166,7 +165,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
 
       // Registers TestEquipmentType with the activity, so its changes come back through
       // Activity_PropertyChanged.
-      RegisterProperty(_activity, () => TestEquipmentType);
+      RegisterProperty<TestEquipmentType>(_activity, nameof(TestEquipmentType));
 
       _activity.PropertyChanged += Activity_PropertyChanged;
 

@@ -94,7 +94,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
             // Feb 2020 gives 20 Feb 2022.
             serviceToolRecord.expired_date = serviceToolRecord.certificate_date.AddYears(2);
             serviceToolRecord.certificate_id = "X31502FH";
-            serviceToolRecord.tool_type = EServiceTool.VOLTMETER;
+            serviceToolRecord.tool_type = EServiceTool.eServiceTool_Voltmeter;
             serviceToolRecord.username = "Jane Example";
             serviceToolRecord.serial_id = "CC281010C";
             List<IGenericRecord> resources = new List<IGenericRecord>();
@@ -119,82 +119,82 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
                                  new ServiceValuesRecord
                                      {
                                          resistor_designation = "NTC 30 kOhm, 0°C",
-                                         resistor_type = EServiceTemperatureType.NTC,
+                                         resistor_type = EServiceTemperatureType.eServiceTemperatureType_NTC30KOM,
                                          nominal_value = (decfloat)94.980m,
                                          certified_value = (decfloat)94.9840m,
-                                         unit = EServiceResistorUnit.KOHM
+                                         unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                      },
                                   new ServiceValuesRecord()
                                      {
                                          resistor_designation = "NTC 30 kOhm, 25°C",
-                                         resistor_type = EServiceTemperatureType.NTC,
+                                         resistor_type = EServiceTemperatureType.eServiceTemperatureType_NTC30KOM,
                                          nominal_value = (decfloat)30.000m,
                                          certified_value = (decfloat)29.9870m,
-                                         unit = EServiceResistorUnit.KOHM
+                                         unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                      },
                                   new ServiceValuesRecord()
                                      {
                                          resistor_designation = "NTC 30 kOhm, 50°C",
-                                         resistor_type = EServiceTemperatureType.NTC,
+                                         resistor_type = EServiceTemperatureType.eServiceTemperatureType_NTC30KOM,
                                          nominal_value = (decfloat)10.969m,
                                          certified_value = (decfloat)10.9720m,
-                                         unit = EServiceResistorUnit.KOHM
+                                         unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                      },
                                   new ServiceValuesRecord()
                                      {
                                          resistor_designation = "NTC 30 kOhm, 75°C",
-                                         resistor_type = EServiceTemperatureType.NTC,
+                                         resistor_type = EServiceTemperatureType.eServiceTemperatureType_NTC30KOM,
                                          nominal_value = (decfloat)4.528m,
                                          certified_value = (decfloat)4.5710m,
-                                         unit = EServiceResistorUnit.KOHM
+                                         unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                      },
                                  new ServiceValuesRecord
                                     {
                                         resistor_designation = "Pt1000, 0°C",
-                                        resistor_type = EServiceTemperatureType.PT1000,
+                                        resistor_type = EServiceTemperatureType.eServiceTemperatureType_PT1000,
                                         nominal_value = (decfloat)1.0000m,
                                         certified_value = (decfloat)1.00210m,
-                                        unit = EServiceResistorUnit.KOHM
+                                        unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                     },
                                 new ServiceValuesRecord
                                     {
                                         resistor_designation = "Pt1000, 0°C",
-                                        resistor_type = EServiceTemperatureType.PT1000,
+                                        resistor_type = EServiceTemperatureType.eServiceTemperatureType_PT1000,
                                         nominal_value = (decfloat)1.0000m,
                                         certified_value = (decfloat)1.00210m,
-                                        unit = EServiceResistorUnit.KOHM
+                                        unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                     },
                                  new ServiceValuesRecord
                                     {
                                         resistor_designation = "Pt1000, 25°C",
-                                        resistor_type = EServiceTemperatureType.PT1000,
+                                        resistor_type = EServiceTemperatureType.eServiceTemperatureType_PT1000,
                                         nominal_value = (decfloat)1.0000m,
                                         certified_value = (decfloat)1.00210m,
-                                        unit = EServiceResistorUnit.KOHM
+                                        unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                     },
                                 new ServiceValuesRecord
                                     {
                                         resistor_designation = "Pt1000, 50°C",
-                                        resistor_type = EServiceTemperatureType.PT1000,
+                                        resistor_type = EServiceTemperatureType.eServiceTemperatureType_PT1000,
                                         nominal_value = (decfloat)1.0974m,
                                         certified_value = (decfloat)1.0976m,
-                                        unit = EServiceResistorUnit.KOHM
+                                        unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                     },
                                 new ServiceValuesRecord
                                     {
                                         resistor_designation = "Pt1000, 75°C",
-                                        resistor_type = EServiceTemperatureType.PT1000,
+                                        resistor_type = EServiceTemperatureType.eServiceTemperatureType_PT1000,
                                         nominal_value = (decfloat)1.2899m,
                                         certified_value = (decfloat)1.2901m,
-                                        unit = EServiceResistorUnit.KOHM
+                                        unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                     },
                                 new ServiceValuesRecord
                                     {
                                         resistor_designation = "Pt1000, 100°C",
-                                        resistor_type = EServiceTemperatureType.PT1000,
+                                        resistor_type = EServiceTemperatureType.eServiceTemperatureType_PT1000,
                                         nominal_value = (decfloat)1.3851m,
                                         certified_value = (decfloat)1.1360m,
-                                        unit = EServiceResistorUnit.KOHM
+                                        unit = EServiceResistorUnit.eServiceResistorUnit_kOhm
                                     },
 
                              };
@@ -208,7 +208,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.T
             serviceToolRecord.certificate_date = new DateTime(2021, 6, 1, 7, 47, 00);
             serviceToolRecord.expired_date = serviceToolRecord.certificate_date.AddYears(2);
             serviceToolRecord.certificate_id = "BC2035HN";
-            serviceToolRecord.tool_type = EServiceTool.CALIB_KIT_METER;
+            serviceToolRecord.tool_type = EServiceTool.eServiceTool_Temperature;
             serviceToolRecord.username = "muster-2";
             serviceToolRecord.serial_id = "SN1234";
             serviceToolRecord.table_values = values.ToArray();

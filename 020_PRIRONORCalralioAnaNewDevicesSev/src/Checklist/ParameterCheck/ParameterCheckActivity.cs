@@ -1,5 +1,7 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.ParameterCheck
 {
+    using BaseClasses.Checklist.ParameterCheck;
+
     /// <summary>
     /// Parameter check activity.
     /// </summary>

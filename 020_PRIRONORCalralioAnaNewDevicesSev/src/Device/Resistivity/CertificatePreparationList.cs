@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistivity
@@ -10,5 +12,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistiv
         public CertificatePreparationList() 
         {
         }
+
+        public IEnumerable<IChecklistItem> Checklist => new IChecklistItem[0];
     }
 }

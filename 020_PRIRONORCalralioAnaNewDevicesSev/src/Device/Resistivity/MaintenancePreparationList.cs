@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Maintenance.MaintenanceReport.Preparation;
 
@@ -11,5 +13,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistiv
         public MaintenancePreparationList() 
         {
         }
+
+        public IEnumerable<IChecklistItem> Checklist => new IChecklistItem[0];
     }
 }

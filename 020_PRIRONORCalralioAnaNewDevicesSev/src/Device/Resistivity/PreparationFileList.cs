@@ -14,8 +14,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistiv
         public IEnumerable<KeyValuePair<string, string>> FileSignatures =>
             new List<KeyValuePair<string, string>>
             {
-                new KeyValuePair<string, string>(AnaSevenText.DigitalVoltmeter, SevenDirectConstants.ServiceToolFileNameSignature[CommonBaseClasses.PdkDb.Data.EServiceTool.MT71]),
-                new KeyValuePair<string, string>(AnaSevenText.MeterCalibrationKit, SevenDirectConstants.ServiceToolFileNameSignature[CommonBaseClasses.PdkDb.Data.EServiceTool.MT88A])
+                new KeyValuePair<string, string>(AnaSevenText.DigitalVoltmeter, SevenDirectConstants.ServiceToolFileNameSignature[CommonBaseClasses.PdkDb.Data.EServiceTool.eServiceTool_Voltmeter]),
+                new KeyValuePair<string, string>(AnaSevenText.MeterCalibrationKit, SevenDirectConstants.ServiceToolFileNameSignature[CommonBaseClasses.PdkDb.Data.EServiceTool.eServiceTool_Temperature])
             };
     }
 }

@@ -23,9 +23,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistiv
         public override Chapter CreateTestChapter(TestChapterType testChapterType)
         {
             var testChapter = new Chapter();
-            testChapter.AddItem(GetWorkflowItem(typeof(PhMvInputActivity), testChapter));
-            testChapter.AddItem(GetWorkflowItem(typeof(PhTempNtc30kOhmActivity), testChapter));
-            testChapter.AddItem(GetWorkflowItem(typeof(TemperaturePt1000Activity), testChapter));
+            testChapter.AddItem(GetWorkflowItem(typeof(PhMvInputActivity), testChapter, true));
+            testChapter.AddItem(GetWorkflowItem(typeof(PhTempNtc30kOhmActivity), testChapter, true));
+            testChapter.AddItem(GetWorkflowItem(typeof(TemperaturePt1000Activity), testChapter, true));
             return testChapter;
         }
 
@@ -39,20 +39,20 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device.Resistiv
             var testChapter = new Chapter {IsFilteredList = false};
             if (finishedResults.ContainsKey(SevenDirectTest.PhMvInput))
             {
-                testChapter.AddItem(GetWorkflowItem(typeof(PhMvInputActivity), testChapter,
-                    finishedItemResult: finishedResults[SevenDirectTest.PhMvInput]));
+                testChapter.AddItem(GetWorkflowItem(typeof(PhMvInputActivity), testChapter, true,
+                    finishedResults[SevenDirectTest.PhMvInput]));
             }
 
             if (finishedResults.ContainsKey(SevenDirectTest.PhTempNtc30kOhm))
             {
-                testChapter.AddItem(GetWorkflowItem(typeof(PhTempNtc30kOhmActivity), testChapter,
-                    finishedItemResult: finishedResults[SevenDirectTest.PhTempNtc30kOhm]));
+                testChapter.AddItem(GetWorkflowItem(typeof(PhTempNtc30kOhmActivity), testChapter, true,
+                    finishedResults[SevenDirectTest.PhTempNtc30kOhm]));
             }
 
             if (finishedResults.ContainsKey(SevenDirectTest.TemperaturePt1000))
             {
-                testChapter.AddItem(GetWorkflowItem(typeof(TemperaturePt1000Activity), testChapter,
-                    finishedItemResult: finishedResults[SevenDirectTest.TemperaturePt1000]));
+                testChapter.AddItem(GetWorkflowItem(typeof(TemperaturePt1000Activity), testChapter, true,
+                    finishedResults[SevenDirectTest.TemperaturePt1000]));
             }
 
             return testChapter;

@@ -37,15 +37,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.Mai
         public override Chapter CreateTestChapter(TestChapterType testChapterType)
         {
             var testChapter = new Chapter();
-            testChapter.AddItem(GetWorkflowItem(typeof(VisualChecksAndCleaningActivity), testChapter));
+            testChapter.AddItem(GetWorkflowItem(typeof(VisualChecksAndCleaningActivity), testChapter, true));
 
-            testChapter.AddItem(GetWorkflowItem(typeof(ParameterCheckActivity), testChapter));
+            testChapter.AddItem(GetWorkflowItem(typeof(ParameterCheckActivity), testChapter, true));
 
-            testChapter.AddItem(GetWorkflowItem(typeof(InterfaceTestActivity), testChapter));
+            testChapter.AddItem(GetWorkflowItem(typeof(InterfaceTestActivity), testChapter, true));
 
             // The concrete type of the injected inputs activity is used, so whichever
             // implementation is registered decides which inputs test runs.
-            testChapter.AddItem(GetWorkflowItem(_certificateInputsTestActivity.GetType(), testChapter));
+            testChapter.AddItem(GetWorkflowItem(_certificateInputsTestActivity.GetType(), testChapter, true));
             return testChapter;
         }
         #endregion
@@ -59,7 +59,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.Mai
                                          {
                                              Name = Properties.AnaSevenText.SetServiceDate
                                          };
-            var item = GetWorkflowItem(typeof(Data.ServiceDate.ServiceDateActivity), serviceDateChapter);
+            var item = GetWorkflowItem(typeof(Data.ServiceDate.ServiceDateActivity), serviceDateChapter, true);
             serviceDateChapter.AddItem(item);
             return serviceDateChapter;
         }

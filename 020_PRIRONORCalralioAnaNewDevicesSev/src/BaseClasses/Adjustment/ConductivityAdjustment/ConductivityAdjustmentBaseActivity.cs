@@ -52,7 +52,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Adj
       get
       {
         // The tool type must match ToolText1, which is the conductivity calibration kit.
-        return EServiceTool.CalCond;
+        return EServiceTool.eServiceTool_Resistance;
       }
     }
 

@@ -53,7 +53,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Adj
     {
       get
       {
-        return EServiceTool.ClearCalcCalibratioKit;
+        return EServiceTool.eServiceTool_Temperature;
       }
     }
 

@@ -60,7 +60,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Adj
       {
         // The tool type must match ToolText1. Both name the meter calibration kit that the NTC
         // step also uses.
-        return EServiceTool.ClearCalcCalibratioKit;
+        return EServiceTool.eServiceTool_Temperature;
       }
     }
 

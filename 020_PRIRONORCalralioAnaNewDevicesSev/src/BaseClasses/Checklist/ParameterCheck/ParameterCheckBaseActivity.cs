@@ -8,11 +8,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
     using CommonBaseClasses.DeviceCommunication;
     using CustomerReportFunctions;
     using CustomerReportFunctions.CustomerReportItems;
-    using DataRow = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.DataRow;
     using CustomerReportFunctions.Interfaces;
     using Logging;
     using Properties;
     using Record;
+    using ReportHelper = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
+    using Title = PRIRONOR.Calralio.Record.Title;
 
     /// <summary>
     /// Parameter check that also watches the device power state; the list stays in the

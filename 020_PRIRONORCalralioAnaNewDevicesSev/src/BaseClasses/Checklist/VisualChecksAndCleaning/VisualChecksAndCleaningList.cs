@@ -32,21 +32,21 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
                 new ChecklistItemOptionWithCheckAllVisibility
                 {
                     Name = "Activities:Ok",
-                    RelatedResult = PRIRONOR.Calralio.Activity.ExecutorResult.Ok,
+                    RelatedResult = PRIRONOR.Calralio.ExecutorResult.Ok,
                     CanSelectAll = true,
                 },
 
                 new ChecklistItemOptionWithCheckAllVisibility
                 {
                     Name = "Activities:NA",
-                    RelatedResult = PRIRONOR.Calralio.Activity.ExecutorResult.NA,
+                    RelatedResult = PRIRONOR.Calralio.ExecutorResult.NA,
                     CanSelectAll = true,
                 },
 
                 new ChecklistItemOptionWithCheckAllVisibility
                 {
                     Name = "Activities:Replaced",
-                    RelatedResult = PRIRONOR.Calralio.Activity.ExecutorResult.Ok,
+                    RelatedResult = PRIRONOR.Calralio.ExecutorResult.Ok,
                     CanSelectAll = false,
                 }
             };

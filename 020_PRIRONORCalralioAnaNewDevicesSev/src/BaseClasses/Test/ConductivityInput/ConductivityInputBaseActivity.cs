@@ -1,24 +1,11 @@
 using System;
-using PRIRONOR.Calralio.WorkflowBase.Activities;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.WorkflowBase.Variables;
-using PRIRONOR.Calralio.WorkflowBase.ActivityGeneratorChain;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowDefinition.Parameters.Login.Roles;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.WorkflowBase.Events;
-using PRIRONOR.Calralio.WorkflowBase.DecisionExecuting.Decision;
-using PRIRONOR.Calralio.WorkflowBase.AdjustingItems.Parameters;
-using PRIRONOR.Calralio.WorkflowBase.AdjustingItems;
-using PRIRONOR.Calralio.WorkflowBase.ActivityExecuting;
-using PRIRONOR.Calralio.WorkflowBase.Adapters.Singelton;
-using PRIRONOR.Calralio.WorkflowBase.Adapters;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowDefinition;
-using PRIRONOR.Calralio.WorkflowBase.Exceptions;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Report.CertificateReport.DataManager;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Executor;
@@ -53,7 +40,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Tes
 
         public override EServiceTool ServiceToolType1
         {
-            get {return EServiceTool.DmCalKit02; }
+            get {return EServiceTool.eServiceTool_Resistance; }
         }
 
         #region Lifetime

@@ -1,20 +1,10 @@
 using System;
-using PRIRONOR.Calralio.WorkflowBase.Activities;
-using PRIRONOR.Calralio.WorkflowBase.Variables;
-using PRIRONOR.Calralio.WorkflowBase.ActivityGeneratorChain;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowDefinition.Parameters.Login.Roles;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowDefinition;
-using PRIRONOR.Calralio.WorkflowBase.Events;
-using PRIRONOR.Calralio.WorkflowBase.ActivityExecuting;
-using PRIRONOR.Calralio.WorkflowBase.Adapters.Singelton;
-using PRIRONOR.Calralio.WorkflowBase.Adapters;
-using PRIRONOR.Calralio.WorkflowBase.Exceptions;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Report.CertificateReport.DataManager;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.CustomerReportXmlGenerators;
@@ -54,12 +44,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Tes
 
         public override EServiceTool ServiceToolType1
         {
-            get {return EServiceTool.DmCalKit01; }
+            get {return EServiceTool.eServiceTool_Temperature; }
         }
 
         public override EServiceTool ServiceToolType2
         {
-            get {return EServiceTool.DmCalKit02; }
+            get {return EServiceTool.eServiceTool_Resistance; }
         }
 
         #region Lifetime

@@ -23,7 +23,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Tes
 
         public override string ToolText1 => AnaSevenText.MeterCalibrationKit;
 
-        public override EServiceTool ServiceToolType1 => EServiceTool.MeterCalibrationKit;
+        public override EServiceTool ServiceToolType1 => EServiceTool.eServiceTool_Temperature;
 
         #endregion
 

@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Tes
 
         public override string ToolText1 => AnaSevenText.ConductivityCalibrationKit;
 
-        public override EServiceTool ServiceToolType1 => EServiceTool.QualityStandardWithConductance;
+        public override EServiceTool ServiceToolType1 => EServiceTool.eServiceTool_Resistance;
 
         #endregion
 

@@ -118,7 +118,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.Mai
         }
         protected override async Task InitializeOtherChapters()
         {
-            await base.InitializeOtherChapters();
+            await _maintenanceWorkflow.InitializeAsync();
+            _maintenanceWorkflow.PropertyChanged += Workflow_PropertyChanged;
+            _maintenanceWorkflow.Completed += MaintenanceWorkflow_Completed;
+            UpcomingChapters.Add(_maintenanceWorkflow.Name);
+            UpcomingChapters.Add(CreateMaintenanceReportWorkflow.Chapter.Name);
+        }
+
+        /// <summary>
+        /// Once the dashboard knows that the firmware keeps a next service date, the service date
+        /// step is queued; it is shown in place of the report when the maintenance tests are done.
+        /// </summary>
+        private void Activity_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(SevenDirectMaintenanceActivity.HasServiceDateActivity) || !_hasServiceDateActivity || _serviceDateWorkflow != null)
+            {
+                return;
+            }
+
+            _serviceDateWorkflow = _testChapterFactory.CreateServiceDateChapter().Items[0];
+            _serviceDateWorkflow.PropertyChanged += Workflow_PropertyChanged;
+            _serviceDateWorkflow.Completed += ServiceDateWorkflow_Completed;
+            UpcomingChapters.Add(_serviceDateWorkflow.Chapter.Name);
         }
 
         #region Overridden workflow event implementations

@@ -32,7 +32,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InputsTest
         /// <summary>
         /// Gets the service tool type for the first tool.
         /// </summary>
-        public override EServiceTool ServiceToolType1 => EServiceTool.ConductivityCalibrationKit;
+        public override EServiceTool ServiceToolType1 => EServiceTool.eServiceTool_Resistance;
 
         /// <summary>
         /// Gets string for the second tool.
@@ -42,7 +42,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InputsTest
         /// <summary>
         /// Gets the service tool type for the second tool.
         /// </summary>
-        public override EServiceTool ServiceToolType2 => EServiceTool.MeterCalibrationKit;
+        public override EServiceTool ServiceToolType2 => EServiceTool.eServiceTool_Temperature;
 
         /// <summary>
         /// Initializes a new instance of the <see cref="InputsTestConductivityActivity"/> class.

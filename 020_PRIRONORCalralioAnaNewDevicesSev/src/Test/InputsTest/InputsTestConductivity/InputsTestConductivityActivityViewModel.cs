@@ -2,11 +2,8 @@
 
 // ReSharper disable RedundantUsingDirective
 using System.ComponentModel.DataAnnotations;
-using PRIRONOR.Calralio.AnaNewDevices.Base;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.PresentationFoundation.ViewModels.Steps;
-using PRIRONOR.Calralio.AnaNewDevices.ServiceInterface.Connection;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Test.InputsTest;
 using Path = System.IO.Path;
 

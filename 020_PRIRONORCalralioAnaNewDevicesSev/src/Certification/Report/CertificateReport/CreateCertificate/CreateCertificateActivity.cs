@@ -7,7 +7,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.R
     using CommonBaseClasses.Certification.CertificateReport.CreateCertificate;
     using CommonBaseClasses.DeviceCommunication;
     using CommonBaseClasses.PdkDb;
-    using CommonBaseClasses.Task;
+    using WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
     using BaseClasses.CustomerReportXmlGenerators;
     using CustomerReportFunctions.CustomerReportItems;
     using WorkflowBase.Report.CreateCertificate;

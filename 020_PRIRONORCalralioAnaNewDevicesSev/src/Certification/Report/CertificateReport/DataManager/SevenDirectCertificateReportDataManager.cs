@@ -21,6 +21,7 @@ using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateRepo
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Report.CertificateReport.DataManager
 {
     using System.Xml.XPath;
+    using SevenDirectCertificateReport = CustomerReportXmlGenerators.CertificateReport.SevenDirectCertificateReport;
 
     /// <summary>
     /// Finds a certification report no more than a week old for the connected device, either in a

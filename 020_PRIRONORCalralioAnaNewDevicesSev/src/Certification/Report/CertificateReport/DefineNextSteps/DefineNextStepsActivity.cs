@@ -154,7 +154,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.R
             foreach (var fileId in asFoundConfigFileNames)
             {
                 if (fileId == string.Empty) continue;
-                var configData = new Text(string.Empty, string.Empty, fileId);
+                ICustomerReportItem configData = new Text(string.Empty, string.Empty, fileId);
                 listOfConfigFilesToolUsedSection.addChild(ref configData);
             }
             _customerReportFileHandler.AddDataToFile(listOfConfigFilesToolUsedSection);

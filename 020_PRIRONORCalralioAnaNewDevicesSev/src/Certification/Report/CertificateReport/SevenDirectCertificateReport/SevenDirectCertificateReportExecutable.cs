@@ -211,6 +211,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.R
             UpdateIsNext();
         }
 
+        /// <summary>
+        /// Once the dashboard knows that the firmware keeps a next service date, the service date
+        /// step is queued; it is shown in place of the certificate when the as-left test is done.
+        /// </summary>
+        private void Activity_PropertyChanged(object sender, System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            if (e.PropertyName != nameof(SevenDirectCertificateReportActivity.HasServiceDateActivity) || !_hasServiceDateActivity || _serviceDateWorkflow != null)
+            {
+                return;
+            }
+
+            _serviceDateWorkflow = _testChapterFactory.CreateServiceDateChapter().Items[0];
+            _serviceDateWorkflow.PropertyChanged += Workflow_PropertyChanged;
+            _serviceDateWorkflow.Completed += ServiceDateWorkflow_Completed;
+            UpcomingChapters.Add(_serviceDateWorkflow.Chapter.Name);
+        }
+
         private void ServiceDateWorkflow_Completed(object sender, EventArgs e)
         {
             if (!Chapters.Contains(CreateCertificateWorkflow.Chapter) && _serviceDateWorkflow.Result == ExecutorResult.Passed)
