@@ -23,7 +23,9 @@ namespace PRIRONOR.Calralio.Balance
         // The names the SICS balance library (part 030) reads from and writes to the balance.
         NotAffected, OnOff, TemperatureWarmup, Temporary, HoursTimerExpired, AdjustmentWeightCheck,
         // The names the Tigris balances (part 032) use.
-        InclinationChange, Operator, Period, Program, Undefined, Weighing
+        InclinationChange, Operator, Period, Program, Undefined, Weighing,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.TimeIntervalFact))] Timer = TimeIntervalFact, [Display(ResourceType = typeof(Text), Name = nameof(Text.TemperatureFact))] TemperatureDifference = TemperatureFact, TimeAndTemperature = Weighing + 1, External
     }
 
     /// <summary>
@@ -41,6 +43,8 @@ namespace PRIRONOR.Calralio.Balance
         // The names the laboratory balances (part 007) use.
         AdjustedWithWeight = Adjusted,
         // The names the OEM balances (part 028) use.
-        Ok = Adjusted, Done = Adjusted, NotOk = NotAdjusted, All = NotAdjusted, MeasureFail = NotAdjusted, NotAvailable = NotApplicable
+        Ok = Adjusted, Done = Adjusted, NotOk = NotAdjusted, All = NotAdjusted, MeasureFail = NotAdjusted, NotAvailable = NotApplicable,
+        // The names the moisture analyzers (part 027) use.
+        Executed = Adjusted, NotExecuted = NotAdjusted, NotExistent = NotApplicable, NotSupported = NotApplicable, Unknown = NotReadable
     }
 }

@@ -46,7 +46,18 @@ namespace PRIRONOR.Calralio.Balance
         // The names the laboratory balances (part 007) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "User")] Normal = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] CalibrationMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] FlowThrough = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Quantos = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] DigiDos = User,
         // The names the OEM balances (part 028) use.
-        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Test = Service, PrePlot = Transport + 1, MANUFACTURED
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Test = Service, PrePlot = Transport + 1, MANUFACTURED,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] AdjustmentPrepared = Service,
+        // The names the MarcoPolo balances (part 026) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "User")] WeighingMode = User,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] PercentageMode = Service,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Lab = Service,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Lop = Service,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] GLP = Service,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Maintenance = Service,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Field = Service,
+        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Safe = User
     }
 
     /// <summary>
@@ -338,7 +349,9 @@ namespace PRIRONOR.Calralio.Balance
         UserSettingChanged, ResetToFactoryDefaultSettings, InclinationStateChange,
         CalShort1, CalShort2, CalShort3, CalCalibration, SILinearization, SIUser, SIService, SIServiceExtern,
         // The names the Tigris balances (part 032) use.
-        DaDcAdjustment, DaDcAdjustmentInc, DetermineProportioningFactor, GreenCouponAdjustment, GreenCouponAdjustmentLevel, LinearityAdjustment, LinearityAdjustmentLevelWc, LinearityCheckAdjustment, LinearityCheckLevelAdjustment, LinearityLevelAdjustment, ReproducibilityAdjustment, ReproducibilityLevelAdjustment, ReproducibilityLevelAdjustment2, ReproducibilityLevelAdjustment3, ReproducibilityLevelAdjustment4, SensitivityAdjusmentLevelWc, SensitivityAdjusmentWc, SensitivityAdjustment, ZeroAdjustment
+        DaDcAdjustment, DaDcAdjustmentInc, DetermineProportioningFactor, GreenCouponAdjustment, GreenCouponAdjustmentLevel, LinearityAdjustment, LinearityAdjustmentLevelWc, LinearityCheckAdjustment, LinearityCheckLevelAdjustment, LinearityLevelAdjustment, ReproducibilityAdjustment, ReproducibilityLevelAdjustment, ReproducibilityLevelAdjustment2, ReproducibilityLevelAdjustment3, ReproducibilityLevelAdjustment4, SensitivityAdjusmentLevelWc, SensitivityAdjusmentWc, SensitivityAdjustment, ZeroAdjustment,
+        // The names the moisture analyzers (part 027) use.
+        InternalTestweight = ZeroAdjustment + 1, A1Linearization, PrecisionCheck, InternalAutoAdjust, TemperatureAdjustment, PrecisionAdjustment, LinearAdjustment, AdvanceTemperatureAdjustment, AdvancedPrecisionTest, ExternalLinearization, AzdBalancing, GaitWidth, Temperature, InitalAdjustment, AutomaticTemperatureLinearity, ExternalTestweightAdjustment, AdjustmentCheck, GaitWidthAdjustment, Inclination
     }
 
     /// <summary>
@@ -396,7 +409,9 @@ namespace PRIRONOR.Calralio.Balance
         // The names the Tigris balances (part 032) use.
         XY, Front, OneDoorOpenHook,
         // The names the laboratory balances (part 007) use.
-        SingleSliding = 0x10, SidePairedSliding = 0x20, NotApplicable = 0x40
+        SingleSliding = 0x10, SidePairedSliding = 0x20, NotApplicable = 0x40,
+        // The names the moisture analyzers (part 027) use.
+        LeftDoorManuallyOperatedRightDoorManuallyOperated = 0x80
     }
 
     /// <summary>
@@ -437,7 +452,11 @@ namespace PRIRONOR.Calralio.Balance
         // The names the laboratory balances (part 007) use.
         Failed = Error, Done = Success, ModeSetupRequired = WaitingForSwitchingToServiceMode,
         // The names the OEM balances (part 028) use.
-        ChangeModeRequested = SwitchingMode, None = SwitchingMode, BalanceInServiceMode = SwitchingMode, UnlockNeeded = AwaitingApprovedModeSwitch
+        ChangeModeRequested = SwitchingMode, None = SwitchingMode, BalanceInServiceMode = SwitchingMode, UnlockNeeded = AwaitingApprovedModeSwitch,
+        // The names the moisture analyzers (part 027) use.
+        Retrying = AwaitingApprovedModeSwitch, RequestInProgress = SwitchingMode, Entered = Success, EnsureModeStarted = SwitchingMode,
+        // The names the MarcoPolo balances (part 026) use.
+        ConfirmOnBalance = AwaitingApprovedModeSwitch, EnsuringMode = SwitchingMode, WaitingForDoorOpen = AwaitingApprovedModeSwitch
     }
 
     /// <summary>

@@ -37,6 +37,10 @@ namespace PRIRONOR.Calralio.Balance
         // The names the laboratory balances (part 007) use.
         [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] MeasuringEquipmentDeviceInToleranceDoNotCorrect = WithinLimits,
         // The names the OEM balances (part 028) use.
-        [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] Neutral = SensorNotAvailable, [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Normal = WithinLimits
+        [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] Neutral = SensorNotAvailable, [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Normal = WithinLimits,
+        // The names the moisture analyzers (part 027) use.
+        Uncalibrated = Unknown + 1, Catched, InclinationDisabled, InclinationToStart, Disabled, [Display(Name = "SensorNotAvailable", ResourceType = typeof(Properties.Text))] NotSupported = SensorNotAvailable, InclinationEnabled = Enabled,
+        // The names the MarcoPolo balances (part 026) use.
+        [Display(Name = "WithinLimits", ResourceType = typeof(Properties.Text))] Levelled = WithinLimits
     }
 }

@@ -65,6 +65,11 @@ namespace SicsBalance
         /// </summary>
         private IList<string> ModularAnswer(string code, List<string> args)
         {
+            if (code == "XM0006" && FirmwareHistory.Count > 0)
+            {
+                return List(code, FirmwareHistory.Select(entry => Quote("", entry).TrimStart()));
+            }
+
             if (Modules.Count == 0)
             {
                 return null;
@@ -145,6 +150,12 @@ namespace SicsBalance
                     return null;
             }
         }
+
+        /// <summary>
+        /// The software loaded into the balance ("XM0006"), each as name, software id, version,
+        /// date and time; empty: the balance does not know the command.
+        /// </summary>
+        public List<string> FirmwareHistory { get; } = new List<string>();
 
         /// <summary>
         /// Whether the level changed since the balance was last levelled ("LEVEL").
@@ -264,7 +275,7 @@ namespace SicsBalance
             string serial;
             if (args.Count == 2)
             {
-                if (args[1].Length == 0 || args[1].Length > 12)
+                if (args[1].Length > 12)
                 {
                     return new[] { "XM1104 L" };
                 }

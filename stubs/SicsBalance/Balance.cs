@@ -118,6 +118,18 @@ namespace SicsBalance
                 return industrial;
             }
 
+            var phMeter = PhMeterAnswer(code, args);
+            if (phMeter != null)
+            {
+                return phMeter;
+            }
+
+            var oem = OemAnswer(code, args);
+            if (oem != null)
+            {
+                return oem;
+            }
+
             var modular = ModularAnswer(code, args);
             if (modular != null)
             {

@@ -16,6 +16,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using ReportHelper = PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 #endregion
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
@@ -139,7 +141,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 				        AquariusTest.Terminal
 				    }
 				},
-				{ ModuleType.DDrive, new List<AquariusTest>
+				{ ModuleType.dDrive, new List<AquariusTest>
 				    {
 				        AquariusTest.MovePiston,
 				        AquariusTest.PistonForce,
@@ -148,7 +150,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 				        AquariusTest.DDriveFunctionalTest
 				    }
 				},
-				{ ModuleType.DSens, new List<AquariusTest>
+				{ ModuleType.dSens, new List<AquariusTest>
 				    {
 				        AquariusTest.SensorCommunication,
 				        AquariusTest.SensorFunctional
@@ -161,12 +163,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 				        AquariusTest.BuretteFunctionalTest
 				    }
 				},
-				{ ModuleType.DPump, new List<AquariusTest>
+				{ ModuleType.dPump, new List<AquariusTest>
 				    {
 				        AquariusTest.DPump
 				    }
 				},
-				{ ModuleType.Unknown, new List<AquariusTest>()
+				{ ModuleType.None, new List<AquariusTest>()
 				    {
                         AquariusTest.Terminal
 				    }
@@ -202,13 +204,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 
 			var tableIdsWithSerialNumbers = new Dictionary<ModuleType, List<string>>();
 			tableIdsWithSerialNumbers.Add(ModuleType.Eva, new List<string>() { "EvaTerminalTests", "EvaMainBoardInterfaceTests", "EvaDeviceBoardInterfaceTests", "EvaInternalStirrerTests", "EvaSensorCableTests" });
-			tableIdsWithSerialNumbers.Add(ModuleType.DDrive, new List<string>() { "DDriveCheck", "DDrivePistonStroke" });
-			tableIdsWithSerialNumbers.Add(ModuleType.DSens, new List<string>() { "DSensSensorCommunicationTest", "DSensPolarizedSensorFunctionalTest" });
+			tableIdsWithSerialNumbers.Add(ModuleType.dDrive, new List<string>() { "DDriveCheck", "DDrivePistonStroke" });
+			tableIdsWithSerialNumbers.Add(ModuleType.dSens, new List<string>() { "DSensSensorCommunicationTest", "DSensPolarizedSensorFunctionalTest" });
 			tableIdsWithSerialNumbers.Add(ModuleType.Burette, new List<string>() { "DBuretteCheck" });
-			tableIdsWithSerialNumbers.Add(ModuleType.DPump, new List<string>() { "DPumpCheck" });
+			tableIdsWithSerialNumbers.Add(ModuleType.dPump, new List<string>() { "DPumpCheck" });
 			// Unknown reuses the Eva terminal table id; if both Eva and Unknown lack defined
 			// modules, the bare id is added twice and Add throws.
-			tableIdsWithSerialNumbers.Add(ModuleType.Unknown, new List<string>() { "EvaTerminalTests" });
+			tableIdsWithSerialNumbers.Add(ModuleType.None, new List<string>() { "EvaTerminalTests" });
 
 			var foundTables = new Dictionary<string, List<ICustomerReportItem>>();
 			foreach (var kvp in tableIdsWithSerialNumbers)
@@ -330,7 +332,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 						buffModuleSerialNumber = moduleInfo[1];
 						// Tables taken from the Unknown (terminal-only) list show "n/a" instead of
 						// the serial number.
-						if (modType == ModuleType.Unknown)
+						if (modType == ModuleType.None)
 						{
 							buffModuleSerialNumber = "n/a";
 						}
@@ -341,7 +343,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 					{
 						buffSoftwareVersion2 = filteredModules.SoftwareVersion;
 						modelName = filteredModules.ModelName;
-						if (buffModuleSerialNumber != string.Empty && modType != ModuleType.Unknown)
+						if (buffModuleSerialNumber != string.Empty && modType != ModuleType.None)
 						{
 							sectionTitle = string.Format("{0} – {1}", filteredModules.ModelName, buffModuleSerialNumber);
 						}
@@ -485,7 +487,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 
 		private bool HasAdjustmentsTable(ModuleType moduleType)
 		{
-			return moduleType == ModuleType.DDrive || moduleType == ModuleType.DSens;
+			return moduleType == ModuleType.dDrive || moduleType == ModuleType.dSens;
 		}
 
 		private string GetPrefix(ModuleType moduleType)
@@ -496,16 +498,16 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 				case ModuleType.Eva:
 					moduleId = "MainDevice";
 					break;
-				case ModuleType.DDrive:
+				case ModuleType.dDrive:
 					moduleId = "DDrive";
 					break;
-				case ModuleType.DSens:
+				case ModuleType.dSens:
 					moduleId = "DSens";
 					break;
 				case ModuleType.Burette:
 					moduleId = "Burette";
 					break;
-				case ModuleType.DPump:
+				case ModuleType.dPump:
 					moduleId = "DPump";
 					break;
 			}
@@ -1014,13 +1016,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 		{
 			// adjustment table
 			var sectionTitles = new List<Tuple<string, string>>();
-			if (moduleType == ModuleType.DDrive)
+			if (moduleType == ModuleType.dDrive)
 			{
 				sectionTitles.Add(new Tuple<string, string>("Piston force", AquariusText.PistonForceAdjustment));
 				sectionTitles.Add(new Tuple<string, string>("PistonHomePositionAdjustment", AquariusText.HomePositionAdjustment));
 				sectionTitles.Add(new Tuple<string, string>("Spindle compensation", AquariusText.SpindleAdjustment));
 			}
-			else if (moduleType == ModuleType.DSens)
+			else if (moduleType == ModuleType.dSens)
 			{
 				sectionTitles.Add(new Tuple<string, string>("PolarizedSensorAdjustment", AquariusText.GainAndOffsetAdjustments));
 			}

@@ -35,7 +35,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
         protected override ModuleType GetModuleTypeFromTableId(string tableId)
         {
             if (tableId == "EvaTerminalTests")
-                return ModuleType.TiterModule;
+                return ModuleType.Eva;
             
             return base.GetModuleTypeFromTableId(tableId);
         }

@@ -20,6 +20,8 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 {
@@ -34,7 +36,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
          var result = PdkDbUtility.LoadPdkDb(fullPath).resources[0] as IAquariusResult;
          if (result != null)
          {
-            executorResult = (result.overall_status == EAquariusStatus.Passed) ? ExecutorResult.passed : ExecutorResult.failed;
+            executorResult = (result.overall_status == EAquariusStatus.eStatus_Passed) ? ExecutorResult.passed : ExecutorResult.failed;
          }
 
          return executorResult;

@@ -12,6 +12,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
     using PRIRONOR.Calralio.Logging;
     using PRIRONOR.Calralio.Record;
     using ServiceInterface;
+    using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 
     public class DirectConnectMethodExecutorBase : MethodExecutorBase
     {
@@ -71,7 +72,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
                     }
 
                     var destFileName = Path.Combine(targetDirectory, targetFilename);
-                    await deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.ResultOver_Tcp, result.FileName, destFileName);
+                    await deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.Results, result.FileName, destFileName);
                     Logger.Debug($"Finish pull {result.FileName}");
                 }
             }

@@ -12,7 +12,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Calibration.DDrive;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
-using PRIRONOR.Calralio.AnaNewDevices.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools;
 
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
@@ -22,7 +21,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.Balance.DirectConnect;
 using PRIRONOR.Calralio.DirectConnect.v1;
 using PRIRONOR.Calralio.DirectConnect.v2;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Setting;
 using PRIRONOR.Calralio.Connector;
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Logging;
@@ -165,7 +163,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
             // Busy flag for the base service; the finally block clears it even when a fault is
             // thrown.
             RequestInProgress = true;
-            RequestStatus status = RequestStatus.OkAnswer;
+            RequestStatus status = RequestStatus.RequestAnswered;
             ErrorText = string.Empty;
             string serialNumber = string.Empty;
             string manufacturer = string.Empty;
@@ -181,14 +179,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
             }
             catch (TimeoutException)
             {
-                status = RequestStatus.ErrorAnswer;
+                status = RequestStatus.InstrumentTimeout;
                 // Timeouts and connector failures become coded faults after the request is logged;
                 // any other exception faults with "1500" at once and is never added to Requests.
                 ErrorText = "1200";
             }
             catch (ConnectorException)
             {
-                status = RequestStatus.Error;
+                status = RequestStatus.InstrumentNotConnected;
                 ErrorText = "1100";
             }
             catch (Exception)
@@ -200,7 +198,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
                 RequestInProgress = false;
             }
 
-            Requests.Add(new Request(DateTime.Now, RequestedService.ConnectedDevice, status));
+            Requests.Add(new Request(DateTime.Now, RequestedService.ConnectedDeviceObject, status));
 
             if (ErrorText != string.Empty)
             {
@@ -229,7 +227,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
         {
             // v1.3  Calralio.DirectConnextService related
          
-            RequestStatus requestStatus = RequestStatus.OkAnswer;
+            RequestStatus requestStatus = RequestStatus.RequestAnswered;
             ErrorText = string.Empty;
            
             // Modules must be initialised before the module lookup in ExecuteTest.
@@ -237,10 +235,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
 
             // Any test name other than the 65 mm method name falls back to the 15 mm test.
             AquariusTest testType = testOrder.DataHeader.TestName == AquariusConstants.MethodName[AquariusTest.CalibrateDDrive65mm] ?
-                                    AquariusTest.CalibrateDDrive65mm : AquariusTest.CalibrateDDrive15mm;
+                                    AquariusTest.CalibrateDDrive65mm : AquariusTest.CalibrateDDrive40mm;
 
             // 65 mm runs on the coulometric module, 15 mm on the volumetric one.
-            ModuleType moduleType = testType == AquariusTest.CalibrateDDrive65mm ? ModuleType.CoulometricModuleType : ModuleType.VolumetricModuleType;
+            ModuleType moduleType = testType == AquariusTest.CalibrateDDrive65mm ? ModuleType.dDrive : ModuleType.dDrive;
 
             // If saving the order file fails, ExecuteTest logs and returns without error, so the
             // caller still replies with status 1351.
@@ -250,7 +248,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
 
             // Always logged as OkAnswer; ErrorText is not set anywhere between its reset and the
             // check below.
-            Requests.Add(new Request(timeStamp, RequestedService.TestOrder, requestStatus));
+            Requests.Add(new Request(timeStamp, RequestedService.SendTestOrder, requestStatus));
 
             if (!string.IsNullOrEmpty(ErrorText))
             {
@@ -369,7 +367,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
         public override async Task<MiracalMessageReply> GetTestResults(MiracalTestResultMessageInput testResult)
         {
             #region v1.3
-            RequestStatus requestStatus = RequestStatus.OkAnswer;
+            RequestStatus requestStatus = RequestStatus.RequestAnswered;
             ErrorText = string.Empty;
 
             MemoryStream memoryStream = new MemoryStream();
@@ -377,7 +375,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
 
             // Logged as OkAnswer before the file is read, so failed reads also appear as
             // successful requests.
-            Requests.Add(new Request(timeStamp, RequestedService.TestResult, requestStatus));
+            Requests.Add(new Request(timeStamp, RequestedService.GetTestResults, requestStatus));
 
             try
             {
@@ -478,7 +476,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
             };
 
             // Logged only after the hash succeeds; a failing ping is never recorded.
-            Requests.Add(new Request(timeStamp, RequestedService.Ping, RequestStatus.OkAnswer));
+            Requests.Add(new Request(timeStamp, RequestedService.Ping, RequestStatus.RequestAnswered));
             
             return reply;
             

@@ -5,6 +5,7 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.Record;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity
 {

@@ -15,6 +15,10 @@ namespace PRIRONOR.Calralio.Balance.FileDownload
         [Display(ResourceType = typeof(Text), Name = nameof(Text.DeviceConfigurationFile))]
         DeviceConfigurationFile,
         // The names the OEM balances (part 028) use.
-        Log, Audit
+        Log, Audit,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.DeviceConfigurationFile))] DeviceConfiguration = DeviceConfigurationFile, ReadableConfiguration = Audit + 1, WeighingLog,
+        // The names the MarcoPolo balances (part 026) use.
+        FactoryReset = WeighingLog + 1, InternalWeightTest
     }
 }

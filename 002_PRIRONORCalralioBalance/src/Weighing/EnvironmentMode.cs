@@ -36,6 +36,10 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the laboratory balances (part 007) use.
         [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryStable))] AntiDraft = VeryStable, [Display(ResourceType = typeof(Text), Name = nameof(Text.Stable))] Quiet = Stable, Reserved = Vibrating + 1,
         // The names the OEM balances (part 028) use.
-        Manual = Reserved + 1, Challenging, Coarse, Filling, Invalid, Weighing, IndustrialWeighingOrFilling, HighAccuracy, SortWeighing
+        Manual = Reserved + 1, Challenging, Coarse, Filling, Invalid, Weighing, IndustrialWeighingOrFilling, HighAccuracy, SortWeighing,
+        // The names the moisture analyzers (part 027) use.
+        Off = SortWeighing + 1, Dynamic,
+        // The names the MarcoPolo balances (part 026) use.
+        Slow = Dynamic + 1, Faster, Vibration, Fine, Remote
     }
 }

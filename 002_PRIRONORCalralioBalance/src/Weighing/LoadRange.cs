@@ -23,6 +23,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // A range of its own that the industrial balance display (part 010) tells apart.
         SelfLevel = 4,
         // The names the Tigris balances (part 032) use.
-        BuiltInWeightInProgress, OutOfRange, Range3, Unknown
+        BuiltInWeightInProgress, OutOfRange, Range3, Unknown,
+        // The names the moisture analyzers (part 027) use.
+        OK = Unknown + 1
     }
 }

@@ -43,7 +43,12 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the Tigris balances (part 032) use.
         AdaptiveFilterMode, Applicate, FastestMode, FilterOff, FilterOn, Synerex, USP, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
         // The names the laboratory balances (part 007) use.
-        [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Standard = NormalWeighing, Fastest = FastestMode, High = USP + 1, Quick, Smart
+        [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Standard = NormalWeighing, Fastest = FastestMode, High = USP + 1, Quick, Smart,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Normal = NormalWeighing, Fast = Smart + 1, Quixx, IS, IV,
+        // The names the MarcoPolo balances (part 026) use.
+        Moderate = IV + 1, Comparator, Counting, Direct, Percentage, PreloadCounting, Formulation, PreloadPercentage,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")] Dynamic = DynamicWeighing
     }
 
     /// <summary>
@@ -212,7 +217,17 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the Tigris balances (part 032) use.
         Safe, [Display(ResourceType = typeof(Properties.Text), Name = "G")] G = Gram, [Display(ResourceType = typeof(Properties.Text), Name = "G")] Grams = Gram,
         // The names the OEM balances (part 028) use.
-        [Display(ResourceType = typeof(Properties.Text), Name = "Kg")] Kg = Kilogram, [Display(ResourceType = typeof(Properties.Text), Name = "None")] Unknown = None, [Display(ResourceType = typeof(Properties.Text), Name = "None")] Empty = None
+        [Display(ResourceType = typeof(Properties.Text), Name = "Kg")] Kg = Kilogram, [Display(ResourceType = typeof(Properties.Text), Name = "None")] Unknown = None, [Display(ResourceType = typeof(Properties.Text), Name = "None")] Empty = None,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "Kg")] KG = Kilogram,
+        // The names the MarcoPolo balances (part 026) use.
+        Gr = Safe + 1, Grn, Troz, Track, Drams, Dalton, Lot, Mp, Mol, Mslug, Slug, User, Null,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Mg")] Mg = Milligram, [Display(ResourceType = typeof(Properties.Text), Name = "Ct")] Ct = Carat,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Dwt")] Dwt = Pennyweight,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Lb")] Lb = Pound, [Display(ResourceType = typeof(Properties.Text), Name = "Oz")] Ozav = Ounce,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Ozt")] Ozt = TroyOunce,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tlh")] Tlh = TaelHongkong,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Tls")] Tls = TaelSingapore
     }
 
     /// <summary>
@@ -280,7 +295,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the Tigris balances (part 032) use.
         Disabled, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
         // The names the OEM balances (part 028) use.
-        Hidden = _1mg + 1, Two, Three, Four, Five
+        Hidden = _1mg + 1, Two, Three, Four, Five,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "OneD")] Read_1 = R1D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoD")] Read_2 = R2D, [Display(ResourceType = typeof(Properties.Text), Name = "FiveD")] Read_5 = R5D, [Display(ResourceType = typeof(Properties.Text), Name = "TenD")] Read_10 = R10D, [Display(ResourceType = typeof(Properties.Text), Name = "TwentyD")] Read_20 = R20D, [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")] Read_50 = R50D, Read_d_1 = Five + 1
     }
 
     /// <summary>
@@ -329,7 +346,11 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the laboratory balances (part 007) use.
         Stable = VeryReliably + 1, PreliminaryStable, Fastest, Immediate, Reserved,
         // The names the OEM balances (part 028) use.
-        Off, On
+        Off, On,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")] None = Na,
+        // The names the MarcoPolo balances (part 026) use.
+        Medium = On + 1, Coarse, QuickCheck
     }
 
     /// <summary>

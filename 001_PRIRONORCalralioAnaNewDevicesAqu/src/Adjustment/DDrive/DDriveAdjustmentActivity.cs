@@ -3,10 +3,8 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.FunctionalTestTools;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Executors.Adjustment;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Executors;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Properties;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Record;
@@ -49,7 +47,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive
     /// <summary>
     /// Tells the base activity which module type this checklist applies to.
     /// </summary>
-    protected override ModuleType ModuleType => ModuleType.DDrive;
+    protected override ModuleType ModuleType => ModuleType.dDrive;
 
     protected override AquariusTest TestType => AquariusTest.DDriveAdjustment;
   }

@@ -54,7 +54,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration
                                                                       false, DateTime.Now));
 
             _dataList.Add(new BalanceConnectedProperty("Aquarius:BalanceConnected", "BalanceConnected",
-                                                       Aquarius.BaseClasses.Driver.BalanceConnected.Select));
+                                                       BalanceConnected.Select));
             // Each raw property is wrapped according to its type: date, balance-connected enum, or
             // string. Any other type hits the string cast and throws InvalidCastException, so a
             // new kind of field needs its own branch.

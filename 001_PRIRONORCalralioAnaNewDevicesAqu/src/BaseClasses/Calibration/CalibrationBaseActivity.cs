@@ -5,14 +5,12 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Activity.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ServiceTools;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools;
-using PRIRONOR.Calralio.DSM.V1;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.Record;
 
@@ -75,7 +73,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration
         }
 
         public CalibrationBaseActivity(ICalibrationToolsDataList calibrationToolsDataList, IBalanceServiceTool balanceServiceTool, ITestList testList, ICore core, PRIRONOR.Calralio.DSM.Arm.V1.IArmService armService, IDeviceCommunication deviceCommunication, IAquariusBaseModuleManager moduleManager, IConnectedModuleManager connectedModuleManager, IMethodExecutorBase methodExecutor, IEventNotifier eventNotifier, IRecordService recordService)
-            : base(testList, core, armService, deviceCommunication, moduleManager, connectedModuleManager, methodExecutor, printService: null, eventNotifier: eventNotifier, recordService: recordService)
+            : base(testList, core, armService, deviceCommunication, moduleManager, connectedModuleManager, methodExecutor, functionalTestToolDataList: null, eventNotifier: eventNotifier, recordService: recordService)
         {
             if (calibrationToolsDataList == null)
             {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Helpers;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using System.Windows.Markup;
 

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Record.Print;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 

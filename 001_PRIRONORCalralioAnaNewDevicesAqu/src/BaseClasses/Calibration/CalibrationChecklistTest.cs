@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager;
-using PRIRONOR.Calralio.Record.Print;
 using Prism.Commands;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ServiceTools;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.BalanceCalibration;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration
 {

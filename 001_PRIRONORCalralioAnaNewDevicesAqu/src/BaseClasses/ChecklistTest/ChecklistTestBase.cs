@@ -128,12 +128,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
                 // Reference burette tests look up settings by this module's own serial number,
                 // while other module types ask the module manager for the serial of module number
                 // _moduleNumber.
-                if (moduleType == ModuleType.ReferenceBuretteModule && _moduleData != null && _moduleManager != null)
+                if (moduleType == ModuleType.ReferenceBurette && _moduleData != null && _moduleManager != null)
                 {
                     var serialNumber = _moduleData.SerialNumber;
                     settings = _moduleManager.GetModuleTestSettings(item.TestType, serialNumber);
                 }
-                else if (moduleType != ModuleType.NotSet && _moduleManager != null)
+                else if (moduleType != ModuleType.None && _moduleManager != null)
                 {
                     var moduleTypeSerialNumber = await _moduleManager.GetModuleSerialNumberAsync(moduleType, _moduleNumber, cancellationToken);
                     settings = _moduleManager.GetModuleTestSettings(item.TestType, moduleTypeSerialNumber);
@@ -154,7 +154,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
             _testList = new ChecklistTestList(newList, _initialList.Title);
             // ModuleData is read without a null check here, so InitializeAsync needs module data
             // even though the constructor accepts null.
-            Name = ModuleData.ModuleType != ModuleType.SystemInformation ? _name : string.Empty;
+            Name = ModuleData.ModuleType != ModuleType.None ? _name : string.Empty;
             IsExpanded = _isExpanded;
             Column1Title = _testList.Title;
 
@@ -274,7 +274,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
                 case AquariusTest.PistonHomePositionAdjustment:
                 case AquariusTest.CalibrateDDrive65mm:
                 case AquariusTest.CalibrateDDrive40mm:
-                    return ModuleType.PistonModule;
+                    return ModuleType.dDrive;
 
                 case AquariusTest.RinseBurette:
                 case AquariusTest.BuretteRfid:
@@ -284,12 +284,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
                 case AquariusTest.CalibrateISOBurette10Percent:
                 case AquariusTest.CalibrateISOBurette50Percent:
                 case AquariusTest.CalibrateISOBurette100Percent:
-                    return ModuleType.BuretteModule;
+                    return ModuleType.Burette;
 
                 case AquariusTest.CalibrateReferenceBurette10Percent:
                 case AquariusTest.CalibrateReferenceBurette50Percent:
                 case AquariusTest.CalibrateReferenceBurette100Percent:
-                    return ModuleType.ReferenceBuretteModule;
+                    return ModuleType.ReferenceBurette;
 
                 case AquariusTest.SensorCommunication:
                 case AquariusTest.SensorFunctional:
@@ -297,19 +297,19 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
                 case AquariusTest.SensorCableAdditional:
                 case AquariusTest.PolarizedSensorAdjustment:
                 case AquariusTest.CalibrateDSens:
-                    return ModuleType.SensorUnit;
+                    return ModuleType.dSens;
 
                 case AquariusTest.GeneratorElectrodeInterface:
                 case AquariusTest.GeneratorElectrodeFunctional:
                 case AquariusTest.GeneratorInterfaceCable:
-                    return ModuleType.G2ElectrodeStand;
+                    return ModuleType.GeneratorElectrode;
 
                 case AquariusTest.GeneratorInterfaceAdjustment:
                 case AquariusTest.CalibrateGeneratorInterface:
-                    return ModuleType.G2ElectrodeStandInterface;
+                    return ModuleType.GeneratorInterface;
 
                 default:
-                    return ModuleType.NotSet;
+                    return ModuleType.None;
             }
         }
     }

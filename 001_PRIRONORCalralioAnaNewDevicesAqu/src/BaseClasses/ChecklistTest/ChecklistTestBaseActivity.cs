@@ -8,17 +8,12 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.LibraryItems;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Defined;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Varioking;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Tests.EnvironmentConditionItemData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.FunctionalTestTools;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Tests.MeasurementLimitData;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.LibraryItems;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
@@ -30,10 +25,8 @@ using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.PdkCore;
-using PRIRONOR.Calralio.PdkCore.Serialization;
-using PRIRONOR.Calralio.Prism.Events;
 using PRIRONOR.Calralio.Record;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
 {

@@ -4,7 +4,6 @@ using System.Runtime.CompilerServices;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Driver;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 

@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Driver;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
 {
@@ -19,6 +18,19 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
         {
             
         }
+
+        /// <summary>
+        /// An item of a fixed test list: neither editable nor mandatory. needTwoLines asks the view
+        /// to give the item's name two lines.
+        /// </summary>
+        public ChecklistTestItem(string testId, AquariusTest testInfo, string testIdString,
+                                 IChecklistItemOption[] itemOptions, bool needTwoLines = false)
+            : this(testId, testInfo, testIdString, itemOptions, false, false)
+        {
+            NeedTwoLines = needTwoLines;
+        }
+
+        public bool NeedTwoLines { get; }
 
         /// <summary>
         /// Test type, index and editability come from the given item.

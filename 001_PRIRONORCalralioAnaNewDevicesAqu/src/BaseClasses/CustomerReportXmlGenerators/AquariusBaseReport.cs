@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModule
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
-using PRIRONOR.Calralio.CustomerReportFunctions.Extensions;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using System;
 using System.Collections.Generic;
@@ -29,13 +28,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
             //Defined modules and serial numbers
             var definedModules = new Dictionary<ModuleType, List<IAquariusModule>>()
                 {
-                { ModuleType.Laser, new List<IAquariusModule>() },
-                    { ModuleType.FileSystem, new List<IAquariusModule>() },
-                    { ModuleType.AquariusDesktop, new List<IAquariusModule>() },
-                    { ModuleType.AquariusRecipe, new List<IAquariusModule>() },
-                    { ModuleType.Checklist, new List<IAquariusModule>() },
-                    { ModuleType.VerificationStatus, new List<IAquariusModule>() },
-                    { ModuleType.CustomerSpecific, new List<IAquariusModule>() }
+                { ModuleType.Eva, new List<IAquariusModule>() },
+                    { ModuleType.dDrive, new List<IAquariusModule>() },
+                    { ModuleType.Burette, new List<IAquariusModule>() },
+                    { ModuleType.dSens, new List<IAquariusModule>() },
+                    { ModuleType.dPump, new List<IAquariusModule>() },
+                    { ModuleType.SolventManager, new List<IAquariusModule>() },
+                    { ModuleType.GeneratorElectrode, new List<IAquariusModule>() }
                 };
 
             // Each child of this section is a Table whose item id names the module type and whose

@@ -12,6 +12,7 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.CustomerReportGenerators;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXmlGenerators
 {
@@ -57,7 +58,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
             var supportedModulesDictionary = new Dictionary<ModuleType, List<AquariusTest>>
                 {
                     {
-                        ModuleType.EvaBoard,
+                        ModuleType.Eva,
                         new List<AquariusTest>
                             {
                                 AquariusTest.Usb, AquariusTest.EthernetInterface, AquariusTest.ActorBus,
@@ -66,7 +67,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
                             }
                     },
                     {
-                        ModuleType.DriveBoard,
+                        ModuleType.dDrive,
                         new List<AquariusTest>
                             {
                                 AquariusTest.MovePiston, AquariusTest.PistonForce, AquariusTest.BuretteRfid,
@@ -74,14 +75,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
                             }
                     },
                     {
-                        ModuleType.SensorBoard,
+                        ModuleType.dSens,
                         new List<AquariusTest>
                             {
                                 AquariusTest.SensorCommunication, AquariusTest.SensorFunctional
                             }
                     },
                     {
-                        ModuleType.BuretteBoard,
+                        ModuleType.Burette,
                         new List<AquariusTest>
                             {
                                 AquariusTest.RinseBurette, AquariusTest.BuretteRfid,
@@ -89,14 +90,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
                             }
                     },
                     {
-                        ModuleType.PumpBoard,
+                        ModuleType.dPump,
                         new List<AquariusTest>
                             {
                                 AquariusTest.DPump
                             }
                     },
                     {
-                        ModuleType.TerminalV2,
+                        ModuleType.Terminal,
                         new List<AquariusTest>
                             {
                                 AquariusTest.Terminal //EVA V2 Terminal
@@ -143,7 +144,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
             var executedToReportMappings = new Dictionary<ModuleType, List<string>>();
 
             // EVA Board
-            executedToReportMappings.Add(ModuleType.EvaBoard, new List<string>
+            executedToReportMappings.Add(ModuleType.Eva, new List<string>
                 {
                     "EvaTerminalTests",
                     "EvaMainBoardInterfaceTests",
@@ -153,33 +154,33 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
                 });
 
             // Drive board
-            executedToReportMappings.Add(ModuleType.DriveBoard, new List<string>
+            executedToReportMappings.Add(ModuleType.dDrive, new List<string>
                 {
                     "DDriveCheck",
                     "DDrivePistonStroke"
                 });
 
             // Sensor board
-            executedToReportMappings.Add(ModuleType.SensorBoard, new List<string>
+            executedToReportMappings.Add(ModuleType.dSens, new List<string>
                 {
                     "DSensSensorCommunicationTest",
                     "DSensPolarizedSensorFunctionalTest"
                 });
 
             // Burette board
-            executedToReportMappings.Add(ModuleType.BuretteBoard, new List<string>
+            executedToReportMappings.Add(ModuleType.Burette, new List<string>
                 {
                     "DBuretteCheck"
                 });
 
             // Pump Board
-            executedToReportMappings.Add(ModuleType.PumpBoard, new List<string>
+            executedToReportMappings.Add(ModuleType.dPump, new List<string>
                 {
                     "DPumpCheck"
                 });
 
             // V2 Terminal
-            executedToReportMappings.Add(ModuleType.TerminalV2, new List<string>
+            executedToReportMappings.Add(ModuleType.Terminal, new List<string>
                 {
                     "EvaTerminalTests"
                 });
@@ -488,17 +489,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
                 case "EvaDeviceBoardInterfaceTests":
                 case "EvaInternalStirrerTests":
                 case "EvaSensorCableTests":
-                    return ModuleType.EvaBoard;
+                    return ModuleType.Eva;
                 case "DDriveCheck":
                 case "DDrivePistonStroke":
-                    return ModuleType.DriveBoard;
+                    return ModuleType.dDrive;
                 case "DSensSensorCommunicationTest":
                 case "DSensPolarizedSensorFunctionalTest":
-                    return ModuleType.SensorBoard;
+                    return ModuleType.dSens;
                 case "DBuretteCheck":
-                    return ModuleType.BuretteBoard;
+                    return ModuleType.Burette;
                 case "DPumpCheck":
-                    return ModuleType.PumpBoard;
+                    return ModuleType.dPump;
                 default:
                     return ModuleType.None;
             }

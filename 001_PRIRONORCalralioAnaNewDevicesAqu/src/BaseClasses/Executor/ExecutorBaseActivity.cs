@@ -17,10 +17,9 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Helper;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.MethodExecutor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.Record;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 {
@@ -194,14 +193,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                 Logger.Debug($"Method state changed to: {e.State}");
                 switch (e.State)
                 {
-                    case ServiceInterface.MethodState.Started:
+                    case ServiceInterface.MethodState.Running:
                         AquariusExecutorState = AquariusExecutorState.RunningState;
                         break;
 
                     // Finished can arrive before or after the polling loop moves on. The move to
                     // ReadingResultState happens only from RunningState, so a later state is never
                     // overwritten.
-                    case ServiceInterface.MethodState.Finished:
+                    case ServiceInterface.MethodState.Done:
                         // If the current state is RunningState it means that the background worker
                         // haven't have had the time to notice that the method is done.
                         if (AquariusExecutorState == AquariusExecutorState.RunningState)
@@ -257,7 +256,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 
                             // Any device-side error other than None counts as a cancelled method,
                             // not a finished one. No results are read in that case.
-                            if (_method != null && _method.GetError() != ServiceInterface.MethodError.None)
+                            if (_method != null && _method.GetError() != ServiceInterface.MethodError.NoError)
                             {
                                 CleanupMethod();
                                 AquariusExecutorState = AquariusExecutorState.MethodCancelledState;
@@ -473,7 +472,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                         AquariusExecutorState = AquariusExecutorState.OpenAndSendConfigFileState;
                         try
                         {
-                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, ServiceInterface.DeviceFileSystem.Internal, FileName, FullFileName).ConfigureAwait(true);
+                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, ServiceInterface.DeviceFileSystem.Import, FileName, FullFileName).ConfigureAwait(true);
                         }
                         catch (Exception exception)
                         {
@@ -489,7 +488,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                         AquariusExecutorState = AquariusExecutorState.OpenAndSendConfigFileState;
                         try
                         {
-                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, ServiceInterface.DeviceFileSystem.Internal, FileName2, FullFileName2).ConfigureAwait(true);
+                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, ServiceInterface.DeviceFileSystem.Import, FileName2, FullFileName2).ConfigureAwait(true);
                         }
                         catch (Exception exception)
                         {
@@ -505,7 +504,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                         AquariusExecutorState = AquariusExecutorState.OpenAndSendConfigFileState;
                         try
                         {
-                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, ServiceInterface.DeviceFileSystem.Internal, FileName3, FullFileName3).ConfigureAwait(true);
+                            await _deviceCommunication.PushFile(CancellationTokenSource.Token, ServiceInterface.DeviceFileSystem.Import, FileName3, FullFileName3).ConfigureAwait(true);
                         }
                         catch (Exception exception)
                         {
@@ -912,9 +911,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
         public string FileSignature2 => "*.xml";
         public string FileSignature3 => "*.xml";
 
-        public virtual PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType1 => EFilterType.LiquidND;
-        public virtual PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType2 => EFilterType.HolmiumGlass;
-        public virtual PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType3 => EFilterType.SolidCrystal;
+        public virtual PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType1 => EFilterType.eFilterType_PhotometricAccuracy;
+        public virtual PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType2 => EFilterType.eFilterType_WavelengthAccuracy;
+        public virtual PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.EFilterType ReferenceMaterialType3 => EFilterType.eFilterType_StrayLight;
 
         #region IModel implementation
 

@@ -6,9 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
-using PRIRONOR.Calralio.ServiceInterface;
-using PRIRONOR.Calralio.ServiceInterface.MachineInfo;
 using PRIRONOR.Calralio.Style.Controls;
+using ServiceInterface;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 {

@@ -1,8 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.DSM.ServiceWorkflow;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.ServiceInterface.MachineInfo;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 {

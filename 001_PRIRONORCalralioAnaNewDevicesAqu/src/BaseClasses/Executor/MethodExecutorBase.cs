@@ -10,13 +10,14 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Exceptions;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using ServiceInterface;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
+using Device = PRIRONOR.Calralio.DSM.Arm.V1.Device;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 {
@@ -105,7 +106,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
         {
             Result = ExecutorResult.Undefined;
 
-            if (_core.CoreState != CoreState.Ready) { throw new ConnectionRequiredException(); }
+            if (_core.CoreState != CoreState.Connected) { throw new ConnectionRequiredException(); }
 
             MethodExecutorState = MethodExecutorState.PreparingDeviceBeforeExecuting;
 
@@ -128,7 +129,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                         // Only the file name is kept, so two paths with the same name land on the
                         // same device file and the later one wins.
                         string fileName = Path.GetFileName(path);
-                        await _deviceCommunication.PushFile(cancellationToken, DeviceFileSystem.Temp, fileName, path);
+                        await _deviceCommunication.PushFile(cancellationToken, DeviceFileSystem.Import, fileName, path);
                     }
                     catch (Exception exc)
                     {
@@ -161,7 +162,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                 // the method is already Running.
                 _method.RegisterEventHandler(Method_StateChanged);
 
-                if (_method.GetState() == MethodState.Running)
+                if (_method.GetState() == MethodState.Done)
                 {
                     this.MethodExecutorState = MethodExecutorState.ReadingResultState;
                 }
@@ -196,7 +197,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
         {
             Result = ExecutorResult.Undefined;
 
-            if (_core.CoreState != CoreState.Ready) { throw new ConnectionRequiredException(); }
+            if (_core.CoreState != CoreState.Connected) { throw new ConnectionRequiredException(); }
 
             MethodExecutorState = MethodExecutorState.PreparingDeviceBeforeExecuting;
 
@@ -314,11 +315,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 
                 switch (methodState)
                 {
-                    case MethodState.Started:
+                    case MethodState.Running:
                         MethodExecutorState = MethodExecutorState.RunningState;
                         break;
 
-                    case MethodState.Running:
+                    case MethodState.Done:
                         // Running only advances from RunningState, so a late event cannot pull an
                         // executor in an error or finished state back to reading results.
                         if (this.MethodExecutorState == MethodExecutorState.RunningState)
@@ -373,7 +374,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                                     // Only an Aborted error calls AbortMethod; every other error
                                     // skips straight to cleanup, and all errors end as Result
                                     // Other with MethodCancelledState.
-                                    if (this._method.GetError() == MethodError.Aborted)
+                                    if (this._method.GetError() == MethodError.Aborded)
                                     {
                                         await AbortMethod(this._method, _deviceCommunication, cancellationToken);
                                     }
@@ -449,7 +450,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 
                                         string fileFullPath = Path.Combine(fileLocalPath, newFileName);
 
-                                        await _deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.Result, results[i].FileName, fileFullPath);
+                                        await _deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.Results, results[i].FileName, fileFullPath);
                                         Logger.Debug($"Finish pull {methodResults[i].FileName}");
                                     }
 
@@ -472,10 +473,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
 
                                             string id = ModuleData.SerialNumber;
 
-                                            // For ModuleType.Mt the device is looked up by the
+                                            // For ModuleType.Eva the device is looked up by the
                                             // connected device's serial number instead of the
                                             // module's.
-                                            if (ModuleData.ModuleType == ModuleType.Mt)
+                                            if (ModuleData.ModuleType == ModuleType.Eva)
                                             {
                                                 id = _core.Context.DsmDevice.SerialNumber;
                                             }

@@ -14,6 +14,8 @@ using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using ServiceInterface;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity
 {

@@ -37,13 +37,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist
                         case CommonBaseClasses.Data.ModuleType.Burette:
                             moduleNotInDsmString = AquariusText.ConnectedBuretteDoesNotExistInDsm;
                             break;
-                        case CommonBaseClasses.Data.ModuleType.DilutionDrive:
+                        case CommonBaseClasses.Data.ModuleType.dDrive:
                             moduleNotInDsmString = AquariusText.ConnectedDDriveDoesNotExistInDsm;
                             break;
-                        case CommonBaseClasses.Data.ModuleType.DSensor:
+                        case CommonBaseClasses.Data.ModuleType.dSens:
                             moduleNotInDsmString = AquariusText.ConnectedDSensDoesNotExistInDsm;
                             break;
-                        case CommonBaseClasses.Data.ModuleType.DPump:
+                        case CommonBaseClasses.Data.ModuleType.dPump:
                             moduleNotInDsmString = AquariusText.ConnectedDPumpDoesNotExistInDsm;
                             break;
                         default:
@@ -67,13 +67,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist
                         case CommonBaseClasses.Data.ModuleType.Burette:
                             moduleHasDifferentCustomerId = AquariusText.ConnectedBuretteHasDifferentCustomerId;
                             break;
-                        case CommonBaseClasses.Data.ModuleType.DilutionDrive:
+                        case CommonBaseClasses.Data.ModuleType.dDrive:
                             moduleHasDifferentCustomerId = AquariusText.ConnectedDDriveHasDifferentCustomerId;
                             break;
-                        case CommonBaseClasses.Data.ModuleType.DSensor:
+                        case CommonBaseClasses.Data.ModuleType.dSens:
                             moduleHasDifferentCustomerId = AquariusText.ConnectedDSensHasDifferentCustomerId;
                             break;
-                        case CommonBaseClasses.Data.ModuleType.DPump:
+                        case CommonBaseClasses.Data.ModuleType.dPump:
                             moduleHasDifferentCustomerId = AquariusText.ConnectedDPumpHasDifferentCustomerId;
                             break;
                         default:

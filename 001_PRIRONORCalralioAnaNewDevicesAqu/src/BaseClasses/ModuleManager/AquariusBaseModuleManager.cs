@@ -3,7 +3,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager
     using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
     using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSettings;
     using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
-    using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleTestSettings;
 
     /// <summary>
     ///     Holds information about which modules are connected to the Aquarius Instrument.

@@ -34,7 +34,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                 {
                     snr = _buretteSerialNumber,
                     volume = defaultInputRecord.Volume,
-                    volume_unit = ECommonUnit.ml
+                    volume_unit = ECommonUnit.eCommonUnit_mL
                 },
                 ddrive = new LarsDDrive()
                 {
@@ -54,7 +54,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                 if (combi == BalanceConnected.Yes)
                 {
                     parameter.balance.connected = true;
-                    parameter.balance.balance_type = EBalanceType.Terminal;
+                    parameter.balance.balance_type = EBalanceType.eBalanceType_Usb;
                 }
                 else if (combi == BalanceConnected.No)
                 {
@@ -101,8 +101,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                 new LarsBuretteCalibrationParameters
                 {
                     number_of_replicates = numberOfRep,
-                    rel_target_volume = targetVolume,
-                    rel_target_volume_unit = ECommonUnit.percent,
+                    rel_target_volume = (decfloat)targetVolume,
+                    rel_target_volume_unit = ECommonUnit.eCommonUnit_Percent,
                     reset_to_zero = false
                 }
             };

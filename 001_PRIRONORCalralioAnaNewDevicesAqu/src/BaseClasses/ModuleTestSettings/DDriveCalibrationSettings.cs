@@ -60,10 +60,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                 {
                     // 50 replicates at 10 % of the stroke, e.g. 6.5 mm steps for a 65 mm drive.
                     number_of_replicates = 50,
-                    relative_stroke = (decimal)10.00,
-                    relative_stroke_unit = ECommonUnit.percent,
-                    stroke_length = strokeLength,
-                    stroke_length_unit = ECommonUnit.mm,
+                    relative_stroke = (decfloat)(decimal)10.00,
+                    relative_stroke_unit = ECommonUnit.eCommonUnit_Percent,
+                    stroke_length = (decfloat)strokeLength,
+                    stroke_length_unit = ECommonUnit.eCommonUnit_mm,
                 }
             };
 

@@ -46,21 +46,21 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
             {
                 new LarsSensorCalibrationParameters
                 {
-                    polarization_mode = ESensorPolarizationMode.Polarized,
+                    polarization_mode = ESensorPolarizationMode.eSensorPolarizationMode_Ipol,
                     polarization_value = -2000,
                     number_of_replicates = 10,
                     delay = 5000
                 },
                 new LarsSensorCalibrationParameters
                 {
-                    polarization_mode = ESensorPolarizationMode.Polarized,
+                    polarization_mode = ESensorPolarizationMode.eSensorPolarizationMode_Ipol,
                     polarization_value = 0,
                     number_of_replicates = 10,
                     delay = 5000
                 },
                 new LarsSensorCalibrationParameters
                 {
-                    polarization_mode = ESensorPolarizationMode.Polarized,
+                    polarization_mode = ESensorPolarizationMode.eSensorPolarizationMode_Ipol,
                     polarization_value = 2000,
                     number_of_replicates = 10,
                     delay = 5000

@@ -37,7 +37,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     {
                         // Four current ranges, each with 10 replicates, 1000 delay, no break and
                         // 500 interval; the 10 range that calibration uses is absent here.
-                        generator_current_mode = ELarsCoulGeneratorCurrent._100,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent100mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorAdjustmentInputParameter
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._1000,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent200mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -53,7 +53,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorAdjustmentInputParameter
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._10000,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent300mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -61,7 +61,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorAdjustmentInputParameter
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._20000,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent400mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -92,14 +92,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
             var adjustmentLimits = new LarsCoulGeneratorAdjustmentLimitsRecord()
             {
                 dummy_key = "",
-                lower_temperature_limit = 10,
-                lower_temperature_limit_unit = ECommonUnit.degC,
-                upper_temperature_limit = 30,
-                upper_temperature_limit_unit = ECommonUnit.degC,
-                max_rel_std_dev = (decimal)0.00005,
-                max_rel_std_dev_unit = ECommonUnit.enumless,
-                max_adjustment_tolerance = (decimal)0.05,
-                max_adjustment_tolerance_unit = ECommonUnit.enumless
+                lower_temperature_limit = (decfloat)10,
+                lower_temperature_limit_unit = ECommonUnit.eCommonUnit_Centigrade,
+                upper_temperature_limit = (decfloat)30,
+                upper_temperature_limit_unit = ECommonUnit.eCommonUnit_Centigrade,
+                max_rel_std_dev = (decfloat)(decimal)0.00005,
+                max_rel_std_dev_unit = ECommonUnit.eCommonUnit_None,
+                max_adjustment_tolerance = (decfloat)(decimal)0.05,
+                max_adjustment_tolerance_unit = ECommonUnit.eCommonUnit_None
             };
             pdkdb resource = new pdkdb()
             {

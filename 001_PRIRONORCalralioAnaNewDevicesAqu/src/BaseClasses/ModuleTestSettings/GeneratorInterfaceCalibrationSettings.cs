@@ -44,10 +44,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                 },
                 temperature_limit = new LarsCoulGeneratorTemperatureLimitsRecord()
                 {
-                    lower_temperature_limit = (decimal)-274.0,
-                    lower_temperature_limit_unit = ECommonUnit.degC,
-                    upper_temperature_limit = (decimal)100,
-                    upper_temperature_limit_unit = ECommonUnit.degC,
+                    lower_temperature_limit = (decfloat)(decimal)-274.0,
+                    lower_temperature_limit_unit = ECommonUnit.eCommonUnit_Centigrade,
+                    upper_temperature_limit = (decfloat)(decimal)100,
+                    upper_temperature_limit_unit = ECommonUnit.eCommonUnit_Centigrade,
                 },
                 sequence_main_result = new[]
                 {
@@ -55,7 +55,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     {
                         // Five ranges from 10 up to 20000, each with 10 replicates and the same
                         // timing.
-                        generator_current_mode = ELarsCoulGeneratorCurrent._10,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent0mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -63,7 +63,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorCalibrationParameters()
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._100,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent100mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -71,7 +71,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorCalibrationParameters()
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._1000,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent200mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -79,7 +79,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorCalibrationParameters()
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._10000,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent300mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,
@@ -87,7 +87,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleTestSetting
                     },
                     new LarsCoulGeneratorCalibrationParameters()
                     {
-                        generator_current_mode = ELarsCoulGeneratorCurrent._20000,
+                        generator_current_mode = ELarsCoulGeneratorCurrent.eLarsCoulGeneratorCurrent_CoulGeneratorCurrent400mA,
                         number_of_replicates = 10,
                         delay_time = 1000,
                         break_time = 0,

@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.WorkflowBase.Report.Certificate;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow.AsFoundTest;

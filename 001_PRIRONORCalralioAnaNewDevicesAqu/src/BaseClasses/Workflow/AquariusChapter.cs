@@ -1,7 +1,7 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow
 {
     using System.Linq;
-    using Workflow;
+    using PRIRONOR.Calralio.Workflow;
 
     /// <summary>
     /// Chapter whose result treats Warning, Skipped and Undefined items as success.

@@ -14,6 +14,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow
     using Activity;
     using Record;
     using WorkflowBase.Report.CertificateReport;
+    using PRIRONOR.Calralio.Workflow;
 
     /// <summary>
     /// Report executable that runs its sub-workflows one after another, keeping a list of chapters

@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Files;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools;
@@ -41,7 +40,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Calibration.DDrive
         private string _resultPath => CommonBaseConstants.CertificateTempPath;
 
         public override string ActivityNameTextId => "Aquarius:CalibrateDDriveTitle";
-        protected override ModuleType ModuleType => ModuleType.DDrive;
+        protected override ModuleType ModuleType => ModuleType.dDrive;
         protected override AquariusTest TestType => AquariusTest.DDriveCalibration;
         /// <summary>
         /// Running needs both tools selected. SomeCalibrationToolsAreSelected is true as soon as

@@ -40,7 +40,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Calibration.DSens
         private MultiMeterData _multiMeterData;
         private ResistorBoxData _resistorBoxData;
         public override string ActivityNameTextId => "Aquarius:CalibrateDSensTitle";
-        protected override ModuleType ModuleType => ModuleType.DSens;
+        protected override ModuleType ModuleType => ModuleType.dSens;
         protected override AquariusTest TestType => AquariusTest.DSensCalibration;
         private string _path => CommonBaseConstants.CertificateExportStoragePath;
         private string _fullPath => Path.Combine(_path, AquariusConstants.DSensCalibrationInputtFileName);

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Record;
-using ViewModelBase = PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ViewBase.ViewModelBase;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
@@ -21,7 +19,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette
         /// One list per activity instance with a single serial number property. The empty strings
         /// are passed as given.
         /// </summary>
-        public override List<DevicePropertiesList> PropertiesToModify { get; } = new List<DevicePropertiesList>
+        public override IReadOnlyList<IDevicePropertiesBaseList> PropertiesToModify { get; } = new List<DevicePropertiesList>
         {
             new DevicePropertiesList(
                 new List<SingleStringDeviceProperty>

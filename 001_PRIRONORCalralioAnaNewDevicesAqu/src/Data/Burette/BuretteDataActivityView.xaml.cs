@@ -3,11 +3,6 @@ using System.Windows.Controls;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.DeviceProperties;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.LocalStyleDsmExtensions.Resource;
-using PRIRONOR.Calralio.CommonBaseServicesHighLevelFunctions.Globalisation;
-using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions;
-using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions.FilterList.FilterDataList;
-using PRIRONOR.Calralio.StyleDsmExtension.StyleDsmExtensions.Resources;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Counters;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.CommonBaseLoggersHighLevelFunctions.Loggers;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
@@ -12,6 +11,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump
     public class DPumpDataActivityViewModel :
         ModifyMultipleDataActivityViewModel
     {
+        protected override string NotInDsmInstruction => Properties.AquariusText.ConnectedDPumpDoesNotExistInDsm;
+
+        protected override string HasDifferentCustomerIdInstruction => Properties.AquariusText.ConnectedDPumpHasDifferentCustomerId;
+
         public DPumpDataActivityViewModel(DPumpDataActivity activity, IEventNotifier eventNotifier) : 
             base(activity, eventNotifier)
         {

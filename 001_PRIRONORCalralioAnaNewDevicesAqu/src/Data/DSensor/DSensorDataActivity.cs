@@ -1,13 +1,8 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using ViewModelBase = PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ViewBase.ViewModelBase;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.DeviceConnectionLogger;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.InstrumentLocking;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.MethodScript;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DsmExtension.DsmMethodDownload;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
@@ -26,7 +21,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DSensor
         /// Created once per activity instance. It uses the same serial number property address
         /// constant as the main instrument screen.
         /// </summary>
-        public override List<DevicePropertiesList> PropertiesToModify { get; } = new List<DevicePropertiesList>()
+        public override IReadOnlyList<IDevicePropertiesBaseList> PropertiesToModify { get; } = new List<DevicePropertiesList>()
         {
             new DevicePropertiesList(
                 new List<SingleStringDeviceProperty>

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.CommonBaseLoggersHighLevelFunctions.Loggers;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
@@ -11,6 +10,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DSensor
     public class DSensorDataActivityViewModel :
         ModifyMultipleDataActivityViewModel
     {
+        protected override string NotInDsmInstruction => Properties.AquariusText.ConnectedDSensDoesNotExistInDsm;
+
+        protected override string HasDifferentCustomerIdInstruction => Properties.AquariusText.ConnectedDSensHasDifferentCustomerId;
+
         public DSensorDataActivityViewModel(DSensorDataActivity activity, IEventNotifier eventNotifier) : 
             base(activity, eventNotifier)
         {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Record;
-using ViewModelBase = PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ViewBase.ViewModelBase;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
@@ -21,7 +20,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice
         /// Built once per activity instance by the property initializer. Entries appear in this
         /// order on screen.
         /// </summary>
-        public override List<DevicePropertiesList> PropertiesToModify { get; } = new List<DevicePropertiesList>
+        public override IReadOnlyList<IDevicePropertiesBaseList> PropertiesToModify { get; } = new List<DevicePropertiesList>
         {
             new DevicePropertiesList(
                 new List<SingleStringDeviceProperty>

@@ -2,11 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SerialNumber;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.Aquarius.DataAccess.InternalObjects;
-using PRIRONOR.Calralio.BaseDataAccess;
-using PRIRONOR.Calralio.BaseDataAccess.DataRecords;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.Lars3ConstsInterface;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice

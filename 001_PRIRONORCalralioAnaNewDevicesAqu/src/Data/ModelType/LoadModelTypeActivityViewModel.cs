@@ -20,7 +20,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ModelType
             {
                 // Only the two DSM lookup failures get specific error text; other failures and
                 // non-failed states fall back to the base instruction.
-                if (_activity.State == ModifyDataState.Failed)
+                if (_activity.State == ModifyDataState.Error)
                 {
                     if (_activity.ErrorDetails == LoadModelTypeErrorDetails.DeviceNotInDsm)
                     {

@@ -72,7 +72,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceDate
         /// </summary>
         protected override async Task SendDataToDevice()
         {
-            if (this.SelectedFrequency != ServiceDateFrequency.Freeze) // do not set services lifetime if the service frequency is 'freeze'
+            if (this.SelectedFrequency != ServiceDateFrequency.DoNotLoad) // do not set services lifetime if the service frequency is 'freeze'
             {
                 // Whole days from today to the next service; for example, next service 30 days
                 // ahead gives 30. A date in the past gives a negative value.

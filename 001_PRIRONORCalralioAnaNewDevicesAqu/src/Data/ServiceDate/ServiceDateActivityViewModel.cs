@@ -17,7 +17,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceDate
             {
                 // Only the ModifyData state gets the save hint; every other state uses the base
                 // instruction.
-                if (_activity.State == ServiceDateActivityState.ModifyData)
+                if (_activity.State == ServiceDateActivityState.ReadyState)
                 {
                     return new Instruction(ServiceDateInstruction, AquariusText.ClickFinishToSaveNewDates);
                 }

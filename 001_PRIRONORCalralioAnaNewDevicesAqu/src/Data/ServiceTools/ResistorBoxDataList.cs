@@ -159,7 +159,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools
         _currentFunction = function;
         switch (function)
         {
-          case CalibrationToolManagmentDataFunction.Add:
+          case CalibrationToolManagmentDataFunction.None:
             break;
 
           case CalibrationToolManagmentDataFunction.CreateNew:

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.CheckKeyboardAndDisplay;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using System;
 using System.Collections.Generic;
@@ -9,6 +8,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using System.Linq;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools
 {

@@ -27,21 +27,21 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data
                     new DevicePropertiesList(
                         new List<SingleStringBaseDeviceProperty>
                         {
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:ValveMove"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:ValveMove"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants
                                     .GetBuretteValveMoveCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:ValveBlocked"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:ValveBlocked"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants
                                     .GetBuretteValveBlockedCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:PistonStroke"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:PistonStroke"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants
                                     .GetBurettePistonStrokeCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:PistonBlocked"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:PistonBlocked"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants
                                     .GetBurettePistonBlockedCounterPropertyAddress)
                         })
                 };

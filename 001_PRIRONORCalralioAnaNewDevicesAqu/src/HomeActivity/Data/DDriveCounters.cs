@@ -27,26 +27,26 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data
                         new List<SingleStringBaseDeviceProperty>
                         {
                             new SingleStringDeviceProperty(
-                                counterProperty: new CounterIntProperty("Aquarius:PistonStroke"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants.GetDDrivePistonStrokeCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:PistonBlocked"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants.GetDDrivePistonBlockedCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:PistonMotor"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants.GetDDrivePistonMotorCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:ValveMove"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants.GetDDriveValveMoveCounterPropertyAddress),
-                            new SingleStringDeviceProperty(counterProperty: new CounterIntProperty("Aquarius:ValveBlocked"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants
+                                property: new CounterIntProperty("Aquarius:PistonStroke"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants.GetDDrivePistonStrokeCounterPropertyAddress),
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:PistonBlocked"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants.GetDDrivePistonBlockedCounterPropertyAddress),
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:PistonMotor"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants.GetDDrivePistonMotorCounterPropertyAddress),
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:ValveMove"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants.GetDDriveValveMoveCounterPropertyAddress),
+                            new SingleStringDeviceProperty(property: new CounterIntProperty("Aquarius:ValveBlocked"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants
                                     .GetDDriveValveBlockedCounterPropertyAddress),
                             new SingleStringDeviceProperty(
-                                counterProperty: new CounterIntProperty("Aquarius:PistonStrokeHighTemp"),
-                                defaultValue: "",
-                                dcsGetDeviceProperty: AquariusConstants
+                                property: new CounterIntProperty("Aquarius:PistonStrokeHighTemp"),
+                                propertyAddress: "",
+                                propertyAddressMethod: AquariusConstants
                                     .GetDDrivePistonStrokeHighTempCounterPropertyAddress)
                         })
                 };

@@ -61,7 +61,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data
 
             // Each call to DeviceProperties returns a new list, so the values read here are not
             // shared with other readers.
-            var currentList = await InitializeCounters(ModuleType.DDrive, moduleName,_dDriveProperties.DeviceProperties,
+            var currentList = await InitializeCounters(ModuleType.dDrive, moduleName,_dDriveProperties.DeviceProperties,
               cancellationToken);
 
             var moduleCounters = currentList;
@@ -93,7 +93,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data
         {
             string moduleName = "Aquarius:CountersDPump";
 
-            var currentList = await InitializeCounters(ModuleType.DPump, moduleName,_dPumpProperties.DeviceProperties,
+            var currentList = await InitializeCounters(ModuleType.dPump, moduleName,_dPumpProperties.DeviceProperties,
              cancellationToken);
 
             var moduleCounters = currentList;

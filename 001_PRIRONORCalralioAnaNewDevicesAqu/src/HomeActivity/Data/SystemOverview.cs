@@ -9,6 +9,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Record;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity.Data;
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data
 {
     /// <summary>
@@ -39,7 +40,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.HomeActivity.Data
         protected override List<ModuleType> ModuleTypesToShow
         {
             // The list order is the order in which modules are passed to the base class.
-            get { return new List<ModuleType> { ModuleType.Aquarius, ModuleType.DDrive, ModuleType.ControlUnit, ModuleType.Burette, ModuleType.DPump }; }
+            get { return new List<ModuleType> { ModuleType.Eva, ModuleType.dDrive, ModuleType.dSens, ModuleType.Burette, ModuleType.dPump }; }
         }
 
         /// <summary>

@@ -1,11 +1,7 @@
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Controller;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Controller.Logger;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.TestViewData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.MaintenanceRecord;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
@@ -46,7 +42,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Accessories
             {
                 // The accessories checklist is tied to the D-Drive module type, whatever modules
                 // are connected.
-                return ModuleType.DDrive;
+                return ModuleType.dDrive;
             }
         }
 

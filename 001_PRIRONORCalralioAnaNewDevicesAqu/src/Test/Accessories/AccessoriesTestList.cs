@@ -14,7 +14,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Accessories
     {
         #region Properties
 
-        public String Title { get { return Properties.PerformTest; } }
+        public String Title { get { return Properties.AquariusText.PerformTest; } }
 
         #endregion
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
 
@@ -21,6 +22,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Burette
 
         #endregion Properties
 
+
+        /// <summary>
+        /// The manual checks of the test, in the order they are done.
+        /// </summary>
+        public IEnumerable<IChecklistItem> Checklist => new IChecklistItem[]
+        {
+            new ChecklistItem("A)", "LeakageTestSuccessful", "Aquarius:LeakageTestSuccessful", CreateOptions()),
+            new ChecklistItem("B)", "ValveTestSuccessful", "Aquarius:ValveTestSuccessful", CreateOptions())
+        };
 
         /// <summary>
         /// Order is pass, fail, then not applicable. Not applicable maps to Cancelled, which keeps

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
 
@@ -8,6 +9,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump
     /// </summary>
     public class FunctionalTestDPumpList : IFunctionalTestDPumpList
     {
+        /// <summary>
+        /// One group with the items of the list, in the order they are done.
+        /// </summary>
+        public IEnumerable<IChecklistItems> ChecklistList => new IChecklistItems[]
+        {
+            new ChecklistItems
+            {
+                TitleNameKey = "Aquarius:DPumpTitle",
+                ShowTitle = false,
+                Options = CreateOptions(),
+                Checklist = new IChecklistItem[]
+                {
+                    new ChecklistItem("A)", "FillAndDrainTestSuccessful", "Aquarius:FillAndDrainTestSuccessful", CreateOptions())
+                }
+            }
+        };
+
         /// <summary>
         /// Each call returns new option instances, so no checklist item shares an option object
         /// with another. Order is pass, fail, then not applicable.

@@ -16,7 +16,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DSensor
     {
         #region Properties
 
-        public String Title { get { return Properties.PerformTest; } }
+        public String Title { get { return Properties.AquariusText.PerformTest; } }
 
         #endregion
 

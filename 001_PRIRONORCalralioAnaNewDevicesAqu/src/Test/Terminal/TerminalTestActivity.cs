@@ -23,7 +23,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Terminal
         {
             // The serial number is taken once at construction, so a device swapped later keeps the
             // old number; the module is recorded as type CLW with count 1.
-            ModuleData = new ModuleData("", core.Context.DsmDevice.SerialNumber, CommonBaseClasses.Data.ModuleType.CLW, 1, false, "");
+            ModuleData = new ModuleData("", core.Context.DsmDevice.SerialNumber, CommonBaseClasses.Data.ModuleType.Terminal, 1, false, "");
         }
     }
 }

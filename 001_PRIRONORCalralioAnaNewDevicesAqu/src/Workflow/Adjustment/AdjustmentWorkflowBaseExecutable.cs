@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportFileHandler;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.CustomerReportXmlGenerators.Test;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;

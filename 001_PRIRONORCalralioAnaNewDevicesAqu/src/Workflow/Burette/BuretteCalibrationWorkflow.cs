@@ -29,7 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette {
         /// Always exactly one chapter, built as part one.
         /// </summary>
         protected override List<Chapter> CreateChapters() {
-            return new List<Chapter>() { _testChapterFactory.CreateTestChapter(TestChapterType.Part1) };
+            return new List<Chapter>() { _testChapterFactory.CreateTestChapter(TestChapterType.First) };
         }
 
         protected override List<Chapter> CreateChapters(Dictionary<object, ExecutorResult> finishedResults) {

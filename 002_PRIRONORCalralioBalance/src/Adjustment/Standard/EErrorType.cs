@@ -57,6 +57,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         // The names the laboratory balances (part 007) use.
         InternalAdjustmentAborted = Unknown + 1, TooFewPoints, ConvergenceFailed, IntervalIsTooBig, AbortedByUser, CalibrationCompleted, ConfigurationChanged,
         // The names the OEM balances (part 028) use.
-        AggregatorHasBeenRemoved, CommandNotPossible, DeviceBusy, FromSics, Other, W, WBal, WBalTooHeavy
+        AggregatorHasBeenRemoved, CommandNotPossible, DeviceBusy, FromSics, Other, W, WBal, WBalTooHeavy,
+        // The names the moisture analyzers (part 027) use.
+        NoDosing = WBalTooHeavy + 1, WeightNotStable, EndpointNotReached, SomeOther,
+        // The names the MarcoPolo balances (part 026) use.
+        ErrorInAdjustment = SomeOther + 1, WeightNotFitting, TimedOut = TimeOut, UnknownError = Unknown
     }
 }

@@ -112,6 +112,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard
         // The names the laboratory balances (part 007) use.
         WaitingForManualStatusUpdate = ReadyToFinish, Unknown = Off + 1, Accepted, Started, AutoBegin, AutoEnd, Success, Fail,
         // The names the OEM balances (part 028) use.
-        Adjusted, AdjustmentPaused, HandlingOfCalibration, HandlingOfUnderLoad, WaitingForStart
+        Adjusted, AdjustmentPaused, HandlingOfCalibration, HandlingOfUnderLoad, WaitingForStart,
+        // The names the moisture analyzers (part 027) use.
+        [Display(ResourceType = typeof(Text), Name = "TakingMeasurementStepName")] Measuring = TakingMeasurement, ReferenceLoaded = WaitingForStart + 1,
+        // The names the MarcoPolo balances (part 026) use.
+        ZeroAdjustment = ReferenceLoaded + 1, RemoveWeight, Waiting
     }
 }

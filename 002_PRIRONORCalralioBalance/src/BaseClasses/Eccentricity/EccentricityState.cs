@@ -246,6 +246,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         // Other names the code uses for these values.
         NotReady,
         // The names the Tigris balances (part 032) use.
-        EntryPanelRemoveLoad, Idle, LoadCenter1, LoadCenter1RemoveLoad, LoadCenter2, LoadCenter2RemoveLoad, LoadCenter3, LoadCenterWaitingForStabilityMassInited, LoadLB1, LoadLB2, LoadLBWaitingForStabilityMassInited, LoadLF1, LoadLF2, LoadLFWaitingForStabilityMassInited, LoadRB1, LoadRB2, LoadRBWaitingForStabilityMassInited, LoadRF1, LoadRF2, LoadRFWaitingForStabilityMassInited, ModeSwitching, MultiTestFinished, Preload, ReadyToWeigh, WaitForStabilityLineShift1, WaitForStabilityLineShift2, WaitForStabilityLineShift3, WaitForStabilityLineShift4, WaitForStabilityLineShiftLinearityTest, WaitingForStabilityCenter1, WaitingForStabilityLeftBack, WaitingForStabilityLeftFront, WaitingForStabilityRightBack, WaitingForStabilityRightFront
+        EntryPanelRemoveLoad, Idle, LoadCenter1, LoadCenter1RemoveLoad, LoadCenter2, LoadCenter2RemoveLoad, LoadCenter3, LoadCenterWaitingForStabilityMassInited, LoadLB1, LoadLB2, LoadLBWaitingForStabilityMassInited, LoadLF1, LoadLF2, LoadLFWaitingForStabilityMassInited, LoadRB1, LoadRB2, LoadRBWaitingForStabilityMassInited, LoadRF1, LoadRF2, LoadRFWaitingForStabilityMassInited, ModeSwitching, MultiTestFinished, Preload, ReadyToWeigh, WaitForStabilityLineShift1, WaitForStabilityLineShift2, WaitForStabilityLineShift3, WaitForStabilityLineShift4, WaitForStabilityLineShiftLinearityTest, WaitingForStabilityCenter1, WaitingForStabilityLeftBack, WaitingForStabilityLeftFront, WaitingForStabilityRightBack, WaitingForStabilityRightFront,
+        // The names the moisture analyzers (part 027) use.
+        EmptyingBalance = AwaitingPanEmptyConfirmation, MeasuringPositionTwo = WaitingForStabilityRightFront + 1,
+        // The names the MarcoPolo balances (part 026) use.
+        Ready = MeasuringPositionTwo + 1, ContinueCheck, Checked, CheckFormatTimesecondWarning, CheckFormatTimesecondWarningForLoadCell,
+        CheckFormatStabilityTimeoutWarning, CheckFormatStabilityTimeoutWarningForLoadCell, CheckFormatSensitivityCheckFaulty, Error, Failed,
+        ForceAdjustmentRequired, Disabled, CheckFailed
     }
 }

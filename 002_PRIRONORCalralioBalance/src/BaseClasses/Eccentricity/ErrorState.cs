@@ -32,6 +32,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
         /// </summary>
         InstrumentBusy,
         // Other names the code uses for these values.
-        None = NoError
+        None = NoError,
+        // The names the MarcoPolo balances (part 026) use.
+        Error = InstrumentBusy + 1
     }
 }

@@ -75,6 +75,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
         /// <summary>
         /// Instrument busy
         /// </summary>
-        InstrumentBusy
+        InstrumentBusy,
+        // The names the moisture analyzers (part 027) use.
+        BalanceBusy = AwaitingModeSwitch
     }
 }

@@ -50,7 +50,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.TypeData
         // The names the laboratory balances (part 007) use.
         MinWeigh = KD, Stability = ST,
         // The names the OEM balances (part 028) use.
-        Cell = KD
+        Cell = KD,
+        // The names the MarcoPolo balances (part 026) use.
+        DifferenceWeighingMinimum = KD, TdeTslc = KD, PackcodeCW = ST
     }
 
     public enum TypeDataSetKey

@@ -130,7 +130,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow
             GetWorkflowItem(typeof(EccentricityAdjustmentActivity), chapter, isMandatory);
 
         public virtual IWorkflowItem GetLinearityAdjustmentWorkflowItem(Chapter chapter, bool isMandatory) =>
-            GetWorkflowItem(typeof(LinearityAdjustmentActivity), chapter, isMandatory);
+            GetWorkflowItem(GetLinearityAdjustmentActivityType(), chapter, isMandatory);
+
+        /// <summary>
+        /// The linearity adjustment activity of the family's linearity step.
+        /// </summary>
+        protected virtual Type GetLinearityAdjustmentActivityType() => typeof(LinearityAdjustmentActivity);
 
         public virtual IWorkflowItem GetStandardAdjustmentWorkflowItem(Chapter chapter, bool isMandatory) =>
             GetWorkflowItem(typeof(StandardAdjustmentActivity), chapter, isMandatory);

@@ -16,6 +16,8 @@ namespace PRIRONOR.Calralio.Balance.Checklist.Inspection
         /// <summary>
         /// The state of the inspection, for the instructions of the families' view models.
         /// </summary>
+        protected InspectionActivity Activity => _activity;
+
         protected ChecklistActivityState ActivityState => _activity.State;
 
         public override Instruction Instruction => _activity.State == ChecklistActivityState.AwaitingStart

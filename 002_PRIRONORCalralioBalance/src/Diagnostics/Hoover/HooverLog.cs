@@ -17,7 +17,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
             Aborted,
             Failed,
             // The names the laboratory balances (part 007) use.
-            Running = InProgress
+            Running = InProgress,
+            // The names the MarcoPolo balances (part 026) use.
+            Information = Failed + 1
         }
 
         public HooverLog(string logMessage, EnumHooverLogState hooverLogState , DateTime timeStamp)

@@ -22,7 +22,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         Failed,
         ConnectionError,
         // The names the laboratory balances (part 007) use.
-        EG_ERR_HOOVER_NONE = None, EG_ERR_HOOVER_NOCONNECTION = ConnectionError, EG_ERR_HOOVER_XP0000
+        EG_ERR_HOOVER_NONE = None, EG_ERR_HOOVER_NOCONNECTION = ConnectionError, EG_ERR_HOOVER_XP0000,
+        // The names the MarcoPolo balances (part 026) use.
+        TemperatureSensorError = EG_ERR_HOOVER_XP0000 + 1, NoError = None
     }
 
     //Try to reuse the same states across extension (also used for localization).
@@ -53,7 +55,11 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         // The names the laboratory balances (part 007) use.
         MovingInternalWeightToUpperRange, ExecutingEarom, InstructionWaitingStartDelay, WaitingStartDelay, StartingHooverProcess, Hooving, Complete, Idle,
         Initializing, Ended, Aborting, Home, SelectSettings, Results, SwitchingToServiceMode, AwaitingModeSwitch, Measure, StartDelayMinutesToExternalWeight,
-        Warmup, InitHoover, GoToExternalWeight, PreparingHoover, Finishing, ShiftingHooverMotorVoltage
+        Warmup, InitHoover, GoToExternalWeight, PreparingHoover, Finishing, ShiftingHooverMotorVoltage,
+        // The names the MarcoPolo balances (part 026) use.
+        Ready = ShiftingHooverMotorVoltage + 1, Preparing, CheckingPreconditions, ConfirmTest, ReadEaromStart, ReadEaromRecurring, HooverPhase, Hoovering,
+        Logging, AwaitingWeightLoad, MovingPositiveToTarget, MovingNegativeFromTarget, CalculateHooverResult, Stopped, RdHooverTest, SwitchToServiceMode,
+        WaitForServiceMode, SwitchingToServiceModeNoWeight, SwitchToUserMode, SwitchBackToUserMode, WaitForUserMode
     }
 
     public enum HooverTasks
@@ -65,7 +71,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         InternalRepeatabilityZeroLoad,
         InternalRepeatabilityFullLoad,
         // The names the laboratory balances (part 007) use.
-        Start, MoveWeightsUp, MoveWeightsDown, MoveWeightsUpWaiting, MoveInternalWeightUp, MoveInternalWeightDown
+        Start, MoveWeightsUp, MoveWeightsDown, MoveWeightsUpWaiting, MoveInternalWeightUp, MoveInternalWeightDown,
+        // The names the MarcoPolo balances (part 026) use.
+        PhaseZero = MoveInternalWeightDown + 1, PhaseLoad, PhaseLinearity, PhaseRepeatability, Unload
     }
 
     /// <summary>
@@ -80,7 +88,11 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         InstrumentBusy,
         ConnectionError,
         // The names the laboratory balances (part 007) use.
-        InvalidBalanceUnitSetting = WrongBalanceUnit, UnsupportedDsmUnit = WrongDsmUnit, NotConnected = ConnectionError, ReadyForRepetitionTimerExceeded = ConnectionError + 1
+        InvalidBalanceUnitSetting = WrongBalanceUnit, UnsupportedDsmUnit = WrongDsmUnit, NotConnected = ConnectionError, ReadyForRepetitionTimerExceeded = ConnectionError + 1,
+        // The names the MarcoPolo balances (part 026) use.
+        FailedSwitchingMode = ReadyForRepetitionTimerExceeded + 1, AlreadyRunningCouldNotAcquireLock, NoValidMeasurementPresent = NoValidWeight,
+        NoWeightError = NoValidWeight, InvalidBalanceUnit = WrongBalanceUnit, UnsupportedDSMUnit = WrongDsmUnit, InstrumentBusyError = InstrumentBusy,
+        ConnectionLost = ConnectionError
     }
 
     #endregion

@@ -68,7 +68,10 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         // The names the laboratory balances (part 007) use.
         GlassEnclosure, GlassEnclosureWeightOnPan, GlassEnclosure30Minutes, AdjustmentSpecificHeight, AdjustmentUpperWeight, ManualMode, EndlessLoopWeightOnPan,
         AutomaticProcess, The20HoovingsAllWeightsTogetherInSingleStepMode, HooveringStageInSteps, ShiftingHooverMotorVoltageStage, ExternalWeights, InternalWeight,
-        DraftShieldSteps, FixedDuration
+        DraftShieldSteps, FixedDuration,
+        // The names the MarcoPolo balances (part 026) use.
+        DraftShieldOpenTime = FixedDuration + 1, DurationByRepetitions, DurationByUser, DynamicPanLoad, Moisture, PanLoad, RepetitionsByUser, SpecialLeakTight,
+        SpotCheck, Stop, ZeroReference
     }
 
     public enum HooverStartWeight

@@ -9,6 +9,8 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         Down,
         Idle,
         // The names the laboratory balances (part 007) use.
-        MoveInternalWeightUp = Up, MoveInternalWeightDown = Down, NoMovement = Idle
+        MoveInternalWeightUp = Up, MoveInternalWeightDown = Down, NoMovement = Idle,
+        // The names the MarcoPolo balances (part 026) use.
+        NoAction = Idle
     }
 }

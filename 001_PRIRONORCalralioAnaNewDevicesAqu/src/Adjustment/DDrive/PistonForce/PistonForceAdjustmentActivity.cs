@@ -15,7 +15,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.PistonForce
     /// </summary>
     public class PistonForceAdjustmentActivity : ModifyModuleDataBaseActivity
     {
-        protected override ModuleType ModuleType => ModuleType.DDrive;
+        protected override ModuleType ModuleType => ModuleType.dDrive;
         /// <summary>
         /// This title id is shared with the workflow variant.
         /// </summary>

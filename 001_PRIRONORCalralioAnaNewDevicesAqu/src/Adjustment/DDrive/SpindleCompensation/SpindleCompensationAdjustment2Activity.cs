@@ -8,7 +8,6 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Logging;
 using System.Globalization;
 using System;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SpindleCompensation;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleCompensation
 {
@@ -134,7 +133,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
       try
       {
         // Executing disables editing and reset in the view model while the write is running.
-        State = ModifyDataState.Executing;
+        State = ModifyDataState.Loading;
 
         // The write must succeed before the result is set and the record created; a failure skips
         // both.
@@ -142,7 +141,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
         Result = ExecutorResult.Passed;
         CreateRecord();
 
-        State = ModifyDataState.Completed;
+        State = ModifyDataState.Finished;
         RaiseCompleted();
       }
       catch (Exception)
@@ -167,7 +166,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
       // The property is reset before the state changes, so listeners reacting to Start see the
       // restored value.
       SingleStringProperty.Reset();
-      State = ModifyDataState.Start;
+      State = ModifyDataState.Editing;
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
     /// <summary>
     /// Determines if measurement string can be editable.
     /// </summary>
-    public virtual bool CanEdit => _activity.State == ModifyDataState.Start;
+    public virtual bool CanEdit => _activity.State == ModifyDataState.Editing;
 
     /// <inheritdoc />
     public Instruction Instruction
@@ -59,9 +59,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
       {
         switch (_activity.State)
         {
-          case ModifyDataState.Initialize:
-          case ModifyDataState.Start:
-          case ModifyDataState.Executing:
+          case ModifyDataState.Initializing:
+          case ModifyDataState.Editing:
+          case ModifyDataState.Loading:
             return new Instruction(InstructionText);
 
           case ModifyDataState.Error:
@@ -169,7 +169,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
     {
       // Proceed is also allowed in the Error state so a failed activity can still be closed
       // through Execute.
-      return ((_activity.State == ModifyDataState.Start || _activity.State == ModifyDataState.Error) && !HasErrors && SingleStringProperty != null && !SingleStringProperty.HasErrors);
+      return ((_activity.State == ModifyDataState.Editing || _activity.State == ModifyDataState.Error) && !HasErrors && SingleStringProperty != null && !SingleStringProperty.HasErrors);
     }
 
     #endregion ProceedCommand
@@ -226,7 +226,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
     public bool CanReset()
     {
       // Reset is offered only in the Start state, never during or after execution.
-      return _activity.State == ModifyDataState.Start;
+      return _activity.State == ModifyDataState.Editing;
     }
 
     #endregion ReseteCommand

@@ -15,12 +15,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
     /// </summary>
     public class SpindleCompensationAdjustmentActivity : ModifyModuleDataBaseActivity
     {
-        protected override ModuleType ModuleType { get { return ModuleType.DDrive; } }
+        protected override ModuleType ModuleType { get { return ModuleType.dDrive; } }
 
         /// <summary>
         /// Activity Name loaded into the execution list
         /// </summary>
-        public override string ActivityNameTextId { get { return AquariusText.TextId.SpindleCompensationTitle; } }
+        public override string ActivityNameTextId { get { return "Aquarius:SpindleCompensationTitle"; } }
 
         public SpindleCompensationAdjustmentActivity(ISpindleCompensationAdjustmentProperties propertyList, IConnectedModuleManager moduleManager, ICore core, IDeviceCommunication deviceCommunication, IRecordService recordService, IArmService armService)
             : base(propertyList, moduleManager, core, deviceCommunication, recordService, armService)

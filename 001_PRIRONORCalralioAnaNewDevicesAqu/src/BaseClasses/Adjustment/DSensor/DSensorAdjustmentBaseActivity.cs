@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Options;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Adjustment.DSensor
@@ -11,12 +10,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Adjustment.DSenso
     /// </summary>
     public abstract class DSensorAdjustmentBaseActivity : ChecklistTestBaseActivity
     {
-        public override string ActivityNameTextId { get { return AquariusText.TextId.PolarizedSensorTitle; } }
+        public override string ActivityNameTextId { get { return "Aquarius:PolarizedSensorTitle"; } }
         /// <summary>
         /// The module type decides which connected module is checked against the device database
         /// and the customer id.
         /// </summary>
-        protected override PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType ModuleType { get { return PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.DSens; } }
+        protected override PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType ModuleType { get { return PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.dSens; } }
         protected override AquariusTest TestType { get { return AquariusTest.DSensAdjustment; } }
 
         /// <summary>

@@ -11,12 +11,9 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ServiceTools;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Xml.TmConfigFile;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.DataExportUtility;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Calibration.Burette;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Exceptions;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModules.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
@@ -26,7 +23,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Xml.AquariusLarsTmResult;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
@@ -38,7 +34,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration.Buret
     {
         public override string ActivityNameTextId => "Aquarius:CalibrateBuretteTitle";
 
-        protected override ModuleType ModuleType => ModuleType.BuretteDoser;
+        protected override ModuleType ModuleType => ModuleType.Burette;
 
         protected override AquariusTest TestType => AquariusTest.BuretteCalibration;
 

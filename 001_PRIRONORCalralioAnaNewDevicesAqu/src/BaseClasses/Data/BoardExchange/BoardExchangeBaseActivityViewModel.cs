@@ -15,7 +15,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchang
 
         protected override string ChecklistServiceManualNumber { get { return "ServiceManual"; } }
 
-        public Data.BoardExchange.Data.IBoardExchangeBaseData BoardExchangeData
+        public Data.IBoardExchangeBaseData BoardExchangeData
         {
             get { return _activity.BoardExchangeData; }
         }

@@ -241,7 +241,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultip
 
             _recordService.AppendPart(resultElement);
 
-            _recordService.FinishRecord(device);
+            _recordService.FinishRecord(device, null);
         }
 
         /// <summary>

@@ -98,14 +98,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SerialNumber
 				SingleStringProperty = new SingleStringProperty(defaultProperty);
 
 				Result = ExecutorResult.Failed;
-				State = ModifyDataState.Saved;
+				State = ModifyDataState.Finished;
 			}
 		}
 
 		public override void Reset()
 		{
 			SingleStringProperty.Reset();
-			State = ModifyDataState.Initialized;
+			State = ModifyDataState.Editing;
 		}
 
 		public virtual async Task<string> GetDefaultValue(CancellationToken cancellationToken)
@@ -169,7 +169,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SerialNumber
 			{
 				// ignored
 			}
-			_recordService.FinishRecord(device);
+			_recordService.FinishRecord(device, null);
 		}
 	}
 }

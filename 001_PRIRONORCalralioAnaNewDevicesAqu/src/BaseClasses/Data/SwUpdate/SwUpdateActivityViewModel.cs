@@ -4,7 +4,6 @@ using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.ViewModels;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SwUpdate
 {

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using Device = PRIRONOR.Calralio.DSM.Arm.V1.Device;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected
 {
@@ -59,7 +60,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
         public override async Task Initialize(CancellationToken cancellationToken)
         {
             // Fails fast without a connection instead of letting the device call fail.
-            if (_core.CoreState != Core.CoreState.Connected)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }
@@ -72,7 +73,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
         /// </summary>
         public override async Task<ICollection<IModuleData>> GetModuleNamesAndSerialNumbersAsync(ModuleType moduleType, CancellationToken cancellationToken)
         {
-            if (_core.CoreState != Core.CoreState.Connected)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }
@@ -92,25 +93,25 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
 
             switch (moduleType)
             {
-                case ModuleType.DilutionDrive:
+                case ModuleType.dDrive:
                     propertyAddress = AquariusConstants.DDriveNumberPropertyAddress;
                     break;
                 case ModuleType.Burette:
                     propertyAddress = AquariusConstants.BuretteNumberPropertyAddress;
                     break;
-                case ModuleType.DSensor:
+                case ModuleType.dSens:
                     propertyAddress = AquariusConstants.DSensNumberPropertyAddress;
                     break;
-                case ModuleType.DPump:
+                case ModuleType.dPump:
                     propertyAddress = AquariusConstants.DPumpNumberPropertyAddress;
                     break;
                 case ModuleType.GeneratorElectrode:
                     propertyAddress = AquariusConstants.GeneratorElectrodeNumberPropertyAddress;
                     break;
                 // These types are not counted on the device; exactly one is assumed to exist.
-                case ModuleType.Instrument:
+                case ModuleType.Eva:
                 case ModuleType.Terminal:
-                case ModuleType.CoulometerBoard:
+                case ModuleType.GeneratorInterface:
                     // Only 1 available
                     numberOfModules = 1;
                     return numberOfModules;
@@ -131,7 +132,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
 
             // At most one dilution drive and one burette are reported even if the device reports
             // more, e.g. a reading of 3 becomes 1.
-            if (moduleType == ModuleType.DilutionDrive || moduleType == ModuleType.Burette)
+            if (moduleType == ModuleType.dDrive || moduleType == ModuleType.Burette)
             {
                 if (numberOfModules > 1)
                 {
@@ -162,7 +163,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
 
                 // A connected burette is listed under the same "Burette" name as a plain burette
                 // in the module infos.
-                if (moduleType == ModuleType.BuretteConnected)
+                if (moduleType == ModuleType.ReferenceBurette)
                 {
                     inputModuleType = ModuleType.Burette;
                 }
@@ -183,7 +184,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
                 }
 
                 // Add to string
-                if (moduleType == ModuleType.Burette || moduleType == ModuleType.BuretteConnected)
+                if (moduleType == ModuleType.Burette || moduleType == ModuleType.ReferenceBurette)
                 {
                     // The volume is read from the device by module number, not by serial; if this
                     // read fails the name already found is still returned without the suffix.
@@ -207,23 +208,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
             switch (moduleInfoName)
             {
                 case "Instrument":
-                    return ModuleType.Instrument;
+                    return ModuleType.Eva;
                 case "Terminal":
                     return ModuleType.Terminal;
                 case "dDrive":
-                    return ModuleType.DilutionDrive;
+                    return ModuleType.dDrive;
                 case "Burette":
                     return ModuleType.Burette;
                 case "Pump":
-                    return ModuleType.DPump;
+                    return ModuleType.dPump;
                 case "Sensor":
-                    return ModuleType.DSensor;
+                    return ModuleType.dSens;
                 case "Generator Electrode":
                     return ModuleType.GeneratorElectrode;
                 case "Coulometer Board":
-                    return ModuleType.CoulometerBoard;
+                    return ModuleType.GeneratorInterface;
                 default:
-                    return ModuleType.Unknown;
+                    return ModuleType.None;
 
             }
         }
@@ -236,7 +237,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
             {
                 // Burettes report no software version of their own, so a placeholder text is
                 // shown.
-                if (moduleType == ModuleType.Burette || moduleType == ModuleType.BuretteConnected)
+                if (moduleType == ModuleType.Burette || moduleType == ModuleType.ReferenceBurette)
                 {
                     softwareVersion = Text.NA;
                 }
@@ -266,25 +267,25 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Con
 
             switch (moduleType)
             {
-                case ModuleType.DilutionDrive:
+                case ModuleType.dDrive:
                     propertyAddress = AquariusConstants.GetDDriveSerialNumberPropertyAddress(moduleNumber);
                     break;
                 case ModuleType.Burette:
                     propertyAddress = AquariusConstants.GetBuretteSerialNumberPropertyAddress(moduleNumber);
                     break;
-                case ModuleType.DSensor:
+                case ModuleType.dSens:
                     propertyAddress = AquariusConstants.GetDSensorSerialNumberPropertyAddress(moduleNumber);
                     break;
-                case ModuleType.DPump:
+                case ModuleType.dPump:
                     propertyAddress = AquariusConstants.GetDPumpSerialNumberPropertyAddress(moduleNumber);
                     break;
                 case ModuleType.GeneratorElectrode:
                     propertyAddress = AquariusConstants.GetGeneratorElectrodeSerialNumberPropertyAddress(moduleNumber);
                     break;
-                case ModuleType.CoulometerBoard:
+                case ModuleType.GeneratorInterface:
                     propertyAddress = AquariusConstants.GetGeneratorInterfaceSerialNumberPropertyAddress(moduleNumber);
                     break;
-                case ModuleType.Instrument:
+                case ModuleType.Eva:
                     propertyAddress = AquariusConstants.MainDeviceSerialNumberPropertyAddress;
                     break;
                 default:

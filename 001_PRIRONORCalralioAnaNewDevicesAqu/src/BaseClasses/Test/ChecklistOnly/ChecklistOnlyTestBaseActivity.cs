@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.CustomerReportData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleChecklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
@@ -12,10 +11,10 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Tool.Xml.Record;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
 using PropertiesText = PRIRONOR.Calralio.Properties.Text;
+using MultipleChecklistBaseActivity = PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleChecklist.MultipleChecklistBaseActivity;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.ChecklistOnly
 {

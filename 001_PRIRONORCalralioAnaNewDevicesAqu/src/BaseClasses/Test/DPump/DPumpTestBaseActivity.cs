@@ -9,23 +9,13 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Tool.Xml.Record;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.CustomerReportData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators.ReportData;
-using PRIRONOR.Calralio.Balance.Data;
-using PRIRONOR.Calralio.Balance.DeviceProcessing;
-using PRIRONOR.Calralio.DeviceProtocol.Instruments.Balance.Beacon.DynamicCommands;
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.Analytical.DeviceProcessing.ModuleDataProvider;
-using PRIRONOR.Calralio.Analytical.ServiceFramework.AssetManagementHelper.AssetAttributeProvider;
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
 using balanceText = PRIRONOR.Calralio.Balance.Properties.Text;
-using PRIRONOR.Calralio.AnaNewDevices.Analytical.CommonBalanceProperties.CustomerReportIds;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump;
-using PRIRONOR.Calralio.Tool.Xml;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleChecklist;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.DPump
@@ -46,7 +36,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.DPump
 
         public override ModuleType ModuleType
         {
-            get { return ModuleType.MT_DPUMP; }
+            get { return ModuleType.dPump; }
         }
 
         protected override string SectionId

@@ -9,21 +9,14 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Tool.Xml.Record;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.CustomerReportData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators.ReportData;
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.Analytical.DeviceProcessing.ModuleDataProvider;
-using PRIRONOR.Calralio.Analytical.ServiceFramework.AssetManagementHelper.AssetAttributeProvider;
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
 using balanceText = PRIRONOR.Calralio.Balance.Properties.Text;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DSensor;
-using PRIRONOR.Calralio.Tool.Xml;
 using Activity = PRIRONOR.Calralio.Activity;
-using IUserReply = PRIRONOR.Calralio.Activity.Checklist.IUserReply;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.DSensor
 {
@@ -48,7 +41,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.DSensor
         /// </summary>
         protected override ModuleType ModuleType
         {
-            get { return ModuleType.MT_DSENS; }
+            get { return ModuleType.dSens; }
         }
 
         protected override AquariusTest TestType

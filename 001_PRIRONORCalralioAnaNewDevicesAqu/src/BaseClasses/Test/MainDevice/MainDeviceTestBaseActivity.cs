@@ -2,13 +2,11 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.Base;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.ModuleChecklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Record.Items;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -27,7 +25,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.MainDevice
         /// Reports DilutionDrive as its module type, while the test itself is built for the
         /// Instrument module below.
         /// </summary>
-        protected override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.DilutionDrive;
+        protected override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.dDrive;
         protected override AquariusTest TestType => AquariusTest.MainDeviceFunctionalTest;
 
         public MainDeviceTestBaseActivity(IMainDeviceTestBaseList testList,
@@ -53,7 +51,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.MainDevice
             string modelName = (string)await _deviceCommunication.GetProperty(cancellationToken, AquariusConstants.MainDeviceInstrumentTypePropertyAddress);
             string serialNumber = (string)await _deviceCommunication.GetProperty(cancellationToken, AquariusConstants.MainDeviceSerialNumberPropertyAddress);
             // The main unit is always module number 1 of type Instrument.
-            IModuleData moduleData = new ModuleData(modelName, serialNumber, CommonBaseClasses.Data.ModuleType.Instrument, 1, false, "");
+            IModuleData moduleData = new ModuleData(modelName, serialNumber, CommonBaseClasses.Data.ModuleType.Eva, 1, false, "");
 
             var checklistTest = new ChecklistTest.ChecklistTest(_testList, null, moduleData);
             // Initialization completes before the change handler is attached, so changes raised

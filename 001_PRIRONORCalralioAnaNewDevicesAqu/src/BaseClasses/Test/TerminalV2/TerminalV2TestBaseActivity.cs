@@ -8,15 +8,10 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Tool.Xml.Record;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.CustomerReportData;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators.ReportData;
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.Analytical.DeviceProcessing.ModuleDataProvider;
-using PRIRONOR.Calralio.Analytical.ServiceFramework.AssetManagementHelper.AssetAttributeProvider;
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.TerminalV2;
 
@@ -34,7 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.TerminalV2
         
         protected override ModuleType ModuleType
         {
-            get { return ModuleType.MT_TERMINALV2; }
+            get { return ModuleType.Terminal; }
         }
         protected override AquariusTest TestType
         {

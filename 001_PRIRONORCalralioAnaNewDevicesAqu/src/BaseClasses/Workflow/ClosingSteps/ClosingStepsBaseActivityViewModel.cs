@@ -4,7 +4,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.ClosingS
     using System.ComponentModel;
     using Prism.Commands;
     using PRIRONOR.Calralio.Activity.Checklist;
-    using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.SoftwareTest;
     using PRIRONOR.Calralio.Style.Controls;
 
     /// <summary>

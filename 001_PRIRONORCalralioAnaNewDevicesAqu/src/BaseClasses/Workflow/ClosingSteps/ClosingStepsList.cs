@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using PRIRONOR.Calralio.Activity.Checklist;
+
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.ClosingSteps
 {
     /// <summary>
@@ -5,5 +8,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.ClosingS
     /// </summary>
     public class ClosingStepsList : IClosingStepsList
     {
+        /// <summary>
+        /// No items of its own.
+        /// </summary>
+        public IEnumerable<IChecklistItem> Checklist => new IChecklistItem[0];
     }
 }

@@ -7,12 +7,12 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.AssayManagement.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.Record;
+using Title = PRIRONOR.Calralio.Record.Title;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules
 {

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.ViewModel;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules
 {

@@ -5,6 +5,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.Function
     using System.Threading.Tasks;
     using CommonBaseClasses.DeviceCommunication;
     using Workflow;
+    using PRIRONOR.Calralio.Workflow;
 
     /// <summary>
     /// Builds the functional-test chapters. The test chapter is built from modules defined on the
@@ -27,7 +28,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.Function
 
         public virtual Chapter CreateServiceDataChapter()
         { 
-            var serviceDateActivity = typeof(Data.ServiceDate.ServiceDateActivity);
+            var serviceDateActivity = typeof(Aquarius.Data.ServiceDate.ServiceDateActivity);
             var serviceDateChapter = new AquariusChapter();
             serviceDateChapter.Name = _activityFactory.GetActivityDisplayName(serviceDateActivity);
             // The service date step is added as not mandatory (false), so it does not block the

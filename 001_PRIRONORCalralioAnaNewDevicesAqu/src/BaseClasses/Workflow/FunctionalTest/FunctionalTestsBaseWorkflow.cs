@@ -6,6 +6,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.Function
     using Workflow;
     using Properties;
     using WorkflowBase.Workflow;
+    using PRIRONOR.Calralio.Workflow;
 
     public abstract class FunctionalTestsBaseWorkflow : AquariusBaseWorkflow, IFunctionalTestsBaseWorkflow
     {

@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
-using Balance = PRIRONOR.Calralio.Properties.Balance;
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.Burette
@@ -10,6 +10,26 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.Burette
     /// </summary>
     public class BuretteCleaningList : IBuretteCleaningList, IMultipleBaseChecklist, IUniqueExtension
     {
+        /// <summary>
+        /// One group with the items of the list, in the order they are done.
+        /// </summary>
+        public IEnumerable<IChecklistItems> ChecklistList => new IChecklistItems[]
+        {
+            new ChecklistItems
+            {
+                TitleNameKey = "Aquarius:BuretteCleaningTitle",
+                ShowTitle = false,
+                Options = CreateOptions(),
+                Checklist = new IChecklistItem[]
+                {
+                    new ChecklistItem("A)", "BuretteCleaning1", "Aquarius:DisconnectAndRemoveBurette", CreateOptions()),
+                    new ChecklistItem("B)", "BuretteCleaning2", "Aquarius:DisassembleBurette", CreateOptions()),
+                    new ChecklistItem("C)", "BuretteCleaning3", "Aquarius:CleanBuretteParts", CreateOptions()),
+                    new ChecklistItem("D)", "BuretteCleaning4", "Aquarius:CleanTubes", CreateOptions())
+                }
+            }
+        };
+
         /// <summary>
         /// A new array per call, so the lists never share option objects.
         /// </summary>

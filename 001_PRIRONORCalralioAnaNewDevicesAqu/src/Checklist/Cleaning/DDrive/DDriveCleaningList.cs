@@ -1,6 +1,6 @@
+using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
-using Balance = PRIRONOR.Calralio.Properties.Balance;
 using Text = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties.AquariusText;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DDrive
@@ -10,6 +10,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DDrive
     /// </summary>
     public class DDriveCleaningList : IDDriveCleaningList, IMultipleBaseChecklist, IUniqueExtension
     {
+        /// <summary>
+        /// One group with the items of the list, in the order they are done.
+        /// </summary>
+        public IEnumerable<IChecklistItems> ChecklistList => new IChecklistItems[]
+        {
+            new ChecklistItems
+            {
+                TitleNameKey = "Aquarius:DDriveCleaningTitle",
+                ShowTitle = false,
+                Options = CreateOptions(),
+                Checklist = new IChecklistItem[]
+                {
+                    new ChecklistItem("A)", "DDriveCleaning1", "Aquarius:RemoveBuretteFromBuretteDrive", CreateOptions()),
+                    new ChecklistItem("B)", "DDriveCleaning2", "Aquarius:CleanHousingAndFeet", CreateOptions()),
+                    new ChecklistItem("C)", "DDriveCleaning3", "Aquarius:CleanPistonRod", CreateOptions()),
+                    new ChecklistItem("D)", "DDriveCleaning4", "Aquarius:CleanAndGreasePiston", CreateOptions()),
+                    new ChecklistItem("E)", "DDriveCleaning5", "Aquarius:CleanBuretteParkingStation", CreateOptions()),
+                    new ChecklistItem("F)", "DDriveCleaning6", "Aquarius:CleanCable", CreateOptions())
+                }
+            }
+        };
+
         /// <summary>
         /// A new array per call, so the lists never share option objects.
         /// </summary>

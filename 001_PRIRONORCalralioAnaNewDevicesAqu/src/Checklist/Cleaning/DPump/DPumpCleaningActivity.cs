@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connect
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Record;
-using ServiceInterface.Core;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DPump
 {
@@ -22,7 +21,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DPump
         /// Ties this activity to D_PUMP; the base uses it to pick the module the checklist applies
         /// to.
         /// </summary>
-        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.D_PUMP;
+        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.dPump;
 
         protected override string SectionId => "DPumpCleaning";
 

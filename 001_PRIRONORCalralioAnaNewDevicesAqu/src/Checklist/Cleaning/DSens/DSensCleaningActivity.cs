@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Record;
-using ServiceInterface.Core;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DSens
 {
@@ -23,7 +22,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.DSens
         /// Ties this activity to one module type; the base uses it to pick the module the checklist
         /// applies to.
         /// </summary>
-        public override ModuleType ModuleType => ModuleType.D_SENS;
+        public override ModuleType ModuleType => ModuleType.dSens;
 
         protected override string SectionId => "DSensCleaning";
 

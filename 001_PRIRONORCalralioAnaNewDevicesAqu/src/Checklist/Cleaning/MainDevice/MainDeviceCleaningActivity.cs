@@ -9,6 +9,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.Record;
+using MultipleChecklistBaseActivity = PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleChecklist.MultipleChecklistBaseActivity;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.MainDevice
 {
@@ -32,7 +33,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.MainDevice
         protected override Task<List<ISingleBaseChecklist>> GetInitializedChecklist(CancellationToken cancellationToken)
         {
             // A single ModuleData instance is shared by all sub-checklists.
-            var moduleData = new ModuleData("", "", ModuleType.Undefined, 1, false, "");
+            var moduleData = new ModuleData("", "", ModuleType.None, 1, false, "");
             var result = new List<ISingleBaseChecklist>();
             // Ids start at "1" and follow the order of ChecklistList. An empty ChecklistList
             // yields an empty list.

@@ -14,7 +14,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.DDrive
     public class DDriveVisualChecksActivity : AquariusModuleChecklistBaseActivity
     {
         public override string Name => AquariusText.DDriveVisualChecksTitle;
-        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.DDrive;
+        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.dDrive;
 
         /// <summary>
         /// The section id must be unique among the activities.

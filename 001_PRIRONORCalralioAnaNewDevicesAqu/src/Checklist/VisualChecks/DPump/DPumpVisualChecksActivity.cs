@@ -14,7 +14,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.DPump
     public class DPumpVisualChecksActivity : AquariusModuleChecklistBaseActivity
     {
         public override string Name => AquariusText.DPumpVisualChecksTitle;
-        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.DPump;
+        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.dPump;
 
         /// <summary>
         /// The section id must be unique among the activities.

@@ -15,7 +15,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.DSens
     public class DSensVisualChecksActivity : AquariusModuleChecklistBaseActivity
     {
         public override string Name => AquariusText.DSensVisualChecksTitle;
-        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.DSens;
+        public override CommonBaseClasses.Data.ModuleType ModuleType => CommonBaseClasses.Data.ModuleType.dSens;
 
         /// <summary>
         /// The section id must be unique among the activities, because each activity supplies its

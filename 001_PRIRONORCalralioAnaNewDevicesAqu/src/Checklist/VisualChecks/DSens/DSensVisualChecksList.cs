@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Activity.MultipleChecklist;
 
@@ -8,6 +9,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.DSens
     /// </summary>
     public class DSensVisualChecksList : IDSensVisualChecksList
     {
+        /// <summary>
+        /// One group with the items of the list, in the order they are done.
+        /// </summary>
+        public IEnumerable<IChecklistItems> ChecklistList => new IChecklistItems[]
+        {
+            new ChecklistItems
+            {
+                TitleNameKey = "Aquarius:DSensVisualChecksTitle",
+                ShowTitle = false,
+                Options = CreateOptions(),
+                Checklist = new IChecklistItem[]
+                {
+                    new ChecklistItem("A)", "DSensVisualChecks1", "Aquarius:SensorHeadHasNoDamage", CreateOptions()),
+                    new ChecklistItem("B)", "DSensVisualChecks2", "Aquarius:GlassShaftHasNoDamage", CreateOptions()),
+                    new ChecklistItem("C)", "DSensVisualChecks3", "Aquarius:PinsHaveNoDamage", CreateOptions()),
+                    new ChecklistItem("D)", "DSensVisualChecks4", "Aquarius:SocketHasNoDamage", CreateOptions()),
+                    new ChecklistItem("E)", "DSensVisualChecks5", "Aquarius:ORingsAndFlatSealsHaveNoDamage", CreateOptions()),
+                    new ChecklistItem("F)", "DSensVisualChecks6", "Aquarius:CableAndConnectorsAreNotDamaged", CreateOptions())
+                }
+            }
+        };
+
         /// <summary>
         /// Replaced counts as Passed, and NA counts as NotTested.
         /// </summary>

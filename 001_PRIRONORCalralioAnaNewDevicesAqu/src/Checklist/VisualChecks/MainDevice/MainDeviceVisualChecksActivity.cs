@@ -9,6 +9,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.Record;
+using MultipleChecklistBaseActivity = PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleChecklist.MultipleChecklistBaseActivity;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.MainDevice
 {
@@ -33,7 +34,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.MainDe
         {
             // One ModuleData instance is shared by all sub-checklists built below, so each of them
             // reports the same undefined module.
-            var moduleData = new ModuleData("", "", ModuleType.Undefined, 1, false, "");
+            var moduleData = new ModuleData("", "", ModuleType.None, 1, false, "");
             var result = new List<ISingleBaseChecklist>();
             // Sub-checklists are numbered from 1 in the order ChecklistList yields them. For three
             // lists the ids are "1", "2" and "3".

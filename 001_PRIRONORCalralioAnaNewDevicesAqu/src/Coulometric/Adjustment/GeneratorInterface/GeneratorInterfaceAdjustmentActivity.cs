@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Adjustment.Genera
     public class GeneratorInterfaceAdjustmentActivity : ChecklistTestBaseActivity
     {
         public override string ActivityNameTextId => "Aquarius:GeneratorInterfaceTitle";
-        protected override ModuleType ModuleType => Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.Coulometric;
+        protected override ModuleType ModuleType => Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.GeneratorInterface;
         protected override AquariusTest TestType => AquariusTest.GeneratorInterfaceAdjustment;
 
         public GeneratorInterfaceAdjustmentActivity(

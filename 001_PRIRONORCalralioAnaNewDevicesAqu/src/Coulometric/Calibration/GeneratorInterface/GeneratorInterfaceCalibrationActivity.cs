@@ -41,7 +41,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Calibration.Gener
         private MultiMeterData _multiMeterData;
 
         public override string ActivityNameTextId => "Aquarius:CalibrateGeneratorInterfaceTitle";
-        protected override Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType ModuleType => Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.Coulometric;
+        protected override Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType ModuleType => Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.GeneratorInterface;
         protected override AquariusTest TestType => AquariusTest.GeneratorInterfaceCalibration;
 
         private string _path => CommonBaseConstants.CertificateExportStoragePath;

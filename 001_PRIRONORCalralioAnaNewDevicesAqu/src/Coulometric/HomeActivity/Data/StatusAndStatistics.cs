@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using Aquarius.Extension;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
@@ -37,7 +36,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.HomeActivity.Data
             const string caption = "Aquarius:CountersDPump";
 
             // The caption is a text id, used the same way as the activity name ids.
-            var moduleCounters = await InitializeCounters(ModuleType.DPump, caption, _dPumpProperties.DeviceProperties,
+            var moduleCounters = await InitializeCounters(ModuleType.dPump, caption, _dPumpProperties.DeviceProperties,
                 cancellationToken);
 
             await UpdateCounterValues(moduleCounters, cancellationToken);

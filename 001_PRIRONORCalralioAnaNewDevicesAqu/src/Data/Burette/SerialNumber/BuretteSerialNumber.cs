@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette.SerialNumber
                         new List<SingleStringBaseDeviceProperty>() 
                         {
                             new SingleStringDeviceProperty(new BuretteSerialNumberProperty("Aquarius:SerialNumberGlass"), string.Empty,
-                                (string moduleName, out string propertyName) => { return AquariusConstants.GetBuretteSerialNumberPropertyAddress(moduleName, out propertyName); }, 1) 
+                                AquariusConstants.GetBuretteSerialNumberPropertyAddress, 1) 
                         },
                         1, null)
                 };

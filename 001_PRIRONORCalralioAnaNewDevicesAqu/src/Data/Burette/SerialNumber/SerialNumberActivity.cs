@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Counter.Modify;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModuleSerialNumber;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;

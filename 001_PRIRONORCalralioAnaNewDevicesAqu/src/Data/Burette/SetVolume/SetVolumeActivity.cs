@@ -132,7 +132,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette.SetVolume
               });
             }
             _recordService.AppendPart(record);
-            _recordService.FinishRecord(device);
+            _recordService.FinishRecord(device, null);
           }
         }
       }

@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette.SetVolume
                         new List<SingleStringBaseDeviceProperty>() 
                         {
                             new SingleEnumDeviceProperty(new BuretteVolumeDeviceProperty("Aquarius:BuretteVolume", BuretteVolume.None), string.Empty,
-                                (string moduleName, out string propertyName) => { return AquariusConstants.GetBuretteVolumePropertyAddress(moduleName, out propertyName); }, 1)
+                                AquariusConstants.GetBuretteVolumePropertyAddress, 1)
                         },
                         1, null)
                 };

@@ -17,7 +17,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DDrive.SerialNumber
     {
       get
       {
-        return ModuleType.DDrive;
+        return ModuleType.dDrive;
       }
     }
 

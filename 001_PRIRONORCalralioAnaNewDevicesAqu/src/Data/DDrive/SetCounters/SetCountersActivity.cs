@@ -18,7 +18,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DDrive.SetCounters
     {
       get
       {
-        return ModuleType.DDrive;
+        return ModuleType.dDrive;
       }
     }
 

@@ -13,7 +13,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump.SerialNumber
   /// </summary>
   public class SerialNumberActivity : ModuleSerialNumberBaseActivity
   {
-    protected override ModuleType ModuleType => ModuleType.DPump;
+    protected override ModuleType ModuleType => ModuleType.dPump;
 
     public SerialNumberActivity(IDPumpSerialNumber propertyList, IConnectedModuleManager moduleManager, ICore core, IDeviceCommunication deviceCommunication,
       IRecordService recordService, IArmService armService) : base(propertyList, moduleManager,core, deviceCommunication, recordService, armService)

@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.DeviceProperties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.DeviceCommunication.Devices;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump.SetCounters
 {

@@ -17,7 +17,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump.SetCounters
     /// <summary>
     /// Selects which connected modules the base activity looks for and works on.
     /// </summary>
-    protected override ModuleType ModuleType => ModuleType.DPump;
+    protected override ModuleType ModuleType => ModuleType.dPump;
 
     public SetCountersActivity(IDPumpCounters propertyList, IConnectedModuleManager connectedModuleManager,
       IFunctionalTestDefinedModuleManager moduleManager, ICore core, IDeviceCommunication deviceCommunication,

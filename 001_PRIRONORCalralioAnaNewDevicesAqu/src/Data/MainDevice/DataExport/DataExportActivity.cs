@@ -10,13 +10,12 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleDa
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Model.Core.Configuration;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
-using PRIRONOR.Calralio.FileStorage;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
 using OfficeOpenXml;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport
@@ -338,13 +337,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport
 					// Module types other than these three leave the key empty.
 					switch (module.ModuleData.ModuleType)
 					{
-						case ModuleType.DDrive:
+						case ModuleType.dDrive:
 							key = "Aquarius:CountersDDrive";
 							break;
-						case ModuleType.BUP:
+						case ModuleType.Burette:
 							key = "Aquarius:CountersBurette";
 							break;
-						case ModuleType.DSens:
+						case ModuleType.dSens:
 							key = "Aquarius:CountersDSens";
 							break;
 					}

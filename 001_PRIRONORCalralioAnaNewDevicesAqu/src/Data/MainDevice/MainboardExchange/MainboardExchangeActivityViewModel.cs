@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchange;
-using PRIRONOR.Calralio.Balance.UI.Style.Controls;
 
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.MainboardExchange

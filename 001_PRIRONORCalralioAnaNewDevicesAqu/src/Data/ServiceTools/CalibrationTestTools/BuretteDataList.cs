@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.XMLConverters;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools
 {

@@ -39,20 +39,26 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
         protected decimal MinValue { get; }
         protected decimal MaxValue { get; }
 
-        public CalibrationToolNumberWithRangeProperty(string propertyNameKey, string xmlAttributeName, bool isReadOnly, string propertyValue, decimal minValue, decimal maxValue, int maxDecimals, bool isFixedDecimal = false)
+        /// <summary>
+        /// When set, the maximum itself is out of range.
+        /// </summary>
+        protected bool IsExcludingMaxValue { get; }
+
+        public CalibrationToolNumberWithRangeProperty(string propertyNameKey, string xmlAttributeName, bool isReadOnly, string propertyValue, decimal minValue, decimal maxValue, int maxDecimals, bool isFixedDecimal = false, bool isExcludingMaxValue = false)
             : base(propertyNameKey, xmlAttributeName, isReadOnly, propertyValue, maxDecimals, isFixedDecimal)
         {
             MinValue = minValue;
             MaxValue = maxValue;
+            IsExcludingMaxValue = isExcludingMaxValue;
         }
 
         protected override void CheckValue(string value)
         {
             var decimalValue = GetDecimalValue(value);
 
-            // Both bounds are inclusive. The range is checked before the decimal places, so an
+            // Both bounds are inclusive unless the maximum is excluded. The range is checked before the decimal places, so an
             // out-of-range value always reports the range message.
-            if (decimalValue < MinValue || decimalValue > MaxValue)
+            if (decimalValue < MinValue || decimalValue > MaxValue || IsExcludingMaxValue && decimalValue == MaxValue)
             {
                 throw new ArgumentException(string.Format(AquariusText.ValueMustBeBetween, MinValue, MaxValue));
             }

@@ -342,7 +342,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             get { return GetSerialNumber(); }
         }
 
-        public void InitializeData(PdkDb.Data.Aquarius.MultiMeterRecord multiMeterRecord)
+        public void InitializeData(PdkDb.Data.MultiMeterRecord multiMeterRecord)
         {
             _dataList.Add(
                 new CalibrationToolStringProperty(
@@ -419,7 +419,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
         /// </summary>
         public void InitializeData()
         {
-            var multiMeterRecord = new PdkDb.Data.Aquarius.MultiMeterRecord()
+            var multiMeterRecord = new PdkDb.Data.MultiMeterRecord()
             {
                 SerialNumber = string.Empty,
                 Model = string.Empty,
@@ -437,7 +437,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
         /// </summary>
         public void UpdateData()
         {
-            var multiMeterRecord = new PdkDb.Data.Aquarius.MultiMeterRecord()
+            var multiMeterRecord = new PdkDb.Data.MultiMeterRecord()
             {
                 SerialNumber = string.Empty,
                 Model = string.Empty,
@@ -449,7 +449,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             UpdateData(multiMeterRecord);
         }
 
-        private void UpdateData(PdkDb.Data.Aquarius.MultiMeterRecord multiMeterRecord)
+        private void UpdateData(PdkDb.Data.MultiMeterRecord multiMeterRecord)
         {
             foreach (var p in _properties)
             {
@@ -505,9 +505,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
         /// Record properties are found by XmlAttributeName; a name with no matching record property
         /// is skipped.
         /// </summary>
-        public PdkDb.Data.Aquarius.MultiMeterRecord GetMultiMeterRecord()
+        public PdkDb.Data.MultiMeterRecord GetMultiMeterRecord()
         {
-            var multiMeterRecord = new PdkDb.Data.Aquarius.MultiMeterRecord();
+            var multiMeterRecord = new PdkDb.Data.MultiMeterRecord();
             var multiMeterRecordType = multiMeterRecord.GetType();
 
             foreach (var p in _properties)

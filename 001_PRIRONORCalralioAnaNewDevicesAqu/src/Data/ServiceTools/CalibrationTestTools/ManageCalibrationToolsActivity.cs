@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.ActionHandling;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ServiceTools;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;

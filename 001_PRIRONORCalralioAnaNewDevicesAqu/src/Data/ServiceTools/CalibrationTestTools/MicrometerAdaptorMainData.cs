@@ -5,6 +5,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools
 {

@@ -1,6 +1,7 @@
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Aquarius;
 using System.ComponentModel;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools
 {

@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.CalibrationTestTools
 {

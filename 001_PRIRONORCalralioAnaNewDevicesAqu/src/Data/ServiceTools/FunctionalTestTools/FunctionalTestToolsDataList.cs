@@ -36,6 +36,47 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.FunctionalT
 
         #region methods
 
+        /// <summary>
+        /// Builds one entry per functional test tool, filled from the saved tool file when there
+        /// is one. The digital multimeter and the micrometer carry a name beside their serial
+        /// number.
+        /// </summary>
+        public void InitializeData()
+        {
+            var record = File.Exists(_fullPath)
+                ? (FunctionalTestToolDataInputRecord)PdkDbUtility.LoadPdkDb(_fullPath).resources[0]
+                : new FunctionalTestToolDataInputRecord();
+
+            PropertiesList = new List<IMultipleValidatableProperty>
+            {
+                Tool("Aquarius:PistonForceTool", SerialNumber(nameof(record.PistonForceTool), record.PistonForceTool)),
+                Tool("Aquarius:MicrometerAdapter", SerialNumber(nameof(record.MicrometerAdapter), record.MicrometerAdapter)),
+                Tool("Aquarius:HomePositionAdjustmentTool", SerialNumber(nameof(record.HomePositionAdjustmentTool), record.HomePositionAdjustmentTool)),
+                Tool("Aquarius:ResistorAdapterBox", SerialNumber(nameof(record.ResistorAdapterBox), record.ResistorAdapterBox)),
+                Tool("Aquarius:DigitalMultimeter",
+                    new ServiceToolName("Aquarius:DigitalMultimeter", nameof(record.DigitalMultimeterName), 20, record.DigitalMultimeterName ?? "", true),
+                    SerialNumber(nameof(record.DigitalMultimeter), record.DigitalMultimeter)),
+                Tool("Aquarius:Micrometer",
+                    new ServiceToolName("Aquarius:Micrometer", nameof(record.MicrometerName), 20, record.MicrometerName ?? "", true),
+                    SerialNumber(nameof(record.Micrometer), record.Micrometer))
+            };
+
+            foreach (var properties in PropertiesList)
+            {
+                properties.PropertyChanged += Info_PropertyChanged;
+            }
+        }
+
+        private static ServiceToolSerialNumber SerialNumber(string xmlAttributeName, string value)
+        {
+            return new ServiceToolSerialNumber("Aquarius:ServiceToolSerialNumber", xmlAttributeName, 10, value ?? "");
+        }
+
+        private static IMultipleValidatableProperty Tool(string propertyName, params StringBaseProperty[] properties)
+        {
+            return new MultipleValidatableProperty(propertyName, properties.Select(property => (IValidatableDataProperty)new SingleStringProperty(property)).ToList());
+        }
+
         private void Info_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             RaisePropertyChanged(nameof(Info_PropertyChanged));

@@ -14,7 +14,6 @@ using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.WorkflowBase.CustomerReport;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
 using System;
 using System.Collections.Generic;
@@ -85,13 +84,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump.Workflow
 
             // This uses the activity's own token source rather than the token passed in, so the
             // two can be cancelled separately.
-            _definedDPumps = await _definedModuleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, CancellationTokenSource.Token);
+            _definedDPumps = await _definedModuleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, CancellationTokenSource.Token);
 
             // Connected pumps are looked up only in analyzer mode. In any other state the stored
             // versions are left as they are.
             if (_core.CoreState == CoreState.AnalyzerMode)
             {
-                var connectedDPumps = await _connectedModuleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, cancellationToken);
+                var connectedDPumps = await _connectedModuleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
                 _isPumpDetected = connectedDPumps.Any();
 
                 // With no connected pump there is nothing to match, so no version is updated and
@@ -116,7 +115,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump.Workflow
                             if (dChem != null)
                             {
                                 result = true;
-                                _definedModuleManager.UpdateSoftwareVersion(ModuleType.DPump, definedDPump.SerialNumber, dChem.SoftwareVersion);
+                                _definedModuleManager.UpdateSoftwareVersion(ModuleType.dPump, definedDPump.SerialNumber, dChem.SoftwareVersion);
                             }
                         }
                         catch

@@ -63,7 +63,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.BuretteISO86
         /// The last workflow control is read through the functional tests report, so both steps use
         /// the same source.
         /// </summary>
-        protected override WorkflowBase.Workflow.TypeOfWorkflowControl GetLastWorkflowControl(ICustomerReport customerReport)
+        protected override TypeOfWorkflowControl GetLastWorkflowControl(ICustomerReport customerReport)
         {
             return new AquariusFunctionalTestsReport(customerReport).GetLastWorkflowControl();
         }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using PRIRONOR.Calralio.Activity.Checklist;
 using System.ComponentModel.Composition;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
 
@@ -14,5 +16,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Calibration.Preparat
     [Export(typeof(IPreparationList))]
     public class CalibrationPreparationList : ICalibrationPreparationList
     {
+        /// <summary>
+        /// No items of its own.
+        /// </summary>
+        public IEnumerable<IChecklistItem> Checklist => new IChecklistItem[0];
     }
 }

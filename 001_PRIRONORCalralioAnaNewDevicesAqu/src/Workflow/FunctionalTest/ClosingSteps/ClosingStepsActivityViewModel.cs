@@ -14,7 +14,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Closi
                 // confirm text is shown.
                 switch (Activity.State)
                 {
-                case ClosingStepsActivityState.Uninitialized:
+                case ClosingStepsActivityState.Initialize:
                 case ClosingStepsActivityState.Initialized:
                     return new Instruction(AquariusText.ClickStartToStartFinalSteps);
 

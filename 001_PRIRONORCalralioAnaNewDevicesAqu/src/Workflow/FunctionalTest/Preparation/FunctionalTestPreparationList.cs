@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Preparation
@@ -8,6 +10,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Prepa
     /// </summary>
     public class FunctionalTestPreparationList : IFunctionalTestPreparationList
     {
+        /// <summary>
+        /// No items of its own.
+        /// </summary>
+        public IEnumerable<IChecklistItem> Checklist => new IChecklistItem[0];
 
     }
 }

@@ -83,7 +83,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Workf
 		    chapter.AddItem(GetWorkflowItem(firmwareIsV2AndAbove ? typeof(TerminalV2TestActivity) : typeof(TerminalTestActivity), chapter));
 
 			// Can't do a DDrive test without a DDrive!
-			var modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.TitrationDrive, cancellationToken);
+			var modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
 			// An empty list means no module of this type, so its test is left out rather than
 			// failing at run time.
 			if (modules.Any())
@@ -99,7 +99,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Workf
 			}
 
 			// Can't do a D-Sensor test without a D-Sensor!
-			modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DSensor, cancellationToken);
+			modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dSens, cancellationToken);
 			if (modules.Any())
 			{
 				chapter.AddItem(GetWorkflowItem(typeof(DSensorWorkflowTestActivity), chapter));
@@ -113,7 +113,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Workf
 			}
 
 			// Can't do a D-Pump test without a D-Pump!
-			modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, cancellationToken);
+			modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
 			if (modules.Any())
 			{
 				// Only the pump test passes false to the base helper; the others use its default.

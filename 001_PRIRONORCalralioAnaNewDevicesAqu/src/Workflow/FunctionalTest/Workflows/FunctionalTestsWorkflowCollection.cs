@@ -1,7 +1,6 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Workflows
 {
 	using System;
-	using DefineModules.Workflows;
 	using BaseClasses.Workflow;
 
 	/// <summary>

@@ -1,9 +1,7 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.CreateReport;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportFileHandler;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.CreateCertificate;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Progress;
 using PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate;
-using PRIRONOR.Calralio.WorkflowBase.Report.CreateReport;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.CreateReport
 {

@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.AnaNewDevicesCertificateReport;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.ApplicationWorkflows.Properties;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.WorkflowBase.Report;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Media;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Preparation
 {

@@ -9,6 +9,7 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.WearAndSpareParts
 {

@@ -10,6 +10,7 @@ using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows
 {
+    using Adjustment = PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment;
   public class AdjustmentsTestChapterFactory : AquariusBaseTestChapterFactory, IAdjustmentsTestChapterFactory
   {
     #region Fields
@@ -118,7 +119,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 
 
       var moduleNames =
-        await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.BalanceTrioService, cancellationToken);
+        await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dSens, cancellationToken);
       // The sensor adjustment is added for any number of fitted BalanceTrioService modules, at
       // most once.
       if (moduleNames.Any())
@@ -127,7 +128,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
       }
 
       moduleNames =
-        await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.BalanceHisto, cancellationToken);
+        await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
       // The three drive adjustments need a BalanceHisto module and are added together, in the same
       // order as the other overloads.
       if (moduleNames.Any())

@@ -13,7 +13,6 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Workflow.Report;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows
@@ -110,7 +109,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 
             // Each query awaits the device in turn, and cancellation can stop the build partway,
             // before any chapter is returned.
-            ICollection<IModuleData> ddriveModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DDrive, cancellationToken);
+            ICollection<IModuleData> ddriveModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
             // A step for an optional module is added only when at least one module of that type is
             // reported, so an empty collection drops the step.
             if (ddriveModules.Any())
@@ -126,7 +125,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
                 cleaningChapter.AddItem(GetWorkflowItem(typeof(BuretteWorkflowCleaningActivity), cleaningChapter));
             }
 
-            ICollection<IModuleData> dPumpModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, cancellationToken);
+            ICollection<IModuleData> dPumpModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
             if (dPumpModules.Any())
             {
                 cleaningChapter.AddItem(GetWorkflowItem(typeof(DPumpWorkflowCleaningActivity), cleaningChapter));

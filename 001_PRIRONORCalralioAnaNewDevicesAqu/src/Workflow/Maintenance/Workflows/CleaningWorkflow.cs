@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Workflow.Report;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 

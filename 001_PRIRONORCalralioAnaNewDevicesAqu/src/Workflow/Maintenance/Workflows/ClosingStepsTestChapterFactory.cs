@@ -7,7 +7,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Recommendati
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.WearAndSpareParts;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Workflow.Report;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Burette.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DDrive.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump.Workflow;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Scales.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;

@@ -4,12 +4,10 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Burette.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DDrive.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DPump.Workflow;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Scales.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Scales.DefineModules.Workflows;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Workflow;
@@ -79,7 +77,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
             AquariusMaintenanceChapter chapter = new AquariusMaintenanceChapter { Name = AquariusText.FunctionalTestsAsFoundWorkflowTitle };
 
 			//add a wokflow item for each module found in the database (ca be 0)
-			var ddriveModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DDrive, cancellationToken);
+			var ddriveModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
 			if (ddriveModules.Any())
 			{
 				chapter.AddItem(GetWorkflowItem(typeof(DDriveWorkflowTestActivity), chapter, true));
@@ -89,7 +87,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 			{
 				chapter.AddItem(GetWorkflowItem(typeof(BuretteWorkflowTestActivity), chapter, true));
 			}
-			var dpumpModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, cancellationToken);
+			var dpumpModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
 			if (dpumpModules.Any())
 			{
 				chapter.AddItem(GetWorkflowItem(typeof(DPumpWorkflowTestActivity), chapter, true));

@@ -13,6 +13,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.Workflow;
 using System.Collections.Generic;
 using System.Linq;
+using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows
@@ -123,7 +124,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 
             // The drive, burette and pump steps are added only when at least one module of that
             // type is reported, so an empty list leaves the step out.
-            var modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DosingDrive, cancellationToken);
+            var modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
             if (modules.Any())
             {
                 chapter.AddItem(GetWorkflowItem(typeof(DDriveWorkflowTestActivity), chapter));
@@ -131,13 +132,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 
             chapter.AddItem(GetWorkflowItem(typeof(DSensorWorkflowTestActivity), chapter));
 
-            modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.BuretteSensor, cancellationToken);
+            modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Burette, cancellationToken);
             if (modules.Any())
             {
                 chapter.AddItem(GetWorkflowItem(typeof(BuretteWorkflowTestActivity), chapter));
             }
 
-            modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.TitrantPump, cancellationToken);
+            modules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
             if (modules.Any())
             {
                 chapter.AddItem(GetWorkflowItem(typeof(DPumpWorkflowTestActivity), chapter));

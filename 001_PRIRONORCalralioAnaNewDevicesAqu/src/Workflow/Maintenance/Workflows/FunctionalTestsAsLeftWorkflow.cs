@@ -4,6 +4,7 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Workflow;
 using System.Collections.Generic;
+using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflows

@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Preparation;
-using PRIRONOR.Calralio.Workflow.Common;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 

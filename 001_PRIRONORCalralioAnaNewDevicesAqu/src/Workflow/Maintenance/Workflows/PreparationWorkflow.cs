@@ -1,8 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Workflow.Common;
-using PRIRONOR.Calralio.Workflow.Workflow.Auto.Async;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using System.Collections.Generic;

@@ -67,7 +67,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 
             // A step is added only when at least one module of its type is defined; an empty
             // result leaves that step out, so the chapter can end up with no items.
-            var dDriveModuleNamesAndSerialNumbers = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Aquarius_M_DDrive, cancellationToken);
+            var dDriveModuleNamesAndSerialNumbers = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
             if (dDriveModuleNamesAndSerialNumbers.Any())
             {
                 chapter.AddItem(GetWorkflowItem(typeof(SetCounters.DDrive.WorkflowSetCountersActivity), chapter));
@@ -75,13 +75,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 
             // The lookups run one after another, so the order of items always stays drive,
             // burette, pump whichever modules are missing.
-            var buretteModuleNamesAndSerialNumbers = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Aquarius_M_Burette, cancellationToken);
+            var buretteModuleNamesAndSerialNumbers = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Burette, cancellationToken);
             if (buretteModuleNamesAndSerialNumbers.Any())
             {
                 chapter.AddItem(GetWorkflowItem(typeof(SetCounters.Burette.WorkflowSetCountersActivity), chapter));
             }
 
-            var dPumpModuleNamesAndSerialNumbers = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Aquarius_M_DPump, cancellationToken);
+            var dPumpModuleNamesAndSerialNumbers = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
             if (dPumpModuleNamesAndSerialNumbers.Any())
             {
                 chapter.AddItem(GetWorkflowItem(typeof(SetCounters.DPump.WorkflowSetCountersActivity), chapter));

@@ -8,11 +8,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
     using CommonBaseClasses.Data;
     using CommonBaseClasses.ModuleManager;
     using Data;
-    using Extensions.Activities.Factories;
-    using Factories;
     using FunctionalTest.DefineModules.Data;
-    using Workflow.Activities.Factories;
-    using WorkflowBase.Activities;
     #region
 
     using Aquarius.BaseClasses.Workflow;
@@ -184,7 +180,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
             // The returned collection is used only to test for at least one module of the type. An
             // empty collection omits that check from the chapter.
             ICollection<IModuleData> moduleNames = await _moduleManager
-                .GetModuleNamesAndSerialNumbersAsync(ModuleType.DDrive, cancellationToken);
+                .GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken);
 
             if (moduleNames.Any())
             {
@@ -213,7 +209,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
             }
 
             moduleNames = await _moduleManager
-                .GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, cancellationToken);
+                .GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken);
 
             if (moduleNames.Any())
             {

@@ -4,14 +4,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
     using System.Collections.Generic;
     using System.Threading;
     using System.Threading.Tasks;
-    using Extensions.Activities.Factories;
     using WorkflowBase.Report.CertificateReport;
 
     #region
 
     using Aquarius.BaseClasses.Workflow;
     using Properties;
-    using WorkflowBase.Activities;
+    using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
     #endregion
 

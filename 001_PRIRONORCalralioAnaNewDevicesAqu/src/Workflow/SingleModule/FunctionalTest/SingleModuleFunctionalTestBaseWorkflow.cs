@@ -3,7 +3,6 @@ using System.Linq;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
-using PRIRONOR.Calralio.WorkflowBase.Report.FunctionalTest;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest

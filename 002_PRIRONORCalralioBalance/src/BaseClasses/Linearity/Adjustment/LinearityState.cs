@@ -179,7 +179,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         // The names the laboratory balances (part 007) use.
         Preparing = ZeroStart + 1, FreigabeWaageEntlasten, Ausloesen, CheckFinalLeveling, Undefined_07, Ok_08, NotOk_09, NotOk_10, Ok_11, NotOk_12, Ok_13, NotOk_14, Ok_15, NotOk_16, NotOk_17, NotOk_18, Ok_19, NotOk_20, Ok_21, NotOk_22, Ok_23, NotOk_24, NotOk_25, NotOk_26,
         // The names the OEM balances (part 028) use.
-        SwitchingToWeighingMode = SwitchingMode, SETTINGS_MODE_BEFORE_ADJUSTMENT = SwitchingMode, ZeroingTheBalance = Zeroing, ZEROING_BEFORE_ADJUSTMENT = Zeroing, WaitingForService = StartingAdjustment, INITIALIZATION = StartingAdjustment, RunningInternalingTestWeight = PerformingAdjustmentInternally, RunningExternalTestWeight = NotOk_26 + 1, StartNextMethod, SetAdjustmentParametersIfNeeded, Adjusting, ExecutingCommand, Initialized, PreparingAdjustment, PreparingTest, Sleeping, WaitingForBoxClose, WaitingForBoxOpen, WaitingForEnteringWeight, WaitingForWeightDetail, WaitingForWeightRemoval, WarmingUp, Weighing
+        SwitchingToWeighingMode = SwitchingMode, SETTINGS_MODE_BEFORE_ADJUSTMENT = SwitchingMode, ZeroingTheBalance = Zeroing, ZEROING_BEFORE_ADJUSTMENT = Zeroing, WaitingForService = StartingAdjustment, INITIALIZATION = StartingAdjustment, RunningInternalingTestWeight = PerformingAdjustmentInternally, RunningExternalTestWeight = NotOk_26 + 1, StartNextMethod, SetAdjustmentParametersIfNeeded, Adjusting, ExecutingCommand, Initialized, PreparingAdjustment, PreparingTest, Sleeping, WaitingForBoxClose, WaitingForBoxOpen, WaitingForEnteringWeight, WaitingForWeightDetail, WaitingForWeightRemoval, WarmingUp, Weighing,
+        // The names the moisture analyzers (part 027) use.
+        EmptyingBalance = EmptyPan, PerformingAdjustment = PerformingAdjustmentInternally, WaitingForPlacingWeight = Weighing + 1, AdjustmentDone, WaitingForLoadingWeight, WaitingForPlacingTestWeight, WaitingForPlacingHalfTestWeight, RemovingForDirectMethod, WaitingForRemovingWeight, ReplaceTestWeightTerminal, WaitingForRemovingWeightTerminal, RemovingForDirectMethodTerminal, ReplaceTestWeight,
+        // The names the MarcoPolo balances (part 026) use.
+        AdjustingErrorBusy = ReplaceTestWeight + 1, AdjustingErrorOutOfTolerance, AdjustingErrorTimeout, AdjustingNonGLPAwaitingMode, ReadyToStart,
+        GLPAdjustmentRequiredToLoad_1, TwoPointAdjustment_OneTestWeight_Or_GLP_AdjustmentRequiredToLoad_1, GLPTwoPointAdjustmentRequiredToLoad_2,
+        GLPTwoPointAdjustmentRequiredToLoad_3, GLPFourPointAdjustmentRequiredToLoad_1, GLPFourPointAdjustmentRequiredToLoad_2,
+        GLPFourPointAdjustmentRequiredToLoad_3, GLPFourPointAdjustmentRequiredToLoad_4
     }
 
     /// <summary>

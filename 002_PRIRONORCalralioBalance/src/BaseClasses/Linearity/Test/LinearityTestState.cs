@@ -80,6 +80,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
         SwitchingModeFailure,
         PreloadRequest,
         TestWeightRequest,
-        Initialized
+        Initialized,
+        // The names the moisture analyzers (part 027) use.
+        MeasuringAbsoluteWeighingTwo = Initialized + 1
     }
 }

@@ -35,7 +35,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         // The names the Tigris balances (part 032) use.
         EndKeyPressed = Failed + 1, Mt_Simu_Num_Persons_Fail, SpecificationFailed,
         // The names the OEM balances (part 028) use.
-        C0NotCalibratedToSpec, E0OutOfSensitivity, E1Linearity, E2MaxCapChanged, E3Motor, E4HardWare, E5CalibratorMovementFailed, ErrorId_1, ErrorId_2, ErrorId_3, ErrorId_4, ErrorId_5, ErrorId_6, ErrorId_8, NotInURange
+        C0NotCalibratedToSpec, E0OutOfSensitivity, E1Linearity, E2MaxCapChanged, E3Motor, E4HardWare, E5CalibratorMovementFailed, ErrorId_1, ErrorId_2, ErrorId_3, ErrorId_4, ErrorId_5, ErrorId_6, ErrorId_8, NotInURange,
+        // The names the moisture analyzers (part 027) use.
+        REPISafetySwitch = NotInURange + 1,
+        // The names the MarcoPolo balances (part 026) use.
+        InstrumentBusy = Busy
     }
 
     /// <summary>
@@ -104,7 +108,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         // The names the laboratory balances (part 007) use.
         InitSensitivityCalibration = ReadyToFinish,
         // The names the OEM balances (part 028) use.
-        AbortedByBalance = WaitingOperatorTest + 1, Adjusted, AdjustmentFailed, AdjustmentPassed, AdjustmentPaused, Annullert, AwaitingExternalService, DiscriminatingTest, Executed, Fail, Failed, Gode, MinusPulling, MinusToBeRemoved, MissingDependency, NotRelevantDiffWeightSetting, PlusPulling, PlusToBeRemoved, Predefined, RestoringPreviousBalanceMode, Running, SuccessfullyCompleted, SwitchingToServiceModeCompleted, SwitchingToServiceModeFailed, SwitchingToUserMode, TestWeightNotPresent, TestWeightPresent, Unit_Count_Old_NA, Waiting, WaitingForStart, WaitingForUserMode
+        AbortedByBalance = WaitingOperatorTest + 1, Adjusted, AdjustmentFailed, AdjustmentPassed, AdjustmentPaused, Annullert, AwaitingExternalService, DiscriminatingTest, Executed, Fail, Failed, Gode, MinusPulling, MinusToBeRemoved, MissingDependency, NotRelevantDiffWeightSetting, PlusPulling, PlusToBeRemoved, Predefined, RestoringPreviousBalanceMode, Running, SuccessfullyCompleted, SwitchingToServiceModeCompleted, SwitchingToServiceModeFailed, SwitchingToUserMode, TestWeightNotPresent, TestWeightPresent, Unit_Count_Old_NA, Waiting, WaitingForStart, WaitingForUserMode,
+        // The names the moisture analyzers (part 027) use.
+        NoResult = UserZeroWeight, SensitivityAdjusted = UserWeightedOk, Ready = WaitingForUserMode + 1, Initialization, Adjusting,
+        // The names the MarcoPolo balances (part 026) use.
+        AdjustmentWeightNotDetected = Adjusting + 1, ApplyingWeight, CalibratingExternalWeight, CalibratingInternalWeight, CountrySpecificationWarn,
+        InstrumentBlockedWaitingForLOPMode, InstrumentBusy, MeasuredAdjustmentWeight, NoMatchingExtConfiguration, Ok, Updating
     }
 
     /// <summary>

@@ -2,7 +2,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyModuleData
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Events;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
@@ -16,7 +15,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.PistonForce
     /// </summary>
     public class PistonForceAdjustmentActivity : ModifyModuleDataWorkflowBaseActivity
     {
-        protected override ModuleType ModuleType => ModuleType.DDrive;
+        protected override ModuleType ModuleType => ModuleType.dDrive;
         public override string ActivityNameTextId => "Aquarius:PistonForceAdjustmentTitle";
         public PistonForceAdjustmentActivity(IPistonForceAdjustmentProperties propertyList, IConnectedModuleManager connectedModuleManager,
             IFunctionalTestDefinedModuleManager moduleManager, ICore core, IDeviceCommunication deviceCommunication, IRecordService recordService,

@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connect
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.FunctionalTestTools;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Events;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 

@@ -2,7 +2,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyModuleData
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Events;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.ModuleManager;
@@ -21,7 +20,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.SpindleComp
         /// <summary>
         /// Restricts the activity to DDrive modules.
         /// </summary>
-        protected override ModuleType ModuleType => ModuleType.DDrive;
+        protected override ModuleType ModuleType => ModuleType.dDrive;
         /// <summary>
         /// Text id in "Aquarius:" resource form; it has to match an existing resource key.
         /// </summary>

@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Options;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Adjustment.DDrive.PistonHomePosition
@@ -11,9 +10,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Adjustment.DDrive
     /// </summary>
     public abstract class PistonHomePositionAdjustmentBaseActivity : ChecklistTestBaseActivity
     {
-        public override string ActivityNameTextId { get { return AquariusText.TextId.PistonHomePositionTitle; } }
+        public override string ActivityNameTextId { get { return "Aquarius:PistonHomePositionTitle"; } }
 
-        protected override PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType ModuleType { get { return PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.DDrive; } }
+        protected override PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType ModuleType { get { return PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ModuleType.dDrive; } }
 
         /// <summary>
         /// Shares the DDriveAdjustment test type. The DDrive adjustments are told apart by the

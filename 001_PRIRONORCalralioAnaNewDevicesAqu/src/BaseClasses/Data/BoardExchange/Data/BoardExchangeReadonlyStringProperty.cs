@@ -8,7 +8,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchang
         /// Created with the read-only flag, so these values are shown but not editable.
         /// </summary>
         public BoardExchangeReadonlyStringProperty(string propertyNameKey, string defaultValue = "")
-            : base(propertyNameKey, defaultValue, "", typeof(string), isReadonly: true)
+            : base(propertyNameKey, defaultValue, "", typeof(string), isReadOnly: true)
         {
         }
     }

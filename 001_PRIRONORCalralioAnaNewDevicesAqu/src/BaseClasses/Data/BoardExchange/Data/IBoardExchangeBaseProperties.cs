@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.Exceptions;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchange.Data
 {

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchange.Mainboard;
 using System;
 using System.Collections.ObjectModel;
 using System.IO.Packaging;

@@ -1,7 +1,4 @@
 using System;
-using Editors = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Editors;
-using PRIRONOR.Calralio.CustomerReportFunctions.Attributes;
-using PRIRONOR.Calralio.StyleResourceDictionary.EditorStyles;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 

@@ -1,6 +1,4 @@
 using System;
-using Editors = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Editors;
-using PRIRONOR.Calralio.CustomerReportFunctions.Extensions;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 

@@ -1,6 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using Column = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Tables.Column;
-using Editors = PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems.Editors;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchange.Data
 {

@@ -124,17 +124,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineMo
             {
                 case ModuleType.Eva:
                     return Array.IndexOf(AquariusConstants.EvaModelNames, modelName) > -1;
-                case ModuleType.Dd:
+                case ModuleType.dDrive:
                     return Array.IndexOf(AquariusConstants.DDriveNames, modelName) > -1;
-                case ModuleType.Bu:
+                case ModuleType.Burette:
                     return Array.IndexOf(AquariusConstants.BuretteNames, modelName) > -1;
-                case ModuleType.Ds:
+                case ModuleType.dSens:
                     return Array.IndexOf(AquariusConstants.DSensNames, modelName) > -1;
-                case ModuleType.Dp:
+                case ModuleType.dPump:
                     return Array.IndexOf(AquariusConstants.DPumpNames, modelName) > -1;
-                case ModuleType.Sm:
+                case ModuleType.SolventManager:
                     return Array.IndexOf(AquariusConstants.SolventManagerNames, modelName) > -1;
-                case ModuleType.Ge:
+                case ModuleType.GeneratorElectrode:
                     return Array.IndexOf(AquariusConstants.GeneratorElectrodeNames, modelName) > -1;
                 default:
                     return false;

@@ -17,7 +17,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineMo
         /// <summary>
         /// Only Bu and Ds lists allow several selections.
         /// </summary>
-        public bool MultipleSelection => ModuleType == ModuleType.Bu || ModuleType == ModuleType.Ds;
+        public bool MultipleSelection => ModuleType == ModuleType.Burette || ModuleType == ModuleType.dSens;
         public bool IsMandatory { get; }
         /// <summary>
         /// A visible mandatory list with no selected item is an error; an empty mandatory list is

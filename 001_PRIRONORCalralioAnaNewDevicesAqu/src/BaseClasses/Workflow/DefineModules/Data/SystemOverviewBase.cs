@@ -146,7 +146,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineMo
             {
                 // The UI entry is built from the DSM device itself with module number 1 and its
                 // firmware version read from the instrument, not from the module manager.
-                if (moduleType == ModuleType.UI)
+                if (moduleType == ModuleType.Eva)
                 {
                     // The cast throws if the property value is not a string; a null value passes
                     // through as a null version.

@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleDa
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.DeviceCommunication.Devices;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;

@@ -38,7 +38,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Da
                         new SingleStringDeviceProperty(new CounterDoubleProperty("Aquarius:SpindleCompensationAdjustment"),"", AquariusConstants.GetDDriveSpindleCompensationAdjustmentPropertyAddress)
                     },
                     1,
-                    new ModuleData(ModuleType.eDriveHydromotion))
+                    new ModuleData(ModuleType.dDrive))
                 {Name = AquariusText.AdjustmentsTitle});
                 // The sensor converter's adjustment keys have no "Aquarius:" prefix, unlike the
                 // drive entries. Leave the key strings exactly as they are, because a changed key
@@ -56,7 +56,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Da
                         new SingleStringDeviceProperty(new CounterDoubleProperty("AdcGainImeas"),"", AquariusConstants.GetDSensorAdcGainImeasPropertyAddress)
                     },
                     1,
-                    new ModuleData(ModuleType.eSensorDriveCurrentConverter))
+                    new ModuleData(ModuleType.dSens))
                 {Name = AquariusText.AdjustmentsTitle});
                 // These two stirrer entries use the two-argument constructor and pass the address
                 // directly, with no empty string before it. Their address constants are also named
@@ -70,12 +70,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Da
                             new CounterDoubleProperty("Aquarius:InternalMagneticStirrerTimeInUse"), AquariusConstants.MagneticStirrerUsageTimePropertyAddress)
                     },
                     2,
-                    new ModuleData(ModuleType.eDriveStirrer))
+                    new ModuleData(ModuleType.Eva))
                 {Name = AquariusText.CountersTitle});
                 
                 // The piston pump drive appears twice, once under adjustments with group 1 and
                 // once here under counters with group 2. Both sections carry
-                // ModuleType.eDriveHydromotion, so the title and the group number are what tell
+                // ModuleType.dDrive, so the title and the group number are what tell
                 // them apart.
                 dataExportProperties.Add(new DevicePropertiesList(
                     new List<SingleStringBaseDeviceProperty>()
@@ -88,7 +88,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Da
                         new SingleStringDeviceProperty(new CounterIntProperty("Aquarius:MaximumTemperatureExceeded"),"", AquariusConstants.GetDDrivePistonStrokeHighTempCounterPropertyAddress)
                     },
                     2,
-                    new ModuleData(ModuleType.eDriveHydromotion))
+                    new ModuleData(ModuleType.dDrive))
                 {Name = AquariusText.CountersTitle});
 
 
@@ -103,7 +103,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Da
                         new SingleStringDeviceProperty(new CounterIntProperty("Aquarius:ValveBlockedCountBurette"),"", AquariusConstants.GetBuretteValveBlockedCounterPropertyAddress)
                     },
                     2,
-                    new ModuleData(ModuleType.eDriveBurette))
+                    new ModuleData(ModuleType.Burette))
                 {Name = AquariusText.CountersTitle});
 
                 // The sensor converter's counter section is built from its own list, but it ends
@@ -114,7 +114,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Da
                 dataExportProperties.Add(new DevicePropertiesList(
                     sensorProperties,
                     2,
-                    new ModuleData(ModuleType.eSensorDriveCurrentConverter))
+                    new ModuleData(ModuleType.dSens))
                 { Name = AquariusText.CountersTitle });
                 // The list always holds six sections and never comes back empty.
                 return dataExportProperties;

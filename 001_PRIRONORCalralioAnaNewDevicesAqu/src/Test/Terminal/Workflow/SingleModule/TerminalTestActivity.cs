@@ -46,7 +46,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Terminal.Workflow.Single
             var moduleSerialNumber = (string)await _deviceCommunication.GetProperty(cancellationToken, AquariusConstants.TerminalSnrPropertyAddress);
             // Same CLW module with count 1 as the non-workflow terminal test, differing only in
             // where the serial number comes from.
-            _moduleData = new ModuleData("", moduleSerialNumber, CommonBaseClasses.Data.ModuleType.CLW, 1, false, "");
+            _moduleData = new ModuleData("", moduleSerialNumber, CommonBaseClasses.Data.ModuleType.Terminal, 1, false, "");
             return await base.GetInitializedChecklist(cancellationToken);
         }
     }

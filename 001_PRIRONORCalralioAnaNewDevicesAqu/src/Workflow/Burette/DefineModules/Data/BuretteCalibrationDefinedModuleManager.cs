@@ -40,10 +40,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModule
         {
             // The volume is resolved only when exactly one burette is defined; zero or several
             // give None.
-            var burettes = await GetNumberOfModules(ModuleType.Syringe, cancellationToken);
+            var burettes = await GetNumberOfModules(ModuleType.Burette, cancellationToken);
             if (burettes == 1)
             {
-                var burettesData = await GetModuleNamesAndSerialNumbersAsync(ModuleType.Syringe, cancellationToken);
+                var burettesData = await GetModuleNamesAndSerialNumbersAsync(ModuleType.Burette, cancellationToken);
                 // Returns on the first name that matches; an unknown name falls through to None.
                 foreach (var burette in burettesData)
                 {
@@ -69,7 +69,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModule
         public async Task<string> GetDDriveSerialNumber(CancellationToken cancellationToken)
         {
             // Copying into a list lets the code check Count and index into the result.
-            var ddrives = new System.Collections.Generic.List<IModuleData>(await GetModuleNamesAndSerialNumbersAsync(ModuleType.DosingDrive, cancellationToken));
+            var ddrives = new System.Collections.Generic.List<IModuleData>(await GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken));
 
             if (ddrives.Count > 0)
             {

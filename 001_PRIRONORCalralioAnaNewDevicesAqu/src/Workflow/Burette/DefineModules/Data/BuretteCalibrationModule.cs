@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModule
         /// </summary>
         public override bool IsMultipleSelectionAllowed
         {
-            get { return ModuleType == ModuleType.Base; }
+            get { return ModuleType == ModuleType.Burette; }
         }
 
         /// <summary>
@@ -18,7 +18,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModule
         /// </summary>
         public override bool IsMandatory
         {
-            get { return ModuleType == ModuleType.DosingDrive || ModuleType == ModuleType.Syringe; }
+            get { return ModuleType == ModuleType.dDrive || ModuleType == ModuleType.Burette; }
         }
 
         /// <summary>

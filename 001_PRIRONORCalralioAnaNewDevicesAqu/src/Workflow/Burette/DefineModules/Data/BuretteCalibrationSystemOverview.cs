@@ -15,7 +15,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModule
         /// </summary>
         protected override List<ModuleType> ModuleTypesToShow
         {
-            get { return new List<ModuleType>() { ModuleType.DosingDrive, ModuleType.Syringe }; }
+            get { return new List<ModuleType>() { ModuleType.dDrive, ModuleType.Burette }; }
         }
 
         protected override List<ModuleType> ConnectedModuleTypesToShow

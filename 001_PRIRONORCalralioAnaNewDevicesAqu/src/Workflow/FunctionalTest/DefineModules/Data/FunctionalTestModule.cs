@@ -15,10 +15,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Defin
             {
                 // Only these four types may be selected more than once; every other type allows a
                 // single selection.
-                return ModuleType == ModuleType.DoseModule
-                       || ModuleType == ModuleType.DPump
-                       || ModuleType == ModuleType.BasepumpDose
-                       || ModuleType == ModuleType.S3Pump;
+                return ModuleType == ModuleType.dDrive
+                       || ModuleType == ModuleType.dPump
+                       || ModuleType == ModuleType.Burette
+                       || ModuleType == ModuleType.dSens;
             }
         }
 
@@ -28,17 +28,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Defin
             {
                 // DoseModule and BasepumpDose are both mandatory and multi-selectable; BolusDose
                 // and S4Pump are mandatory but single.
-                return ModuleType == ModuleType.BolusDose
-                       || ModuleType == ModuleType.DoseModule
-                       || ModuleType == ModuleType.BasepumpDose
-                       || ModuleType == ModuleType.S4Pump;
+                return ModuleType == ModuleType.Terminal
+                       || ModuleType == ModuleType.dDrive
+                       || ModuleType == ModuleType.Burette
+                       || ModuleType == ModuleType.Eva;
             }
         }
 
         /// <summary>
         /// BolusDose is enabled only while it is connected; every other type is always enabled.
         /// </summary>
-        public override bool IsEnabled => ModuleType != ModuleType.BolusDose || IsConnected;
+        public override bool IsEnabled => ModuleType != ModuleType.Terminal || IsConnected;
 
         public FunctionalTestModule(ModuleType moduleType, string modelName, string serialNumber, string softwareVersion,
             bool isInSystem, bool isConnected, bool isInDsm, bool isSelected) : base(moduleType, modelName, serialNumber,

@@ -3,12 +3,10 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connect
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette.SetCounters;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineModules.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.WorkflowModuleTests;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.DefineNextSteps;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Progress;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Record;

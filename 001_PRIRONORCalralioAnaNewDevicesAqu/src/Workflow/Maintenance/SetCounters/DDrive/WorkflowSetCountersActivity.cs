@@ -5,12 +5,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.SetCount
     using Aquarius.BaseClasses.Data.ModuleCounters;
     using CommonBaseClasses.Data;
     using CommonBaseClasses.DeviceCommunication;
-    using Core;
     using Data.DDrive.SetCounters;
     using DSM.Arm.V1;
     using FunctionalTest.DefineModules.Data;
     using Properties;
     using Record;
+    using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DDrive.SetCounters;
 
     #endregion
 
@@ -22,7 +22,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.SetCount
         #region protected properties
 
         /// <inheritdoc/>
-        protected override ModuleType ModuleType => ModuleType.DDrive;
+        protected override ModuleType ModuleType => ModuleType.dDrive;
 
         #endregion
 

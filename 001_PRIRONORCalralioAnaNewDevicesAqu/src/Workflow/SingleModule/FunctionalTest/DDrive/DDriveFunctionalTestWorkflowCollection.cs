@@ -3,7 +3,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     using System;
     using System.Collections.ObjectModel;
     using BaseClasses.Workflow;
-    using Functionsm;
 
     /// <summary>
     /// Holds collection of IDDriveFunctionalTestWorkflowCollection.

@@ -5,7 +5,6 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     using Test.DDrive.Workflow;
     using WorkflowBase.Workflow;
     using DefineModules;
-    using Functionsm;
     using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
     using PRIRONOR.Calralio.Workflow;
 

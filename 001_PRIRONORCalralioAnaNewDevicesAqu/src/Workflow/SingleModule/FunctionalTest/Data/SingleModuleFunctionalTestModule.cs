@@ -13,8 +13,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
         /// Only these five module types are mandatory in the selection, every other type stays
         /// optional.
         /// </summary>
-        public override bool IsMandatory => ModuleType == ModuleType.ExternalDark || ModuleType == ModuleType.Burette || ModuleType == ModuleType.Camera || ModuleType == ModuleType.CaryMsdi
-            || ModuleType == ModuleType.FtirSetN;
+        public override bool IsMandatory => ModuleType == ModuleType.dDrive || ModuleType == ModuleType.Burette || ModuleType == ModuleType.dSens || ModuleType == ModuleType.dPump
+            || ModuleType == ModuleType.GeneratorElectrode;
         public override bool IsEnabled => true;
 
         /// <summary>

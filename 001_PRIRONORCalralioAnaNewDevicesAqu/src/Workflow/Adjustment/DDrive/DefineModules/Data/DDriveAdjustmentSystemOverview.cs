@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIRONOR.Calralio.Aq.Persistence;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connected;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.Data;
@@ -30,7 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Adjustment.DDrive.De
                 // Only D-Drive modules are offered for selection in this overview.
                 return new List<ModuleType>
                 {
-                    ModuleType.DDrive
+                    ModuleType.dDrive
                 };
             }
         }

@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Adjustment.DDrive.PistonForce.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Adjustment.DDrive.DefineModules;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Adjustment.DDrive.PistonForce.PistonForceAdjustment;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Adjustment.DDrive.PistonForce.Data

@@ -1,27 +1,13 @@
 using System.ComponentModel;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Modules;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.Report.Service;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
-using PRIRONOR.Calralio.DataService.FlashSettings.Services.Interfaces;
-using PRIRONOR.Calralio.Devices.Modules.System.Service;
-using PRIRONOR.Calralio.Instrument;
-using PRIRONOR.Calralio.Instrument.Driver.Service.Serial;
-using PRIRONOR.Calralio.Measurement.Function.Linearity;
-using PRIRONOR.Calralio.Measurement.Function.Repeatability;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.ReportService.Report;
-using PRIRONOR.Calralio.Service.System;
-using PRIRONOR.Calralio.Settings;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Properties;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
-using PRIRONOR.Calralio.WorkflowBase.Service;
-using PRIRONOR.Calralio.WorkflowBase.Service.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Adjustment.DDrive.SpindleCompensation.Data
 {

@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Calibration.DDrive.D
         /// A new list is built on every read, so callers cannot change the filter by editing the
         /// returned list.
         /// </summary>
-        protected override List<ModuleType> ModuleTypesToShow { get { return new List<ModuleType> { ModuleType.DDrive }; } }
+        protected override List<ModuleType> ModuleTypesToShow { get { return new List<ModuleType> { ModuleType.dDrive }; } }
         /// <summary>
         /// Connected modules are filtered by the same single type, so only connected drive modules
         /// are shown.

@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Data.Burette.SetCoun
     /// The metadata name links this view model to BuretteSetCountersActivity.
     /// </summary>
     [Export(typeof(ViewModelBase))]
-    [ExportMetadata(Name, typeof(BuretteSetCountersActivity))]
+    [ExportMetadata("Name", typeof(BuretteSetCountersActivity))]
     public class BuretteSetCountersActivityViewModel : SingleModuleFunctionalTestBaseActivityViewModel
     {
         #region Properties

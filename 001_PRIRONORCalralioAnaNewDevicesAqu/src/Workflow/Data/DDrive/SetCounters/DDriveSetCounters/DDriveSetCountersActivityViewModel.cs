@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Data.DDrive.SetCount
     /// The metadata name links this view model to DDriveSetCountersActivity.
     /// </summary>
     [Export(typeof(ViewModelBase))]
-    [ExportMetadata(Name, typeof(DDriveSetCountersActivity))]
+    [ExportMetadata("Name", typeof(DDriveSetCountersActivity))]
     public class DDriveSetCountersActivityViewModel : SingleModuleFunctionalTestBaseActivityViewModel
     {
         #region Properties

@@ -11,7 +11,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Data.DDrive.SetCount
     /// The metadata name links this view model to the drive DefineModulesActivity.
     /// </summary>
     [Export(typeof(ViewModelBase))]
-    [ExportMetadata(Name, typeof(DefineModulesActivity))]
+    [ExportMetadata("Name", typeof(DefineModulesActivity))]
     public class DefineModulesActivityViewModel : DefineModulesBaseActivityViewModel
     {
         #region Properties

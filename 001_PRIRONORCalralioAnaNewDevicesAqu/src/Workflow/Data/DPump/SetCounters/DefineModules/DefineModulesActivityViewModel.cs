@@ -12,7 +12,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Data.DPump.SetCounte
     /// for the activity.
     /// </summary>
     [Export(typeof(ViewModelBase))]
-    [ExportMetadata(Name, typeof(DefineModulesActivity))]
+    [ExportMetadata("Name", typeof(DefineModulesActivity))]
     public class DefineModulesActivityViewModel : DefineModulesBaseActivityViewModel
     {
         #region Properties

@@ -16,7 +16,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
     public class DDriveWorkflowCleaningActivity : AquariusModuleChecklistBaseActivity
     {
         public override string Name => DDriveCleaningTitle;
-        public override ModuleType ModuleType => ModuleType.DDrive;
+        public override ModuleType ModuleType => ModuleType.dDrive;
         protected override string SectionId => @"DDriveCleaning";
         protected override string SectionTitle => "";
 

@@ -16,7 +16,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
     public class DPumpWorkflowCleaningActivity : AquariusModuleChecklistBaseActivity
     {
         public override string Name => DPumpCleaningTitle;
-        public override ModuleType ModuleType => ModuleType.DPump;
+        public override ModuleType ModuleType => ModuleType.dPump;
         protected override string SectionId => @"DPumpCleaning";
         protected override string SectionTitle => "";
 

@@ -16,7 +16,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
     public class DSensWorkflowCleaningActivity : AquariusModuleChecklistBaseActivity
     {
         public override string Name => DSensCleaningTitle;
-        public override ModuleType ModuleType => ModuleType.DSens;
+        public override ModuleType ModuleType => ModuleType.dSens;
         protected override string SectionId => @"DSensCleaning";
         protected override string SectionTitle => "";
 

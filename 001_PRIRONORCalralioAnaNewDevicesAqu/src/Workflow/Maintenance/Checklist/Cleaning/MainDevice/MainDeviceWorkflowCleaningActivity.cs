@@ -44,7 +44,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
         protected override async Task<List<ISingleBaseChecklist>> GetInitializedChecklist(CancellationToken cancellationToken)
         {
             var checklistTests = new List<ISingleBaseChecklist>();
-            var modulesData = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Controller, cancellationToken);
+            var modulesData = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Eva, cancellationToken);
 
             // Table ids start at 1 and keep counting across modules, so they stay unique. For
             // example, two controllers with three lists each get ids 1 to 6.

@@ -52,7 +52,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
                     // option, or First throws.
                     if (checklistItem.Options.Any())
                     {
-                        TableBuilder.addDataRowToTable(
+                        TableBuilder.addDataRowToTable((Table)
                             checklistTable, "", "" ,checklistItem.Text, checklistItem.Options.First(option => option.IsChecked).Name);
                     }
                 }

@@ -29,7 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
     /// <Summary>
     /// The module type
     /// </Summary>
-    public override ModuleType ModuleType => ModuleType.DDrive;
+    public override ModuleType ModuleType => ModuleType.dDrive;
 
     /// <summary>
     /// ID of the checklist section

@@ -29,7 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
     /// <Summary>
     /// The module type
     /// </Summary>
-    public override ModuleType ModuleType => ModuleType.DSens;
+    public override ModuleType ModuleType => ModuleType.dSens;
 
     /// <summary>
     /// ID of the checklist section

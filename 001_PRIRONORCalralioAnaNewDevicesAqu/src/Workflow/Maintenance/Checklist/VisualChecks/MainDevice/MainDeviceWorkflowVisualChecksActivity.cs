@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.DefineMod
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.MultipleChecklist;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Progress;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklist.VisualChecks.MainDevice
@@ -47,7 +46,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklis
             var checklistTests = new List<ISingleBaseChecklist>();
             // An empty module list gives an empty checklist, and GetExecutorResult then treats the
             // step as inconclusive.
-            var isPresentModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Isfet, cancellationToken);
+            var isPresentModules = await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Eva, cancellationToken);
             // The numbering runs across all modules and is not reset per module, so two modules
             // with three items each get sections 1 to 6.
             var moduleSectionNumber = 1;

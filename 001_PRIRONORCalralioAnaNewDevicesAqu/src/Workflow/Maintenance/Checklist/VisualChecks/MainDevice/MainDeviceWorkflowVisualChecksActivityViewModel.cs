@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.MainDevice;
-using PRIRONOR.Calralio.Media;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Checklist.VisualChecks.MainDevice
 {

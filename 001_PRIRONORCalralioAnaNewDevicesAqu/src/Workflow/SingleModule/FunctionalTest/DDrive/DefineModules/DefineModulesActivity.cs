@@ -3,9 +3,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     using BaseClasses.Workflow.DefineModules;
     using BaseClasses.Workflow.DefineModules.Data;
     using CommonBaseClasses.Data;
-    using Functionsm;
     using Record;
-    using Functionsm;
     using Data;
 
     /// <summary>

@@ -1,7 +1,6 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.DPump.DefineModules
 {
     using BaseClasses.Workflow.DefineModules;
-    using CommonBaseClasses.Dialog;
     using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 
     /// <summary>

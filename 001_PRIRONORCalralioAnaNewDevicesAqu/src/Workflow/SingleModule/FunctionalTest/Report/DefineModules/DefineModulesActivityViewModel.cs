@@ -40,7 +40,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
                 // OnInitializeAsync sets the first state.
                 switch (_activity.State)
                 {
-                    case DefineModulesState.None:
+                    case DefineModulesState.Initializing:
                     case DefineModulesState.SelectingModuleType:
                         return true;
                     default:

@@ -1,7 +1,6 @@
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.DefineModules
 {
     using PRIRONOR.Calralio.Activity;
-    using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.BaseWorkflowProvider;
     using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules;
     using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.DefineModules.Data;
     using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;

@@ -1,13 +1,10 @@
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Activity.Navigation;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.GeneratorElectrode.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.DefineModules;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.GeneratorElectrodeFunctionalTest.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportFileHandler;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Setting.FunctionText;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.GeneratorElectrodeFunctionalTest

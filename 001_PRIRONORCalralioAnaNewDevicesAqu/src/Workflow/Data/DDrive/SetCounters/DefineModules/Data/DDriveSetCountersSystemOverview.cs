@@ -22,7 +22,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Data.DDrive.SetCount
 
         /// <summary>
         /// A new list is built on every read, so callers can change the list they get without
-        /// touching this class. Only DPump modules are listed.
+        /// touching this class. Only DDrive modules are listed.
         /// </summary>
         protected override List<ModuleType> ModuleTypesToShow
         {
@@ -30,7 +30,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Data.DDrive.SetCount
             {
                 return new List<ModuleType>
                 {
-                    ModuleType.DPump
+                    ModuleType.dDrive
                 };
             }
         }

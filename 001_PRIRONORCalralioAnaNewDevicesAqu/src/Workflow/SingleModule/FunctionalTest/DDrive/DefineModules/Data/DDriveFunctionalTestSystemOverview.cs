@@ -7,14 +7,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     using CommonBaseClasses.Data;
     using CommonBaseClasses.DeviceCommunication;
     using CommonBaseClasses.ModuleManager;
-    using CommonBaseClasses.Modules.DDrive;
-    using CommonBaseClasses.PressureStates;
     using DSM.Arm.V1;
-    using Functionsm;
-    using LogicalInterconnectDiagram;
-    using Logs;
-    using Workflow.DefineModules.Data;
-    using HardwareContainer = Functionsm.HardwareContainer;
 
     /// <summary>
     /// Single-module functional test overview that covers both DDrive types.
@@ -27,7 +20,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
         /// Both the low and the high drive types are listed, so a system holding either one offers
         /// it for selection.
         /// </summary>
-        protected override List<ModuleType> ModuleTypesToShow => new List<ModuleType> { ModuleType.DDriveLow, ModuleType.DDriveHigh };
+        protected override List<ModuleType> ModuleTypesToShow => new List<ModuleType> { ModuleType.dDrive, ModuleType.Burette };
 
         protected override List<ModuleType> ConnectedModuleTypesToShow => ModuleTypesToShow;
 

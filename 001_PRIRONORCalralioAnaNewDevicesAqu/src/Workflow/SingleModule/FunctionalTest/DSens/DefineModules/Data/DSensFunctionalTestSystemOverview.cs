@@ -7,14 +7,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     using CommonBaseClasses.Data;
     using CommonBaseClasses.DeviceCommunication;
     using CommonBaseClasses.ModuleManager;
-    using CommonBaseClasses.Modules.DSens;
-    using CommonBaseClasses.PressureStates;
     using DSM.Arm.V1;
-    using Functionsm;
-    using LogicalInterconnectDiagram;
-    using Logs;
-    using Workflow.DefineModules.Data;
-    using HardwareContainer = Functionsm.HardwareContainer;
 
     /// <summary>
     /// Single-module functional test overview that lists only DSens modules, both from the system
@@ -28,7 +21,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
         /// A new list is built on every read, so a caller that changes the returned list never
         /// alters what later reads see.
         /// </summary>
-        protected override List<ModuleType> ModuleTypesToShow => new List<ModuleType> { ModuleType.DSens };
+        protected override List<ModuleType> ModuleTypesToShow => new List<ModuleType> { ModuleType.dSens };
 
         /// <summary>
         /// Connected modules are filtered by the same types as system modules, so a connected

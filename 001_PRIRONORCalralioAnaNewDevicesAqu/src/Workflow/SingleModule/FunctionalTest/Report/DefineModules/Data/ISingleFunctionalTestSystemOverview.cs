@@ -6,7 +6,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
     /// <summary>
     /// Overview of the system for a functional test of one module.
     /// </summary>
-    public interface ISingleFunctionalTestSystemOverview : ISystemBaseOverview, IUniqueExtension
+    public interface ISingleFunctionalTestSystemOverview : ISystemBaseOverview, IUniqueExtension, System.ComponentModel.INotifyPropertyChanged
     {
         /// <summary>
         /// Module type selected for a single-module functional test.

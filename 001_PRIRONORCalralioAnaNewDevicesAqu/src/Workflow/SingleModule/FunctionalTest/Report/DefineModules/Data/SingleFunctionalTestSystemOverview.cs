@@ -10,6 +10,7 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ModuleManager.Connect
 using ServiceInterface;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.DSM;
+using Device = PRIRONOR.Calralio.DSM.Arm.V1.Device;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.Report.DefineModules.Data
 {
@@ -47,11 +48,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
         /// </summary>
         protected override List<ModuleType> ModuleTypesToShow => new List<ModuleType>
         {
-            ModuleType.Preneb,
-            ModuleType.Syringe,
-            ModuleType.DewSensor,
-            ModuleType.Pump,
-            ModuleType.SampleAnalyzer
+            ModuleType.dPump,
+            ModuleType.Burette,
+            ModuleType.dSens,
+            ModuleType.dDrive,
+            ModuleType.GeneratorElectrode
         };
         protected override List<ModuleType> ConnectedModuleTypesToShow => ModuleTypesToShow;
 
@@ -104,7 +105,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
                 // Pump lists stay visible for Syringe as well as Pump, e.g. selecting Syringe
                 // shows both the Syringe and the Pump lists.
                 deviceList.IsVisible = deviceList.ModuleType == selectedModuleType ||
-                    ((selectedModuleType == ModuleType.Syringe || selectedModuleType == ModuleType.Pump) && deviceList.ModuleType == ModuleType.Pump);
+                    ((selectedModuleType == ModuleType.Burette || selectedModuleType == ModuleType.dDrive) && deviceList.ModuleType == ModuleType.dDrive);
             }
         }
     }

@@ -6,6 +6,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
 {
     public class SingleModuleFunctionalTestModuleList : ISingleModuleFunctionalTestModuleList
     {
+        /// <summary>
+        /// The module types a single-module functional test can be run on.
+        /// </summary>
+        public IEnumerable<ModuleType> ModuleTypeList => new[] { ModuleType.dDrive, ModuleType.Burette, ModuleType.dSens, ModuleType.dPump };
     }
 
     public class SingleModuleFunctionalTestDevices : AquariusDevices
@@ -41,12 +45,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
             {
                 switch (ModuleType)
                 {
-                    case ModuleType.DewSensor:
-                    case ModuleType.SampleAnalyzer:
-                    case CommonBaseClasses.Data.ModuleType.Preneb:
-                    case CommonBaseClasses.Data.ModuleType.Pump:
-                    case CommonBaseClasses.Data.ModuleType.Syringe:
-                    case CommonBaseClasses.Data.ModuleType.PrenebAccessory:
+                    case ModuleType.dSens:
+                    case ModuleType.GeneratorElectrode:
+                    case CommonBaseClasses.Data.ModuleType.dPump:
+                    case CommonBaseClasses.Data.ModuleType.dDrive:
+                    case CommonBaseClasses.Data.ModuleType.Burette:
+                    case CommonBaseClasses.Data.ModuleType.SensorCable:
                         return true;
                     default:
                         return false;
@@ -58,7 +62,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
         /// <summary>
         /// A Preneb can be chosen only while connected; every other type is always enabled.
         /// </summary>
-        public override bool IsEnabled => ModuleType != ModuleType.Preneb || IsConnected;
+        public override bool IsEnabled => ModuleType != ModuleType.dPump || IsConnected;
 
         #region constructor(s)
         public SingleModuleFunctionalTestModule(ModuleType moduleType, string modelName, string serialNumber, string softwareVersion, bool isInSystem, bool isConnected, bool isInDsm, bool isSelected)

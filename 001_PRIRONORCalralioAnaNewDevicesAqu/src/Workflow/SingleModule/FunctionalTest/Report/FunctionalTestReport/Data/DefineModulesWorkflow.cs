@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Calralio.WorkflowBase.Workflow.Parameter;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.Report.FunctionalTestReport.Data
 {

@@ -75,7 +75,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
                 chapter.AddItem(GetWorkflowItem(typeof(Test.Terminal.Workflow.SingleModule.TerminalTestActivity),
                     chapter, true, null));
 
-            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Wireless, cancellationToken))
+            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dDrive, cancellationToken))
                 .Any())
             {
                 // A defined Wireless module adds the DDrive test.
@@ -84,19 +84,19 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
                 isDDriveSelected = true;
             }
 
-            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DSensor, cancellationToken))
+            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dSens, cancellationToken))
                 .Any())
                 chapter.AddItem(GetWorkflowItem(typeof(Test.DSensor.Workflow.DSensorWorkflowTestActivity), chapter, true,
                     null));
 
             // The standalone burette test is skipped when the DDrive test was already added, even
             // if a DBur2 module is defined.
-            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DBur2, cancellationToken)).Any()
+            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.Burette, cancellationToken)).Any()
                 && !isDDriveSelected)
                 chapter.AddItem(GetWorkflowItem(typeof(Test.Burette.Workflow.BuretteWorkflowTestActivity), chapter, true,
                     null));
 
-            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.DPump, cancellationToken)).Any())
+            if ((await _moduleManager.GetModuleNamesAndSerialNumbersAsync(ModuleType.dPump, cancellationToken)).Any())
                 chapter.AddItem(GetWorkflowItem(typeof(Test.DPump.Workflow.DPumpWorkflowTestActivity), chapter, true,
                     null));
 

@@ -22,7 +22,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleMo
     /// </summary>
     protected override List<ModuleType> ModuleTypesToShow
     {
-      get { return new List<ModuleType> { ModuleType.Generator }; }
+      get { return new List<ModuleType> { ModuleType.GeneratorElectrode }; }
     }
 
     /// <summary>

@@ -2,22 +2,14 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.GeneratorElectrode;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.GeneratorElectrode.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.GeneratorElectrode.Executor;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.GeneratorElectrode.Provider;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.DefineModules;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.GeneratorElectrodeFunctionalTest;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Setting.FormattedTextName;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Setting.FunctionText;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CertificateReport.Block.Table;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.CertificateReport;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CertificateReport.Page;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.GeneratorElectrodeFunctionalTest.Data
 {

@@ -1,21 +1,12 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CertificateReport.Block.Form.Page.SinglePage.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CertificateReport.Block.Input;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CertificateReport.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators.Summary;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.DefineModules;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Report.CertificateReport.Page;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Setting.FormattedTextName;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Setting.FunctionText;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.WorkflowBase.Activity;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.GeneratorElectrode.Executor;
 using AquariusChapter = PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.AquariusChapter;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Workflow.SingleModule.FunctionalTest.GeneratorElectrode.GeneratorElectrodeFunctionalTest.Data

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.BoardExchange.Data
+{
+    public interface ITerminalBoardExchangeData : IBoardExchangeBaseData
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.Terminal
+{
+    public interface IFunctionalTestsTerminalList : PRIRONOR.Calralio.Activity.MultipleChecklist.IMultipleBaseChecklist
+    {
+    }
+}

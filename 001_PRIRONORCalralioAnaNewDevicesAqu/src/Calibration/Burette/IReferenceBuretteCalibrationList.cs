@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Calibration.Burette
+{
+    public interface IReferenceBuretteCalibrationList : PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest.ITestList
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.Cleaning.Burette
+{
+    public interface IBuretteCleaningList : PRIRONOR.Calralio.Activity.MultipleChecklist.IMultipleBaseChecklist
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.DSens
+{
+    public interface IDSensVisualChecksList : PRIRONOR.Calralio.Activity.MultipleChecklist.IMultipleBaseChecklist
+    {
+    }
+}

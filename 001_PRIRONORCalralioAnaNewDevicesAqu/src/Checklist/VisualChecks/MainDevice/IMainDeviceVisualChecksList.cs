@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Checklist.VisualChecks.MainDevice
+{
+    public interface IMainDeviceVisualChecksList : PRIRONOR.Calralio.Activity.MultipleChecklist.IMultipleBaseChecklist
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Coulometric.Test.MainDevice
+{
+    public interface IMainDeviceTestList
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportFileHandler
+{
+    public interface IAquariusCustomerReportFileHandler : PRIRONOR.Calralio.ICustomerReportFileHandler
+    {
+    }
+}

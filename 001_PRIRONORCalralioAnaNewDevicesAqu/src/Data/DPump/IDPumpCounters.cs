@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.DPump
+{
+    public interface IDPumpCounters
+    {
+    }
+}

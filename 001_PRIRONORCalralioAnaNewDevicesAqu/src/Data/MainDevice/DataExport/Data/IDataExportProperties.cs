@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport.Data
+{
+    public interface IDataExportProperties : PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters.IDeviceProperties
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Calibration.DSens;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
+{
+    public interface IDirectConnectDSensCalibrationMethodExecutor : IDSensCalibrationMethodExecutor
+    {
+    }
+}

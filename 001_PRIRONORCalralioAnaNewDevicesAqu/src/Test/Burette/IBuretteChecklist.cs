@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.Burette
+{
+    public interface IBuretteChecklist : PRIRONOR.Calralio.Activity.MultipleChecklist.IChecklistItems
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Test.DSensor.Workflow
+{
+    public interface IDSensorWorkflowTestList : PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Test.DSensor.IDSensorTestBaseList
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules.Data;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Burette.DefineModules.Data
+{
+    public interface IBuretteCalibrationSystemOverview : ISystemBaseOverview
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Calibration.DDrive.DDriveCalibration.Data
+{
+    public interface IDDriveCalibrationWorkflowCollection : IAquariusBaseWorkflowCollection
+    {
+    }
+}

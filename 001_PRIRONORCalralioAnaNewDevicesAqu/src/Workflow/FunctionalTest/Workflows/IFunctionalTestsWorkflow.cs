@@ -1,0 +1,6 @@
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Workflows
+{
+    public interface IFunctionalTestsWorkflow : PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.FunctionalTest.IFunctionalTestsBaseWorkflow
+    {
+    }
+}

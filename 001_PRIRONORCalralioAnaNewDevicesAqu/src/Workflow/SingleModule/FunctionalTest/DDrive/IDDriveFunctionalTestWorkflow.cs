@@ -1,0 +1,8 @@
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.FunctionalTest.DDrive
+{
+    public interface IDDriveFunctionalTestWorkflow : IAquariusBaseWorkflow
+    {
+    }
+}

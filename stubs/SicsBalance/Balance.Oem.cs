@@ -1,0 +1,146 @@
+// Stands in for a SICS balance (continued): an OEM weigh module (a weighing bridge, see Modules), which tells its mode
+// with "I26", switches it with "XP0600" without an unlocked command set, lists its component versions, reads its hardware
+// identification once the boot monitor commands are open, and runs its own adjustment commands (linearity "XP0632", external service sensitivity "XP0624", external user sensitivity "C2" with
+// the adjustment weight "M19", factory zero "XP0620"/"XP0625"). Every answer is computed from the balance's state.
+namespace SicsBalance
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+
+    public partial class Balance
+    {
+        /// <summary>
+        /// An OEM weigh module.
+        /// </summary>
+        public bool Oem { get; set; }
+
+        /// <summary>
+        /// The external weight the user adjustment ("C2") expects on the pan, in gram.
+        /// </summary>
+        public decimal AdjustmentWeightGram { get; set; } = 100m;
+
+        /// <summary>
+        /// The answers an OEM weigh module gives in its own way; null for every other command and for the other balances.
+        /// </summary>
+        private IList<string> OemAnswer(string code, List<string> args)
+        {
+            if (!Oem)
+            {
+                return null;
+            }
+
+            switch (code)
+            {
+                case "I26":
+                    return new[] { "I26 A " + (ServiceMode ? 2 : 0) };
+                case "XP0600":
+                    if (args.Count != 1)
+                    {
+                        return new[] { "XP0600 L" };
+                    }
+
+                    // The module switches at once and announces itself; the command sets opened stay open.
+                    ServiceMode = args[0] == "1";
+                    return new[] { Quote("I4 A", SerialNumber) };
+                case "XM0021":
+                    return new[] { "XM0021 B 1 Bridge " + SoftwareVersion, "XM0021 A 2 Cell " + TypeDefinitionNumber };
+                case "XP3101":
+                    return _unlocked.Contains(4715) ? new[] { Quote("XP3101 A", HardwareId) } : new[] { "XP3101 I" };
+                case "M19":
+                    return new[] { "M19 A " + Format(AdjustmentWeightGram) + " g" };
+                case "XP0620":
+                    return new[] { "XP0620 A" };
+                case "XP0625":
+                    return OemFactoryZero();
+                case "XP0632":
+                    return OemLinearityAdjustment(args);
+                case "XP0624":
+                    return OemExternalSensitivityAdjustment(args);
+                case "C2":
+                    return OemUserSensitivityAdjustment();
+                default:
+                    return null;
+            }
+        }
+
+        private bool PanEmpty => Math.Abs(GrossGram - _zero) <= CapacityGram / 1000;
+
+        /// <summary>
+        /// "XP0625 1": sets the factory zero with an empty, stable pan; it needs the service commands ("E 0"), a stable
+        /// reading ("E 2"). The steps come as "B n R/D x text y" lines.
+        /// </summary>
+        private IList<string> OemFactoryZero()
+        {
+            if (!_unlocked.Contains(4714))
+            {
+                return new[] { "XP0625 E 0" };
+            }
+
+            if (!Stable)
+            {
+                return new[] { "XP0625 E 2" };
+            }
+
+            _zero = GrossGram;
+            return new[] { "XP0625 B", "XP0625 B 2 R 0 \"\" 0", "XP0625 B 3 D 0 \"\" 0", "XP0625 A" };
+        }
+
+        /// <summary>
+        /// "XP0632 method weight": in service mode with an empty pan the module linearizes itself with its built-in
+        /// weight ("B 1 R 0 1+0 weight"); a load on the pan fails it ("E 1").
+        /// </summary>
+        private IList<string> OemLinearityAdjustment(List<string> args)
+        {
+            if (!ServiceMode || args.Count != 2)
+            {
+                return new[] { "XP0632 I" };
+            }
+
+            if (!PanEmpty)
+            {
+                return new[] { "XP0632 E 1" };
+            }
+
+            Adjusted["XP0207"] = true;
+            return new[] { "XP0632 B", "XP0632 B 1 R 0 1+0 " + Format(InternalWeightGram), "XP0632 A" };
+        }
+
+        /// <summary>
+        /// "XP0624 weight": in service mode, with that weight (in gram) on the pan, the module takes it as its new
+        /// sensitivity; without it the adjustment is out of sensitivity ("E 0").
+        /// </summary>
+        private IList<string> OemExternalSensitivityAdjustment(List<string> args)
+        {
+            decimal weight;
+            if (!ServiceMode || args.Count != 1 || !decimal.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out weight))
+            {
+                return new[] { "XP0624 I" };
+            }
+
+            if (Math.Abs(LoadGram - weight) > weight / 1000)
+            {
+                return new[] { "XP0624 E 0" };
+            }
+
+            SensitivityError = 0;
+            Adjusted["XP0208"] = true;
+            return new[] { "XP0624 B", "XP0624 B 1 R 0 \"\" " + Format(weight), "XP0624 A" };
+        }
+
+        /// <summary>
+        /// "C2": the user adjustment with the adjustment weight on the pan; without it the module refuses ("I").
+        /// </summary>
+        private IList<string> OemUserSensitivityAdjustment()
+        {
+            if (Math.Abs(LoadGram - AdjustmentWeightGram) > AdjustmentWeightGram / 1000)
+            {
+                return new[] { "C2 B", "C2 I" };
+            }
+
+            SensitivityError = 0;
+            Adjusted["XP0209"] = true;
+            return new[] { "C2 B", "C2 A" };
+        }
+    }
+}

@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyModuleData.Workflow;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineModules;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
+using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.Workflow;
+using Xunit;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
+{
+    public class WorkflowTests
+    {
+        [Fact]
+        public async Task DDriveSetCounters_TheDriveDefinedInTheFirstStepGetsItsCountersReset()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Properties["Device.DDrive1.PistonStrokeCounter"] = new Evteto.MProperty { ValueInt32 = 4711 };
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items)
+                    .Single(i => i.Type == typeof(Workflow.Data.DDrive.SetCounters.DDriveSetCounters.DDriveSetCountersExecutable).FullName);
+                var executable = (WorkflowExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity);
+                var steps = executable.Chapters.Single().Items;
+
+                executable.StartItem(steps[0]);
+                var defineModules = (DefineModulesBaseActivity)executable.CurrentActivity;
+                Assert.True(SpinWait.SpinUntil(() => Modules(defineModules) != null, 10000));
+                var drive = Modules(defineModules).Single(list => list.ModuleType == ModuleType.dDrive).Items.Single();
+                Assert.Equal((Program.DDrive, true), (drive.SerialNumber, drive.IsSelected));
+                defineModules.Proceed();
+
+                executable.StartItem(steps[1]);
+                var counters = (ModifyModuleDataWorkflowBaseActivity)executable.CurrentActivity;
+                Assert.True(SpinWait.SpinUntil(() => counters.State == ModifyMultipleDataState.Ready, 10000));
+                var strokes = counters.PropertiesToModify.Single().List.Single(property => property.PropertyAddress == "Device.DDrive1.PistonStrokeCounter");
+                Assert.Equal("4711", strokes.CurrentValue);
+                strokes.NewValue = "0";
+                await ((Data.DDrive.SetCounters.SetCountersActivity)counters).Execute();
+
+                Assert.Equal(0, program.Instrument.Properties["Device.DDrive1.PistonStrokeCounter"].ValueInt32);
+                Assert.Equal(ExecutorResult.Completed, steps[1].Result);
+            }
+        }
+
+        private static System.Collections.Generic.IEnumerable<BaseClasses.Workflow.DefineModules.Data.IModuleList> Modules(DefineModulesBaseActivity activity)
+        {
+            try
+            {
+                return activity.AquariusDevices?.Modules;
+            }
+            catch (System.NullReferenceException)
+            {
+                return null;
+            }
+        }
+    }
+}
