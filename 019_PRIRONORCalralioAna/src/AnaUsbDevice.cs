@@ -1,12 +1,10 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.DSM.Mapping.V2;
-using PRIRONOR.Calralio.DSM.Plugins;
 using PRIRONOR.Calralio.Ana.Connector;
 using PRIRONOR.Lance.Platform.Services;
+using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Debug;
 
 namespace PRIRONOR.Calralio.Ana
 {
@@ -46,6 +44,7 @@ namespace PRIRONOR.Calralio.Ana
                 throw new ArgumentNullException("core");
             }
             _core = core;
+            LocalizationManager.RegisterResourceManager(Properties.AnaText.ResourceManager, "Ana");
         }
 
         public Task<string> GetManufacturerAsync(CancellationToken cancellationToken)

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Debug;
 
 namespace PRIRONOR.Calralio.Ana
 {

@@ -2,11 +2,8 @@ using System;
 using System.Threading.Tasks;
 using System.Threading;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Debug;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.DSM.Mapping.V2;
 using PRIRONOR.Calralio.DSM;
-using PRIRONOR.Calralio.DSM.Plugins;
 
 
 namespace PRIRONOR.Calralio.Ana

@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.OemBalances.BalanceDisplay;
 using PRIRONOR.Calralio.Balance.Home;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances
@@ -9,7 +8,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances
     /// <summary>
     /// Starts the balance display tool before the base initialization.
     /// </summary>
-    public class HomeActivity : Balance.Home.HomeActivity
+    public class HomeActivity : Calralio.Balance.Home.HomeActivity
     {
         private readonly ICore _core;
 
@@ -30,7 +29,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances
             try
             {
                 // A failure to start the display is ignored so the home screen still initializes.
-                await _core.StartToolAsync(typeof(BalanceDisplay.BalanceDisplay).FullName);
+                await _core.StartToolAsync(typeof(Tools.BalanceDisplay).FullName);
             }
             catch (Exception)
             {

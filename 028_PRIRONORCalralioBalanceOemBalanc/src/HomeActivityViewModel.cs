@@ -3,7 +3,7 @@ using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances
 {
-    public class HomeActivityViewModel : Balance.Home.HomeActivityViewModel
+    public class HomeActivityViewModel : Calralio.Balance.Home.HomeActivityViewModel
     {
         private readonly HomeActivity _activity;
 

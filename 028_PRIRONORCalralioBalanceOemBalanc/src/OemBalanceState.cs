@@ -34,7 +34,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances
 
 		public OemBalanceState(ICore core, IBalance balance, IRecordService recordService,
 			IBalanceMaintenanceInfo balanceMaintenanceInfo, IBalanceModelDecomposer modelDecomposer,
-			BaseClasses.TypeData.ITypeDataStore typeDataStore, ICompactBalance compactBalance) : base(core, balance,
+			Calralio.Balance.BaseClasses.TypeData.ITypeDataStore typeDataStore, ICompactBalance compactBalance) : base(core, balance,
 			balanceMaintenanceInfo, modelDecomposer, typeDataStore)
 		{
 			_recordService = recordService;

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Report.SettingsReport;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.Service;
 
 
 namespace PRIRONOR.Calralio.Balance.OemBalances

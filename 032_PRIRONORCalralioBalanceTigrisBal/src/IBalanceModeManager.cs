@@ -4,7 +4,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.Tracer;
 
 #endregion
 
@@ -14,7 +13,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances
 	/// Variant of the base mode manager that takes the core explicitly instead of using a fixed
 	/// connection.
 	/// </summary>
-	public interface IBalanceModeManager : Balance.IBalanceModeManager
+	public interface IBalanceModeManager : Calralio.Balance.IBalanceModeManager
 	{
 		/// <summary>
 		/// Makes sure that the instrument is in the given mode.

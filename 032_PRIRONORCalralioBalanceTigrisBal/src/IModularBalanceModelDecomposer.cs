@@ -1,11 +1,7 @@
 #region
 
-using PRIRONOR.Calralio.Balance.ModulesTopology;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Specifications;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Tracer;
-using TraceHelper = PRIRONOR.Calralio.Balance.TigrisBalances.Framework.TraceHelper;
 
 #endregion
 
@@ -15,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances
 	/// Combines the modular and plain decomposers so callers can resolve bridge and terminal models
 	/// through one service.
 	/// </summary>
-	public interface IModularBalanceModelDecomposer : Balance.IModularBalanceModelDecomposer, IBalanceModelDecomposer
+	public interface IModularBalanceModelDecomposer : Calralio.Balance.IModularBalanceModelDecomposer, IBalanceModelDecomposer
 	{
 		/// <summary>
 		/// Gets the bridge model name by balance model.

@@ -10,7 +10,6 @@ using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Record;
 using IBalance = PRIRONOR.Calralio.Balance.IBalance;
-using IBalanceState = PRIRONOR.Calralio.Balance.BaseClasses.IBalanceState;
 using PRIRONOR.Calralio.Localization;
 using Tdnr = PRIRONOR.Calralio.Balance.Tdnr;
 using WeighingSetting = PRIRONOR.Calralio.Balance.Weighing.WeighingSetting;

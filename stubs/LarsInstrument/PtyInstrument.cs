@@ -4,24 +4,23 @@
 namespace LarsInstrument
 {
     using System;
-    using System.IO;
     using System.Runtime.InteropServices;
     using System.Text;
     using System.Threading;
-    using Microsoft.Win32.SafeHandles;
 
     public sealed class PtyInstrument : IDisposable
     {
+        private const short PollIn = 1;
+        private readonly int _master;
         private readonly int _slave;
-        private readonly FileStream _master;
         private readonly Thread _server;
+        private volatile bool _stopped;
 
         public PtyInstrument(Instrument instrument)
         {
             Instrument = instrument;
-            int master;
             var name = new StringBuilder(256);
-            if (openpty(out master, out _slave, name, IntPtr.Zero, IntPtr.Zero) != 0)
+            if (openpty(out _master, out _slave, name, IntPtr.Zero, IntPtr.Zero) != 0)
             {
                 throw new InvalidOperationException("openpty failed: " + Marshal.GetLastWin32Error());
             }
@@ -34,7 +33,6 @@ namespace LarsInstrument
             }
 
             SlaveName = name.ToString();
-            _master = new FileStream(new SafeFileHandle((IntPtr)master, true), FileAccess.ReadWrite, 1);
             _server = new Thread(Serve) { IsBackground = true, Name = "LARS instrument pty" };
             _server.Start();
         }
@@ -43,44 +41,50 @@ namespace LarsInstrument
 
         public string SlaveName { get; }
 
-        /// <summary>
-        /// Closing the terminal side ends the master's reads once no program holds the port.
-        /// </summary>
         public void Dispose()
         {
-            close(_slave);
+            _stopped = true;
             _server.Join(1000);
-            _master.Dispose();
+            close(_master);
+            close(_slave);
         }
 
         private void Serve()
         {
             var line = new StringBuilder();
             var buffer = new byte[1024];
-            try
+            var waiting = new[] { new PollFd { Fd = _master, Events = PollIn } };
+            while (!_stopped)
             {
-                int count;
-                while ((count = _master.Read(buffer, 0, buffer.Length)) > 0)
+                // Waits at most 100 ms for a request, so that a disposed line stops serving.
+                waiting[0].Revents = 0;
+                if (poll(waiting, (UIntPtr)1, 100) <= 0 || (waiting[0].Revents & PollIn) == 0)
                 {
-                    foreach (char c in Encoding.UTF8.GetString(buffer, 0, count))
-                    {
-                        if (c != '\n')
-                        {
-                            line.Append(c);
-                            continue;
-                        }
+                    continue;
+                }
 
-                        byte[] answer = Encoding.UTF8.GetBytes(Instrument.Answer(line.ToString().TrimEnd('\r')) + "\n");
-                        line.Clear();
-                        _master.Write(answer, 0, answer.Length);
-                        _master.Flush();
+                int count = (int)read(_master, buffer, (IntPtr)buffer.Length);
+                foreach (char c in Encoding.UTF8.GetString(buffer, 0, Math.Max(count, 0)))
+                {
+                    if (c != '\n')
+                    {
+                        line.Append(c);
+                        continue;
                     }
+
+                    byte[] answer = Encoding.UTF8.GetBytes(Instrument.Answer(line.ToString().TrimEnd('\r')) + "\n");
+                    line.Clear();
+                    write(_master, answer, (IntPtr)answer.Length);
                 }
             }
-            catch (Exception)
-            {
-                // The line was closed.
-            }
+        }
+
+        [StructLayout(LayoutKind.Sequential)]
+        private struct PollFd
+        {
+            public int Fd;
+            public short Events;
+            public short Revents;
         }
 
         [DllImport("libc", SetLastError = true)]
@@ -94,6 +98,15 @@ namespace LarsInstrument
 
         [DllImport("libc")]
         private static extern void cfmakeraw(byte[] termios);
+
+        [DllImport("libc")]
+        private static extern int poll([In, Out] PollFd[] fds, UIntPtr count, int timeout);
+
+        [DllImport("libc")]
+        private static extern IntPtr read(int fd, byte[] buffer, IntPtr count);
+
+        [DllImport("libc")]
+        private static extern IntPtr write(int fd, byte[] buffer, IntPtr count);
 
         [DllImport("libc")]
         private static extern int close(int fd);

@@ -46,7 +46,7 @@ namespace SicsBalance
         };
 
         /// <summary>
-        /// The service provider's address lines (XM1015).
+        /// The service provider's address lines (XM1015; XM1014 on some balances).
         /// </summary>
         public string[] ServiceProviderAddress { get; } = new string[8];
 
@@ -89,13 +89,7 @@ namespace SicsBalance
             switch (code)
             {
                 case "XM1015":
-                    if (args.Count == 2)
-                    {
-                        ServiceProviderAddress[int.Parse(args[0], CultureInfo.InvariantCulture)] = args[1];
-                        return new[] { "XM1015 A" };
-                    }
-
-                    return ServiceProviderAddress.Select((line, i) => Quote("XM1015 " + (i < ServiceProviderAddress.Length - 1 ? "B " : "A ") + i, line ?? "")).ToList();
+                    return ServiceProviderAnswer(code, args);
                 case "XP0207":
                 case "XP0208":
                 case "XP0209":
@@ -301,6 +295,20 @@ namespace SicsBalance
             return args.Count == 1 && DevicePositions.TryGetValue(args[0], out position)
                 ? new[] { "XM0041 A " + args[0] + " " + position }
                 : new[] { "XM0041 L" };
+        }
+
+        /// <summary>
+        /// The service provider's address lines: set one ("code index text") or read them all.
+        /// </summary>
+        private IList<string> ServiceProviderAnswer(string code, List<string> args)
+        {
+            if (args.Count == 2)
+            {
+                ServiceProviderAddress[int.Parse(args[0], CultureInfo.InvariantCulture)] = args[1];
+                return new[] { code + " A" };
+            }
+
+            return ServiceProviderAddress.Select((line, i) => Quote(code + " " + (i < ServiceProviderAddress.Length - 1 ? "B " : "A ") + i, line ?? "")).ToList();
         }
 
         private IList<string[]> Components()

@@ -88,16 +88,17 @@ namespace SicsBalance
 
         /// <summary>
         /// "XP0632 method weight": in service mode with an empty pan the module linearizes itself with its built-in
-        /// weight ("B 1 R 0 1+0 weight"); a load on the pan fails it ("E 1").
+        /// weight ("B 1 R 0 1+0 weight"); a load on the pan or a reference weight beyond its capacity fails it ("E 1").
         /// </summary>
         private IList<string> OemLinearityAdjustment(List<string> args)
         {
-            if (!ServiceMode || args.Count != 2)
+            decimal weight;
+            if (!ServiceMode || args.Count != 2 || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out weight))
             {
                 return new[] { "XP0632 I" };
             }
 
-            if (!PanEmpty)
+            if (!PanEmpty || weight > CapacityGram)
             {
                 return new[] { "XP0632 E 1" };
             }

@@ -124,6 +124,18 @@ namespace SicsBalance
                 return phMeter;
             }
 
+            var moistureAnalyzer = MoistureAnalyzerAnswer(code, args);
+            if (moistureAnalyzer != null)
+            {
+                return moistureAnalyzer;
+            }
+
+            var marcoPolo = MarcoPoloAnswer(code, args);
+            if (marcoPolo != null)
+            {
+                return marcoPolo;
+            }
+
             var oem = OemAnswer(code, args);
             if (oem != null)
             {

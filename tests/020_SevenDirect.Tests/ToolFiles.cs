@@ -73,8 +73,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
         /// </summary>
         public static void WaitForMethod(ExecutorBaseActivity activity)
         {
-            Assert.True(SpinWait.SpinUntil(() => activity.AnaSevenExecutorState != AnaSevenExecutorState.RunningState
-                                                 && activity.AnaSevenExecutorState != AnaSevenExecutorState.ReadingResultState, 30000));
+            // The run has ended once the state left the steps before and during the method, and a
+            // finished method has its result.
+            var running = new[]
+            {
+                AnaSevenExecutorState.ReadyState, AnaSevenExecutorState.InitializeState, AnaSevenExecutorState.SelectConfigFileState,
+                AnaSevenExecutorState.OpenConfigFile, AnaSevenExecutorState.ReadyToStartState, AnaSevenExecutorState.OpenAndSendConfigFileState,
+                AnaSevenExecutorState.RunningState, AnaSevenExecutorState.ReadingResultState,
+            };
+            Assert.True(SpinWait.SpinUntil(() => !running.Contains(activity.AnaSevenExecutorState)
+                                                 && (activity.AnaSevenExecutorState != AnaSevenExecutorState.MethodFinishedState
+                                                     || activity.Result != ExecutorResult.NotAvailable), 30000));
         }
 
         private static ServiceValuesRecord Resistor(EServiceTemperatureType type, decimal kiloOhm)

@@ -5,7 +5,6 @@ using System.Threading;
 using PRIRONOR.Lance.Platform.Services;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.Platform;
 using Prism.Commands;
 
 namespace PRIRONOR.Calralio.Ana.Home {
@@ -188,9 +187,6 @@ namespace PRIRONOR.Calralio.Ana.Home {
         private void _core_CoreStateChanged(object sender, System.EventArgs e)
         {
             switch (_core.CoreState) {
-                case CoreState.Initializing:
-                    break;
-
                 case CoreState.Initialized:
                     // Unsubscribes once the core reaches Initialized, so later state changes no
                     // longer update ReconnectStatus from here.

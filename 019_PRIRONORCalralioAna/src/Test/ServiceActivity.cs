@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Debug;
 
 namespace PRIRONOR.Calralio.Ana.Test
 {

@@ -1,4 +1,6 @@
+using PRIRONOR.Calralio.Ana.Properties;
 using PRIRONOR.Calralio.Balance;
+using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
 
@@ -14,6 +16,8 @@ namespace PRIRONOR.Calralio.Ana.pHMeter
             IEventNotifier eventNotifier, BuiltInWeights builtInWeights, ICore core)
             : base(sicsClient, modelDecomposer, eventNotifier, builtInWeights, core)
         {
+            // The "Ana:" keys of the pH meter's records.
+            LocalizationManager.RegisterResourceManager(AnaText.ResourceManager, "Ana");
         }
     }
 }

@@ -170,7 +170,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Balance
                             }
                             return data[1];
                         },
-                        "I4", new[] { "I4" })
+                        "I4", "I4")
                     {
                         TimeoutMs = 3000
                     }
@@ -280,7 +280,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Balance
                                         throw new ResponseParsingException();
                                 }
                             },
-                        "I26", new[] { "I26" })
+                        "I26", "I26")
                     {
                         TimeoutMs = 30000
                     }
@@ -475,7 +475,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Balance
         /// null, so the next call tries again. Returns null when no identifier equals "Bridge"
         /// exactly.
         /// </summary>
-        public virtual async Task<string> GetBridgeSoftwareVersionAsync(CancellationToken cancellationToken)
+        public override async Task<string> GetBridgeSoftwareVersionAsync(CancellationToken cancellationToken)
         {
             if (deviceIDVersions == null)
                 deviceIDVersions = await GetDeviceIdentifierVersionsAsync(cancellationToken);

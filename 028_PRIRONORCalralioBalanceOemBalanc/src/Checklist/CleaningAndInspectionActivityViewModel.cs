@@ -7,7 +7,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Checklist
     public class CleaningAndInspectionActivityViewModel : InspectionActivityViewModel
     {
         public CleaningAndInspectionActivityViewModel(InspectionActivity activity, IMediaManager mediaManager)
-            : base(activity, mediaManager)
+            : base(activity)
         {
         }
 

@@ -8,6 +8,21 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Checklist
     /// </summary>
     public class InspectionList : IInspectionList, IUniqueExtension
     {
+        /// <summary>
+        /// The parts to remove, clean and check, in that order; fresh items on every read.
+        /// </summary>
+        public System.Collections.Generic.IEnumerable<IChecklistItem> Checklist => new IChecklistItem[]
+        {
+            new ChecklistItem("A)", "RemovePartsJalrato", "Balance:RemovePartsJalrato", CreateOptions()),
+            new ChecklistItem("B)", "CleanPartsJalrato", "Balance:CleanPartsJalrato", CreateOptions()),
+            new ChecklistItem("C)", "CleanBalanceHousingJalrato", "Balance:CleanBalanceHousingJalrato", CreateOptions()),
+            new ChecklistItem("D)", "CheckPanSupportJalrato", "Balance:CheckPanSupportJalrato", CreateOptions()),
+            new ChecklistItem("E)", "CheckWeighingPanJalrato", "Balance:CheckWeighingPanJalrato", CreateOptions()),
+            new ChecklistItem("F)", "CheckHousingJalrato", "Balance:CheckHousingJalrato", CreateOptions()),
+            new ChecklistItem("G)", "CheckDraftShieldOem", "Balance:CheckDraftShieldOem", CreateOptions()),
+            new ChecklistItem("H)", "CheckACPowerAdapterOem", "Balance:CheckACPowerAdapterOem", CreateOptions())
+        };
+
         public IChecklistItemOption[] CreateOptions()
         {
             return new IChecklistItemOption[]

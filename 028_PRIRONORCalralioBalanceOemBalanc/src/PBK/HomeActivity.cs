@@ -1,10 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Exceptions;
-using PRIRONOR.Calralio.Extensions;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Managers;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Record;
 

@@ -2,7 +2,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX
 {
     using PRIRONOR.Calralio.Balance.OemBalances.PBK;
 
-    public class HomeActivityViewModel : Balance.OemBalances.PBK.HomeActivityViewModel
+    public class HomeActivityViewModel : Calralio.Balance.OemBalances.PBK.HomeActivityViewModel
     {
         private readonly string _deviceModel;
         public bool IsDeviceModelNotAddedInDsm { get; }

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test;
-using PRIRONOR.Calralio.Balance.BaseClasses.Service.SopMenu;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.Specification;
 using System.Configuration.Assemblies;

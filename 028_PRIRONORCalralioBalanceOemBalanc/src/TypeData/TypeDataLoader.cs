@@ -23,7 +23,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TypeData
         {
             try
             {
-                _core.StopTool(typeof(BalanceDisplay.BalanceDisplay).FullName);
+                _core.StopTool(typeof(Tools.BalanceDisplay).FullName);
                 await new StatusCommand(SicsClient, "XP0400").ExecuteAsync(cancellationToken, parseResponse: false);
             }
             catch (Connector.ConnectorException)
@@ -37,7 +37,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TypeData
                 // CancellationToken.None is used so that recovery still runs after the caller has
                 // cancelled.
                 await _core.ReconnectAsync(CancellationToken.None);
-                await _core.StartToolAsync(typeof(BalanceDisplay.BalanceDisplay).FullName);
+                await _core.StartToolAsync(typeof(Tools.BalanceDisplay).FullName);
             }
             catch (Exception)
             {

@@ -1,8 +1,5 @@
 using PRIRONOR.Calralio.Balance.BaseClasses;
-using PRIRONOR.Calralio.Balance.BaseClasses.Tool;
 using PRIRONOR.Calralio.Balance.OemBalances.Balance;
-using PRIRONOR.Calralio.Controls;
-using PRIRONOR.Calralio.Drawing.Objects.Device.Relay;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.WMS
 {

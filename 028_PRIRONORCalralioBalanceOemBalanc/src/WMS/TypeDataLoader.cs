@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.OemBalances.BalanceDisplay;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Sics;
 
@@ -45,7 +44,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS
             {
                 // Stopped before XP0400 is sent, so the display tool is not using the connection
                 // meanwhile.
-                _core.StopTool(typeof (BalanceDisplay.BalanceDisplay).FullName);
+                _core.StopTool(typeof (Tools.BalanceDisplay).FullName);
 
                 // One-second timeout, so a device that does not respond fails quickly into the
                 // recovery path below.
@@ -58,7 +57,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS
                 if (_core.CoreState == CoreState.InternalError)
                 {
                     await _core.ReconnectAsync(CancellationToken.None).ConfigureAwait(true);
-                    await _core.StartToolAsync(typeof (BalanceDisplay.BalanceDisplay).FullName).ConfigureAwait(true);
+                    await _core.StartToolAsync(typeof (Tools.BalanceDisplay).FullName).ConfigureAwait(true);
                 }
             }
             catch (Exception)

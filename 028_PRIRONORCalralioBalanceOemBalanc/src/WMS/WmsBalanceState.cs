@@ -1,13 +1,9 @@
-using PRIRONOR.Calralio.Balance.BaseClasses.Adjustment;
-using PRIRONOR.Calralio.Balance.BaseClasses.Record;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.BaseClasses.Weighing;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.ServiceName;
 using System;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.WMS
@@ -85,7 +81,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS
                 record.AppendParameter(new TranslatableParameter()
                 {
                     Key = "Balance:StandardCalibrationWeight",
-                    Value = StandardCalibrationWeight != null ? StandardCalibrationWeight.FormatWeight(DefinitionUnit) : "Balance:NotReadable"
+                    Value = StandardCalibrationWeight != null ? RecordHelper.FormatWeight(StandardCalibrationWeight, DefinitionUnit) : "Balance:NotReadable"
                 });
 
                 // The weighing setting rows have no null check, unlike the rows above. A null

@@ -1,13 +1,13 @@
 using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
-using PRIRONOR.Calralio.Balance.OemBalances.Adjustment.Linearity;
+using PRIRONOR.Calralio.Balance.Adjustment.Linearity;
 using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.ExternalService;
 using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.ExternalUser;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Eccentricity;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Linearity.Differential;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Repeatability.External;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Sensitivity.External;
+using ExternalEccentricityJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Eccentricity.ExternalEccentricityTestActivity;
+using LinearityDifferentialJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Linearity.Differential.LinearityDifferentialTestActivity;
+using ExternalRepeatabilityJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Repeatability.External.ExternalRepeatabilityTestActivity;
+using ExternalSensitivityJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.Workflow;

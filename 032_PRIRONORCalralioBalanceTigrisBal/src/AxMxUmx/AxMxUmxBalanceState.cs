@@ -5,10 +5,7 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Wrappers;
-using PRIRONOR.Calralio.BalanceService;
 using PRIRONOR.Calralio.Localization;
-using PRIRONOR.Calralio.Log;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Sics.Balance;
@@ -107,9 +104,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
                 // ignored;
             }
 
-            SwVersion = await Balance.GetSoftwareVersionAsync(cancellationToken);
+            SwVersion = await ((ICompactBalance)Balance).GetSoftwareVersionAsync(cancellationToken);
 
-            Tdnr = await Balance.GetTdnrAsync(cancellationToken);
+            Tdnr = await ((ICompactBalance)Balance).GetTdnrAsync(cancellationToken);
 
             // Validation needs ModelDesignation, MainPcbId and Tdnr, so it has to run after all
             // three have been read and before the record is built.

@@ -80,7 +80,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
 
                             return data[1];
                         },
-                        "I4", new[] { "I4" })
+                        "I4", "I4")
                     { TimeoutMs = 3000}
                     .ExecuteAsync(cancellationToken, true);
                 // The fallback uses a fixed 3000 ms timeout, and a failure here is not caught, so

@@ -6,8 +6,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio;
 using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Core.Logging;
-using PRIRONOR.Calralio.Logging.DomainClasses;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
 using ISicsClient = PRIRONOR.Calralio.Sics.ISicsClient;

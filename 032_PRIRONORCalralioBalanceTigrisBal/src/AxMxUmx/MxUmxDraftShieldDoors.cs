@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Configuration.BalanceInfo;
 using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx

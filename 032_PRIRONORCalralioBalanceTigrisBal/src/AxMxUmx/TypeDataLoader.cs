@@ -3,7 +3,6 @@ using System.Runtime.CompilerServices;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.Sics;
 using PRIRONOR.Calralio.Balance.TypeData;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Connector;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using Microsoft.Win32;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Resources.Icons;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.LoadCellData
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.IconFactory;
 using System.Resources;
 using PRIRONOR.Calralio;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.Commands.BalanceCondition.DTO;
 using PRIRONOR.Calralio.Balance.MinWeigh;
 using PRIRONOR.Calralio.Balance.TigrisBalances.LoadMinWeigh;
 using PRIRONOR.Calralio.Balance.Weighing;

@@ -18,6 +18,8 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.LoadMinWeigh {
         LoadingDataFailed, // Load Min Weigh Activity Loading data failed state.
         DeletingMethod, // MinWieghMethod gets deleted.
         ReadyToFinish, // Load min Weigh activity ready to finish state.
-        Finished //  Load Min Weigh Activity finished state.
+        Finished, //  Load Min Weigh Activity finished state.
+        // The states the load cell balances' (WxsWxt) mode switch and the view model name.
+        Null, QuickWeighingModeSetError, QuickWeighingModeSetTimeout
     }
 }

@@ -1,6 +1,5 @@
 #region
 
-using PRIRONOR.Calralio.Activation;
 using System.Resources;
 using PRIRONOR.Calralio;
 

@@ -1,7 +1,7 @@
+using PRIRONOR.Calralio.Balance.TypeData;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;
 using PRIRONOR.Calralio.Balance.TigrisBalances.LoadCellData;
-using PRIRONOR.Calralio.Balance.TigrisBalances.TypeData;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.Activity;
 using System;

@@ -7,9 +7,8 @@ using PRIRONOR.Calralio.Balance.Test.Linearity.Differential.MC;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.External;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.ExternalCombined;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity.MC;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Internal;
+using PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Internal.AxBase;
 using PRIRONOR.Calralio.Balance.Workflow;
-using PRIRONOR.Calralio.IncoHandlers;
 using PRIRONOR.Calralio.Workflow;
 using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 

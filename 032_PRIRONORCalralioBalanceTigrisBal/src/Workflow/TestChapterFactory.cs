@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.Workflow;
-using PRIRONOR.Calralio.IncoHandlers;
 using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Workflow

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity.General;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.ExternalService;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.InternalService;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Standard;
-using PRIRONOR.Calralio.IncoHandlers;
 using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Workflow

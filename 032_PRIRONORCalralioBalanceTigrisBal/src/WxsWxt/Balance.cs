@@ -1,9 +1,7 @@
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Balance.Weighing.Balance;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
-using PRIRONOR.Calralio.Sics.Core;
 using System;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -175,7 +173,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt
                     }
 
                     return data[1];
-                }, "I4", new[] { "I4" }) { TimeoutMs = 3000 }.ExecuteAsync(cancellationToken);
+                }, "I4", "I4") { TimeoutMs = 3000 }.ExecuteAsync(cancellationToken);
             }
         }
 

@@ -1,10 +1,8 @@
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Exceptions;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
-using PRIRONOR.Calralio.Util;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt
 {

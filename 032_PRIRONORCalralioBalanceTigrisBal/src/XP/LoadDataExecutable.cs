@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.XP
                 LoadCellDataItem.Completed += _loadCellDataItem_Completed;
                 chapter.AddItem(LoadCellDataItem);
             }
-            LoadTypeDataItem = new ActivityWorkflowItem(activityFactory, typeof(PRIRONOR.Calralio.Balance.TigrisBalances.TypeData.TypeDataActivity), chapter, null);
+            LoadTypeDataItem = new ActivityWorkflowItem(activityFactory, typeof(PRIRONOR.Calralio.Balance.TigrisBalances.XP.TypeDataActivity), chapter, null);
             LoadTypeDataItem.IsMandatory = true;
             LoadTypeDataItem.Completed += _loadTypeDataItem_Completed;
             chapter.AddItem(LoadTypeDataItem);

@@ -146,7 +146,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.XP
 		{
 			// The reported state is mapped to TerminalMode only on EnsureSuccessful; every other
 			// state counts as a failure.
-			await BalanceModeManager.EnsureModeAsync(_core, BalanceMode.ModularBalanceCompact, state => State = state == BalanceModeManagerState.EnsureSuccessful ? TypeDataActivityState.TerminalMode : TypeDataActivityState.FailedToEnsureTerminalMode, cancellationToken);
+			await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(_core, BalanceMode.ModularBalanceCompact, state => State = state == BalanceModeManagerState.EnsureSuccessful ? TypeDataActivityState.TerminalMode : TypeDataActivityState.FailedToEnsureTerminalMode, cancellationToken);
 		}
 	}
 }

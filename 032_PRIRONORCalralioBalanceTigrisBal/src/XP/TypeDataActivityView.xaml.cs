@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.BaseClasses.TypeData.BalanceView;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.XP

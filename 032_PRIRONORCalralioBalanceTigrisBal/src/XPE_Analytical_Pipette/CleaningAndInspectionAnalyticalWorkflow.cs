@@ -23,7 +23,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.XPE_Analytical_Pipette
 
             // The internal weight test is mandatory only for models that are not approved;
             // approved models may finish without it.
-            _internalWeightTestWorkflowItem = new Calralio.Workflow.ActivityWorkflowItem(activityFactory, typeof(Test.InternalWeightTest.InternalWeightTestWithFallbackActivity), chapter) { IsMandatory = !balanceInfo.IsApprovedModel };
+            _internalWeightTestWorkflowItem = new Calralio.Workflow.ActivityWorkflowItem(activityFactory, typeof(Calralio.Balance.Test.InternalWeightTest.InternalWeightTestWithFallbackActivity), chapter) { IsMandatory = !balanceInfo.IsApprovedModel };
             _internalWeightTestWorkflowItem.Completed += Activity_Completed!;
             chapter.AddItem(_internalWeightTestWorkflowItem);
         }

@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.IO;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;

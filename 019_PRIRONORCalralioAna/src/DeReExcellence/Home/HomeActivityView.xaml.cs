@@ -1,6 +1,5 @@
 namespace PRIRONOR.Calralio.Ana.DeReExcellence.Home
 {
-   using PRIRONOR.Calralio.Ana.pHMeter.Home;
    using PRIRONOR.Calralio.Style.Controls;
 
    public partial class HomeActivityView : ActivityView

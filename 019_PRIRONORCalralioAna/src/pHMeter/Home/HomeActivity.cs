@@ -279,7 +279,7 @@ namespace PRIRONOR.Calralio.Ana.pHMeter.Home
          try
          {
             this.RecordService.StartRecord(this.GetType().FullName);
-            this.RecordService.AddConversionDictionary(Balance.Record.RecordHelper.ConversionDictionary);
+            this.RecordService.AddConversionDictionary(RecordHelper.ConversionDictionary);
             {
                var result = new FormattedResult();
                result.AppendTitle(

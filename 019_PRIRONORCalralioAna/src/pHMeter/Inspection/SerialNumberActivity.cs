@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
-using PRIRONOR.Calralio.Balance.Core;
 using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Connector;

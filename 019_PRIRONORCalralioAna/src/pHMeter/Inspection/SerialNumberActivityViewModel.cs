@@ -2,7 +2,6 @@ using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
-using PRIRONOR.Calralio.Balance.Core;
 
 namespace PRIRONOR.Calralio.Ana.pHMeter.Inspection
 {

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Balance.Core;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Logging;
 
@@ -149,7 +148,7 @@ namespace PRIRONOR.Calralio.Ana.pHMeter.Inspection
             }
             catch (Exception)
             {
-                State = ServiceDateActivityState.Error;
+                State = ServiceDateActivityState.ErrorState;
             }
         }
 

@@ -104,10 +104,10 @@ namespace PRIRONOR.Calralio.Ana.pHMeter.Inspection
                case ServiceDateActivityState.LoadDateState:
                   return new Instruction(Text.DownloadingDataInstruction, Text.PleaseWait);
 
-               case ServiceDateActivityState.SetToUserModeState:
+               case ServiceDateActivityState.SwitchingMode:
                   return new Instruction(Text.SwitchingToUserModeInstruction);
 
-               case ServiceDateActivityState.Error:
+               case ServiceDateActivityState.ErrorState:
                   {
                      // Errors other than the two date errors are shown as an instrument-busy
                      // warning.

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Status;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Configuration

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Linearity;
-using PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Sensitivity.InternalUser;
-using PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Standard;
-using PRIRONOR.Calralio.Balance.OemBalances.PBK.Test.Eccentricity;
-using PRIRONOR.Calralio.Balance.OemBalances.PBK.Test.Linearity.Differential;
-using PRIRONOR.Calralio.Balance.OemBalances.PBK.Test.Repeatability.External;
+using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity;
+using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
+using PRIRONOR.Calralio.Balance.Test.Eccentricity;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.External;
 using PRIRONOR.Calralio.Balance.OemBalances.PBK.Test.Sensitivity.External;
 using PRIRONOR.Calralio.Balance.OemBalances.Workflow;
 using PRIRONOR.Calralio.Balance.Properties;

@@ -1,12 +1,11 @@
 namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Workflow
 {
     using System.Linq;
-    using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Eccentricity;
+    using PRIRONOR.Calralio.Balance.Test.Eccentricity;
     using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Linearity.Differential;
     using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.External;
     using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Sensitivity.External;
     using PRIRONOR.Calralio.Balance.Properties;
-    using PRIRONOR.Calralio.Balance.Users;
     using PRIRONOR.Calralio.Workflow;
     using PRIRONOR.Calralio.WorkflowBase.Workflow;
 
@@ -109,7 +108,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Workflow
 
         public override IWorkflowItem GetInternalUserSensitivityAdjustmentWorkflowItem(Chapter chapter, bool isMandatory)
         {
-            return GetWorkflowItem(typeof(PBK.Adjustment.Sensitivity.InternalUser.InternalUserSensitivityAdjustmentActivity), chapter, isMandatory);
+            return GetWorkflowItem(typeof(Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivity), chapter, isMandatory);
         }
     }
 

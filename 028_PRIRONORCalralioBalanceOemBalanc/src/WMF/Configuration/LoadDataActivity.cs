@@ -1,31 +1,21 @@
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;
-using PRIRONOR.Calralio.Exceptions;
-using PRIRONOR.Calralio.ExceptionHandling;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.DeviceConfiguration;
 using PRIRONOR.Calralio.Balance.OemBalances.TypeData;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Features;
-using PRIRONOR.Calralio.MediaManager;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Common.Extensions;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Configuration.DTO;
-using PRIRONOR.Calralio.ExportInterface.ExportData;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.MediaSignal;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.IO;
-using PRIRONOR.Calralio.ExceptionHandling.Exceptions;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Configuration
 {
     /// <summary>
     /// WMF load-data dashboard that refuses to start without a live balance connection.
     /// </summary>
-    public class LoadDataActivity : Balance.Workflow.Configuration.LoadDataActivity
+    public class LoadDataActivity : Calralio.Balance.Workflow.Configuration.LoadDataActivity
     {
         #region CTOR
         public LoadDataActivity(LoadDataExecutable executable, ICore core) : base(executable, core)

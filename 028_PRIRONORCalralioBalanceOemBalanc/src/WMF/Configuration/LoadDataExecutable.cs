@@ -1,6 +1,5 @@
 using System.Collections.ObjectModel;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.OemBalances.Properties;
 using PRIRONOR.Calralio.Balance.OemBalances.TypeData;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
@@ -8,7 +7,6 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;
 using PRIRONOR.Calralio.Balance.Workflow;
-using PRIRONOR.Calralio.Images.Gallery;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Configuration
 {
@@ -16,7 +14,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Configuration
     /// Builds a single chapter of mandatory items in a fixed order: cell data if not skipped, then
     /// type data, then configuration.
     /// </summary>
-    public class LoadDataExecutable : Balance.Workflow.Configuration.LoadDataExecutable
+    public class LoadDataExecutable : Calralio.Balance.Workflow.Configuration.LoadDataExecutable
     {
         #region CTORS
         /// <param name="skipLoadCellData">If true:the load cell data activity will be excluded</param>
@@ -38,12 +36,12 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Configuration
 
 
 
-            LoadTypeDataItem = new ActivityWorkflowItem(activityFactory, typeof(Balance.OemBalances.TypeData.TypeDataActivity), loadDataChapter);
+            LoadTypeDataItem = new ActivityWorkflowItem(activityFactory, typeof(Calralio.Balance.OemBalances.TypeData.TypeDataActivity), loadDataChapter);
             LoadTypeDataItem.IsMandatory = true;
             LoadTypeDataItem.Completed += _loadTypeDataItem_Completed;
             loadDataChapter.AddItem(LoadTypeDataItem);
 
-            LoadConfigurationItem = new ActivityWorkflowItem(activityFactory, typeof(Balance.DeviceConfiguration.DeviceConfigurationActivity), loadDataChapter);
+            LoadConfigurationItem = new ActivityWorkflowItem(activityFactory, typeof(Calralio.Balance.DeviceConfiguration.DeviceConfigurationActivity), loadDataChapter);
             LoadConfigurationItem.IsMandatory = true;
             LoadConfigurationItem.Completed += _loadConfigurationItem_Completed;
             loadDataChapter.AddItem(LoadConfigurationItem);
@@ -78,7 +76,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Configuration
         {
             get
             {
-                return Balance.Properties.Text.TypeDataTitle;
+                return Calralio.Balance.Properties.Text.TypeDataTitle;
             }
         }    
         #endregion

@@ -1,14 +1,14 @@
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Eccentricity;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Linearity.Differential;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Repeatability.External;
-using PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Test.Sensitivity.External;
+using ExternalEccentricityJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Eccentricity.ExternalEccentricityTestActivity;
+using LinearityDifferentialJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Linearity.Differential.LinearityDifferentialTestActivity;
+using ExternalRepeatabilityJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Repeatability.External.ExternalRepeatabilityTestActivity;
+using ExternalSensitivityJalratoTestActivity = PRIRONOR.Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using PRIRONOR.Calralio.Workflow;
 using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.Workflow;
-using IAdjustmentInfo = PRIRONOR.Calralio.Balance.BaseClasses.Workflow.IAdjustmentInfo;
+using IAdjustmentInfo = PRIRONOR.Calralio.Balance.IAdjustmentInfo;
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Workflow
 {
@@ -37,7 +37,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Workflow
                 (testChapterType == TestChapterType.LwpSensitivity)));
             // Second repeatability run of the same type; only its title sets it apart.
             chapter.AddItem(GetWorkflowItem(typeof(ExternalRepeatabilityJalratoTestActivity), chapter,
-                (testChapterType == TestChapterType.LwpSensitivity), Balance.Properties.Text.AdditionalExternalRepeatabilityTestTitle));
+                (testChapterType == TestChapterType.LwpSensitivity), Calralio.Balance.Properties.Text.AdditionalExternalRepeatabilityTestTitle));
             chapter.AddItem(GetWorkflowItem(typeof(ExternalEccentricityJalratoTestActivity), chapter,
                 (testChapterType == TestChapterType.LwpSensitivity)));
             chapter.AddItem(GetWorkflowItem(typeof(LinearityDifferentialJalratoTestActivity), chapter,
@@ -52,7 +52,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Workflow
         public override Chapter CreateAdjustmentChapter(IReadOnlyList<IWorkflowItem> testSet)
         {
             var chapter = new Chapter();
-            chapter.Name = Balance.Properties.Text.Adjustments;
+            chapter.Name = Calralio.Balance.Properties.Text.Adjustments;
             var isFirstTestSectionWithTolFailedWorkflowItemLinearity = false;
             // The name condition is always true, so any MeasureFail item counts.
             var failedTests = testSet.Where(x => x.Result == ExecutorResult.MeasureFail && (x.Name != GetActivityDisplayName(typeof(ExternalSensitivityJalratoTestActivity)) || x.Name != GetActivityDisplayName(typeof(ExternalEccentricityJalratoTestActivity)))).ToList();
@@ -84,7 +84,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Workflow
         public override Chapter CreateAdjustmentChapter(IAdjustmentInfo adjustmentInfo)
         {
             var chapter = new Chapter();
-            chapter.Name = Balance.Properties.Text.Adjustments;
+            chapter.Name = Calralio.Balance.Properties.Text.Adjustments;
             // Linearity failure alone yields linearity, standard, service and user adjustments in
             // that order.
             if (adjustmentInfo.ProductionLinearization == AdjustmentState.MeasureFail)
@@ -116,7 +116,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Workflow
 
         public override IWorkflowItem GetLinearityAdjustmentWorkflowItem(Chapter chapter, bool isMandatory)
         {
-            return GetWorkflowItem(typeof(Balance.Adjustment.Linearity.LinearityAdjustmentActivity), chapter, isMandatory);
+            return GetWorkflowItem(typeof(Calralio.Balance.Adjustment.Linearity.LinearityAdjustmentActivity), chapter, isMandatory);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
 using PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Test.Eccentricity;
-using PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Test.Linearity.Differential;
-using PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Test.Repeatability.External;
-using PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Test.Sensitivity.External;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.External;
+using PRIRONOR.Calralio.Balance.Test.Sensitivity;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using PRIRONOR.Calralio.Workflow;
 using System.Collections.Generic;
@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS.Workflow
             // Same activity type as the previous item; only the title tells the second
             // repeatability run apart.
             chapter.AddItem(GetWorkflowItem(typeof(ExternalRepeatabilityTestActivity), chapter,
-                (testChapterType == TestChapterType.LwpSensitivity), Balance.Properties.Text.AdditionalExternalRepeatabilityTestTitle));
+                (testChapterType == TestChapterType.LwpSensitivity), Calralio.Balance.Properties.Text.AdditionalExternalRepeatabilityTestTitle));
             chapter.AddItem(GetWorkflowItem(typeof(ExternalEccentricityTestActivity), chapter,
                 (testChapterType == TestChapterType.LwpSensitivity)));
             chapter.AddItem(GetWorkflowItem(typeof(LinearityDifferentialTestActivity), chapter,
@@ -60,7 +60,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS.Workflow
         public override Chapter CreateAdjustmentChapter(IReadOnlyList<IWorkflowItem> testSet)
         {
             var chapter = new Chapter();
-            chapter.Name = Balance.Properties.Text.Adjustments;
+            chapter.Name = Calralio.Balance.Properties.Text.Adjustments;
             var isFirstTestSectionWithTolFailedWorkflowItemLinearity = false;
             // The name condition is true for every item, since no name equals both display names,
             // so every MeasureFail item is kept.
@@ -96,7 +96,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS.Workflow
         /// </summary>
         public override IWorkflowItem GetLinearityAdjustmentWorkflowItem(Chapter chapter, bool isMandatory)
         {
-            return GetWorkflowItem(typeof(Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity), chapter, isMandatory);
+            return GetWorkflowItem(typeof(Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity), chapter, isMandatory);
         }
     }
 

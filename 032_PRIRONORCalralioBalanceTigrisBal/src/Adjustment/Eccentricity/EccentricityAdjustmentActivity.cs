@@ -3,14 +3,12 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Activation;
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Tracer;
 
 #endregion
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Resources;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Eccentricity {
     public partial class EccentricityAdjustmentActivityView : ActivityView {

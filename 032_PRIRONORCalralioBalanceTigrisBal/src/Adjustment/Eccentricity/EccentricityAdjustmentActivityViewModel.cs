@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.IconFactory;
 using System.Resources;
 using PRIRONOR.Calralio;
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment;

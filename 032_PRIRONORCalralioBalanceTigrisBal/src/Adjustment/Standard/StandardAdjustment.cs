@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Specification.MassComparator;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Sics;
-using static PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
+using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Standard
 {

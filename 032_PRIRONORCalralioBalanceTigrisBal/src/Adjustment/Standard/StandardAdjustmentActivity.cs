@@ -2,9 +2,9 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Globalization;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Standard
@@ -13,7 +13,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Standard
 	/// Instrument-specific standard adjustment that only changes how the instrument is put into
 	/// service mode before the adjustment runs.
 	/// </summary>
-	public class StandardAdjustmentActivity : Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity
+	public class StandardAdjustmentActivity : Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity
 	{
 		public StandardAdjustmentActivity(IBalance balance, IBalanceModeManager balanceModeManager, IStandardAdjustment adjustment, ITestSpecificationProvider testSpecificationProvider, IRecordService recordService, IBuiltInWeights builtInWeights, ICore core) :
 			base(balance, balanceModeManager, adjustment, testSpecificationProvider, recordService, builtInWeights, core)
@@ -24,7 +24,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Standard
 		{
 			// The callback maps every mode-manager state other than ReadyToUse to
 			// SwitchingToServiceMode, so the screen shows progress until the switch is confirmed.
-			await BalanceModeManager.EnsureModeAsync(Core, BalanceMode.Service, (state) => State = (state == BalanceModeManagerState.ReadyToUse) ? StandardAdjustmentState.SwitchedToServiceMode : StandardAdjustmentState.SwitchingToServiceMode, cancellationToken);
+			await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(Core, BalanceMode.Service, (state) => State = (state == BalanceModeManagerState.ReadyToUse) ? StandardAdjustmentState.SwitchedToServiceMode : StandardAdjustmentState.SwitchingToServiceMode, cancellationToken);
 		}
 	}
 }

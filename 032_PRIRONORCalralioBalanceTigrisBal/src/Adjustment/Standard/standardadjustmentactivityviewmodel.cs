@@ -5,7 +5,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Standard
 	/// <summary>
 	/// ViewModel for the <see cref="StandardAdjustmentActivity"/>.
 	/// </summary>
-	public class StandardAdjustmentActivityViewModel : Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivityViewModel
+	public class StandardAdjustmentActivityViewModel : Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivityViewModel
 	{
 		/// <summary>
 		/// Initializes a new instance of the <see cref="StandardAdjustmentActivityViewModel"/> class.

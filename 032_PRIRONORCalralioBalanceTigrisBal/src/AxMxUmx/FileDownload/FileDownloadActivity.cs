@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.FileDownload;
-using PRIRONOR.Calralio.Screen;
-using PRIRONOR.Calralio.Balance.List;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.FileDownload
 {

@@ -2,8 +2,6 @@ using System;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Configuration;
-using PRIRONOR.Calralio.Consts;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Style.Controls;

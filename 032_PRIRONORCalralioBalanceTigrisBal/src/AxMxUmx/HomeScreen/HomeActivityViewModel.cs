@@ -2,11 +2,9 @@ using System;
 using System.ComponentModel;
 using PRIRONOR.Calralio;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Configuration;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Consts;
 using Prism.Commands;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.HomeScreen
@@ -276,7 +274,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.HomeScreen
         {
             switch (_core.CoreState)
             {
-                case CoreState.Disconnected:
+                case CoreState.Shutdowned:
                     _core.CoreStateChanged -= _core_CoreStateChanged;
                     ReconnectStatus = "";
                     break;

@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Collections.ObjectModel;
 using System.Collections;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Serial;
 using PRIRONOR.Calralio.Connector;
 using System.Globalization;
 

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Confirmation;
 using PRIRONOR.Calralio.Style.Controls;
 using DataGrid = System.Windows.Controls.DataGrid;
 

@@ -2,9 +2,8 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Utility.Measurement;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Confirmation;
+using static PRIRONOR.Calralio.Confirmation;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
@@ -638,7 +637,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
                 if (_activity.HasUnsavedData)
                 {
                     ConfirmationRequest.Raise(
-                        new Confirmation.Confirmation(ConfirmationMode.RadioButton)
+                        new Confirmation(ConfirmationMode.RadioButton)
                         {
                             Title = CommonText.Reset,
                             Content = CommonText.ResetConfirmationMessage
@@ -727,7 +726,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
             try
             {
                 ConfirmationRequest.Raise(
-                    new Confirmation.Confirmation(ConfirmationMode.RadioButton)
+                    new Confirmation(ConfirmationMode.RadioButton)
                     {
                         Title = Text.DeleteMinWeighMethod,
                         Content = Text.DeleteMinWeighMethodConfirmation

@@ -77,6 +77,8 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
         /// <summary>
         /// Load Min Weigh Activity finished state.
         /// </summary>
-        Finished
+        Finished,
+        // The states the activity's mode switch and the view model name.
+        Undefined, ModeSwitchSucceeded, ModeSwitchFailed, ChangeActivityModeFailed
     }
 }

@@ -1,16 +1,10 @@
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Events;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.DataAccess;
-using PRIRONOR.Calralio.Table;
 using System.Windows.Baml2006;
 
-using PRIRONOR.Calralio.ExceptionHandling;
-using PRIRONOR.Calralio.Balance.BaseClasses.Spirit;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Balance.BaseClasses.Hardware;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
 
@@ -21,7 +15,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.TypeData
   /// <summary>
   /// Type data for this family can only be loaded while the core is connected.
   /// </summary>
-  public class TypeDataActivity : Balance.TigrisBalances.XP.TypeDataActivity
+  public class TypeDataActivity : Calralio.Balance.TigrisBalances.XP.TypeDataActivity
   {
     #region Constructor (Public)
 
@@ -32,7 +26,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.TypeData
                              ITypeDataStore typeDataStore,
                              ITypeDataBaseLoader typeDataLoader,
                              IEventNotifier eventNotifier,
-                             Record.IRecordService recordService,
+                             PRIRONOR.Calralio.Record.IRecordService recordService,
                              ICore core )
       : base( balanceInfo, balance, balanceModeManager, decomposer,
               typeDataStore, typeDataLoader, eventNotifier, recordService, core )

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.Events;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.TypeData
 {

@@ -8,7 +8,7 @@ using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow
 {
-    public class LoadDataExecutable : Balance.Workflow.Configuration.LoadDataExecutable
+    public class LoadDataExecutable : Calralio.Balance.Workflow.Configuration.LoadDataExecutable
     {
         /// <summary>
         /// With skipLoadCellData, the chapter holds only the type data item and the state starts at

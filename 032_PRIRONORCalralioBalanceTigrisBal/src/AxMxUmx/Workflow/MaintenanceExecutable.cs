@@ -5,12 +5,12 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Checklist.FinalSteps;
+using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.Balance.Workflow.AsFoundTest;
 using PRIRONOR.Calralio.Balance.Workflow.AsLeftTest;
 using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
 using PRIRONOR.Calralio.Balance.Workflow.ServiceData;
-using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using System.Collections.Specialized;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Workflow;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh;
@@ -43,7 +43,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow
         /// </summary>
         private bool _isBalanceApproved;
 
-        public MaintenanceExecutable(Record.IRecordService recordService, IActivityFactory activityFactory,
+        public MaintenanceExecutable(PRIRONOR.Calralio.Record.IRecordService recordService, IActivityFactory activityFactory,
             ICleaningAndInspectionWorkflow cleaningAndInspectionWorkflow,
             IAsFoundTestWorkflow asFoundTestWorkflow, IAsLeftTestWorkflow asLeftTestWorkflow,
             IServiceDataWorkflow serviceDataWorkflow, ICore core, IDsmService dsmService, IMediaManager mediaManager, IBalance balance

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.In
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.Internal;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Sensitivity.MC;
-using PRIRONOR.Calralio.ExceptionHandling;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using BalanceText = PRIRONOR.Calralio.Balance.Properties.Text;
@@ -16,7 +15,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow
     /// Maps the adjustment and test slots of the base factory to the activity types of this balance
     /// family.
     /// </summary>
-    public class McTestChapterFactory : Balance.TigrisBalances.Workflow.McTestChapterFactory
+    public class McTestChapterFactory : Calralio.Balance.TigrisBalances.Workflow.McTestChapterFactory
     {
         public McTestChapterFactory(IActivityFactory activityFactory, IBuiltInWeights builtInWeights, ICore core) : base(activityFactory, builtInWeights, core)
         {

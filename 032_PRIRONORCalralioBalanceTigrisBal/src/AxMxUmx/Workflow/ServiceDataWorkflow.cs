@@ -1,10 +1,10 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.Activity;
 using System.Collections.ObjectModel;
-using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Inspection.ServiceDate;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow

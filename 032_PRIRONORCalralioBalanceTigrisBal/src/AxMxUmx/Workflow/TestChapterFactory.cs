@@ -9,7 +9,6 @@ using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.In
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.InternalUser;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Sensitivity;
-using PRIRONOR.Calralio.ExceptionHandling;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
 using System;
@@ -19,7 +18,7 @@ using BalanceText = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow
 {
-    public class TestChapterFactory : Balance.TigrisBalances.Workflow.TestChapterFactory
+    public class TestChapterFactory : Calralio.Balance.TigrisBalances.Workflow.TestChapterFactory
     {
         public TestChapterFactory(IActivityFactory activityFactory, IBuiltInWeights builtInWeights, ICore core) : base(activityFactory, builtInWeights, core)
         {

@@ -12,7 +12,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Histories.AdjustmentHistory
     /// <summary>
     /// Adds a type header and exports the full adjustment record.
     /// </summary>
-    public class AdjustmentHistoryActivityViewModel : Balance.History.AdjustmentHistoryActivityViewModel
+    public class AdjustmentHistoryActivityViewModel : Calralio.Balance.History.AdjustmentHistoryActivityViewModel
     {
         #region AdjustmentHistoryActivityViewModel
 

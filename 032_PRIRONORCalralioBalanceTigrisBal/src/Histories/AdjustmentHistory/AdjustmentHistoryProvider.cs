@@ -191,7 +191,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Histories.AdjustmentHistory
             }
 
             // Only service records carry a technician. User records show the localized N/A text.
-            item.ServiceTechnicianName = item.Mode == AdjustmentMode.Service ? data[15] : Balance.Properties.Text.NA;
+            item.ServiceTechnicianName = item.Mode == AdjustmentMode.Service ? data[15] : Calralio.Balance.Properties.Text.NA;
 
             // The offset selects field 16 in service mode and field 15 otherwise.
             if (int.TryParse(data[15 + (item.Mode == AdjustmentMode.Service ? 1 : 0)], out parseResult))

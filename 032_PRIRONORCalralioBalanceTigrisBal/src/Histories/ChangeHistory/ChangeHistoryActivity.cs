@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 
-using PRIRONOR.Calralio.Balance.DimBalance;
 using PRIRONOR.Calralio.Balance.History;
 using PRIRONOR.Calralio.Connector;
 
@@ -9,7 +8,7 @@ using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Histories.ChangeHistory
 {
-    public class ChangeHistoryActivity : Balance.History.ChangeHistoryActivity
+    public class ChangeHistoryActivity : Calralio.Balance.History.ChangeHistoryActivity
     {
         public ChangeHistoryActivity(ChangeHistoryProvider historyProvider, IBalanceModeManager modeManager, IBalance balance, ICore core, IEventNotifier eventNotifier)
           : base(historyProvider, modeManager, balance, core, eventNotifier)

@@ -11,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Histories.ChangeHistory
     /// <summary>
     /// Adds user name and ID columns to the base change-history view.
     /// </summary>
-    public class ChangeHistoryActivityViewModel : Balance.History.ChangeHistoryActivityViewModel
+    public class ChangeHistoryActivityViewModel : Calralio.Balance.History.ChangeHistoryActivityViewModel
     {
         #region ChangeHistoryActivityViewModel
 

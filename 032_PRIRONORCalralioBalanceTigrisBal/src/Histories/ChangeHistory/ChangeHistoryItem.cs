@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Histories.ChangeHistory
     /// <summary>
     /// Change entry extended with the user who made the change.
     /// </summary>
-    public interface IChangeHistoryItem : Balance.History.IChangeHistoryItem
+    public interface IChangeHistoryItem : Calralio.Balance.History.IChangeHistoryItem
     {
         string UserName { get; }
 

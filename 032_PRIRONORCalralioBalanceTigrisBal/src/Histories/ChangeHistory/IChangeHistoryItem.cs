@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Histories.ChangeHistory
 	/// <summary>
 	/// Adds the acting user's name and id to the base history item.
 	/// </summary>
-	public interface IChangeHistoryItem : Balance.History.IChangeHistoryItem
+	public interface IChangeHistoryItem : Calralio.Balance.History.IChangeHistoryItem
 	{
 		string UserName { get; }
 		string UserId { get; }

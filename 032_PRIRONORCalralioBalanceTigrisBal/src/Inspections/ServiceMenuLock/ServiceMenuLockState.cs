@@ -1,7 +1,5 @@
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Record.SerializableRecords;
 using PRIRONOR.Calralio;
-using PRIRONOR.Calralio.Activation;
 using System.Resources;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Inspections.ServiceMenuLock {

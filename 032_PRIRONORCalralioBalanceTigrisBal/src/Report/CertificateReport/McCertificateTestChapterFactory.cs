@@ -1,19 +1,20 @@
 using System.Collections.Generic;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
-using PRIRONOR.Calralio.Balance.Report.CertificateReport;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.McCertificate.Internal;
 using PRIRONOR.Calralio.Balance.Test.Eccentricity.McCertificate;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential.McCertificate;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalCombinedMandatory;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalCombinedOptional;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalMandatory;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalOptional;
+using PRIRONOR.Calralio.Balance.Report.CertificateReport;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.Internal;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
+using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using Core = PRIRONOR.Calralio.ICore.ICore;
+using Core = PRIRONOR.Calralio.ICore;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Report.CertificateReport
 {
@@ -39,7 +40,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Report.CertificateReport
         /// The testChapterType argument is ignored; every call returns the same fixed list of eight
         /// items, in this order.
         /// </summary>
-        public override Chapter.Chapter CreateTestChapter(TestChapterType testChapterType)
+        public override Chapter CreateTestChapter(TestChapterType testChapterType)
         {
             // A new chapter is made on each call, so items are never shared between chapters.
             var testChapter = new CertificateChapter {IsFilteredList = true};
@@ -71,60 +72,60 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Report.CertificateReport
         /// null dictionary throws at the first ContainsKey. The item order and mandatory flags
         /// match the full chapter, so a report with only some tests done keeps the same sequence.
         /// </summary>
-        public Chapter.Chapter CreateTestChapter(Dictionary<object, ExecutorResult> finishedResults)
+        public Chapter CreateTestChapter(Dictionary<object, ExecutorResult> finishedResults)
         {
             var testChapter = new CertificateChapter { IsFilteredList = true };
             // Each test is checked with its own key, so a result stored under a different key is
             // not picked up. Adding a test means adding a key check here as well as an item in the
             // full chapter.
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalRepeatabilityAbaMandatoryTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityAbaMandatory))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaMandatoryTestActivity), testChapter,
-                        true, finishedResults[MassComparatorTest.ExternalRepeatabilityAbaMandatoryTest]));
+                        true, finishedResults[MassComparatorTest.McExternalRepeatabilityAbaMandatory]));
             }
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalRepeatabilityCombinedMandatoryTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityCombinedMandatory))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedMandatoryTestActivity), testChapter,
-                     true,finishedResults[MassComparatorTest.ExternalRepeatabilityCombinedMandatoryTest]));
+                     true,finishedResults[MassComparatorTest.McExternalRepeatabilityCombinedMandatory]));
             }
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalRepeatabilityAbaOptionalTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityAbaOptional))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaOptionalTestActivity), testChapter, false,
-                        finishedResults[MassComparatorTest.ExternalRepeatabilityAbaOptionalTest]));
+                        finishedResults[MassComparatorTest.McExternalRepeatabilityAbaOptional]));
             }
-            if (finishedResults.ContainsKey(MassComparatorTest.ExternalRepeatabilityCombinedOptionalTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityCombinedOptional))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedOptionalTestActivity), testChapter,false,
-                        finishedResults[MassComparatorTest.ExternalRepeatabilityCombinedOptionalTest]));
+                        finishedResults[MassComparatorTest.McExternalRepeatabilityCombinedOptional]));
             }
-            if (finishedResults.ContainsKey(MassComparatorTest.InternalRepeatabilityAbaTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McInternalRepeatabilityAba))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateInternalRepeatabilityAbaTestActivity), testChapter, false,
-                        finishedResults[MassComparatorTest.InternalRepeatabilityAbaTest]));
+                        finishedResults[MassComparatorTest.McInternalRepeatabilityAba]));
             }
-            if (finishedResults.ContainsKey(MassComparatorTest.EccentricityTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McEccentricity))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateEccentricityTestActivity), testChapter, false,
-                        finishedResults[MassComparatorTest.EccentricityTest]));
+                        finishedResults[MassComparatorTest.McEccentricity]));
             }
             // The key is LinearityTest, but the item uses the differential linearity activity.
-            if (finishedResults.ContainsKey(MassComparatorTest.LinearityTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McLinearityDifferential))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateLinearityDifferentialTestActivity), testChapter, false,
-                        finishedResults[MassComparatorTest.LinearityTest]));
+                        finishedResults[MassComparatorTest.McLinearityDifferential]));
             }
-            if (finishedResults.ContainsKey(MassComparatorTest.SensitivityTest))
+            if (finishedResults.ContainsKey(MassComparatorTest.McSensitivity))
             {
                 testChapter.AddItem(
                     GetWorkflowItem(typeof(McCertificateSensitivityTestActivity), testChapter, false,
-                        finishedResults[MassComparatorTest.SensitivityTest]));
+                        finishedResults[MassComparatorTest.McSensitivity]));
             }
             return testChapter;
         }
@@ -133,7 +134,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Report.CertificateReport
         /// Like the base overload, but it also attaches the finished result so the item shows that
         /// result instead of starting a new run.
         /// </summary>
-        public IWorkflowItem GetWorkflowItem(System.Type type, Chapter.Chapter chapter, bool isMandatory, ExecutorResult finishedResult)
+        public IWorkflowItem GetWorkflowItem(System.Type type, Chapter chapter, bool isMandatory, ExecutorResult finishedResult)
         {
             return new CertificateActivityWorkflowItem(_activityFactory, type, chapter, finishedResult)
             {

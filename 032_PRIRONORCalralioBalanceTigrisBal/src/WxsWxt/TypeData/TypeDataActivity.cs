@@ -38,7 +38,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData
 
             // This must run before the type data numbers are read, because InitializeTDNRsAsync
             // reads HasTerminal.
-            HasTerminal = await Balance.HasTerminal(cancellationToken);
+            HasTerminal = await ((Balance)Balance).HasTerminal(cancellationToken);
         }
 
         protected override async Task InitializeTDNRsAsync(CancellationToken cancellationToken)
@@ -49,7 +49,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData
             {
                 // A failed model lookup is only logged, so MainModel can stay null. The
                 // null-conditional accesses below depend on this.
-                MainModel = TypeDataStore.SearchModel(Decomposer.GetBridgeModelByBalanceModel(Model));
+                MainModel = TypeDataStore.SearchModel(((ModelDecomposer)Decomposer).GetBridgeModelByBalanceModel(Model));
             }
             catch (Exception ex)
             {
@@ -58,12 +58,12 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData
 
             if (HasTerminal)
             {
-                var terminalModelName = Decomposer.GetTerminalModelByBalanceModel(Model);
+                var terminalModelName = ((ModelDecomposer)Decomposer).GetTerminalModelByBalanceModel(Model);
                 // When the model decomposition yields no terminal model, the designation reported
                 // by the terminal itself is used instead.
                 if (terminalModelName == string.Empty)
                 {
-                    terminalModelName = await Balance.GetTerminalModelDesignationAsync(cancellationToken);
+                    terminalModelName = await ((Balance)Balance).GetTerminalModelDesignationAsync(cancellationToken);
                 }
                 try
                 {
@@ -78,7 +78,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData
 
             try
             {
-                var bridgeTdnr = await Balance.GetBridgeTdnrAsync(cancellationToken);
+                var bridgeTdnr = await ((Balance)Balance).GetBridgeTdnrAsync(cancellationToken);
                 MainTdnr = bridgeTdnr;
 
                 // Keeps the first type data set for each Tdnr so that duplicates are dropped. The
@@ -89,7 +89,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData
 
                 if (HasTerminal)
                 {
-                    var terminalTdnr = await Balance.GetTerminalTdnrAsync(cancellationToken);
+                    var terminalTdnr = await ((Balance)Balance).GetTerminalTdnrAsync(cancellationToken);
                     TerminalTdnr = terminalTdnr;
 
                     TerminalTypeDataSets = TerminalModel?.AllTypeDataSets
@@ -113,7 +113,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData
         /// </summary>
         protected override async Task SwitchBalanceMode(CancellationToken cancellationToken)
         {
-            await BalanceModeManager.EnsureModeAsync(_core, BalanceMode.Calibration, state =>
+            await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(_core, BalanceMode.Calibration, state =>
             {
                 State = state == BalanceModeManagerState.Switching
                     ? TypeDataActivityState.Switching

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.TigrisBalances.LoadCellData;
 using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.TypeData;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;
-using PRIRONOR.Calralio.Exceptions;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 
@@ -12,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Workflow
     /// <summary>
     ///     Class describes a steps-chain in wizard which loads and sets all balance-related data in workflow persistence.
     /// </summary>
-    public class LoadDataExecutable : Balance.Workflow.Configuration.LoadDataExecutable
+    public class LoadDataExecutable : Calralio.Balance.Workflow.Configuration.LoadDataExecutable
     {
         public LoadDataExecutable(IActivityFactory activityFactory,
             IRecordService recordService, ICore core, bool skipLoadCellData = false)

@@ -2,14 +2,9 @@ using System;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Workflow.AsFoundTest;
 using PRIRONOR.Calralio.Balance.Workflow.AsLeftTest;
-using PRIRONOR.Calralio.Balance.Workflow.AskForCleaning;
 using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
-using PRIRONOR.Calralio.Balance.Workflow.MinimumWeighingData;
 using PRIRONOR.Calralio.Balance.Workflow.ServiceData;
-using PRIRONOR.Calralio.Balance.Workflow.ServiceInfo;
 using PRIRONOR.Calralio.DSM;
-using PRIRONOR.Calralio.Exceptions;
-using PRIRONOR.Calralio.Expression;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
 
@@ -42,7 +37,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Workflow
         {
             // The flag is set only when HasTerminal completes, so it stays false until then, and
             // every override below skips its base call while it is false.
-            _hasTerminal = await ((Balance)Balance).HasTerminal();
+            _hasTerminal = await ((Balance)Balance).HasTerminal(System.Threading.CancellationToken.None);
         }
 
         protected override void InsertLoadMinWeighDataUpcomingChapter(int index, string item)

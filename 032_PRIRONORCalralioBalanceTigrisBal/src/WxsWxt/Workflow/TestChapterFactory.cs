@@ -1,13 +1,12 @@
 using System.Collections.Generic;
 using System.Linq;
+using PRIRONOR.Calralio.Balance.Test.Eccentricity;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.External;
 using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.Eccentricity;
-using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Eccentricity;
-using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Repeatability;
-using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Repeatability.External;
 using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Sensitivity;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
-using PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Workflow

@@ -1,15 +1,10 @@
 using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.Icons;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.TigrisBalances;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Xe.Properties;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Xe.State;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.Device.Description;
 using PRIRONOR.Calralio.DSM;
-using PRIRONOR.Calralio.Workflow.Patrol;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.XP.HomeActivity
 {

@@ -5,7 +5,6 @@ using PRIRONOR.Calralio.Balance;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.TigrisBalances;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Xe.Properties;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.XP.HomeActivity

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.IO;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.X_Precision.TypeData

@@ -1,6 +1,5 @@
 using System.Linq;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.Style.Extensions;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using System.Windows;
 using PRIRONOR.Calralio.Localization;

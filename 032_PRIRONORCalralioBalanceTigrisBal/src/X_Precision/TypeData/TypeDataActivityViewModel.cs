@@ -1,7 +1,5 @@
 using System.Windows;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.IO;
-using PRIRONOR.Calralio.Style.Extensions;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.X_Precision.TypeData
 {

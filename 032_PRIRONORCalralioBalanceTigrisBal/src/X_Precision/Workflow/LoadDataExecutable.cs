@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using PRIRONOR.Calralio.Balance.Checklist.CleaningAndInspection;
 using PRIRONOR.Calralio.Balance.TigrisBalances.LoadCellData;
 using PRIRONOR.Calralio.Balance.TigrisBalances.X_Precision.TypeData;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
-using PRIRONOR.Calralio.Balance.Checklist.CleaningAndInspection;
 using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.Workflow.AsFoundTest;

@@ -15,6 +15,11 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Linearity
     public abstract class LinearityBaseAdjustment : PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LinearityBaseAdjustment
     {
         /// <summary>
+        /// The request code of the linearity adjustment command (method number, reference weight).
+        /// </summary>
+        protected const string AdjustmentCommandCode = "XP0632";
+
+        /// <summary>
         /// Gets or sets the reference (setting) weight
         /// </summary>
         public Weight ReferenceWeight { get; set; }

@@ -13,7 +13,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Linearity
     /// Linearity adjustment that pauses on a "C" response and resumes only when Continue is called,
     /// so the operator can act between steps.
     /// </summary>
-    public class LinearityAdjustment : LinearityBaseAdjustment, ILinearityAdjustmentWithStepControl
+    public class LinearityAdjustment : BaseClasses.Adjustment.Linearity.LinearityBaseAdjustment, ILinearityAdjustmentWithStepControl
     {
         private AdjustmentWithStepControlCommand _command;
 

@@ -18,7 +18,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Linearity
 
         public LinearityAdjustmentActivity(ILinearityAdjustmentWithStepControl adjustment,
             ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core,
-            IBalanceModeManager balanceModeManager, Record.IRecordService recordService, IBalance balance, IEventNotifier eventNotifier)
+            IBalanceModeManager balanceModeManager, Calralio.Record.IRecordService recordService, IBalance balance, IEventNotifier eventNotifier)
             : base(adjustment,
                 testSpecificationProvider, builtInWeights, core, balanceModeManager, recordService, balance, eventNotifier)
         {
@@ -60,7 +60,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Linearity
 
         protected override async Task OnInitializeSpecificationAsync(CancellationToken cancellationToken)
         {
-            Settings.Specification = await TestSpecificationProvider.GetLinearityAdjustmentSpecification(cancellationToken);
+            Settings.Specification = await ((ITestSpecificationProvider)TestSpecificationProvider).GetLinearityAdjustmentSpecification(cancellationToken);
         }
 
         protected override void SetAdjustmentReferenceWeight()

@@ -6,7 +6,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Linearity
     /// <summary>
     /// Lets the Proceed button also resume a paused adjustment step.
     /// </summary>
-    public class LinearityAdjustmentActivityViewModel : LinearityBaseAdjustmentActivityViewModel
+    public class LinearityAdjustmentActivityViewModel : BaseClasses.Adjustment.Linearity.LinearityBaseAdjustmentActivityViewModel
     {
         private readonly LinearityAdjustmentActivity _linearityActivity;
 

@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Standard;
 using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Standard;
-using PRIRONOR.Calralio.Balance.OemBalances.Specification;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Record;
 using System.Threading;

@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Linearity
     /// </summary>
     public class LinearityJalratoAdjustmentActivity : LinearityBase2AdjustmentActivity
     {
-        public LinearityJalratoAdjustmentActivity(ILinearityAdjustment adjustment, ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core, IBalanceModeManager balanceModeManager, Record.IRecordService recordService, IBalance balance, IEventNotifier eventNotifier)
+        public LinearityJalratoAdjustmentActivity(ILinearityAdjustment adjustment, ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core, IBalanceModeManager balanceModeManager, Calralio.Record.IRecordService recordService, IBalance balance, IEventNotifier eventNotifier)
             : base(adjustment, testSpecificationProvider, builtInWeights, core, balanceModeManager, recordService, balance, eventNotifier)
         {
         }

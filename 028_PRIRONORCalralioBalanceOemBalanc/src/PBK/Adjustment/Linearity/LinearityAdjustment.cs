@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Linearity
     /// Linearity adjustment that maps the chosen method onto this balance's protocol method
     /// numbers.
     /// </summary>
-    public class LinearityAdjustment : LinearityBaseAdjustment, ILinearityAdjustment
+    public class LinearityAdjustment : BaseClasses.Adjustment.Linearity.LinearityBaseAdjustment, ILinearityAdjustment
     {
         public LinearityAdjustment(ISicsClient sicsClient, IBalance balance)
             : base(sicsClient, balance)

@@ -11,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Adjustment.Linearity
     /// </summary>
     public class LinearityAdjustmentActivity : LinearityBaseAdjustmentActivity
     {
-        public LinearityAdjustmentActivity(PBK.Adjustment.Linearity.ILinearityAdjustment adjustment, SELDEVEX.Specification.ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core, IBalanceModeManager balanceModeManager, Record.IRecordService recordService, IBalance balance, IEventNotifier eventNotifier) :
+        public LinearityAdjustmentActivity(PBK.Adjustment.Linearity.ILinearityAdjustment adjustment, SELDEVEX.Specification.ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights, ICore core, IBalanceModeManager balanceModeManager, Calralio.Record.IRecordService recordService, IBalance balance, IEventNotifier eventNotifier) :
             base(adjustment, testSpecificationProvider, builtInWeights, core, balanceModeManager, recordService, balance, eventNotifier)
         {
         }

@@ -1,6 +1,5 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Standard;
 using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Standard;
-using PRIRONOR.Calralio.Balance.ViewModels;
 
 
 namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Adjustment.Standard

@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.OemBalances.Adjustment.Linearity;
-using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Linearity;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Sics;
@@ -50,7 +49,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Adjustment.Linearity
                 if (await Balance.GetBalanceModeAsync(cancellationToken) != BalanceMode.MANUFACTURED)
                 {
                     State = LinearityState.SETTINGS_MODE_BEFORE_ADJUSTMENT;
-                    await Balance.SetBalanceModeAsync(BalanceMode.MANUFACTURED, cancellationToken, forceStabilized: true);
+                    await Balance.SetBalanceModeAsync(BalanceMode.MANUFACTURED, cancellationToken, true);
                 }
                 State = LinearityState.ZEROING_BEFORE_ADJUSTMENT;
                 await Balance.SetBalanceToZeroAsync(cancellationToken);

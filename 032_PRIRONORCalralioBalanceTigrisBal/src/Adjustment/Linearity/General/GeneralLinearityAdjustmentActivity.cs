@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.BaseClasses.AfterSales.OverviewActivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.Calibration;
@@ -65,7 +64,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity.General
 			try
 			{
 				// The balance must be in standby before the block 7 read and the adjustment start.
-				await BalanceModeManager.EnsureModeAsync(Core, BalanceMode.Standby, new Action<BalanceModeManagerState>(ModeManager_StateChanged), cancellationToken);
+				await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(Core, BalanceMode.Standby, new Action<BalanceModeManagerState>(ModeManager_StateChanged), cancellationToken);
 
 				await _xp1700Setting.GetXp1700SettingBlock7(cancellationToken);
 				// Values outside 0 to 2 fall back to DeltaTDefault.

@@ -1,11 +1,9 @@
-using PRIRONOR.Calralio.Balance.BaseClasses.AfterSales.OverviewActivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.Properties;
 
 using PRIRONOR.Calralio.Style.Controls;
 using System.ComponentModel.DataAnnotations;
-using PRIRONOR.Calralio.Style.Models;
 #pragma warning disable CS1591
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity.General

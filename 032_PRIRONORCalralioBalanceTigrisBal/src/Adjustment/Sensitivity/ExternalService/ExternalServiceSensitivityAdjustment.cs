@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Sics;
 
@@ -12,12 +13,12 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.Extern
 	/// External-weight adjustment done in service mode, following the weight reported in
 	/// three-field responses.
 	/// </summary>
-	public class ExternalServiceSensitivityAdjustment : ServiceSensitivityAdjustmentBase, IExtServiceSensitivityAdjustment
+	public class ExternalServiceSensitivityAdjustment : ExternalServiceSensitivityBaseAdjustment
 	{
 		private readonly ISicsClient _sicsClient;
 
 		public ExternalServiceSensitivityAdjustment(ISicsClient sicsClient, IBalance balance, IBalanceModeManager balanceModeManager) :
-			base(balance, balanceModeManager)
+			base(sicsClient, balance, balanceModeManager)
 		{
 			if (sicsClient == null)
 			{

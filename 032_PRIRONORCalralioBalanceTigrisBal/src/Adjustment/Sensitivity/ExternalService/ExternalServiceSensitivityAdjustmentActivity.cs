@@ -30,7 +30,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.Extern
 			this.State = SensitivityAdjustmentState.PreparingServiceMode;
 			try
 			{
-				await BalanceModeManager.EnsureModeAsync(_core, BalanceMode.Service, ((state) => { State = state == BalanceModeManagerState.ReadyToUse ? SensitivityAdjustmentState.SwitchedToServiceMode : SensitivityAdjustmentState.SwitchingToServiceMode; }), cancellationToken);
+				await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(_core, BalanceMode.Service, ((state) => { State = state == BalanceModeManagerState.ReadyToUse ? SensitivityAdjustmentState.SwitchedToServiceMode : SensitivityAdjustmentState.SwitchingToServiceMode; }), cancellationToken);
 			}
 			catch(Exception ex)
 			{

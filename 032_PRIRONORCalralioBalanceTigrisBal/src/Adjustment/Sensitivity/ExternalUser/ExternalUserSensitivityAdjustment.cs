@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity;
@@ -43,6 +44,30 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.Extern
 			// Exactly zero grams means the pan is still empty. Any other value, even a negative
 			// one, counts as a weight on the pan.
 			State = weight.Gram == 0m ? SensitivityAdjustmentState.UserZeroWeight : SensitivityAdjustmentState.UserWeightedOk;
+		}
+
+		/// <summary>
+		/// Adjusts with the external weight the user places: "C2" reports its progress as B (begun), the weight the
+		/// balance asks for or reads, and A (done); a status I ends it as failed.
+		/// </summary>
+		public override async Task Execute(CancellationToken cancellationToken)
+		{
+			try
+			{
+				Result = ExecutorResult.InProgress;
+				State = SensitivityAdjustmentState.AdjustmentProceeding;
+				var command = new ListReadCommand(_sicsClient, data => OnNewResponse(data.Count > 1 ? data.Skip(1).ToList() : data), "C2")
+				{
+					TimeoutMs = 600000
+				};
+				await command.ExecuteAsync(cancellationToken, true, false);
+				Result = ExecutorResult.Passed;
+			}
+			catch (CommandFailedException ex) when (ex.Response.Data[0] == "I")
+			{
+				TypeOfError = EErrorType.Failed;
+				Result = ExecutorResult.Failed;
+			}
 		}
 
 		public override bool HasResult

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Globalization;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.InternalService
@@ -80,7 +79,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.Intern
 		{
 			// Same ReadyToUse-to-state mapping as the standard adjustment, so the instructions
 			// during the switch match.
-			await BalanceModeManager.EnsureModeAsync(_core, BalanceMode.Service, (state) => State = (state == BalanceModeManagerState.ReadyToUse) ? SensitivityAdjustmentState.SwitchedToServiceMode : SensitivityAdjustmentState.SwitchingToServiceMode, cancellationToken);
+			await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(_core, BalanceMode.Service, (state) => State = (state == BalanceModeManagerState.ReadyToUse) ? SensitivityAdjustmentState.SwitchedToServiceMode : SensitivityAdjustmentState.SwitchingToServiceMode, cancellationToken);
 		}
 
 		protected virtual async Task GetNumberOfBuiltInWeights(CancellationToken cancellationToken)

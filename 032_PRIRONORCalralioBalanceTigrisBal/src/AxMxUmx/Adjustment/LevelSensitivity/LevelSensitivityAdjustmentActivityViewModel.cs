@@ -1,14 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity;
-using PRIRONOR.Calralio.Resources.Icons;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Resources;
-using PRIRONOR.Calralio.Style.Resources.Icons;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.LevelSensitivity;
-using PRIRONOR.Calralio.Event;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.LevelSensitivity

@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
     /// <summary>
     /// Variant that marks the adjustment as proceeding before the shared adjustment logic runs.
     /// </summary>
-    public class StandardAdjustment : Balance.TigrisBalances.Adjustment.Standard.StandardAdjustment
+    public class StandardAdjustment : Calralio.Balance.TigrisBalances.Adjustment.Standard.StandardAdjustment
     {
         public StandardAdjustment(ISicsClient sicsClient) : base(sicsClient)
         {

@@ -4,12 +4,8 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Record.Creators;
-using PRIRONOR.Calralio.Balance.Record.FileParts;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Record.Creators;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Balance.TigrisBalances.BuildIn;
 using IStandardAdjustment = PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment.IStandardAdjustment;
 using AsyncRequest = PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment.AsyncRequest;
 using ErrorState = PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment.ErrorState;
@@ -20,7 +16,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
     /// Variant that reads the built-in weight count before the adjustment runs and writes a record
     /// on cancellation or end request.
     /// </summary>
-    public class StandardAdjustmentActivity : Balance.TigrisBalances.Adjustment.Standard.StandardAdjustmentActivity
+    public class StandardAdjustmentActivity : Calralio.Balance.TigrisBalances.Adjustment.Standard.StandardAdjustmentActivity
     {
         public StandardAdjustmentActivity(IBalance balance, IBalanceModeManager balanceModeManager, IStandardAdjustment adjustment, ITestSpecificationProvider testSpecificationProvider, IRecordService recordService, IBuiltInWeights builtInWeights, ICore core) : base(balance, balanceModeManager, adjustment, testSpecificationProvider, recordService, builtInWeights, core)
         {

@@ -2,7 +2,6 @@ using System;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Record.FileParts;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
@@ -14,7 +13,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
     /// Shows the proceeding instruction and measurements while this variant's adjustment is
     /// running.
     /// </summary>
-    public class StandardAdjustmentActivityViewModel : Balance.TigrisBalances.Adjustment.Standard.StandardAdjustmentActivityViewModel
+    public class StandardAdjustmentActivityViewModel : Calralio.Balance.TigrisBalances.Adjustment.Standard.StandardAdjustmentActivityViewModel
     {
         private readonly StandardAdjustmentActivity _activity;
         private static readonly ILogger Logger = new Logger();

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio;
-using PRIRONOR.Calralio.Balance.Checklist.DoorTest;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Checklist.DoorTest

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using PRIRONOR.Calralio.Balance.TigrisBalances.DoorTest;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Checklist.DoorTest
@@ -8,7 +7,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Checklist.DoorTest
     /// Variant of the shared door test view model whose only difference is the single fixed opening
     /// width offered for selection.
     /// </summary>
-    public class DoorTestActivityViewModel : Balance.Checklist.DoorTest.DoorTestActivityViewModel
+    public class DoorTestActivityViewModel : Calralio.Balance.Checklist.DoorTest.DoorTestActivityViewModel
     {
         /// <summary>
         /// Exactly one option exists, so the user cannot pick any other opening width.

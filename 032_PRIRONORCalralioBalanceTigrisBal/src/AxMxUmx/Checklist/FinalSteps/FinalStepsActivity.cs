@@ -4,8 +4,6 @@ using PRIRONOR.Calralio;
 using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Properties;
-using PRIRONOR.Calralio.Screen;
-using PRIRONOR.Calralio.Balance.List;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Checklist.FinalSteps
 {

@@ -5,7 +5,6 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Data.SystemNumber
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Markup;
-    using PRIRONOR.Calralio.Style.ContentViews;
     using PRIRONOR.Calralio.Style.Controls;
     using PRIRONOR.Calralio.Balance.TigrisBalances.Data.SystemNumber;
     

@@ -1,17 +1,13 @@
 using System;
 using System.Collections.Generic;
-using Common.Enums;
-using PRIRONOR.Calralio.Balance.BaseClasses.Report.CertificateReport;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
-using PRIRONOR.Calralio.Balance.Report.CertificateReport;
-using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.McCertificate.Common;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.McCertificate.External;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.McCertificate.External.Window;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.McCertificate.Internal;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.McCertificate.Internal.Window;
+using PRIRONOR.Calralio.Balance.Report.CertificateReport;
 using PRIRONOR.Calralio.Balance.Workflow;
-using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using PRIRONOR.Calralio.WorkflowBase.Workflow;
@@ -50,18 +46,18 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Report.CertificateRep
         {
             CertificateChapter chapter = new CertificateChapter { IsFilteredList = true };
 
-            if (finishedResults.ContainsKey(MassComparatorTest.Mixed_cycle_1_205_and_206))
+            if (finishedResults.ContainsKey(MassComparatorTest.McExternalRepeatabilityWindow))
             {
                 chapter.AddItem(GetWorkflowItem(typeof(McCertificateWindowExternalRepeatabilityAbaTestActivity), chapter, true,
-                    finishedResults[MassComparatorTest.IvE11140801]));
+                    finishedResults[MassComparatorTest.McExternalRepeatabilityWindow]));
             }
 
-            if (finishedResults.ContainsKey(MassComparatorTest.IvE11140804))
+            if (finishedResults.ContainsKey(MassComparatorTest.McInternalRepeatabilityAba))
             {
                 // The indexer reads the same key that was just checked, so this lookup cannot
                 // throw.
                 chapter.AddItem(GetWorkflowItem(typeof(McCertificateWindowInternalRepeatabilityAbaTestActivity), chapter, false,
-                    finishedResults[MassComparatorTest.IvE11140804]));
+                    finishedResults[MassComparatorTest.McInternalRepeatabilityAba]));
             }
 
             return chapter;

@@ -2,14 +2,11 @@ using System;
 using System.Threading;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
-using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Balance.Weighing;
 using System.Threading.Tasks;
 using System.Windows;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.DataAccess;
-using PRIRONOR.Calralio.ExceptionHandling;
 using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Sensitivity
@@ -18,7 +15,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Sensitivity
   {
      #region Constructor (Public)
 
-    public ExternalSensitivityTestActivity( Record.IRecordService recordService,
+    public ExternalSensitivityTestActivity( PRIRONOR.Calralio.Record.IRecordService recordService,
                                      IBalance balance,
                                      IBalanceModeManager balanceModeManager,
                                      ICore core,

@@ -2,12 +2,9 @@ using System.Windows;
 using Prism.Commands;
 using IMediaManager = PRIRONOR.Calralio.IMediaManager;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
-using PRIRONOR.Calralio.Balance.Events;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Core.Events;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Workflow.Events;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow.MC
 {

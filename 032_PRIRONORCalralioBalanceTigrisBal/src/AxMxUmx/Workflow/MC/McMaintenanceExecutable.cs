@@ -3,16 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Style.DependencyInjection;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Balance.BaseClasses.Weighing;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsFoundTest;
-using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsFoundTest.Mc;
-using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest.Mc;
-using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.CleaningAndInspection;
-using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Material;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
-using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.ServiceData;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Checklist.FinalSteps;
@@ -20,12 +13,9 @@ using PRIRONOR.Calralio.Balance.Workflow.AsFoundTest.Mc;
 using PRIRONOR.Calralio.Balance.Workflow.AsLeftTest.Mc;
 using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
 using PRIRONOR.Calralio.Balance.Workflow.ServiceData;
-using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.DSM;
-using PRIRONOR.Calralio.Events;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Workflow;
-using IImageCaptureDevice = PRIRONOR.Calralio.Balance.Weighing.IImageCaptureDevice;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Workflow.MC
 {

@@ -33,7 +33,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.Eccentricit
             CancellationToken cancellationToken)
         {
             await base.OnInitializeAsync(cancellationToken);
-            if (await Balance.HasTerminal(cancellationToken))
+            if (await ((Balance)Balance).HasTerminal(cancellationToken))
             {
                 _getCurrentWeight = GetCurrentWeightWithTerminal;
                 // Read once here so every terminal reading can reuse it without another query.
@@ -56,7 +56,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.Eccentricit
         /// </summary>
         private async Task<IWeightSample> GetCurrentWeightWithTerminal(CancellationToken cancellationToken)
         {
-            IWeightSample weightSample = await WeightProvider.GetCurrentSiuWeight(cancellationToken);
+            IWeightSample weightSample = await ((WeightProvider)WeightProvider).GetCurrentSiuWeight(cancellationToken);
             return new WeightSample(weightSample.Reading, weightSample.LoadRange, weightSample.IsStable, _displayUnit);
         }
 

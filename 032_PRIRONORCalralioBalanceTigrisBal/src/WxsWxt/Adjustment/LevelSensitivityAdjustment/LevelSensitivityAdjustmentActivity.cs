@@ -37,7 +37,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.LevelSensit
             CancellationToken cancellationToken)
         {
             await base.OnInitializeAsync(cancellationToken);
-            if (await Balance.HasTerminal(cancellationToken)) 
+            if (await ((Balance)Balance).HasTerminal(cancellationToken)) 
             {
                 _getCurrentWeight = GetCurrentWeightWithTerminal;
             }
@@ -57,7 +57,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.LevelSensit
         }
         private async Task<IWeightSample> GetCurrentWeightWithTerminal(CancellationToken cancellationToken)
         {
-            IWeightSample ret = await WeightProvider.GetCurrentSiuWeight(cancellationToken);
+            IWeightSample ret = await ((WeightProvider)WeightProvider).GetCurrentSiuWeight(cancellationToken);
             return ret;
         }
 

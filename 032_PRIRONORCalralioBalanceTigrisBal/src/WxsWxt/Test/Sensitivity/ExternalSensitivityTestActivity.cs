@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Sensitivity
     /// <summary>
     /// Chooses how the current weight is read, depending on whether a terminal is attached.
     /// </summary>
-    public class ExternalSensitivityTestActivity : Balance.Test.Sensitivity.ExternalSensitivityTestActivity
+    public class ExternalSensitivityTestActivity : Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity
     {
         public ExternalSensitivityTestActivity(IRecordService recordService, IBalance balance, 
             IBalanceModeManager balanceModeManager,
@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Sensitivity
 
             // The reader is bound once during initialization. Calling GetCurrentWeight before that
             // would invoke a null delegate.
-            if (await Balance.HasTerminal(cancellationToken))
+            if (await ((Balance)Balance).HasTerminal(cancellationToken))
             {
                 _getCurrentWeight = GetCurrentWeightWithTerminal;
             }
@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Test.Sensitivity
 
         private async Task<IWeightSample> GetCurrentWeightWithTerminal(CancellationToken cancellationToken)
         {
-            return await WeightProvider.GetCurrentSiuWeight(cancellationToken);
+            return await ((WeightProvider)WeightProvider).GetCurrentSiuWeight(cancellationToken);
         }
 
         private async Task<IWeightSample> GetCurrentWeightWithoutTerminal(CancellationToken cancellationToken)

@@ -5,7 +5,7 @@ using System.Windows;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.X_Precision.Checklist.FunctionTest
 {
-    public class FunctionTestActivity : Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity
+    public class FunctionTestActivity : Calralio.Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity
     {
         public FunctionTestActivity(IRecordService recordService) : base(recordService) { }
 
@@ -14,10 +14,10 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.X_Precision.Checklist.Functio
         /// </summary>
         protected override void OnReset()
         {
-            _items = new[] { new ChecklistItem("A)", "PerformStartupOfBalance", "Balance:PerformStartupOfBalance", Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
-                    new ChecklistItem("B)", "PerformAdjustment", "Balance:PerformAdjustment", Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
-                    new ChecklistItem("C)", "PerformSensitivityTest", "Balance:PerformSensitivityTest", Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
-                    new ChecklistItem("D)", "PerformPeripheralTest", "Balance:PerformPeripheralTest", Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
+            _items = new[] { new ChecklistItem("A)", "PerformStartupOfBalance", "Balance:PerformStartupOfBalance", Calralio.Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
+                    new ChecklistItem("B)", "PerformAdjustment", "Balance:PerformAdjustment", Calralio.Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
+                    new ChecklistItem("C)", "PerformSensitivityTest", "Balance:PerformSensitivityTest", Calralio.Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
+                    new ChecklistItem("D)", "PerformPeripheralTest", "Balance:PerformPeripheralTest", Calralio.Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivity.CreateOptions(), true),
                 };
         }
     }

@@ -21,7 +21,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.X_Precision.Checklist.Functio
     /// <summary>
     /// View model for this line's function test; it only binds the derived activity type.
     /// </summary>
-    public class FunctionTestActivityViewModel : Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivityViewModel
+    public class FunctionTestActivityViewModel : Calralio.Balance.TigrisBalances.Checklist.FunctionTest.FunctionTestActivityViewModel
     {
         public FunctionTestActivityViewModel(FunctionTestActivity activity, IMediaManager mediaManager) : base(activity, mediaManager) { }
     }

@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivi
     /// Service-side settings: reference and conventional weights each must lie between 30 % and 100
     /// % of Capacity1.
     /// </summary>
-    public class ExternalSensitivityAdjustmentSettings : BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings
+    public class ExternalSensitivityAdjustmentSettings : Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings
     {
         public override ISensitivitySpecification Specification { set { _specification = value; } }
 

@@ -42,6 +42,16 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Sensitivity.
         }
 
         /// <summary>
+        /// Keeps the command because Continue resumes this same instance.
+        /// </summary>
+        protected override SicsCommand GetSicsCommand(decimal weight)
+        {
+            _command = new AdjustmentWithStepControlCommand(_sicsClient, OnNewResponse, "XP0624");
+            _command.AddArgument(weight);
+            return _command;
+        }
+
+        /// <summary>
         /// Sends "XP0620" with argument 1 before the base class starts the adjustment.
         /// </summary>
         protected override async Task PerformAdditionalTasksBeforeStartingAdjustment(CancellationToken cancellationToken)

@@ -5,9 +5,7 @@ using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivit
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
 using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment;
 using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivity.ExternalService;
-using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Specification;
 using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Specification;
-using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Sics;
 using ExternalSensitivityAdjustmentSettings = PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivity.ExternalService.ExternalSensitivityAdjustmentSettings;

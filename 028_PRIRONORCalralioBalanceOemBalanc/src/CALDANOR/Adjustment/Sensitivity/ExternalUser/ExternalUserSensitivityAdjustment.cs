@@ -37,6 +37,15 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Sensitivity.
         }
 
         /// <summary>
+        /// Keeps the command because Continue resumes this same instance.
+        /// </summary>
+        protected override SicsCommand GetSicsCommand()
+        {
+            _command = new AdjustmentWithStepControlCommand(_sicsClient, OnNewResponse, "C2");
+            return _command;
+        }
+
+        /// <summary>
         /// Sends "C5" with argument 1 and reads the definition unit before the base class starts
         /// the adjustment.
         /// </summary>

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensi
 using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment;
 using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivity.ExternalUser;
 using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Specification;
-using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Record;
 using ExternalSensitivityAdjustmentSettings = PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivity.ExternalUser.ExternalSensitivityAdjustmentSettings;
 

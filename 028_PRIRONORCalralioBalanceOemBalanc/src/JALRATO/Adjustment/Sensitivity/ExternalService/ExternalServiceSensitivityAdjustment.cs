@@ -39,5 +39,26 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.E
         {
             await this.ExternalAdjustmentExecuteAsync(cancellationToken);
         }
+
+        /// <summary>
+        /// The balance runs the adjustment with the external weight (sent in grams) and reports each weight move;
+        /// a refused command fails the adjustment.
+        /// </summary>
+        private async Task ExternalAdjustmentExecuteAsync(CancellationToken cancellationToken)
+        {
+            Result = ExecutorResult.InProgress;
+            TypeOfError = EErrorType.None;
+            try
+            {
+                await new ListReadCommand(_sicsClient, OnNewResponse, "XP0624") { TimeoutMs = 100000 }
+                    .AddArgument(ReferenceWeight.Gram).ExecuteAsync(cancellationToken);
+                Result = ExecutorResult.Passed;
+            }
+            catch (CommandFailedException)
+            {
+                TypeOfError = EErrorType.Failed;
+                Result = ExecutorResult.Failed;
+            }
+        }
     }
 }

@@ -14,7 +14,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.E
     {
         public override string Name => Text.ExternalServiceSensitivityAdjustment;
 
-        public ExternalServiceSensitivityJalratoAdjustmentActivity(IBalance balance, IExtServiceSensitivityAdjustment adjustment, IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider, Record.IRecordService recordService, ICore core)
+        public ExternalServiceSensitivityJalratoAdjustmentActivity(IBalance balance, IExtServiceSensitivityAdjustment adjustment, IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider, Calralio.Record.IRecordService recordService, ICore core)
             : base(balance, adjustment, balanceModeManager, testSpecificationProvider, recordService, core)
         {
         }

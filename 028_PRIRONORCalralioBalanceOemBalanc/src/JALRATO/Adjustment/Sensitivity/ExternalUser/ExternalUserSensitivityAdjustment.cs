@@ -25,6 +25,15 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.E
             await this.ExternalAdjustmentExecuteAsync(cancellationToken);
         }
 
+        /// <summary>
+        /// The balance runs the adjustment with its adjustment weight (M19) and ends with "A"; the steps are read
+        /// in OnNewResponse.
+        /// </summary>
+        private Task ExternalAdjustmentExecuteAsync(CancellationToken cancellationToken)
+        {
+            return new ListReadCommand(_sicsClient, OnNewResponse, "C2") { TimeoutMs = 100000 }.ExecuteAsync(cancellationToken);
+        }
+
         protected override void OnNewResponse(IReadOnlyList<string> data)
         {
             // A single "A" field marks the end of the exchange; any other response must have

@@ -15,14 +15,14 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.E
         /// Settings are created lazily on first access and then reused for the life of the
         /// activity.
         /// </summary>
-        public override ExternalSensitivityAdjustmentSettings Settings => this._settings ?? (this._settings = new ExternalSensitivityAdjustmentSettings());
+        public override Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings => this._settings ?? (this._settings = new BaseClasses.Adjustment.Sensitivity.ExternalUser.ExternalSensitivityAdjustmentSettings());
 
         /// <summary>
         /// Reference weights are entered as conventional mass values.
         /// </summary>
         public override bool UsingConventional => true;
 
-        public ExternalUserSensitivityJalratoAdjustmentActivity(IBalance balance, IExternalUserSensitivityAdjustment adjustment, IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider, Record.IRecordService recordService, ICore core)
+        public ExternalUserSensitivityJalratoAdjustmentActivity(IBalance balance, IExternalUserSensitivityAdjustment adjustment, IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider, Calralio.Record.IRecordService recordService, ICore core)
             : base(balance, adjustment, balanceModeManager, testSpecificationProvider, recordService, core)
         {
         }

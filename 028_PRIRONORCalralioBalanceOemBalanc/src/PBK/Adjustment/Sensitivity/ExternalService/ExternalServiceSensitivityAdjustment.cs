@@ -26,6 +26,14 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Sensitivity.Exter
         }
 
         /// <summary>
+        /// The balance runs the adjustment with the external weight and reports each weight move until it is done.
+        /// </summary>
+        protected override SicsCommand GetSicsCommand(decimal weight)
+        {
+            return new ListReadCommand(_sicsClient, OnNewResponse, "XP0624") { TimeoutMs = 100000 }.AddArgument(weight);
+        }
+
+        /// <summary>
         /// Maps the step field of an adjustment response onto the adjustment state; responses
         /// without it go to the base handling.
         /// </summary>

@@ -29,6 +29,27 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Sensitivity.Inter
             _sicsClient = sicsClient;
         }
 
+        /// <summary>
+        /// The balance moves its built-in weights itself ("XP0602") and reports each step; a refused command
+        /// fails the adjustment.
+        /// </summary>
+        public override async System.Threading.Tasks.Task Execute(System.Threading.CancellationToken cancellationToken)
+        {
+            Result = ExecutorResult.InProgress;
+            ResultString = string.Empty;
+            TypeOfError = EErrorType.None;
+            try
+            {
+                await new ListReadCommand(_sicsClient, OnNewResponse, "XP0602") { TimeoutMs = 600000 }.ExecuteAsync(cancellationToken);
+                Result = ExecutorResult.Passed;
+            }
+            catch (CommandFailedException)
+            {
+                TypeOfError = EErrorType.Failed;
+                Result = ExecutorResult.Failed;
+            }
+        }
+
         protected override void OnNewResponse(IReadOnlyList<string> data)
         {
             // A single-field response is an interim reply and is dropped without changing state.

@@ -11,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Adjustment.Sensitivity.
     /// </summary>
     public class ExternalServiceSensitivityAdjustmentActivity : ExternalServiceSensitivityBaseAdjustmentActivity
     {
-        public override Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings
+        public override Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings
         {
             get { return _settings ?? (_settings = new ExternalSensitivityAdjustmentSettings()); }
         }

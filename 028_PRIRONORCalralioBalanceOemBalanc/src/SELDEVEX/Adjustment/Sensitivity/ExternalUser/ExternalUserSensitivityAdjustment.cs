@@ -65,6 +65,15 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Adjustment.Sensitivity.
         public override bool HasResult => false;
 
         /// <summary>
+        /// The balance runs the adjustment with its adjustment weight (M19) and ends with "A"; the steps are read
+        /// in OnNewResponse.
+        /// </summary>
+        public override Task Execute(CancellationToken cancellationToken)
+        {
+            return new ListReadCommand(_sicsClient, OnNewResponse, "C2") { TimeoutMs = 100000 }.ExecuteAsync(cancellationToken);
+        }
+
+        /// <summary>
         /// Reads the adjustment weight with "M19"; the reply needs three fields, value then unit.
         /// Any failure, parsing included, returns null rather than throwing.
         /// </summary>

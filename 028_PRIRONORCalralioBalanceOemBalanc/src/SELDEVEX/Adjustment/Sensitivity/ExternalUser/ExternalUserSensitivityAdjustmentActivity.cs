@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Adjustment.Sensitivity.
         /// <summary>
         /// Settings are created lazily on first access, so the getter never returns null.
         /// </summary>
-        public override Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings
+        public override Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings
         {
             get { return _settings ?? (_settings = new ExternalSensitivityAdjustmentSettings()); }
         }

@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential;
-using PRIRONOR.Calralio.Balance.BaseClasses.Weighing;
 using Prism.Interactivity.InteractionRequest;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Balance.Weighing;

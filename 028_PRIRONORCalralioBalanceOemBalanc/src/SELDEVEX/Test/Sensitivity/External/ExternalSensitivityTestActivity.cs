@@ -9,7 +9,6 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Sensitivity.Extern
     using PRIRONOR.Calralio.Balance.Weighing;
     using PRIRONOR.Calralio.Record;
     using PRIRONOR.Calralio.Style.Controls;
-    using PRIRONOR.Calralio.Validation;
     using PRIRONOR.Calralio.Balance.Properties;
     using Properties;
 

@@ -38,7 +38,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Sensitivity.Extern
             // Activity changes are forwarded so that commands and bindings refresh without
             // polling.
             Activity.PropertyChanged += _activity_PropertyChanged;
-            Activity.Issues.CollectionChanged += SensitivityTestBaseActivityViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += SensitivityTestBaseActivityViewModel_CollectionChanged;
         }
 
         public override Instruction Instruction

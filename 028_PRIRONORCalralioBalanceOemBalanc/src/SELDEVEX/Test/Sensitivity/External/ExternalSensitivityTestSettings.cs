@@ -51,10 +51,10 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Sensitivity.Extern
                         // message also points to the range settings in the device configuration.
                         if (ReferenceWeight == null && Specification.Capacity2 != null)
                         {
-                            throw new Balance.BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()) + Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
+                            throw new Calralio.Balance.BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()) + Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
                         }
 
-                        throw new Balance.BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()));
+                        throw new Calralio.Balance.BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()));
                     }
                 }
                 
@@ -95,10 +95,10 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Sensitivity.Extern
                     {
                         if (Tolerance == null && Specification.Capacity2 != null)
                         {
-                            throw new Balance.BalanceCapacityException(string.Format(Text.ToleranceExceedBalanceCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()) + Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
+                            throw new Calralio.Balance.BalanceCapacityException(string.Format(Text.ToleranceExceedBalanceCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()) + Text.MakeSureRangesAreCorrectInDsmDeviceConfig);
                         }
 
-                        throw new Balance.BalanceCapacityException(string.Format(Text.ToleranceExceedBalanceCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()));
+                        throw new Calralio.Balance.BalanceCapacityException(string.Format(Text.ToleranceExceedBalanceCapacity, Specification.Capacity1.ToString(Specification.Unit, true) + Specification.Unit.LocaleInvariantAbbreviation()));
                     }
                 }
 

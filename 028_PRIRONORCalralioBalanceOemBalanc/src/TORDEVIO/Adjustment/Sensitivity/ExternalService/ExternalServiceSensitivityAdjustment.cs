@@ -12,7 +12,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Adjustment.Sensitivity.
     /// External service sensitivity adjustment; it follows the same reply rules as the internal
     /// service variant.
     /// </summary>
-    public class ExternalServiceSensitivityAdjustment : ServiceSensitivityAdjustmentBase, IExtServiceSensitivityAdjustment
+    public class ExternalServiceSensitivityAdjustment : BaseClasses.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityBaseAdjustment, IExtServiceSensitivityAdjustment
     {
         private readonly ISicsClient _sicsClient;
     
@@ -21,6 +21,11 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Adjustment.Sensitivity.
         {
             if (sicsClient == null) throw new ArgumentNullException("sicsClient");
             _sicsClient = sicsClient;
+        }
+
+        protected override SicsCommand GetSicsCommand(decimal weight)
+        {
+            return new ListReadCommand(_sicsClient, OnNewResponse, "XP0624") { TimeoutMs = 100000 }.AddArgument(weight);
         }
 
         protected override void OnNewResponse(IReadOnlyList<string> data)

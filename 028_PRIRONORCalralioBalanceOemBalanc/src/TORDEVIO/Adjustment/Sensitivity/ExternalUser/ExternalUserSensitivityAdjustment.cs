@@ -21,5 +21,13 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Adjustment.Sensitivity.
             // The client is stored here as well as being passed to the base constructor.
             _sicsClient = sicsClient;
         }
+
+        /// <summary>
+        /// The balance runs the adjustment with the external weight it holds as its adjustment weight.
+        /// </summary>
+        protected override SicsCommand GetSicsCommand()
+        {
+            return new ListReadCommand(_sicsClient, OnNewResponse, "C2") { TimeoutMs = 100000 };
+        }
     }
 }

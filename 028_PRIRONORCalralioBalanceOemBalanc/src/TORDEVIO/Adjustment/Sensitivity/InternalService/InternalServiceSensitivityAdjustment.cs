@@ -30,7 +30,19 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.TORDEVIO.Adjustment.Sensitivity.
             LockCount = 0;
             UserSensitivityWeight = 0;
             RereferenceCount = 0;
-            await base.Execute(cancellationToken);
+            // The balance moves its built-in weights itself and reports each step.
+            Result = ExecutorResult.InProgress;
+            TypeOfError = EErrorType.None;
+            try
+            {
+                await new ListReadCommand(_sicsClient, OnNewResponse, "XP0602") { TimeoutMs = 600000 }.ExecuteAsync(cancellationToken);
+                Result = ExecutorResult.Passed;
+            }
+            catch (CommandFailedException)
+            {
+                TypeOfError = EErrorType.Failed;
+                Result = ExecutorResult.Failed;
+            }
         }
 
         protected override void OnNewResponse(IReadOnlyList<string> data)

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.ExceptionHandling;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Sics;
 

@@ -5,12 +5,9 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Specification.LinearityAdjustment;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Balance.Adjustment.Linearity;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Event;
-using PRIRONOR.Calralio.Balance.Record.LinearityAdjustment.Event;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.General;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity;
 using PRIRONOR.Calralio.Balance.Properties;
@@ -51,7 +48,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.
             {
                 // The balance must be in weighing mode before the linearity method can be read;
                 // transitions are mirrored into State through UpdateModeUiState.
-                await BalanceModeManager.EnsureModeAsync(Core, BalanceMode.Weighing, UpdateModeUiState, cancellationToken);
+                await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(Core, BalanceMode.Weighing, UpdateModeUiState, cancellationToken);
                 await _xp1700Setting.GetXp1700SettingBlock7(cancellationToken);
                 // Block 7 selects the method: 0 is Off, 1 is Enhanced, 2 is Simplified, and any
                 // other value falls back to Enhanced.

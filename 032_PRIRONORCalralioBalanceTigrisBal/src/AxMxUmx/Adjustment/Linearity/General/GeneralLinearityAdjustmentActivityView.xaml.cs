@@ -2,10 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Resources.Icons;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.General;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Properties;
-using PRIRONOR.Calralio.Style.Resources;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.General

@@ -1,14 +1,10 @@
 using System;
 using System.Windows;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
-using PRIRONOR.Calralio.Balance.Resources.Icons;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Resources;
-using PRIRONOR.Calralio.Style.Resources.Icons;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Properties;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity;
 using PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.General;
 

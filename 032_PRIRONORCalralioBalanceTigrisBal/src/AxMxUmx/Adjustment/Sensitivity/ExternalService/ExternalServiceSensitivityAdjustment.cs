@@ -2,14 +2,8 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Balance.R200D;
-using PRIRONOR.Calralio.Balance.R200D.Services;
-using PRIRONOR.Calralio.Balance.Services;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.Connector.MessageAssemblies.BalanceSet;
-using PRIRONOR.Calralio.Connector.RawMessageAssemblies.BalanceSet;
-using PRIRONOR.Calralio.Environment;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Sics;
 

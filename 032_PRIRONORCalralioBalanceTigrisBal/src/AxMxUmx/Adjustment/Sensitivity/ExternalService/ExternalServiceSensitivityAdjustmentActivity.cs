@@ -8,7 +8,6 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Environment;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 
@@ -58,7 +57,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
             {
                 // OnSwitchedToServiceMode reports the switch outcome as SwitchingToServiceDone or
                 // SwitchingToServiceFailed while EnsureModeAsync is still running.
-                await BalanceModeManager.EnsureModeAsync(
+                await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(
                     _core,
                     BalanceMode.Service,
                     OnSwitchedToServiceMode,

@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
     /// Variant that marks the adjustment as executing before the shared service sensitivity logic
     /// runs.
     /// </summary>
-    public class InternalServiceSensitivityAdjustment : Balance.TigrisBalances.Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustment
+    public class InternalServiceSensitivityAdjustment : Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustment
     {
         public InternalServiceSensitivityAdjustment(ISicsClient sicsClient, IBalance balance, IBalanceModeManager balanceModeManager) : base(sicsClient, balance, balanceModeManager)
         {

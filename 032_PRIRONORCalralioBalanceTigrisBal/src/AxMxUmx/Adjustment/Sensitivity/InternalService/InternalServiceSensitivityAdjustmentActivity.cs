@@ -4,10 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Record.Creators;
-using PRIRONOR.Calralio.Balance.TigrisBalances.Record.Creators;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Balance.TigrisBalances.BuildIn;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.InternalService
 {
@@ -15,7 +12,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
     /// Variant that switches mode, reads the built-in weight count, then runs the adjustment and
     /// writes a record on cancellation or end request.
     /// </summary>
-    public class InternalServiceSensitivityAdjustmentActivity : Balance.TigrisBalances.Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustmentActivity
+    public class InternalServiceSensitivityAdjustmentActivity : Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustmentActivity
     {
         private readonly ISensitivityAdjustmentBase _adjustment;
 

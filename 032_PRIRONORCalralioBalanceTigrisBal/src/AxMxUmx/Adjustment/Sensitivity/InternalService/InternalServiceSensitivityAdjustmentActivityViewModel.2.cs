@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalService;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.InternalService
 {

@@ -5,7 +5,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
     /// <summary>
     /// Variant that always shows measurements during the internal user sensitivity adjustment.
     /// </summary>
-    public class InternalUserSensitivityAdjustment : Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustment
+    public class InternalUserSensitivityAdjustment : Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustment
     {
         public InternalUserSensitivityAdjustment(ISicsClient sicsClient, IBalance balance, IBalanceModeManager balanceModeManager) : base(sicsClient, balance, balanceModeManager)
         {

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.Record;
-using PRIRONOR.Calralio.Balance.Record.Creators;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.InternalUser
 {
@@ -14,7 +13,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
     /// Variant that records the start status and formats the result percentage for the current
     /// culture.
     /// </summary>
-    public class InternalUserSensitivityAdjustmentActivity : Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivity
+    public class InternalUserSensitivityAdjustmentActivity : Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivity
     {
         public InternalUserSensitivityAdjustmentActivity(IBalance balance, PRIRONOR.Calralio.Balance.IBalanceModeManager balanceModeManager, InternalUserSensitivityAdjustment userSensitivityAdjustment, ITestSpecificationProvider testSpecificationProvider, IRecordService recordService, ICore core) : 
             base(balance, balanceModeManager, userSensitivityAdjustment, testSpecificationProvider, recordService, core)

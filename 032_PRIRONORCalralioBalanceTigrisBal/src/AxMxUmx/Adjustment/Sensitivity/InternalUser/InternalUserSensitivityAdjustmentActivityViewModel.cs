@@ -1,6 +1,6 @@
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.InternalUser
 {
-    public class InternalUserSensitivityAdjustmentActivityViewModel : Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivityViewModel
+    public class InternalUserSensitivityAdjustmentActivityViewModel : Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivityViewModel
     {
         /// <summary>
         /// Adds nothing to the shared view model; exists so this variant's activity type can be

@@ -2,14 +2,11 @@ using System;
 using System.Threading;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Balance.BaseClasses.Test;
-using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Balance.Weighing;
 using System.Threading.Tasks;
 using System.Windows;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.DataAccess;
-using PRIRONOR.Calralio.ExceptionHandling;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 
@@ -22,7 +19,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Sensitivity.MC
   {
     #region Constructor (Public)
 
-    public McSensitivityTestActivity( Record.IRecordService recordService,
+    public McSensitivityTestActivity( PRIRONOR.Calralio.Record.IRecordService recordService,
                                      IBalance balance, IBalanceInfo balanceInfo,
                                      IBalanceModeManager balanceModeManager,
                                      ICore core,

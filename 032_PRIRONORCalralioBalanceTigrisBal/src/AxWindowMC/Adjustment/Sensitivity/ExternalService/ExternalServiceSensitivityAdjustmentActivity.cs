@@ -18,7 +18,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
     /// </summary>
     public override PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings => this._settings ??= new ExternalSensitivityAdjustmentSettings();
     
-    public ExternalServiceSensitivityAdjustmentActivity(IBalance balance, Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustment adjustment, PRIRONOR.Calralio.Balance.IBalanceModeManager balanceModeManager,
+    public ExternalServiceSensitivityAdjustmentActivity(IBalance balance, Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustment adjustment, IBalanceModeManager balanceModeManager,
       ITestSpecificationProvider testSpecificationProvider, IRecordService recordService, ICore core)
       : base(balance, adjustment, balanceModeManager, testSpecificationProvider, recordService, core)
     {

@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
     /// Created lazily on first access, so every read of Settings sees the same instance and its
     /// validated values.
     /// </summary>
-    public override ExternalSensitivityAdjustmentSettings Settings => this._settings ??= new ExternalService.ExternalSensitivityAdjustmentSettings();
+    public override PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings Settings => this._settings ??= new ExternalService.ExternalSensitivityAdjustmentSettings();
     
     public ExternalUserSensitivityAdjustmentActivity(IBalance balance, IExtUserSensitivityAdjustment adjustment,
       IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider,
@@ -57,7 +57,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
         if(this.State == SensitivityAdjustmentState.Calculate)
         {
           this.State = SensitivityAdjustmentState.NotStarted;
-          this.ErrorState = Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
+          this.ErrorState = Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
         }
         throw;
       }
@@ -69,7 +69,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
         // A cancellation is not reported as a balance control failure.
         if (!(ex is OperationCanceledException))
         {
-          this.ErrorState = Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
+          this.ErrorState = Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
         }
 
         throw;
@@ -83,7 +83,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
       _asyncRequest = AsyncRequest.None;
       this.Result = ExecutorResult.None;
       this.ResultString = string.Empty;
-      this.ErrorState = Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.None;
+      this.ErrorState = Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.None;
       this.StepLogs.Clear();
       // Starts at zero so the later WaitAsync blocks until Reset calls Release.
       _semaphore = new SemaphoreSlim(0);
@@ -115,7 +115,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
               || this.Result == ExecutorResult.Warning
               || this.Result == ExecutorResult.Interrupted
               || (this.Result == ExecutorResult.Error
-                  && this.Adjustment.ErrorType() == Balance.BaseClasses.Sensitivity.Adjustment.EErrorType.SpecificationFailed))
+                  && this.Adjustment.ErrorType() == Calralio.Balance.BaseClasses.Sensitivity.Adjustment.EErrorType.SpecificationFailed))
           {
             NewStateHandler(SensitivityAdjustmentState.RemoveWeight);
           }
@@ -152,7 +152,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
         {
           this.Result = ExecutorResult.None;
           this.State = SensitivityAdjustmentState.NotStarted;
-          this.ErrorState = Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
+          this.ErrorState = Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
         }
         throw;
       }

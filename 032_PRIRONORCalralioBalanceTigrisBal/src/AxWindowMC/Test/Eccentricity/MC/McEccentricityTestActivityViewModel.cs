@@ -272,7 +272,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Test.Eccentricity.
             ((INotifyPropertyChanged) Activity.Settings).PropertyChanged += _settings_PropertyChanged;
             OpenSopCommand = new DelegateCommand(OpenSop);
 
-            Activity.Issues.CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
+            ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += EccentricityActivityViewModel_CollectionChanged;
         }
 
         private void _activity_PropertyChanged(object sender, PropertyChangedEventArgs e)

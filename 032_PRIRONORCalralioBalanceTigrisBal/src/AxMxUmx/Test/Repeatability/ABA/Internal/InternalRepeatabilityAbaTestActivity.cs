@@ -76,7 +76,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.AB
     protected override async Task SwitchBalanceMode(
       CancellationToken cancellationToken)
     {
-      await BalanceModeManager.EnsureModeAsync(
+      await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(
         Core,
         BalanceMode.Adjustment,
         delegate(BalanceModeManagerState state)

@@ -6,7 +6,6 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.ICore;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Internal.AxBase
@@ -25,7 +24,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Intern
         /// ArgumentNullException only after the base constructor has already run.
         /// </summary>
         public InternalRepeatabilityAbaTestActivity(IRecordService recordService, IBalance balance,
-            IBalanceModeManager balanceModeManager, IBalanceInfo balanceInfo, ICore.ICore core, IWeightProvider weightProvider,
+            IBalanceModeManager balanceModeManager, IBalanceInfo balanceInfo, ICore core, IWeightProvider weightProvider,
             ITestSpecificationProvider testSpecificationProvider, IBuiltInWeights builtInWeights) : base(recordService,
             balance, balanceModeManager, balanceInfo, core, weightProvider, testSpecificationProvider, builtInWeights, null)
         {
@@ -41,7 +40,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Intern
         {
             // The test runs in User mode. Only an Ok result from the mode manager moves the test
             // on to PreloadInit; any other state routes it to CriticalPart.
-            await BalanceModeManager.EnsureModeAsync(Core, BalanceMode.User, state =>
+            await ((IBalanceModeManager)BalanceModeManager).EnsureModeAsync(Core, BalanceMode.User, state =>
             {
                 State = state == BalanceModeManagerState.Ok
                     ? RepeatabilityState.PreloadInit

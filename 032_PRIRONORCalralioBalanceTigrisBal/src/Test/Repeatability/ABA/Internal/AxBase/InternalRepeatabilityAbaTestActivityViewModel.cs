@@ -1,6 +1,4 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal;
-using PRIRONOR.Calralio.IEventNotifier;
-using PRIRONOR.Calralio.IMediaManager;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Internal.AxBase
 {
@@ -11,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Test.Repeatability.ABA.Intern
     public class InternalRepeatabilityAbaTestActivityViewModel : InternalRepeatabilityAbaBaseTestActivityViewModel
     {
         public InternalRepeatabilityAbaTestActivityViewModel(InternalRepeatabilityAbaTestActivity activity,
-            IEventNotifier.IEventNotifier eventNotifier, IMediaManager.IMediaManager mediaManager) : base(activity,
+            IEventNotifier eventNotifier, IMediaManager mediaManager) : base(activity,
             eventNotifier, mediaManager)
         {
         }

@@ -1,7 +1,9 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
+using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.External.Window;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;

@@ -1,3 +1,4 @@
+using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.External.Window;
 using PRIRONOR.Calralio.Style.Controls;

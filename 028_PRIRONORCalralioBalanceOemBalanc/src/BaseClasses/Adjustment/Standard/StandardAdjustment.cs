@@ -1,0 +1,24 @@
+namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Standard
+{
+    using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Standard;
+    using PRIRONOR.Calralio.Sics;
+
+    /// <summary>
+    /// Standard adjustment of these balances: the balance runs the whole adjustment with the reference weight
+    /// (in its definition unit) and reports each weight handling step until it is done. It serves every family with
+    /// built-in weights (the base part's standard adjustment activity), hence it stands beside the OEM base classes.
+    /// </summary>
+    public class StandardAdjustment : OemStandardBaseAdjustment, IStandardAdjustment
+    {
+        public StandardAdjustment(ISicsClient sicsClient)
+            : base(sicsClient)
+        {
+        }
+
+        protected override SicsCommand GetSicsCommand(decimal weight)
+        {
+            // The weights are loaded and unloaded during the command, hence the long timeout.
+            return new ListReadCommand(SicsClient, OnNewResponse, "XP0603") { TimeoutMs = 180000 }.AddArgument(weight);
+        }
+    }
+}

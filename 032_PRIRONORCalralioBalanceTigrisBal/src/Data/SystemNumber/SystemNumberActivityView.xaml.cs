@@ -1,0 +1,12 @@
+using PRIRONOR.Calralio.Style.Controls;
+
+namespace PRIRONOR.Calralio.Balance.TigrisBalances.Data.SystemNumber
+{
+    public partial class SystemNumberActivityView : ActivityView
+    {
+        public SystemNumberActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

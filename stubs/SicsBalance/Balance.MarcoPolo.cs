@@ -1,0 +1,189 @@
+// Stands in for a SICS balance (continued): a MarcoPolo balance, a compact balance that keeps its service data (the
+// same as a modular balance's, see ServiceData) and answers its own commands: its mode ("I26" 0 weighing, 2 service;
+// "XP0600" restarts into a mode once the extended commands are open), service provider address ("XM1014"), service
+// menu lock and reminder, the two unit sets of its unit menu ("XP0320", "XP0321"), and its adjustments with an external
+// weight ("C2" with "M19", "XP0601") and with the built-in weight ("XP0602"). Every answer is computed from the
+// balance's state.
+namespace SicsBalance
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+
+    public partial class Balance
+    {
+        /// <summary>
+        /// A MarcoPolo balance.
+        /// </summary>
+        public bool MarcoPolo { get; set; }
+
+        /// <summary>
+        /// "XM1039": 0 the service menu is open, 1 locked.
+        /// </summary>
+        public int ServiceMenuLock { get; set; }
+
+        /// <summary>
+        /// "XM1022": 1 when the service reminder is off; "XM1023": the service interval in working hours.
+        /// </summary>
+        public int[] ServiceReminder { get; } = { 0, 2000 };
+
+        /// <summary>
+        /// "XP0210": the external adjustment configurations the user may select (0 none).
+        /// </summary>
+        public int AdjustmentConfiguration { get; set; } = 1;
+
+        /// <summary>
+        /// The unit sets ("XP0320" main, "XP0321" alternative): the units of the menu as a bit set (bit n unit
+        /// code n) and the factory unit's code (-1 gram).
+        /// </summary>
+        public int[][] UnitSets { get; } = { new[] { 0, -1 }, new[] { 0, -1 } };
+
+        /// <summary>
+        /// The answers a MarcoPolo balance gives in its own way; null for every other command and for the other balances.
+        /// </summary>
+        private IList<string> MarcoPoloAnswer(string code, List<string> args)
+        {
+            if (!MarcoPolo)
+            {
+                return null;
+            }
+
+            if (ServiceData.ContainsKey(code))
+            {
+                if (args.Count == 0)
+                {
+                    return new[] { code + " A " + ServiceData[code] };
+                }
+
+                ServiceData[code] = string.Join(" ", args.Select(a => code == "XM1003" ? "\"" + a + "\"" : a));
+                return new[] { code + " A" };
+            }
+
+            switch (code)
+            {
+                case "I26":
+                    return new[] { "I26 A " + (ServiceMode ? 2 : 0) };
+                case "XP0600":
+                    // The mode the balance is in needs no restart; another one needs the extended commands.
+                    if (args.Count != 1 || (args[0] == "1") == ServiceMode)
+                    {
+                        return new[] { "XP0600 A" };
+                    }
+
+                    if (!_unlocked.Contains(4717))
+                    {
+                        return new[] { "ES" };
+                    }
+
+                    ServiceMode = args[0] == "1";
+                    return Restart();
+                case "PWR":
+                    return args.Count == 1 && args[0] == "1" ? Restart() : new[] { "PWR A" };
+                case "XP0207":
+                case "XP0208":
+                case "XP0209":
+                case "XP0216":
+                    return new[] { code + " A 0 " + (Adjusted[code] ? "1" : "0") };
+                case "XM1014":
+                    return ServiceProviderAnswer(code, args);
+                case "XM1039":
+                    return Setting(code, args, v => ServiceMenuLock = v, ServiceMenuLock);
+                case "XM1022":
+                    return Setting(code, args, v => ServiceReminder[0] = v, ServiceReminder[0]);
+                case "XM1023":
+                    return Setting(code, args, v => ServiceReminder[1] = v, ServiceReminder[1]);
+                case "XP0210":
+                    return new[] { "XP0210 A " + AdjustmentConfiguration };
+                case "XP0320":
+                case "XP0321":
+                    return UnitSet(UnitSets[code == "XP0320" ? 0 : 1], code, args);
+                case "M19":
+                    return new[] { "M19 A " + Format(AdjustmentWeightGram) + " g" };
+                case "C2":
+                    return MarcoPoloAdjustment(code, AdjustmentWeightGram, Math.Abs(LoadGram - AdjustmentWeightGram) <= AdjustmentWeightGram / 1000,
+                        code + " B " + Format(AdjustmentWeightGram));
+                case "XP0601":
+                    decimal reference;
+                    if (!ServiceMode || args.Count != 1 || !decimal.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out reference))
+                    {
+                        return new[] { code + " I" };
+                    }
+
+                    return MarcoPoloAdjustment(code, reference, Math.Abs(LoadGram - reference) <= reference / 1000,
+                        code + " B 1 " + Format(Math.Abs(LoadGram - reference) <= reference / 1000 ? reference : 0));
+                case "XP0602":
+                    if (!ServiceMode)
+                    {
+                        return new[] { code + " I" };
+                    }
+
+                    return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000,
+                        code + " B 0 0", code + " B 1 0", code + " B 3 0");
+                default:
+                    return null;
+            }
+        }
+
+        private static IList<string> Setting(string code, List<string> args, Action<int> write, int value)
+        {
+            int parsed;
+            if (args.Count == 0)
+            {
+                return new[] { code + " A " + value };
+            }
+
+            if (args.Count != 1 || !int.TryParse(args[0], out parsed))
+            {
+                return new[] { code + " L" };
+            }
+
+            write(parsed);
+            return new[] { code + " A" };
+        }
+
+        /// <summary>
+        /// "XP0320" reads "bit set, factory unit"; "XP0320 bits unit" writes them.
+        /// </summary>
+        private static IList<string> UnitSet(int[] set, string code, List<string> args)
+        {
+            if (args.Count == 0)
+            {
+                return new[] { code + " A " + set[0] + " " + set[1] };
+            }
+
+            // A factory unit is one of the menu's units, unless the menu is off (0).
+            int bits, unit;
+            if (args.Count != 2 || !int.TryParse(args[0], out bits) || !int.TryParse(args[1], out unit) || unit < -1 || unit > 20
+                || (unit >= 0 && bits != 0 && (bits & (1 << unit)) == 0))
+            {
+                return new[] { code + " L" };
+            }
+
+            set[0] = bits;
+            set[1] = unit;
+            return new[] { code + " A" };
+        }
+
+        /// <summary>
+        /// An adjustment with a weight: its progress lines, then "A" when the weight lies right (the sensitivity error
+        /// is gone and the history gets an entry with the deviation found) or "I" when it does not.
+        /// </summary>
+        private IList<string> MarcoPoloAdjustment(string code, decimal weight, bool weightRight, params string[] progress)
+        {
+            var lines = new List<string> { code + " B" };
+            lines.AddRange(progress);
+            if (!Stable || !weightRight)
+            {
+                lines.Add(code + " I");
+                return lines;
+            }
+
+            decimal deviation = Math.Round(weight * SensitivityError, Decimals);
+            SensitivityError = 0;
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, weight, WeighingSettings));
+            lines.Add(code + " A");
+            return lines;
+        }
+    }
+}

@@ -1,0 +1,199 @@
+// Stands in for a SICS balance (continued): a moisture analyzer, whose dryer unit heats to the temperature it is given
+// ("XM0028 1 t 0", off with "XM0028 0") and reports its heating unit temperature ("HA24"), and the temperature of the
+// calibration kit's contacts ("XP0163"); it counts the heater's operating time ("XM1061") and the door cycles ("XM1042",
+// one each time the opened door is closed with "WS 0"), keeps its adjustment and temperature histories in its own record
+// layout, and answers the terminal, memory, service counter and network commands. Every answer is computed from the
+// analyzer's state.
+namespace SicsBalance
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Globalization;
+    using System.Linq;
+
+    public partial class Balance
+    {
+        /// <summary>
+        /// A moisture analyzer.
+        /// </summary>
+        public bool MoistureAnalyzer { get; set; }
+
+        /// <summary>
+        /// The temperature of the heating unit, in degrees Celsius.
+        /// </summary>
+        public decimal DryerUnitCelsius { get; set; } = 22.5m;
+
+        /// <summary>
+        /// The temperature the heater is switched on to; null while it is off.
+        /// </summary>
+        public decimal? HeaterTargetCelsius { get; private set; }
+
+        /// <summary>
+        /// The highest temperature the heater reaches (lower than the target when it is worn).
+        /// </summary>
+        public decimal HeaterMaximumCelsius { get; set; } = 250m;
+
+        /// <summary>
+        /// How far the heating unit warms up (heater on) or cools down (heater off, down to the ambient temperature)
+        /// between two readings of its temperature.
+        /// </summary>
+        public decimal HeatingStepCelsius { get; set; } = 100m;
+
+        public decimal CoolingStepCelsius { get; set; } = 20m;
+
+        /// <summary>
+        /// The temperature at the contacts of the calibration kit (the reference resistor reads as 130.45 °C); an
+        /// open circuit (nothing mounted) reads high.
+        /// </summary>
+        public decimal ContactsCelsius { get; set; } = 250m;
+
+        public int HeaterOperatingMinutes { get; set; } = 754;
+
+        public DateTime HeaterOperatingSince { get; set; } = new DateTime(2020, 6, 1);
+
+        public int DoorCycles { get; set; } = 1200;
+
+        public DateTime DoorCyclesSince { get; set; } = new DateTime(2020, 6, 1);
+
+        public int TerminalMemoryBadBlocks { get; set; }
+
+        public string ServiceCounter { get; set; } = "17";
+
+        /// <summary>
+        /// The network interfaces: name and MAC address.
+        /// </summary>
+        public List<string[]> NetworkInterfaces { get; } = new List<string[]> { new[] { "eth0", "00:1A:2B:3C:4D:5E" } };
+
+        /// <summary>
+        /// The records of the analyzer's histories in its own layout, by their list command: "XM0029" service and
+        /// "XM0030" user adjustments, "XM0031" service and "XM0032" user temperature adjustments, "XM0034" user
+        /// temperature tests; each record the 21 fields after the status.
+        /// </summary>
+        public Dictionary<string, List<string[]>> Histories { get; } = new Dictionary<string, List<string[]>>
+        {
+            ["XM0029"] = new List<string[]>(), ["XM0030"] = new List<string[]>(), ["XM0031"] = new List<string[]>(),
+            ["XM0032"] = new List<string[]>(), ["XM0034"] = new List<string[]>()
+        };
+
+        /// <summary>
+        /// The answers a moisture analyzer gives in its own way; null for every other command and for the other balances.
+        /// </summary>
+        private IList<string> MoistureAnalyzerAnswer(string code, List<string> args)
+        {
+            if (!MoistureAnalyzer)
+            {
+                return null;
+            }
+
+            if (Histories.ContainsKey(code))
+            {
+                return List(code, Histories[code].Select(record => string.Join(" ", record.Select(field => field.Contains(' ') ? "\"" + field + "\"" : field))));
+            }
+
+            switch (code)
+            {
+                case "HA24":
+                    return new[] { "HA24 A " + Celsius(HeatingUnitTemperature()) };
+                case "XM0028":
+                    return Heater(args);
+                case "XP0163":
+                    return new[] { "XP0163 A " + Celsius(ContactsCelsius) };
+                case "XM1061":
+                    return Counter(code, args, () => $"{HeaterOperatingMinutes / 60} {HeaterOperatingMinutes % 60} {Date(HeaterOperatingSince)}",
+                        () => { HeaterOperatingMinutes = 0; HeaterOperatingSince = DateTime.Today; });
+                case "XM1042":
+                    return Counter(code, args, () => $"{DoorCycles} {Date(DoorCyclesSince)}", () => { DoorCycles = 0; DoorCyclesSince = DateTime.Today; });
+                case "WS":
+                    bool wasOpen = DoorsOpen.Any(open => open);
+                    var answer = Doors(args);
+                    if (wasOpen && !DoorsOpen.Any(open => open))
+                    {
+                        DoorCycles++;
+                    }
+
+                    return answer;
+                case "XA0001":
+                    return new[] { "XA0001 A 0 " + TerminalMemoryBadBlocks };
+                case "XP0323":
+                    return new[] { Quote("XP0323 A", ServiceCounter) };
+                case "XU1006":
+                    return List(code, NetworkInterfaces.Select((nic, i) => i + " \"" + nic[0] + "\" \"" + nic[1] + "\""));
+                case "XU0001":
+                case "XU1007":
+                    string failure;
+                    return new[] { TerminalTestFailures.TryGetValue(code, out failure) ? code + " I " + failure : code + " A" };
+                default:
+                    return null;
+            }
+        }
+
+        /// <summary>
+        /// Each reading moves the heating unit one step towards the heater's target (at most its maximum), or, with the
+        /// heater off, towards the ambient temperature.
+        /// </summary>
+        private decimal HeatingUnitTemperature()
+        {
+            if (HeaterTargetCelsius.HasValue)
+            {
+                decimal target = Math.Min(HeaterTargetCelsius.Value, HeaterMaximumCelsius);
+                DryerUnitCelsius = DryerUnitCelsius < target ? Math.Min(target, DryerUnitCelsius + HeatingStepCelsius) : Math.Max(target, DryerUnitCelsius - CoolingStepCelsius);
+            }
+            else
+            {
+                DryerUnitCelsius = Math.Max(TemperatureCelsius, DryerUnitCelsius - CoolingStepCelsius);
+            }
+
+            return DryerUnitCelsius;
+        }
+
+        /// <summary>
+        /// "XM0028 1 t 0" switches the heater on to t °C, "XM0028 0" off.
+        /// </summary>
+        private IList<string> Heater(List<string> args)
+        {
+            decimal target;
+            if (args.Count == 1 && args[0] == "0")
+            {
+                HeaterTargetCelsius = null;
+                return new[] { "XM0028 A" };
+            }
+
+            if (args.Count != 3 || args[0] != "1" || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out target))
+            {
+                return new[] { "XM0028 L" };
+            }
+
+            HeaterTargetCelsius = target;
+            return new[] { "XM0028 A" };
+        }
+
+        /// <summary>
+        /// The read answer of a counter, or with the argument 0 its reset.
+        /// </summary>
+        private static IList<string> Counter(string code, List<string> args, Func<string> read, Action reset)
+        {
+            if (args.Count == 0)
+            {
+                return new[] { code + " A " + read() };
+            }
+
+            if (args.Count != 1 || args[0] != "0")
+            {
+                return new[] { code + " L" };
+            }
+
+            reset();
+            return new[] { code + " A" };
+        }
+
+        private static string Date(DateTime date)
+        {
+            return date.Day + " " + date.Month + " " + date.Year;
+        }
+
+        private static string Celsius(decimal celsius)
+        {
+            return celsius.ToString("F2", CultureInfo.InvariantCulture);
+        }
+    }
+}

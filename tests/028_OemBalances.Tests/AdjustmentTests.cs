@@ -1,0 +1,170 @@
+using System.Threading;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Adjustment.FactoryZero;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Balance.OemBalances.Adjustment.Sensitivity.ExternalUser;
+using PRIRONOR.Calralio.Balance.Weighing;
+using PRIRONOR.Calralio.Sics;
+using Xunit;
+using ExternalServiceAdjustment = PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Sensitivity.ExternalService.IExternalServiceSensitivityAdjustment;
+using FactoryZeroError = PRIRONOR.Calralio.Balance.Adjustment.FactoryZero.EErrorType;
+using PbkLinearityAdjustment = PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Linearity.ILinearityAdjustment;
+
+namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
+{
+    public class LinearityAdjustmentTests
+    {
+        [Fact]
+        public async Task PbkLinearityAdjustment_SwitchesToServiceModeAndLinearizesWithTheBuiltInWeight()
+        {
+            using (var program = new Program("PBK"))
+            {
+                await program.ConnectAsync();
+                program.Instrument.Adjusted["XP0207"] = false;
+                var adjustment = program.Device.GetInstance<PbkLinearityAdjustment>();
+                adjustment.ReferenceWeight = new Weight(100m);
+                adjustment.DefinitionUnit = Unit.Gram;
+
+                await adjustment.Execute(LinearityMethod.Quadratic, CancellationToken.None);
+
+                Assert.Equal(ExecutorResult.Ok, adjustment.ExecutorResult);
+                Assert.True(program.Instrument.ServiceMode);
+                // The quadratic method is number 5; the balance reports its built-in weight.
+                Assert.Contains("XP0632 5 100", program.Instrument.ReceivedLines);
+                Assert.Equal(200m, adjustment.TestWeight.Gram);
+                Assert.True(program.Instrument.Adjusted["XP0207"]);
+            }
+        }
+
+        [Fact]
+        public async Task LinearityAdjustmentTheBalanceReportsAsFailed_EndsFailedWithoutAnException()
+        {
+            using (var program = new Program("PBK"))
+            {
+                await program.ConnectAsync();
+                var adjustment = program.Device.GetInstance<PbkLinearityAdjustment>();
+                // Beyond the capacity of 220 g.
+                adjustment.ReferenceWeight = new Weight(500m);
+                adjustment.DefinitionUnit = Unit.Gram;
+
+                await adjustment.Execute(LinearityMethod.Nonlinear, CancellationToken.None);
+
+                Assert.Equal(ExecutorResult.Fail, adjustment.ExecutorResult);
+            }
+        }
+    }
+
+    public class SensitivityAdjustmentTests
+    {
+        [Fact]
+        public async Task ExternalServiceSensitivityAdjustment_InServiceModeWithTheWeightOnThePan_AdjustsTheBalance()
+        {
+            using (var program = new Program("PBK"))
+            {
+                await program.ConnectAsync();
+                program.Instrument.SensitivityError = 0.001m;
+                var adjustment = program.Device.GetInstance<ExternalServiceAdjustment>();
+                adjustment.ReferenceWeight = new Weight(100m);
+                ((BaseClasses.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityBaseAdjustment)adjustment).DefinitionUnit = Unit.Gram;
+                program.Instrument.LoadGram = 100m;
+
+                await adjustment.EnsureModeAsync(CancellationToken.None);
+                await adjustment.Execute(CancellationToken.None);
+
+                Assert.Equal(ExecutorResult.Ok, adjustment.Result);
+                Assert.Equal(SensitivityAdjustmentState.Executed, adjustment.State);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+            }
+        }
+
+        [Fact]
+        public async Task ExternalServiceSensitivityAdjustment_OutsideServiceMode_ReportsTheBalanceNotCalibratedToSpecification()
+        {
+            using (var program = new Program("PBK"))
+            {
+                await program.ConnectAsync();
+                var adjustment = program.Device.GetInstance<ExternalServiceAdjustment>();
+                adjustment.ReferenceWeight = new Weight(100m);
+                ((BaseClasses.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityBaseAdjustment)adjustment).DefinitionUnit = Unit.Gram;
+                program.Instrument.LoadGram = 100m;
+
+                await adjustment.Execute(CancellationToken.None);
+
+                Assert.Equal(Calralio.Balance.BaseClasses.Sensitivity.Adjustment.EErrorType.C0NotCalibratedToSpec, adjustment.ErrorType());
+                Assert.Equal(ExecutorResult.None, adjustment.Result);
+            }
+        }
+
+        [Fact]
+        public async Task ExternalUserSensitivityAdjustment_WithTheBalancesAdjustmentWeight_Completes()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                await program.ConnectAsync();
+                var adjustment = program.Device.GetInstance<IExternalUserSensitivityAdjustment>();
+                var weight = await adjustment.GetAdjustmentWeightAsync(CancellationToken.None);
+                program.Instrument.LoadGram = weight.Gram;
+                program.Instrument.SensitivityError = 0.001m;
+
+                await adjustment.Execute(CancellationToken.None);
+
+                Assert.Equal(100m, weight.Gram);
+                Assert.Equal(ExecutorResult.Completed, adjustment.Result);
+                Assert.True(program.Instrument.Adjusted["XP0209"]);
+            }
+        }
+
+        [Fact]
+        public async Task ExternalUserSensitivityAdjustment_WithoutTheWeight_IsRefusedByTheBalance()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                await program.ConnectAsync();
+                var adjustment = program.Device.GetInstance<IExternalUserSensitivityAdjustment>();
+
+                var error = await Assert.ThrowsAsync<CommandFailedException>(() => adjustment.Execute(CancellationToken.None));
+
+                Assert.Equal("Command failed with status I", error.Message);
+                Assert.False(program.Instrument.Adjusted["XP0209"]);
+            }
+        }
+    }
+
+    public class FactoryZeroAdjustmentTests
+    {
+        [Fact]
+        public async Task FactoryZeroAdjustment_UnlocksTheServiceCommandsAndSetsTheZero()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                await program.ConnectAsync();
+                program.Instrument.LoadGram = 0.5m;
+                var adjustment = program.Device.GetInstance<IFactoryZeroAdjustment>();
+
+                await adjustment.EnsureModeAsync(CancellationToken.None);
+                await adjustment.Execute(CancellationToken.None);
+
+                Assert.Equal(ExecutorResult.Finished, adjustment.Result);
+                Assert.Equal(FactoryZeroAdjustmentState.Done, adjustment.State);
+                Assert.Contains("XP0000 4714", program.Instrument.ReceivedLines);
+                Assert.Equal("S S     0.0000 g", program.Instrument.Answer("S")[0]);
+            }
+        }
+
+        [Fact]
+        public async Task FactoryZeroAdjustment_WithTheServiceCommandsLocked_AsksTheUserToUnlock()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                await program.ConnectAsync();
+                var adjustment = program.Device.GetInstance<IFactoryZeroAdjustment>();
+
+                await adjustment.Execute(CancellationToken.None);
+
+                Assert.Equal(ExecutorResult.NeedsUserAction, adjustment.Result);
+                Assert.Equal(FactoryZeroError.UnlockService, adjustment.ErrorType());
+            }
+        }
+    }
+}

@@ -1,0 +1,64 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.Workflow;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
+{
+    public class WorkflowTests
+    {
+        private static async Task<WorkflowExecutable> StartAsync<T>(Program program)
+        {
+            await program.ConnectAsync();
+            var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(T).FullName);
+            return Assert.IsType<T>(await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity)) as WorkflowExecutable;
+        }
+
+        private static string Name<T>(Program program) => program.Core.GetActivityDisplayName(typeof(T));
+
+        [Fact]
+        public async Task AsFoundTests_StartWithTheMandatorySensitivityTestAsTheNextStep()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                var executable = await StartAsync<Workflow.AsFoundTestExecutable>(program);
+
+                var tests = executable.Chapters.Single().Items;
+                Assert.Equal(new[] { Name<Test.Sensitivity.ExternalSensitivityTestActivity>(program) }, tests.Where(i => i.IsMandatory).Select(i => i.Name));
+                Assert.Equal(tests.Where(i => i.IsMandatory), tests.Where(i => i.IsNext));
+                Assert.Equal(5, tests.Count);
+            }
+        }
+
+        [Fact]
+        public async Task LoadDataWorkflow_OfANetworkModule_LoadsCellTypeAndConfigurationDataInThisOrder()
+        {
+            using (var program = new Program("WMF"))
+            {
+                var executable = await StartAsync<WMF.Configuration.LoadDataExecutable>(program);
+
+                var steps = executable.Chapters.Single().Items;
+                Assert.Equal(new[] { Name<LoadData.LoadCellDataActivity>(program), Name<TypeData.TypeDataActivity>(program), Name<DeviceConfiguration.DeviceConfigurationActivity>(program) }, steps.Select(i => i.Name));
+                Assert.All(steps, step => Assert.True(step.IsMandatory));
+                Assert.IsType<WMF.Configuration.LoadDataActivity>(program.Executor.CurrentActivity);
+            }
+        }
+
+        [Fact]
+        public async Task AsLeftTests_OfAModuleMissingItsUserCalibration_StartWithTheUserAdjustment()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                var executable = await StartAsync<Workflow.AsLeftTestExecutable>(program);
+
+                var adjustments = executable.Chapters.Last();
+                Assert.Equal(Properties.Text.Adjustments, adjustments.Name);
+                var next = Assert.Single(adjustments.Items);
+                Assert.Equal(Name<JALRATO.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityJalratoAdjustmentActivity>(program), next.Name);
+                Assert.True(next.IsNext);
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.History;
+using AdjustmentHistoryActivity = PRIRONOR.Calralio.Balance.TigrisBalances.Histories.AdjustmentHistory.AdjustmentHistoryActivity;
+using PRIRONOR.Calralio.Balance.Weighing;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
+{
+    public class AdjustmentHistoryTests
+    {
+        [Fact]
+        public async Task AdjustmentHistory_ListsTheBalancesAdjustmentsFromItsTigrisRecords()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                program.Instrument.WeighingSettings[1] = 3;
+                program.Instrument.Answer("C3");
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<AdjustmentHistoryActivity>();
+                await Program.Until(() => activity.HistoryItems.Count == 1);
+
+                var item = (IAdjustmentHistoryItem)activity.HistoryItems.Single();
+                Assert.Equal(AdjustmentMode.User, item.Mode);
+                Assert.Equal(AdjustmentType.SensitivityAdjustment, item.Type);
+                Assert.Equal(AdjustmentTrigger.Operator, item.Trigger);
+                Assert.Equal(200m, item.ReferenceWeight.Gram);
+                Assert.Equal(0.02m, item.Deviation);
+                Assert.Equal(22.5, item.TemperatureOne);
+                Assert.Equal(InclinationState.Unchanged, item.InclinationState);
+                Assert.Equal(Sics.Balance.Converter.EnvironmentalConditionFromId(3), item.EnvironmentMode);
+            }
+        }
+    }
+}
