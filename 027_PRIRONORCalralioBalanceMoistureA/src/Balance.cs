@@ -20,6 +20,8 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
                 throw new ArgumentNullException("builtInWeights");
             }
             _builtInWeights = builtInWeights;
+            // The texts of the "MoistureAnalyzer:" keys of the device class files and records.
+            Localization.LocalizationManager.RegisterResourceManager(Properties.MoistureAnalyzerText.ResourceManager, "MoistureAnalyzer");
         }
 
         /// <summary>
@@ -274,7 +276,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
             {
                 // Standard calibration is reported as NotExistent when the unit has no built-in
                 // weights, without querying the device.
-                if (await _builtInWeights.GetIfHasBuiltInWeights(cancellationToken))
+                if (await ((BuiltInWeights)_builtInWeights).GetIfHasBuiltInWeights(cancellationToken))
                 {
                     adjustmentInfo.StandardCalibration = await ReadAdjustmentState("XP0216", 0, cancellationToken);
                 }
@@ -542,6 +544,61 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
                 .AddArgument(fanSpeed)
                 .ExecuteAsync(cancellationToken, true, false);
         }
+        #endregion
+
+        #region Inclinometer
+
+        /// <summary>
+        /// Opens the automated door of the dryer unit. As for <see cref="HasAutomatedDoor"/>, a syntax error means
+        /// the analyzer has no automated door, so there is nothing to open.
+        /// </summary>
+        public async Task OpenDoor(CancellationToken cancellationToken)
+        {
+            try
+            {
+                await new StatusCommand(SicsClient, "WS").AddArgument(1).ExecuteAsync(cancellationToken, true, false);
+            }
+            catch (SyntaxErrorException)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Polls the inclinometer every 200 ms until it reports the expected status; a TimeoutException once the
+        /// time is over (at least one reading is always taken).
+        /// </summary>
+        public Task GetInclinometerStatus(InclinometerStatus expectedStatus, int timeOutInMilliseconds, CancellationToken cancellationToken)
+        {
+            return PollInclinometerStatus(status => status != expectedStatus, timeOutInMilliseconds, cancellationToken);
+        }
+
+        /// <summary>
+        /// Polls the inclinometer every 200 ms until its status is below the given one (e.g. below Error: the
+        /// sensor reports no error); a TimeoutException once the time is over.
+        /// </summary>
+        public Task CheckInclinometerStatus(InclinometerStatus status, int timeOutInMilliseconds, CancellationToken cancellationToken)
+        {
+            return PollInclinometerStatus(current => current >= status, timeOutInMilliseconds, cancellationToken);
+        }
+
+        private async Task PollInclinometerStatus(Func<InclinometerStatus, bool> keepPolling, int timeOutInMilliseconds, CancellationToken cancellationToken)
+        {
+            int elapsed = 0;
+            InclinometerStatus current;
+            do
+            {
+                current = await GetInclinometerStatus(cancellationToken);
+                if (elapsed > timeOutInMilliseconds)
+                {
+                    throw new TimeoutException();
+                }
+
+                await Task.Delay(200, cancellationToken);
+                elapsed += 200;
+            }
+            while (keepPolling(current));
+        }
+
         #endregion
 
         #region Heater

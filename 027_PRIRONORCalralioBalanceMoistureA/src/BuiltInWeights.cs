@@ -5,7 +5,10 @@ using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer;
 
-public class BuiltInWeights : Sics.Balance.BuiltInWeights
+/// <summary>
+/// One instance per device: the test chapters read HasBuiltInWeights that the balance state detected on connect.
+/// </summary>
+public class BuiltInWeights : Sics.Balance.BuiltInWeights, ISharedExtension
 {
     private readonly ISicsClient _sicsProcessor;
     /// <summary>

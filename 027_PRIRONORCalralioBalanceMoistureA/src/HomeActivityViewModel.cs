@@ -6,7 +6,7 @@ using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer;
 
-public class HomeActivityViewModel : Balance.Home.HomeActivityViewModel
+public class HomeActivityViewModel : PRIRONOR.Calralio.Balance.Home.HomeActivityViewModel
 {
     private readonly HomeActivity _activity;
 
@@ -96,7 +96,7 @@ public class HomeActivityViewModel : Balance.Home.HomeActivityViewModel
     public bool IsMacAddressNotReadable =>
         HasMacAddress && _activity.MoistureAnalyzerBalanceState.IsMacAddressNotReadable;
 
-    public Balance.Weighing.WeighingSetting WeighingSetting =>
+    public PRIRONOR.Calralio.Balance.Weighing.WeighingSetting WeighingSetting =>
         _activity.MoistureAnalyzerBalanceState.WeighingSetting;
 
     public bool IsNotApprovedModel => !_activity.MoistureAnalyzerBalanceState.IsApprovedModel;

@@ -111,7 +111,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
         /// </summary>
         public bool IsModeSwitching
         {
-            get { return BalanceMode != _modularBalance.TargetBalanceMode; }
+            get { return BalanceMode != ((Balance)_modularBalance).TargetBalanceMode; }
         }
 
         public MoistureAnalyzerBalanceState(
@@ -165,8 +165,8 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
 
             // These three reads have no try/catch. A failure in any of them ends UpdateState and
             // skips every later read.
-            HasAutomatedDoor = await _modularBalance.HasAutomatedDoor(cancellationToken);
-            HasBuiltInWeights = await _builtInWeights.GetIfHasBuiltInWeights(cancellationToken);
+            HasAutomatedDoor = await ((Balance)_modularBalance).HasAutomatedDoor(cancellationToken);
+            HasBuiltInWeights = await ((BuiltInWeights)_builtInWeights).GetIfHasBuiltInWeights(cancellationToken);
             // Requires _modularBalance to be the concrete Sics Balance, or the cast throws. Any
             // inclination state other than the enum's default value counts as having a sensor.
             HasInclinationSensor = await ((PRIRONOR.Calralio.Sics.Balance.Balance)_modularBalance).GetInclinationState(cancellationToken) != default(InclinationState);
@@ -312,7 +312,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
 
             try
             {
-                TerminalDataMemoryBadBlocks = await _modularBalance.GetTerminalMemoryBadDataBlocks(cancellationToken);
+                TerminalDataMemoryBadBlocks = await ((Balance)_modularBalance).GetTerminalMemoryBadDataBlocks(cancellationToken);
             }
             catch (Exception)
             {
@@ -321,7 +321,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
 
             try
             {
-                ServiceCounter = await _modularBalance.GetServiceCounter(cancellationToken);
+                ServiceCounter = await ((Balance)_modularBalance).GetServiceCounter(cancellationToken);
             }
             catch (Exception)
             {
@@ -343,7 +343,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
             {
                 // A SyntaxErrorException means the command is not supported, so the address is
                 // simply absent and not flagged as unreadable. Any other failure sets the flag.
-                MacAddress = await _modularBalance.GetMacAddressAsync(cancellationToken);
+                MacAddress = await ((Balance)_modularBalance).GetMacAddressAsync(cancellationToken);
             }
             catch (SyntaxErrorException)
             {
@@ -396,7 +396,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
 
             try
             {
-                HeaterOperatingInfo = await _balanceStatistics.GetHeaterOperatingInfoAsync(cancellationToken);
+                HeaterOperatingInfo = await ((BalanceStatistics)_balanceStatistics).GetHeaterOperatingInfoAsync(cancellationToken);
             }
             catch (Exception)
             {
@@ -408,7 +408,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
 
             try
             {
-                DoorCyclesInfo = await _balanceStatistics.GetDoorCyclesInfoAsync(cancellationToken);
+                DoorCyclesInfo = await ((BalanceStatistics)_balanceStatistics).GetDoorCyclesInfoAsync(cancellationToken);
             }
             catch (Exception)
             {
@@ -505,9 +505,9 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
                 // adjustment info is missing, but not when the sensor is reported as unsupported.
                 if (ModelDesignation.StartsWith("HX"))
                 {
-                    if (AdjustmentInfo == null || AdjustmentInfo.InclinationSensor != AdjustmentState.NotSupported)
+                    if (AdjustmentInfo == null || ((AdjustmentInfo)AdjustmentInfo).InclinationSensor != AdjustmentState.NotSupported)
                     {
-                        formattedResult.AppendParameter(new TranslatableParameter {Key = "MoistureAnalyzer:InclinationSensor", Value = AdjustmentStateToKey(AdjustmentInfo?.InclinationSensor)});
+                        formattedResult.AppendParameter(new TranslatableParameter {Key = "MoistureAnalyzer:InclinationSensor", Value = AdjustmentStateToKey((AdjustmentInfo as AdjustmentInfo)?.InclinationSensor)});
                     }                                         
                 }
 

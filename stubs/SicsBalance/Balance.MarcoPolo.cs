@@ -1,9 +1,9 @@
 // Stands in for a SICS balance (continued): a MarcoPolo balance, a compact balance that keeps its service data (the
 // same as a modular balance's, see ServiceData) and answers its own commands: its mode ("I26" 0 weighing, 2 service;
-// "XP0600" restarts into a mode once the extended commands are open), service provider address ("XM1014"), service
-// menu lock and reminder, the two unit sets of its unit menu ("XP0320", "XP0321"), and its adjustments with an external
-// weight ("C2" with "M19", "XP0601") and with the built-in weight ("XP0602"). Every answer is computed from the
-// balance's state.
+// "XP0600" restarts into a mode once the extended commands are open), serial number, service provider address
+// ("XM1014"), service menu lock and reminder, a Juno balance's counters ("XM0071", "I33"), the two unit sets of its
+// unit menu ("XP0320", "XP0321"), its MinWeigh data, and its adjustments with an external weight ("C2" with "M19",
+// "XP0601") and with the built-in weight ("XP0602"). Every answer is computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -13,6 +13,8 @@ namespace SicsBalance
 
     public partial class Balance
     {
+        private bool _standby;
+
         /// <summary>
         /// A MarcoPolo balance.
         /// </summary>
@@ -38,6 +40,23 @@ namespace SicsBalance
         /// code n) and the factory unit's code (-1 gram).
         /// </summary>
         public int[][] UnitSets { get; } = { new[] { 0, -1 }, new[] { 0, -1 } };
+
+        /// <summary>
+        /// "XM0071": the extended counters of a Juno balance, each as statistic id, index and value.
+        /// </summary>
+        public List<string[]> Counters { get; } = new List<string[]>();
+
+        /// <summary>
+        /// The MinWeigh data of the balance: the method's name and test parameters ("XP0351", written with "XM1004"),
+        /// the smallest net weight of its range in gram ("XP0349", written with "XM1005") and the next test date
+        /// ("XP0350", day month year).
+        /// </summary>
+        public string[] MinWeigh { get; } = { "", "", "0", "" };
+
+        /// <summary>
+        /// "I33": how often the LFT key was pressed.
+        /// </summary>
+        public int LftKeyPresses { get; set; }
 
         /// <summary>
         /// The answers a MarcoPolo balance gives in its own way; null for every other command and for the other balances.
@@ -79,7 +98,10 @@ namespace SicsBalance
                     ServiceMode = args[0] == "1";
                     return Restart();
                 case "PWR":
-                    return args.Count == 1 && args[0] == "1" ? Restart() : new[] { "PWR A" };
+                    // Switched on from standby the balance starts anew and announces itself.
+                    bool wasStandby = _standby;
+                    _standby = args.Count == 1 && args[0] == "0";
+                    return wasStandby && !_standby ? new[] { "PWR A" }.Concat(Restart()).ToList() : (IList<string>)new[] { "PWR A" };
                 case "XP0207":
                 case "XP0208":
                 case "XP0209":
@@ -93,6 +115,28 @@ namespace SicsBalance
                     return Setting(code, args, v => ServiceReminder[0] = v, ServiceReminder[0]);
                 case "XM1023":
                     return Setting(code, args, v => ServiceReminder[1] = v, ServiceReminder[1]);
+                case "XM0071":
+                    return List(code, Counters.Select(counter => counter[0] + " " + counter[1] + " " + Quote("", counter[2]).TrimStart()));
+                case "I33":
+                    return new[] { Quote("I33 A", LftKeyPresses.ToString(CultureInfo.InvariantCulture)) };
+                case "XP0304":
+                    if (!ServiceMode || args.Count != 1)
+                    {
+                        return new[] { code + " I" };
+                    }
+
+                    SerialNumber = args[0];
+                    return new[] { code + " A" };
+                case "XM1004":
+                    return args.Count == 3 ? Store(code, args[1], args[2]) : new[] { code + " L" };
+                case "XM1005":
+                    return args.Count == 4 ? Store(code, args[3]) : new[] { code + " L" };
+                case "XP0350":
+                    return args.Count == 3 ? Store(code, string.Join(" ", args)) : new[] { code + " L" };
+                case "XP0351":
+                    return new[] { Quote(Quote("XP0351 A 0", MinWeigh[0]), MinWeigh[1]) };
+                case "XP0349":
+                    return new[] { Quote(Quote("XP0349 A 0 0", "0"), MinWeigh[2]) };
                 case "XP0210":
                     return new[] { "XP0210 A " + AdjustmentConfiguration };
                 case "XP0320":
@@ -123,6 +167,12 @@ namespace SicsBalance
                 default:
                     return null;
             }
+        }
+
+        private IList<string> Store(string code, params string[] values)
+        {
+            values.CopyTo(MinWeigh, code == "XM1004" ? 0 : code == "XM1005" ? 2 : 3);
+            return new[] { code + " A" };
         }
 
         private static IList<string> Setting(string code, List<string> args, Action<int> write, int value)

@@ -132,6 +132,20 @@ namespace SicsBalance
                     return DeviceSerialNumber(args);
                 case "XM0041":
                     return DevicePosition(args);
+                case "XM0058":
+                    if (LiftCollision && args[0] != "0")
+                    {
+                        return new[] { "XM0058 L" };
+                    }
+
+                    LiftPosition = int.Parse(args[0], CultureInfo.InvariantCulture);
+                    return new[] { "XM0058 A" };
+                case "XM0052":
+                    HeadLocked = args[0] == "1";
+                    return new[] { "XM0052 A" };
+                case "XM0055":
+                    SampleChangerSlot = int.Parse(args[0], CultureInfo.InvariantCulture);
+                    return new[] { "XM0055 A" };
                 case "XP0706":
                     if (args.Count == 0)
                     {
@@ -178,6 +192,26 @@ namespace SicsBalance
         /// The positions of the modules' motors by device id ("XM0041 id [position]").
         /// </summary>
         public Dictionary<string, string> DevicePositions { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The dosing lift's position ("XM0058 n": 0 home, 1 lowest, 2 safe, 3 dosing).
+        /// </summary>
+        public int LiftPosition { get; set; }
+
+        /// <summary>
+        /// Something stands in the lift's way: it moves only home, else ends with "XM0058 L".
+        /// </summary>
+        public bool LiftCollision { get; set; }
+
+        /// <summary>
+        /// Whether the dosing head is locked by the coupling pin ("XM0052 1"; "XM0052 0" unlocks).
+        /// </summary>
+        public bool HeadLocked { get; set; }
+
+        /// <summary>
+        /// The sample changer's slot under the dosing head ("XM0055 n").
+        /// </summary>
+        public int SampleChangerSlot { get; set; }
 
         /// <summary>
         /// "XP0623 1 w": the standard adjustment with the reference weight w on the pan; the steps

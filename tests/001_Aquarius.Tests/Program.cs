@@ -93,9 +93,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 File.Copy(file, DeploymentInfo.DeviceClassPath + Path.GetFileName(file));
             }
 
-            // The Aquarius device class as shipped, with the test's connector beside its own.
+            // The Aquarius device class as shipped, with the test's connector beside its USB one; the G5
+            // connector is left out, as it listens on the fixed port that the G5 connector tests use.
             var deviceClass = DeploymentInfo.DeviceClassPath + "Aquarius.xml";
-            var text = File.ReadAllText(deviceClass);
+            var text = File.ReadAllText(deviceClass).Replace(
+                $"  <Connector><Type>{typeof(Connectors.G5EthernetConnector.G5EthernetConnector).FullName}</Type></Connector>{Environment.NewLine}", "");
             File.WriteAllText(deviceClass, text.Insert(text.IndexOf("  <DeviceModel>", StringComparison.Ordinal),
                 $"  <Connector><Type>{typeof(StandInConnector).FullName}</Type></Connector>{Environment.NewLine}"));
 

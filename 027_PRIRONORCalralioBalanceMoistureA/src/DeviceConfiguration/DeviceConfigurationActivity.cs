@@ -24,7 +24,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DeviceConfiguration
         private State _state;
         private string _fileName;
 
-        public override string Name { get { return Balance.Properties.Text.DeviceConfigurationTitle; } }
+        public override string Name { get { return PRIRONOR.Calralio.Balance.Properties.Text.DeviceConfigurationTitle; } }
 
         public State State
         {
@@ -55,7 +55,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DeviceConfiguration
                 }
                 catch (Exception e)
                 {
-                    throw new ArgumentException(Balance.Properties.Text.FileCannotBeRead, e);
+                    throw new ArgumentException(PRIRONOR.Calralio.Balance.Properties.Text.FileCannotBeRead, e);
                 }
             }
         }
@@ -252,7 +252,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DeviceConfiguration
                     try
                     {
                         var command = new TextCommand(_sicsClient, item.Command + " " + item.Value);
-                        CurrentTask = command.ExecuteAsync(CancellationTokenSource.Token, throwExceptionIfIsLocked: true, cacheOnDsm: false);
+                        CurrentTask = command.ExecuteAsync(CancellationTokenSource.Token, true, false);
                         await CurrentTask;
                     }
                     catch (SyntaxErrorException)

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.CashOut;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.PasswordReset
 {

@@ -255,12 +255,12 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.TerminalTest
             switch (itemStatus)
             {
                 case ItemStatus.Pass:
-                    return Balance.Properties.Text.ChecklistResultPass;
+                    return PRIRONOR.Calralio.Balance.Properties.Text.ChecklistResultPass;
                 case ItemStatus.Fail:
-                    return Balance.Properties.Text.ChecklistResultFail;
+                    return PRIRONOR.Calralio.Balance.Properties.Text.ChecklistResultFail;
                 case ItemStatus.NotRun:
                     // Items that were not run appear as not applicable in the record.
-                    return Balance.Properties.Text.NA;
+                    return PRIRONOR.Calralio.Balance.Properties.Text.NA;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(itemStatus), itemStatus, null);
             }

@@ -16,7 +16,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.TypeData
     /// </summary>
     public class TypeDataActivity : TypeDataBaseActivity
     {
-        public TypeDataActivity(IBalanceInfo balanceInfo, IBalance balance, IBalanceModeManager balanceModeManager, IBalanceModelDecomposer decomposer, ITypeDataStore typeDataStore, ITypeDataBaseLoader typeDataLoader, IEventNotifier eventNotifier, Record.IRecordService recordService)
+        public TypeDataActivity(IBalanceInfo balanceInfo, IBalance balance, IBalanceModeManager balanceModeManager, IBalanceModelDecomposer decomposer, ITypeDataStore typeDataStore, ITypeDataBaseLoader typeDataLoader, IEventNotifier eventNotifier, PRIRONOR.Calralio.Record.IRecordService recordService)
             : base(balanceInfo, balance, balanceModeManager, decomposer, typeDataStore, typeDataLoader, eventNotifier, recordService)
         {
         }

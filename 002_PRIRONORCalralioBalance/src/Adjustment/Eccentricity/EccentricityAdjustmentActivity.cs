@@ -71,7 +71,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             // Setup needs a ready core connection.
-            if (_core.CoreState != CoreState.Ready) throw new ConnectionRequiredException();
+            if (_core.CoreState != CoreState.Connected) throw new ConnectionRequiredException();
 
             AsyncRequest = AsyncRequest.None;
             this.PendingIssueProvider.ClearIssues();

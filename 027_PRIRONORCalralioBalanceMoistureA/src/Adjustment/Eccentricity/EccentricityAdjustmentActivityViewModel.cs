@@ -33,7 +33,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Eccentricity
                     }
                     if ( EccentricityState.EmptyingBalance == Activity.State )
                     {
-                        return new Instruction(MoistureAnalyzerText.EmptyWeighingPanAndCloseInstruction, Balance.Properties.Text.ConfirmWithNextInstruction);
+                        return new Instruction(MoistureAnalyzerText.EmptyWeighingPanAndCloseInstruction, PRIRONOR.Calralio.Balance.Properties.Text.ConfirmWithNextInstruction);
                     }
                 }
                 return base.Instruction;

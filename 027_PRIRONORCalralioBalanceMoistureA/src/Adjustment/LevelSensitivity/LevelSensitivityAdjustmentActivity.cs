@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.LevelSensitivity
     /// Moisture-analyzer variant of the level-sensitivity activity that differs only in how the
     /// balance is zeroed.
     /// </summary>
-    public class LevelSensitivityAdjustmentActivity : Balance.Adjustment.LevelSensitivity.LevelSensitivityAdjustmentActivity
+    public class LevelSensitivityAdjustmentActivity : PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity.LevelSensitivityAdjustmentActivity
     {
         public LevelSensitivityAdjustmentActivity(IBalance balance,
                                                   ITestSpecificationProvider testSpecificationProvider,

@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Properties;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
@@ -138,7 +139,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.LevelSensor
         /// </summary>
         public override bool HasUnsavedData => Checklist.Any(item => item.Options.Any(option => option.IsChecked));
 
-        public override string Name => MoistureAnalyzerText.LevelSensorAdjustmentTitle;
+        public override string Name => Text.LevelSensorAdjustmentTitle;
 
         protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
@@ -256,10 +257,10 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.LevelSensor
             // Each command is followed by a delay of the same length, 5000 ms and then 1000 ms,
             // before the next step, and the status must report the off-centered indicator within
             // 10000 ms.
-            await Balance.SetInclinometerCommand(InclinometerCommand.NewAdjustment1, 5000, cancellationToken);
+            await Balance.SetInclinometerCommand(InclinometerCommand.NewAdjustment1, cancellationToken, 5000);
             await Task.Delay(5000, cancellationToken);
 
-            await Balance.SetInclinometerCommand(InclinometerCommand.NewAdjustment2, 1000, cancellationToken);
+            await Balance.SetInclinometerCommand(InclinometerCommand.NewAdjustment2, cancellationToken, 1000);
             await Task.Delay(1000, cancellationToken);
 
             await Balance.GetInclinometerStatus(InclinometerStatus.AwaitingOffCenteredLevelIndicator, 10000, cancellationToken);

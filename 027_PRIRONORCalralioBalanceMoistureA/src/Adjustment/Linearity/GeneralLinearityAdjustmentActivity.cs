@@ -7,7 +7,7 @@ using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity
 {
-    public class GeneralLinearityAdjustmentActivity : Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity
+    public class GeneralLinearityAdjustmentActivity : PRIRONOR.Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity
     {
         public GeneralLinearityAdjustmentActivity( ILinearityAdjustment adjustment,
                                                    ITestSpecificationProvider testSpecificationProvider,

@@ -6,7 +6,7 @@ using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Properties;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity
 {
-    public class GeneralLinearityAdjustmentActivityViewModel : Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivityViewModel
+    public class GeneralLinearityAdjustmentActivityViewModel : PRIRONOR.Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivityViewModel
     {
         /// <summary>
         /// Read once at construction, so the device model is assumed not to change while this view

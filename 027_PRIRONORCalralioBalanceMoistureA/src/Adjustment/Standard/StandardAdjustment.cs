@@ -9,7 +9,7 @@ using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Standard
 {
-	public class StandardAdjustment : ObservableObject, Balance.Adjustment.Standard.StandardAdjustment.IStandardAdjustment, ISharedExtension
+	public class StandardAdjustment : ObservableObject, PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment.IStandardAdjustment, ISharedExtension
 	{
 		private readonly ISicsClient            _sicsClient;
 		private          StandardAdjustmentState _state;

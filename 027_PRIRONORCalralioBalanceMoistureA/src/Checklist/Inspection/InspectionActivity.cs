@@ -6,7 +6,7 @@ using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Checklist.Inspection
 {
-    public class InspectionActivity : Balance.Checklist.Inspection.InspectionActivity
+    public class InspectionActivity : PRIRONOR.Calralio.Balance.Checklist.Inspection.InspectionActivity
     {
         public InspectionActivity(IRecordService recordService, IInspectionList stepsList) : base(recordService, stepsList)
         {

@@ -6,10 +6,17 @@ using Prism.Commands;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Checklist.Inspection
 {
-    public class InspectionActivityViewModel : Balance.Checklist.Inspection.InspectionActivityViewModel
+    public class InspectionActivityViewModel : PRIRONOR.Calralio.Balance.Checklist.Inspection.InspectionActivityViewModel
     {
         public DelegateCommand<IChecklistItemOption> VisualInspectionCheckAllCommand { get; }
         public DelegateCommand<IChecklistItemOption> InternalInspectionCheckAllCommand { get; }
+
+        public InspectionActivityViewModel(InspectionActivity activity) : base(activity)
+        {
+            VisualInspectionCheckAllCommand = new DelegateCommand<IChecklistItemOption>(VisualInspectionCheckAll);
+            InternalInspectionCheckAllCommand = new DelegateCommand<IChecklistItemOption>(InternalInspectionCheckAll);
+            activity.PropertyChanged += _activity_PropertyChanged;
+        }
 
         private void _activity_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {

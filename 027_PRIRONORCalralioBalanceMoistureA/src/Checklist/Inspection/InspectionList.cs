@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Balance.Checklist.Inspection;
-using PRIRONOR.Calralio.InformationMessage;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Checklist.Inspection
 {

@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DryerUnit.CoolDownDryerUnit
 
         public string CurrentTemperature
         {
-            get { return _activity.CurrentTemperature?.ToString(CultureInfo.CurrentCulture) + " " + Balance.Properties.Text.CentigradeSymbol; }
+            get { return _activity.CurrentTemperature?.ToString(CultureInfo.CurrentCulture) + " " + PRIRONOR.Calralio.Balance.Properties.Text.CentigradeSymbol; }
         }
 
         public CoolDownDryerUnitActivityViewModel(CoolDownDryerUnitActivity activity, IMediaManager mediaManager)

@@ -3,7 +3,6 @@ using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
-using Sics.Balance.Commands;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -320,8 +319,8 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DryerUnit.ReferenceResistor
                 // reaches Start.
                 await _balanceModeManager.EnsureModeAsync(BalanceMode.Calibration,
                     state => State = state == BalanceModeManagerState.EnsureModeStarted
-                        ? ResistorAdjustmentState.RequestStartBalanceMode
-                        : ResistorAdjustmentState.AwaitBalanceMode, cancellationToken);
+                        ? ResistorAdjustmentState.SwitchingMode
+                        : ResistorAdjustmentState.AwaitingModeSwitch, cancellationToken);
             }
             catch (OperationCanceledException)
             {

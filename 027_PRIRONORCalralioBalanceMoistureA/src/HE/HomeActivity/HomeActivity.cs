@@ -1,6 +1,6 @@
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE.HomeActivity
 {
-    public class HomeActivity : Balance.MoistureAnalyzer.HomeActivity
+    public class HomeActivity : PRIRONOR.Calralio.Balance.MoistureAnalyzer.HomeActivity
     {
         /// <summary>
         /// Narrows the balance state to HEBalanceState, so this start screen can only be built with

@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE.Workflow
         {
         }
 
-        public override string Name => Properties.Text.TypeDataTitle;
+        public override string Name => PRIRONOR.Calralio.Balance.Properties.Text.TypeDataTitle;
 
         protected override Type TypeDataActivity => typeof(TypeDataActivity);
     }

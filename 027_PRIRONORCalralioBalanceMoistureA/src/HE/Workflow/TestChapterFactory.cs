@@ -2,13 +2,10 @@ using System.Collections.Generic;
 using System.Linq;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Eccentricity;
-using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity.FourPoint;
-using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity.GeneralLinearityAdjustment;
-using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.External;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.ExternalUser;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE.Test.Eccentricity;
-using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Test.Linearity.Differential;
-using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Test.Repeatability.External;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.External;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.Workflow;
@@ -64,7 +61,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE.Workflow
         /// </summary>
         public override Chapter CreateAdjustmentChapter(IReadOnlyList<IWorkflowItem> testSet)
         {
-            var result = new Chapter { Name = Properties.Text.Adjustments };
+            var result = new Chapter { Name = PRIRONOR.Calralio.Balance.Properties.Text.Adjustments };
             var hasFailedCheck = false;
             // Failed tests are matched by display name, and a failed repeatability test never
             // triggers an adjustment.
@@ -113,7 +110,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE.Workflow
                         // The user adjustment is skipped only when its title is on the device
                         // exclusion list. If reading that list throws, the adjustment is added
                         // anyway.
-                        if (deviceInfoExclusionList.Find(x => x.Equals(Properties.Text.ExternalUserSensitivityAdjustmentTitle)) != Properties.Text.ExternalUserSensitivityAdjustmentTitle)
+                        if (deviceInfoExclusionList.Find(x => x.Equals(PRIRONOR.Calralio.Balance.Properties.Text.ExternalUserSensitivityAdjustmentTitle)) != PRIRONOR.Calralio.Balance.Properties.Text.ExternalUserSensitivityAdjustmentTitle)
                         {
                             result.AddItem(GetExternalUserSensitivityAdjustmentWorkflowItem(result, true));
                         }

@@ -14,15 +14,15 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.AdjustmentHistory
         {
             // The second argument names the history item property the column sorts by, so it must
             // match that property name exactly or sorting on the column finds nothing.
-            TypeHeaderItem = new HeaderItemViewModel(this, "Type", Balance.Properties.Text.Method);
+            TypeHeaderItem = new HeaderItemViewModel(this, "Type", PRIRONOR.Calralio.Balance.Properties.Text.Method);
             // The load cell temperature column sorts on TemperatureOne, which the provider fills
             // from field 10 of each record.
             LoadCellTemperatureHeaderItem = new HeaderItemViewModel(this, "TemperatureOne", Properties.MoistureAnalyzerText.LoadCellTemperature);
             ReferenceWeightHeaderItem = new HeaderItemViewModel(this, "ReferenceWeight", Properties.MoistureAnalyzerText.ReferenceWeight);
             DeviationFactorHeaderItem = new HeaderItemViewModel(this, "Deviation", Properties.MoistureAnalyzerText.DeviationFactor);
-            EnvironmentHeaderItem = new HeaderItemViewModel(this, "EnvironmentMode", Balance.Properties.Text.EnvironmentMode);
-            ValueReleaseHeaderItem = new HeaderItemViewModel(this, "ValueRelease", Balance.Properties.Text.ValueRelease);
-            AutoZeroHeaderItem = new HeaderItemViewModel(this, "AutoZero", Balance.Properties.Text.AutoZero);
+            EnvironmentHeaderItem = new HeaderItemViewModel(this, "EnvironmentMode", PRIRONOR.Calralio.Balance.Properties.Text.EnvironmentMode);
+            ValueReleaseHeaderItem = new HeaderItemViewModel(this, "ValueRelease", PRIRONOR.Calralio.Balance.Properties.Text.ValueRelease);
+            AutoZeroHeaderItem = new HeaderItemViewModel(this, "AutoZero", PRIRONOR.Calralio.Balance.Properties.Text.AutoZero);
         }
         /// <summary>
         /// The instance holding Properties and logic concerning the HeaderItem relating to the load cell temperature.

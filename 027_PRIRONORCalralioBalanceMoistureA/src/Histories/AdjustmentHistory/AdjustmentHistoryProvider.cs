@@ -27,7 +27,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.AdjustmentHistory
         /// that fails to parse or maps to an unknown code, is logged and dropped without adding an
         /// item, so one bad line never aborts the rest of the list.
         /// </summary>
-        protected override void ProcessNewItem(IReadOnlyList<string> data, Balance.History.AdjustmentMode mode)
+        protected override void ProcessNewItem(IReadOnlyList<string> data, PRIRONOR.Calralio.Balance.History.AdjustmentMode mode)
         {
             if (data.Count != 22)
             {

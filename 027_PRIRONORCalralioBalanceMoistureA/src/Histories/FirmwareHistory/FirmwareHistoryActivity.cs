@@ -11,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory
     /// <summary>
     ///     Represents a firmware history activity that extends the firmware history activity.
     /// </summary>
-    public class FirmwareHistoryActivity : Balance.History.FirmwareHistoryActivity
+    public class FirmwareHistoryActivity : PRIRONOR.Calralio.Balance.History.FirmwareHistoryActivity
     {
         private static readonly ILogger Logger = new Logger();
 

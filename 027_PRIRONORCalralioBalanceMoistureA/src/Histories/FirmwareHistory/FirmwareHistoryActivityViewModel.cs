@@ -11,7 +11,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory
     /// <summary>
     ///     Represents a firmware history activity view model that extends the firmware history activity view model.
     /// </summary>
-    public class FirmwareHistoryActivityViewModel : Balance.History.FirmwareHistoryActivityViewModel
+    public class FirmwareHistoryActivityViewModel : PRIRONOR.Calralio.Balance.History.FirmwareHistoryActivityViewModel
     {
         /// <summary>
         ///     Gets the user header item.

@@ -4,10 +4,8 @@ using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
-using PRIRONOR.Calralio.Style.Controls.Activity;
 using System.Windows.Media.Animation;
 using System.Windows.Controls;
-using PRIRONOR.Calralio.Settings;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData
 {

@@ -1,13 +1,10 @@
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Login;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Controls.Activity;
 using System.ComponentModel;
 using System.Windows;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.IAMlite.Activity;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData;
 using PRIRONOR.Calralio.Workflow;
 

@@ -79,7 +79,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
 
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            if (_core.CoreState != CoreState.Ready)
+            if (_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
 
             AsyncRequest = AsyncRequest.None;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -42,6 +43,28 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.Exte
 			State = (weight.Gram == 0)
 						? SensitivityAdjustmentState.NoResult
 						: SensitivityAdjustmentState.SensitivityAdjusted;
+		}
+
+		/// <summary>
+		/// Adjusts with the external weight the user places: "C2" reports B (begun), the weight the balance asks
+		/// for or reads (each handed to OnNewResponse without its status), and A (done); a status I fails it.
+		/// </summary>
+		public override async Task Execute(CancellationToken cancellationToken)
+		{
+			Result = ExecutorResult.InProgress;
+			try
+			{
+				await new ListReadCommand(_sicsClient, data => OnNewResponse(data.Count > 1 ? data.Skip(1).ToList() : data), "C2")
+				{
+					TimeoutMs = 600000
+				}.ExecuteAsync(cancellationToken, true, false);
+				Result = ExecutorResult.Passed;
+			}
+			catch (CommandFailedException ex) when (ex.Response.Data[0] == "I")
+			{
+				TypeOfError = EErrorType.Failed;
+				Result = ExecutorResult.Failed;
+			}
 		}
 
 		public override bool HasResult => false;

@@ -10,7 +10,7 @@ using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.ExternalUser
 {
-	public class ExternalUserSensitivityAdjustmentActivity : Balance.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivity
+	public class ExternalUserSensitivityAdjustmentActivity : PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivity
 	{
 		public ExternalUserSensitivityAdjustmentActivity(IBalance balance, IExtUserSensitivityAdjustment adjustment,
 			IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider,
@@ -40,7 +40,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.Exte
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(Balance.Properties.Text.InstrumentBusyInstruction, ex);
+				throw new Exception(PRIRONOR.Calralio.Balance.Properties.Text.InstrumentBusyInstruction, ex);
 			}
 		}
 	}

@@ -2,7 +2,7 @@ using PRIRONOR.Calralio;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.ExternalUser
 {
-	public class ExternalUserSensitivityAdjustmentActivityViewModel : Balance.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivityViewModel
+	public class ExternalUserSensitivityAdjustmentActivityViewModel : PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivityViewModel
 	{
 		/// <summary>
 		/// This subclass changes nothing. Its narrower parameter type means only the moisture

@@ -7,11 +7,11 @@ using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.InternalService
 {
-	public class InternalServiceSensitivityAdjustment : ServiceSensitivityAdjustmentBase, IIntServiceSensitivityAdjustment, ISharedExtension
+	public class InternalServiceSensitivityAdjustment : PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustment, ISharedExtension
 	{
 		private readonly ISicsClient _sicsClient;
 
-		public InternalServiceSensitivityAdjustment(ISicsClient sicsClient, IBalance balance, IBalanceModeManager balanceModeManager) : base(balance, balanceModeManager)
+		public InternalServiceSensitivityAdjustment(ISicsClient sicsClient, IBalance balance, IBalanceModeManager balanceModeManager) : base(sicsClient, balance, balanceModeManager)
 		{
 			if (sicsClient == null)
 			{

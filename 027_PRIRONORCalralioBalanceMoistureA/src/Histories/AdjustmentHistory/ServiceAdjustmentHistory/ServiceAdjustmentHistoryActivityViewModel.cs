@@ -31,15 +31,15 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.AdjustmentHistory
         /// <inheritdoc />
         protected override string[] ExportHeader => new[]
         {
-            Balance.Properties.Text.Method,
-            Balance.Properties.Text.Trigger,
-            Balance.Properties.Text.DateTime,
+            PRIRONOR.Calralio.Balance.Properties.Text.Method,
+            PRIRONOR.Calralio.Balance.Properties.Text.Trigger,
+            PRIRONOR.Calralio.Balance.Properties.Text.DateTime,
             Properties.MoistureAnalyzerText.LoadCellTemperature,
             Properties.MoistureAnalyzerText.ReferenceWeight,
             Properties.MoistureAnalyzerText.DeviationFactor,
-            Balance.Properties.Text.Environment,
-            Balance.Properties.Text.ValueRelease,
-            Balance.Properties.Text.AutoZero,
+            PRIRONOR.Calralio.Balance.Properties.Text.Environment,
+            PRIRONOR.Calralio.Balance.Properties.Text.ValueRelease,
+            PRIRONOR.Calralio.Balance.Properties.Text.AutoZero,
             Properties.MoistureAnalyzerText.InclinationState
         };
 

@@ -1,0 +1,12 @@
+using PRIRONOR.Calralio.Style.Controls;
+
+namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DryerUnit.TemperatureAdjustmentBasedOnTestResult
+{
+    public partial class TemperatureAdjustmentBasedOnTestResultActivityView : ActivityView
+    {
+        public TemperatureAdjustmentBasedOnTestResultActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}

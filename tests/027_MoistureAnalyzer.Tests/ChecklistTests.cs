@@ -1,0 +1,92 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Inspections.ClearCounter;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.PasswordReset;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Test.DoorTest;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
+{
+    public class ChecklistTests
+    {
+        [Fact]
+        public async Task DoorTest_OpeningAndClosingIsCountedByTheAnalyzer_PassesAndFinishesWithItsRecord()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var doorTest = await program.ActivateAsync<DoorTestActivity>();
+                Assert.Equal(ChecklistActivityState.WaitOpenDoor, doorTest.State);
+
+                await doorTest.OpenDoor();
+                Assert.Equal(ChecklistActivityState.DoorOpen, doorTest.State);
+                await doorTest.CloseDoor();
+
+                Assert.Equal(ChecklistActivityState.Success, doorTest.State);
+                Assert.Equal(1201, doorTest.DoorCycles);
+                Assert.Equal(ExecutorResult.Passed, doorTest.Result);
+                Assert.Contains("Balance:ChecklistResultPass", program.Records.Last(typeof(DoorTestActivity).FullName));
+            }
+        }
+
+        [Fact]
+        public async Task DoorTest_DoorClosedWithoutBeingOpened_IsNotCountedAndFails()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var doorTest = await program.ActivateAsync<DoorTestActivity>();
+
+                await doorTest.CloseDoor();
+
+                Assert.Equal(ChecklistActivityState.Failed, doorTest.State);
+                Assert.DoesNotContain(program.Records.Texts, texts => texts[0] == typeof(DoorTestActivity).FullName);
+            }
+        }
+
+        [Fact]
+        public async Task ClearCounter_ResetsOnlyTheSelectedCountersOfTheAnalyzer_AndRecordsEachWithYesOrNo()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var clearCounter = await program.ActivateAsync<ClearCounterActivity>();
+                var counters = clearCounter.Counters.ToList();
+                Assert.Equal(new[] { "12 h : 34 m", "1200" }, counters.Take(2).Select(counter => counter.Value));
+
+                counters[1].Clear = true;
+                await clearCounter.Download();
+
+                Assert.Equal(ClearCounterState.ReadyToFinish, clearCounter.State);
+                Assert.Equal(0, program.Instrument.DoorCycles);
+                Assert.Equal(754, program.Instrument.HeaterOperatingMinutes);
+                Assert.Equal("0", clearCounter.Counters.ElementAt(1).Value);
+                var record = program.Records.Last(typeof(ClearCounterActivity).FullName);
+                Assert.Equal(new[] { "MoistureAnalyzer:HeaterOperatingHours", "Base:No", "MoistureAnalyzer:DoorCyclesTotal", "Base:Yes" },
+                    record.SkipWhile(text => text != "MoistureAnalyzer:HeaterOperatingHours").Take(4));
+            }
+        }
+
+        [Fact]
+        public async Task PasswordReset_AdministratorPasswordResetAtTheAnalyzer_IsRecordedOnlyWhenSelectedAndConfirmed()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var passwordReset = await program.ActivateAsync<PasswordResetActivity>();
+                Assert.Equal(PasswordResetState.Ready, passwordReset.State);
+
+                await Assert.ThrowsAsync<InvalidOperationException>(() => passwordReset.ResetPassword());
+                passwordReset.Settings.IsAdminSelected = true;
+                await passwordReset.ResetPassword();
+                passwordReset.Finish();
+
+                Assert.Equal(PasswordResetState.Finished, passwordReset.State);
+                Assert.True(passwordReset.Settings.ResetAdminStatus);
+                Assert.Contains("Balance:PasswordProtectionIsCleared", program.Records.Last(typeof(PasswordResetActivity).FullName));
+            }
+        }
+    }
+}
