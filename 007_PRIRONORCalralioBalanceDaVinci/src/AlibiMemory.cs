@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.Extensions.DataManagementClasses;
 using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci
@@ -45,6 +44,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
                     }
                 }, "XM1025").ExecuteAsync(cancellationToken);
                 if (!supported) return AlibiMemorySupport.NodeNotSupported;
+                supported = false;
                 var softwareVersion = await _balance.GetTerminalSoftwareVersionAsync(cancellationToken);
                 // The version must have at least four dot-separated numeric parts; fewer parts or
                 // a non-number throws, and the catch below turns that into Unsupported.

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.AbstractClasses.Workflow;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.Calibration;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
@@ -12,12 +11,9 @@ using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.ToleranceProfile;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.ICore;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.PlugInIF;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.SICS;
 using FormattedResult = PRIRONOR.Calralio.Record.FormattedResult;
 using MultipleValuesParameter = PRIRONOR.Calralio.Record.MultipleValuesParameter;
 using Parameter = PRIRONOR.Calralio.Record.Parameter;
@@ -41,7 +37,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
         private readonly IToleranceProfileManager _toleranceProfileManager;
         private readonly ICalibrationManager _calibrationManager;
         private readonly IRecordService _recordService;
-        private readonly ICore.ICore _core;
+        private readonly ICore _core;
 
         public string BridgeModelDesignation { get; private set; }
 
@@ -100,7 +96,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 
         public ReadOnlyObservableCollection<ICalibration> Calibrations { get; private set; }
 
-        public DaVinciBalanceState(ICore.ICore core,
+        public DaVinciBalanceState(ICore core,
             IBalance balance,
             IBalanceMaintenanceInfo balanceMaintenanceInfo,
             IModularBalanceModelDecomposer modelDecomposer,

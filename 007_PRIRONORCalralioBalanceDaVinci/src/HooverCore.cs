@@ -12,7 +12,6 @@ using PRIRONOR.Calralio.Balance.Diagnostics.Hoover;
 using TEA;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.DaVinci;
-using PRIRONOR.Calralio.Balance.Sics;
 using PRIRONOR.Calralio.Logging;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;

@@ -1,4 +1,6 @@
 using System;
+using PRIRONOR.Calralio.Balance.DaVinci.Properties;
+using PRIRONOR.Calralio.Localization;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci
 {
@@ -16,6 +18,9 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
         public ModelDecomposerBase(ICore core)
         {
             _core = core;
+            // Created with the device of every family: the texts of the "DaVinci:" keys of the device
+            // class files, records and exclusions.
+            LocalizationManager.RegisterResourceManager(DaVinciText.ResourceManager, "DaVinci");
         }
 
         /// <inheritdoc/>

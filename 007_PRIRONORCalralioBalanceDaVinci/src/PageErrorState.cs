@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci
 {
     /// <summary>
     /// Page error state
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum PageErrorState
     {
         /// <summary>
@@ -21,6 +18,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
         /// <summary>
         /// Error status for a "date" variable, which has no "cell data" that determine the time or period.
         /// </summary>
-        DateWithoutCellDataError = 2
+        DateWithoutCellDataError = 2,
+        // Other names the code uses for these values.
+        Ok = NoPageError
     }
 }

@@ -132,6 +132,11 @@ namespace SicsBalance
                     return DeviceSerialNumber(args);
                 case "XM0041":
                     return DevicePosition(args);
+                case "XM1092":
+                    decimal[] range;
+                    return MotorRanges.TryGetValue(args[0], out range)
+                        ? new[] { string.Format(CultureInfo.InvariantCulture, "XM1092 A {0} {1:0.000000} {2:0.000000} \" \" 1", args[0], range[0], range[1]) }
+                        : new[] { "XM1092 L" };
                 case "XM0058":
                     if (LiftCollision && args[0] != "0")
                     {
@@ -192,6 +197,12 @@ namespace SicsBalance
         /// The positions of the modules' motors by device id ("XM0041 id [position]").
         /// </summary>
         public Dictionary<string, string> DevicePositions { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The travel ranges (lowest and highest position, mm) of the modules' motors by device id
+        /// ("XM1092 id"; 5 the dosing lift).
+        /// </summary>
+        public Dictionary<string, decimal[]> MotorRanges { get; } = new Dictionary<string, decimal[]> { ["5"] = new[] { 0.48m, 5.59m } };
 
         /// <summary>
         /// The dosing lift's position ("XM0058 n": 0 home, 1 lowest, 2 safe, 3 dosing).

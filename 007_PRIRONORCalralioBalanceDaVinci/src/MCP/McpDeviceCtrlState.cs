@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.MCP
 {
     /// <summary>
     /// MCP device control state
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum McpDeviceCtrlState
     {
         /// <summary>

@@ -9,6 +9,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Micro
     public class FileTypes : IFileTypes, IUniqueExtension
     {
         /// <inheritdoc />
-        public IEnumerable<FileType> SupportedFileTypes => new[] { FileType.Data, FileType.Text };
+        public IEnumerable<FileType> SupportedFileTypes => new[] { FileType.CellDataFile, FileType.DeviceConfigurationFile };
     }
 }

@@ -1,18 +1,12 @@
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Adjustment;
 using PRIRONOR.Calralio.Sics.Balance;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.ICUS;
 using PRIRONOR.Calralio.Balance.Adjustment;
-using PRIRONOR.Calralio.Interface.SSB;
-using PRIRONOR.Calralio.Balance.AutoZero.Narfi;
-using PRIRONOR.Calralio.Sics.Configuration;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.DaVinci.Narfi;
-using PRIRONOR.Calralio.Balance.AutoZero;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi
 {

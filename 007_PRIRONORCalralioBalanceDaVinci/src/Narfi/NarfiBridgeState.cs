@@ -1,12 +1,8 @@
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.Dav.View;
-using PRIRONOR.Calralio.Balance.DaVinci.View;
-using PRIRONOR.Calralio.ICUS;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Core.DeviceInfo;
 using System;
 using System.Linq;
 using System.Threading;

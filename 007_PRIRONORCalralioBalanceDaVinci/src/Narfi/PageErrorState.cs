@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi
 {
     /// <summary>
     /// Page error state
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum PageErrorState
     {
         /// <summary>

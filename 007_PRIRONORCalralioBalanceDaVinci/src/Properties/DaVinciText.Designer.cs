@@ -932,6 +932,12 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Properties {
             }
         }
         
+        public static string PerformTheRepeatabilityTest {
+            get {
+                return ResourceManager.GetString("PerformTheRepeatabilityTest", resourceCulture);
+            }
+        }
+        
         public static string PerformTheSampleChangerTest {
             get {
                 return ResourceManager.GetString("PerformTheSampleChangerTest", resourceCulture);

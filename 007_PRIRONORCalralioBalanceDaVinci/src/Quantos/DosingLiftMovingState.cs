@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
     /// <summary>
     /// Ready has no comment of its own; like the others it takes its number from declaration order.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum DosingLiftMovingState
     {
         Ready,

@@ -1,11 +1,8 @@
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.Balance.Activities;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Sics.SicsException;
-using PRIRONOR.Calralio.UI.Framework.Common;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

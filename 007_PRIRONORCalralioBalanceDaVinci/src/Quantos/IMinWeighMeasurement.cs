@@ -1,10 +1,8 @@
 using PRIRONOR.Calralio.Balance.Weighing;
 using System;
-using System.Diagnostics.CodeAnalysis;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
-    [ExcludeFromCodeCoverage]
     public interface IMinWeighMeasurement
     {
         /// <summary>

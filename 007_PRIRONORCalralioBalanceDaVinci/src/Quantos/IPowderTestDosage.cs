@@ -1,9 +1,7 @@
 using PRIRONOR.Calralio.Balance.Weighing;
-using System.Diagnostics.CodeAnalysis;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
-    [ExcludeFromCodeCoverage]
     public interface IPowderTestDosage
     {
         string DosageIndexString { get; }

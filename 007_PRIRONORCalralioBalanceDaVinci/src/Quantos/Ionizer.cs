@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Diagnostics.CodeAnalysis;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
@@ -7,7 +6,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
     /// <summary>
     /// Two states for ionizer is WithIonzer or WithoutIonizer.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum Ionizer
     {
         /// <summary>

@@ -338,20 +338,20 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             RegisterProperty<KFactor>(_activity, nameof(_activity.SelectedKFactor));
             // Smallest net weight is entered in the unit given by DsmUnit, while the overall tare
             // weight is always in grams.
-            RegisterProperty(_activity, nameof(_activity.SmallestNetWeight),
+            RegisterProperty<Weight, string>(_activity, nameof(_activity.SmallestNetWeight),
                              str => Weight.FromString(str, DsmUnit),
                              weight => weight?.ToString(DsmUnit, addSpace: false));
-            RegisterProperty(_activity, nameof(_activity.OverallTareWeight),
+            RegisterProperty<Weight, string>(_activity, nameof(_activity.OverallTareWeight),
                              str => Weight.FromString(str, Unit.Gram),
                              weight => weight?.ToString(Unit.Gram, addSpace: false));
 
             // Process tolerance goes through FromString, which throws on text it rejects so that
             // the entry is marked invalid.
-            RegisterProperty(_activity, nameof(_activity.ProcessTolerance), str => FromString(str),
+            RegisterProperty<decimal, string>(_activity, nameof(_activity.ProcessTolerance), str => FromString(str),
                 smallestNetWeight => smallestNetWeight.ToString(CultureInfo.CurrentCulture));
             // int.Parse throws on empty or non-numeric text, so an empty stabilization time counts
             // as invalid.
-            RegisterProperty(_activity, nameof(_activity.StabilizationTime), str => int.Parse(str),
+            RegisterProperty<int, string>(_activity, nameof(_activity.StabilizationTime), str => int.Parse(str),
                 i => i.ToString());
 
             _activity.PropertyChanged += _activity_PropertyChanged;
@@ -461,7 +461,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                 }
                 else
                 {
-                    Validate(nameof(StabilizationTime), forceValidation: true);
+                    Validate(nameof(StabilizationTime), true);
                 }
                 SetProperty(value);
             }

@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
     /// <summary>
     /// Device statemachine states for Minimum Weigh Calibration
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum MinWeighTestState
     {
         /// <summary>
@@ -127,6 +124,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// <summary>
         /// The no min weight support found!
         /// </summary>
-        NoMinWeghSupportFoundState
+        NoMinWeghSupportFoundState,
+        // Other names the code uses for these values.
+        BalanceModeChanging = SwitchingMode
     }
 }

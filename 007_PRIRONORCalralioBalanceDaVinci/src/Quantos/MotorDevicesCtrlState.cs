@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
-    [ExcludeFromCodeCoverage]
     public enum MotorDevicesCtrlState
     {
         /// <summary>
@@ -59,5 +56,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// indicates the highest position.
         /// </summary>
         HighestPositionReached,
+        // Other names the code uses for these values.
+        Idle
     }
 }

@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
-    [ExcludeFromCodeCoverage]
     public enum MovingState
     {
         /// <summary>

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Diagnostics.CodeAnalysis;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
@@ -7,7 +6,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
     /// <summary>
     /// Numbers from 2 to 10 for EnumSelectionViewModel for Minimum Weigh Calibration.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum Numbers
     {
         /// <summary>

@@ -558,7 +558,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             // against RemainingDosages.
             RemainingDosages = 1;
             PowderTestRepeats = 1;
-            AverageDoseTimeStr = "0 " + Properties.Text.SecondUnit;
+            AverageDoseTimeStr = "0 " + Balance.Properties.Text.SecondUnit;
             PowderTestDosages = new ReadOnlyObservableCollection<IPowderTestDosage>(_powderTestDosages);
             PowderTestResults = new ReadOnlyObservableCollection<IPowderTestResults>(_powderTestResults);
             Result = ExecutorResult.None;
@@ -581,7 +581,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             }
             catch (UnsupportedUnitException e)
             {
-                throw new InvalidOperationException(Properties.Text.UnitDefinedInDsmNotSupported, e);
+                throw new InvalidOperationException(Balance.Properties.Text.UnitDefinedInDsmNotSupported, e);
             }
 
             // set default for ionizer to match the activated ionizer
@@ -833,7 +833,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                 MinValue = dosedValues.Min();
                 MaxValue = dosedValues.Max();
 
-                AverageDoseTimeStr = (string.Format("{0:0.0}", (double)totalSeconds / (double)dosedValues.Count) + " " + Properties.Text.SecondUnit);
+                AverageDoseTimeStr = (string.Format("{0:0.0}", (double)totalSeconds / (double)dosedValues.Count) + " " + Balance.Properties.Text.SecondUnit);
             }
         }
 
@@ -984,7 +984,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             }
 
             Weight toleranceLimit;
-            results.ParameterText = Properties.Text.StandardDeviation;
+            results.ParameterText = Balance.Properties.Text.StandardDeviation;
             results.ValueString = StandardDeviationString;
             // toleranceLimit is reused as the limit for the mean deviation in the next result row,
             // so changing it here changes both checks.
@@ -997,7 +997,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             {
                 hasError = true;
             }
-            results.PassedNotPassedString = results.HasError ? Properties.Text.ChecklistResultFail : Properties.Text.ChecklistResultPass;
+            results.PassedNotPassedString = results.HasError ? Balance.Properties.Text.ChecklistResultFail : Balance.Properties.Text.ChecklistResultPass;
             _powderTestResults.Add(results);
 
             //Create results for tablet
@@ -1015,7 +1015,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             {
                 hasError = true;
             }
-            results.PassedNotPassedString = results.HasError ? Properties.Text.ChecklistResultFail : Properties.Text.ChecklistResultPass;
+            results.PassedNotPassedString = results.HasError ? Balance.Properties.Text.ChecklistResultFail : Balance.Properties.Text.ChecklistResultPass;
             _powderTestResults.Add(results);
 
             //Create results for tablet
@@ -1028,13 +1028,13 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             results.ValueString = countDosedWeight.ToString();
             if (countDosedWeight > 0)
             {
-                results.PassedNotPassedString = Properties.Text.ChecklistResultFail;
+                results.PassedNotPassedString = Balance.Properties.Text.ChecklistResultFail;
                 results.HasError = true;
                 hasError = true;
             }
             else
             {
-                results.PassedNotPassedString = Properties.Text.ChecklistResultPass;
+                results.PassedNotPassedString = Balance.Properties.Text.ChecklistResultPass;
             }
             _powderTestResults.Add(results);
 
@@ -1046,13 +1046,13 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             results.ValueString = countTimes.ToString();
             if (countTimes > 0)
             {
-                results.PassedNotPassedString = Properties.Text.ChecklistResultFail;
+                results.PassedNotPassedString = Balance.Properties.Text.ChecklistResultFail;
                 results.HasError = true;
                 hasError = true;
             }
             else
             {
-                results.PassedNotPassedString = Properties.Text.ChecklistResultPass;
+                results.PassedNotPassedString = Balance.Properties.Text.ChecklistResultPass;
             }
             _powderTestResults.Add(results);
 
@@ -1064,7 +1064,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             results = new PowderTestResults();
             results.ParameterText = Properties.DaVinciText.OverallPassFail;
             results.HasError = hasError;
-            results.PassedNotPassedString = hasError ? Properties.Text.ChecklistResultFail : Properties.Text.ChecklistResultPass;
+            results.PassedNotPassedString = hasError ? Balance.Properties.Text.ChecklistResultFail : Balance.Properties.Text.ChecklistResultPass;
             _powderTestResults.Add(results);
         }
 
@@ -1088,7 +1088,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             var bytes = BitConverter.GetBytes(decimal.GetBits(value)[3]);
             if (bytes[2] > maxDecimalPlaces)
             {
-                throw new ArgumentException(String.Format(Properties.Text.MaxDecimalPlacesAllowed, maxDecimalPlaces.ToString(CultureInfo.InvariantCulture)));
+                throw new ArgumentException(String.Format(Balance.Properties.Text.MaxDecimalPlacesAllowed, maxDecimalPlaces.ToString(CultureInfo.InvariantCulture)));
             }
         }
 
@@ -1159,11 +1159,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                 parameters.AppendParameter(new Parameter { Key = "DaVinci:DoseTargetWeight", Value = TargetWeightStr });
                 parameters.AppendParameter(new Parameter { Key = "DaVinci:RemainingDosages", Value = RemainingDosages.ToString() });
                 parameters.AppendParameter(new Parameter { Key = "DaVinci:PowderTestRepeats", Value = PowderTestRepeats.ToString() });
-                parameters.AppendParameter(new Parameter { Key = "DaVinci:PowderTestTolerance", Value = PowderTestTolerance.ToString(CultureInfo.CurrentCulture) + " " + Properties.Text.Percent });
+                parameters.AppendParameter(new Parameter { Key = "DaVinci:PowderTestTolerance", Value = PowderTestTolerance.ToString(CultureInfo.CurrentCulture) + " " + Balance.Properties.Text.Percent });
 
                 parameters.AppendParameter(new Parameter { Key = "DaVinci:Ionizer", Value = LocalizationManager.Translate(EnumToTranslatableKey.GetKey(SelectedIonizerSetting)) });
 
-                parameters.AppendParameter(new Parameter { Key = "DaVinci:DoseTimeLimit", Value = DoseTimeLimit + " " + Properties.Text.SecondUnit });
+                parameters.AppendParameter(new Parameter { Key = "DaVinci:DoseTimeLimit", Value = DoseTimeLimit + " " + Balance.Properties.Text.SecondUnit });
 
                 parameters.AppendTitle(new Title { Key = "Balance:MeasurementResults" });
 
@@ -1194,7 +1194,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                     }
                     parameters.AppendTableRow(new TableRow { Values = new[] { result.ParameterText, result.ValueString, result.ToleranceLimitString, result.PassedNotPassedString } });
                 }
-                parameters.AppendParameter(new TranslatableParameter { Key = "Balance:TestResult", Value = passed ? Properties.Text.TestResultPassed : Properties.Text.TestResultFailed });
+                parameters.AppendParameter(new TranslatableParameter { Key = "Balance:TestResult", Value = passed ? Balance.Properties.Text.TestResultPassed : Balance.Properties.Text.TestResultFailed });
 
                 _recordService.AppendPart(parameters);
             }

@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
-    [ExcludeFromCodeCoverage]
     public enum PowderTestState
     {
         /// <summary>
@@ -27,6 +24,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         NoVialFoundState,
         WrongUnitState,
         DoorProblemsState,
-        Finished
+        Finished,
+        // Other names the code uses for these values.
+        BalanceModeNotReady
     }
 }

@@ -29,8 +29,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             
             // These registrations tie the view model's NewQ3SerialNumber and NewQS30SerialNumber
             // to the activity, so validation errors thrown by its setters become HasErrors here.
-            RegisterProperty(_activity, nameof(_activity.NewQ3SerialNumber));
-            RegisterProperty(_activity, nameof(_activity.NewQS30SerialNumber));
+            RegisterProperty<string>(_activity, nameof(_activity.NewQ3SerialNumber));
+            RegisterProperty<string>(_activity, nameof(_activity.NewQS30SerialNumber));
             // Any property change on the activity refreshes all displayed values and the command
             // state, since the state change alters the instruction and whether Proceed is allowed.
             _activity.PropertyChanged += _activity_PropertyChanged;

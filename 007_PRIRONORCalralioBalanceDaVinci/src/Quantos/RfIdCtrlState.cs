@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
     /// <summary>
     /// Rf id control state
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum RfIdCtrlState
     {
         /// <summary>
@@ -26,6 +23,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// <summary>
         /// The run error state.
         /// </summary>
-        WrongParameter
+        WrongParameter,
+        // Other names the code uses for these values.
+        Idle
     }
 }

@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
     /// <summary>
     /// rf id parameters
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum RfIdParameters
     {
         /// <summary>

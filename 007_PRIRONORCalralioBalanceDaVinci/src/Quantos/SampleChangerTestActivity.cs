@@ -4,8 +4,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
     using System;
     using System.Threading;
     using System.Threading.Tasks;
-    using Modules.ControlAndFixture.Micro;
-    using Record;
+    using Calralio.Record;
     using Sics;
     using Activity.Checklist;
     using Properties;

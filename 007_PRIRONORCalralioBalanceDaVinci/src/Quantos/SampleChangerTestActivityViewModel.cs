@@ -2,7 +2,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 {
     using Style.Controls;
     using Properties;
-    using Plugin.Common.CheckMotorStatusViewModelPart;
     using Activity.Checklist;
     using System;
     using System.ComponentModel;

@@ -1,12 +1,10 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.ComponentModel.Composition;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
-using PRIRONOR.Calralio.Balance.DaVinci.Repositories;
 using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Style.Controls;

@@ -1,5 +1,4 @@
 using System.Windows;
-using PRIRONOR.Calralio.ComponentModel.Composition;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos

@@ -1,7 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using Prism.Commands;
-using PRIRONOR.Calralio.ComponentModel.Composition;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
 using PRIRONOR.Calralio.Activity;

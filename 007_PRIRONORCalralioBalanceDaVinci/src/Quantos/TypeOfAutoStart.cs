@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Diagnostics.CodeAnalysis;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
@@ -7,7 +6,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
     /// <summary>
     /// Two states for TypeOfAutoStart is Inactive or Active.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum TypeOfAutoStart
     {
         /// <summary>
@@ -19,6 +17,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// Auto start possible.
         /// </summary>
         [Display(Name = "Active", ResourceType = typeof(Text))]
-        Active = 1
+        Active = 1,
+        // Other names the code uses for these values.
+        [Display(Name = "Inactive", ResourceType = typeof(Text))] Manual = Inactive
     }
 }

@@ -1,5 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Diagnostics.CodeAnalysis;
 using PRIRONOR.Calralio.Balance.Properties;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
@@ -7,7 +6,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
     /// <summary>
     /// Type of the Minimum Weigh Weight defines the corresponding Support.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum TypeOfMwWeight
     {
         /// <summary>

@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.TerminalTest
 {
     /// <summary>
     /// The activity state.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum ActivityState
     {
         /// <summary>

@@ -70,7 +70,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.TerminalTest
         protected override Task OnInitializeAsync(CancellationToken cancellationToken)
         {
             // The terminal can be tested only with a connected, ready core.
-            if (_core.CoreState != CoreState.Ready)
+            if (_core.CoreState != CoreState.Connected)
             {
                 throw new ConnectionRequiredException();
             }

@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.TerminalTest
 {
-    [ExcludeFromCodeCoverage]
     public enum TestType
     {
         /// <summary>

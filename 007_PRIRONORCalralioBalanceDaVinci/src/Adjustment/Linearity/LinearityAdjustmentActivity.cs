@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.Adjustment.Linearity;
-using PRIRONOR.Calralio.Balance.Adjustment.Linearity.Loggers;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Record;

@@ -4,24 +4,11 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
-using PRIRONOR.Calralio.Balance.Menu;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Types;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Record.Parts;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Sics.Exceptions;
-using PRIRONOR.Calralio.Sics.Interfaces;
-using PRIRONOR.Calralio.Balance.DaVinci.Semantic;
-using PRIRONOR.Calralio.Balance.Exceptions;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Tasks;
-using PRIRONOR.Calralio.Balance.Types.KeyValue;
-using PRIRONOR.Calralio.Services;
 using Prism.Commands;
-using DateRange = PRIRONOR.Calralio.ComponentModel.DataAnnotations.DateRange;
-using RangeAttribute = PRIRONOR.Calralio.ComponentModel.DataAnnotations.RangeAttribute;
 
 #nullable disable
 

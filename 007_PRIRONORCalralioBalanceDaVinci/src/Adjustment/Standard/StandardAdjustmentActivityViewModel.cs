@@ -1,22 +1,10 @@
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
-using PRIRONOR.Calralio.Balance.Attendance;
-using PRIRONOR.Calralio.Balance.Messaging.Attendance;
-using PRIRONOR.Calralio.Balance.Messaging.Weighing;
-using PRIRONOR.Calralio.Balance.Messaging.Weights;
-using PRIRONOR.Calralio.Balance.Service;
-using PRIRONOR.Calralio.Balance.Types;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations;
-using PRIRONOR.Calralio.Balance.DaVinci.Messaging;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
-using PRIRONOR.Calralio.Balance.Exceptions;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Services;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.ViewModel;
 using Prism.Commands;
-using DateRange = PRIRONOR.Calralio.ComponentModel.DataAnnotations.DateRange;
 
 #nullable disable
 

@@ -3,16 +3,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations.Validation;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Record.Parts;
-using PRIRONOR.Calralio.Services;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Balance.DaVinci.Messaging;
-using PRIRONOR.Calralio.Balance.Exceptions;
-using PRIRONOR.Calralio.Style.Interfaces;
 
 
 #nullable disable

@@ -2,10 +2,7 @@ using System;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations;
-using PRIRONOR.Calralio.Services;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.ViewModel;
 using Prism.Commands;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Analytical.McpToleranceProfile;

@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Analytical.McpToleranceProfile
 { 
     /// <summary>
     /// Possible states of LoadMcpToleranceProfileSettingsActivity
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum LoadMcpToleranceProfileSettingsState
     {
         /// <summary>

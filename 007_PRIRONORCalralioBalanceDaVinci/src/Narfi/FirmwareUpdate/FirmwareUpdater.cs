@@ -36,7 +36,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.FirmwareUpdate
 		/// AvailableInterfaceNames, which lists the ports in reverse.
 		/// </summary>
 		private string _interfaceName = SerialPort.GetPortNames().LastOrDefault();
-		public IEnumerable<string> AvailableInterfaceNames { get; } = SerialPort.GetPortNames().Reverse();
+		public IEnumerable<string> AvailableInterfaceNames { get; } = Enumerable.Reverse(SerialPort.GetPortNames());
 		
 		public FirmwareUpdater(ISicsClient sicsClient, ICore core)
 		{
@@ -86,7 +86,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.FirmwareUpdate
 					// A fresh run must pass through EnterUpdateModeAsync again before any update
 					// is allowed.
 					UpdateModeEntered = false;
-					if (Core.CoreState == CoreState.Ready)
+					if (Core.CoreState == CoreState.Connected)
 					{
 						try
 						{
@@ -119,7 +119,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.FirmwareUpdate
 					if (!UpdateModeEntered)
 					{
 						State = FirmwareUpdaterState.PreparingToEnterUpdateMode;
-						if (Core.CoreState == CoreState.Ready)
+						if (Core.CoreState == CoreState.Connected)
 						{
 							// The core connection is released so the port can be reopened for boot
 							// monitor mode.
@@ -405,7 +405,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.FirmwareUpdate
 			var baudRate = 0;
 			// Tries the fastest rate first and keeps the first one the device accepts; a failed
 			// attempt just moves on to the next lower rate.
-			foreach (var rate in baudRates.Reverse())
+			foreach (var rate in Enumerable.Reverse(baudRates))
 			{
 				try
 				{

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Mvvm;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Home
 {

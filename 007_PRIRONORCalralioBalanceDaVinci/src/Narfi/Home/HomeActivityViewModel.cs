@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Balance.Sics;
 using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Home

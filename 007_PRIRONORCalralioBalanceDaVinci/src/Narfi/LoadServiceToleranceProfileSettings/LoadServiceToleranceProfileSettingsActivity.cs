@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.ClassificationSettings;
 using PRIRONOR.Calralio.Balance.MinWeigh;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.ToleranceProfile;

@@ -5,16 +5,12 @@ using System.ComponentModel;
 using System.Windows;
 using Prism.Commands;
 using PRIRONOR.Calralio;
-using PRIRONOR.Calralio.Balance.BaseClasses.Navigation;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Mvvm;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.DependencyInjection;
 using PRIRONOR.Calralio.Balance.MinWeigh;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Graphics;
 using PRIRONOR.Calralio.Localization;
 using System.Linq;
 

@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.LoadServiceToleranceProfileSettings
 {
     /// <summary>
     /// Possible states of LoadServiceToleranceProfileSettingsActivity
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum LoadServiceToleranceProfileSettingsState
     {
         /// <summary>

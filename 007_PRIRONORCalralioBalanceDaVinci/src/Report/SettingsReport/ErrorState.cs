@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.Report.SettingsReport
 {
-    [ExcludeFromCodeCoverage]
     public enum ErrorState
     {
         /// <summary>

@@ -7,7 +7,7 @@ using PRIRONOR.Calralio.Balance.Report.SettingsReport;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Report.SettingsReport;
 
-public class FileReportCreator : Balance.Report.SettingsReport.FileReportCreator
+public class FileReportCreator : Balance.Report.SettingsReport.FileReportCreator, IReportCreator
 {
     /// <summary>
     /// Opens the file named by FileName and returns the bridge serial number stored in the file.

@@ -1,9 +1,7 @@
 using PRIRONOR.Calralio.Balance.Report.SettingsReport;
-using System.Diagnostics.CodeAnalysis;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Report.SettingsReport
 {
-    [ExcludeFromCodeCoverage]
     public interface IReportCreator : PRIRONOR.Calralio.Balance.Report.SettingsReport.IReportCreator
     {
         /// <summary>

@@ -42,7 +42,7 @@ public class WeighingSettingsReportActivity : Balance.Report.SettingsReport.Weig
     {
         // When the tool is connected the serial number comes from the DSM device context;
         // standalone, the balance itself is queried.
-        DeviceSerialNumber = Core.CoreState != CoreState.Standalone ? Core.Context.DsmDevice.SerialNumber : await Balance.GetSerialNumberAsync(cancellationToken);
+        DeviceSerialNumber = Core.CoreState != CoreState.Initialized ? Core.Context.DsmDevice.SerialNumber : await Balance.GetSerialNumberAsync(cancellationToken);
         DSM.IDsmDevice[] resultDsmDevices = null;
 
         string exception;

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivity.Loggers;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivity;
 using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Record;

@@ -1,7 +1,4 @@
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivity;
-using PRIRONOR.Calralio.ExecutableLane.Commands;
-using PRIRONOR.Calralio.Style.Model.FormStates;
-using PRIRONOR.Calralio.Service;
 using PRIRONOR.Calralio.Style.Model;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Style.Controls;

@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.Loggers;
 using System;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity;

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity;
-using PRIRONOR.Calralio.Style.Model.FormStates;
 using PRIRONOR.Calralio.Style.Model;
 
 using PRIRONOR.Calralio.Balance.Properties;

@@ -3,24 +3,13 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity;
-using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.Service;
-using PRIRONOR.Calralio.Balance.Adjustment.SourceCodeGeneration.Sensitivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
-using PRIRONOR.Calralio.Balance.DaVinci.Menu;
 using PRIRONOR.Calralio.Balance.DaVinci.Properties;
-using PRIRONOR.Calralio.Balance.DaVinci.Semantic;
-using PRIRONOR.Calralio.Balance.Exceptions;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.Balance.Sics.Tasks;
 using PRIRONOR.Calralio.Balance.Specification;
-using PRIRONOR.Calralio.Balance.Tasks;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations;
-using PRIRONOR.Calralio.ComponentModel.DataAnnotations.Validation;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Record;
-using PRIRONOR.Calralio.Record.Parts;
 using PRIRONOR.Calralio.Sics;
-using PRIRONOR.Calralio.Sics.Interfaces;
 
 
 
@@ -50,6 +39,6 @@ public class InternalUserSensitivityAdjustmentActivity : Calralio.Balance.Adjust
     { 
         await base.OnActivatedAsync(cancellationToken);
         // Set after base activation completes. No cancellation token is passed to this query.
-        IsApproved = await _balance.IsApprovedModel();
+        IsApproved = await _balance.IsApprovedModel(CancellationToken.None);
     }
 }

@@ -1,8 +1,5 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.LiftingLever
 {
-    [ExcludeFromCodeCoverage]
     public enum LiftingLeverState
     {
         /// <summary>

@@ -1,12 +1,10 @@
 using System.Collections.Generic;
-using System.Diagnostics.CodeAnalysis;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
 {
     /// <summary>
     /// The repeatability value interface.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface IRepeatabilityValue
     {
         /// <summary>

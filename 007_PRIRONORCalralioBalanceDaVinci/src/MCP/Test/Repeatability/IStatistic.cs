@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
 {
     /// <summary>
     /// The statistic interface.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public interface IStatistic
     {
         /// <summary>

@@ -1,11 +1,8 @@
-using System.Diagnostics.CodeAnalysis;
-
 namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
 {
     /// <summary>
     /// The repeatability state.
     /// </summary>
-    [ExcludeFromCodeCoverage]
     public enum RepeatabilityState
     {
         /// <summary>
@@ -72,5 +69,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
         /// Awaiting approved mode switch
         /// </summary>
         AwaitingApprovedModeSwitch = 12,
+        // Other names the code uses for these values.
+        Viewer = SwitchingMode, UnexpectedBalanceMode = 13
     }
 }

@@ -1,6 +1,5 @@
 using Microsoft.WindowsAPICodePack.Dialogs;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.BalanceDataStoreProxy;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Properties;
@@ -16,7 +15,6 @@ using System.IO;
 using System.Linq;
 using System.Linq.Expressions;
 using Text = PRIRONOR.Calralio.Balance.Properties.Text;
-using PRIRONOR.Calralio.Module.Powered.Activity;
 
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Diagnostics.Hoover

@@ -1,0 +1,129 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Adjustment.Standard;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using Xunit;
+using ExternalServiceSensitivityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Sensitivity.ExternalServiceSensitivity.ExternalServiceSensitivityAdjustmentActivity;
+using InternalUserSensitivityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivity;
+using LinearityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Linearity.LinearityAdjustmentActivity;
+using StandardAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Standard.StandardAdjustmentActivity;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
+{
+    public class AdjustmentTests
+    {
+        [Fact]
+        public async Task StandardAdjustment_AdjustsWithTheDsmReferenceWeightOnThePan_WithoutItTheBalanceAbortsIt()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SensitivityError = 0.0002m;
+                program.Instrument.LoadGram = 200m;
+                var activity = await program.StartActivityAsync<StandardAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == StandardAdjustmentState.WaitingForManualStatusUpdate);
+
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+                Assert.Contains("XP0623 1 200", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                activity.Finish();
+                await run;
+                Assert.Equal(StandardAdjustmentState.Finished, activity.State);
+
+                program.Instrument.LoadGram = 0m;
+                run = activity.StartAsync();
+                await Program.Until(() => activity.State == StandardAdjustmentState.WaitingForManualStatusUpdate);
+
+                Assert.Equal(ExecutorResult.Fail, activity.Result);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Finish();
+                await run;
+            }
+        }
+
+        [Fact]
+        public async Task InternalUserSensitivityAdjustment_CalibratesWithTheBuiltInWeightAndReportsTheDeviation_ALoadedPanFailsIt()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SensitivityError = 0.0001m;
+                var activity = await program.StartActivityAsync<InternalUserSensitivityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.StartsWith("0", activity.ResultString);
+                Assert.EndsWith("0100 %", activity.ResultString);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Contains("LEGAL_REQUEST_TIMEOUT", program.Instrument.ReceivedLines);
+                activity.Finish();
+                await run;
+
+                program.Instrument.LoadGram = 50m;
+                run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Finish();
+                await run;
+            }
+        }
+
+        [Fact]
+        public async Task ExternalServiceSensitivityAdjustment_WaitsUntilTheLevelIsUnchangedThenCalibratesWithTheWeight()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.LevelChanged = true;
+                program.Instrument.LoadGram = 200m;
+                var activity = await program.StartActivityAsync<ExternalServiceSensitivityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Count(line => line == "LEVEL") >= 2);
+                Assert.DoesNotContain("SENSITIVITY_CALIBRATION", program.Instrument.ReceivedLines);
+                program.Instrument.LevelChanged = false;
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Finish();
+                await run;
+            }
+        }
+
+        [Fact]
+        public async Task LinearityAdjustment_LinearizesWithTheBuiltInWeightsInServiceMode_AnUnstablePanCannotBeZeroed()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<LinearityAdjustmentActivity>();
+                activity.SelectedMethod = LinearityMethod.ProductionLinearization;
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
+                Assert.Contains("XP0600 1", program.Instrument.ReceivedLines);
+                Assert.Contains("XP0622 2", program.Instrument.ReceivedLines);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Finish();
+                await run;
+
+                program.Instrument.Stable = false;
+                run = activity.StartAsync();
+                await Program.Until(() => run.IsCompleted || activity.State == LinearityState.ReadyToFinish);
+
+                Assert.NotEqual(ExecutorResult.Ok, activity.Result);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+            }
+        }
+    }
+}
