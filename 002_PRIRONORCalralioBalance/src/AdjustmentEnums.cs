@@ -45,6 +45,8 @@ namespace PRIRONOR.Calralio.Balance
         // The names the OEM balances (part 028) use.
         Ok = Adjusted, Done = Adjusted, NotOk = NotAdjusted, All = NotAdjusted, MeasureFail = NotAdjusted, NotAvailable = NotApplicable,
         // The names the moisture analyzers (part 027) use.
-        Executed = Adjusted, NotExecuted = NotAdjusted, NotExistent = NotApplicable, NotSupported = NotApplicable, Unknown = NotReadable
+        Executed = Adjusted, NotExecuted = NotAdjusted, NotExistent = NotApplicable, NotSupported = NotApplicable, Unknown = NotReadable,
+        // The names the DropLet balances (part 017) use.
+        Urgent = NotAdjusted
     }
 }

@@ -57,7 +57,9 @@ namespace PRIRONOR.Calralio.Balance
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")] GLP = Service,
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Maintenance = Service,
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Field = Service,
-        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Safe = User
+        [Display(ResourceType = typeof(Properties.Text), Name = "User")] Safe = User,
+        // The names the DropLet balances (part 017) use.
+        DualRange = MANUFACTURED + 1
     }
 
     /// <summary>
@@ -456,7 +458,9 @@ namespace PRIRONOR.Calralio.Balance
         // The names the moisture analyzers (part 027) use.
         Retrying = AwaitingApprovedModeSwitch, RequestInProgress = SwitchingMode, Entered = Success, EnsureModeStarted = SwitchingMode,
         // The names the MarcoPolo balances (part 026) use.
-        ConfirmOnBalance = AwaitingApprovedModeSwitch, EnsuringMode = SwitchingMode, WaitingForDoorOpen = AwaitingApprovedModeSwitch
+        ConfirmOnBalance = AwaitingApprovedModeSwitch, EnsuringMode = SwitchingMode, WaitingForDoorOpen = AwaitingApprovedModeSwitch,
+        // The names the DropLet balances (part 017) use.
+        ServiceMode = SwitchingMode
     }
 
     /// <summary>

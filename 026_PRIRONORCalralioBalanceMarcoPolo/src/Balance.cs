@@ -23,6 +23,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
              : base(sicsClient, modelDecomposer, eventNotifier, builtInWeights, core)
         {
             _eventNotifier = eventNotifier;
+            // The family's texts ("MarcoPolo:" keys of its records, checklists and of the balance base).
+            LocalizationManager.RegisterResourceManager(Properties.MarcoPoloText.ResourceManager, "MarcoPolo");
         }
 
         public override Task<InclinationState> GetInclinationState(CancellationToken cancellationToken)
@@ -105,7 +107,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
                             default:
                                 throw new ResponseParsingException();
                         }
-                    }, "I26", new[] { "I26", "I4" })
+                    }, "I26")
                 {
                     // Allows up to 30 s for the mode read.
                     TimeoutMs = 30000
@@ -293,25 +295,25 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
                     switch (data[1])
                     {
                         case "0":
-                            return Weighing.Readability.d_1;
+                            return Weighing.Readability.R1D;
                         case "1":
-                            return Weighing.Readability.d_dot_2;
+                            return Weighing.Readability.R2D;
                         case "2":
-                            return Weighing.Readability.d_dot_5;
+                            return Weighing.Readability.R5D;
                         case "3":
-                            return Weighing.Readability.d_10;
+                            return Weighing.Readability.R10D;
                         case "4":
-                            return Weighing.Readability.d_20;
+                            return Weighing.Readability.R20D;
                         case "5":
-                            return Weighing.Readability.d_50;
+                            return Weighing.Readability.R50D;
                         case "6":
-                            return Weighing.Readability.d_100;
+                            return Weighing.Readability.R100D;
                         case "7":
-                            return Weighing.Readability.d_200;
+                            return Weighing.Readability.R200D;
                         case "8":
-                            return Weighing.Readability.d_500;
+                            return Weighing.Readability.R500D;
                         case "9":
-                            return Weighing.Readability.d_1000;
+                            return Weighing.Readability.R1000D;
                         default:
                             throw new ResponseParsingException();
 

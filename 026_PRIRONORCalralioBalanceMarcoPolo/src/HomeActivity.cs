@@ -1,5 +1,4 @@
 using System.Windows;
-using PRIRONOR.Calralio.BalanceState;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo
 {
@@ -8,7 +7,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
     /// <summary>
     /// Also exposes the state passed to the base, typed as MarcoPoloBalanceState for binding.
     /// </summary>
-    public class HomeActivity : Balance.Home.HomeActivity
+    public class HomeActivity : Calralio.Balance.Home.HomeActivity
     {
         public MarcoPoloBalanceState MarcoPoloBalanceState { get; }
 

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using PRIRONOR.Calralio.Balance.Home;
 using PRIRONOR.Calralio.Balance.MarcoPolo.Juno;
-using PRIRONOR.Calralio.Balance.Reports;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Style.Controls;

@@ -279,12 +279,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
         {
             try
             {
-                var formattedResult = new FormattedResult
-                {
-                    new Title(){Key = "Balance:GeneralTitle"},
-                    new Parameter {Key = "Balance:LastServiceDate", Value = LastServiceDate?.ToShortDateString()},
-                    new Parameter {Key = "Balance:NextServiceDate", Value = NextServiceDate?.ToShortDateString()}
-                };
+                var formattedResult = new FormattedResult();
+                formattedResult.AppendTitle(new Title(){Key = "Balance:GeneralTitle"});
+                formattedResult.AppendParameter(new Parameter {Key = "Balance:LastServiceDate", Value = LastServiceDate?.ToShortDateString()});
+                formattedResult.AppendParameter(new Parameter {Key = "Balance:NextServiceDate", Value = NextServiceDate?.ToShortDateString()});
 
                 // Printed only when the date could be read.
                 if (NextBatteryChangeDate != null)

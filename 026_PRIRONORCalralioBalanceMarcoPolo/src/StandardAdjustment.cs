@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.ObjectModel;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo

@@ -58,6 +58,12 @@ namespace ProtobufInstrument
         public int MethodDuration { get; set; } = 100;
 
         /// <summary>
+        /// After how many milliseconds of a run the instrument notifies that the method is running;
+        /// it does not when 0 (it only notifies the end).
+        /// </summary>
+        public int RunningNotificationDelay { get; set; }
+
+        /// <summary>
         /// Raised for each notification the instrument sends, e.g. when a method ends.
         /// </summary>
         public event Action<MNotification> Notify;
@@ -246,6 +252,20 @@ namespace ProtobufInstrument
             var handle = ++_lastHandle;
             var run = new MethodRun { State = EMethodState.KRunning };
             _runs[handle] = run;
+            if (RunningNotificationDelay > 0)
+            {
+                Task.Delay(RunningNotificationDelay).ContinueWith(_ =>
+                {
+                    lock (_lock)
+                    {
+                        if (run.State == EMethodState.KRunning)
+                        {
+                            Notify?.Invoke(new MNotification { Methodstate = new MNotifyMethodState { Handle = handle, State = run.State } });
+                        }
+                    }
+                });
+            }
+
             Task.Delay(MethodDuration).ContinueWith(_ =>
             {
                 var results = MethodWork?.Invoke(method, comment) ?? new Dictionary<string, byte[]>();

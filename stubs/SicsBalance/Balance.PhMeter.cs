@@ -17,7 +17,7 @@ namespace SicsBalance
         {
             if (code == "XP0304")
             {
-                return WriteSerialNumber(args);
+                return WriteSerialNumber(args, ServiceMode);
             }
 
             if (!PhMeter || code != "XP0600" || args.Count != 1)
@@ -30,16 +30,17 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "XP0304 n": the instrument (the first component of a modular one) takes the serial number n.
+        /// "XP0304 n": the instrument (the first component of a modular one) takes the serial number n while it is
+        /// writable (in service mode).
         /// </summary>
-        private IList<string> WriteSerialNumber(List<string> args)
+        private IList<string> WriteSerialNumber(List<string> args, bool writable)
         {
             if (args.Count != 1 || args[0].Length == 0)
             {
                 return new[] { "XP0304 L" };
             }
 
-            if (!ServiceMode)
+            if (!writable)
             {
                 return new[] { "XP0304 I" };
             }

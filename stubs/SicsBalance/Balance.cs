@@ -118,6 +118,18 @@ namespace SicsBalance
                 return industrial;
             }
 
+            var peripheral = PeripheralAnswer(code, args);
+            if (peripheral != null)
+            {
+                return peripheral;
+            }
+
+            var dropLet = DropLetAnswer(code, args);
+            if (dropLet != null)
+            {
+                return dropLet;
+            }
+
             var phMeter = PhMeterAnswer(code, args);
             if (phMeter != null)
             {

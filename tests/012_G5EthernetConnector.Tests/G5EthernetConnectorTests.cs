@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
 using Evteto;
@@ -25,6 +27,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Tests
             var info = new MInstrumentInfo { InstrumentName = "G5", InstrumentFamily = "Ana", InstrumentType = "T90" };
             info.Modules.Add(new MModuleInfo { ModuleId = 1, ModuleName = "Main", ModuleSerialNumber = "B460112233" });
             _instrument = new Instrument(info);
+
+            // The endpoint of the test before may still be closing; the port takes several listeners
+            // at once, so an instrument could dial into the old one.
+            Assert.True(SpinWait.SpinUntil(PortIsFree, 10000));
+        }
+
+        private static bool PortIsFree()
+        {
+            var listener = new TcpListener(IPAddress.Any, 50051);
+            try
+            {
+                listener.Start();
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+            finally
+            {
+                listener.Stop();
+            }
         }
 
         [Fact]

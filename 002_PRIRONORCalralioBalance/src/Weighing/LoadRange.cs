@@ -25,6 +25,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the Tigris balances (part 032) use.
         BuiltInWeightInProgress, OutOfRange, Range3, Unknown,
         // The names the moisture analyzers (part 027) use.
-        OK = Unknown + 1
+        OK = Unknown + 1,
+        // The names the DropLet balances (part 017) use.
+        InRangeTransient = IsNotAvailable
     }
 }

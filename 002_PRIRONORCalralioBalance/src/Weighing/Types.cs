@@ -48,7 +48,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Normal = NormalWeighing, Fast = Smart + 1, Quixx, IS, IV,
         // The names the MarcoPolo balances (part 026) use.
         Moderate = IV + 1, Comparator, Counting, Direct, Percentage, PreloadCounting, Formulation, PreloadPercentage,
-        [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")] Dynamic = DynamicWeighing
+        [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")] Dynamic = DynamicWeighing,
+        // The names the DropLet balances (part 017) use.
+        OndemandInterval = PreloadPercentage + 1, OndemandIntervalPOW, StableOnly, Autoprint_HFD, StableOnly2
     }
 
     /// <summary>
@@ -297,7 +299,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the OEM balances (part 028) use.
         Hidden = _1mg + 1, Two, Three, Four, Five,
         // The names the moisture analyzers (part 027) use.
-        [Display(ResourceType = typeof(Properties.Text), Name = "OneD")] Read_1 = R1D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoD")] Read_2 = R2D, [Display(ResourceType = typeof(Properties.Text), Name = "FiveD")] Read_5 = R5D, [Display(ResourceType = typeof(Properties.Text), Name = "TenD")] Read_10 = R10D, [Display(ResourceType = typeof(Properties.Text), Name = "TwentyD")] Read_20 = R20D, [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")] Read_50 = R50D, Read_d_1 = Five + 1
+        [Display(ResourceType = typeof(Properties.Text), Name = "OneD")] Read_1 = R1D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoD")] Read_2 = R2D, [Display(ResourceType = typeof(Properties.Text), Name = "FiveD")] Read_5 = R5D, [Display(ResourceType = typeof(Properties.Text), Name = "TenD")] Read_10 = R10D, [Display(ResourceType = typeof(Properties.Text), Name = "TwentyD")] Read_20 = R20D, [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")] Read_50 = R50D, Read_d_1 = Five + 1,
+        // The names the DropLet balances (part 017) use.
+        D1d = Read_d_1 + 1, D2d, D3d, D4d, D5d, D6d
     }
 
     /// <summary>
@@ -350,7 +354,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         // The names the moisture analyzers (part 027) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "NA")] None = Na,
         // The names the MarcoPolo balances (part 026) use.
-        Medium = On + 1, Coarse, QuickCheck
+        Medium = On + 1, Coarse, QuickCheck,
+        // The names the DropLet balances (part 017) use.
+        [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na
     }
 
     /// <summary>

@@ -7,7 +7,6 @@ using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Connector;
 using Prism.Commands;
 using Unit = PRIRONOR.Calralio.Balance.Weighing.Unit;
-using PRIRONOR.Calralio.Balance.MarcoPolo.Enums;
 using PRIRONOR.Calralio.Balance.MarcoPolo.Properties;
 using PRIRONOR.Calralio.Balance.Properties;
 

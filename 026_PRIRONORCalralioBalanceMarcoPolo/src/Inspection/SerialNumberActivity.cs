@@ -1,4 +1,3 @@
-using PRIRONOR.Calralio.Balance.Diagnostics.SerialNumber;
 using PRIRONOR.Calralio.Record;
 using System.CodeDom.Compiler;
 using System.Linq.Expressions;

@@ -2,7 +2,6 @@ using System.CodeDom.Compiler;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
-using PRIRONOR.Calralio.Balance.Diagnostics.SerialNumber;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Inspection
 {

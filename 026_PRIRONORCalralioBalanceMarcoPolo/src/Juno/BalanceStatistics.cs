@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Style.Enum;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 {

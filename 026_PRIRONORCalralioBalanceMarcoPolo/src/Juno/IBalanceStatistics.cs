@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 {
-    public interface IBalanceStatistics : Balance.IBalanceStatistics
+    public interface IBalanceStatistics : Calralio.Balance.IBalanceStatistics
     {
         Task<string> GetTotalNumberOfLftKeyPressesAsync(CancellationToken cancellationToken);
 
@@ -30,7 +30,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
     /// </summary>
     public enum LogicalDevice
     {
-        [Display(ResourceType = typeof(Balance.Properties.Text), Name = "None")]
+        [Display(ResourceType = typeof(Calralio.Balance.Properties.Text), Name = "None")]
         None = -1,
         [Display(ResourceType = typeof(MarcoPoloText), Name = "LogicalDeviceHost")]
         Host = 0,

@@ -14,7 +14,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 		private IBalance _balance;
 
 		public JunoBalanceMaintenanceInfo(ISicsClient sicsClient, IBalance balance)
-			: base(sicsClient)
+			: base(sicsClient, balance)
 		{
 			_balance = balance;
 		}

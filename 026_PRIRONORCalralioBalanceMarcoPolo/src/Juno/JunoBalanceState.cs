@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Balance;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Record;
@@ -26,7 +25,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 		public string TotalNumberOfUsersLoggedIn { get; private set; }
 		public System.Collections.Generic.List<InterfaceUsageCounter> InterfaceUsageCounters { get; private set; }
 
-		public JunoBalanceState(ICore core, IBalance balance, Record.IRecordService recordService,
+		public JunoBalanceState(ICore core, IBalance balance, Calralio.Record.IRecordService recordService,
 			IBalanceMaintenanceInfo balanceMaintenanceInfo, IBalanceModelDecomposer modelDecomposer, ITypeDataStore typeDataStore,
 			ICompactBalance compactBalance, IBalanceStatistics balanceStatistics)
 			: base(core, balance, recordService, balanceMaintenanceInfo, modelDecomposer, typeDataStore,
@@ -186,26 +185,5 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 					formattedResult.AppendParameter(new Parameter {Key = "MarcoPolo:NoInterfaceUsed", Value = "" });
 			}
 		}
-	}
-
-	/// <summary>
-	/// One XM0071 row, holding the statistic id, index and raw data field.
-	/// </summary>
-	public class JunoCounter
-	{
-		public StatisticsName Name { get; set; }
-		public string Index { get; set; }
-		public string DataParameter { get; set; }
-
-	}
-
-	/// <summary>
-	/// One interface usage entry. DaysInUse is kept as the raw string from the balance.
-	/// </summary>
-	public class InterfaceUsageCounter
-	{
-		public string PhysicalInterfaceID { get; set; }
-		public LogicalDevice LogicalDeviceID { get; set; }
-		public string DaysInUse { get; set; }
 	}
 }

@@ -1,9 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
-using PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.SensitivityCorrection.Isocal;
-using PRIRONOR.Calralio.Balance.Workflow.TypePatternTest.Isocal;
-using PRIRONOR.Calralio.Centralized.Logging;
 using PRIRONOR.Calralio.Record;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.LAintCal {
@@ -33,7 +30,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LAintCal {
             if (isApproved) {
                 // isocal
                 _core.Context.DeviceInfoExclusionList.ClearAllExclusions();
-                _core.Context.DeviceInfoExclusionList.AddExclusion(Properties.Text.ExternalUserSensitivityAdjustmentTitle);
+                _core.Context.DeviceInfoExclusionList.AddExclusion(Calralio.Balance.Properties.Text.ExternalUserSensitivityAdjustmentTitle);
             }
         }
     }

@@ -41,7 +41,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LE {
         /// This is also true when the state or its AdjustmentInfo is null, because null never
         /// equals Bypassed.
         /// </summary>
-        public bool HasStandardAdjustment => _activity.MarcoPoloBalanceState?.AdjustmentInfo?.StandardCalibration != BaseClasses.Adjustment.AdjustmentState.Bypassed;
+        public bool HasStandardAdjustment => _activity.MarcoPoloBalanceState?.AdjustmentInfo?.StandardCalibration != AdjustmentState.NotAvailable;
 
         public bool AdjustmentsAllowed => _activity.MarcoPoloBalanceState.UserAdjustmentsAllowed;
 

@@ -77,7 +77,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
         {
             get
             {
-                return Properties.Text.LoadMinWeighData;
+                return Calralio.Balance.Properties.Text.LoadMinWeighData;
             }
         }
 
@@ -92,11 +92,11 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
                 // Null and empty text are rejected, but whitespace-only text passes.
                 if (string.IsNullOrEmpty(value))
                 {
-                    throw new ArgumentException(Properties.Text.ArgumentExceptionNotEmptyOrSpace);
+                    throw new ArgumentException(Calralio.Balance.Properties.Text.ArgumentExceptionNotEmptyOrSpace);
                 }
                 if (value.Length > 20)
                 {
-                    throw new ArgumentException(string.Format(Properties.Text.ArgumentExceptionMaxCharacters, 20));
+                    throw new ArgumentException(string.Format(Calralio.Balance.Properties.Text.ArgumentExceptionMaxCharacters, 20));
                 }
                 if (value != _methodName)
                 {
@@ -200,11 +200,11 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
                 // a later time on that day is rejected.
                 if (value < DateTime.Today)
                 {
-                    throw new ArgumentException(Properties.Text.DateInThePastNotAllowed);
+                    throw new ArgumentException(Calralio.Balance.Properties.Text.DateInThePastNotAllowed);
                 }
                 if (value > new DateTime(2099, 12, 31))
                 {
-                    throw new ArgumentException(Properties.Text.DateCannotExceed2099);
+                    throw new ArgumentException(Calralio.Balance.Properties.Text.DateCannotExceed2099);
                 }
                 if (value != _nextMinWeighTestDate)
                 {
@@ -418,9 +418,9 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
             result.AppendParameter(new Parameter() { Key = "Balance:MethodName", Value = MethodName});
             // The record uses the current culture with two decimals for tolerance and seven for
             // weight. A stored 0.012345679 is recorded as "0.0123457".
-            result.AppendParameter(new Parameter() { Key = "Balance:WeighingTolerance", Value = WeighingTolerance.ToString("0.00", CultureInfo.CurrentCulture) + Properties.Text.Percent });
+            result.AppendParameter(new Parameter() { Key = "Balance:WeighingTolerance", Value = WeighingTolerance.ToString("0.00", CultureInfo.CurrentCulture) + Calralio.Balance.Properties.Text.Percent });
             result.AppendParameter(new TranslatableParameter() { Key = "Balance:ExpansionFactor", Value = EnumToTranslatableKey.GetKey(SelectedExpansionFactor) });
-            result.AppendParameter(new Parameter() { Key = "Balance:SmallestNetWeight", Value = SmallestNetWeight.ToString("0.0000000", CultureInfo.CurrentCulture) + Properties.Text.G });
+            result.AppendParameter(new Parameter() { Key = "Balance:SmallestNetWeight", Value = SmallestNetWeight.ToString("0.0000000", CultureInfo.CurrentCulture) + Calralio.Balance.Properties.Text.G });
             result.AppendParameter(new Parameter() { Key = "Balance:NextMinWeighDate", Value = NextMinWeighTestDate.ToShortDateString() });
 
            
@@ -480,7 +480,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
             if (minWeights == null || minWeights.Length < 1)
             {
                 WeighingTolerance = 0.0M;
-                SelectedExpansionFactor = ExpansionFactor.Sigma2;
+                SelectedExpansionFactor = ExpansionFactor.TwoS;
                 return;
             }
 
@@ -494,24 +494,24 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
                 {
                     case "1s":
                     case "1sd":
-                        SelectedExpansionFactor = ExpansionFactor.Sigma1;
+                        SelectedExpansionFactor = ExpansionFactor.OneS;
                         break;
                     case "2s":
                     case "2sd":
-                        SelectedExpansionFactor = ExpansionFactor.Sigma2;
+                        SelectedExpansionFactor = ExpansionFactor.TwoS;
                         break;
                     case "3s":
                     case "3sd":
-                        SelectedExpansionFactor = ExpansionFactor.Sigma3;
+                        SelectedExpansionFactor = ExpansionFactor.ThreeS;
                         break;
                     default:
-                        SelectedExpansionFactor = ExpansionFactor.Sigma2;
+                        SelectedExpansionFactor = ExpansionFactor.TwoS;
                         break;
                 }
             }
             else
             {
-                SelectedExpansionFactor = ExpansionFactor.Sigma2;
+                SelectedExpansionFactor = ExpansionFactor.TwoS;
             }
 
             var toleranceString = minWeights[0].Item2.Split(',')[1].Replace('%', ' ').Trim();
@@ -579,17 +579,17 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
             // count: 5.000M has scale 3 even though it equals 5.
             if (BitConverter.GetBytes(decimal.GetBits(value)[3])[2] > decimals)
             {
-                throw new ArgumentException(string.Format(Properties.Text.MaxDecimalPlacesAllowed, decimals));
+                throw new ArgumentException(string.Format(Calralio.Balance.Properties.Text.MaxDecimalPlacesAllowed, decimals));
             }
 
             if (value < minValue)
             {
-                throw new ArgumentException(string.Format(Properties.Text.InputValueMustBeGreater, minValue));
+                throw new ArgumentException(string.Format(Calralio.Balance.Properties.Text.InputValueMustBeGreater, minValue));
             }
 
             if (value > maxValue)
             {
-                throw new ArgumentException(string.Format(Properties.Text.InputValueMustBeSmallerOrEqual, maxValue));
+                throw new ArgumentException(string.Format(Calralio.Balance.Properties.Text.InputValueMustBeSmallerOrEqual, maxValue));
             }
         }
 

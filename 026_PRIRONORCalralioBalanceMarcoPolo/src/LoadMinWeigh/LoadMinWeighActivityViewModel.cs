@@ -44,21 +44,21 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
                 switch (_activity.State)
                 {
                     case LoadMinWeighState.HandleNoConnection:
-                        return new Instruction(Balance.Properties.Text.NoCommunication, InstructionCharacter.ExclamationMark);
+                        return new Instruction(Calralio.Balance.Properties.Text.NoCommunication, InstructionCharacter.ExclamationMark);
                     case LoadMinWeighState.InTryToConnectState:
                     case LoadMinWeighState.ConnectionDialogCanceledState:
-                        return new Instruction(Balance.Properties.Text.NoConnectionToTheBalance, InstructionCharacter.ExclamationMark);
+                        return new Instruction(Calralio.Balance.Properties.Text.NoConnectionToTheBalance, InstructionCharacter.ExclamationMark);
                     case LoadMinWeighState.InInitState:
-                        return new Instruction(Balance.Properties.Text.PleaseWait);
+                        return new Instruction(Calralio.Balance.Properties.Text.PleaseWait);
                     case LoadMinWeighState.HandleWrongSoftwareVersion:
-                        return new Instruction(Balance.Properties.Text.LoadMinWeighDataNotSuported, InstructionCharacter.ExclamationMark);
+                        return new Instruction(Calralio.Balance.Properties.Text.LoadMinWeighDataNotSuported, InstructionCharacter.ExclamationMark);
                     case LoadMinWeighState.EnterMinWeighValues:
-                        return new Instruction(Balance.Properties.Text.EnterMinWeghDataAndClickNext);
+                        return new Instruction(Calralio.Balance.Properties.Text.EnterMinWeghDataAndClickNext);
                     case LoadMinWeighState.ReadyToFinish:
                     case LoadMinWeighState.Finished:
-                        return new Instruction(Balance.Properties.Text.DataSuccesfullyLoaded, InstructionCharacter.CheckMark);
+                        return new Instruction(Calralio.Balance.Properties.Text.DataSuccesfullyLoaded, InstructionCharacter.CheckMark);
                     case LoadMinWeighState.LoadingData:
-                        return new Instruction(Balance.Properties.Text.DownloadingDataInstruction );
+                        return new Instruction(Calralio.Balance.Properties.Text.DownloadingDataInstruction );
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
@@ -252,7 +252,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
             decimal result;
             if (!decimal.TryParse(stringValue, NumberStyles.Any, CultureInfo.CurrentCulture, out result))
             {
-                throw new ArgumentException(Properties.Text.ArgumentExceptionNotWithinExpectedRange);
+                throw new ArgumentException(Calralio.Balance.Properties.Text.ArgumentExceptionNotWithinExpectedRange);
             }
 
             return result;

@@ -2,8 +2,6 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Laboratory.NumericLab;
-using PRIRONOR.Calralio.Lims.Account;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 
@@ -53,7 +51,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.ServiceReminder
         /// be programmed to use the English equivalent of the underlying identifier/message therefore localizing this text can make
         /// user search for logs and other operation and resulting logs easy for the user.
         /// </remarks>
-        public override string Name => Properties.Text.Manageservicereminder;
+        public override string Name => Calralio.Balance.Properties.Text.Manageservicereminder;
 
         /// <summary>
         /// Futher contact with core can be required for activities
@@ -150,7 +148,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.ServiceReminder
 
                 if (!value.HasValue || value < MinimumWorkingHours || value > MaximumWorkingHours)
                 {
-                    throw new ArgumentException(Properties.Text.ValueOutsideExpectedRange);
+                    throw new ArgumentException(Calralio.Balance.Properties.Text.ValueOutsideExpectedRange);
                 }
                 
                 RaisePropertyChanged(nameof(NewWorkingHours));
@@ -203,7 +201,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.ServiceReminder
             }
             catch (Exception ex)
             {
-                throw new Exception(Properties.Text.InstrumentBusyInstruction, ex);
+                throw new Exception(Calralio.Balance.Properties.Text.InstrumentBusyInstruction, ex);
             }
         }
 
@@ -332,7 +330,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.ServiceReminder
             recordPart.AppendParameter(new Parameter()
             {
                 Key = "Balance:DectivateServiceReminderBalance",
-                Value = IsDeactivateChecked ? Properties.Text.True : Properties.Text.False
+                Value = IsDeactivateChecked ? Calralio.Balance.Properties.Text.True : Calralio.Balance.Properties.Text.False
             });
             
             // The interval values are recorded only when the reminder stays enabled.

@@ -1,9 +1,7 @@
 using System;
 using System.ComponentModel;
 using Prism.Commands;
-using PRIRONOR.Calralio.ObjectModel;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.Laboratory.NumericLab;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Balance.Properties;
 

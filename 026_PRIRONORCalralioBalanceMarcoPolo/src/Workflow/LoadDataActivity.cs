@@ -1,8 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Laboratory.NumericLab;
-using PRIRONOR.Calralio.Lims.Account;
 using PRIRONOR.Calralio.Style.Controls;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Workflow;

@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.Properties;
-using PRIRONOR.Calralio.ObjectModel;
 using PRIRONOR.Calralio.Style.Controls;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Workflow

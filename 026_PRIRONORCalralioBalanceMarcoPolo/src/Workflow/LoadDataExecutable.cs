@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow;
 using PRIRONOR.Calralio.Balance.LoadData;
 using PRIRONOR.Calralio.Balance.MarcoPolo.DeviceConfiguration;
+using PRIRONOR.Calralio.Balance.DeviceConfiguration;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.TypeData;
 using PRIRONOR.Calralio.Record;

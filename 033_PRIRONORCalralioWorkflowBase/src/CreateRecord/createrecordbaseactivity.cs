@@ -14,7 +14,9 @@ namespace PRIRONOR.Calralio.WorkflowBase.CreateRecord
         UserHasNoRights,
         Finished,
         // Set by the device parts when files the certificate needs are missing or damaged.
-        CertificateCreationMissingFiles
+        CertificateCreationMissingFiles,
+        // The names the DropLet balances (part 017) use.
+        Error = UserHasNoRights
     }
 
     /// <summary>

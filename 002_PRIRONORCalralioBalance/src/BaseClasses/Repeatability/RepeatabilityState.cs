@@ -128,6 +128,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         AwaitingServiceSwitch,
         NotStarted,
         // The names the Tigris balances (part 032) use.
-        Aborted, CriticalPart, MeasurementPart, PreloadInit, Waiting, WaitingForAdjustmentFinish, WaitingForContinue, WaitingForMeasurementInterruptionResponse, WaitingForSetZero, WaitingForSwitchBalanceMode, WaitingForUnloadTestWeight, WaitingForWeightStable, WaitingForZeroRange, WaitingToLoadTestWeight, WaitingToRemoveTestWeight, ZeroCompensation, PlacePreloadWeight = AwaitingPreloadWeightTakeoverRequest
+        Aborted, CriticalPart, MeasurementPart, PreloadInit, Waiting, WaitingForAdjustmentFinish, WaitingForContinue, WaitingForMeasurementInterruptionResponse, WaitingForSetZero, WaitingForSwitchBalanceMode, WaitingForUnloadTestWeight, WaitingForWeightStable, WaitingForZeroRange, WaitingToLoadTestWeight, WaitingToRemoveTestWeight, ZeroCompensation, PlacePreloadWeight = AwaitingPreloadWeightTakeoverRequest,
+        // The names the DropLet balances (part 017) use.
+        None = AwaitingStart, Error = BalanceError, StartWorkflow = ZeroCompensation + 1
     }
 }

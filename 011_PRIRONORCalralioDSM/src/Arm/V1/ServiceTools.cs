@@ -62,5 +62,9 @@ namespace PRIRONOR.Calralio.DSM.Arm.V1 {
         
         [System.Runtime.Serialization.EnumMemberAttribute()]
         c_measurementReader = 19,
+        
+        // The tool the DropLet balances (part 017) ask their rights for.
+        [System.Runtime.Serialization.EnumMemberAttribute()]
+        BalanceTool = 20,
     }
 }

@@ -9,7 +9,7 @@ using PRIRONOR.Calralio.Balance.Specification;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Eccentricity
 {
-    public class EccentricityAdjustmentActivity : Balance.Adjustment.Eccentricity.EccentricityAdjustmentActivity
+    public class EccentricityAdjustmentActivity : Calralio.Balance.Adjustment.Eccentricity.EccentricityAdjustmentActivity
     {
         private Logger _logger = new Logger();
 

@@ -2,7 +2,7 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Eccentricity
 {
-    public class EccentricityAdjustmentActivityViewModel : Balance.Adjustment.Eccentricity.EccentricityAdjustmentActivityViewModel
+    public class EccentricityAdjustmentActivityViewModel : Calralio.Balance.Adjustment.Eccentricity.EccentricityAdjustmentActivityViewModel
     {
         /// <summary>
         /// Proceed is allowed only in the listed states. It also needs no validation errors on the

@@ -11,7 +11,6 @@ using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Sics.Balance;
 using PRIRONOR.Calralio.Balance.Report.SettingsReport;
-using PRIRONOR.Calralio.Balance.ModuleBase;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.MarcoPolo.Properties;
 using SettingsReport = PRIRONOR.Calralio.Balance.Report.SettingsReport.SettingsReport;
@@ -21,7 +20,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Report
     /// Builds the settings report from live balance queries. The profile section always emits
     /// exactly three groups.
     /// </summary>
-    public class WeighingSettingsReportCreator : Sics.Balance.WeighingSettingsReportCreator, IReportCreator, PRIRONOR.Calralio.Balance.Report.SettingsReport.IReportCreator
+    public class WeighingSettingsReportCreator : Sics.Balance.WeighingSettingsReportCreator, PRIRONOR.Calralio.Balance.Report.SettingsReport.IReportCreator
     {
         public WeighingSettingsReportCreator(IBalance balance, ICore core) : base(balance, core)
         {

@@ -1,9 +1,8 @@
-using PRIRONOR.Calralio.Balance.MarcoPolo.LA.Adjustment.InternalUserSensitivity;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.Workflow;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA.Workflow {
-    public class TestChapterFactory : Balance.BaseClasses.Workflow.TestChapterBaseFactory, ITestChapterFactory {
+    public class TestChapterFactory : Calralio.Balance.BaseClasses.Workflow.TestChapterBaseFactory, ITestChapterFactory {
         public TestChapterFactory(IActivityFactory activityFactory, IBuiltInWeights builtInWeights, ICore core) : base(activityFactory, builtInWeights, core) {
         }
 

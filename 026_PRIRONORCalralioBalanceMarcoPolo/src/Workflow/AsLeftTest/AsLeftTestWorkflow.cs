@@ -4,8 +4,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.Balance.Workflow.AsLeftTest;
-using PRIRONOR.Calralio.Laboratory.NumericLab;
-using PRIRONOR.Calralio.Lims.Account;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Balance.Properties;
 
@@ -16,7 +14,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Workflow.AsLeftTest
     /// Workflow containing logic for the As Left Test procedure.
     /// </summary>
     /// <seealso cref="AsLeftTestBaseWorkflow" />
-    public class AsLeftTestWorkflow : Balance.Workflow.AsLeftTest.AsLeftTestWorkflow
+    public class AsLeftTestWorkflow : Calralio.Balance.Workflow.AsLeftTest.AsLeftTestWorkflow
     {
         private readonly ICore _core;
 

@@ -113,7 +113,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         NoResult = UserZeroWeight, SensitivityAdjusted = UserWeightedOk, Ready = WaitingForUserMode + 1, Initialization, Adjusting,
         // The names the MarcoPolo balances (part 026) use.
         AdjustmentWeightNotDetected = Adjusting + 1, ApplyingWeight, CalibratingExternalWeight, CalibratingInternalWeight, CountrySpecificationWarn,
-        InstrumentBlockedWaitingForLOPMode, InstrumentBusy, MeasuredAdjustmentWeight, NoMatchingExtConfiguration, Ok, Updating
+        InstrumentBlockedWaitingForLOPMode, InstrumentBusy, MeasuredAdjustmentWeight, NoMatchingExtConfiguration, Ok, Updating,
+        // The names the DropLet balances (part 017) use.
+        InExecution = SettingsConfirmed, InputReference = AwaitingSettingsConfirmation, ConfirmSettings = AwaitingSettingsConfirmation, ServiceModeSet = SwitchingMode, IsApproved = LftDevice, NotPossible = ReadyToFinish
     }
 
     /// <summary>
@@ -142,7 +144,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
         // The names the laboratory balances (part 007) use.
         No = NoError,
         // The names the OEM balances (part 028) use.
-        OK = NoError, CanNotRepairError = BalanceControlFailed + 1, FailedToSetUserMode, MetrologicalStatusWarning, ServiceSoftwareCheckFailed, SwitchingTestMode
+        OK = NoError, CanNotRepairError = BalanceControlFailed + 1, FailedToSetUserMode, MetrologicalStatusWarning, ServiceSoftwareCheckFailed, SwitchingTestMode,
+        // The names the DropLet balances (part 017) use.
+        Failed = InstrumentBusy
     }
 
     #endregion

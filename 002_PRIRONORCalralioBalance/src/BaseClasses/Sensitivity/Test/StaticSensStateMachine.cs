@@ -58,7 +58,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         // The names the Tigris balances (part 032) use.
         CheckingBalanceIn, SwitchingBalanceModeError,
         // The names the OEM balances (part 028) use.
-        Pending = AwaitingStart, Completed = ReadyToFinish, Proceeded = SwitchingBalanceModeError + 1, UndoCompleted, Failed, BalanceNotStandstill, FailedRepeatability, BalanceWeightValueNotZero
+        Pending = AwaitingStart, Completed = ReadyToFinish, Proceeded = SwitchingBalanceModeError + 1, UndoCompleted, Failed, BalanceNotStandstill, FailedRepeatability, BalanceWeightValueNotZero,
+        // The names the DropLet balances (part 017) use.
+        None = AwaitingStart, CheckTolerance = AwaitingSettingsConfirmation, Taring = Zeroing, Weighing = BalanceWeightValueNotZero + 1, Error
     }
 
     /// <summary>
@@ -102,7 +104,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         // Other names the code uses for these values.
         Ok = NoError,
         // The names the OEM balances (part 028) use.
-        IgnoreAllErrorState = InstrumentBusy + 1
+        IgnoreAllErrorState = InstrumentBusy + 1,
+        // The names the DropLet balances (part 017) use.
+        WrongUnit = WrongDsmUnit
     }
 
 }

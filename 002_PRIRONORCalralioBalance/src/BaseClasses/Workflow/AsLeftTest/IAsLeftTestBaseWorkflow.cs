@@ -16,7 +16,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Workflow.AsLeftTest
         RepairOption,
         AdjustmentOption,
         Adjusting,
-        Retesting
+        Retesting,
+        // The names the DropLet balances (part 017) use.
+        TestInitialized = InitialTesting, TestChecking = RepairOption, AdjustmentsInitialized = AdjustmentOption, AdjustmentsChecking = Adjusting, TestShowingMadeAdjustments = Retesting
     }
 
     public interface IAsLeftTestBaseWorkflow : IWorkflow, ICompletable, INamed, IInitializable, IDataProducer, INotifyPropertyChanged

@@ -32,7 +32,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Linearity.General
                 {
                     // The forced reset applies only when the balance is not already in GLP mode.
                     this.State = LinearityState.AdjustingNonGLPAwaitingMode;
-                    await Balance.SetBalanceModeAsync(BalanceMode.GLP, cancellationToken, forceReset: true);
+                    await Balance.SetBalanceModeAsync(BalanceMode.GLP, cancellationToken, true);
                 }
 
                 this.State = LinearityState.ReadyToStart;

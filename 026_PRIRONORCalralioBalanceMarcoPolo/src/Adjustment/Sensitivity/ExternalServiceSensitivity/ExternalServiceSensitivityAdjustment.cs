@@ -5,6 +5,8 @@ using PRIRONOR.Calralio.Sics;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Threading;
+using System.Threading.Tasks;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalServiceSensitivity
 {
@@ -42,6 +44,30 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalSer
             // Exactly zero grams maps to InstrumentBusy. Any other value, of either sign, maps to
             // ApplyingWeight.
             State = weight.Gram == decimal.Zero ? SensitivityAdjustmentState.InstrumentBusy : SensitivityAdjustmentState.ApplyingWeight;
+        }
+
+        /// <summary>
+        /// Adjusts with the reference weight, sent in gram with "XP0601"; its answer lines go to
+        /// OnNewResponse. An "I" answer means the instrument is busy.
+        /// </summary>
+        public override async Task Execute(CancellationToken cancellationToken)
+        {
+            try
+            {
+                Result = ExecutorResult.NothingDone;
+                var command = new ListReadCommand(_sicsClient, OnNewResponse, "XP0601")
+                {
+                    TimeoutMs = 100000
+                };
+
+                await command.AddArgument(ReferenceWeight.Gram).ExecuteAsync(cancellationToken, true, false);
+                Result = ExecutorResult.Executed;
+            }
+            catch (CommandFailedException exception) when (exception.Response.Data[0] == "I")
+            {
+                TypeOfError = EErrorType.InstrumentBusy;
+                Result = ExecutorResult.Failed;
+            }
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity;
@@ -44,6 +45,30 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUse
         }
 
         public override bool HasResult => false;
+
+        /// <summary>
+        /// Adjusts with the external weight the user places ("C2"): "B" when it begins, the weight
+        /// to place, "A" when done. An "I" answer means the instrument is busy.
+        /// </summary>
+        public override async Task Execute(CancellationToken cancellationToken)
+        {
+            try
+            {
+                Result = ExecutorResult.NothingDone;
+                var command = new ListReadCommand(_sicsClient, data => OnNewResponse(data.Count > 1 ? data.Skip(1).ToList() : data), "C2")
+                {
+                    TimeoutMs = 100000
+                };
+
+                await command.ExecuteAsync(cancellationToken, true, false);
+                Result = ExecutorResult.Executed;
+            }
+            catch (CommandFailedException exception) when (exception.Response.Data[0] == "I")
+            {
+                TypeOfError = EErrorType.InstrumentBusy;
+                Result = ExecutorResult.Failed;
+            }
+        }
 
         /// <summary>
         /// Sends M19 and expects three fields: the value second and the unit third. Any failure

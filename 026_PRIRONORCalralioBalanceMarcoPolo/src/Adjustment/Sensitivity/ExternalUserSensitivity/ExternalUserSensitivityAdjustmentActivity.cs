@@ -14,7 +14,7 @@ using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUserSensitivity
 {
-    public class ExternalUserSensitivityAdjustmentActivity : Balance.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivity
+    public class ExternalUserSensitivityAdjustmentActivity : Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivity
     {
         public ExternalUserSensitivityAdjustmentActivity(IBalance balance, IExtUserSensitivityAdjustment adjustment, IBalanceModeManager balanceModeManager, ITestSpecificationProvider testSpecificationProvider, IRecordService recordService, ICore core) :
             base(balance, adjustment, balanceModeManager, testSpecificationProvider, recordService, core)
@@ -55,7 +55,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUse
                 var extSettings = Settings as ExternalSensitivityAdjustmentSettings;
                 // The reference weight comes from the balance each time the activity opens and
                 // replaces the one held in the settings.
-                var referenceWeight = await Adjustment.GetAdjustmentWeightAsync(cancellationToken);
+                var referenceWeight = await ((IExtUserSensitivityAdjustment)Adjustment).GetAdjustmentWeightAsync(cancellationToken);
                 extSettings.SetNewReferenceWeight(referenceWeight);
             }
             catch (ConnectorException)

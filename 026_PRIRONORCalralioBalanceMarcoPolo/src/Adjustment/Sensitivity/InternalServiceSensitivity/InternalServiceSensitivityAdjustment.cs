@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Sics;
@@ -65,6 +67,30 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.InternalSer
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
+            }
+        }
+
+        /// <summary>
+        /// Adjusts with the built-in weight ("XP0602"); its answer lines go to OnNewResponse. An "I"
+        /// answer means the instrument is busy.
+        /// </summary>
+        public override async Task Execute(CancellationToken cancellationToken)
+        {
+            try
+            {
+                Result = ExecutorResult.NothingDone;
+                var command = new ListReadCommand(_sicsClient, OnNewResponse, "XP0602")
+                {
+                    TimeoutMs = 100000
+                };
+
+                await command.ExecuteAsync(cancellationToken, true, false);
+                Result = ExecutorResult.Executed;
+            }
+            catch (CommandFailedException exception) when (exception.Response.Data[0] == "I")
+            {
+                TypeOfError = EErrorType.InstrumentBusy;
+                Result = ExecutorResult.Failed;
             }
         }
     }

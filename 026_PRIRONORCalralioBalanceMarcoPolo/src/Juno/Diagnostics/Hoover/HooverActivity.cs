@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
         private SemaphoreSlim _semaphore;
         private readonly ICore _core;
 
-        public override string Name => Properties.Text.HooverActivityTitle;
+        public override string Name => Calralio.Balance.Properties.Text.HooverActivityTitle;
 
         public HooverActivityState State
         {

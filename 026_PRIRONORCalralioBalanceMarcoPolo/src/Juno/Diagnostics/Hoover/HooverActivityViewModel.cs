@@ -5,7 +5,6 @@ using System.Linq.Expressions;
 using System.Windows;
 
 using PRIRONOR.Calralio.Balance.Diagnostics.Hoover;
-using PRIRONOR.Calralio.Balance.Proxy;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Style.Controls;
@@ -446,32 +445,32 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
 				switch (ErrorState)
 				{
 					case ErrorState.NoValidMeasurementPresent:
-						return new Instruction(Balance.Properties.Text.NoValidWeightError, Balance.Properties.Text.NoValidWeightInstruction, InstructionCharacter.Warning);
+						return new Instruction(Calralio.Balance.Properties.Text.NoValidWeightError, Calralio.Balance.Properties.Text.NoValidWeightInstruction, InstructionCharacter.Warning);
 					case ErrorState.InvalidBalanceUnit:
-						return new Instruction(Balance.Properties.Text.InvalidBalanceUnitSettingError, Balance.Properties.Text.InvalidBalanceUnitSettingInstruction, InstructionCharacter.Warning);
+						return new Instruction(Calralio.Balance.Properties.Text.InvalidBalanceUnitSettingError, Calralio.Balance.Properties.Text.InvalidBalanceUnitSettingInstruction, InstructionCharacter.Warning);
 					case ErrorState.UnsupportedDSMUnit:
-						return new Instruction(Balance.Properties.Text.UnsupportedDsmUnitError, Balance.Properties.Text.UnsupportedDsmUnitInstruction, InstructionCharacter.Warning);
+						return new Instruction(Calralio.Balance.Properties.Text.UnsupportedDsmUnitError, Calralio.Balance.Properties.Text.UnsupportedDsmUnitInstruction, InstructionCharacter.Warning);
 					case ErrorState.InstrumentBusyError:
-						return new Instruction(Balance.Properties.Text.InstrumentBusyError, Balance.Properties.Text.InstrumentBusyInstruction, InstructionCharacter.Warning);
+						return new Instruction(Calralio.Balance.Properties.Text.InstrumentBusyError, Calralio.Balance.Properties.Text.InstrumentBusyInstruction, InstructionCharacter.Warning);
 					case ErrorState.ConnectionLost:
-						return new Instruction(Balance.Properties.Text.ConnectionLostPlease, InstructionCharacter.Warning);
+						return new Instruction(Calralio.Balance.Properties.Text.ConnectionLostPlease, InstructionCharacter.Warning);
 					default:
 						switch (_activity.State)
 						{
 							case HooverActivityState.Initializing:
-								return new Instruction(Balance.Properties.Text.ConfirmHooverSettingsInstruction);
+								return new Instruction(Calralio.Balance.Properties.Text.ConfirmHooverSettingsInstruction);
 							case HooverActivityState.SwitchingToServiceMode:
-								return new Instruction(Balance.Properties.Text.SwitchingToServiceModeInstruction);
+								return new Instruction(Calralio.Balance.Properties.Text.SwitchingToServiceModeInstruction);
 							case HooverActivityState.SwitchingToServiceModeNoWeight:
-								return new Instruction(Balance.Properties.Text.AwaitingModeSwitchInstruction);
+								return new Instruction(Calralio.Balance.Properties.Text.AwaitingModeSwitchInstruction);
 							case HooverActivityState.AwaitingWeightLoad:
 							case HooverActivityState.CheckingPreconditions:
 							case HooverActivityState.MovingNegativeFromTarget:
 							case HooverActivityState.MovingPositiveToTarget:
 							case HooverActivityState.Logging:
-								return new Instruction(Balance.Properties.Text.Hoovering);
+								return new Instruction(Calralio.Balance.Properties.Text.Hoovering);
 							case HooverActivityState.Finished:
-								return new Instruction(string.Format(Balance.Properties.Text.HooveringFinishedInstruction, ":"));
+								return new Instruction(string.Format(Calralio.Balance.Properties.Text.HooveringFinishedInstruction, ":"));
 							default:
 								// States not listed, such as Preparing, show an empty instruction.
 								return new Instruction(string.Empty);
@@ -647,7 +646,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
 		private int ConvertToInt(string input)
 		{
 			// Check if the string is outside of the allowed range.
-			HooverSettings.CheckTextLength(input: input, minLength: 1, maxLength: 9);
+			HooverSettings.CheckTextLength(input, 1, 9);
 
 			return int.Parse(input);
 		}

@@ -12,7 +12,6 @@ using System.Windows.Data;
 using TEA;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Diagnostics.Hoover;
-using PRIRONOR.Calralio.ComToolServices;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Hoover;

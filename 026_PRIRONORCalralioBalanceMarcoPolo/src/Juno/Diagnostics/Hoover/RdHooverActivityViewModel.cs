@@ -495,24 +495,24 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                 switch (ErrorState)
                 {
                     case ErrorState.NoWeightError:
-                        return new Instruction(Balance.Properties.Text.NoValidWeightError, Balance.Properties.Text.NoValidWeightInstruction, InstructionCharacter.Information);
+                        return new Instruction(Calralio.Balance.Properties.Text.NoValidWeightError, Calralio.Balance.Properties.Text.NoValidWeightInstruction, InstructionCharacter.Information);
                     case ErrorState.InvalidBalanceUnitSetting:
-                        return new Instruction(Balance.Properties.Text.InvalidBalanceUnitSettingError, Balance.Properties.Text.InvalidBalanceUnitSettingInstruction, InstructionCharacter.Information);
+                        return new Instruction(Calralio.Balance.Properties.Text.InvalidBalanceUnitSettingError, Calralio.Balance.Properties.Text.InvalidBalanceUnitSettingInstruction, InstructionCharacter.Information);
                     case ErrorState.UnsupportedDsmUnit:
-                        return new Instruction(Balance.Properties.Text.UnsupportedDsmUnitError, Balance.Properties.Text.UnsupportedDsmUnitInstruction, InstructionCharacter.Information);
+                        return new Instruction(Calralio.Balance.Properties.Text.UnsupportedDsmUnitError, Calralio.Balance.Properties.Text.UnsupportedDsmUnitInstruction, InstructionCharacter.Information);
                     case ErrorState.InstrumentBusy:
-                        return new Instruction(Balance.Properties.Text.InstrumentBusyError, Balance.Properties.Text.InstrumentBusyInstruction, InstructionCharacter.Information);
+                        return new Instruction(Calralio.Balance.Properties.Text.InstrumentBusyError, Calralio.Balance.Properties.Text.InstrumentBusyInstruction, InstructionCharacter.Information);
                     case ErrorState.ConnectionLost:
-                        return new Instruction(Balance.Properties.Text.ConnectionLostPlease, InstructionCharacter.Information);
+                        return new Instruction(Calralio.Balance.Properties.Text.ConnectionLostPlease, InstructionCharacter.Information);
                     default:
                         switch (_activity.State)
                         {
                             case HooverActivityState.Initializing:
-                                return new Instruction(Balance.Properties.Text.ConfirmHooverSettingsInstruction);
+                                return new Instruction(Calralio.Balance.Properties.Text.ConfirmHooverSettingsInstruction);
                             case HooverActivityState.SwitchToServiceMode:
-                                return new Instruction(Balance.Properties.Text.SwitchingToServiceModeInstruction);
+                                return new Instruction(Calralio.Balance.Properties.Text.SwitchingToServiceModeInstruction);
                             case HooverActivityState.WaitForServiceMode:
-                                return new Instruction(Balance.Properties.Text.AwaitingModeSwitchInstruction);
+                                return new Instruction(Calralio.Balance.Properties.Text.AwaitingModeSwitchInstruction);
                             case HooverActivityState.RdHooverTest:
                                 IEnumerable<HooverLog> enumerable = HooverLogs;
                                 int? currentCounter = (enumerable == null) ? (int?)null : enumerable.Count();
@@ -544,13 +544,13 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                                     // "Hoovering". Example: logs go from 3 to 4, the counter
                                     // resets to 0, reads 1 to 10 show the warning and read 11
                                     // shows "Hoovering".
-                                    if (hooverLogMessage == Balance.Properties.Text.HooverMessageExternalWeightsUp && _loopCounter < 10)
+                                    if (hooverLogMessage == Calralio.Balance.Properties.Text.HooverMessageExternalWeightsUp && _loopCounter < 10)
                                     {
                                         _loopCounter++;
                                         return new Instruction("Hoovering without weight", string.Empty, InstructionCharacter.Warning);
                                     }
 
-                                    if (hooverLogMessage == Balance.Properties.Text.HooverMessageExternalWeightsDown && _loopCounter < 10)
+                                    if (hooverLogMessage == Calralio.Balance.Properties.Text.HooverMessageExternalWeightsDown && _loopCounter < 10)
                                     {
                                         _loopCounter++;
                                         return new Instruction("Hoovering with weight", string.Empty, InstructionCharacter.Warning);
@@ -559,7 +559,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                                     return new Instruction("Hoovering");
                                 }
 
-                                return new Instruction(Balance.Properties.Text.Hoovering);
+                                return new Instruction(Calralio.Balance.Properties.Text.Hoovering);
 
                             case HooverActivityState.SwitchToUserMode:
                             case HooverActivityState.WaitForUserMode:
@@ -570,11 +570,11 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                                 _lastLogsCounter = 0;
                                 _loopCounter = 0;
 
-                                return new Instruction(Balance.Properties.Text.Hoovering);
+                                return new Instruction(Calralio.Balance.Properties.Text.Hoovering);
 
                             case HooverActivityState.ConfirmTest:
                                 // The finished instruction is formatted with ":" as its argument.
-                                return new Instruction(string.Format(Balance.Properties.Text.HooveringFinishedInstruction, ":"));
+                                return new Instruction(string.Format(Calralio.Balance.Properties.Text.HooveringFinishedInstruction, ":"));
 
                             default:
                                 return new Instruction(string.Empty);

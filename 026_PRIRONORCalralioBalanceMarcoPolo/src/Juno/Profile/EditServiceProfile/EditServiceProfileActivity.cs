@@ -16,6 +16,7 @@ using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.Sics;
 using PRIRONOR.Calralio.Sics.Balance;
+using DataForLftBalances = PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditWeighingProfile.DataForLftBalances;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
 {

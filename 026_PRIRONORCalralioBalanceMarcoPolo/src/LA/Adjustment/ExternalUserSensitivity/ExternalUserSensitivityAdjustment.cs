@@ -5,7 +5,7 @@ using PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUserSen
 using PRIRONOR.Calralio.Sics;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA.Adjustment.ExternalUserSensitivity {
-    public class ExternalUserSensitivityAdjustment : Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustment {
+    public class ExternalUserSensitivityAdjustment : Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustment {
         public ExternalUserSensitivityAdjustment(ISicsClient sicsClient, IBalance balance, IBalanceModeManager balanceModeManager) : base(sicsClient, balance, balanceModeManager) {
         }
 

@@ -12,7 +12,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA.Adjustment.ExternalUserSensitiv
 	public class ExternalUserSensitivityAdjustmentActivity : MarcoPolo.Adjustment.Sensitivity.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivity
 	{
 		public ExternalUserSensitivityAdjustmentActivity(IBalance balance, Calralio.Balance.Adjustment.Sensitivity.ExternalUserSensitivity.IExtUserSensitivityAdjustment adjustment,
-			IBalanceModeManager balanceModeManager, Specification.ITestSpecificationProvider testSpecificationProvider, Record.IRecordService recordService, ICore core)
+			IBalanceModeManager balanceModeManager, Specification.ITestSpecificationProvider testSpecificationProvider, Calralio.Record.IRecordService recordService, ICore core)
 			: base(balance, adjustment, balanceModeManager, testSpecificationProvider, recordService, core) { }
 
 		/// <summary>

@@ -1,5 +1,4 @@
 using PRIRONOR.Calralio.Balance.Weighing;
-using PRIRONOR.Calralio.Style.Enum;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA.Adjustment.ExternalUserSensitivity
 {

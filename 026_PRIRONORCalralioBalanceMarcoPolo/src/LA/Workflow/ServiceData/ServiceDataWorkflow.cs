@@ -9,7 +9,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA.Workflow.ServiceData {
     /// <summary>
     /// One mandatory service-date item, which must end Ok before the workflow can finish.
     /// </summary>
-    public class ServiceDataWorkflow : ObservableObject, Balance.Workflow.ServiceData.IServiceDataWorkflow {
+    public class ServiceDataWorkflow : ObservableObject, Calralio.Balance.Workflow.ServiceData.IServiceDataWorkflow {
 
         private readonly ActivityWorkflowItem _serviceDateWorkflowItem;
 
@@ -29,7 +29,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA.Workflow.ServiceData {
 
             // Service date
             var serviceDateChapter = new Chapter { Name = Name };
-            _serviceDateWorkflowItem = new ActivityWorkflowItem(activityFactory, typeof(Inspection.ServiceDateActivity), serviceDateChapter) { IsMandatory = true };
+            _serviceDateWorkflowItem = new ActivityWorkflowItem(activityFactory, typeof(Calralio.Balance.Inspection.ServiceDateActivity), serviceDateChapter) { IsMandatory = true };
             serviceDateChapter.AddItem(_serviceDateWorkflowItem);
 
             Chapters.Add(serviceDateChapter);

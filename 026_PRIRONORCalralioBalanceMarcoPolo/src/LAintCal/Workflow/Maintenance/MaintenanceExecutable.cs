@@ -15,7 +15,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LAintCal.Workflow.Maintenance {
         /// </summary>
         public MaintenanceExecutable(IRecordService recordService, IActivityFactory activityFactory, ICleaningAndInspectionWorkflow cleaningAndInspectionWorkflow, IAsFoundTestWorkflow asFoundTestWorkflow, IAsLeftTestWorkflow asLeftTestWorkflow, ServiceData.IServiceDataWorkflow serviceDataWorkflow, ICore core, IDsmService dsmService, IMediaManager mediaManager, IBalance balance, bool hasCreateRecordActivity = false)
             : base(recordService, activityFactory, cleaningAndInspectionWorkflow, asFoundTestWorkflow, asLeftTestWorkflow, serviceDataWorkflow, hasCreateRecordActivity) {
-            DashBoard = new Balance.Workflow.Maintenance.MaintenanceActivity(this, core, dsmService, mediaManager, balance);
+            DashBoard = new Calralio.Balance.Workflow.Maintenance.MaintenanceActivity(this, core, dsmService, mediaManager, balance);
         }
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.Mfc.Workflow.ServiceData;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.Workflow;
@@ -11,7 +10,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LAintCal.Workflow.ServiceData {
     /// <summary>
     /// A single chapter with one mandatory service-date item.
     /// </summary>
-    public class ServiceDataWorkflow : ObservableObject, IServiceDataWorkflow, Balance.Workflow.ServiceData.IServiceDataWorkflow {
+    public class ServiceDataWorkflow : ObservableObject, IServiceDataWorkflow, Calralio.Balance.Workflow.ServiceData.IServiceDataWorkflow {
 
         private readonly ActivityWorkflowItem _serviceDateWorkflowItem;
 
@@ -31,7 +30,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LAintCal.Workflow.ServiceData {
 
             // Service date
             var chapter = new Chapter { Name = Name };
-            _serviceDateWorkflowItem = new ActivityWorkflowItem(activityFactory, typeof(Inspection.ServiceDateActivity), chapter) { IsMandatory = true };
+            _serviceDateWorkflowItem = new ActivityWorkflowItem(activityFactory, typeof(Calralio.Balance.Inspection.ServiceDateActivity), chapter) { IsMandatory = true };
             chapter.AddItem(_serviceDateWorkflowItem);
 
             Chapters.Add(chapter);

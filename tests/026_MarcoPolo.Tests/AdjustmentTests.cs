@@ -1,0 +1,175 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUserSensitivity;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
+{
+    public class ExternalUserSensitivityAdjustmentTests
+    {
+        /// <summary>
+        /// Runs the family's external user adjustment up to its end with the weight the test places on the pan.
+        /// </summary>
+        private static async Task<ExternalUserSensitivityAdjustmentActivity> AdjustAsync(Program program, decimal placedGram)
+        {
+            program.Instrument.AdjustmentWeightGram = 200m;
+            program.Instrument.SensitivityError = 0.0001m;
+            await program.ConnectAsync();
+            var activity = await program.StartActivityAsync<ExternalUserSensitivityAdjustmentActivity>();
+            program.Instrument.LoadGram = placedGram;
+            await RunToEndAsync(activity);
+            return activity;
+        }
+
+        /// <summary>
+        /// Starts the adjustment and finishes it once it has ended, as the technician does.
+        /// </summary>
+        internal static async Task RunToEndAsync(SensitivityAdjustmentActivityBase activity)
+        {
+            var run = activity.StartAsync();
+            await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+            activity.Finish();
+            await run;
+        }
+
+        [Fact]
+        public async Task ExternalUserAdjustment_TakesTheBalancesAdjustmentWeightAndAdjustsWithIt()
+        {
+            using (var program = new Program())
+            {
+                var activity = await AdjustAsync(program, 200m);
+
+                Assert.Equal(200m, activity.Settings.ReferenceWeight.Gram);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                Assert.Contains("C2", program.Instrument.ReceivedLines);
+                await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(ExternalUserSensitivityAdjustmentActivity).FullName));
+            }
+        }
+
+        [Fact]
+        public async Task ExternalUserAdjustment_WrongWeightOnThePan_BalanceRefusesAndTheAdjustmentFails()
+        {
+            using (var program = new Program())
+            {
+                var activity = await AdjustAsync(program, 150m);
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Equal(0.0001m, program.Instrument.SensitivityError);
+                Assert.Empty(program.Instrument.AdjustmentHistory);
+            }
+        }
+
+        [Fact]
+        public async Task ApprovedModelWithoutSelectableConfiguration_WarnsOfTheCountrysSpecification()
+        {
+            using (var program = new Program(approved: true))
+            {
+                program.Instrument.AdjustmentConfiguration = 0;
+                program.Instrument.AdjustmentWeightGram = 200m;
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<ExternalUserSensitivityAdjustmentActivity>();
+
+                Assert.Equal(SensitivityAdjustmentState.CountrySpecificationWarn, activity.State);
+            }
+        }
+
+        [Fact]
+        public async Task LaBalance_ApprovedInItsProtectedModeWithoutSelectableConfiguration_HasNoMatchingExternalConfiguration()
+        {
+            using (var program = new Program("LA204", approved: true))
+            {
+                program.Instrument.AdjustmentConfiguration = 0;
+                program.Instrument.AdjustmentWeightGram = 200m;
+                program.Instrument.ServiceMode = true;
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<LA.Adjustment.ExternalUserSensitivity.ExternalUserSensitivityAdjustmentActivity>();
+
+                Assert.Equal(SensitivityAdjustmentState.NoMatchingExtConfiguration, activity.State);
+                Assert.Equal(200m, activity.Settings.ReferenceWeight.Gram);
+            }
+        }
+    }
+
+    public class EccentricityAdjustmentTests
+    {
+        [Fact]
+        public async Task EccentricityAdjustment_StartsInTheDisplayUnitTheBalanceReportsInItsUnitList()
+        {
+            using (var program = new Program())
+            {
+                // "M21": host unit gram, display unit milligram.
+                program.Instrument.Units[1] = 0;
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<Adjustment.Eccentricity.EccentricityAdjustmentActivity>();
+
+                Assert.Equal(BaseClasses.Eccentricity.EccentricityState.AwaitingSettingsConfirmation, activity.State);
+                Assert.Equal(Weighing.Unit.Milligram, activity.Settings.MeasurementUnit);
+            }
+        }
+
+        [Fact]
+        public async Task EccentricityAdjustment_ModelWithoutEccentricitySpecificationInDsm_ForcesTheAdjustmentAndOffersOnlyToClose()
+        {
+            using (var program = new Program())
+            {
+                program.Store.WeighingConfigurations.Single().Configuration.Eccentricity = null;
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<Adjustment.Eccentricity.EccentricityAdjustmentActivity>();
+
+                Assert.Equal(BaseClasses.Eccentricity.EccentricityState.ForceAdjustmentRequired, activity.State);
+                Assert.Equal(BaseClasses.Eccentricity.ErrorState.Error, activity.ErrorState);
+                var viewModel = new Adjustment.Eccentricity.EccentricityAdjustmentActivityViewModel(activity, program.Container.GetInstance<IEventNotifier>(), program.Container.GetInstance<IMediaManager>());
+                Assert.Equal(Calralio.Properties.Text.Close, viewModel.ProceedLabel);
+                Assert.False(viewModel.CanReset());
+            }
+        }
+    }
+
+    public class ServiceSensitivityAdjustmentTests
+    {
+        private static async Task<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity> AdjustAsync(Program program)
+        {
+            program.Instrument.ServiceMode = true;
+            program.Instrument.SensitivityError = 0.0001m;
+            await program.ConnectAsync();
+            var activity = await program.StartActivityAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
+            await ExternalUserSensitivityAdjustmentTests.RunToEndAsync(activity);
+            return activity;
+        }
+
+        [Fact]
+        public async Task InternalServiceAdjustment_AdjustsWithTheBuiltInWeightThroughTheFamilysCommand()
+        {
+            using (var program = new Program())
+            {
+                var activity = await AdjustAsync(program);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Contains("XP0602", program.Instrument.ReceivedLines);
+            }
+        }
+
+        [Fact]
+        public async Task InternalServiceAdjustment_LoadOnThePan_BalanceRefusesAndTheAdjustmentFails()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.LoadGram = 50m;
+
+                var activity = await AdjustAsync(program);
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Equal(0.0001m, program.Instrument.SensitivityError);
+                Assert.Empty(program.Instrument.AdjustmentHistory);
+            }
+        }
+    }
+}

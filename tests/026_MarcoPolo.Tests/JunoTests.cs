@@ -1,0 +1,130 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.MarcoPolo.Juno;
+using PRIRONOR.Calralio.Balance.MarcoPolo.Juno.FirmwareUpdate;
+using PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile;
+using PRIRONOR.Calralio.Balance.Weighing;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
+{
+    public class JunoTests
+    {
+        public const string Model = "JU204";
+
+        [Fact]
+        public async Task JunoHome_ShowsTheExtendedCountersOfTheBalance()
+        {
+            using (var program = new Program(Model))
+            {
+                program.Instrument.Counters.Add(new[] { "22", "0", "1234.5 kg" });
+                program.Instrument.Counters.Add(new[] { "25", "1", "3 120" });
+                program.Instrument.Counters.Add(new[] { "25", "2", "broken" });
+                program.Instrument.Counters.Add(new[] { "26", "0", "4" });
+                program.Instrument.LftKeyPresses = 17;
+
+                var home = await HomeTests.ConnectAsync<Juno.HomeActivity>(program);
+
+                var viewModel = new Juno.HomeActivityViewModel(home, program.Core, null);
+                Assert.Equal("1234.5 kg", viewModel.TotalLoadSinceLastService);
+                Assert.Equal("4", viewModel.NumberOfDifferentUsersLoggedIn);
+                Assert.Equal("17", viewModel.LftKeyPressed);
+                var counter = Assert.Single(viewModel.InterfaceUsageCounters);
+                Assert.Equal(LogicalDevice.PcDirect, counter.LogicalDeviceID);
+                Assert.Equal("120", counter.DaysInUse);
+                Assert.EndsWith(" 1", counter.PhysicalInterfaceID);
+            }
+        }
+
+        [Fact]
+        public async Task SoftwareUpdate_ListsThePackagesOfTheDeviceAndCopiesTheChosenOneToTheStoragePlace()
+        {
+            using (var program = new Program(Model))
+            {
+                string archive = Archive(program);
+                File.WriteAllText(Path.Combine(archive, "Release_MarcoPoloJunoBalances_V1.2.raucb"), "package");
+                File.WriteAllText(Path.Combine(archive, "Release_OtherBalances_V9.0.raucb"), "other");
+                string target = Path.Combine(program.UserFolder, "Stick");
+                Directory.CreateDirectory(target);
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<FirmwareUpdateActivity>();
+                var package = Assert.Single(activity.Firmwares);
+                Assert.Equal("1.2", package.Version);
+                activity.SelectedFirmware = package;
+                activity.TargetPathName = target;
+                await activity.Proceed();
+
+                Assert.Equal(FirmwareUpdateState.FirmwareDownloadDoneState, activity.ActFirmwareUpdateState);
+                Assert.Equal("package", File.ReadAllText(Path.Combine(target, "Release_MarcoPoloJunoBalances_V1.2.raucb")));
+                await activity.Proceed();
+                await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(FirmwareUpdateActivity).FullName));
+                Assert.Equal("1.2", program.Records.Value(typeof(FirmwareUpdateActivity).FullName, "DrabeBex:FirmwareVersion"));
+            }
+        }
+
+        [Fact]
+        public async Task SoftwareUpdate_PackageAlreadyOnTheStoragePlaceIsNotOverwritten_NoPackageForTheDeviceIsReported()
+        {
+            using (var program = new Program(Model))
+            {
+                string archive = Archive(program);
+                File.WriteAllText(Path.Combine(archive, "Release_MarcoPoloJunoBalances_V1.2.raucb"), "package");
+                string target = Path.Combine(program.UserFolder, "Stick");
+                Directory.CreateDirectory(target);
+                File.WriteAllText(Path.Combine(target, "Release_MarcoPoloJunoBalances_V1.2.raucb"), "older");
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<FirmwareUpdateActivity>();
+                activity.SelectedFirmware = activity.Firmwares.Single();
+                Assert.Throws<ArgumentException>(() => activity.TargetPathName = Path.Combine(target, "missing"));
+                activity.TargetPathName = target;
+                await activity.Proceed();
+                Assert.Equal(FirmwareUpdateState.FileAlreadyExistState, activity.ActFirmwareUpdateState);
+                Assert.Equal("older", File.ReadAllText(Path.Combine(target, "Release_MarcoPoloJunoBalances_V1.2.raucb")));
+                await activity.Proceed();
+
+                File.Delete(Path.Combine(archive, "Release_MarcoPoloJunoBalances_V1.2.raucb"));
+                await Program.Until(() => program.Executor.CurrentActivity is Juno.HomeActivity);
+                var again = await program.StartActivityAsync<FirmwareUpdateActivity>();
+                Assert.Equal(FirmwareUpdateState.NoFirmwareFoundState, again.ActFirmwareUpdateState);
+            }
+        }
+
+        [Fact]
+        public async Task ServiceProfile_OffersTheSettingsOfTheTypeDataAndSavesTheChosenOnesToTheBalance()
+        {
+            using (var program = new Program(Model))
+            {
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
+                // "XP0348 33", "XP0371 5", "XP0372 11" of the model's type data.
+                Assert.Equal(new[] { WeighingMode.Direct, WeighingMode.PreloadPercentage }, activity.WModes);
+                Assert.Equal(new[] { EnvironmentMode.Stable, EnvironmentMode.Unstable }, activity.EModes);
+                Assert.Equal(new[] { ValueRelease.Fine, ValueRelease.Medium, ValueRelease.Fast }, activity.VReleases);
+                // The profile the balance holds ("XM1084"): environment 2.
+                Assert.Equal(EnvironmentMode.Medium, activity.SelectedEModes.Single());
+
+                activity.SelectedEModes[0] = EnvironmentMode.Unstable;
+                // The technician marks the profile passed instead of not applicable.
+                activity.Checklist.Single().Options.Last().IsChecked = false;
+                activity.Checklist.Single().Options.First().IsChecked = true;
+                await activity.Finish();
+
+                Assert.Equal(3, program.Instrument.WeighingSettings[1]);
+                await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(EditServiceProfileActivity).FullName));
+            }
+        }
+
+        private static string Archive(Program program)
+        {
+            // The program's folder of instrument software, with the device class's archive folder ("Juno") in it.
+            string archive = Path.Combine(program.UserFolder, @"Synerex Alnolor\DSM\Lars III\Data\Instrument SW", "Juno\\");
+            Directory.CreateDirectory(archive);
+            return archive;
+        }
+    }
+}
