@@ -46,6 +46,8 @@ namespace PRIRONOR.Calralio.Peripherals
             }
 
             this._sicsClient = sicsClient;
+            PRIRONOR.Calralio.Localization.LocalizationManager.RegisterResourceManager(Properties.PeripheralsText.ResourceManager, "Peripherals");
+            PRIRONOR.Calralio.Localization.LocalizationManager.RegisterResourceManager(Balance.Properties.Text.ResourceManager, "Balance");
         }
 
         /// <summary>
@@ -127,7 +129,7 @@ namespace PRIRONOR.Calralio.Peripherals
             // The serial number is passed as one argument of the XP0304 write command; no length
             // or format check happens before sending.
             return new StatusCommand(this._sicsClient, "XP0304").AddArgument(serialNumber)
-                                                    .ExecuteAsync(cancellationToken, true, false);
+                                                    .ExecuteAsync(cancellationToken, true, true);
         }
 
         /// <inheritdoc />
@@ -137,13 +139,22 @@ namespace PRIRONOR.Calralio.Peripherals
             // completed restart.
             try
             {
-                await new Xp0400Command(this._sicsClient).ExecuteAsync(cancellationToken, true, false);
+                await new Xp0400Command(this._sicsClient).ExecuteAsync(cancellationToken, true, true);
             }
             catch (Connector.ConnectorException)
             {
                 // communication channel gets interrupted on instrument restart, ignore the exception
             }
         }
+
+        /// <summary>
+        /// A peripheral has no service mode: connecting and disconnecting ask the user nothing.
+        /// </summary>
+        public Task<UserInteraction> GetInteractionAsync(InteractionTrigger trigger, CancellationToken cancellationToken) => Task.FromResult<UserInteraction>(null);
+
+        public Task<UserInteraction> GetExitServiceModeInteractionAsync(InteractionTrigger trigger, CancellationToken cancellationToken) => Task.FromResult<UserInteraction>(null);
+
+        public Task ExecuteInteractionAsync(InteractionTrigger trigger, UserInteraction interaction, CancellationToken cancellationToken) => Task.FromResult(0);
 
         #endregion
 

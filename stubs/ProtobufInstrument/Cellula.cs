@@ -4,8 +4,8 @@
 // check method judges its part (the memory check: the free memory against a fifth of the total) and writes a
 // pdkdb result record; the slide method counts the slide's cells six times, judges each count against the slide's
 // reference concentration and tolerance and writes one result file per repetition with the slide's RFID data.
-// It notifies a running method, as the tool waits for that before it reads the results; a method it does not
-// know writes no result.
+// It notifies a running method while it runs, as the tool waits for that before it reads the results; a method
+// it does not know writes no result.
 namespace ProtobufInstrument
 {
     using System;
@@ -68,8 +68,8 @@ namespace ProtobufInstrument
                 Properties["Setup.Device." + counter] = new MProperty { ValueInt32 = 0 };
             }
 
-            MethodDuration = 400;
-            RunningNotificationDelay = 150;
+            MethodDuration = 600;
+            RunningNotificationInterval = 100;
             MethodWork = Run;
         }
 

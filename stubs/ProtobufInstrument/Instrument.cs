@@ -58,10 +58,10 @@ namespace ProtobufInstrument
         public int MethodDuration { get; set; } = 100;
 
         /// <summary>
-        /// After how many milliseconds of a run the instrument notifies that the method is running;
+        /// Every how many milliseconds of a run the instrument notifies that the method is running;
         /// it does not when 0 (it only notifies the end).
         /// </summary>
-        public int RunningNotificationDelay { get; set; }
+        public int RunningNotificationInterval { get; set; }
 
         /// <summary>
         /// Raised for each notification the instrument sends, e.g. when a method ends.
@@ -252,20 +252,7 @@ namespace ProtobufInstrument
             var handle = ++_lastHandle;
             var run = new MethodRun { State = EMethodState.KRunning };
             _runs[handle] = run;
-            if (RunningNotificationDelay > 0)
-            {
-                Task.Delay(RunningNotificationDelay).ContinueWith(_ =>
-                {
-                    lock (_lock)
-                    {
-                        if (run.State == EMethodState.KRunning)
-                        {
-                            Notify?.Invoke(new MNotification { Methodstate = new MNotifyMethodState { Handle = handle, State = run.State } });
-                        }
-                    }
-                });
-            }
-
+            NotifyRunning(handle, run);
             Task.Delay(MethodDuration).ContinueWith(_ =>
             {
                 var results = MethodWork?.Invoke(method, comment) ?? new Dictionary<string, byte[]>();
@@ -286,6 +273,29 @@ namespace ProtobufInstrument
                 }
             });
             return handle;
+        }
+
+        private void NotifyRunning(uint handle, MethodRun run)
+        {
+            if (RunningNotificationInterval <= 0)
+            {
+                return;
+            }
+
+            Task.Delay(RunningNotificationInterval).ContinueWith(_ =>
+            {
+                lock (_lock)
+                {
+                    if (run.State != EMethodState.KRunning)
+                    {
+                        return;
+                    }
+
+                    Notify?.Invoke(new MNotification { Methodstate = new MNotifyMethodState { Handle = handle, State = run.State } });
+                }
+
+                NotifyRunning(handle, run);
+            });
         }
 
         private void End(uint handle, MethodRun run, EMethodError error)

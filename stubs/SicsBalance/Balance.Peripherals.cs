@@ -4,7 +4,6 @@
 // the module reports leakage and overpressure. The answers are computed from this state.
 namespace SicsBalance
 {
-    using System;
     using System.Collections.Generic;
     using System.Globalization;
 
@@ -29,7 +28,7 @@ namespace SicsBalance
         public decimal PumpSetPressureBar { get; set; }
 
         /// <summary>
-        /// The highest pressure the pump builds up, in bar.
+        /// The highest pressure the module can be set to, in bar; it refuses a higher one.
         /// </summary>
         public decimal PumpMaximumBar { get; set; } = 1m;
 
@@ -44,9 +43,9 @@ namespace SicsBalance
         public bool Leaking { get; set; }
 
         /// <summary>
-        /// The pressure in the tubing: what the running pump builds up; none while it stands.
+        /// The pressure in the tubing: the running pump builds up the pressure it is set to; none while it stands.
         /// </summary>
-        public decimal PressureBar => PumpRunning ? Math.Min(PumpSetPressureBar, PumpMaximumBar) : 0m;
+        public decimal PressureBar => PumpRunning ? PumpSetPressureBar : 0m;
 
         /// <summary>
         /// The answers of a peripheral; null for every other command and for the balances.
@@ -83,7 +82,7 @@ namespace SicsBalance
             switch (code)
             {
                 case "XM0045":
-                    if (args.Count != 3 || args[0] != "0" || !decimal.TryParse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out pressure) || pressure < 0)
+                    if (args.Count != 3 || args[0] != "0" || !decimal.TryParse(args[2], NumberStyles.Float, CultureInfo.InvariantCulture, out pressure) || pressure < 0 || pressure > PumpMaximumBar)
                     {
                         return new[] { "XM0045 L" };
                     }

@@ -85,7 +85,7 @@ namespace PRIRONOR.Calralio.Peripherals.EasyScanFlex
         {
             switch (_core.CoreState)
             {
-                case CoreState.NotConnected:
+                case CoreState.Shutdowned:
                     // Once the core is NotConnected, this unsubscribes and stops tracking further
                     // state changes.
                     _core.CoreStateChanged -= _core_CoreStateChanged;

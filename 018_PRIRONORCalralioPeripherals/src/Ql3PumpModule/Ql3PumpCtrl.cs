@@ -67,7 +67,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
                 // CancellationToken.None lets the stop go out even after the shared source is
                 // cancelled; failures are swallowed so the caller never sees them.
                 await command.AddArgument(0)
-                    .AddArgument(0).ExecuteAsync(CancellationToken.None, true, false);
+                    .AddArgument(0).ExecuteAsync(CancellationToken.None, true, true);
             }
             catch (Exception)
             {
@@ -89,7 +89,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
                 command.TimeoutMs = 30000;
                 await command.AddArgument(0)
                     .AddArgument((int)startStopParameter)
-                    .ExecuteAsync(_cancellationTokenSource.Token, true, false);
+                    .ExecuteAsync(_cancellationTokenSource.Token, true, true);
 
                 if (setReadyStatus)
                 {
@@ -120,7 +120,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
                 // before the target pressure.
                 await command.AddArgument(0)
                     .AddArgumentNoQuotes(" 0.2 ").AddArgumentNoQuotes(pressure.ToString(System.Globalization.CultureInfo.InvariantCulture))
-                    .ExecuteAsync(_cancellationTokenSource.Token, true, false);
+                    .ExecuteAsync(_cancellationTokenSource.Token, true, true);
 
                 if (setReadyStatus)
                 {
@@ -152,7 +152,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
                     // A status field that does not parse leaves the value at 0, and the state is
                     // left unchanged.
                     uint.TryParse(data[2], out systemStatus);
-                }, "XM0049").AddArgument(0).ExecuteAsync(_cancellationTokenSource.Token, true, false);
+                }, "XM0049").AddArgument(0).ExecuteAsync(_cancellationTokenSource.Token, true, true);
 
                 switch (systemStatus)
                 {
@@ -196,7 +196,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
                     }
 
                     decimal.TryParse(data[2], System.Globalization.NumberStyles.Any, System.Globalization.CultureInfo.InvariantCulture, out pressure);
-                }, "XM0047").AddArgument(0).ExecuteAsync(_cancellationTokenSource.Token, true, false);
+                }, "XM0047").AddArgument(0).ExecuteAsync(_cancellationTokenSource.Token, true, true);
 
                 return pressure;
             }

@@ -41,6 +41,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.CustomerReportFileHandler
 
                 // The SmartCheck report carries no signature and no device information. Report
                 // types that are not listed are ignored without notice.
+                // The maintenance of the DropLet balances (part 017) collects its SmartCheck report as the preventive one.
+                case TypeOfReport.Preventive:
                 case TypeOfReport.SmartCheckReport:
                     Balance.CustomerReportXmlGenerators.SmartCheckBaseReport SmartCheckBaseReport = new Balance.CustomerReportXmlGenerators.SmartCheckBaseReport(GetActCustomerReport());
                     SmartCheckBaseReport.GenerateSmartCheckBaseReport(GetFinalizedReportPath());

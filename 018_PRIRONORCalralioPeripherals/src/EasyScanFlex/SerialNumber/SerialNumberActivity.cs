@@ -126,7 +126,7 @@ namespace PRIRONOR.Calralio.Peripherals.EasyScanFlex.SerialNumber
         {
             // Finish is allowed only from Undefined or Error; calling it again while loading or
             // after finishing throws.
-            if (State != SerialNumberState.Undefined &&
+            if (State != SerialNumberState.Editing &&
                 State != SerialNumberState.Error)
                 throw new System.InvalidOperationException();
 
@@ -161,7 +161,7 @@ namespace PRIRONOR.Calralio.Peripherals.EasyScanFlex.SerialNumber
             {
                 // Outside Undefined and Finished it always reports unsaved data; otherwise only a
                 // changed main serial number counts.
-                if (State == SerialNumberState.Undefined || State == SerialNumberState.Finished)
+                if (State == SerialNumberState.Editing || State == SerialNumberState.Finished)
                     if (_core.Context.DsmDevice.SerialNumber == MainSerialNumber)
                         if (IsModularBalance)
                             return CurrentTerminalSerialNumber != TerminalSerialNumber;

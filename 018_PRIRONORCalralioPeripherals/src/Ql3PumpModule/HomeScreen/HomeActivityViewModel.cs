@@ -5,6 +5,8 @@ using Prism.Commands;
 
 namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule.HomeScreen
 {
+    using Properties = PRIRONOR.Calralio.Properties;
+
     public class HomeActivityViewModel : ObservableObject, IViewModel
     {
         private readonly HomeActivity _activity;

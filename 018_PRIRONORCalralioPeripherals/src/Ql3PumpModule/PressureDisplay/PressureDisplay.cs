@@ -138,7 +138,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule.PressureDisplay
                 try
                 {
                     // When Offline => we just want to check if the the instrument is connected
-                    if (State == PressureDisplayState.None || State == PressureDisplayState.Offline)
+                    if (State == PressureDisplayState.DisplayingPressure || State == PressureDisplayState.Offline)
                     {
                         // Arms a one-shot watchdog: if the read has not returned within 1000 ms,
                         // the callback marks the display Offline.
@@ -153,8 +153,8 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule.PressureDisplay
                     }
                     else
                     {
-                        // Once DisplayingPressure is set, no further reads happen here and the
-                        // value is cleared each cycle.
+                        // In the None state no read happens here and the value is cleared each
+                        // cycle.
                         CurrentPressure = null;
                         CurrentInclinationState = InclinationState.None;
                     }
