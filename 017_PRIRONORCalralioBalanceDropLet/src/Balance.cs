@@ -23,6 +23,8 @@ namespace PRIRONOR.Calralio.Balance.DropLet
             : base(sicsClient, modelDecomposer, eventNotifier, builtInWeights, core)
         {
             this._eventNotifier = eventNotifier;
+            // The "DropLet:" keys of the family's menu, checklists and records.
+            LocalizationManager.RegisterResourceManager(Properties.DropLetText.ResourceManager, "DropLet");
         }
 
         public override Task<InclinationState> GetInclinationState(CancellationToken cancellationToken)
@@ -111,7 +113,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet
                             }
                         },
                     "I26",
-                    new[] { "I26" })
+                    "I26")
                                     {
                                         // A 30 second timeout is used here rather than the command
                                         // default.

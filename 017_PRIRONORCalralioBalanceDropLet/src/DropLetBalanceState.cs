@@ -9,7 +9,6 @@ using PRIRONOR.Calralio.Balance.Record;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Localization;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.ModelLoader;
 using PRIRONOR.Calralio.Record;
 using Text = PRIRONOR.Calralio.Balance.DropLet.Properties.DropLetText;
 

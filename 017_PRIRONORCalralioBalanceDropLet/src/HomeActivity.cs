@@ -3,7 +3,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Home;
 using PRIRONOR.Calralio.Balance.Tools;
-using PRIRONOR.Calralio.ModelLoader;
 
 namespace PRIRONOR.Calralio.Balance.DropLet
 {

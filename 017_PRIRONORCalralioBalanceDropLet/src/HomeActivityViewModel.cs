@@ -51,7 +51,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet
     {
       // Runs on every activation, so a corrupted memory page prompts again each time the home
       // screen is shown until formatting clears the error.
-      if (e.PropertyName == nameof(ObservableObject.IsActivated) && _activity.DropLetBalanceState.ActualPageErrorState != ActualPageErrorState.NoError)
+      if (e.PropertyName == nameof(HomeActivity.IsActivated) && _activity.DropLetBalanceState.ActualPageErrorState != PageErrorState.NoPageError)
       {
         // Failures while raising the prompt are swallowed so a broken dialog never stops the home
         // screen from activating.

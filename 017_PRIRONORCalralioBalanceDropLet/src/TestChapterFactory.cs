@@ -5,7 +5,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet
   /// <summary>
   /// Builds the test chapter for the droplet balance from external-weight tests only.
   /// </summary>
-  public class TestChapterFactory : BaseClasses.Workflow.TestChapterBaseFactory, Balance.Workflow.ITestChapterFactory
+  public class TestChapterFactory : BaseClasses.Workflow.TestChapterBaseFactory, Calralio.Balance.Workflow.ITestChapterFactory
   {
     public TestChapterFactory(IActivityFactory activityFactory, IBuiltInWeights builtInWeights, ICore core)
       : base(activityFactory, builtInWeights, core)

@@ -29,9 +29,9 @@ namespace PRIRONOR.Calralio.Balance.DropLet.CreateSmartCheckReport
             }
             _contentLoaded = true;
             Uri resourceLocater =
-                new Uri("/DropLet;component/createsmartcheckreport/createsmartcheckreportactivityview.xaml",
+                new Uri("/PRIRONOR.Calralio.Balance.DropLet;component/createsmartcheckreport/createsmartcheckreportactivityview.xaml",
                     System.UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
         [System.Diagnostics.DebuggerNonUserCode()]

@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Inspection
                 return;
             }
             _contentLoaded = true;
-            Uri resourceLocater = new Uri("/DropLet;component/inspection/serialnumberactivityview.xaml", System.UriKind.Relative);
+            Uri resourceLocater = new Uri("/PRIRONOR.Calralio.Balance.DropLet;component/inspection/serialnumberactivityview.xaml", System.UriKind.Relative);
             System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 

@@ -26,7 +26,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Inspection
                 switch (Activity.State)
                 {
                     case SerialNumberState.InServiceMode:
-                        return new Instruction(Properties.Text.SwitchingToUserModeInstruction);
+                        return new Instruction(Calralio.Balance.Properties.Text.SwitchingToUserModeInstruction);
                     default:
                         return base.Instruction;
                 }

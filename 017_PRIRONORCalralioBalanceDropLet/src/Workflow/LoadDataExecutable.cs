@@ -56,13 +56,13 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Workflow
 
             var chapter = new Chapter();
 
-            _loadCellDataItem = new ActivityWorkflowItem(activityFactory, typeof(LoadCellData.LoadCellDataActivity), chapter, null);
+            _loadCellDataItem = new ActivityWorkflowItem(activityFactory, typeof(LoadData.LoadCellDataActivity), chapter, null);
             _loadCellDataItem.IsMandatory = true;
             _loadCellDataItem.Completed += _loadCellDataItem_Completed;
             
             chapter.AddItem(_loadCellDataItem);
 
-            _loadTypeDataItem = new ActivityWorkflowItem(activityFactory, typeof(BaseClasses.TypeData.TypeDataBaseActivity), chapter, null);
+            _loadTypeDataItem = new ActivityWorkflowItem(activityFactory, typeof(Calralio.Balance.TypeData.TypeDataActivity), chapter, null);
             _loadTypeDataItem.IsMandatory = true;
             _loadTypeDataItem.Completed += _loadTypeDataItem_Completed;
 

@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Workflow
         {
             get
             {
-                return Properties.Text.MaintenanceWorkflowTitle;
+                return Calralio.Balance.Properties.Text.MaintenanceWorkflowTitle;
             }
         }
 

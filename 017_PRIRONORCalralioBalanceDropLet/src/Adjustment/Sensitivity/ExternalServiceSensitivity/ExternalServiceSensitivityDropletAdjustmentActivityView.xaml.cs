@@ -33,8 +33,8 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Adjustment.Sensitivity.ExternalServi
         return;
       }
       _contentLoaded = true;
-      Uri resourceLocater = new Uri("/DropLet;component/adjustment/sensitivity/externalservicesensitivity/externalservicesensitivitydropletadjustmentactivityview.xaml", System.UriKind.Relative);
-      Application.LoadComponent(this, resourceLocater);
+      Uri resourceLocater = new Uri("/PRIRONOR.Calralio.Balance.DropLet;component/adjustment/sensitivity/externalservicesensitivity/externalservicesensitivitydropletadjustmentactivityview.xaml", System.UriKind.Relative);
+      System.Windows.Application.LoadComponent(this, resourceLocater);
     }
 
     [System.Diagnostics.DebuggerNonUserCode()]

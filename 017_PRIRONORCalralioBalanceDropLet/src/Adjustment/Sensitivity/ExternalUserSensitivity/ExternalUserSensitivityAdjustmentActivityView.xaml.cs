@@ -35,9 +35,9 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Adjustment.Sensitivity.ExternalUserS
             _contentLoaded = true;
             Uri resourceLocater =
                 new Uri(
-                    "/DropLet;component/adjustment/sensitivity/externalusersensitivity/externalusersensitivityadjustmentactivityview.xaml",
+                    "/PRIRONOR.Calralio.Balance.DropLet;component/adjustment/sensitivity/externalusersensitivity/externalusersensitivityadjustmentactivityview.xaml",
                     System.UriKind.Relative);
-            Application.LoadComponent(this, resourceLocater);
+            System.Windows.Application.LoadComponent(this, resourceLocater);
         }
 
         [System.Diagnostics.DebuggerNonUserCode()]

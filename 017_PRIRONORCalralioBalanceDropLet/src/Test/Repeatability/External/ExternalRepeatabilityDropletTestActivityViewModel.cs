@@ -54,8 +54,8 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Test.Repeatability.External
         {
           case ErrorState.WrongUnit:
             return new Instruction(
-              Balance.Properties.Text.UnitDefinedInDsmNotG,
-              Balance.Properties.Text.UnitDefinedInDsmNotG_SetToG_StartAgain,
+              Calralio.Balance.Properties.Text.UnitDefinedInDsmNotG,
+              Calralio.Balance.Properties.Text.UnitDefinedInDsmNotG_SetToG_StartAgain,
               InstructionCharacter.Alert);
 
           default:
@@ -81,10 +81,10 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Test.Repeatability.External
           // the test weight.
           case RepeatabilityState.None:
           case RepeatabilityState.StartWorkflow:
-            var confirmTestSettingsInstruction = Balance.Properties.Text.ConfirmTestSettingsInstruction;
+            var confirmTestSettingsInstruction = Calralio.Balance.Properties.Text.ConfirmTestSettingsInstruction;
             var pipetteWeight = $"{TestWeight} {UnitMethods.LocaleInvariantAbbreviation(DisplayUnit)}";
             return new Instruction($"{confirmTestSettingsInstruction} " +
-              $"{string.Format(Text.PlaceTestPanAndDraftShield, pipetteWeight)}", Balance.Properties.Text.ClickStartInstruction);
+              $"{string.Format(Text.PlaceTestPanAndDraftShield, pipetteWeight)}", Calralio.Balance.Properties.Text.ClickStartInstruction);
 
           default:
             return base.Instruction;

@@ -42,7 +42,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Test.Sensitivity.External
       : base(activity, eventNotifier, mediaManager)
     {
       Activity.PropertyChanged += _activity_PropertyChanged;
-      Activity.Issues.CollectionChanged += SensitivityTestBaseActivityViewModel_CollectionChanged;
+      ((System.Collections.Specialized.INotifyCollectionChanged)Activity.Issues).CollectionChanged += SensitivityTestBaseActivityViewModel_CollectionChanged;
     }
 
     #endregion Constructors
@@ -92,7 +92,7 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Test.Sensitivity.External
           RaisePropertyChanged(nameof(Name));
           break;
 
-        case nameof(SensitivityTestBaseActivity.ReferenceWeight):
+        case nameof(ReferenceWeight):
           RaisePropertyChanged(nameof(ReferenceWeight));
           break;
 
@@ -120,8 +120,8 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Test.Sensitivity.External
         {
           case ErrorState.WrongUnit:
             return new Instruction(
-              Balance.Properties.Text.UnitDefinedInDsmNotG,
-              Balance.Properties.Text.UnitDefinedInDsmNotG_SetToG_StartAgain,
+              Calralio.Balance.Properties.Text.UnitDefinedInDsmNotG,
+              Calralio.Balance.Properties.Text.UnitDefinedInDsmNotG_SetToG_StartAgain,
               InstructionCharacter.Alert);
 
           default:
@@ -144,11 +144,11 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Test.Sensitivity.External
         switch (Activity.State)
         {
           case SensitivityState.CheckTolerance:
-            var confirmTestSettingsInstruction = Balance.Properties.Text.ConfirmTestSettingsInstruction;
+            var confirmTestSettingsInstruction = Calralio.Balance.Properties.Text.ConfirmTestSettingsInstruction;
             // Example: reference weight 10 in grams gives "10 g" inserted into the placement text.
             var pipetteWeight = $"{ReferenceWeight} {UnitMethods.LocaleInvariantAbbreviation(DisplayUnit)}";
             return new Instruction($"{confirmTestSettingsInstruction} " +
-              $"{String.Format(Text.PlaceTestPanAndDraftShield, pipetteWeight)}", Balance.Properties.Text.ClickStartInstruction);
+              $"{String.Format(Text.PlaceTestPanAndDraftShield, pipetteWeight)}", Calralio.Balance.Properties.Text.ClickStartInstruction);
 
           default:
             return base.Instruction;

@@ -1,0 +1,10 @@
+namespace PRIRONOR.Calralio.Balance.DropLet.Checklist
+{
+    public class CleaningActivityViewModel : Calralio.Balance.Checklist.Cleaning.CleaningActivityViewModel
+    {
+        public CleaningActivityViewModel(CleaningActivity activity)
+            : base(activity)
+        {
+        }
+    }
+}

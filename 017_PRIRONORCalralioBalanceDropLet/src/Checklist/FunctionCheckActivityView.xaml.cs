@@ -1,0 +1,12 @@
+using PRIRONOR.Calralio.Style.Controls;
+
+namespace PRIRONOR.Calralio.Balance.DropLet.Checklist
+{
+    public partial class FunctionCheckActivityView : ActivityView
+    {
+        public FunctionCheckActivityView()
+        {
+            InitializeComponent();
+        }
+    }
+}
