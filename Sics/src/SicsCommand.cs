@@ -95,12 +95,12 @@ namespace PRIRONOR.Calralio.Sics
         /// </summary>
         /// <param name="cancellationToken">Cancels the wait; a later answer is then dropped.</param>
         /// <param name="throwIfSicsError">An error answer ("ES", "EL", "ET" or a failed status) throws; otherwise it only ends the command.</param>
-        /// <param name="useExecQueue">Waits for a command that is running on the line; otherwise a busy line throws <see cref="InvalidOperationException"/>.</param>
+        /// <param name="useExecQueue">Kept for the callers: every command waits for the one running on the line.</param>
         /// <param name="rethrowExeceptions">An exception from the command's own answer handling is thrown; otherwise it only ends the command.</param>
         /// <param name="responseTimeCheck">The timeout starts again with each answer line; otherwise it bounds the whole command.</param>
         /// <param name="parseResponse">Quoted fields are read as one; otherwise each blank separates.</param>
         /// <param name="discardData">Lines that came in before the command and were not yet taken are dropped before it is sent.</param>
-        /// <param name="waitForIdle">Waits for a running command as with <paramref name="useExecQueue"/>.</param>
+        /// <param name="waitForIdle">Kept for the callers, as <paramref name="useExecQueue"/>.</param>
         /// <param name="transparent">Every line that comes in while the command runs is its answer, whatever its response code.</param>
         /// <param name="skipLgDefaultAnswer">The first answer line ends the command, also when it announces more lines.</param>
         /// <exception cref="TimeoutException">No answer came within <see cref="TimeoutMs"/>.</exception>

@@ -214,14 +214,7 @@ namespace PRIRONOR.Calralio.Sics
         private async Task RunAsync(SicsCommand command, ExecutionOptions options, CancellationToken cancellationToken)
         {
             ThrowIfDisposed();
-            if (options.UseExecQueue || options.WaitForIdle)
-            {
-                await _line.WaitAsync(cancellationToken).ConfigureAwait(false);
-            }
-            else if (!_line.Wait(0))
-            {
-                throw new InvalidOperationException("Another command is running on the line.");
-            }
+            await _line.WaitAsync(cancellationToken).ConfigureAwait(false);
 
             var execution = new Execution(command, options);
             try

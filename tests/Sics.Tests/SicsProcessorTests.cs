@@ -116,6 +116,18 @@ namespace PRIRONOR.Calralio.Sics.Tests
             Assert.Equal("2.30.1", await late.ExecuteAsync(CancellationToken.None, discardData: true));
         }
 
+        [Fact]
+        public async Task CommandOutsideTheQueueWaitsForTheRunningOne()
+        {
+            var processor = await ConnectAsync(SicsProcessor.Mode.Normal);
+            var running = new StatusCommand(processor, "I4", "Q4") { TimeoutMs = 300 }.ExecuteAsync(CancellationToken.None);
+
+            var next = new SingleStringReadCommand(processor, "I3").ExecuteAsync(CancellationToken.None, true, false);
+
+            await Assert.ThrowsAsync<TimeoutException>(() => running);
+            Assert.Equal("2.30.1", await next);
+        }
+
         /// <summary>
         /// Reads an answer whose status is a weight status (e.g. "S S 12.3 g").
         /// </summary>
