@@ -22,7 +22,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.CustomerReportXmlGenerators
             var resource = ((object[]) pdkDb.resources)[0] as ICellulaResult;
             if (resource != null)
             {
-                result = resource.overall_status == ECellulaStatus.pass ? ExecutorResult.Pass : ExecutorResult.Fail;
+                result = resource.overall_status == ECellulaStatus.eStatus_Passed ? ExecutorResult.Pass : ExecutorResult.Fail;
             }
             return result;
         }

@@ -2,7 +2,6 @@ using System;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.DeviceProperties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Tools;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.HomeActivity
 {

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
-using PRIRONOR.Calralio.Lims.Core.ActivityFramework;
-using PRIRONOR.Calralio.Lims.Interface;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 using Prism.Commands;

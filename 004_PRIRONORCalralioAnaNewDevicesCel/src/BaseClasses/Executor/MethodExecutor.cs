@@ -20,6 +20,7 @@ using PRIRONOR.Calralio.AnaNewDevices.Cellula.Properties;
 using PRIRONOR.Calralio.Logging;
 using PRIRONOR.Calralio.Record;
 using ServiceInterface;
+using ILogger = PRIRONOR.Calralio.Logging.ILogger;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
 {
@@ -262,14 +263,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
           case MethodState.Running:
             MethodExecutorState = MethodExecutorState.RunningState;
             break;
-          case MethodState.WaitingForDevice:
+          case MethodState.Done:
             // WaitingForDevice only means results are ready if the method was already running.
             if (MethodExecutorState == MethodExecutorState.RunningState)
             {
               MethodExecutorState = MethodExecutorState.ReadingResultState;
             }
             break;
-          case MethodState.None:
+          case MethodState.Null:
             // For these checks a None state counts as running rather than as cancelled.
             if (TestType == CellulaTest.WiFiModuleCheck || TestType == CellulaTest.BatteryStateReadout
               || TestType == CellulaTest.FanCheck || TestType == CellulaTest.MicroscopeSensorCheck
@@ -593,7 +594,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
                 await Task.Delay(2000, cancellationToken); // wait for 2 secoond so the device has wrote the result on the file system.
                 // A method error other than Cancelled ends the run as Error without downloading
                 // anything.
-                if ((_method != null) && (_method.GetError() != MethodError.Cancelled))
+                if ((_method != null) && (_method.GetError() != MethodError.NoError))
                 {
                   CleanupMethod();
                   Result = ExecutorResult.Error;
@@ -663,7 +664,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
 
                   string newFullPath = $"{Path.Combine(dynamicPath, results[i].FileName)}";
 
-                  await _deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.Ftp,
+                  await _deviceCommunication.PullFile(cancellationToken, DeviceFileSystem.Results,
                            results[i].FileName, newFullPath);
 
                   // With a single file the result is read from the file itself; with several it is

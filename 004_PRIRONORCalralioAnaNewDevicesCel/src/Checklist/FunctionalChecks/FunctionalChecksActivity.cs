@@ -23,6 +23,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Checklist.FunctionalChecks
         public override string Name => CommonBaseClassesText.OperationalChecksTitle;
 
         /// <summary>
+        /// The activity part of the id of its report section: its type and its name.
+        /// </summary>
+        public static string Name_FunctionalChecksCustomerReportBasePropertyController => typeof(FunctionalChecksActivity).FullName + "::" + PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report.BinSection.replaceUnallowedNameChar(CommonBaseClassesText.OperationalChecksTitle);
+
+        /// <summary>
         /// Entries
         /// </summary>
         public override IEnumerable<IChecklistItem> Checklist => _items;

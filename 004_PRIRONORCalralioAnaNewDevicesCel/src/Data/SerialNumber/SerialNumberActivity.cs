@@ -3,9 +3,7 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.DeviceProperties;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SerialNumber;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.SerialNumber;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.Balance.Data.SerialNumber;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.SerialNumber

@@ -1,14 +1,11 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using Balance.Common;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
-using PRIRONOR.Calralio.DSM.Messaging;
-using Device = PRIRONOR.Calralio.DSM.Messaging.DataObjects.Device;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate
 {
@@ -19,6 +16,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate
     public class ServiceDateActivity : ServiceDateBaseActivity
     {
         public override string Name => AquariusText.SetServiceDateTitle;
+
+        /// <summary>
+        /// The activity part of the id of its report section: its type and its name.
+        /// </summary>
+        public static string Name_DateComboBox => typeof(ServiceDateActivity).FullName + "::" + PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report.BinSection.replaceUnallowedNameChar(AquariusText.SetServiceDateTitle);
 
         protected override string PropertyAddressLastServiceDate =>
             CellulaConstants.LastServiceDatePropertyAddress;

@@ -23,7 +23,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate
 
                     // In PrintingReport the technician is told to click Finish to save the new
                     // dates.
-                    case ServiceDateActivityState.PrintingReport:
+                    case ServiceDateActivityState.ReadyState:
                         return new Instruction(ServiceDateInstruction, AquariusText.ClickFinishToSaveNewDates);
 
                     default:

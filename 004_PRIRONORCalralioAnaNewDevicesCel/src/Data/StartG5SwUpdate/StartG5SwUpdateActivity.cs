@@ -122,7 +122,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.StartG5SwUpdate
         /// </summary>
         private void CoreOnCoreStateChanged(object sender, EventArgs e)
         {
-            if (_core.CoreState == CoreState.FactoryResetFailed)
+            if (_core.CoreState == CoreState.Disconnected)
             {
                 State = LoadSoftwareState.ReadyToFinish;
             }

@@ -1,8 +1,6 @@
 using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
-using PRIRONOR.Calralio.DataObjects.Enums.SwLoad;
 using PRIRONOR.Calralio.Logging;
-using PRIRONOR.Calralio.MediaDocument;
 using PRIRONOR.Calralio.Style.Controls;
 using System;
 

@@ -30,6 +30,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
         {
             get { return CellulaText.DiagnosticsTestsTitle; }
         }
+
+        /// <summary>
+        /// The activity part of the id of its report section: its type and its name.
+        /// </summary>
+        public static string Name_DiagnosticsCustomerReportBasePropertyController => typeof(DiagnosticsActivity).FullName + "::" + PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report.BinSection.replaceUnallowedNameChar(CellulaText.DiagnosticsTestsTitle);
         public bool NeedsDeviceGuiAttention { get; set; }
     
         public override IEnumerable<IChecklistItem> Checklist

@@ -5,9 +5,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
   using System.ComponentModel;
   using PRIRONOR.Calralio.Activity.Checklist;
   using PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor;
-  using PRIRONOR.Calralio.Balance.Extensions;
   using PRIRONOR.Calralio.Balance.Properties;
-  using PRIRONOR.Calralio.Style.SerialOutput;
   using PRIRONOR.Calralio.AnaNewDevices.Cellula.Properties;
   using System.Threading.Tasks;
   using Prism.Commands;

@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Properties;
-using PRIRONOR.Calralio.DeviceManagement.FlowControlling;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.WorkflowBase.StdWfActivities.StdChecklistReportActivity;
 
@@ -24,6 +23,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
         {
             get { return CellulaText.InterfaceTestsTitle; }
         }
+
+        /// <summary>
+        /// The activity part of the id of its report section: its type and its name.
+        /// </summary>
+        public static string Name_InterfaceTestsCustomerReportBasePropertyController => typeof(InterfaceTestsActivity).FullName + "::" + PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report.BinSection.replaceUnallowedNameChar(CellulaText.InterfaceTestsTitle);
 
         public override IEnumerable<IChecklistItem> Checklist
         {
@@ -82,7 +86,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
 
         #region public functions
 
-        public InterfaceTestsActivity(IRecordService recordService, ICore core, IMethodExecutor methodExecutor) : base(ChecklistActivityState.InProgress, recordService)
+        public InterfaceTestsActivity(IRecordService recordService, ICore core, IMethodExecutor methodExecutor) : base(ChecklistActivityState.Started, recordService)
         {
             MethodExecutor = methodExecutor;
             _core = core;
@@ -143,22 +147,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
             {
                 _items = new ChecklistItem[]
                 {
-                    new ChecklistItem("A)", CellulaText.UsbCPort, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("B)", CellulaText.WifiModule, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("C)", CellulaText.RfidReadWrite, "Cellula:Mandatory", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("D)", CellulaText.AdapterDetection, "Cellula:Mandatory", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("E)", CellulaText.SampleCarrierDetection, "Cellula:Mandatory", CreateOptions(), allResultsPossible:true),
+                    new ChecklistItem("A)", CellulaText.UsbCPort, "Cellula:Optional", CreateOptions(), true),
+                    new ChecklistItem("B)", CellulaText.WifiModule, "Cellula:Optional", CreateOptions(), true),
+                    new ChecklistItem("C)", CellulaText.RfidReadWrite, "Cellula:Mandatory", CreateOptions(), true),
+                    new ChecklistItem("D)", CellulaText.AdapterDetection, "Cellula:Mandatory", CreateOptions(), true),
+                    new ChecklistItem("E)", CellulaText.SampleCarrierDetection, "Cellula:Mandatory", CreateOptions(), true),
                 };
             }
             else
             {
                 _items = new ChecklistItem[]
                 {
-                    new ChecklistItem("A)", CellulaText.UsbCPort, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("B)", CellulaText.WifiModule, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("C)", CellulaText.RfidReadWrite, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("D)", CellulaText.AdapterDetection, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
-                    new ChecklistItem("E)", CellulaText.SampleCarrierDetection, "Cellula:Optional", CreateOptions(), allResultsPossible:true),
+                    new ChecklistItem("A)", CellulaText.UsbCPort, "Cellula:Optional", CreateOptions(), true),
+                    new ChecklistItem("B)", CellulaText.WifiModule, "Cellula:Optional", CreateOptions(), true),
+                    new ChecklistItem("C)", CellulaText.RfidReadWrite, "Cellula:Optional", CreateOptions(), true),
+                    new ChecklistItem("D)", CellulaText.AdapterDetection, "Cellula:Optional", CreateOptions(), true),
+                    new ChecklistItem("E)", CellulaText.SampleCarrierDetection, "Cellula:Optional", CreateOptions(), true),
                 };
             }
             base.OnReset();

@@ -117,7 +117,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
 
                 switch (_activity.State)
                 {
-                    case ChecklistActivityState.InProgress:
+                    case ChecklistActivityState.Started:
                         return new Instruction(CellulaText.ClickTheTestButtons, Text.ClickFinishInstruction);
                     case ChecklistActivityState.Passed:
                         return new Instruction(CellulaText.ClickTheTestButtons, Text.ClickFinishInstruction);

@@ -4,7 +4,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Properties;
 using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.WorkflowBase.StdWfActivities.StdChecklistReportActivity;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Interfaces;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
 using System;
 using System.Collections.Generic;

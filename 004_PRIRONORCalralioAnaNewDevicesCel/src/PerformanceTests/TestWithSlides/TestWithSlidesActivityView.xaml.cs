@@ -1,6 +1,5 @@
 using System;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Style.Dialog;
 using PRIRONOR.Calralio.Style;
 using System.Windows.Data;
 using System.Globalization;

@@ -3,33 +3,17 @@ using PRIRONOR.Calralio.Record;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
 using PRIRONOR.Calralio.Workflow;
-using PRIRONOR.Calralio.Base.Persistence.Data;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.PauseActivity;
 using ServiceInterface;
-using PRIRONOR.Calralio.Workflow.ReportGenerator;
-using PRIRONOR.Calralio.Data;
-using PRIRONOR.Calralio.DSM.Arm.V2;
-using PRIRONOR.Calralio.Style.Documents;
 using PRIRONOR.Calralio.Style.Controls;
-using PRIRONOR.Calralio.Licensing;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
-using PRIRONOR.Calralio.Base.Persistence;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Sequencing.Change;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Sequencing.Change.Mechanics;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Sequencing.GhostHandler;
-using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Sequencing.Solution;
 using PRIRONOR.Calralio.WorkflowBase.Properties;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.Cleaning;
-using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdWfActivities.SubFlowActivity;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.PreventiveMaintenance;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.ReportHelper;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdChapter;
 using PRIRONOR.Calralio.WorkflowBase.StdWfActivities.CreateReport;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdDashboard;
-using PRIRONOR.Calralio.WorkflowBase.StdWfActivities.DetectionLimit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.PreventiveMaintenance
 {

@@ -12,7 +12,6 @@ using PRIRONOR.Calralio.AnaNewDevices.Cellula.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.ReportHelper;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.PreventiveMaintenance;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.PerformanceVerification;
-using PRIRONOR.Calralio.Workflow.ReportGenerator;
 using System;
 
 using static PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report.FinalReportHelper;

@@ -1,20 +1,13 @@
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Checklist.Cleaning;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Checklist.VisualChecks;
-using PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ProductChange;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Properties;
-using PRIRONOR.Calralio.AnaNewDevices.Cellula.SequenceHandlers.ChangeMechanism;
-using PRIRONOR.Calralio.AnaNewDevices.Cellula.SequenceHandlers.Revive;
-using PRIRONOR.Calralio.AnaNewDevices.Cellula.SequenceHandlers.SampleRun;
-using PRIRONOR.Calralio.AnaNewDevices.Cellula.SequencerHandlers.Clean;
 using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.Chapter;
-using PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.ChecklistHandler;
 using PRIRONOR.Calralio.WorkflowBase.Properties;
 using PRIRONOR.Calralio.WorkflowBase.StdWfActivities.Preparation;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdChapter;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.StdDashboard;
-using PRIRONOR.Calralio.License.Handler;
 using PRIRONOR.Calralio.Properties;
 using PRIRONOR.Calralio.Style.Controls;
 
@@ -52,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.PreventiveMaintenance
             // Common activities 
             AddChapter(new SingleActivityChapter(
                 CellulaText.ServiceDataTitle, activityFactory, this, typeof(ServiceDateActivity), 
-                CellulaText.ServiceDataTitle, showInDashboard: false));
+                CellulaText.ServiceDataTitle));
 
             // Common activities
             AddChapter(new StdCreateReportChapter(CellulaText.ReportCreation, activityFactory, this, CellulaText.ReportCreation));

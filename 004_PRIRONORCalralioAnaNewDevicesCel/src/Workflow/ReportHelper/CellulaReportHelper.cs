@@ -11,6 +11,7 @@ using PRIRONOR.Calralio.WorkflowBase.WorkflowPro;
 using PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report;
 using ServiceInterface;
 using System;
+using Text = PRIRONOR.Calralio.Properties.Text;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.ReportHelper
 {
@@ -210,7 +211,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Workflow.ReportHelper
             }
 
 
-            ICustomerReportItem section = new Section("", "", CellulaText.InstrumentInfo, "");
+            ICustomerReportItem section = new Section("", "", CellulaText.InstrumentInfo, "", null);
             if (statusAndStatistics != null && instrumentInfo != null)
             {
                 addInstrumentSoftwareAndPluginsToSection(ref section, instrumentInfo, statusAndStatistics);
