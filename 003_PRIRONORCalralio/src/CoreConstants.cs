@@ -29,6 +29,10 @@ namespace PRIRONOR.Calralio
 
         ReadyToShow,
 
+        // A method running on the instrument (001's DirectConnect activity tells it apart from Idle); the core
+        // does not set it.
+        ExecuteMethod,
+
         Online = Connected, RunningOnline = Connected, ReadyToUse = Connected, Running = Connected,
         Busy = Connected, ConnectionEstablished = Connected, Usable = Connected,
         BalanceConnected = Connected, ConnectedBalanceInitialized = Connected,

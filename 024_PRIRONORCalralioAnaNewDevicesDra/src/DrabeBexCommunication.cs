@@ -72,10 +72,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex
             // other. Only the null check above must come first.
             _core = core;
             _connection = connection;
-            // The sample changer's texts and the balance texts it shares are looked up under these
-            // prefixes (menu entries, checklist items, records).
+            // The sample changer's texts and the balance and common base texts it shares are looked up
+            // under these prefixes (menu entries, checklist items, records).
             LocalizationManager.RegisterResourceManager(Properties.DrabeBexText.ResourceManager, "DrabeBex");
             LocalizationManager.RegisterResourceManager(Balance.Properties.Text.ResourceManager, "Balance");
+            LocalizationManager.RegisterResourceManager(CommonBaseClasses.Properties.CommonBaseClassesText.ResourceManager, "CommonBaseClasses");
         }
         #endregion
 

@@ -24,12 +24,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 Assert.Contains(checklist.Checklist, item => item.TextKey == "Aquarius:PistonRodHasNoDamage");
                 foreach (var item in checklist.Checklist)
                 {
-                    item.Options.First(option => option.Name == "Balance:ChecklistResultPass").IsChecked = true;
+                    item.Options.First(option => option.Name == Calralio.Balance.Properties.Text.ChecklistResultPass).IsChecked = true;
                 }
 
                 var last = checklist.Checklist.Last().Options;
-                last.First(option => option.Name == "Balance:ChecklistResultPass").IsChecked = false;
-                last.First(option => option.Name == "Balance:ChecklistResultFail").IsChecked = true;
+                last.First(option => option.Name == Calralio.Balance.Properties.Text.ChecklistResultPass).IsChecked = false;
+                last.First(option => option.Name == Calralio.Balance.Properties.Text.ChecklistResultFail).IsChecked = true;
                 await activity.Finish();
 
                 Assert.Equal(ExecutorResult.Failed, activity.Result);

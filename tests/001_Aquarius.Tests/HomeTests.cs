@@ -30,6 +30,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 var strokes = home.StatusAndStatistics.CountersList.Single(list => list.ModuleData?.SerialNumber == Program.DDrive).List
                     .Single(property => property.PropertyNameKey == "Aquarius:PistonStroke");
                 Assert.Equal("4711", strokes.CurrentValue);
+                // The device container served the Aquarius's own device communication, which registers its texts.
+                Assert.Equal(Properties.AquariusText.PistonStroke, Localization.LocalizationManager.Translate(strokes.PropertyNameKey));
             }
         }
     }

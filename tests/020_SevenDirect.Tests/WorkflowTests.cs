@@ -4,6 +4,8 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Report.CertificateReport.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Report.CertificateReport.SevenDirectCertificateReport;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.MaintenanceReport.SevenDirectMaintenanceReport;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InputsTest.InputsTestResistivity;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.PhMvInput;
 using Xunit;
 
@@ -11,6 +13,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
 {
     public class WorkflowTests
     {
+        [Fact]
+        public async Task Maintenance_Prepared_ItsLastTestIsTheResistivityInputsTest()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteVoltmeter();
+                ToolFiles.WriteMeterKit((94.98m, 1.0000m));
+                await program.ConnectAsync();
+                var maintenance = (SevenDirectMaintenanceExecutable)await program.StartExecutableAsync<SevenDirectMaintenanceExecutable>();
+                var preparation = (Activities.Maintenance.MaintenanceReport.Preparation.PreparationActivity)await program.StartItemAsync(maintenance, maintenance.Chapters.Single().Items.Single());
+                preparation.Proceed();
+
+                // The SD20/SD50 variant's inputs test, handed to the maintenance by the device container.
+                Assert.IsType<InputsTestResistivityActivity>(((Workflow.ActivityWorkflowItem)maintenance.Chapters.Last().Items.Last()).CreateActivity());
+            }
+        }
+
         [Fact]
         public async Task Certification_PreparedWithTheToolFiles_OffersTheAsFoundTestsAndReportsTheirResults()
         {

@@ -94,6 +94,52 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         }
 
         /// <summary>
+        /// Run from its screen: Start starts the check; a deviating resistor is confirmed into the adjustment, the
+        /// adjusted analyzer reads the resistor within tolerance, then (the kit mounted) the ambient temperature.
+        /// </summary>
+        [Fact]
+        public async Task ReferenceResistor_DeviatingResistorAdjustedFromItsScreen_EndsWithTheAmbientTemperatureAndItsRecord()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.ContactsCelsius = 130.7m;
+                await program.ConnectAsync();
+                var adjustment = await program.ActivateAsync<ReferenceResistorAdjustmentActivity>();
+                // As the shell's view model locator finds it.
+                var screen = (ReferenceResistorAdjustmentActivityViewModel)program.Core.RetrieveInstance<IViewModel>(
+                    typeof(ReferenceResistorAdjustmentActivity).FullName + "ViewModel", "activity", adjustment);
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => adjustment.ErrorState == ErrorState.ReferenceResistorCalibrationFailed);
+                Assert.True(screen.ProceedCommand.CanExecute());
+                foreach (var (contacts, next) in new[]
+                {
+                    (130.7m, ResistorAdjustmentState.AwaitingTemperatureResistorAdjustment),
+                    (130.5m, ResistorAdjustmentState.TemperatureResistorAdjustmentDone),
+                    (130.5m, ResistorAdjustmentState.AwaitingAmbientTemperatureAdjustment),
+                    (23.1m, ResistorAdjustmentState.AmbientTemperatureAdjustmentDone),
+                    (23.1m, ResistorAdjustmentState.Finished)
+                })
+                {
+                    program.Instrument.ContactsCelsius = contacts;
+                    screen.ProceedCommand.Execute();
+                    await Program.Until(() => adjustment.State == next);
+                }
+
+                Assert.Equal(ExecutorResult.Success, adjustment.Result);
+                await Program.Until(() =>
+                {
+                    lock (program.Records.Texts)
+                    {
+                        return program.Records.Texts.Any(texts => texts[0] == typeof(ReferenceResistorAdjustmentActivity).FullName);
+                    }
+                });
+                var record = program.Records.Last(typeof(ReferenceResistorAdjustmentActivity).FullName);
+                Assert.Contains(record, text => text != null && text.StartsWith("23.1000"));
+            }
+        }
+
+        /// <summary>
         /// The unit must be at ambient temperature and the resistor mounted; a reading off the reference by more than
         /// the tolerance fails the check.
         /// </summary>

@@ -128,6 +128,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Tests
 
             var preparation = await StartAsync<PreparationActivity>(0);
             Assert.Equal(WorkflowBase.Properties.WorkflowBaseText.PreparationInstruction, preparation.Instruction().Text);
+            Assert.Equal(WorkflowBase.Properties.WorkflowBaseText.TalkToCustomerIfThereAreProblems, preparation.Checklist.First().Text);
             await preparation.Finish();
             Assert.True(((ChapterBasePro)_maintenance.Chapters[0]).IsFinalized);
 

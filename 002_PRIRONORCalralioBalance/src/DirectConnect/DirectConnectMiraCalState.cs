@@ -17,6 +17,12 @@ namespace PRIRONOR.Calralio.Balance.DirectConnect
         SwitchingMode,
         AwaitingApprovedModeSwitch,
         ReadyToFinish,
-        Finished
+        Finished,
+        PassedValidation,
+        Cancelled,
+        // The names the DirectConnect activity uses for the same steps.
+        Idle = AwaitingStart,
+        Connected = ServiceStarted,
+        FailedValidation = VerificationFailed
     }
 }

@@ -8,6 +8,10 @@ namespace PRIRONOR.Calralio.Balance.DirectConnect
         NotDone,
         NotAvailable,
         Pass,
-        Fail
+        Fail,
+        // The names the DirectConnect activities use for the same outcomes.
+        None = NotDone,
+        NotChecked = NotAvailable,
+        Failed = Fail
     }
 }

@@ -17,7 +17,7 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
     /// interfaces and base classes, as one instance per container when it is marked ISharedExtension
     /// or IUniqueExtension or is a device. Where several classes implement one interface, the later
     /// assembly's class is served; within one assembly a class served once per container wins over
-    /// the others.
+    /// the others. A marked activity is, besides its name, served for the interfaces of its own assembly.
     /// </summary>
     public abstract class ExtensionRegistry : Registry
     {
@@ -141,6 +141,16 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
 
                 if (names.Any())
                 {
+                    if (IsServedOnce(type))
+                    {
+                        // A marked activity is also the one its part is handed for the part's own interfaces
+                        // (a new one each time, as activities are).
+                        foreach (Type serviceType in type.GetInterfaces().Where(serviceType => serviceType.Assembly == type.Assembly))
+                        {
+                            For(serviceType).Use(type);
+                        }
+                    }
+
                     continue;
                 }
 

@@ -19,6 +19,8 @@ namespace PRIRONOR.Calralio.WorkflowBase.StdWfActivities.ClosingSteps
 
 		public ClosingStepsConfiguration()
 		{
+			// The checklist items name their texts under this prefix.
+			Localization.LocalizationManager.RegisterResourceManager(WorkflowBaseText.ResourceManager, "WorkflowBase");
 			resetToDefault();
 		}
 

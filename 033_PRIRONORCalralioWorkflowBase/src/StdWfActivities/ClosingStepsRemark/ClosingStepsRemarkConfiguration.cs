@@ -25,6 +25,8 @@ namespace PRIRONOR.Calralio.WorkflowBase.StdWfActivities.ClosingStepsRemark
 
         public ClosingStepsRemarkConfiguration()
         {
+            // The checklist items name their texts under this prefix.
+            Localization.LocalizationManager.RegisterResourceManager(WorkflowBaseText.ResourceManager, "WorkflowBase");
             resetToDefault();
         }
 

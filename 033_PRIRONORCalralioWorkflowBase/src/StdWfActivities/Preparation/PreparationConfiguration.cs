@@ -24,6 +24,8 @@ namespace PRIRONOR.Calralio.WorkflowBase.StdWfActivities.Preparation
 		/// </summary>
 		public PreparationConfiguration()
 		{
+			// The checklist items name their texts under this prefix.
+			Localization.LocalizationManager.RegisterResourceManager(WorkflowBaseText.ResourceManager, "WorkflowBase");
 			resetToDefault();
 		}
 

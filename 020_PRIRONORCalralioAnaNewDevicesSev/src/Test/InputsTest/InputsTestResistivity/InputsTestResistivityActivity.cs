@@ -10,9 +10,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InputsTest
     using PRIRONOR.Calralio.Record;
 
     /// <summary>
-    /// InputsTestResistivity Activity.
+    /// InputsTestResistivity Activity. Marked: the inputs test of the part's variant (SD20, SD50), which the
+    /// maintenance is handed as its IInputsTestActivity.
     /// </summary>
-    public class InputsTestResistivityActivity : InputsTestBaseActivity, IInputsTestActivity
+    public class InputsTestResistivityActivity : InputsTestBaseActivity, IInputsTestActivity, IUniqueExtension
     {
         /// <summary>
         /// Gets the amount of files that the tools of the test have.
