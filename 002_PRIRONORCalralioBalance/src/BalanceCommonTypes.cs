@@ -473,7 +473,7 @@ namespace PRIRONOR.Calralio.Balance
         /// </summary>
         None = 0, All = 1, First = 2, Second = 3,
         // The names the SICS balance library (part 030) reads from and writes to the balance.
-        AW = 4, BW, CW, DW
+        AW = None, BW = All, CW = First, DW = Second
     }
 
     /// <summary>

@@ -15,12 +15,12 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
         {
         }
         /// <summary>
-        /// Every response is reported as Error, so this handler never lets the command reach a
-        /// success state.
+        /// The balance answers the mode switch by starting anew and announcing itself, which ends
+        /// the command.
         /// </summary>
         protected override State OnNewResponse(Response response)
         {
-            return State.Error;
+            return State.Completed;
         }
     }
 }

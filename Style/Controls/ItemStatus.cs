@@ -8,8 +8,9 @@ namespace PRIRONOR.Calralio.Style.Controls
         Unknown,
         Bad,
         Error,
-        Fail,
-        Failed,
+        // The balance base sets a failed item as Failed, the families read it as Error: one status.
+        Fail = Error,
+        Failed = Error,
         InProgress,
         Invalid,
         Neutral,

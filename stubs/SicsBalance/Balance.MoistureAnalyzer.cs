@@ -2,8 +2,9 @@
 // ("XM0028 1 t 0", off with "XM0028 0") and reports its heating unit temperature ("HA24"), and the temperature of the
 // calibration kit's contacts ("XP0163"); it counts the heater's operating time ("XM1061") and the door cycles ("XM1042",
 // one each time the opened door is closed with "WS 0"), keeps its adjustment and temperature histories in its own record
-// layout, and answers the terminal, memory, service counter and network commands. Every answer is computed from the
-// analyzer's state.
+// layout, and answers the terminal, memory, service counter and network commands. It switches its mode ("XP0600 m")
+// without the XP command set opened first, and its level sensor ("XP0609") reads the analyzer's tilt and is adjusted
+// from an inclined and a level reading. Every answer is computed from the analyzer's state.
 namespace SicsBalance
 {
     using System;
@@ -13,6 +14,10 @@ namespace SicsBalance
 
     public partial class Balance
     {
+        private decimal _levelZero;
+        private decimal _inclinedReading;
+        private int _levelAdjustmentStep = -1;
+
         /// <summary>
         /// A moisture analyzer.
         /// </summary>
@@ -54,6 +59,21 @@ namespace SicsBalance
         public int DoorCycles { get; set; } = 1200;
 
         public DateTime DoorCyclesSince { get; set; } = new DateTime(2020, 6, 1);
+
+        /// <summary>
+        /// The analyzer's tilt, in degrees, as the technician sets it up (0 level).
+        /// </summary>
+        public decimal TiltDegrees { get; set; }
+
+        /// <summary>
+        /// What the level sensor reads on top of the tilt; the level sensor adjustment takes its level reading as the
+        /// sensor's zero. Within the tolerance of that zero the sensor reports the analyzer level.
+        /// </summary>
+        public decimal LevelSensorOffsetDegrees { get; set; } = 0.4m;
+
+        public decimal LevelToleranceDegrees { get; set; } = 0.1m;
+
+        public bool LevelLight { get; private set; }
 
         public int TerminalMemoryBadBlocks { get; set; }
 
@@ -112,6 +132,16 @@ namespace SicsBalance
                     }
 
                     return answer;
+                case "XP0600":
+                    if (args.Count != 1)
+                    {
+                        return null;
+                    }
+
+                    ServiceMode = args[0] == "1";
+                    return Restart();
+                case "XP0609":
+                    return LevelSensor(args);
                 case "XA0001":
                     return new[] { "XA0001 A 0 " + TerminalMemoryBadBlocks };
                 case "XP0323":
@@ -144,6 +174,62 @@ namespace SicsBalance
             }
 
             return DryerUnitCelsius;
+        }
+
+        /// <summary>
+        /// "XP0609" reads the level sensor's status: bit 0 valid, bit 1 level; during its adjustment 66 awaiting the
+        /// inclined reading, 74 the level reading, 90 done. "XP0609 c" commands: 16/17 level light on/off, 240 restart
+        /// (an unfinished adjustment is dropped), 226 then 29 start an adjustment, 162 takes the step's reading: first the
+        /// inclined one, then the level one, which becomes the sensor's zero only if the analyzer was moved in between
+        /// (by more than the tolerance); otherwise the sensor stays at that step.
+        /// </summary>
+        private IList<string> LevelSensor(List<string> args)
+        {
+            int command;
+            decimal reading = TiltDegrees + LevelSensorOffsetDegrees;
+            if (args.Count == 0)
+            {
+                int status = _levelAdjustmentStep > 0 ? new[] { 66, 74, 90 }[_levelAdjustmentStep - 1] : Math.Abs(reading - _levelZero) <= LevelToleranceDegrees ? 3 : 1;
+                return new[] { "XP0609 A " + status };
+            }
+
+            if (args.Count != 1 || !int.TryParse(args[0], out command))
+            {
+                return new[] { "XP0609 L" };
+            }
+
+            switch (command)
+            {
+                case 16:
+                case 17:
+                    LevelLight = command == 16;
+                    break;
+                case 240:
+                    _levelAdjustmentStep = -1;
+                    break;
+                case 226:
+                    _levelAdjustmentStep = 0;
+                    break;
+                case 29 when _levelAdjustmentStep == 0:
+                    _levelAdjustmentStep = 1;
+                    break;
+                case 162 when _levelAdjustmentStep == 1:
+                    _inclinedReading = reading;
+                    _levelAdjustmentStep = 2;
+                    break;
+                case 162 when _levelAdjustmentStep == 2:
+                    if (Math.Abs(reading - _inclinedReading) > LevelToleranceDegrees)
+                    {
+                        _levelZero = reading;
+                        _levelAdjustmentStep = 3;
+                    }
+
+                    break;
+                default:
+                    return new[] { "XP0609 I" };
+            }
+
+            return new[] { "XP0609 A" };
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 // Stands in for a SICS balance: it keeps the state of an instrument (identification, the load a
-// test puts on the pan, zero and tare, adjustment and its history, draft shield doors, locked
+// test puts on the pan, zero and tare, adjustment and its history, the built-in weight, draft shield doors, locked
 // command sets, the boot monitor with its program memory) and computes the answer lines of each
 // command line from it.
 namespace SicsBalance
@@ -17,6 +17,7 @@ namespace SicsBalance
         private decimal _zero;
         private decimal _tare;
         private int _expectedRecords = -1;
+        private int _builtInWeightState = 8;
 
         public string Model { get; set; } = "XPR205";
         public string SerialNumber { get; set; } = "B912345678";
@@ -199,6 +200,8 @@ namespace SicsBalance
                     return new[] { "TAC A" };
                 case "C3":
                     return InternalAdjustment();
+                case "XP2300":
+                    return BuiltInWeight(args);
                 case "WS":
                     return Doors(args);
                 case "XP0000":
@@ -366,6 +369,27 @@ namespace SicsBalance
             SensitivityError = 0;
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, InternalWeightGram, WeighingSettings));
             return new[] { "C3 B", "C3 A" };
+        }
+
+        /// <summary>
+        /// "XP2300": the built-in weight (one): "XP2300 A 1 s" with its state s (0 to 3 the position it was moved to,
+        /// 8 locked); "XP2300 p" moves it to position p (0 to 3).
+        /// </summary>
+        private IList<string> BuiltInWeight(List<string> args)
+        {
+            int position;
+            if (args.Count == 0)
+            {
+                return new[] { "XP2300 A 1 " + _builtInWeightState };
+            }
+
+            if (args.Count != 1 || !int.TryParse(args[0], out position) || position < 0 || position > 3)
+            {
+                return new[] { "XP2300 L" };
+            }
+
+            _builtInWeightState = position;
+            return new[] { "XP2300 A" };
         }
 
         /// <summary>

@@ -158,6 +158,20 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         [Fact]
+        public async Task InternalServiceAdjustment_FromWeighingMode_RestartsTheBalanceInServiceModeAndAdjusts()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
+                await ExternalUserSensitivityAdjustmentTests.RunToEndAsync(activity);
+
+                Assert.True(program.Instrument.ServiceMode);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+            }
+        }
+
+        [Fact]
         public async Task InternalServiceAdjustment_LoadOnThePan_BalanceRefusesAndTheAdjustmentFails()
         {
             using (var program = new Program())

@@ -41,6 +41,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 Assert.Equal(ItemStatus.Ok, viewModel.InstrumentStatus);
                 // The user calibration the balance reports as not done ("XP0209 ... 0").
                 Assert.Equal(ItemStatus.Failed, viewModel.UserCalibrationStatus);
+                Assert.Equal(ItemStatus.Error, viewModel.AdjustmentStatus);
                 await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(MarcoPoloBalanceState).FullName));
                 Assert.StartsWith(Program.Tdnr, program.Records.Value(typeof(MarcoPoloBalanceState).FullName, "Balance:Tdnr"));
                 Assert.Contains("Balance:UserCalibration", program.Records.Texts.Last());

@@ -169,14 +169,14 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         }
 
         /// <summary>
-        /// Waits until the condition holds (at most ten seconds).
+        /// Waits until the condition holds (at most ten seconds unless told otherwise).
         /// </summary>
-        public static async Task Until(Func<bool> condition)
+        public static async Task Until(Func<bool> condition, int timeoutMilliseconds = 10000)
         {
             var watch = Stopwatch.StartNew();
             while (!condition())
             {
-                if (watch.ElapsedMilliseconds > 10000)
+                if (watch.ElapsedMilliseconds > timeoutMilliseconds)
                 {
                     throw new TimeoutException();
                 }
