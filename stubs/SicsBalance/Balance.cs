@@ -66,7 +66,21 @@ namespace SicsBalance
 
         public List<string> ProgramMemory { get; } = new List<string>();
 
-        public List<string> ReceivedLines { get; } = new List<string>();
+        private readonly List<string> _receivedLines = new List<string>();
+
+        /// <summary>
+        /// The command lines received so far, as a copy: the session keeps adding to them.
+        /// </summary>
+        public List<string> ReceivedLines
+        {
+            get
+            {
+                lock (_lock)
+                {
+                    return new List<string>(_receivedLines);
+                }
+            }
+        }
 
         /// <summary>
         /// As when the balance is switched on with the boot key held: only the boot monitor answers.
@@ -88,7 +102,7 @@ namespace SicsBalance
         {
             lock (_lock)
             {
-                ReceivedLines.Add(line);
+                _receivedLines.Add(line);
                 if (line == "\a")
                 {
                     return InBootMonitor ? new[] { "\a" } : new string[0];

@@ -1,0 +1,330 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.ServiceModel;
+using System.Threading;
+using System.Threading.Tasks;
+using DsmServer;
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Connector;
+using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.Core.DependencyInjection;
+using PRIRONOR.Calralio.Core.DSM;
+using PRIRONOR.Calralio.Core.Record;
+using PRIRONOR.Calralio.DSM;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using PRIRONOR.Calralio.Record;
+using PRIRONOR.Calralio.Sics.Connector;
+using SicsBalance;
+using StructureMap;
+
+// The core, the stand-ins and the user's folders are process-wide.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace PRIRONOR.Calralio.Tests.Harness
+{
+    /// <summary>
+    /// The program as the bootstrapper joins it, without its views, as the balance families' tests build it: a
+    /// deployment laid out as the build lays it (the device class files of the test output with the family's
+    /// assemblies in Extension\Device, the libraries several devices share in Extension\Shared, the connectors in
+    /// Extension\Connector), the DSM stand-in holding what the family's program puts into <see cref="Store"/>, and the
+    /// family's SICS stand-in on loopback, reached through the LAN connect screen's settings.
+    /// </summary>
+    internal abstract class BalanceProgram : IDisposable
+    {
+        /// <summary>
+        /// The balance libraries every balance family builds on, for Extension\Shared.
+        /// </summary>
+        protected static readonly Type[] BalanceLibraries = { typeof(Balance.IBalance), typeof(Sics.Balance.CompactBalance), typeof(WorkflowBase.Workflow.TestChapterType), typeof(Sics.ISicsClient) };
+
+        private readonly DsmServerHost _dsmServer;
+        private readonly TcpBalance _lan;
+
+        /// <param name="name">The start of the name of the run's folder in the temporary folder.</param>
+        /// <param name="devices">The family's assembly files, for Extension\Device.</param>
+        /// <param name="shared">The library files, for Extension\Shared.</param>
+        /// <param name="instrument">The state of the SICS stand-in.</param>
+        /// <param name="connectors">The connector files, for Extension\Connector; null for the SICS connectors.</param>
+        /// <param name="records">The record service joined; null for the program's own with its XML record processor.</param>
+        /// <param name="userFolder">The user's folders (XDG_CONFIG_HOME); null for a folder of the run.</param>
+        protected BalanceProgram(string name, IEnumerable<string> devices, IEnumerable<string> shared, SicsBalance.Balance instrument,
+            IEnumerable<string> connectors = null, IRecordService records = null, string userFolder = null)
+        {
+            BasePath = Path.Combine(Path.GetTempPath(), name + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", userFolder ?? BasePath + "User");
+            DeploymentInfo = new DeploymentInfo(BasePath);
+            foreach (string folder in new[] { DeploymentInfo.DeviceClassPath, DeploymentInfo.SharedPath, DeploymentInfo.ConnectorPath, DeploymentInfo.ToolsPath })
+            {
+                Directory.CreateDirectory(folder);
+            }
+
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device")))
+            {
+                CopyDeviceClass(file, DeploymentInfo.DeviceClassPath + Path.GetFileName(file));
+            }
+
+            Deploy(devices, DeploymentInfo.DeviceClassPath);
+            Deploy(shared, DeploymentInfo.SharedPath);
+            Deploy(connectors ?? FilesOf(typeof(LanSicsConnector)), DeploymentInfo.ConnectorPath);
+
+            Instrument = instrument;
+            _lan = new TcpBalance(Instrument);
+            Store = new DsmStore { LocalFolder = BasePath + "DSM" };
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var address = new Uri($"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}/DSM/Arm/V1/");
+            listener.Stop();
+            _dsmServer = new DsmServerHost(Store, address);
+            ArmService = new ArmServiceClient();
+            ArmService.Endpoint.Address = new EndpointAddress(address);
+
+            // As Bootstrapper.RunInternal builds it.
+            Container = new Container(new ApplicationTypeRegistry(DeploymentInfo, new Type[0]));
+            Core = new Core.Core();
+            var eventNotifier = new EventNotifier();
+            Executor = new Executor(Core, eventNotifier);
+            DsmService = new DsmService(ArmService);
+            Container.Inject(typeof(IEventNotifier), eventNotifier);
+            Container.Inject(typeof(ISerialInterfaceTapService), new SerialTapService(Core));
+            Container.Inject(typeof(ICore), Core);
+            Container.Inject(typeof(ICoreManager), Core);
+            Container.Inject(typeof(IActivityFactory), Core);
+            Container.Inject(typeof(IArmService), ArmService);
+            Container.Inject(typeof(IDsmService), DsmService);
+            var fileStore = new DsmFileStore(ArmService);
+            Container.Inject(typeof(IFileStore), fileStore);
+            if (records == null)
+            {
+                records = RecordService = new RecordService(Core);
+                RecordService.AddProcessor(new XmlRecordProcessor(Core, ArmService));
+            }
+
+            Container.Inject(typeof(IRecordService), records);
+            Container.Inject(typeof(IMediaManager), new MediaManager(Core, fileStore, eventNotifier));
+        }
+
+        public DeploymentInfo DeploymentInfo { get; }
+
+        public SicsBalance.Balance Instrument { get; }
+
+        public DsmStore Store { get; }
+
+        public ArmServiceClient ArmService { get; }
+
+        public DsmService DsmService { get; }
+
+        public Container Container { get; }
+
+        public Core.Core Core { get; }
+
+        public Executor Executor { get; }
+
+        /// <summary>
+        /// The program's record service; null where another was joined.
+        /// </summary>
+        public RecordService RecordService { get; }
+
+        /// <summary>
+        /// The device container the core built for the loaded device class (the context keeps it to itself).
+        /// </summary>
+        public IContainer Device => (IContainer)Core.Context.GetType().GetProperty("Container", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Core.Context);
+
+        /// <summary>
+        /// The run's folder, deleted at the end.
+        /// </summary>
+        protected string BasePath { get; }
+
+        /// <summary>
+        /// Started and bound to DSM, and connected to the instrument at the address the user enters on the LAN connect
+        /// screen: DSM knows it by its serial number and model, so its device class is loaded and its home screen started.
+        /// </summary>
+        public virtual async Task ConnectAsync()
+        {
+            await StartCoreAsync();
+            var connector = Core.Connectors.OfType<LanSicsConnector>().Single();
+            var configuration = (LanConfiguration)connector.Configuration;
+            configuration.Host = "127.0.0.1";
+            configuration.Port = _lan.Port;
+            await Core.ConnectAsync(CancellationToken.None, connector);
+        }
+
+        /// <summary>
+        /// Starts the menu item of that type, as the shell's menu does.
+        /// </summary>
+        public async Task<T> StartAsync<T>() where T : class
+        {
+            var item = Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(T).FullName);
+            return item.Class == "Executable"
+                ? (T)await Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity)
+                : (T)await Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity);
+        }
+
+        /// <summary>
+        /// The instrument is switched off: its line is dropped.
+        /// </summary>
+        public virtual void SwitchOffInstrument()
+        {
+            _lan.Dispose();
+        }
+
+        /// <summary>
+        /// Waits until the condition holds (at most the seconds given).
+        /// </summary>
+        public static async Task Until(Func<bool> condition, int seconds = 10)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (watch.ElapsedMilliseconds > seconds * 1000)
+                {
+                    throw new TimeoutException();
+                }
+
+                await Task.Delay(50);
+            }
+        }
+
+        public virtual void Dispose()
+        {
+            Core.Connection?.Dispose();
+            SwitchOffInstrument();
+            ArmService.Abort();
+            _dsmServer.Dispose();
+            Directory.Delete(BasePath, true);
+        }
+
+        /// <summary>
+        /// Started as the bootstrapper starts the core, and bound to DSM.
+        /// </summary>
+        protected Task StartCoreAsync()
+        {
+            Core.Initialize(Container, DsmService, DeploymentInfo, new Type[0], Executor);
+            return Core.BindToDsm();
+        }
+
+        /// <summary>
+        /// Mono has no WPF: a view fails to load the first time the device registry asks about it, and is then taken
+        /// as a type of no interface. The first device load of the run would fail on it, so a family's program asks
+        /// about the types of its assemblies once, before that load.
+        /// </summary>
+        protected static void WarmUp(IEnumerable<Assembly> assemblies)
+        {
+            foreach (var assembly in assemblies)
+            {
+                Type[] types;
+                try
+                {
+                    types = assembly.GetTypes();
+                }
+                catch (ReflectionTypeLoadException e)
+                {
+                    types = e.Types.Where(type => type != null).ToArray();
+                }
+
+                foreach (var type in types)
+                {
+                    try
+                    {
+                        typeof(IActivity).IsAssignableFrom(type);
+                    }
+                    catch (TypeLoadException)
+                    {
+                    }
+                }
+            }
+        }
+
+        protected static IEnumerable<string> FilesOf(params Type[] types) => types.Select(type => type.Assembly.Location);
+
+        /// <summary>
+        /// The signed-in DSM user, with the service provider and skill sets its rights management data give.
+        /// </summary>
+        protected void SignIn(string skills, string firstName = "Ada", string lastName = "Tech", string technicianId = "T1", string serviceProvider = "Service One")
+        {
+            Store.User = new UserInformation { FirstName = firstName, LastName = lastName, TechnicianID = technicianId, DSMVersion = "5.1" };
+            Store.RightsManagementData[technicianId] = @"<DRM><UserDetails><DefaultServiceProvider>" + serviceProvider + @"</DefaultServiceProvider></UserDetails><ApplicationSettings><Application Name=""Lars III"">
+  <View1 Name=""Skill Sets"">" + skills + "</View1></Application></ApplicationSettings></DRM>";
+        }
+
+        /// <summary>
+        /// The type data in DSM's file distribution: the type definition sets ("TB" lines), the texts, then the other data sets.
+        /// </summary>
+        protected void WriteTypeData(IEnumerable<string> typeDefinitions, params string[] dataSets)
+        {
+            string folder = Path.Combine(Store.LocalFolder, "FileDistribution", "Calralio");
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "mfmt.txt"), string.Join("\n",
+                new[] { "// \"DBEXTRACT\"" }.Concat(typeDefinitions).Concat(new[] { "TXT", "PAD 1" }).Concat(dataSets).Concat(new[] { "// \"V-FAMILY\"" })));
+        }
+
+        protected virtual void CopyDeviceClass(string file, string target)
+        {
+            File.Copy(file, target);
+        }
+
+        private static void Deploy(IEnumerable<string> files, string folder)
+        {
+            foreach (string file in files)
+            {
+                string target = folder + Path.GetFileName(file);
+                if (!File.Exists(target))
+                {
+                    File.Copy(file, target);
+                }
+            }
+        }
+    }
+
+    /// <summary>
+    /// The records the program made, each as its type (the full name of the class that made it), its task name where
+    /// the log is asked to keep it, and the texts of its leaves.
+    /// </summary>
+    internal sealed class RecordTexts : IRecordProcessor
+    {
+        private readonly bool _taskNames;
+
+        public RecordTexts(bool taskNames = false)
+        {
+            _taskNames = taskNames;
+        }
+
+        public List<List<string>> Texts { get; } = new List<List<string>>();
+
+        public Task ProcessAsync(Record.Record record, string deviceSerialNumber)
+        {
+            var texts = new List<string> { record.Type };
+            if (_taskNames)
+            {
+                texts.Add(record.ActivityName);
+            }
+
+            Collect(record, texts);
+            lock (Texts)
+            {
+                Texts.Add(texts);
+            }
+
+            return Task.FromResult(0);
+        }
+
+        private static void Collect(RecordElement element, List<string> texts)
+        {
+            var node = element as RecordNode;
+            if (node == null)
+            {
+                texts.Add(((RecordLeaf)element).Value);
+                return;
+            }
+
+            foreach (var child in node.Children)
+            {
+                Collect(child, texts);
+            }
+        }
+    }
+}
