@@ -1,40 +1,16 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.ServiceModel;
-using System.Threading;
-using System.Threading.Tasks;
-using DsmServer;
-using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses;
-using PRIRONOR.Calralio.Connector;
-using PRIRONOR.Calralio.Core;
-using PRIRONOR.Calralio.Core.DependencyInjection;
-using PRIRONOR.Calralio.Core.DSM;
-using PRIRONOR.Calralio.Core.Record;
-using PRIRONOR.Calralio.DeviceInfo;
-using PRIRONOR.Calralio.DSM;
-using PRIRONOR.Calralio.DSM.Arm.V1;
-using PRIRONOR.Calralio.Record;
-using ProtocolConfiguration = ServiceInterface.Proto.ProtocolConfiguration;
-using StructureMap;
-
-// The core, the user's folders and the tool's working folders are process-wide.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+using PRIRONOR.Calralio.Tests.Harness;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
 {
     /// <summary>
-    /// The program as the bootstrapper joins it, without its views: a deployment laid out as the build lays it
-    /// (Default.xml and Aquarius.xml with the Aquarius assembly in Extension\Device, the shared assemblies in
-    /// Extension\Shared, the connectors in Extension\Connector), the DSM stand-in, and the Aquarius stand-in on a
+    /// The program as the bootstrapper joins it, without its views (see <see cref="AnalyticalProgram{TInstrument}"/>):
+    /// Default.xml and Aquarius.xml with the Aquarius assembly in Extension\Device, and the Aquarius stand-in on a
     /// loopback port. The connection is made as the connectors make it; only the finding is done by the test's
     /// connector, which dials the stand-in at the port the test picked.
     /// </summary>
-    internal sealed class Program : IDisposable
+    internal sealed class Program : AnalyticalProgram<ProtobufInstrument.Aquarius>
     {
         public const string SerialNumber = "B512345678";
         public const string Model = "EVA V3";
@@ -43,56 +19,16 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
         public const string Sensor = "DS00000001";
         public const string Pump = "DP00000001";
 
-        private readonly string _basePath = Path.Combine(Path.GetTempPath(), "aquarius-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
-        private readonly DsmServerHost _dsmServer;
-        private readonly StandInConnector _connector;
-
-        /// <summary>
-        /// Mono has no WPF: a view fails to load the first time the device registry asks about it and is then
-        /// taken as a type of no interface. The first device load of the run would fail on it, so the types
-        /// are asked about once here.
-        /// </summary>
         static Program()
         {
-            foreach (var assembly in new[] { typeof(HomeActivity.HomeActivity).Assembly, typeof(CommonBaseClasses.Data.ModuleType).Assembly, typeof(WorkflowBase.Workflow.TestChapterType).Assembly })
-            {
-                Type[] types;
-                try
-                {
-                    types = assembly.GetTypes();
-                }
-                catch (System.Reflection.ReflectionTypeLoadException e)
-                {
-                    types = e.Types.Where(type => type != null).ToArray();
-                }
-
-                foreach (var type in types)
-                {
-                    try
-                    {
-                        typeof(IActivity).IsAssignableFrom(type);
-                    }
-                    catch (TypeLoadException)
-                    {
-                    }
-                }
-            }
+            WarmUp(typeof(HomeActivity.HomeActivity), typeof(CommonBaseClasses.Data.ModuleType), typeof(WorkflowBase.Workflow.TestChapterType));
         }
 
         public Program()
+            : base("aquarius-", new ProtobufInstrument.Aquarius(Model, SerialNumber, "2.1.0.0"), new[] { typeof(HomeActivity.HomeActivity) },
+                new[] { typeof(WorkflowBase.Workflow.TestChapterType), typeof(CommonBaseClasses.Data.ModuleType) },
+                new[] { typeof(Connectors.G5EthernetConnector.G5EthernetConnector), typeof(Connectors.SevenServiceUsbConnector.SevenServiceUsbConnector), typeof(Connectors.ConnectorBaseClasses.ServiceInterfaceConnection) })
         {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _basePath + "User");
-            DeploymentInfo = new DeploymentInfo(_basePath);
-            foreach (string folder in new[] { DeploymentInfo.DeviceClassPath, DeploymentInfo.SharedPath, DeploymentInfo.ConnectorPath, DeploymentInfo.ToolsPath })
-            {
-                Directory.CreateDirectory(folder);
-            }
-
-            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device")))
-            {
-                File.Copy(file, DeploymentInfo.DeviceClassPath + Path.GetFileName(file));
-            }
-
             // The Aquarius device class as shipped, with the test's connector beside its USB one; the G5
             // connector is left out, as it listens on the fixed port that the G5 connector tests use.
             var deviceClass = DeploymentInfo.DeviceClassPath + "Aquarius.xml";
@@ -101,164 +37,18 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
             File.WriteAllText(deviceClass, text.Insert(text.IndexOf("  <DeviceModel>", StringComparison.Ordinal),
                 $"  <Connector><Type>{typeof(StandInConnector).FullName}</Type></Connector>{Environment.NewLine}"));
 
-            Copy(typeof(HomeActivity.HomeActivity), DeploymentInfo.DeviceClassPath);
-            Copy(typeof(WorkflowBase.Workflow.TestChapterType), DeploymentInfo.SharedPath);
-            Copy(typeof(CommonBaseClasses.Data.ModuleType), DeploymentInfo.SharedPath);
-            Copy(typeof(Connectors.G5EthernetConnector.G5EthernetConnector), DeploymentInfo.ConnectorPath);
-            Copy(typeof(Connectors.SevenServiceUsbConnector.SevenServiceUsbConnector), DeploymentInfo.ConnectorPath);
-            Copy(typeof(ServiceInterfaceConnection), DeploymentInfo.ConnectorPath);
-
-            Instrument = new ProtobufInstrument.Aquarius(Model, SerialNumber, "2.1.0.0");
             Instrument.AddTerminal("TE00000001", "2.1.0.0");
             Instrument.AddDDrive(DDrive, "1.4.0.0", Burette, 10);
             Instrument.AddSensor(Sensor, "1.1.0.0");
             Instrument.AddPump(Pump, "1.0.2.0");
 
-            Store = new DsmStore();
-            Store.User = new UserInformation { FirstName = "Ada", LastName = "Tech", TechnicianID = "T1", DSMVersion = "5.1" };
-            Store.RightsManagementData["T1"] = @"<DRM><UserDetails><DefaultServiceProvider>Service One</DefaultServiceProvider></UserDetails><ApplicationSettings><Application Name=""Lars III"">
-  <View1 Name=""Skill Sets""><SkillSetTitrators>True</SkillSetTitrators></View1></Application></ApplicationSettings></DRM>";
-            Store.Devices.Add(new Device { Id = 7, SerialNumber = SerialNumber, ModelName = Model, ModelType = "Titrator", CustomerId = "C1", CustomerName = "Lab One", SystemName = "S1" });
-            foreach (var (serialNumber, model) in new[] { (DDrive, "dDrive"), (Burette, "Burette 10 mL"), (Sensor, "dSens M143"), (Pump, "dPump KF") })
+            SignIn("<SkillSetTitrators>True</SkillSetTitrators>");
+            foreach (var (serialNumber, model) in new[] { (SerialNumber, Model), (DDrive, "dDrive"), (Burette, "Burette 10 mL"), (Sensor, "dSens M143"), (Pump, "dPump KF") })
             {
-                Store.Devices.Add(new Device { Id = Store.Devices.Count + 7, SerialNumber = serialNumber, ModelName = model, ModelType = "Titrator", CustomerId = "C1", CustomerName = "Lab One", SystemName = "S1" });
+                AddDevice(serialNumber, model, "Titrator");
             }
 
-            var address = new Uri($"http://localhost:{FreePort()}/DSM/Arm/V1/");
-            _dsmServer = new DsmServerHost(Store, address);
-            ArmService = new ArmServiceClient();
-            ArmService.Endpoint.Address = new EndpointAddress(address);
-
-            // As Bootstrapper.RunInternal builds it.
-            Container = new Container(new ApplicationTypeRegistry(DeploymentInfo, new Type[0]));
-            Core = new Core.Core();
-            var eventNotifier = new EventNotifier();
-            Executor = new Executor(Core, eventNotifier);
-            Container.Inject(typeof(IEventNotifier), eventNotifier);
-            Container.Inject(typeof(ICore), Core);
-            Container.Inject(typeof(ICoreManager), Core);
-            Container.Inject(typeof(IActivityFactory), Core);
-            Container.Inject(typeof(IArmService), ArmService);
-            Container.Inject(typeof(IDsmService), new DsmService(ArmService));
-            var fileStore = new DsmFileStore(ArmService);
-            Container.Inject(typeof(IFileStore), fileStore);
-            var recordService = new RecordService(Core);
-            recordService.AddProcessor(new XmlRecordProcessor(Core, ArmService));
-            Container.Inject(typeof(IRecordService), recordService);
-            Container.Inject(typeof(IMediaManager), new MediaManager(Core, fileStore, eventNotifier));
-            _connector = new StandInConnector(Instrument, Core);
-        }
-
-        public DeploymentInfo DeploymentInfo { get; }
-
-        public ProtobufInstrument.Aquarius Instrument { get; }
-
-        public DsmStore Store { get; }
-
-        public ArmServiceClient ArmService { get; }
-
-        public Container Container { get; }
-
-        public Core.Core Core { get; }
-
-        public Executor Executor { get; }
-
-        /// <summary>
-        /// Started, bound to DSM and connected to the stand-in, as the shell does; the device is loaded through
-        /// its device class and its home screen started.
-        /// </summary>
-        public async Task ConnectAsync()
-        {
-            Core.Initialize(Container, new DsmService(ArmService), DeploymentInfo, new Type[0], Executor);
-            await Core.BindToDsm();
-            await Core.ConnectAsync(CancellationToken.None, _connector);
-        }
-
-        /// <summary>
-        /// Starts the menu item of that activity or executable, as the shell's menu does.
-        /// </summary>
-        public async Task<T> StartAsync<T>() where T : class
-        {
-            var item = Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(T).FullName);
-            return (T)(object)await Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity);
-        }
-
-        public void Dispose()
-        {
-            Core.Connection?.Dispose();
-            _connector.Dispose();
-            ArmService.Abort();
-            _dsmServer.Dispose();
-            Directory.Delete(_basePath, true);
-        }
-
-        private static void Copy(Type type, string folder)
-        {
-            File.Copy(type.Assembly.Location, folder + Path.GetFileName(type.Assembly.Location), true);
-        }
-
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        /// <summary>
-        /// Finds the stand-in as the Ethernet connector finds an instrument: it opens the service endpoint (on a
-        /// port of its own instead of the fixed one), lets the instrument dial in and identifies it from its
-        /// instrument info.
-        /// </summary>
-        private sealed class StandInConnector : IConnector, IDisposable
-        {
-            private readonly ProtobufInstrument.Instrument _instrument;
-            private readonly ICore _core;
-            private readonly ServiceInterface.Device _device = new ServiceInterface.Device();
-            private ProtobufInstrument.InstrumentLink _link;
-
-            public StandInConnector(ProtobufInstrument.Instrument instrument, ICore core)
-            {
-                _instrument = instrument;
-                _core = core;
-            }
-
-            public string Name => "Aquarius stand-in";
-
-            public string Description => Name;
-
-            public bool RequiresConfiguration => false;
-
-            public bool RequiresCommunicationForEnumeration => false;
-
-            public IConfiguration Configuration => null;
-
-            public async Task<IConnection> FindDeviceAsync(CancellationToken cancellationToken, IEnumerable<IDeviceInfo> deviceInfos)
-            {
-                var port = FreePort();
-                _device.Connect("prpc:127.0.0.1:" + port, new ProtocolConfiguration());
-                SpinWait.SpinUntil(() => _device.IsEnabled, 10000);
-                _link = await ProtobufInstrument.InstrumentLink.ConnectAsync(_instrument, "127.0.0.1", port);
-                SpinWait.SpinUntil(() => _device.IsConnected, 10000);
-                var info = _device.GetInstrumentInfo();
-                var identification = new DeviceIdentification { ModelName = info.Type, SerialNumber = info.ModuleInfos.First().SerialNumber };
-                return new ServiceInterfaceConnection(identification, _device, _core);
-            }
-
-            public void Dispose()
-            {
-                try
-                {
-                    _link?.Dispose();
-                }
-                catch (AggregateException)
-                {
-                    // The link's reader ends cancelled when the tool closed the stream first.
-                }
-
-                _device.Dispose();
-            }
+            Connector = new StandInConnector("Aquarius stand-in", Instrument, Core);
         }
     }
 }

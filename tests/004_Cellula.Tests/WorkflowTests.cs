@@ -157,6 +157,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 await Check(await Start<FunctionalChecksActivity>(executable, items[5]), "Balance:ChecklistResultPass");
 
                 var serviceDate = await Start<ServiceDateActivity>(executable, items[6]);
+                Assert.True(SpinWait.SpinUntil(() => serviceDate.State == CommonBaseClasses.Data.ServiceDate.ServiceDateActivityState.ReadyState, 10000));
                 serviceDate.NextServiceDate = new DateTime(DateTime.Today.Year + 1, 3, 31);
                 await serviceDate.Finish();
 
