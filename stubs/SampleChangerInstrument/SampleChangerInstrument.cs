@@ -1,10 +1,11 @@
 // Stand-in for the sample changer instrument (the device the DeviceAdapter talks to). It listens
 // on a TCP port of this machine, the external simulation link of CDeviceAdapter, reads the
 // adapter's frames and answers them from what it was sent: commands are acknowledged with their
-// parameters and moves reported as reached; requests are answered from registers that the
-// adapter's Set requests (or a test) fill; RFID and 1-wire memories keep what is written; the
-// RS232 channels loop back. A test may make it reject the next command of an id or send any
-// message (a notification, a fatal error) on its own.
+// parameters (a switched channel with its new state) and moves reported as reached; requests
+// are answered from registers that the adapter's Set requests (or a test) fill; RFID and
+// 1-wire memories keep what is written; the RS232 channels loop back. A test may make it
+// reject the next command of an id or send any message (a notification, a fatal error) on its
+// own.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -79,6 +80,14 @@ namespace SampleChanger
             {
                 registers[register + ":" + string.Join(",", key)] = values;
             }
+        }
+
+        /// <summary>
+        /// The words a register holds now, as a Get request would answer them.
+        /// </summary>
+        public uint[] Read(string register, params uint[] key)
+        {
+            return read(register, key);
         }
 
         private uint[] read(string register, params uint[] key)
@@ -269,6 +278,10 @@ namespace SampleChanger
                     return;
                 case EModernTimes_MsgIdCode.eModernTimes_MsgIdGetLiftPosition:
                     reply((uint)id, new[] { p[0] }.Concat(read("LiftPosition", p[0]).Take(2)).ToArray());
+                    return;
+                case EModernTimes_MsgIdCode.eModernTimes_MsgIdSetChannelState:
+                    // A switched channel answers with its new state: 2 on, 1 off.
+                    reply((uint)id, p[0], p[1] != 0 ? 2u : 1u);
                     return;
                 case EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment:
                     Store("MotorAdjustment", new[] { p[0] }, p[1]);

@@ -1,7 +1,9 @@
 // Stands in for a SICS balance (continued): a modular laboratory balance, made of a weighing bridge
 // and a terminal and possibly further modules (dosing unit, sample changer, multi-channel pipetting
 // module), each identified by "I14"; its service commands (adjustments, alibi memory, the modules'
-// motors and serial numbers) answer from the balance's state.
+// motors and serial numbers, the dosing head's RFID tag "XM0057", the terminal's screen "RM49", the
+// languages "XP0312" and factory language "XP0313", the pan lift's height stops "XP2404"/"XP2401")
+// answer from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -132,6 +134,37 @@ namespace SicsBalance
                     return DeviceSerialNumber(args);
                 case "XM0041":
                     return DevicePosition(args);
+                case "XP0312":
+                    // The last language ends the list ("A").
+                    return Languages.Select((name, id) => Quote(code + (id < Languages.Count - 1 ? " B " : " A ") + id, name)).ToList();
+                case "XP0313":
+                    return Setting(code, args, v => FactoryLanguage = v, FactoryLanguage);
+                case "XP2404":
+                    int stop;
+                    if (args.Count != 3 || args[0] != "11" || args[1] != "0" || !int.TryParse(args[2], out stop) || Math.Abs(stop) > 1)
+                    {
+                        return new[] { "XP2404 L" };
+                    }
+
+                    LiftStop = stop;
+                    return new[] { "XP2404 A" };
+                case "XP2401":
+                    return args.Count == 1 && args[0] == "1"
+                        ? new[] { "XP2401 A 1 " + (LiftStop == 0 ? 0m : HeightStops[LiftStop > 0 ? 0 : 1]).ToString(CultureInfo.InvariantCulture) }
+                        : new[] { "XP2401 L" };
+                case "RM49":
+                    if (args.Count == 3 && args[0] == "1" || args.Count == 1 && args[0] == "0")
+                    {
+                        TerminalScreen = args.Count == 3 ? args[2] : null;
+                        return new[] { "RM49 A" };
+                    }
+
+                    return new[] { "RM49 L" };
+                case "XM0057":
+                    string tag;
+                    return args.Count == 2 && args[0] == "0" && DosingHeadTag.TryGetValue(args[1], out tag)
+                        ? new[] { Quote("XM0057 A 0 " + args[1] + " " + tag.Length, tag) }
+                        : new[] { "XM0057 L" };
                 case "XM1092":
                     decimal[] range;
                     return MotorRanges.TryGetValue(args[0], out range)
@@ -223,6 +256,39 @@ namespace SicsBalance
         /// The sample changer's slot under the dosing head ("XM0055 n").
         /// </summary>
         public int SampleChangerSlot { get; set; }
+
+        /// <summary>
+        /// The dosing head's RFID tag as the dosing module's reader (0) reads it, by parameter
+        /// ("XM0057 0 p": 1 head type, 26 dosing limit, 27 number of dosages).
+        /// </summary>
+        public Dictionary<string, string> DosingHeadTag { get; } = new Dictionary<string, string>();
+
+        /// <summary>
+        /// The title of the screen the terminal shows for the host ("RM49 1 1 title"; "RM49 0"
+        /// closes it); null while none.
+        /// </summary>
+        public string TerminalScreen { get; private set; }
+
+        /// <summary>
+        /// The languages the terminal offers, by their ids ("XP0312").
+        /// </summary>
+        public List<string> Languages { get; } = new List<string> { "English", "Deutsch", "Francais" };
+
+        /// <summary>
+        /// The id of the factory language ("XP0313 [id]").
+        /// </summary>
+        public int FactoryLanguage { get; set; }
+
+        /// <summary>
+        /// The analog positions the lift reads at its upper and lower height stop ("XP2404 11 0 s"
+        /// moves it to stop s: 1 upper, -1 lower, 0 back between; "XP2401 1" reads where it stands).
+        /// </summary>
+        public decimal[] HeightStops { get; } = { 0.30m, -0.30m };
+
+        /// <summary>
+        /// The stop the lift stands at (1 upper, -1 lower, 0 between, reading 0).
+        /// </summary>
+        public int LiftStop { get; private set; }
 
         /// <summary>
         /// "XP0623 1 w": the standard adjustment with the reference weight w on the pan; the steps

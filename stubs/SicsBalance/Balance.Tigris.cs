@@ -1,8 +1,10 @@
 // Stands in for a SICS balance (continued): a Tigris balance, which lists its adjustments in its own
 // commands and record layout, and the system index list of a modular balance ("XP0345": the evaluation unit's and
-// the weighing module's system numbers). The answers are computed from the balance's state.
+// the weighing module's system numbers) with the change log its changes write ("I27"), its setting blocks ("XP1700") and
+// its linearity adjustment with the built-in weights ("XP0605"). The answers are computed from the balance's state.
 namespace SicsBalance
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
 
@@ -19,6 +21,18 @@ namespace SicsBalance
         public string ModuleSystemNumber { get; set; } = "M2000002";
 
         /// <summary>
+        /// The change log of a Tigris balance, as its "I27" lines list it: number, day, month, year, hour, minute,
+        /// user name, user id, what changed, old value, new value.
+        /// </summary>
+        public List<string> ChangeLog { get; } = new List<string>();
+
+        /// <summary>
+        /// The setting blocks "XP1700" lists, by number (block 7: the linearity method, 0 default, 1 delta-T, 2 delta-T
+        /// with the internal point).
+        /// </summary>
+        public SortedDictionary<int, int> SettingBlocks { get; } = new SortedDictionary<int, int> { [1] = 0, [7] = 0 };
+
+        /// <summary>
         /// The answers a Tigris balance gives in its own way; null for every other command.
         /// </summary>
         private IList<string> TigrisAnswer(string code, List<string> args)
@@ -27,6 +41,12 @@ namespace SicsBalance
             {
                 case "XP0345":
                     return SystemIndex(args);
+                case "I27":
+                    return Tigris ? List(code, ChangeLog) : null;
+                case "XP1700":
+                    return Tigris && args.Count == 0 ? List(code, SettingBlocks.Select(block => block.Key + " " + block.Value)) : null;
+                case "XP0605":
+                    return Tigris ? LinearityAdjustment(code) : null;
                 case "XU0002":
                     return Tigris ? List(code, Enumerable.Empty<string>()) : null;
                 case "XU0003":
@@ -66,8 +86,24 @@ namespace SicsBalance
                 return new[] { "XP0345 I" };
             }
 
+            var now = DateTime.Now;
+            ChangeLog.Add(string.Join(" ", ChangeLog.Count + 1, now.Day, now.Month, now.Year, now.Hour, now.Minute, "Service", "0", "SystemNumberModule",
+                Quote("", ModuleSystemNumber).Trim(), Quote("", args[1]).Trim()));
             ModuleSystemNumber = args[1];
             return new[] { "XP0345 A" };
+        }
+
+        /// <summary>
+        /// "XP0605": the linearity adjustment with the built-in weight, streamed as its steps ("1" zero, "3" the built-in
+        /// weight loaded, "8" zero again, each with the load), which corrects the sensitivity and is listed in the history.
+        /// </summary>
+        private IList<string> LinearityAdjustment(string code)
+        {
+            decimal deviation = Math.Round(InternalWeightGram * SensitivityError, Decimals);
+            var lines = new List<string> { code + " B 1 " + Format(0m), code + " B 3 " + Format(InternalWeightGram), code + " B 8 " + Format(0m), code + " A" };
+            SensitivityError = 0;
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, InternalWeightGram, WeighingSettings));
+            return lines;
         }
     }
 }

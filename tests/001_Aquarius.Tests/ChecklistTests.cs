@@ -57,5 +57,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 await Assert.ThrowsAsync<InvalidOperationException>(() => activity.Finish());
             }
         }
+
+        [Fact]
+        public async Task MainDeviceVisualChecks_FinishesOnlyWhenAllAreAnswered_OneFailedItemFailsTheChecks()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Checklist.VisualChecks.MainDevice.MainDeviceVisualChecksActivity>();
+                var items = activity.ChecklistList.Single().Checklist.ToList();
+                Assert.Contains(items, item => item.TextKey == "Aquarius:HousingHasNoDamage");
+                foreach (var item in items.Skip(1))
+                {
+                    item.Options.First().IsChecked = true;
+                }
+
+                Assert.Equal(ChecklistActivityState.WaitingForCompletion, activity.State);
+                await Assert.ThrowsAsync<InvalidOperationException>(() => activity.Finish());
+                items[0].Options.ElementAt(1).IsChecked = true;
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+            }
+        }
     }
 }

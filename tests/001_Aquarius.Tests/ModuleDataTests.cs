@@ -1,6 +1,9 @@
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
+using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ModelType;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
@@ -40,6 +43,88 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
 
                 Assert.Equal(ModifyMultipleDataState.Error, activity.State);
                 Assert.Equal(ExecutorResult.Error, activity.Result);
+            }
+        }
+
+        [Theory]
+        [InlineData("EVA V3", ExecutorResult.Success, LoadModelTypeErrorDetails.None)]
+        [InlineData("EVA C1", ExecutorResult.Error, LoadModelTypeErrorDetails.DeviceDoesNotMatchDsmEntry)]
+        public async Task LoadModelType_OnlyTheModelOfTheDsmRecordIsLoadedToTheInstrument(string instrumentType, ExecutorResult expected, LoadModelTypeErrorDetails error)
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Properties[ProtobufInstrument.Aquarius.ModelTypeProperty] = new Evteto.MProperty { ValueString = instrumentType };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.ModelType.LoadModelTypeActivity>();
+                if (expected == ExecutorResult.Success)
+                {
+                    program.Instrument.Properties[ProtobufInstrument.Aquarius.ModelTypeProperty] = new Evteto.MProperty { ValueString = "" };
+                    activity.Execute();
+                    Assert.True(SpinWait.SpinUntil(() => activity.State == ModifyDataState.Finished, 10000), activity.State.ToString());
+                    Assert.Equal(Program.Model, program.Instrument.Properties[ProtobufInstrument.Aquarius.ModelTypeProperty].ValueString);
+                }
+
+                Assert.Equal((expected, error), (activity.Result, activity.ErrorDetails));
+            }
+        }
+
+        [Fact]
+        public async Task SoftwareUpdate_StartsTheChosenPackageOnTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Files[Evteto.EFilesystem.KImport]["EVA_2.2.0.pkg"] = new byte[] { 1, 2, 3 };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<BaseClasses.Data.SwUpdate.SwUpdateActivity>();
+
+                activity.FileName = "EVA_2.2.0.pkg";
+                activity.OpenFile(activity.FileName);
+                activity.Proceed();
+                activity.Proceed();
+
+                Assert.True(SpinWait.SpinUntil(() => program.Instrument.SoftwareUpdates.Count > 0, 10000));
+                Assert.Equal(new[] { "EVA_2.2.0.pkg" }, program.Instrument.SoftwareUpdates);
+            }
+        }
+
+        [Fact]
+        public async Task DataExport_WritesTheSystemOverviewOfTheInstrumentAndItsModulesToAWorkbook()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.MainDevice.DataExport.DataExportActivity>();
+
+                await activity.GetData();
+
+                Assert.Equal(Data.MainDevice.DataExport.DataExportActivityState.ReadyToFinish, activity.State);
+                using (var workbook = new OfficeOpenXml.ExcelPackage(new System.IO.FileInfo(activity.ResultFileFullPath)))
+                {
+                    var cells = workbook.Workbook.Worksheets.Single().Cells.Select(cell => cell.Text).ToList();
+                    Assert.Contains(Program.DDrive, cells);
+                    Assert.Contains(Program.Pump, cells);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task MainboardExchange_TheNewBoardGetsTheSerialNumberAndModelOfTheDsmRecord()
+        {
+            using (var program = new Program())
+            {
+                foreach (var (address, value) in new[] { ("Setup.Device.InstrumentSNR", "0000000000"), ("Service.Paired.InstrumentSNR", "0000000000"), ("Setup.Device.InstrumentType", "EVA---"), ("Service.Paired.InstrumentType", "EVA---") })
+                {
+                    program.Instrument.Properties[address] = new Evteto.MProperty { ValueString = value };
+                }
+
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.MainDevice.MainboardExchange.MainboardExchangeActivity>();
+                Assert.Equal(ModifyMultipleDataState.Ready, activity.State);
+                await activity.Execute();
+
+                Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
+                Assert.Equal(Program.SerialNumber, program.Instrument.Properties["Setup.Device.InstrumentSNR"].ValueString);
+                Assert.Equal(Program.Model, program.Instrument.Properties["Setup.Device.InstrumentType"].ValueString);
             }
         }
     }

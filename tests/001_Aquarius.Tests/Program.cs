@@ -48,6 +48,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 AddDevice(serialNumber, model, "Titrator");
             }
 
+            // A job is started from the menu once the one before has handed back.
+            Activation |= Calralio.Core.ActivationFlags.Enqueue;
             Connector = new StandInConnector("Aquarius stand-in", Instrument, Core);
         }
     }

@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
             }
         }
 
-        private static System.Collections.Generic.IEnumerable<BaseClasses.Workflow.DefineModules.Data.IModuleList> Modules(DefineModulesBaseActivity activity)
+        internal static System.Collections.Generic.IEnumerable<BaseClasses.Workflow.DefineModules.Data.IModuleList> Modules(DefineModulesBaseActivity activity)
         {
             try
             {

@@ -125,5 +125,42 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Single(program.Instrument.AdjustmentHistory);
             }
         }
+
+        [Fact]
+        public async Task LevelSensorAdjustmentWithDraftShield_OpensTheDraftShieldAndAwaitsTheStart()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<Balance.Adjustment.LevelSensor.WithDraftShield.LevelSensorAdjustmentWithDraftShieldActivity>();
+
+                // The analytical balance's draft shield opens as one sliding door.
+                await Program.Until(() => program.Instrument.DoorsOpen[0]);
+                Assert.Equal(BaseClasses.LevelSensor.LevelSensorAdjustmentState.AwaitingStart, activity.State);
+                Assert.Single(activity.Checklist);
+            }
+        }
+
+        [Fact]
+        public async Task HeightStopAdjustment_ReadsBothStopsInServiceModeAndTellsWhichWayToCorrect()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.HeightStops[0] = 0.45m;
+                program.Instrument.HeightStops[1] = -0.25m;
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Balance.Adjustment.HeightStop.HeightStopAdjustmentActivity>();
+
+                await activity.TestPositions();
+
+                Assert.Equal(Balance.Adjustment.HeightStop.HeightStopState.ReadyToFinish, activity.State);
+                Assert.Equal(new[] { 0.45, -0.25 }, new[] { activity.UpperPosition, activity.LowerPosition });
+                Assert.Equal(Balance.Adjustment.HeightStop.PositionStatus.OutsideTolerance, activity.PositionStatus);
+                Assert.Equal(Balance.Adjustment.HeightStop.Correction.Down, activity.Correction);
+                Assert.Equal(0, program.Instrument.LiftStop);
+                Assert.Contains("XP0600 1", program.Instrument.ReceivedLines);
+            }
+        }
     }
 }

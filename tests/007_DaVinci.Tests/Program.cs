@@ -72,7 +72,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                     D1 = 0.0001m,
                     UnitOfMeasure = "g",
                     Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 200m, Tolerance = 0.002m, WeightClass = "E2" },
-                    Linearity = new ConfigurationLinearity { ReferenceWeight = 100m, Tolerance = 0.0002m, MaxCap = 220m }
+                    Linearity = new ConfigurationLinearity { ReferenceWeight = 100m, Tolerance = 0.0002m, MaxCap = 220m },
+                    Repeatability = new ConfigurationRepeatability { ReferenceWeight = 0.05m, Tolerance = 0.0001m, Points = 10 }
                 }
             });
         }

@@ -47,5 +47,22 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Contains("Balance:InternalAndExternal", antiStaticKit.ValueOptions);
             }
         }
+
+        [Fact]
+        public async Task ParameterSettingsReport_IsExportedToDsmAsTheInstrumentConfiguration()
+        {
+            using (var program = new Program())
+            {
+                program.Store.ServiceDocumentTypes.Add("InstrumentConfig");
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<DaVinciBalanceSettingsReportActivity>();
+                activity.AsFoundFileName = SettingsFile(program, Program.SerialNumber);
+
+                await activity.ExportReport(true);
+
+                Assert.Equal(BalanceSettingsReportState.ReadyToFinish, activity.State);
+                Assert.Contains(@"C1\" + Program.SerialNumber + @"\InstrumentConfig\InstrumentConfig.xml", program.Store.Files.Keys);
+            }
+        }
     }
 }

@@ -94,6 +94,75 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
     }
 
+    public class FactoryLanguageTests
+    {
+        [Fact]
+        public async Task FactoryLanguage_TheChosenOfTheTerminalsLanguagesIsWrittenAndRecorded()
+        {
+            using (var program = new Program())
+            {
+                var records = new PRIRONOR.Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<FactoryLanguageActivity>();
+                Assert.Equal(new[] { "English", "Deutsch", "Français" }, activity.SupportedLanguages.Select(language => language.Name));
+                Assert.Equal("English", activity.SelectedLanguage.Name);
+
+                activity.SelectedLanguage = activity.SupportedLanguages.Single(language => language.Name == "Deutsch");
+                await activity.Finish();
+
+                Assert.Equal(1, program.Instrument.FactoryLanguage);
+                Assert.Equal(FactoryLanguageState.Finished, activity.State);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == typeof(FactoryLanguageActivity).FullName));
+                Assert.Contains("Deutsch", records.Texts.Single(texts => texts[0] == typeof(FactoryLanguageActivity).FullName));
+            }
+        }
+    }
+
+    public class TemperatureTests
+    {
+        [Fact]
+        public async Task Temperature_ShowsTheLoadCellsTemperatureAndReadsItAgainOnUpdate()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.TemperatureCelsius = 21.3m;
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<TemperatureActivity>();
+                Assert.Equal(21.3m, Assert.Single(activity.Temperatures));
+
+                program.Instrument.TemperatureCelsius = 24.8m;
+                await activity.Update();
+
+                Assert.Equal(24.8m, Assert.Single(activity.Temperatures));
+                activity.Finish();
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+            }
+        }
+    }
+
+    public class InternalWeightTests
+    {
+        [Fact]
+        public async Task InternalWeightTest_LowersTheBuiltInWeightOnRequestRaisesItAtTheEndAndTakesTheCheckedResult()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Balance.Test.InternalWeightTest.InternalWeightTestActivity>();
+                Assert.Equal(1, activity.NumberOfWeights);
+
+                await activity.WeightDownAsync();
+                Assert.Equal("XP2300 1", program.Instrument.ReceivedLines.Last(line => line.StartsWith("XP2300 ")));
+                activity.Checklist.Single().Options.Single(option => option.RelatedResult == ExecutorResult.Fail).IsChecked = true;
+                await activity.Finish();
+
+                Assert.Equal("XP2300 0", program.Instrument.ReceivedLines.Last(line => line.StartsWith("XP2300 ")));
+                Assert.Equal(ExecutorResult.Fail, activity.Result);
+            }
+        }
+    }
+
     public class SerialNumberTests
     {
         [Fact]
@@ -138,6 +207,60 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
     }
 
+    public class McpTests
+    {
+        [Fact]
+        public async Task McpToleranceProfiles_TheFiveFixedProfilesAreCreatedOnTheBalance()
+        {
+            using (var program = new Program("XPR105DUH", "MCP-R"))
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Analytical.McpToleranceProfile.LoadMcpToleranceProfileSettingsActivity>();
+
+                activity.Proceed();
+                await Program.Until(() => activity.State == Analytical.McpToleranceProfile.LoadMcpToleranceProfileSettingsState.ReadyToFinish);
+
+                Assert.Equal(new[] { "6-Place-MCP-R", "4-Place-MCP-R", "5-Place-MCP-R", "6-Place-Manual", "6-Place-Service" }, program.Instrument.Profiles.Select(p => p.Name));
+                Assert.Equal(new[] { 0, 1, 268558137, 0, 2, 2, 1, 0 }, program.Instrument.Profiles[0].Values);
+                activity.Proceed();
+                Assert.Equal(ExecutorResult.Successful, activity.Result);
+            }
+        }
+
+        [Fact]
+        public async Task McpRepeatabilityTest_WeighsEachOfTheTwelveChannelsPerSeriesAndParksTheChanger()
+        {
+            using (var program = new Program("XPR105DUH", "MCP-R"))
+            {
+                program.Instrument.LoadGram = 0.0123m;
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<MCP.Test.Repeatability.RepeatabilityTestActivity>();
+                Assert.Equal(MCP.Test.Repeatability.RepeatabilityState.MountOwnContainers, activity.RepeatabilityState);
+                activity.SelectedNumberOfSeries = 2;
+                // As on the view's thread, which hands the worker its context.
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new ViewContext());
+
+                await activity.Proceed();
+                await Program.Until(() => activity.RepeatabilityState == MCP.Test.Repeatability.RepeatabilityState.RepeatabilityTestFinished && activity.Result != ExecutorResult.Undefined, 20);
+
+                Assert.Equal(ExecutorResult.Pass, activity.Result);
+                Assert.Equal(12, activity.StatisticList.Count);
+                Assert.All(activity.RepeatabilityList, series => Assert.Equal(12, series.DecimalValues.Count));
+                Assert.Contains("XM0041 9 \"49.85\"", program.Instrument.ReceivedLines);
+                Assert.Equal("0.00", program.Instrument.DevicePositions["9"]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// As the view's thread: what is posted to it runs with it as the current context.
+    /// </summary>
+    internal sealed class ViewContext : System.Threading.SynchronizationContext
+    {
+        public override void Post(System.Threading.SendOrPostCallback d, object state) =>
+            System.Threading.ThreadPool.QueueUserWorkItem(_ => { SetSynchronizationContext(this); d(state); });
+    }
+
     public class QuantosTests
     {
         [Fact]
@@ -160,6 +283,88 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 await activity.MoveLiftToDosePos();
                 Assert.Equal(0, program.Instrument.LiftPosition);
                 Assert.Equal(DosingLiftMovingState.VialRequested, activity.DosingLiftMovingState);
+            }
+        }
+    }
+
+    public class PowderTestTests
+    {
+        [Fact]
+        public async Task PowderTest_TakesOnlyAPowderHeadWithDosagesLeft_ThenLocksItAndRaisesTheLift()
+        {
+            using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))
+            {
+                program.Instrument.DosingHeadTag["1"] = "QA075-L";
+                program.Instrument.DosingHeadTag["26"] = "100";
+                program.Instrument.DosingHeadTag["27"] = "50";
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<PowderTestActivity>();
+                Assert.Equal(PowderTestState.InPreparationState, activity.State);
+
+                await activity.Proceed();
+                Assert.Equal(PowderTestState.InWrongHeadTypeState, activity.State);
+                Assert.False(program.Instrument.HeadLocked);
+
+                program.Instrument.DosingHeadTag["1"] = "QA075-P";
+                await activity.Proceed();
+                Assert.Equal(PowderTestState.EnterPowderTestData, activity.State);
+                Assert.Equal(new[] { 50, 10 }, new[] { activity.RemainingDosages, activity.PowderTestRepeats });
+                Assert.True(program.Instrument.HeadLocked);
+                Assert.Equal(2, program.Instrument.LiftPosition);
+            }
+        }
+    }
+
+    public class MinWeighTestTests
+    {
+        [Fact]
+        public async Task MinWeighTest_WithTheMinWeighHeadLocksItLowersTheLiftAndOpensTheCarrierScreen()
+        {
+            using (var program = new Program("XPR205", "PowderDosing"))
+            {
+                program.Instrument.DosingHeadTag["1"] = "QA000-W";
+                program.Instrument.DevicePositions["5"] = "0.000000";
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<MinWeighTestActivity>();
+                Assert.Equal(MinWeighTestState.EnterMinWeighData, activity.State);
+
+                await activity.Proceed();
+                Assert.Equal(MinWeighTestState.PutSupportOnPanState, activity.State);
+                await activity.Proceed();
+
+                Assert.Equal(MinWeighTestState.AdjustMwCarrierState, activity.State);
+                Assert.True(program.Instrument.HeadLocked);
+                Assert.Equal(4.79m, decimal.Parse(program.Instrument.DevicePositions["5"].Trim('"'), System.Globalization.CultureInfo.InvariantCulture));
+                Assert.Equal("Tareholder positioning screen", program.Instrument.TerminalScreen);
+            }
+        }
+    }
+
+    public class SampleChangerTests
+    {
+        [Fact]
+        public async Task SampleChangerMotorTest_FetchesTheFirstVialAndTurnsTheChanger_PassesWithin18Seconds()
+        {
+            using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))
+            {
+                program.Instrument.SampleChangerSlot = 5;
+                program.Instrument.LiftPosition = 2;
+                program.Instrument.MotorRanges["8"] = new[] { 0.2m, 31m };
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<SampleChangerTestActivity>();
+                var options = activity.Checklist.Single(item => item.Identifier == "PerformTheMotorTest").Options.ToList();
+
+                await activity.MotorTest();
+                Assert.Equal(new[] { 0, 0 }, new[] { program.Instrument.LiftPosition, program.Instrument.SampleChangerSlot });
+                Assert.Equal(29m, decimal.Parse(program.Instrument.DevicePositions["8"].Trim('"'), System.Globalization.CultureInfo.InvariantCulture));
+                Assert.Equal(MovingState.TestOkay, activity.MovingState);
+                activity.ElapsedMovingTime = 12;
+                Assert.Equal(ExecutorResult.Pass, Assert.Single(options.Where(o => o.IsChecked)).RelatedResult);
+
+                await activity.MotorTest();
+                activity.ElapsedMovingTime = 19;
+                Assert.Equal(MovingState.TestError, activity.MovingState);
+                Assert.Equal(ExecutorResult.Fail, Assert.Single(options.Where(o => o.IsChecked)).RelatedResult);
             }
         }
     }
@@ -202,8 +407,49 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
     }
 
+    public class ToleranceProfileTests
+    {
+        [Fact]
+        public async Task ServiceToleranceProfile_OfAModularBalanceTheEditedWeighingSettingsAreSaved()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Balance.ToleranceProfile.LoadServiceToleranceProfileSettings.LoadServiceToleranceProfileSettingsActivity>();
+                var setting = activity.ServiceToleranceProfile.WeighingSetting;
+
+                setting.EnvironmentMode = Weighing.EnvironmentMode.Bad;
+                Assert.Contains(Weighing.EnvironmentMode.Bad, activity.EnviromentModeList);
+                activity.Proceed();
+                await Program.Until(() => activity.Result == ExecutorResult.Success);
+
+                Assert.Equal(3, program.Instrument.WeighingSettings[1]);
+            }
+        }
+    }
+
     public class NarfiTests
     {
+        [Fact]
+        public async Task ServiceToleranceProfile_TheEditedWeighingSettingsAreSavedOnTheBalance()
+        {
+            using (var program = new Program("XPR205N", Program.Compact))
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Narfi.LoadServiceToleranceProfileSettings.LoadServiceToleranceProfileSettingsActivity>();
+                var setting = activity.ServiceToleranceProfile.WeighingSetting;
+                Assert.Contains(setting.EnvironmentMode, activity.EnviromentModeList);
+
+                setting.EnvironmentMode = Weighing.EnvironmentMode.Bad;
+                Assert.Contains(Weighing.EnvironmentMode.Bad, activity.EnviromentModeList);
+                Assert.True(activity.HasUnsavedData);
+                activity.Proceed();
+                await Program.Until(() => activity.Result == ExecutorResult.Success);
+
+                Assert.Equal(3, program.Instrument.WeighingSettings[1]);
+            }
+        }
+
         [Fact]
         public async Task FirmwareHistory_ListsTheSoftwareLoadedIntoTheBridge_WithoutAHistoryTheBalanceIsBusy()
         {

@@ -16,6 +16,7 @@ using PRIRONOR.Calralio.Balance.Test.Sensitivity.MC;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Balance.Workflow.AsFoundTest.Mc;
+using PRIRONOR.Calralio.Balance.Workflow.AsLeftTest.Mc;
 using PRIRONOR.Calralio.Workflow;
 using PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport;
 using Xunit;
@@ -153,6 +154,25 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
                     name(typeof(McEccentricityTestActivity)), name(typeof(McLinearityDifferentialTestActivity)), name(typeof(McSensitivityTestActivity))
                 }, items.Skip(1).Select(item => item.Name));
                 Assert.Equal(new[] { true, true, false, false, false, false, false }, items.Skip(1).Select(item => item.IsMandatory));
+            }
+        }
+
+        [Fact]
+        public async Task AsLeftWorkflow_OfAnAdjustedBalanceOffersTheTestsAtOnceTheMandatoryOnesNext()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+
+                var workflow = (McAsLeftTestExecutable)await program.StartExecutableAsync<McAsLeftTestExecutable>();
+
+                var chapter = workflow.Chapters.Single();
+                Assert.Equal(Balance.Properties.Text.AsLeftTestMCWorkflowTitle, chapter.Name);
+                Func<Type, string> name = program.Core.GetActivityDisplayName;
+                Assert.Equal(new[] { name(typeof(ExternalRepeatabilityAbaTestActivity)), name(typeof(ExternalRepeatabilityCombinedTestActivity)) },
+                    chapter.Items.Where(item => item.IsNext).Select(item => item.Name));
+                Assert.Equal(new[] { true, true, false, false, false, false, false }, chapter.Items.Select(item => item.IsMandatory));
+                Assert.All(chapter.Items, item => Assert.True(workflow.CanStartItem(item)));
             }
         }
 

@@ -2,6 +2,8 @@ using System;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Inspection;
 using PRIRONOR.Calralio.Balance.DropLet.Inspection;
+using ServiceProviderActivity = PRIRONOR.Calralio.Balance.Inspection.ServiceProviderActivity;
+using ServiceTechnicianActivity = PRIRONOR.Calralio.Balance.Inspection.ServiceTechnicianActivity;
 using Xunit;
 
 namespace PRIRONOR.Calralio.Balance.DropLet.Tests
@@ -60,6 +62,46 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Tests
                 Assert.Equal(SerialNumberState.Finished, activity.State);
                 Assert.Equal("D170099999", program.Instrument.SerialNumber);
                 Assert.False(program.Instrument.DualRange);
+            }
+        }
+    }
+
+    public class ServiceProviderTests
+    {
+        [Fact]
+        public async Task ServiceProvider_AddressAndTechnicianWrittenToTheBalanceAndRecorded_TheLastLineMustBeAnEmailAddress()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ServiceProviderActivity>();
+
+                activity.Line1 = "Service One";
+                Assert.Throws<ArgumentException>(() => activity.Line8 = "service.one");
+                activity.Line8 = "service@one.example";
+                await activity.Finish();
+
+                Assert.Equal("Service One", program.Instrument.ServiceProviderAddress[0]);
+                Assert.Equal("service@one.example", program.Instrument.ServiceProviderAddress[7]);
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+                await Program.Until(() => program.Records.Of(typeof(ServiceProviderActivity)) != null);
+                Assert.Contains("service@one.example", program.Records.Of(typeof(ServiceProviderActivity)));
+            }
+        }
+
+        [Fact]
+        public async Task ServiceTechnician_ALongNameIsShortenedTo20CharactersOnTheBalance()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ServiceTechnicianActivity>();
+
+                activity.ServiceTechnicianName = "Alexandra Technician-Smith";
+                await activity.Finish();
+
+                Assert.Equal("\"Alexandra Technic...\"", program.Instrument.ServiceData["XM1003"]);
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
             }
         }
     }

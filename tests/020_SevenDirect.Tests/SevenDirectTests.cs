@@ -16,6 +16,7 @@ using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.ExecutorTester;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InputsTest.InputsTestResistivity;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InterfaceTest;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.PhMvInput;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.ConductivityTempInput;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.PhTempNtc30kOhm;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.HomeActivity;
 using Xunit;
@@ -145,6 +146,28 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
 
                 // The Pt1000 input reads 1.1074 kOhm for 1.0974 kOhm, more than its 0.2 % off.
                 Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Equal(2, program.Instrument.Files[Evteto.EFilesystem.KImport].Count);
+            }
+        }
+
+        [Fact]
+        public async Task ConductivityTempInputTest_AsksForBothKitsAndMeasuresTheMeterKitsNtcResistors()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteMeterKit((94.98m, 1.0000m), (30.0m, 1.0974m));
+                ToolFiles.WriteConductivityKit(100m, 1000m);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ConductivityTempInputActivity>();
+                Assert.Equal(2, activity.AmountOfToolFiles);
+
+                ToolFiles.Select(activity, ToolFiles.MeterKit);
+                activity.FileName2 = ToolFiles.ConductivityKit;
+                activity.FullFileName2 = Path.Combine(CommonBaseConstants.ConfigDataPath, ToolFiles.ConductivityKit);
+                await activity.Proceed();
+                ToolFiles.WaitForMethod(activity);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
                 Assert.Equal(2, program.Instrument.Files[Evteto.EFilesystem.KImport].Count);
             }
         }

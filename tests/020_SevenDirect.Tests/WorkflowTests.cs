@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -7,6 +8,12 @@ using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Repor
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.MaintenanceReport.SevenDirectMaintenanceReport;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.InputsTest.InputsTestResistivity;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Test.PhMvInput;
+using System.IO;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Report.CertificateReport.DefineNextSteps;
+using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
+using PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.MaintenanceReport.CreateCertificate;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
@@ -61,6 +68,96 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
                 Assert.Equal(ExecutorResult.Passed, certification.Chapters.Last().Items[0].Result);
                 Assert.Contains(program.Store.ServiceEvents, e => e.SerialNumber == Program.SerialNumber);
             }
+        }
+
+        [Fact]
+        public async Task Certification_NextStepsAfterTheAsFoundTests_PutTheirResultsIntoTheReportAndOpenTheAsLeftTests()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteVoltmeter();
+                ToolFiles.WriteMeterKit((94.98m, 1.0000m), (30.0m, 1.0974m));
+                await program.ConnectAsync();
+                var certification = (SevenDirectCertificateReportExecutable)await program.StartExecutableAsync<SevenDirectCertificateReportExecutable>();
+                ((PreparationActivity)await program.StartItemAsync(certification, certification.Chapters.Single().Items.Single())).Proceed();
+                var asFound = certification.Chapters.Last();
+                foreach (var (item, tool) in asFound.Items.Zip(new[] { ToolFiles.Voltmeter, ToolFiles.MeterKit, ToolFiles.MeterKit }, (item, tool) => (item, tool)))
+                {
+                    var test = (Activities.BaseClasses.Executor.ExecutorBaseActivity)await program.StartItemAsync(certification, item);
+                    ToolFiles.Select(test, tool);
+                    await test.Proceed();
+                    ToolFiles.WaitForMethod(test);
+                    await test.Proceed();
+                }
+
+                var nextSteps = (DefineNextStepsActivity)await program.StartItemAsync(certification, certification.Chapters.Last().Items.Single());
+                nextSteps.Checklist.Single(item => ((DefineNextStepsItem)item).RelatedEnumResult == NextStepResult.Continue).Options.First().IsChecked = true;
+                await nextSteps.Finish();
+
+                Assert.Equal(ExecutorResult.Passed, nextSteps.Result);
+                Assert.Equal("As left test", certification.Chapters.Last().Name);
+                var report = ((ICustomerReportFileHandler)typeof(DefineNextStepsActivity).GetField("_customerReportFileHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(nextSteps)).GetActCustomerReport();
+                var ids = new List<string>();
+                void Walk(ICustomerReportItem item)
+                {
+                    ids.Add(item.getItemId());
+                    for (int i = 0; i < item.getNoOfChildren(); i++)
+                    {
+                        Walk(item.getChild(i));
+                    }
+                }
+
+                Walk(report);
+                // The tool files the as-found tests used are listed; their temporary copies are gone.
+                Assert.Contains("Certification Tools", ids);
+                Assert.Contains("ListOfConfigFilesUsed", ids);
+                Assert.False(Directory.Exists(CommonBaseConstants.CertificateTempPath));
+            }
+        }
+
+        [Fact]
+        public async Task MaintenanceReport_TakesTheResultsAndToolFilesOfTheTestsRunInIt()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteVoltmeter();
+                ToolFiles.WriteMeterKit((30.0m, 1.0974m));
+                await program.ConnectAsync();
+                var create = await StartStepAsync(program);
+                var report = (ICustomerReportFileHandler)typeof(CreateMaintenanceReportActivity)
+                    .GetField("_customerReportFileHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(create);
+                await program.Executor.CancelAsync();
+                // The report the maintenance workflow keeps, and its inputs test run in it.
+                report.CreateFile(TypeOfReport.Maintenancereport);
+                var test = await program.StartAsync<InputsTestResistivityActivity>();
+                test.SetCustomerReportFileHandler(report);
+                ToolFiles.Select(test, ToolFiles.Voltmeter);
+                test.FileName2 = ToolFiles.MeterKit;
+                test.FullFileName2 = Path.Combine(CommonBaseConstants.ConfigDataPath, ToolFiles.MeterKit);
+                await test.Proceed();
+                ToolFiles.WaitForMethod(test);
+                await test.Proceed();
+
+                create = await StartStepAsync(program);
+                await create.ProceedAsync();
+
+                Assert.False(create.HasChecksumError);
+                var content = report.GetActCustomerReport();
+                var ids = Enumerable.Range(0, content.getNoOfChildren()).Select(content.getChild).Where(item => item.getClassName() == "MainContent")
+                    .SelectMany(main => Enumerable.Range(0, main.getNoOfChildren()).Select(i => main.getChild(i).getItemId())).ToList();
+                // The test's entry, its results read from its result file, and the section of the tool files.
+                Assert.Equal(2, ids.Count(id => id == "InputsResistivity"));
+                Assert.Contains("Certification Tools", ids);
+            }
+        }
+
+        /// <summary>
+        /// Starts the maintenance workflow's last step, as its dashboard does.
+        /// </summary>
+        private static async Task<CreateMaintenanceReportActivity> StartStepAsync(Program program)
+        {
+            var item = program.Core.Context.DeviceInfo.UnGroupedItems.Single(i => i.Type == typeof(CreateMaintenanceReportActivity).FullName);
+            return (CreateMaintenanceReportActivity)await program.Executor.ActivateActivityAsync(item, Core.ActivationFlags.IsUserActivity | Core.ActivationFlags.Enqueue);
         }
     }
 }

@@ -1,6 +1,15 @@
 using System.Linq;
 using System.Threading.Tasks;
+using jalraRio;
+using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.BarcodeRfId;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUps;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.Pumps;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.Stirrers;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
@@ -25,6 +34,168 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(ExecutorResult.Failed, activity.Checklist.First().Options.First(option => option.IsChecked).RelatedResult);
                 Assert.Contains("not present", activity.ErrorList.Single().ItemText3);
                 Assert.Equal(8, activity.PumpTestResults.Count);
+            }
+        }
+    }
+
+    public class AutoMechanicsTestTests
+    {
+        /// <summary>
+        /// A Pro without KF or PX board: a tower test with a rack on the instrument asks to remove the
+        /// rack and leaves the tower's result not available.
+        /// </summary>
+        [Fact]
+        public async Task TowerTest_WithARackMounted_AsksToRemoveIt()
+        {
+            using (var program = new Program())
+            {
+                // Tower A is in place (its two presence sensors answer).
+                program.Instrument.Store("SensorValueTest", new uint[] { 30 }, 1);
+                program.Instrument.Store("SensorValueTest", new uint[] { 35 }, 1);
+                program.Instrument.Store("RackPresent", new uint[0], 1);
+                program.Instrument.Store("RackType", new uint[0], (uint)EModernTimes_RackType.eModernTimes_Rack_3_34_100mL, 0, 0);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<AutoMechanicsTestActivity>();
+
+                await activity.AutoOpTowerAAsync();
+
+                Assert.Equal(AutoMechanicsTestState.RemoveRackState, activity.ActAutoMechanicsTestState);
+                Assert.Equal(ExecutorResult.NotAvailable, activity.Checklist.Single(item => item.Identifier == "TowerATest").Options.Single(option => option.IsChecked).RelatedResult);
+                Assert.Empty(activity.ErrorList);
+                await activity.Proceed();
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+            }
+        }
+    }
+
+    public class StirrersTestTests
+    {
+        /// <summary>
+        /// The stand-in has no stirrers: the chosen second stirrer's test fails on its own item, with
+        /// the instrument library's reason and the three set-point rows; the test then finishes.
+        /// </summary>
+        [Fact]
+        public async Task StirrerTest_StirrerMissing_FailsTheChosenStirrer()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<StirrersTestActivity>();
+
+                await activity.StartStirrer2TestAsync();
+                await activity.Proceed();
+
+                Assert.Equal(StirrersTestState.StirrerTestFailedState, activity.ActStirrersTestState);
+                Assert.Equal(ExecutorResult.Failed, activity.Checklist.Single(item => item.Identifier == "Stirrer2Test").Options.Single(option => option.IsChecked).RelatedResult);
+                Assert.Equal(ExecutorResult.Skipped, activity.Checklist.Single(item => item.Identifier == "Stirrer1Test").Options.Single(option => option.IsChecked).RelatedResult);
+                Assert.Equal(DrabeBexText.Stirrer + " 2", activity.ErrorList.Single().ItemText1);
+                Assert.Contains("not present", activity.ErrorList.Single().ItemText3);
+                Assert.Equal(3, activity.StirrerTestResults.Count);
+                await activity.Proceed();
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+            }
+        }
+    }
+
+    public class CoverUpsTestTests
+    {
+        /// <summary>
+        /// The stand-in has no cover-ups: the third cover-up's test fails on its own item with the
+        /// four magnet voltage rows.
+        /// </summary>
+        [Fact]
+        public async Task CoverUpTest_CoverUpMissing_FailsTheChosenCoverUp()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<CoverUpsTestActivity>();
+
+                await activity.StartCoverUp3TestAsync();
+                await activity.Proceed();
+
+                Assert.Equal(CoverUpsTestState.CoverUpTestFailedState, activity.ActCoverUpsTestState);
+                Assert.Equal(ExecutorResult.Fail, activity.Checklist.Single(item => item.Identifier == "CoverUp3Test").Options.First(option => option.IsChecked).RelatedResult);
+                Assert.Equal(DrabeBexText.CoverUp3Test, activity.ErrorList.Single().ItemText1);
+                Assert.Equal(4, activity.CoverUpTestResults.Count);
+            }
+        }
+    }
+
+    public class BasicTestTests
+    {
+        /// <summary>
+        /// A Pro has no barcode interface item; the power supply test reads the instrument's supply
+        /// voltage and current and passes within the library's tolerances.
+        /// </summary>
+        [Fact]
+        public async Task PowerSupplyTest_ReadsTheSupplyAndPasses()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Store("SensorValueTest", new[] { (uint)EModernTimes_SensorStateTest.ADC_Voltage }, 24000);
+                program.Instrument.Store("SensorValueTest", new[] { (uint)EModernTimes_SensorStateTest.ADC_Current }, 150);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<BaseTestActivity.BaseTestActivity>();
+
+                await activity.RunPowerTestAsync();
+
+                Assert.Equal(new[] { "StatusTest", "UsbTest", "PowerSupplyTest" }, activity.Checklist.Select(item => item.Identifier).ToArray());
+                Assert.Equal(ExecutorResult.Pass, activity.Checklist.Single(item => item.Identifier == "PowerSupplyTest").Options.First(option => option.IsChecked).RelatedResult);
+                Assert.Equal(new[] { "24.0 " + DrabeBexText.VoltUnit, "150.0 " + DrabeBexText.MilliAmpereUnit }, activity.PowerSupplyTestResults.Select(row => row.ValueString).ToArray());
+                Assert.Empty(activity.ErrorList);
+            }
+        }
+    }
+
+    public class AutoSensorsTestTests
+    {
+        /// <summary>
+        /// Tower A is in place but no rack is mounted: its beaker detection test asks to mount the rack
+        /// first and records nothing.
+        /// </summary>
+        [Fact]
+        public async Task BeakerDetectionTest_WithoutRack_AsksToMountIt()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Store("SensorValueTest", new uint[] { 30 }, 1);
+                program.Instrument.Store("SensorValueTest", new uint[] { 35 }, 1);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<AutoSensorsTestActivity>();
+
+                await activity.StartBeakerDetectionATestAsync();
+                await activity.Proceed();
+
+                Assert.Equal(AutoSensorsTestState.MountRackState, activity.ActAutoSensorsTestState);
+                Assert.Equal(ExecutorResult.NA, activity.Checklist.Single(item => item.Identifier == "BeakerDetectionTestA").Options.First(option => option.IsChecked).RelatedResult);
+                Assert.Empty(activity.ErrorList);
+                await activity.Proceed();
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+            }
+        }
+    }
+
+    public class BarcodeRfIdTestTests
+    {
+        /// <summary>
+        /// The outer barcode reader's test sends its test characters over the reader's RS232 channel,
+        /// which the stand-in loops back: the test passes and the checklist item shows it.
+        /// </summary>
+        [Fact]
+        public async Task BarcodeOuterTest_ReadsBackItsTestDataAndPasses()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<BarcodeRfIdTestActivity>();
+
+                await activity.StartBarcodeOuterTestAsync();
+                await activity.Proceed();
+
+                Assert.Equal(BarcodeRfIdTestState.ReadyState, activity.ActBarcodeRfIdTestState);
+                Assert.Equal(ExecutorResult.Ok, activity.Checklist.Single(item => item.Identifier == "BarcodeOuterTest").Options.First(option => option.IsChecked).RelatedResult);
+                Assert.Empty(activity.ErrorList);
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using jalraRio;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ServiceDate;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.SetSerialNumber;
 using Xunit;
@@ -91,6 +92,38 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(EModernTimes_DeviceType.GT_Pro, program.JalraRio.getInstrumentInfo().deviceType);
                 Assert.Equal(EModernTimes_RackType.TWIST_Hood_V3, program.JalraRio.getRackType());
                 Assert.Equal(CoreState.Connected, program.Core.CoreState);
+            }
+        }
+    }
+
+    public class ResetPxStatisticsTests
+    {
+        /// <summary>
+        /// The lift row shows the instrument's lift cycles; resetting the selected row clears the
+        /// lift counter on the instrument and finishes as done.
+        /// </summary>
+        [Fact]
+        public async Task ResetStatistics_ClearsTheSelectedCounter()
+        {
+            using (var program = new Program())
+            {
+                // Tower A is in place (its two presence sensors answer).
+                program.Instrument.Store("SensorValueTest", new uint[] { 30 }, 1);
+                program.Instrument.Store("SensorValueTest", new uint[] { 35 }, 1);
+                program.Instrument.Store("SensorValueTest", new uint[] { 260 }, 42);
+                program.Instrument.Store("SensorValueTest", new uint[] { 373 }, 42);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ResetPxStatisticsActivity>();
+
+                var lift = activity.PxDeviceStatistics.Single(row => row.DeviceId == EDrabeBexErrorSource.eDrabeBexErrorSource_TowerA);
+                Assert.Equal("42", lift.OperatingCycles);
+                lift.Clear = true;
+                await activity.ResetStatisticAsync();
+                await activity.Proceed();
+
+                Assert.Equal(new uint[] { 0 }, program.Instrument.Read("SensorValueTest", 373));
+                Assert.Equal(ResetPxStatisticsState.ResetDoneState, activity.ActResetPxStatisticsState);
+                Assert.Equal(ExecutorResult.Done, activity.Result);
             }
         }
     }

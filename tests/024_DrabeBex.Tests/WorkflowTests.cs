@@ -1,6 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
+using System;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Preparation;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.GsstReference;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Properties;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTestsReport;
 using PRIRONOR.Calralio.Core;
@@ -32,6 +34,31 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                     workflow.Chapters[1].Items.Select(i => i.Name).ToArray());
                 Assert.Equal(new[] { Balance.Properties.Text.Adjustments, DrabeBexText.MechanicsTestsAfterAdjustmentTitle, DrabeBexText.CreateReportTitle }, workflow.UpcomingChapters.ToArray());
                 Assert.False(workflow.CanFinish);
+            }
+        }
+    }
+
+    public class GsstReferenceTests
+    {
+        /// <summary>
+        /// The referenced functional test report's result decides the step's result; a partly filled
+        /// reference is refused.
+        /// </summary>
+        [Fact]
+        public async Task GsstReference_TakesTheReferencedReportsResult()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<GsstReferenceActivity>();
+
+                activity.ReportDate = new DateTime(2026, 3, 1);
+                Assert.Throws<ArgumentException>(() => activity.ReportTitle = string.Empty);
+                activity.ReportTitle = "GSST 2026";
+                activity.ReportResult = Balance.Properties.Text.ChecklistResultFail;
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
             }
         }
     }

@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.MarcoPolo.AllowedUnits;
 using PRIRONOR.Calralio.Balance.MarcoPolo.ServiceReminder;
 using PRIRONOR.Calralio.Balance.Weighing;
+using PRIRONOR.Calralio.Localization;
 using Xunit;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
@@ -104,6 +106,51 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
 
                 Assert.Equal(AllowedUnitState.Failed, activity.State);
                 Assert.Equal(new[] { 0, -1 }, program.Instrument.UnitSets[0]);
+            }
+        }
+    }
+
+    public class InspectionTests
+    {
+        [Fact]
+        public async Task NextBatteryChange_ReadsTheBalancesDateAndWritesAFutureOneWithARecord()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.ServiceData["XM1000"] = "1 3 2025";
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<NextBatteryChangeActivity>();
+                Assert.Equal(new DateTime(2025, 3, 1), activity.CurrentBatteryChangeDate);
+                Assert.Throws<ArgumentException>(() => activity.NewBatteryChangeDate = DateTime.Today);
+                var date = DateTime.Today.AddYears(3);
+                activity.NewBatteryChangeDate = date;
+                await activity.Finish();
+
+                Assert.Equal(NextBatteryChangeState.Finished, activity.State);
+                Assert.Equal($"{date.Day} {date.Month} {date.Year}", program.Instrument.ServiceData["XM1000"]);
+                await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(NextBatteryChangeActivity).FullName));
+                Assert.Equal(date.ToShortDateString(), program.Records.Value(typeof(NextBatteryChangeActivity).FullName, "Balance:NewBatteryChangeDate"));
+            }
+        }
+
+        [Fact]
+        public async Task ServiceMenuLock_LockedInServiceModeAndRecorded()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<ServiceMenuLockActivity>();
+                Assert.Equal(ServiceMenuLock.Unlocked, activity.ServiceMenuLock);
+                activity.ServiceMenuLock = ServiceMenuLock.Locked;
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Completed, activity.Result);
+                Assert.Equal(1, program.Instrument.ServiceMenuLock);
+                await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(ServiceMenuLockActivity).FullName));
+                var record = program.Records.Texts.Last(t => t[0] == typeof(ServiceMenuLockActivity).FullName);
+                Assert.Equal(new[] { "Balance:ServiceMenuLockTitle", EnumToTranslatableKey.GetKey(ServiceMenuLock.Locked) }, record.Skip(record.Count - 2));
             }
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.DryerUnit.TemperatureAdjustmentBasedOnTestResult;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Inspections.ClearCounter;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.PasswordReset;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Test.DoorTest;
@@ -86,6 +87,24 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 Assert.Equal(PasswordResetState.Finished, passwordReset.State);
                 Assert.True(passwordReset.Settings.ResetAdminStatus);
                 Assert.Contains("Balance:PasswordProtectionIsCleared", program.Records.Last(typeof(PasswordResetActivity).FullName));
+            }
+        }
+
+        [Fact]
+        public async Task TemperatureAdjustmentBasedOnTestResult_FailAnswered_FailsAndRecordsTheAnswerAndRemark()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.ActivateAsync<TemperatureAdjustmentBasedOnTestResultActivity>();
+
+                activity.Checklist.Single().Options.Last().IsChecked = true;
+                activity.Remark = "Sensor drift";
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Equal(new[] { "MoistureAnalyzer:TemperatureAdjustmentResult", "Balance:ChecklistResultFail", "Base:RemarksTitle", "Sensor drift" },
+                    program.Records.Last(typeof(TemperatureAdjustmentBasedOnTestResultActivity).FullName).SkipWhile(text => text != "MoistureAnalyzer:TemperatureAdjustmentResult"));
             }
         }
     }

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.AdjustmentHistory.ServiceAdjustmentHistory;
+using FirmwareHistoryItem = PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory.FirmwareHistoryItem;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory.BridgeFirmwareHistory;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.TemperatureHistory;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.TemperatureHistory.ServiceTemperatureAdjustmentHistory;
 using PRIRONOR.Calralio.Sics.Balance;
@@ -50,6 +52,23 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 Assert.Equal(100m, item.ReferenceWeight.Gram);
                 Assert.Equal(0.0033m, item.Deviation);
                 Assert.Equal("Ada Tech", item.ServiceTechnicianName);
+            }
+        }
+
+        [Fact]
+        public async Task BridgeFirmwareHistory_ReadsNameIdVersionTimeAndTheJoinedUser_DropsAnEntryWithAnInvalidDate()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.FirmwareHistory.Add("Bridge 30012345 1.20 20.09.2017 05:42 J D");
+                program.Instrument.FirmwareHistory.Add("Bridge 30012345 1.10 31.13.2016 05:42 J D");
+                await program.ConnectAsync();
+
+                var activity = await program.ActivateAsync<BridgeFirmwareHistoryActivity>();
+
+                var item = (FirmwareHistoryItem)activity.HistoryItems.Single();
+                Assert.Equal(new[] { "Bridge", "30012345", "1.20", "JD" }, new[] { item.Name, item.SoftwareId, item.Version, item.User });
+                Assert.Equal(new DateTime(2017, 9, 20, 5, 42, 0), item.Timestamp);
             }
         }
     }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.FactoryZero;
@@ -149,6 +150,29 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.Equal(FactoryZeroAdjustmentState.Done, adjustment.State);
                 Assert.Contains("XP0000 4714", program.Instrument.ReceivedLines);
                 Assert.Equal("S S     0.0000 g", program.Instrument.Answer("S")[0]);
+            }
+        }
+
+        [Fact]
+        public async Task FactoryZeroAdjustmentFromTheMenu_ZeroesTheLoadedModuleAndRecordsTheAdjustmentOnFinish()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                program.Instrument.LoadGram = 0.5m;
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(FactoryZeroAdjustmentActivity).FullName);
+                var activity = (FactoryZeroAdjustmentActivity)await program.Executor.ActivateActivityAsync(item, Core.ActivationFlags.IsUserActivity);
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == FactoryZeroAdjustmentState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal("S S     0.0000 g", program.Instrument.Answer("S")[0]);
+                Assert.Contains(records.Texts, texts => texts[0] == typeof(FactoryZeroAdjustmentActivity).FullName);
             }
         }
 

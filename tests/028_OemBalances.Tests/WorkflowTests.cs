@@ -1,6 +1,9 @@
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
+using PRIRONOR.Calralio.Balance.OemBalances.Checklist;
+using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Workflow;
 using Xunit;
@@ -58,6 +61,26 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 var next = Assert.Single(adjustments.Items);
                 Assert.Equal(Name<JALRATO.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityJalratoAdjustmentActivity>(program), next.Name);
                 Assert.True(next.IsNext);
+            }
+        }
+
+        [Fact]
+        public async Task Maintenance_CleansAndInspectsWithTheModulesChecklist_AndBeginsWithThePreparation()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(Workflow.MaintenanceTestExecutable).FullName);
+                var maintenance = (Workflow.MaintenanceTestExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity);
+
+                Assert.Equal(new[] { Calralio.Balance.Properties.Text.AsFoundTestWorkflowTitle, Calralio.Balance.Properties.Text.CleaningAndInspectionWorkflowTitle },
+                    maintenance.UpcomingChapters.Take(2));
+                Assert.True(maintenance.Chapters.Single().Items.Single().IsNext);
+                var cleaningAndInspection = (ICleaningAndInspectionWorkflow)typeof(MaintenanceBaseExecutable)
+                    .GetField("_cleaningAndInspectionWorkflow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(maintenance);
+                var step = cleaningAndInspection.Chapters.Single().Items.Single();
+                Assert.Equal(program.Core.GetActivityDisplayName(typeof(CleaningAndInspectionActivity)), step.Name);
+                Assert.True(step.IsMandatory);
             }
         }
     }

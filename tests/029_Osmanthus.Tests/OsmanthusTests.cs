@@ -1,4 +1,5 @@
 ﻿using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -8,6 +9,7 @@ using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.TestEquipmentData;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Osmanthus;
@@ -360,6 +362,59 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests
             }
         }
 
+        [Fact]
+        public async Task UvLampUsage_TakesOnlyWholeFlashCountsAndWritesThemAsNumber()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<SetUvLampUsageActivity>();
+                Assert.Equal("1200", activity.SingleStringProperty.CurrentValue);
+
+                activity.SingleStringProperty.NewValue = "12a";
+                Assert.True(activity.SingleStringProperty.HasErrors);
+                activity.SingleStringProperty.NewValue = "4500";
+                await Execute(activity);
+
+                Assert.Equal(4500, program.Instrument.Properties[ProtobufInstrument.Osmanthus.LampUsageProperty].ValueInt32);
+            }
+        }
+
+        [Fact]
+        public async Task ModelType_LostOnTheInstrument_IsRestoredFromTheDsmModel()
+        {
+            using (var program = new Program("Easy VIS"))
+            {
+                program.Instrument.Properties[ProtobufInstrument.Osmanthus.ModelTypeProperty].ValueString = string.Empty;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LoadModelTypeActivity>();
+
+                Assert.Equal(ModifyDataState.Editing, activity.State);
+                await Execute(activity);
+
+                Assert.Equal("Easy VIS", program.Instrument.Properties[ProtobufInstrument.Osmanthus.ModelTypeProperty].ValueString);
+            }
+        }
+
+        [Fact]
+        public async Task ServiceDates_AreReadAndWrittenInTheInstrumentsTextFormat()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<BaseClasses.Data.ServiceDateBaseActivity>();
+                Assert.True(SpinWait.SpinUntil(() => activity.State == ServiceDateActivityState.ReadyState, 10000));
+                Assert.Equal(new DateTime(2020, 1, 1), activity.LastServiceDate);
+
+                activity.NextServiceDate = DateTime.Today.AddDays(365);
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(DateTime.Today.AddDays(365).ToString("yyyy-MM-dd"), program.Instrument.Properties[ProtobufInstrument.Osmanthus.NextServiceDateProperty].ValueString.Substring(0, 10));
+                Assert.StartsWith(DateTime.Today.ToString("yyyy-MM-dd"), program.Instrument.Properties[ProtobufInstrument.Osmanthus.LastServiceDateProperty].ValueString);
+            }
+        }
+
         private static async Task Execute(ModifyDataActivity activity)
         {
             var completed = new TaskCompletionSource<bool>();
@@ -477,6 +532,67 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests
                 var next = await program.StartAsync<Maintenance.MaintenanceReport.ContinueOrSuspend.ContinueOrSuspendActivity>();
                 Assert.Equal(Properties.OsmanthusText.ContinueOrSuspendTitle, next.Name);
             }
+        }
+
+        [Fact]
+        public async Task ContinueAfterTheAsFoundTests_PutsTheirResultsIntoTheReportAndStartsANewTestEntry()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var report = await RunInMaintenanceReportAsync<Maintenance.MaintenanceReport.ContinueOrSuspendAsFound.ContinueOrSuspendAsFoundActivity>(program);
+
+                var next = await program.StartAsync<Maintenance.MaintenanceReport.ContinueOrSuspendAsFound.ContinueOrSuspendAsFoundActivity>();
+                next.Checklist.Single(item => ((WorkflowBase.Report.DefineNextSteps.DefineNextStepsItem)item).RelatedEnumResult == WorkflowBase.Report.DefineNextSteps.NextStepResult.Continue).Options.First().IsChecked = true;
+                await next.Finish();
+
+                Assert.False(next.HasChecksumError);
+                var ids = MainContentIds(report);
+                // The drift test's entry, its results read from the result file, and the marker that starts the next tests.
+                Assert.Equal(2, ids.Count(id => id == OsmanthusTest.PhotometricDrift.ToString()));
+                Assert.True(ids.IndexOf(TypeOfControl.TestStart.ToString()) > ids.LastIndexOf(OsmanthusTest.PhotometricDrift.ToString()));
+            }
+        }
+
+        [Fact]
+        public async Task MaintenanceReport_TakesTheResultsOfTheTestsRunSinceTheLastStep()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var report = await RunInMaintenanceReportAsync<Maintenance.MaintenanceReport.CreateCertificate.CreateMaintenanceReportActivity>(program);
+
+                var create = await program.StartAsync<Maintenance.MaintenanceReport.CreateCertificate.CreateMaintenanceReportActivity>();
+                await create.ProceedAsync();
+
+                Assert.Equal((false, WorkflowBase.CreateRecord.CreateRecordState.Created), (create.HasChecksumError, create.State));
+                Assert.Equal(2, MainContentIds(report).Count(id => id == OsmanthusTest.PhotometricDrift.ToString()));
+                Assert.Empty(Directory.GetFiles(CommonBaseConstants.CertificateTempPath, "*Drift*"));
+            }
+        }
+
+        /// <summary>
+        /// Starts the maintenance report that the workflow keeps (through the report handler the step T is given) and
+        /// runs an as-found drift test in it; returns the handler.
+        /// </summary>
+        private static async Task<ICustomerReportFileHandler> RunInMaintenanceReportAsync<T>(Program program) where T : class
+        {
+            var step = await program.StartAsync<T>();
+            var report = (ICustomerReportFileHandler)typeof(T).GetField("_customerReportFileHandler", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(step);
+            await program.Executor.CancelAsync();
+            report.CreateFile(TypeOfReport.Maintenance);
+            var test = await program.StartAsync<DriftTestActivity>();
+            test.SetCustomerReportFileHandler(report);
+            await Program.RunAsync(test);
+            await test.Proceed();
+            return report;
+        }
+
+        private static List<string> MainContentIds(ICustomerReportFileHandler report)
+        {
+            var content = report.GetActCustomerReport();
+            return Enumerable.Range(0, content.getNoOfChildren()).Select(content.getChild).Where(item => item.getClassName() == "MainContent")
+                .SelectMany(main => Enumerable.Range(0, main.getNoOfChildren()).Select(i => main.getChild(i).getItemId())).ToList();
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.History;
 using AdjustmentHistoryActivity = PRIRONOR.Calralio.Balance.TigrisBalances.Histories.AdjustmentHistory.AdjustmentHistoryActivity;
+using ChangeHistoryActivity = PRIRONOR.Calralio.Balance.TigrisBalances.Histories.ChangeHistory.ChangeHistoryActivity;
 using PRIRONOR.Calralio.Balance.Weighing;
 using Xunit;
 
@@ -31,6 +32,28 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(22.5, item.TemperatureOne);
                 Assert.Equal(InclinationState.Unchanged, item.InclinationState);
                 Assert.Equal(Sics.Balance.Converter.EnvironmentalConditionFromId(3), item.EnvironmentMode);
+            }
+        }
+    }
+
+    public class ChangeHistoryTests
+    {
+        [Fact]
+        public async Task ChangeHistory_ListsTheBalancesChangesWithTheirUser()
+        {
+            using (var program = new Program("AX26"))
+            {
+                program.Instrument.Answer("XP0600 1");
+                program.Instrument.Answer("XP0345 2 M2000777");
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<ChangeHistoryActivity>();
+                await activity.Start();
+                await Program.Until(() => activity.State == ChangeHistoryState.Ready);
+
+                var item = (Histories.ChangeHistory.ChangeHistoryItem)activity.HistoryItems.Single();
+                Assert.Equal(("Service", "0", "SystemNumberModule", "M2000002", "M2000777"), (item.UserName, item.UserId, item.Name, item.OldValue, item.NewValue));
+                Assert.Equal(System.DateTime.Today, item.Timestamp.Date);
             }
         }
     }

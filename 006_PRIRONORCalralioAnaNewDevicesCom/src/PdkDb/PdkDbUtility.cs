@@ -122,11 +122,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb
         }
 
         /// <summary>
-        /// True when every named file in the folder has a valid checksum.
+        /// True when every named file in the folder has a valid checksum; an empty name (a test or
+        /// tool slot without a file, which the callers skip) names no file.
         /// </summary>
         public static bool AreCheckSumsValid(IEnumerable<string> fileNames, string path)
         {
-            return fileNames.All(fileName => IsChecksumValid(Path.Combine(path, fileName)));
+            return fileNames.All(fileName => fileName == string.Empty || IsChecksumValid(Path.Combine(path, fileName)));
         }
 
         /// <summary>

@@ -109,7 +109,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity
                 return;
             }
 
-            State = ChecklistActivityState.Closed;
+            State = ChecklistActivityState.ReadyToFinish;
             await Finish();
         }
 

@@ -339,7 +339,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
             else
             {
                 await ResetMechanicsAsync();
-                State = ChecklistActivityState.Final;
+                State = ChecklistActivityState.ReadyToFinish;
                 await Finish();
             }
         }

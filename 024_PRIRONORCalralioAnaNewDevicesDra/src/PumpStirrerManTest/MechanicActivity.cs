@@ -178,7 +178,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
             else
             {
                 await ResetMechanicsAsync();
-                State = ChecklistActivityState.Finished;
+                State = ChecklistActivityState.ReadyToFinish;
                 await Finish();
             }
         }

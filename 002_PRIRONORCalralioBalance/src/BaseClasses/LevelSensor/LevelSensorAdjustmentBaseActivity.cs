@@ -513,13 +513,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
         }
 
         /// <summary>
-        /// In AwaitingStart a new checklist is built. In any other state the existing options are
-        /// only unchecked, which keeps the instances that have PropertyChanged handlers attached.
-        /// When State is not AwaitingStart before the first build, _items is still null here.
+        /// In the initial state (before the first build) a new checklist is built. In any other
+        /// state the existing options are only unchecked, which keeps the instances that have
+        /// PropertyChanged handlers attached.
         /// </summary>
         private void InternalReset()
         {
-            if (State == LevelSensorAdjustmentState.AwaitingStart)
+            if (State == default(LevelSensorAdjustmentState))
             {
                 _items = new ChecklistItem[1]
                 {

@@ -117,7 +117,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
                 else
                 {
                     await ResetMechanicsAsync();
-                    State = ChecklistActivityState.Pass;
+                    State = ChecklistActivityState.ReadyToFinish;
                     await Finish();
                 }
             }
@@ -239,7 +239,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
                 // activity as Pass.
                 if (ActRinsingStationAdjustmentState == RinsingStationAdjustmentState.ReadyToFinishState)
                 {
-                    State = ChecklistActivityState.Pass;
+                    State = ChecklistActivityState.ReadyToFinish;
                     await Finish();
                 }
             }

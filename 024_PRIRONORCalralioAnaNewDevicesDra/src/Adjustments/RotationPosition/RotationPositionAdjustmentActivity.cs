@@ -222,7 +222,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RotationPosition
             // its exceptions.
             await ResetMechanicsAsync();
 
-            State = ChecklistActivityState.Finished;
+            State = ChecklistActivityState.ReadyToFinish;
             await Finish();
         }
 

@@ -133,7 +133,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.BarcodeRfId
             {
 
                 await ResetMechanicsAsync();
-                State = ChecklistActivityState.Completed;
+                State = ChecklistActivityState.ReadyToFinish;
                 await Finish();
             }
         }

@@ -168,7 +168,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 				return;
 			}
 			await ResetMechanicsAsync();
-			State = ChecklistActivityState.SubActivatedNoDialog;
+			State = ChecklistActivityState.ReadyToFinish;
 
 			await Finish();
 		}

@@ -173,7 +173,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 				// Any state without its own branch is treated as "done": the mechanics are reset
 				// and the activity is finished.
 				await ResetMechanicsAsync();
-				State = ChecklistActivityState.FinishedState;
+				State = ChecklistActivityState.ReadyToFinish;
 				await Finish();
 			}
 		}

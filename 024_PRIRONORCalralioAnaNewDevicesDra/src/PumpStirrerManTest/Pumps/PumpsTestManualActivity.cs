@@ -333,7 +333,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps
         /// </summary>
         public async Task Proceed()
         {
-            State = ChecklistActivityState.Proceeded;
+            State = ChecklistActivityState.ReadyToFinish;
 
             await ResetMechanicsAsync();
             await Finish();

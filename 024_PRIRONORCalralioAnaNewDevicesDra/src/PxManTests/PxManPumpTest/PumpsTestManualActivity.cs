@@ -102,7 +102,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManPumpTest
         /// </summary>
         public async Task Proceed()
         {
-            State = ChecklistActivityState.Finished;
+            State = ChecklistActivityState.ReadyToFinish;
             await ResetMechanicsAsync();
             await Finish();
         }

@@ -198,7 +198,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManValveTest
         {
             // The state switches to ShowResults before the reset and Finish are awaited, so the
             // results view shows while the device is still resetting.
-            State = ChecklistActivityState.ShowResults;
+            State = ChecklistActivityState.ReadyToFinish;
             await ResetMechanicsAsync();
             await Finish();
         }

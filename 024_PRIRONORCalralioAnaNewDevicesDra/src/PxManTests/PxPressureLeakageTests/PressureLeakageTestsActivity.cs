@@ -140,7 +140,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxPressureLeakageT
         public async Task Proceed()
         {
             await ResetMechanicsAsync();
-            State = ChecklistActivityState.Manual;
+            State = ChecklistActivityState.ReadyToFinish;
             await Finish();
         }
 

@@ -40,7 +40,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Inspection.Temperature
         public async Task Update()
         {
             var condition = await Balance.GetBalanceCondition(CancellationTokenSource.Token);
-            Temperatures = condition.Temperatures.ToList();
+            // A balance that measures no temperature (e.g. a compact one) gives none.
+            Temperatures = condition.Temperatures?.ToList() ?? new List<decimal>();
         }
 
         /// <summary>

@@ -258,9 +258,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
 
         protected Tuple<Int32, MeasurementType> GetNumberAndType()
         {
-            // With no rows the sequence starts as if the previous reading were type A with number
-            // 1.
-            MeasurementType type = Measurements.Count > 0 ? ((RepeatabilityAbaTestMeasurement)Measurements.Last()).Type : MeasurementType.A;
+            // With no rows the sequence starts as if there were no previous reading (type None),
+            // with number 1.
+            MeasurementType type = Measurements.Count > 0 ? ((RepeatabilityAbaTestMeasurement)Measurements.Last()).Type : MeasurementType.None;
             int lastNumber = Measurements.Count > 0 ? ((RepeatabilityAbaTestMeasurement)Measurements.Last()).Number : 1;
             int newNumber = lastNumber;
             MeasurementType newType;

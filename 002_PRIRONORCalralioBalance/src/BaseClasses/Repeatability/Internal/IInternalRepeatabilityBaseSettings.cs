@@ -31,9 +31,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
 
         [Display(ResourceType = typeof(Properties.Text), Name = nameof(Fixed))]
         Fixed,
-        // Other names the code uses for these values.
-        Accepted,
-        Automatic
+        // Other names the code uses for these values: the reading released on stability.
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Stable))] Accepted = Stable,
+        [Display(ResourceType = typeof(Properties.Text), Name = nameof(Stable))] Automatic = Stable
     }
 
     /// <summary>

@@ -105,7 +105,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
             }
             else
             {
-                State = ChecklistActivityState.Completed;
+                State = ChecklistActivityState.ReadyToFinish;
                 await Finish();
             }
         }

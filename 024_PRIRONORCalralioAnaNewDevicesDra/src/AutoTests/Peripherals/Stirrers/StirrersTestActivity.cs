@@ -128,7 +128,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.Stirrer
                 await RunStirrerTestAsync((int)ActStirrersTestState + 1);
                 return;
             }
-            State = ChecklistActivityState.Finishing;
+            State = ChecklistActivityState.ReadyToFinish;
             await Finish();
         }
 

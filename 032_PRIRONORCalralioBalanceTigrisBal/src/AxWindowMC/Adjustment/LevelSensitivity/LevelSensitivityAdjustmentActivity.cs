@@ -30,7 +30,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.LevelSe
         throw new ConnectionRequiredException();
       }
 
-      ISensitivitySpecification s = (ISensitivitySpecification)await _testSpecificationProvider.GetTestSpecification(cancellationToken, SpecificationTest.SensitivityAdjustment);
+      ISensitivitySpecification s = (ISensitivitySpecification)await _testSpecificationProvider.GetTestSpecification(cancellationToken, SpecificationTest.LevelSensitivityAxWindowMC);
       // Half the sensitivity reference weight is used, for example 100 g gives 50 g.
       ReferenceWeight = s.ReferenceWeight / 2;
       Unit u = await Balance.GetDisplayUnitAsync(cancellationToken);

@@ -1,0 +1,50 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Preparation;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection;
+using Xunit;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
+{
+    public class ChecklistTests
+    {
+        /// <summary>
+        /// The preventive-maintenance preparation asks for its own right (ServiceDocument115), not the
+        /// functional tests' one, and lists its own steps.
+        /// </summary>
+        [Fact]
+        public async Task PmPreparation_NeedsThePreventiveMaintenanceRightAndListsItsSteps()
+        {
+            using (var program = new Program())
+            {
+                program.Store.RightsManagementData["T1"] = program.Store.RightsManagementData["T1"]
+                    .Replace("<ServiceDocument116>True</ServiceDocument116>", "<ServiceDocument116>False</ServiceDocument116><ServiceDocument115>True</ServiceDocument115>");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<PmPreparationActivity>();
+
+                Assert.False(activity.HasNoUserRights);
+                Assert.Equal(new[] { "TalkToCustomer", "InformTheCustomer", "PrepareWearParts", "EnsureCleaningServicePrepared" },
+                    activity.Checklist.Select(item => item.Identifier).ToArray());
+            }
+        }
+
+        /// <summary>
+        /// A Pro without KF or PX board: the visual inspection keeps the housing arm, sample rack and
+        /// titration head checks, drops the board-specific ones and letters the rest without gaps.
+        /// </summary>
+        [Fact]
+        public async Task VisualInspection_ListsTheChecksOfAnInstrumentWithoutBoards()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<VisualInspectionActivity>();
+
+                var items = activity.Checklist.Skip(5).ToArray();
+                Assert.Equal(new[] { "InspectHousingArm", "InspectRubberFeet", "InspectTightScrews", "InspectPowerButton", "InspectStatusLed", "InspectSampleRack", "InspectPeripheralsWithTubes", "InspectTitrationHead" },
+                    items.Select(item => item.Identifier).ToArray());
+                Assert.Equal("M)", items.Last().Index);
+            }
+        }
+    }
+}

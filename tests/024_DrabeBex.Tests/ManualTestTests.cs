@@ -1,0 +1,87 @@
+using System;
+using System.Threading.Tasks;
+using jalraRio;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers;
+using PumpsTestManualActivity = PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps.PumpsTestManualActivity;
+using PumpsTestState = PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps.PumpsTestState;
+using Xunit;
+
+namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
+{
+    public class ManualMechanicsTestTests
+    {
+        /// <summary>
+        /// With the lift up the technician turns the rack clockwise and stops it again; the instrument
+        /// accepts both.
+        /// </summary>
+        [Fact]
+        public async Task RackTurnedAndStopped_EndsTheRackTest()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<PumpStirrerManTestActivity>();
+                // The lift of tower A is up at its home position, where the rack may turn.
+                program.Instrument.Store("LiftPosition", new[] { (uint)EDrabeBexTower.eDrabeBexTower_TowerA }, (uint)EModernTimes_LiftPositionId.eModernTimes_LiftPositionHome, 0);
+
+                await activity.ManOpRackCwAsync();
+                Assert.Equal(PumpStirrerManTestState.RackIsTurningState, activity.ActMechanicsTestState);
+                await activity.StopRackAsync();
+
+                Assert.Equal(PumpStirrerManTestState.RackTestDoneState, activity.ActMechanicsTestState);
+                Assert.Empty(activity.ErrorList);
+            }
+        }
+    }
+
+    public class ManualStirrersTestTests
+    {
+        /// <summary>
+        /// A speed above 100 % is refused; the first stirrer runs at the chosen speed and is stopped
+        /// again, which the instrument acknowledges on the stirrer's channel.
+        /// </summary>
+        [Fact]
+        public async Task Stirrer_RunsAtTheChosenSpeed()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<StirrersTestManualActivity>();
+
+                Assert.Throws<ArgumentException>(() => activity.Stirrer1Speed = 101);
+                activity.Stirrer1Speed = 60;
+                await activity.StartStirrer1TestAsync();
+                Assert.Equal(StirrersTestState.ReadyState, activity.ActStirrersTestState);
+                await activity.StopStirrer1Async();
+
+                Assert.Equal(StirrersTestState.ReadyState, activity.ActStirrersTestState);
+                Assert.Empty(activity.ErrorList);
+            }
+        }
+    }
+
+    public class ManualPumpsTestTests
+    {
+        /// <summary>
+        /// The first pump runs counter-clockwise at its preset speed and is stopped again; the
+        /// instrument acknowledges both on the pump's channel.
+        /// </summary>
+        [Fact]
+        public async Task Pump_RunsBackwardsAndStops()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<PumpsTestManualActivity>();
+
+                await activity.StartPump1CcwTestAsync();
+                Assert.Equal(PumpsTestState.ReadyState, activity.ActPumpsTestState);
+                await activity.StopPump1Async();
+
+                Assert.Equal(PumpsTestState.ReadyState, activity.ActPumpsTestState);
+                Assert.Empty(activity.ErrorList);
+            }
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using DsmServer;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Test.Linearity.Absolute;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
+{
+    public class TestTests
+    {
+        /// <summary>
+        /// The DSM specification's test weight is loaded in steps up to its maximum load, the pan emptied in between; the
+        /// analyzer's readings are recorded against each step.
+        /// </summary>
+        [Fact]
+        public async Task LinearityAbsolute_LoadsTheTestWeightInStepsUpToTheMaximum_PassesAndRecordsEachReading()
+        {
+            using (var program = new Program())
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = "HX60",
+                    Configuration = new ConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g", Linearity = new ConfigurationLinearity { ReferenceWeight = 50m, Tolerance = 0.003m, MaxCap = 100m, Absolute = true } }
+                });
+                program.Instrument.SensitivityError = 0.00002m;
+                await program.ConnectAsync();
+                var activity = await program.ActivateAsync<LinearityAbsoluteTestActivity>();
+
+                activity.ConfirmSettings();
+                var run = activity.StartAsync();
+                await Program.Until(() =>
+                {
+                    switch (activity.State)
+                    {
+                        case LinearityTestState.AwaitingPanEmptyConfirmation:
+                            activity.ConfirmPanEmpty();
+                            break;
+                        case LinearityTestState.AwaitingTestWeightLoad:
+                            program.Instrument.LoadGram = activity.TestWeightStepLoad.Gram;
+                            break;
+                        case LinearityTestState.AwaitingTestWeightTakeoverRequest:
+                            try
+                            {
+                                activity.TakeWeight();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                                // The reading was taken meanwhile.
+                            }
+
+                            break;
+                        case LinearityTestState.AwaitingEmptyStability:
+                            program.Instrument.LoadGram = 0m;
+                            break;
+                    }
+
+                    return activity.State == LinearityTestState.ReadyToFinish;
+                }, 20000);
+                activity.Finish();
+                await Program.Until(() => activity.State == LinearityTestState.Finished);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                var record = program.Records.Last(typeof(LinearityAbsoluteTestActivity).FullName);
+                Assert.Equal(new[] { "2", "50 g", "50.001 g" }, record.SkipWhile(text => text != "2").Take(3));
+                Assert.Equal(new[] { "3", "100 g", "100.002 g" }, record.SkipWhile(text => text != "3").Take(3));
+            }
+        }
+    }
+}

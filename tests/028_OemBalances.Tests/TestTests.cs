@@ -1,0 +1,60 @@
+using System.Linq;
+using System.Threading.Tasks;
+using DsmServer;
+using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
+using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.Internal;
+using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.DSM.Arm.V1;
+using PRIRONOR.Calralio.Tests.Harness;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
+{
+    public class TestTests
+    {
+        /// <summary>
+        /// The points of the module's DSM specification, each weighed without and with the built-in weight, released on
+        /// stability (no stabilization timer).
+        /// </summary>
+        [Fact]
+        public async Task SeldevexInternalRepeatability_WeighsEachPointWithAndWithoutTheBuiltInWeight_PassesAndIsRecorded()
+        {
+            using (var program = new Program("SELDEVEX"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = "SELDEVEX",
+                    Configuration = new ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Repeatability = new ConfigurationRepeatability { ReferenceWeight = 200m, Tolerance = 0.002m, Points = 2 } }
+                });
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(InternalRepeatabilityTestActivity).FullName);
+                var activity = (InternalRepeatabilityTestActivity)await program.Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity);
+                Assert.Equal(RepeatabilityState.AwaitingSettingsConfirmation, activity.State);
+
+                activity.ConfirmSettings();
+                var run = activity.StartAsync();
+                await Program.Until(() =>
+                {
+                    if (activity.State == RepeatabilityState.AwaitingPanEmptyConfirmation)
+                    {
+                        activity.ConfirmPanEmpty();
+                    }
+
+                    return activity.State == RepeatabilityState.ReadyToFinish;
+                });
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
+                Assert.Equal(2, program.Instrument.ReceivedLines.Count(line => line == "XP2300 1"));
+                Assert.Equal("XP2300 0", program.Instrument.ReceivedLines.Last(line => line.StartsWith("XP2300 ")));
+                var record = records.Texts.Last(texts => texts[0] == typeof(InternalRepeatabilityTestActivity).FullName);
+                Assert.Equal(new[] { "Balance:NumberOfTests", "2" }, record.SkipWhile(text => text != "Balance:NumberOfTests").Take(2));
+                Assert.Equal(new[] { "Balance:TestResult", "Passed" }, record.Skip(record.Count - 2));
+            }
+        }
+    }
+}
