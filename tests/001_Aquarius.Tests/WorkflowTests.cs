@@ -45,6 +45,32 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
             }
         }
 
+        [Fact]
+        public async Task FunctionalTests_TheTestChapterHoldsTheTestsOfTheDefinedModulesOnly()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items)
+                    .Single(i => i.Type == typeof(Workflow.FunctionalTest.FunctionalTestReport.FunctionalTestReportExecutable).FullName);
+                var executable = (WorkflowExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity | ActivationFlags.Enqueue);
+
+                executable.StartItem(executable.Chapters.Single().Items.Single());
+                var defineModules = (DefineModulesBaseActivity)executable.CurrentActivity;
+                Assert.True(SpinWait.SpinUntil(() => Modules(defineModules) != null, 10000));
+                Modules(defineModules).Single(list => list.ModuleType == ModuleType.dSens).Items.Single().IsSelected = false;
+                defineModules.Proceed();
+                Assert.True(SpinWait.SpinUntil(() => executable.Chapters.Count == 2, 10000));
+
+                executable.StartItem(executable.Chapters[1].Items.Single());
+                ((CommonBaseClasses.Certification.CertificateReport.Preparation.AnaNewDevicesPreparationBaseActivity)executable.CurrentActivity).Proceed();
+                Assert.True(SpinWait.SpinUntil(() => executable.Chapters.Count == 3, 10000));
+
+                // Main unit, terminal, dDrive and burette are mandatory, the dPump test optional; the deselected dSens has none.
+                Assert.Equal(new[] { true, true, true, true, false }, executable.Chapters[2].Items.Select(test => test.IsMandatory));
+            }
+        }
+
         internal static System.Collections.Generic.IEnumerable<BaseClasses.Workflow.DefineModules.Data.IModuleList> Modules(DefineModulesBaseActivity activity)
         {
             try

@@ -12,6 +12,17 @@ using PRIRONOR.Calralio.Balance.Test.Linearity.Differential.MC;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.External;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.ExternalCombined;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalMandatory;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalOptional;
+using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalCombinedMandatory;
+using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
+using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity;
+using PRIRONOR.Calralio.Balance.Test.Eccentricity.McCertificate;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential.MC;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential.McCertificate;
+using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
+using PRIRONOR.Calralio.CustomerReportFunctions;
+using PRIRONOR.Calralio.Tests.Harness;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity.MC;
 using PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate;
 using PRIRONOR.Calralio.Balance.Weighing;
@@ -198,6 +209,210 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
                 Assert.Equal(ExecutorResult.Passed, chapter.Items[1].Result);
                 Assert.Equal(new[] { true, false }, chapter.Items.Select(item => item.IsMandatory));
                 Assert.Empty(factory.CreateTestChapter(new Dictionary<object, ExecutorResult>()).Items);
+            }
+        }
+    }
+
+    public class McCertificateTestTests
+    {
+        /// <summary>
+        /// DSM's weighing configuration of the balance model with the given repeatability.
+        /// </summary>
+        private static void Configure(Program program, DSM.Arm.V1.ConfigurationRepeatability repeatability, DSM.Arm.V1.ConfigurationLinearity linearity = null,
+            DSM.Arm.V1.ConfigurationEccentricity eccentricity = null)
+        {
+            var device = program.Store.Devices.Single();
+            device.Manufacturer = "M";
+            device.DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g" };
+            program.Store.WeighingConfigurations.Add(new DsmServer.ModelWeighingConfiguration
+            {
+                ModelName = Program.Model,
+                Manufacturer = "M",
+                Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g", Repeatability = repeatability, Linearity = linearity, Eccentricity = eccentricity }
+            });
+        }
+
+        /// <summary>
+        /// The user's part of a test cycle: the test weight of 100 g put on and taken off as asked, and each reading
+        /// taken over at once instead of waiting for the stabilization time, until the test is done.
+        /// </summary>
+        private static Task WeighAsync(Program program, RepeatabilityAbaBaseTestActivity activity) => BalanceProgram.Until(() =>
+        {
+            switch (activity.State)
+            {
+                case RepeatabilityState.AwaitingTestWeightUnload:
+                    program.Instrument.LoadGram = 0m;
+                    break;
+                case RepeatabilityState.AwaitingTestWeightLoad:
+                    program.Instrument.LoadGram = 100m;
+                    break;
+                case RepeatabilityState.AwaitingTestWeightTakeoverRequest:
+                case RepeatabilityState.AwaitingWithoutTestWeightTakeoverRequest:
+                    try
+                    {
+                        activity.TakeWeight();
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+
+                    break;
+            }
+
+            return activity.State == RepeatabilityState.ReadyToFinish;
+        }, 20);
+
+        /// <summary>
+        /// Optional certificate A-B-A test: the pan zeroed, the test weight put on, taken over by the user before the
+        /// stabilization time runs out and taken off for each cycle; the pass is recorded and written to the customer report.
+        /// </summary>
+        [Fact]
+        public async Task ExternalRepeatabilityAbaOptional_WeighsTheCyclesAndReportsThePassUnderItsOptionalTestType()
+        {
+            using (var program = new Program())
+            {
+                Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 });
+                await program.ConnectAsync();
+                var files = program.Device.GetInstance<ICustomerReportFileHandler>();
+                files.CreateFile(TypeOfReport.MassComparatorCertificate);
+                var activity = await program.StartAsync<McCertificateExternalRepeatabilityAbaOptionalTestActivity>();
+                activity.RepeatTestSettings.NumberOfTestsRequested = 2;
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() => activity.State == RepeatabilityState.AwaitingPanEmptyConfirmation);
+                activity.ConfirmPanEmpty();
+
+                await WeighAsync(program, activity);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("Z", program.Instrument.ReceivedLines);
+                activity.Finish();
+                await run;
+                var section = files.GetActCustomerReport().getChild(CustomerReport.Contentindex).getChildById(MassComparatorTest.McExternalRepeatabilityAbaOptional.ToString());
+                Assert.Equal(Text.RepeatabilityAbaOptional, section.getTitle());
+                Assert.Equal(ExecutorResult.Passed.ToString(), section.getValue());
+                Assert.Equal(activity.RepeatTestResult.ReadOnlyTestMeasurements.Count + 1, section.getChildById(ReportItemId.Measurements.ToString()).getNoOfChildren());
+            }
+        }
+
+        /// <summary>
+        /// Mandatory certificate combined test: each cycle reads the empty pan and then the test weight; the pass of both
+        /// the absolute and the A-B-A check is recorded and written to the customer report under the mandatory test type.
+        /// </summary>
+        [Fact]
+        public async Task ExternalRepeatabilityCombinedMandatory_ReadsTheEmptyPanAndTheTestWeightEachCycleAndReportsTheSuccess()
+        {
+            using (var program = new Program())
+            {
+                Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 });
+                await program.ConnectAsync();
+                var files = program.Device.GetInstance<ICustomerReportFileHandler>();
+                files.CreateFile(TypeOfReport.MassComparatorCertificate);
+                var activity = await program.StartAsync<McCertificateExternalRepeatabilityCombinedMandatoryTestActivity>();
+                activity.RepeatTestSettings.NumberOfTestsRequested = 2;
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() => activity.State == RepeatabilityState.AwaitingPanEmptyConfirmation);
+                activity.ConfirmPanEmpty();
+
+                await WeighAsync(program, activity);
+
+                Assert.Equal(ExecutorResult.Succeeded, activity.Result);
+                activity.Finish();
+                await run;
+                var section = files.GetActCustomerReport().getChild(CustomerReport.Contentindex).getChildById(MassComparatorTest.McExternalRepeatabilityCombinedMandatory.ToString());
+                Assert.Equal(Text.RepeatabilityCombinedMandatory, section.getTitle());
+                Assert.Equal(ExecutorResult.Succeeded.ToString(), section.getValue());
+            }
+        }
+
+        /// <summary>
+        /// Certificate linearity differential test: on each preload step (0 g and 100 g of the 200 g tested) the preload,
+        /// the test weight on it and the preload again are read, each taken over by the user and once more after the
+        /// stabilization time began; the pass is written to the customer report.
+        /// </summary>
+        [Fact]
+        public async Task LinearityDifferential_ReadsTheTestWeightOnEachPreloadStepAndReportsThePass()
+        {
+            using (var program = new Program())
+            {
+                Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 },
+                    new DSM.Arm.V1.ConfigurationLinearity { ReferenceWeight = 100m, Tolerance = 0.0002m, MaxCap = 200m });
+                await program.ConnectAsync();
+                var files = program.Device.GetInstance<ICustomerReportFileHandler>();
+                files.CreateFile(TypeOfReport.MassComparatorCertificate);
+                var activity = await program.StartAsync<McCertificateLinearityDifferentialTestActivity>();
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() => activity.State == LinearityTestState.AwaitingPanEmptyConfirmation);
+                activity.ConfirmPanEmpty();
+
+                await BalanceProgram.Until(() =>
+                {
+                    string state = activity.State.ToString();
+                    bool testWeightOn = state.StartsWith("AwaitingTestWeightLoad", StringComparison.Ordinal) || activity.State == LinearityTestState.AwaitingTestWeightTakeoverRequest;
+                    program.Instrument.LoadGram = (activity.PreloadStepWeight?.Gram ?? 0m) + (testWeightOn ? 100m : 0m);
+                    if (state.Contains("TakeoverRequest"))
+                    {
+                        activity.TakeWeight();
+                    }
+
+                    return activity.State == LinearityTestState.ReadyToFinish;
+                }, 30);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new decimal?[] { 0m, 100m }, activity.LinTestResult.TestMeasurements.Where(m => m.Number != null)
+                    .Select(m => ((McLinearityDifferentialTestMeasurement)m).PreLoadStepWeight?.Gram));
+                activity.Finish();
+                await run;
+                var section = files.GetActCustomerReport().getChild(CustomerReport.Contentindex).getChildById(MassComparatorTest.McLinearityDifferential.ToString());
+                Assert.Equal(ExecutorResult.Passed.ToString(), section.getValue());
+            }
+        }
+
+        /// <summary>
+        /// Certificate eccentricity test: the test weight put on the center and the corners in turn and taken off in
+        /// between, each reading taken over by the user as the stabilization time begins; the acceptance is written to the
+        /// customer report.
+        /// </summary>
+        [Fact]
+        public async Task Eccentricity_ReadsTheTestWeightOnEachPositionAndReportsTheAcceptance()
+        {
+            using (var program = new Program())
+            {
+                Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 },
+                    eccentricity: new DSM.Arm.V1.ConfigurationEccentricity { ReferenceWeight = 100m, Tolerance = 0.0005m });
+                await program.ConnectAsync();
+                var files = program.Device.GetInstance<ICustomerReportFileHandler>();
+                files.CreateFile(TypeOfReport.MassComparatorCertificate);
+                var activity = await program.StartAsync<McCertificateEccentricityTestActivity>();
+                activity.Settings.NumberOfTestsRequested = 3;
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() => activity.State == EccentricityState.AwaitingPanEmptyConfirmation);
+                activity.ConfirmEmptyPan();
+
+                await BalanceProgram.Until(() =>
+                {
+                    string state = activity.State.ToString();
+                    if (state.StartsWith("AwaitingLoad", StringComparison.Ordinal) || state.StartsWith("AwaitingUnload", StringComparison.Ordinal))
+                    {
+                        program.Instrument.LoadGram = state.StartsWith("AwaitingLoad", StringComparison.Ordinal) ? 100m : 0m;
+                    }
+                    else if (state.StartsWith("AwaitingWeightTakeoverRequest", StringComparison.Ordinal) && activity.State != EccentricityState.AwaitingWeightTakeoverRequestNoValidWeight)
+                    {
+                        activity.TakeWeight();
+                    }
+
+                    return activity.State == EccentricityState.ReadyToFinish;
+                }, 30);
+
+                Assert.Equal(ExecutorResult.Accepted, activity.Result);
+                Assert.Equal(3, activity.McEccTestResult.NumberOfTestMeasurementsFinished);
+                activity.Finish();
+                await run;
+                var section = files.GetActCustomerReport().getChild(CustomerReport.Contentindex).getChildById(MassComparatorTest.McEccentricity.ToString());
+                Assert.Equal(ExecutorResult.Accepted.ToString(), section.getValue());
             }
         }
     }

@@ -5,6 +5,7 @@ using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
 using Xunit;
 using WindowInternalRepeatability = PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.Internal.Window.WindowInternalRepeatabilityAbaTestActivity;
 using WindowExternalRepeatability = PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.External.Window.WindowExternalRepeatabilityAbaTestActivity;
+using McCertificateWindowExternalRepeatability = PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.ABA.McCertificate.External.Window.McCertificateWindowExternalRepeatabilityAbaTestActivity;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
 {
@@ -65,6 +66,56 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 activity.Finish();
                 await run;
                 Assert.Equal(typeof(WindowExternalRepeatability).FullName, program.Records.Types.Single());
+            }
+        }
+
+        /// <summary>
+        /// The certificate's window test steps through its own state names (other names of the base's steps): started by
+        /// the settings, zeroed with the window's preload on the pan, each load continued, and finished with its record without a Finish.
+        /// </summary>
+        [Fact]
+        public async Task McCertificateWindowExternalRepeatability_RunsItsOwnStepsToThePassAndRecordsIt()
+        {
+            using (var program = new Program("AX26"))
+            {
+                program.Store.WeighingConfigurations[0].Configuration.Repeatability = new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 1 };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<McCertificateWindowExternalRepeatability>();
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() => activity.State == RepeatabilityState.ZeroCompensation);
+                program.Instrument.LoadGram = 3m;
+                activity.ConfirmPanEmpty();
+                await Program.Until(() =>
+                {
+                    switch (activity.State)
+                    {
+                        case RepeatabilityState.WaitingToRemoveTestWeight:
+                        case RepeatabilityState.WaitingForUnloadTestWeight:
+                            program.Instrument.LoadGram = 0m;
+                            break;
+                        case RepeatabilityState.WaitingToLoadTestWeight:
+                            program.Instrument.LoadGram = 100m;
+                            break;
+                        case RepeatabilityState.WaitingForContinue:
+                            try
+                            {
+                                activity.TakeWeight();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                            }
+
+                            break;
+                    }
+
+                    return run.IsCompleted;
+                }, 60);
+
+                await run;
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new[] { "A", "B", "C", "B", "C", "B", "C", "B", "C", "B", "CLast" }, Types(activity));
+                Assert.Equal(typeof(McCertificateWindowExternalRepeatability).FullName, program.Records.Types.Single());
             }
         }
 

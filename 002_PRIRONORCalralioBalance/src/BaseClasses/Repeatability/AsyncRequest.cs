@@ -65,6 +65,6 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         /// </summary>
         ConfirmInternalWeightOverload,
         // The names the Tigris balances (part 032) use.
-        Abort, Approve, Continue, Start
+        Abort, Approve = ConfirmPanEmpty, Continue = TakeWeight, Start = ConfirmSettings
     }
 }

@@ -128,8 +128,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability
         AwaitingServiceSwitch,
         NotStarted,
         // The names the Tigris balances (part 032) use.
-        Aborted, CriticalPart, MeasurementPart, PreloadInit, Waiting, WaitingForAdjustmentFinish, WaitingForContinue, WaitingForMeasurementInterruptionResponse, WaitingForSetZero, WaitingForSwitchBalanceMode, WaitingForUnloadTestWeight, WaitingForWeightStable, WaitingForZeroRange, WaitingToLoadTestWeight, WaitingToRemoveTestWeight, ZeroCompensation, PlacePreloadWeight = AwaitingPreloadWeightTakeoverRequest,
+        Aborted, CriticalPart, PreloadInit, WaitingForAdjustmentFinish, WaitingForSwitchBalanceMode, PlacePreloadWeight = AwaitingPreloadWeightTakeoverRequest,
+        // Their external window ABA test's names for the steps of this base's window ABA test.
+        Waiting = SettingsConfirmed, ZeroCompensation = AwaitingPanEmptyConfirmation, WaitingForSetZero = Zeroing, WaitingForZeroRange = AwaitingEmptyStability,
+        WaitingToRemoveTestWeight = AwaitingAfterZeroRemoveWeight, WaitingToLoadTestWeight = AwaitingTestWeightLoad, WaitingForWeightStable = AwaitingTestWeightTakeoverRequest,
+        WaitingForContinue = AwaitingTestWeightTakeoverRequest2, MeasurementPart = TakingMeasurement, WaitingForUnloadTestWeight = AwaitingTestWeightUnload,
+        WaitingForMeasurementInterruptionResponse = AwaitingTestWeightTakeoverRequestNoValidWeight,
         // The names the DropLet balances (part 017) use.
-        None = AwaitingStart, Error = BalanceError, StartWorkflow = ZeroCompensation + 1
+        None = AwaitingStart, Error = BalanceError, StartWorkflow = WaitingForSwitchBalanceMode + 1
     }
 }
