@@ -263,6 +263,28 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
         }, 20);
 
         /// <summary>
+        /// Starts the certificate repeatability test on a connected balance with the model's repeatability configured
+        /// and the certificate report created, and weighs two cycles of it as the user.
+        /// </summary>
+        private static async Task<(T Activity, ICustomerReportFileHandler Files, Task Run)> WeighTwoCyclesAsync<T>(Program program)
+            where T : RepeatabilityAbaBaseTestActivity
+        {
+            Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 });
+            await program.ConnectAsync();
+            var files = program.Device.GetInstance<ICustomerReportFileHandler>();
+            files.CreateFile(TypeOfReport.MassComparatorCertificate);
+            var activity = await program.StartAsync<T>();
+            activity.RepeatTestSettings.NumberOfTestsRequested = 2;
+            var run = activity.StartAsync();
+            activity.ConfirmSettings();
+            await Program.Until(() => activity.State == RepeatabilityState.AwaitingPanEmptyConfirmation);
+            activity.ConfirmPanEmpty();
+
+            await WeighAsync(program, activity);
+            return (activity, files, run);
+        }
+
+        /// <summary>
         /// Optional certificate A-B-A test: the pan zeroed, the test weight put on, taken over by the user before the
         /// stabilization time runs out and taken off for each cycle; the pass is recorded and written to the customer report.
         /// </summary>
@@ -271,18 +293,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
         {
             using (var program = new Program())
             {
-                Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 });
-                await program.ConnectAsync();
-                var files = program.Device.GetInstance<ICustomerReportFileHandler>();
-                files.CreateFile(TypeOfReport.MassComparatorCertificate);
-                var activity = await program.StartAsync<McCertificateExternalRepeatabilityAbaOptionalTestActivity>();
-                activity.RepeatTestSettings.NumberOfTestsRequested = 2;
-                var run = activity.StartAsync();
-                activity.ConfirmSettings();
-                await Program.Until(() => activity.State == RepeatabilityState.AwaitingPanEmptyConfirmation);
-                activity.ConfirmPanEmpty();
-
-                await WeighAsync(program, activity);
+                var (activity, files, run) = await WeighTwoCyclesAsync<McCertificateExternalRepeatabilityAbaOptionalTestActivity>(program);
 
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 Assert.Contains("Z", program.Instrument.ReceivedLines);
@@ -304,18 +315,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
         {
             using (var program = new Program())
             {
-                Configure(program, new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 30 });
-                await program.ConnectAsync();
-                var files = program.Device.GetInstance<ICustomerReportFileHandler>();
-                files.CreateFile(TypeOfReport.MassComparatorCertificate);
-                var activity = await program.StartAsync<McCertificateExternalRepeatabilityCombinedMandatoryTestActivity>();
-                activity.RepeatTestSettings.NumberOfTestsRequested = 2;
-                var run = activity.StartAsync();
-                activity.ConfirmSettings();
-                await Program.Until(() => activity.State == RepeatabilityState.AwaitingPanEmptyConfirmation);
-                activity.ConfirmPanEmpty();
-
-                await WeighAsync(program, activity);
+                var (activity, files, run) = await WeighTwoCyclesAsync<McCertificateExternalRepeatabilityCombinedMandatoryTestActivity>(program);
 
                 Assert.Equal(ExecutorResult.Succeeded, activity.Result);
                 activity.Finish();
