@@ -87,16 +87,17 @@ namespace PRIRONOR.Calralio.Peripherals.Tests
     public class EasyScanFlexFirmwareUpdateTests
     {
         /// <summary>
-        /// The folder DSM downloads the EasyScanFlex firmware packages to (the device class's FirmwareArchive).
+        /// The folder DSM downloads the EasyScanFlex firmware packages to (the device class's FirmwareArchive), read once the
+        /// program has set the user's folders.
         /// </summary>
-        private readonly string _downloads = Path.Combine((string)typeof(FirmwareArchive).GetField("DownloadBaseDirectory", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "EasyScanFlex");
+        private static string Downloads => Path.Combine((string)typeof(FirmwareArchive).GetField("DownloadBaseDirectory", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "EasyScanFlex");
 
         /// <summary>
         /// A zipped package: its folder holds the Motorola S-record file (unless left out) and its version.xml.
         /// </summary>
         private void Package(string name, string version, bool withFirmwareFile = true)
         {
-            string source = Path.Combine(_downloads, "src", name, name);
+            string source = Path.Combine(Downloads, "src", name, name);
             Directory.CreateDirectory(source);
             if (withFirmwareFile)
             {
@@ -108,7 +109,7 @@ namespace PRIRONOR.Calralio.Peripherals.Tests
                 "<Firmware>", $"  <Name>{name}</Name>", $"  <Version>{version}</Version>", "  <ReleaseDate>2022-06-15</ReleaseDate>",
                 "  <Remarks>Scanner firmware</Remarks>", "  <HwId>ESF-HW-2</HwId>", "</Firmware>"
             });
-            ZipFile.CreateFromDirectory(Path.GetDirectoryName(source), Path.Combine(_downloads, name + ".zip"));
+            ZipFile.CreateFromDirectory(Path.GetDirectoryName(source), Path.Combine(Downloads, name + ".zip"));
         }
 
         [Fact]
