@@ -95,6 +95,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Tests
 
         private async Task<InstrumentLink> DialInAsync()
         {
+            // The endpoint counts as enabled only after it listens, and a link that comes in before then is taken
+            // for enabled again; the instrument dials in once the tool is up, not in the same instant.
+            await Task.Delay(500);
             for (int attempt = 0; ; attempt++)
             {
                 try
