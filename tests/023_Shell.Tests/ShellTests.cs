@@ -50,8 +50,15 @@ namespace PRIRONOR.Calralio.Shell.Tests
                 await dialog.Initialize();
                 Assert.Equal(LarsText.DeviceIdentificationOfflineInfo, dialog.Content);
 
+                // Typing the serial number starts the lookup, as the view's binding does; it ends clearing the selection.
+                int lookups = 0;
+                dialog.PropertyChanged += (sender, e) => lookups += e.PropertyName == nameof(dialog.SelectedDevice) ? 1 : 0;
                 dialog.SerialNumber = Program.SerialNumber;
-                await dialog.Initialize();
+                for (int i = 0; i < 100 && lookups == 0; i++)
+                {
+                    await Task.Delay(50);
+                }
+
                 dialog.SelectedDevice = dialog.Devices.Single();
                 Assert.Equal("Lab One", dialog.SelectedDevice.DsmCustomer.Name);
                 dialog.AcceptCommand.Execute();

@@ -38,6 +38,14 @@ namespace PRIRONOR.Calralio.Tests.Harness
     {
         private readonly DsmServerHost _dsmServer;
 
+        static AnalyticalProgram()
+        {
+            // The instrument stand-in shares the pool with the endpoint, which blocks pool threads while it waits for
+            // the instrument and drops a session whose reader has not started within a second; threads at hand from
+            // the start keep a loaded machine from starving them.
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         /// <param name="name">The start of the name of the run's folder in the temporary folder.</param>
         /// <param name="instrument">The instrument stand-in.</param>
         /// <param name="devices">Types of the family's assemblies, for Extension\Device.</param>
