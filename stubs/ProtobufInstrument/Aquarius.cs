@@ -1,8 +1,9 @@
 // Stands in for an Aquarius titrator (EVA) in service mode: the instrument with its terminal and the modules
 // attached to it (dDrive burette drives with their burettes, dSens sensors, dPump pumps), each with its serial
-// number and usage counters as properties, and the service methods the tool starts. The piston force test
-// measures the force of the drive the tool's input file names against the limits of the tool's limits file and
-// writes its result as a pdkdb file; a method the instrument does not know writes no result.
+// number and usage counters as properties, its service dates, service life and contact, and the service methods the
+// tool starts. The piston force test measures the force of the drive the tool's input file names against the limits
+// of the tool's limits file and writes its result as a pdkdb file; a method the instrument does not know writes no
+// result.
 namespace ProtobufInstrument
 {
     using System;
@@ -36,6 +37,11 @@ namespace ProtobufInstrument
             Properties["Service.Paired.InstrumentType"] = new MProperty { ValueString = model };
             Properties["Service.LastDate"] = new MProperty { ValueDatetime = Timestamp.FromDateTime(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc)) };
             Properties["Service.NextDate"] = new MProperty { ValueDatetime = Timestamp.FromDateTime(new DateTime(2021, 1, 1, 0, 0, 0, DateTimeKind.Utc)) };
+            // The days from the last service to the next one, and who serviced it.
+            Properties["Service.ServiceLife"] = new MProperty { ValueInt32 = (Properties["Service.NextDate"].ValueDatetime.ToDateTime() - Properties["Service.LastDate"].ValueDatetime.ToDateTime()).Days };
+            Properties["Service.Contact"] = new MProperty { ValueString = string.Empty };
+            Properties["Service.InitialOperation"] = new MProperty { ValueDatetime = Properties["Service.LastDate"].ValueDatetime };
+            Properties["FactoryReset"] = new MProperty { ValueBoolean = false };
             Properties["Device.MagStirrer.RotationNumber"] = new MProperty { ValueInt32 = 0 };
             Properties["Device.MagStirrer.UsageTime"] = new MProperty { ValueInt32 = 0 };
             foreach (var module in new[] { "DDrive", "Burette", "Sensor", "Pump", "CoulometerElectrode" })
@@ -72,7 +78,9 @@ namespace ProtobufInstrument
 
         public void AddSensor(string serialNumber, string firmware)
         {
-            AddModule("Sensor", "Sensor", serialNumber, firmware, "ActiveTime");
+            // The sensor counts its active time in hours with decimals.
+            var number = AddModule("Sensor", "Sensor", serialNumber, firmware);
+            Properties[$"Device.Sensor{number}.ActiveTime"] = new MProperty { ValueDouble = 0 };
         }
 
         public void AddPump(string serialNumber, string firmware)

@@ -77,6 +77,12 @@ namespace ProtobufInstrument
         public decimal BaselineDeviation { get; set; } = 0.0010m;
 
         /// <summary>
+        /// The dark current the detector gives at the lowest gain with the light shut off, in counts; it grows with the
+        /// gain.
+        /// </summary>
+        public decimal DarkCurrent { get; set; } = 0.5m;
+
+        /// <summary>
         /// The stray light, in %T.
         /// </summary>
         public decimal StrayLight { get; set; } = 0.05m;
@@ -107,6 +113,8 @@ namespace ProtobufInstrument
         public static decimal DriftLimit => 0.0005m;
 
         public static decimal BaselineLimit => 0.0030m;
+
+        public static decimal DarkCurrentLimit => 5.0m;
 
         public static decimal WavelengthTolerance => 1.0m;
 
@@ -206,8 +214,10 @@ namespace ProtobufInstrument
                     return Result(method, new XElement("ServiceOperationTest_UsbBRecord",
                         Field("USB_B_interface_test", Passes("UsbB") ? "eUsba_Passed" : "eUsba_Failed")));
                 case "SANUVEPAdjDC":
-                    return Result(method, new XElement("DarkcurrentResultsRecord", Status(true),
-                        new XElement("darkcurrent_values", Enumerable.Range(1, 4).Select(gain => Field("ArrayOfString", Number(0.5m * gain))))));
+                    // The dark current measured at each of the four gains; the adjustment takes it only within the limit.
+                    var darkCurrents = Enumerable.Range(1, 4).Select(gain => DarkCurrent * gain).ToList();
+                    return Result(method, new XElement("DarkcurrentResultsRecord", Status(darkCurrents.All(value => value <= DarkCurrentLimit)),
+                        new XElement("darkcurrent_values", darkCurrents.Select(value => Field("ArrayOfString", Number(value))))));
                 case "SANUVEPAdjBL":
                     BaselineDeviation = 0;
                     return Result(method, new XElement("BaselineResultsRecord", Status(true)));

@@ -1,8 +1,10 @@
+using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultipleData;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data;
+using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ModelType;
 using Xunit;
 
@@ -43,6 +45,58 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
 
                 Assert.Equal(ModifyMultipleDataState.Error, activity.State);
                 Assert.Equal(ExecutorResult.Error, activity.Result);
+            }
+        }
+
+        [Fact]
+        public async Task SetBuretteVolume_TheChosenVolumeIsWrittenAsItsMillilitres()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.Burette.SetVolume.SetVolumeActivity>();
+
+                var volume = (BaseClasses.Data.SingleEnumBaseDeviceProperty)activity.PropertiesToModify.Single().List.Single();
+                Assert.Equal("10", volume.CurrentValue);
+                volume.UpdateNewSelectedValueCommand.Execute(BaseClasses.Data.BuretteVolume.FiveML);
+                await activity.Execute();
+
+                Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
+                Assert.Equal(5, program.Instrument.Properties["Device.Burette1.Volume"].ValueInt32);
+            }
+        }
+
+        [Fact]
+        public async Task DSensSetCounters_TheActiveTimeIsWrittenToTheSensorAsANumberWithDecimals()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.DSensor.SetCounters.SetCountersActivity>();
+
+                activity.PropertiesToModify.Single().List.Single().NewValue = (12.5).ToString(System.Globalization.CultureInfo.CurrentCulture);
+                await activity.Execute();
+
+                Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
+                Assert.Equal(12.5, program.Instrument.Properties["Device.Sensor1.ActiveTime"].ValueDouble);
+            }
+        }
+
+        [Fact]
+        public async Task ServiceDate_TheServiceLifeUntilTheNextDateAndTheTechnicianAreWrittenToTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.ServiceDate.ServiceDateActivity>();
+                Assert.Equal(ServiceDateActivityState.ReadyState, activity.State);
+
+                activity.NextServiceDate = DateTime.Today.AddDays(180);
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.ValueStored, activity.Result);
+                Assert.Equal(180, program.Instrument.Properties["Service.ServiceLife"].ValueInt32);
+                Assert.Equal(program.Core.Session.User.DisplayName, program.Instrument.Properties["Service.Contact"].ValueString);
             }
         }
 
@@ -125,6 +179,26 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
                 Assert.Equal(Program.SerialNumber, program.Instrument.Properties["Setup.Device.InstrumentSNR"].ValueString);
                 Assert.Equal(Program.Model, program.Instrument.Properties["Setup.Device.InstrumentType"].ValueString);
+            }
+        }
+
+        [Fact]
+        public async Task TerminalExchange_TheNewTerminalIsPairedWithTheInstrumentOfTheDsmRecord()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Properties["Service.Paired.InstrumentSNR"] = new Evteto.MProperty { ValueString = "0000000000" };
+                program.Instrument.Properties["Service.Paired.InstrumentType"] = new Evteto.MProperty { ValueString = "EVA---" };
+
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.Terminal.TerminalExchange.TerminalExchangeActivity>();
+                Assert.Equal(ModifyMultipleDataState.Ready, activity.State);
+                await activity.Execute();
+
+                Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
+                Assert.Equal(Program.SerialNumber, program.Instrument.Properties["Service.Paired.InstrumentSNR"].ValueString);
+                Assert.Equal(Program.Model, program.Instrument.Properties["Service.Paired.InstrumentType"].ValueString);
+                Assert.True(program.Instrument.Properties["FactoryReset"].ValueBoolean);
             }
         }
     }

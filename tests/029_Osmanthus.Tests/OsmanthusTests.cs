@@ -261,16 +261,20 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests
         }
 
         [Fact]
-        public async Task DarkCurrentAdjustment_Passes()
+        public async Task DarkCurrentAdjustment_PassesAndFailsWithTheDarkCurrentTheInstrumentMeasures()
         {
             using (var program = new Program())
             {
                 await program.ConnectAsync();
-                var activity = await program.StartAsync<DarkCurrentAdjustmentActivity>();
+                var passing = await program.StartAsync<DarkCurrentAdjustmentActivity>();
+                await Program.RunAsync(passing);
+                Assert.Equal(ExecutorResult.Passed, passing.Result);
+                await passing.Proceed();
 
-                await Program.RunAsync(activity);
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                program.Instrument.DarkCurrent = 2m;
+                var failing = await program.StartAsync<DarkCurrentAdjustmentActivity>();
+                await Program.RunAsync(failing);
+                Assert.Equal(ExecutorResult.Failed, failing.Result);
             }
         }
 

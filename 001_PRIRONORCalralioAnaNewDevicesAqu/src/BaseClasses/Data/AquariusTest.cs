@@ -191,10 +191,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data
         [Display(Name = nameof(AquariusText.SelectVolume), ResourceType = typeof(AquariusText))]
         None,
         [Display(Name = nameof(AquariusText.TwoML), ResourceType = typeof(AquariusText))]
-        TwoML,
+        TwoML = 2,
         [Display(Name = nameof(AquariusText.FiveML), ResourceType = typeof(AquariusText))]
-        FiveML,
+        FiveML = 5,
         [Display(Name = nameof(AquariusText.TenML), ResourceType = typeof(AquariusText))]
-        TenML
+        TenML = 10
     }
 }

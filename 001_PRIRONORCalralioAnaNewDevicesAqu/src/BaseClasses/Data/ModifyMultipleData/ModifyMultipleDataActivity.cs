@@ -280,8 +280,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultip
             _logger.Debug($"Set property address: {property.PropertyAddress}, value: {property.NewValue}");
             // The text value is parsed into the device's type; unsupported types are skipped
             // without a write.
+            // A choice sends the number its value stands for (the millilitres of a burette volume), not its shown text.
             if (property.PropertyType == typeof(int))
-                await _deviceCommunication.SetProperty(cancellationToken, property.PropertyAddress, int.Parse(property.NewValue));
+                await _deviceCommunication.SetProperty(cancellationToken, property.PropertyAddress, property is SingleEnumBaseDeviceProperty choice ? Convert.ToInt32(choice.NewSelectedValue) : int.Parse(property.NewValue));
             else if (property.PropertyType == typeof(double))
             {
                 // Parsing uses the current culture, so "1,5" is read as 1.5 under a German UI
