@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.TestEquipmentData;
@@ -311,6 +312,51 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests
         {
             var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == test.FullName);
             return (ExecutorBaseActivity)await program.Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity | ActivationFlags.Enqueue);
+        }
+    }
+
+    public class ChecklistTests
+    {
+        /// <summary>
+        /// A checklist answered item by item finishes with its result; the functional checks hand the instrument
+        /// back afterwards (finished or cancelled), so that the next job reaches it.
+        /// </summary>
+        [Theory]
+        [InlineData(typeof(CheckList.VisualChecks.VisualChecksActivity), false)]
+        [InlineData(typeof(CheckList.Cleaning.CleaningActivity), false)]
+        [InlineData(typeof(CheckList.FunctionalChecks.FunctionalChecksActivity), false)]
+        [InlineData(typeof(CheckList.FunctionalChecks.FunctionalChecksActivity), true)]
+        public async Task Checklist_FinishesOnceEveryItemIsAnswered_AndTheInstrumentServesTheNextJob(Type checklist, bool cancel)
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == checklist.FullName);
+                var activity = (ChecklistActivity)await program.Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity | ActivationFlags.Enqueue);
+                if (activity.State == ChecklistActivityState.AwaitingStart)
+                {
+                    await activity.StartAsync();
+                }
+
+                if (cancel)
+                {
+                    await program.Executor.CancelAsync();
+                }
+                else
+                {
+                    foreach (var step in activity.Checklist)
+                    {
+                        step.Options.First().IsChecked = true;
+                    }
+
+                    await activity.Finish();
+                    Assert.Equal(ChecklistActivityState.Finished, activity.State);
+                }
+
+                var next = await program.StartAsync<HistoryExportActivity>();
+                await Program.RunAsync(next);
+                Assert.Equal(ExecutorResult.Passed, next.Result);
+            }
         }
     }
 

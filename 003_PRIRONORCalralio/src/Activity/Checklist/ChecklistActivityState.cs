@@ -79,8 +79,9 @@ namespace PRIRONOR.Calralio.Activity.Checklist
         EditChecklist = Started, WaitingForCompletion = Started, Executed = Started, InProgress = Starting,
         RequiredInputComplete = ReadyToFinish, Processing = ReadyToFinish, Checked = ReadyToFinish,
         Completable = ReadyToFinish, DataReady = ReadyToFinish, ReadyForCompletion = ReadyToFinish,
-        ListCompletedState = ReadyToFinish, WaitingForUser = ReadyToFinish, Saving = Finishing,
+        ListCompletedState = ReadyToFinish, WaitingForUser = ReadyToFinish, VisualChecksFinish = ReadyToFinish,
+        FunctionalChecksFinish = ReadyToFinish, Saving = Finishing,
         Completed = Finished, Done = Finished, Final = Finished, Closed = Finished, FinishedState = Finished,
-        EndState = Finished, VisualChecksFinish = Finished, FunctionalChecksFinish = Finished
+        EndState = Finished
     }
 }

@@ -89,8 +89,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CheckList.Cleaning
 
 		public override async Task Finish()
 		{
-			// State changes before the base finish so listeners see Finished first.
-			State = ChecklistActivityState.Finished;
+			// The base finish takes the checklist only from ReadyToFinish.
+			State = ChecklistActivityState.ReadyToFinish;
 			await base.Finish();
 		}
 

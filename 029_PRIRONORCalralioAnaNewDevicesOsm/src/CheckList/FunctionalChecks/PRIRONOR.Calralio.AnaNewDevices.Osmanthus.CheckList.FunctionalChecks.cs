@@ -111,6 +111,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CheckList.FunctionalChecks
         {
             // Result is set to Cancel before the base cancel runs.
             Result = ExecutorResult.Cancel;
+            await TakeBackInstrumentAsync();
             await base.OnCancelAsync();
         }
 
@@ -119,7 +120,20 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CheckList.FunctionalChecks
             // FunctionalChecksFinish is one of the states the view model's Instruction switch
             // accepts; any state missing there throws.
             State = ChecklistActivityState.FunctionalChecksFinish;
+            await TakeBackInstrumentAsync();
             await base.Finish();
+        }
+
+        // The instrument released on start is connected again, as the other checklists that release it do; a
+        // failed reconnect leaves it to the shell's reconnect prompt.
+        private async Task TakeBackInstrumentAsync()
+        {
+            try
+            {
+                if (_core.CoreState == CoreState.Disconnected)
+                    await _deviceCommunication.ReconnectAsync(CancellationToken.None);
+            }
+            catch { }
         }
 
         protected override IEnumerable<ICustomerReportItem> GetChecklistTablesForCustomerReportItems()
