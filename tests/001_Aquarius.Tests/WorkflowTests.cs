@@ -13,34 +13,40 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
 {
     public class WorkflowTests
     {
-        [Fact]
-        public async Task DDriveSetCounters_TheDriveDefinedInTheFirstStepGetsItsCountersReset()
+        /// <summary>
+        /// The menu entry of a module's counters is its workflow: the module defined in the first step gets its
+        /// counters set in the second.
+        /// </summary>
+        [Theory]
+        [InlineData("Aquarius:DDriveSetResetCountersTitle", ModuleType.dDrive, Program.DDrive, "Device.DDrive1.PistonStrokeCounter")]
+        [InlineData("Aquarius:BuretteSetResetCountersTitle", ModuleType.Burette, Program.Burette, "Device.Burette1.PistonStrokeCounter")]
+        [InlineData("Aquarius:DPumpSetResetCountersTitle", ModuleType.dPump, Program.Pump, "Device.Pump1.PumpCounter")]
+        public async Task SetCounters_TheModuleDefinedInTheFirstStepGetsItsCountersReset(string menuEntry, ModuleType moduleType, string serialNumber, string counter)
         {
             using (var program = new Program())
             {
-                program.Instrument.Properties["Device.DDrive1.PistonStrokeCounter"] = new Evteto.MProperty { ValueInt32 = 4711 };
+                program.Instrument.Properties[counter] = new Evteto.MProperty { ValueInt32 = 4711 };
                 await program.ConnectAsync();
-                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items)
-                    .Single(i => i.Type == typeof(Workflow.Data.DDrive.SetCounters.DDriveSetCounters.DDriveSetCountersExecutable).FullName);
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.DisplayName == menuEntry);
                 var executable = (WorkflowExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity);
                 var steps = executable.Chapters.Single().Items;
 
                 executable.StartItem(steps[0]);
                 var defineModules = (DefineModulesBaseActivity)executable.CurrentActivity;
                 Assert.True(SpinWait.SpinUntil(() => Modules(defineModules) != null, 10000));
-                var drive = Modules(defineModules).Single(list => list.ModuleType == ModuleType.dDrive).Items.Single();
-                Assert.Equal((Program.DDrive, true), (drive.SerialNumber, drive.IsSelected));
+                var module = Modules(defineModules).Single(list => list.ModuleType == moduleType).Items.Single();
+                Assert.Equal((serialNumber, true), (module.SerialNumber, module.IsSelected));
                 defineModules.Proceed();
 
                 executable.StartItem(steps[1]);
                 var counters = (ModifyModuleDataWorkflowBaseActivity)executable.CurrentActivity;
                 Assert.True(SpinWait.SpinUntil(() => counters.State == ModifyMultipleDataState.Ready, 10000));
-                var strokes = counters.PropertiesToModify.Single().List.Single(property => property.PropertyAddress == "Device.DDrive1.PistonStrokeCounter");
-                Assert.Equal("4711", strokes.CurrentValue);
-                strokes.NewValue = "0";
-                await ((Data.DDrive.SetCounters.SetCountersActivity)counters).Execute();
+                var count = counters.PropertiesToModify.Single().List.Single(property => property.PropertyAddress == counter);
+                Assert.Equal("4711", count.CurrentValue);
+                count.NewValue = "0";
+                await ((BaseClasses.Data.ModuleCounters.ModuleCountersBaseActivity)counters).Execute();
 
-                Assert.Equal(0, program.Instrument.Properties["Device.DDrive1.PistonStrokeCounter"].ValueInt32);
+                Assert.Equal(0, program.Instrument.Properties[counter].ValueInt32);
                 Assert.Equal(ExecutorResult.Completed, steps[1].Result);
             }
         }

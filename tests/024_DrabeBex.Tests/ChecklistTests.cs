@@ -2,6 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection;
+using PRIRONOR.Calralio.Core;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
@@ -44,6 +45,26 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(new[] { "InspectHousingArm", "InspectRubberFeet", "InspectTightScrews", "InspectPowerButton", "InspectStatusLed", "InspectSampleRack", "InspectPeripheralsWithTubes", "InspectTitrationHead" },
                     items.Select(item => item.Identifier).ToArray());
                 Assert.Equal("M)", items.Last().Index);
+            }
+        }
+
+        /// <summary>
+        /// Every entry of the checklists menu starts on its own, as the shell's menu starts it; the screens that read
+        /// the parts from a workflow's maintenance report are not offered there.
+        /// </summary>
+        [Fact]
+        public async Task ChecklistsMenu_EveryEntryStartsOnItsOwn()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var items = program.Core.Context.DeviceInfo.Groups.Single(group => group.DisplayName == "Balance:ChecklistsMenuGroup").Items;
+
+                foreach (var item in items)
+                {
+                    Assert.NotNull(await program.Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity));
+                    await program.Executor.CancelAsync();
+                }
             }
         }
     }
