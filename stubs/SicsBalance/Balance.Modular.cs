@@ -72,7 +72,7 @@ namespace SicsBalance
                 return List(code, FirmwareHistory.Select(entry => Quote("", entry).TrimStart()));
             }
 
-            if (Modules.Count == 0)
+            if (Modules.Count == 0 && !(Tigris && TigrisModularCodes.Contains(code)))
             {
                 return null;
             }

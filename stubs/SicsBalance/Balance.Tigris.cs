@@ -12,9 +12,16 @@ namespace SicsBalance
     {
         /// <summary>
         /// A Tigris balance: its adjustment history in the Tigris record layout ("XU0002" the service adjustments, none
-        /// here, "XU0003" the user adjustments), and "XP0600 m" switching its mode without the XP command set opened first.
+        /// here, "XU0003" the user adjustments), "XP0600 m" switching its mode without the XP command set opened first (restarting
+        /// only into another mode), and its level sensor ("XP0609"), read and adjusted as a moisture analyzer's.
         /// </summary>
         public bool Tigris { get; set; }
+
+        /// <summary>
+        /// The commands a Tigris balance answers as a modular balance does: the cell's, its load cell data's and the analog
+        /// board's data (see ServiceData), and its languages.
+        /// </summary>
+        private static readonly string[] TigrisModularCodes = { "XP0305", "XP0314", "XP0362", "XP0312", "XP0313" };
 
         public string EvaluationUnitSystemNumber { get; set; } = "E1000001";
 
@@ -31,6 +38,29 @@ namespace SicsBalance
         /// with the internal point).
         /// </summary>
         public SortedDictionary<int, int> SettingBlocks { get; } = new SortedDictionary<int, int> { [1] = 0, [7] = 0 };
+
+        /// <summary>
+        /// The MinWeigh methods of a Tigris balance, numbered from 1: each its name and test parameters ("XP0351"), the tare
+        /// and the smallest net weight of its three ranges ("XP0349") and its weighing mode, environment and auto zero
+        /// ("XP0353").
+        /// </summary>
+        public List<string[]> MinWeighMethods { get; } = new List<string[]>();
+
+        /// <summary>
+        /// The value release the MinWeigh methods share ("XP0357").
+        /// </summary>
+        public int MinWeighValueRelease { get; set; } = 1;
+
+        /// <summary>
+        /// The date the MinWeigh test is next due, day month year ("I17", written with "XP0350").
+        /// </summary>
+        public string MinWeighTestDate { get; set; } = "31 12 2030";
+
+        /// <summary>
+        /// The weighing modes, environments and value releases the balance offers, as bit sets ("XP0348", "XP0371",
+        /// "XP0372").
+        /// </summary>
+        public int[] OfferedSettings { get; } = { 33, 5, 11 };
 
         /// <summary>
         /// The answers a Tigris balance gives in its own way; null for every other command.
@@ -57,11 +87,87 @@ namespace SicsBalance
                         return null;
                     }
 
+                    // The mode the balance is in needs no restart.
+                    if ((args[0] == "1") == ServiceMode)
+                    {
+                        return new[] { "XP0600 A" };
+                    }
+
                     ServiceMode = args[0] == "1";
                     return Restart();
+                case "XP0609":
+                    return Tigris ? LevelSensor(args) : null;
+                case "XP0351":
+                case "XP0349":
+                case "XP0353":
+                    return Tigris ? TigrisMinWeigh(code, args) : null;
+                case "XP0357":
+                    return Tigris ? Setting(code, args, v => MinWeighValueRelease = v, MinWeighValueRelease) : null;
+                case "XP0350":
+                    if (!Tigris || args.Count != 3)
+                    {
+                        return null;
+                    }
+
+                    MinWeighTestDate = string.Join(" ", args);
+                    return new[] { "XP0350 A" };
+                case "I17":
+                    return Tigris ? new[] { "I17 A " + MinWeighTestDate } : null;
+                case "XP0348":
+                case "XP0371":
+                case "XP0372":
+                    return Tigris ? new[] { code + " A " + OfferedSettings[code == "XP0348" ? 0 : code == "XP0371" ? 1 : 2] } : null;
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// The MinWeigh methods: "XP0351" lists each method's number, name and test parameters, "XP0349" each method's
+        /// ranges with the range's number, tare and smallest net weight, "XP0353 m" the method's weighing mode (0),
+        /// environment (1) and auto zero (2); the last line of a list is the "A" one. "XP0351 m name parameters",
+        /// "XP0349 m r tare weight" and "XP0353 m type value" write them (a new number adds a method).
+        /// </summary>
+        private IList<string> TigrisMinWeigh(string code, List<string> args)
+        {
+            int method;
+            if (args.Count == (code == "XP0349" ? 4 : 3))
+            {
+                if (!int.TryParse(args[0], out method) || method < 1 || method > MinWeighMethods.Count + 1)
+                {
+                    return new[] { code + " L" };
+                }
+
+                if (method > MinWeighMethods.Count)
+                {
+                    MinWeighMethods.Add(new[] { "", "", "0", "0", "0", "0", "0", "0", "0", "0", "0" });
+                }
+
+                var values = MinWeighMethods[method - 1];
+                int index = code == "XP0351" ? 0 : code == "XP0349" ? 2 + 2 * int.Parse(args[1]) : 8 + int.Parse(args[1]);
+                args.Skip(code == "XP0351" ? 1 : 2).ToList().CopyTo(values, index);
+                return new[] { code + " A" };
+            }
+
+            List<string> lines;
+            if (code == "XP0351")
+            {
+                lines = MinWeighMethods.Select((m, i) => (i + 1) + " " + Quote(Quote("", m[0]).TrimStart(), m[1])).ToList();
+            }
+            else if (code == "XP0349")
+            {
+                lines = MinWeighMethods.SelectMany((m, i) => Enumerable.Range(0, 3).Select(r => string.Join(" ", i + 1, r, m[2 + 2 * r], m[3 + 2 * r]))).ToList();
+            }
+            else if (args.Count == 1 && int.TryParse(args[0], out method) && method >= 1 && method <= MinWeighMethods.Count)
+            {
+                lines = Enumerable.Range(0, 3).Select(type => type + " " + MinWeighMethods[method - 1][8 + type]).ToList();
+            }
+            else
+            {
+                return new[] { code + " L" };
+            }
+
+            return lines.Count == 0 ? new[] { code + " A" } : lines.Select((line, i) => code + (i < lines.Count - 1 ? " B " : " A ") + line).ToList();
         }
 
         /// <summary>

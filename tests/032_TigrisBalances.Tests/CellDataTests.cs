@@ -1,0 +1,87 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData;
+using PRIRONOR.Calralio.Balance.Inspection;
+using LoadPcbaDataActivity = PRIRONOR.Calralio.Balance.LoadData.LoadPcbaDataActivity;
+using LoadPcbaDataState = PRIRONOR.Calralio.Balance.LoadData.LoadPcbaDataState;
+using Xunit;
+using CompactLoadCellData = PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadCellData.LoadCellDataActivity;
+
+namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
+{
+    public class LoadCellDataTests
+    {
+        [Fact]
+        public async Task LoadCellData_ReadsTheBalancesLoadCellDataAndCellIdBeforeAFileIsChosen()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.ServiceData["XP0305"] = "\"C7654321\"";
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<LoadCellData.LoadCellDataActivity>();
+                await Program.Until(() => activity.State == LoadCellDataState.Idle);
+
+                Assert.Equal("C7654321", activity.ActCellId);
+                Assert.Contains("XP0314", program.Instrument.ReceivedLines);
+            }
+        }
+
+        [Fact]
+        public async Task CompactLoadCellData_SwitchesTheBalanceOnToMode0WithoutARestartAndReadsItsSerialNumber()
+        {
+            using (var program = new Program("AX26"))
+            {
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<CompactLoadCellData>();
+                await Program.Until(() => activity.State == LoadCellDataState.WaitingForUserInteraction);
+
+                Assert.Equal(Program.SerialNumber, activity.ActSerialNumber);
+                Assert.Contains("XP0600 0", program.Instrument.ReceivedLines);
+                Assert.False(program.Instrument.ServiceMode);
+            }
+        }
+    }
+
+    public class LoadPcbaDataTests
+    {
+        [Fact]
+        public async Task LoadPcbaData_ReadsTheAnalogBoardsIdBeforeAFileIsChosen()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.ServiceData["XP0362"] = "\"P1111111\"";
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<LoadPcbaDataActivity>();
+                await Program.Until(() => activity.State == LoadPcbaDataState.AwaitingFileName, 30);
+
+                Assert.Equal("P1111111", activity.ActPcbaId);
+            }
+        }
+    }
+
+    public class FactoryLanguageTests
+    {
+        [Fact]
+        public async Task FactoryLanguage_OffersTheBalancesLanguagesAndWritesTheChosenOneWithARecord()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.FactoryLanguage = 2;
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<FactoryLanguageActivity>();
+                Assert.Equal(new[] { 0, 1, 2 }, activity.SupportedLanguages.Select(language => language.Id));
+                Assert.Equal(2, activity.SelectedLanguage.Id);
+                activity.SelectedLanguage = activity.SupportedLanguages.Single(language => language.Name == "Deutsch");
+                await activity.Finish();
+
+                Assert.Equal(FactoryLanguageState.Finished, activity.State);
+                Assert.Equal(1, program.Instrument.FactoryLanguage);
+                Assert.Equal(typeof(FactoryLanguageActivity).FullName, program.Records.Types.Single());
+            }
+        }
+    }
+}
