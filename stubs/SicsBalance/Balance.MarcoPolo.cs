@@ -1,6 +1,6 @@
 // Stands in for a SICS balance (continued): a MarcoPolo balance, a compact balance that keeps its service data (the
 // same as a modular balance's, see ServiceData) and answers its own commands: its mode ("I26" 0 weighing, 2 service;
-// "XP0600" restarts into a mode once the extended commands are open), serial number, service provider address
+// "XP0600" restarts into a mode once the extended commands, or a Juno's own set, are open), serial number, service provider address
 // ("XM1014"), service menu lock and reminder, a Juno balance's counters ("XM0071", "I33"), the two unit sets of its
 // unit menu ("XP0320", "XP0321"), its MinWeigh data, and its adjustments with an external weight ("C2" with "M19",
 // "XP0601") and with the built-in weight ("XP0602"). Every answer is computed from the balance's state.
@@ -90,7 +90,8 @@ namespace SicsBalance
                         return new[] { "XP0600 A" };
                     }
 
-                    if (!_unlocked.Contains(4717))
+                    // A MarcoPolo balance opens its extended commands (4717) for it, a Juno balance its own set (4716).
+                    if (!_unlocked.Contains(4717) && !_unlocked.Contains(4716))
                     {
                         return new[] { "ES" };
                     }

@@ -119,6 +119,26 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
             }
         }
 
+        [Fact]
+        public async Task SerialNumber_FromWeighingMode_OpensTheJunosOwnCommandsAndWritesTheNumberInServiceMode()
+        {
+            using (var program = new Program(Model))
+            {
+                await program.ConnectAsync();
+                program.Instrument.SerialNumber = "B000000001";
+
+                var activity = await program.StartActivityAsync<Inspection.SerialNumberActivity>();
+                var finish = activity.Finish();
+                await Program.Until(() => finish.IsCompleted, 30);
+                await finish;
+
+                Assert.Equal(BaseClasses.Inspection.SerialNumberState.Finished, activity.State);
+                Assert.Contains("XM0000 4716", program.Instrument.ReceivedLines);
+                Assert.True(program.Instrument.ServiceMode);
+                Assert.Equal(Program.SerialNumber, program.Instrument.SerialNumber);
+            }
+        }
+
         private static string Archive(Program program)
         {
             // The program's folder of instrument software, with the device class's archive folder ("Juno") in it.
