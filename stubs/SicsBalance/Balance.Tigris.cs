@@ -1,7 +1,8 @@
 // Stands in for a SICS balance (continued): a Tigris balance, which lists its adjustments in its own
 // commands and record layout, and the system index list of a modular balance ("XP0345": the evaluation unit's and
 // the weighing module's system numbers) with the change log its changes write ("I27"), its setting blocks ("XP1700") and
-// its linearity adjustment with the built-in weights ("XP0605"). The answers are computed from the balance's state.
+// its linearity adjustment with the built-in weights ("XP0605"), its MinWeigh methods ("XP0351", "XP0349", "XP0353") and its
+// level sensor ("XP0609"). The answers are computed from the balance's state.
 namespace SicsBalance
 {
     using System;
