@@ -30,25 +30,30 @@ namespace PRIRONOR.Calralio.Core.Tests
         private readonly string _basePath = Path.Combine(Path.GetTempPath(), "lars-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
         private readonly DsmServerHost _dsmServer;
 
-        public Program(bool withDefault = true, bool withConnectors = true)
+        /// <param name="programFolder">The folder LARSIII.exe starts in, as the build lays it out; null for the test family's deployment.</param>
+        public Program(bool withDefault = true, bool withConnectors = true, string programFolder = null)
         {
-            DeploymentInfo = new DeploymentInfo(_basePath);
-            foreach (string folder in new[] { DeploymentInfo.DeviceClassPath, DeploymentInfo.SharedPath, DeploymentInfo.ConnectorPath, DeploymentInfo.ToolsPath })
+            Directory.CreateDirectory(_basePath);
+            DeploymentInfo = new DeploymentInfo(programFolder ?? _basePath);
+            if (programFolder == null)
             {
-                Directory.CreateDirectory(folder);
-            }
+                foreach (string folder in new[] { DeploymentInfo.DeviceClassPath, DeploymentInfo.SharedPath, DeploymentInfo.ConnectorPath, DeploymentInfo.ToolsPath })
+                {
+                    Directory.CreateDirectory(folder);
+                }
 
-            if (withDefault)
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device", "Default.xml"), DeploymentInfo.DeviceClassPath + "Default.xml");
-            }
+                if (withDefault)
+                {
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device", "Default.xml"), DeploymentInfo.DeviceClassPath + "Default.xml");
+                }
 
-            string extension = typeof(Program).Assembly.GetName().Name;
-            File.WriteAllText(DeploymentInfo.DeviceClassPath + "TestDevices.xml", DeviceClass.Replace("$(Extension)", extension));
-            File.Copy(typeof(Program).Assembly.Location, DeploymentInfo.DeviceClassPath + extension + ".dll");
-            if (withConnectors)
-            {
-                File.Copy(typeof(Program).Assembly.Location, DeploymentInfo.ConnectorPath + extension + ".dll");
+                string extension = typeof(Program).Assembly.GetName().Name;
+                File.WriteAllText(DeploymentInfo.DeviceClassPath + "TestDevices.xml", DeviceClass.Replace("$(Extension)", extension));
+                File.Copy(typeof(Program).Assembly.Location, DeploymentInfo.DeviceClassPath + extension + ".dll");
+                if (withConnectors)
+                {
+                    File.Copy(typeof(Program).Assembly.Location, DeploymentInfo.ConnectorPath + extension + ".dll");
+                }
             }
 
             Store = new DsmStore { LocalFolder = _basePath + "DSM" };

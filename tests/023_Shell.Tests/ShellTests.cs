@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
+using System.Xml.Linq;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Core.Tests;
 using PRIRONOR.Calralio.Shell.Properties;
@@ -13,6 +15,29 @@ namespace PRIRONOR.Calralio.Shell.Tests
 {
     public class ShellTests
     {
+        /// <summary>
+        /// The folder the build lays out for LARSIII.exe, with its Extension folders.
+        /// </summary>
+        private static readonly string ProgramFolder = typeof(ShellTests).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "LarsOutputPath").Value;
+
+        [Fact]
+        public void Start_OnTheBuildsProgramFolder_ReadsEveryDeviceClassFindsEveryConnectorAndChoosesTheDefault()
+        {
+            using (var program = new Program(programFolder: ProgramFolder))
+            {
+                program.Initialize();
+
+                Assert.Equal(CoreState.Initialized, program.Core.CoreState);
+                Assert.Equal("Default", program.Core.DefaultDeviceInfo.Name);
+                string[] models = Directory.GetFiles(program.DeploymentInfo.DeviceClassPath, "*.xml").SelectMany(file => XDocument.Load(file).Descendants("DeviceModel").Select(model => (string)model.Element("Name"))).ToArray();
+                Assert.Contains("Checkweigher", models);
+                Assert.All(models, model => Assert.True(program.Core.IsSupportedDevice(program.DsmService.CreateDsmServiceFromModelNameAndSerialNr(model, ""))));
+                Assert.Equal(
+                    new[] { "AnaUsbConnector", "CheckweigherConnector", "G5EthernetConnector", "JalraRioRs232Connector", "LanSicsConnector", "Rs2321200SicsConnector", "Rs232SicsConnector", "ServiceModeRs232SicsConnector", "SevenServiceRs232Connector", "SevenServiceUsbConnector", "UsbSicsConnector" },
+                    program.Core.Connectors.Select(c => c.GetType().Name).OrderBy(name => name, StringComparer.Ordinal));
+            }
+        }
+
         [Fact]
         public async Task Connect_WithNoDeviceAttached_TellsTheUserToCheckTheInstrument()
         {

@@ -65,7 +65,7 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
 
         /// <summary>
         /// All assemblies of a folder in ordinal order of their file names; none when the folder
-        /// does not exist.
+        /// does not exist. Native libraries beside them (e.g. gRPC's) are no assemblies.
         /// </summary>
         protected static IEnumerable<Assembly> LoadAssemblies(string folder)
         {
@@ -74,7 +74,20 @@ namespace PRIRONOR.Calralio.Core.DependencyInjection
                 return Enumerable.Empty<Assembly>();
             }
 
-            return Directory.GetFiles(folder, "*.dll").OrderBy(file => file, StringComparer.Ordinal).Select(Assembly.LoadFrom).ToList();
+            return Directory.GetFiles(folder, "*.dll").Where(IsAssembly).OrderBy(file => file, StringComparer.Ordinal).Select(Assembly.LoadFrom).ToList();
+        }
+
+        private static bool IsAssembly(string file)
+        {
+            try
+            {
+                AssemblyName.GetAssemblyName(file);
+                return true;
+            }
+            catch (BadImageFormatException)
+            {
+                return false;
+            }
         }
 
         /// <summary>

@@ -2,14 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using System.Xml.Serialization;
 using PRIRONOR.Calralio.DeviceInfo;
 
 namespace PRIRONOR.Calralio.Core.DeviceInfo
 {
   /// <summary>
-  /// Reads every device class file (*.xml) of a folder, one device info per file, in ordinal order
-  /// of the file names.
+  /// Reads every device class file (*.xml with a DeviceInfo root) of a folder, one device info per
+  /// file, in ordinal order of the file names.
   /// </summary>
   public class DeviceInfoReader
   {
@@ -22,9 +23,13 @@ namespace PRIRONOR.Calralio.Core.DeviceInfo
       {
         try
         {
-          using (var stream = File.OpenRead(file))
+          using (var reader = XmlReader.Create(file))
           {
-            deviceInfos.Add((DeviceInfo)Serializer.Deserialize(stream));
+            // Data files that the extensions keep beside them (e.g. jalraRio's rack parameters) are no device class files.
+            if (Serializer.CanDeserialize(reader))
+            {
+              deviceInfos.Add((DeviceInfo)Serializer.Deserialize(reader));
+            }
           }
         }
         catch (InvalidOperationException e)
