@@ -31,10 +31,10 @@ namespace PRIRONOR.Calralio.Checkweigher
         }
 
         /// <inheritdoc />
-        public string Name => CheckweigherConnectorText.ConnectToCheckweigher;
+        public string Name => string.Format(CheckweigherConnectorText.ConnectToCheckweigher, "checkweigher");
 
         /// <inheritdoc />
-        public string Description => CheckweigherConnectorText.ConnectToCheckweigher;
+        public string Description => string.Format(CheckweigherConnectorText.ConnectToCheckweigher, "checkweigher");
 
         /// <inheritdoc />
         public bool RequiresConfiguration => true;

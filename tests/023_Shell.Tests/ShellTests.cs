@@ -39,6 +39,22 @@ namespace PRIRONOR.Calralio.Shell.Tests
         }
 
         [Fact]
+        public async Task Connect_OnTheBuildsProgramFolder_OffersTheCheckweigherWithItsSupportedModels()
+        {
+            using (var program = new Program(programFolder: ProgramFolder))
+            {
+                program.Store.RightsManagementData["T1"] = @"<DRM><UserDetails><DefaultServiceProvider>Service One</DefaultServiceProvider></UserDetails><ApplicationSettings><Application Name=""Lars III"">
+  <View1 Name=""Skill Sets""><SkillSet81000181>True</SkillSet81000181></View1></Application></ApplicationSettings></DRM>";
+                await program.StartAsync();
+                var viewModel = new ConnectActivityViewModel(program.Core, program.EventNotifier, program.Container.GetInstance<IMediaManager>());
+
+                ConnectOption checkweigher = viewModel.ConnectOptions.Single(option => option.Connector?.GetType().Name == "CheckweigherConnector");
+                Assert.IsType<ConnectOptionCheckweigher>(checkweigher);
+                Assert.Equal("Connect to checkweigher", checkweigher.Name);
+            }
+        }
+
+        [Fact]
         public async Task Connect_WithNoDeviceAttached_TellsTheUserToCheckTheInstrument()
         {
             using (var program = new Program())
