@@ -1,9 +1,12 @@
 // Stands in for a SICS balance (continued): an industrial balance, whose terminal answers "I3" with
-// the software version and the type definition number, and "SXI" with every weight of one reading.
+// the software version and the type definition number, "SXI" with every weight of one reading, and
+// "XP0603" with the standard adjustment.
 // The answers are computed from the balance's state.
 namespace SicsBalance
 {
+    using System;
     using System.Collections.Generic;
+    using System.Globalization;
 
     public partial class Balance
     {
@@ -16,7 +19,7 @@ namespace SicsBalance
         /// The answers an industrial balance gives in its own way; null for every other command and
         /// for the other balances.
         /// </summary>
-        private IList<string> IndustrialAnswer(string code)
+        private IList<string> IndustrialAnswer(string code, List<string> args)
         {
             if (!Industrial)
             {
@@ -29,9 +32,34 @@ namespace SicsBalance
                     return new[] { Quote("I3 A", SoftwareVersion + " " + TypeDefinitionNumber) };
                 case "SXI":
                     return new[] { AllWeightsLine() };
+                case "XP0603":
+                    return IndustrialStandardAdjustment(args);
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// "XP0603 w": the standard adjustment with the reference weight w, which the balance asks to be put on
+        /// (step 3) and taken off (step 4); without it on the pan (within 5 %) the balance gives up waiting ("E 0").
+        /// </summary>
+        private IList<string> IndustrialStandardAdjustment(List<string> args)
+        {
+            decimal reference;
+            if (args.Count != 1 || !decimal.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            {
+                return new[] { "XP0603 L" };
+            }
+
+            decimal reading = GrossGram - _zero;
+            if (!Stable || Math.Abs(reading - reference) > reference / 20)
+            {
+                return new[] { "XP0603 E 0" };
+            }
+
+            SensitivityError = 0;
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings));
+            return new[] { "XP0603 B 3 " + Format(reference), "XP0603 B 4 " + Format(reference), "XP0603 A" };
         }
 
         /// <summary>

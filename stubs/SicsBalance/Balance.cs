@@ -127,7 +127,7 @@ namespace SicsBalance
 
         private IList<string> Application(string code, List<string> args)
         {
-            var industrial = IndustrialAnswer(code);
+            var industrial = IndustrialAnswer(code, args);
             if (industrial != null)
             {
                 return industrial;

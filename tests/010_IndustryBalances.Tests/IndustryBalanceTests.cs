@@ -6,6 +6,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
 using PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay;
+using PRIRONOR.Calralio.Balance.Adjustment.Standard;
+using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Test.Eccentricity.MC;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential.MC;
@@ -209,6 +211,46 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
                 Assert.Equal(ExecutorResult.Passed, chapter.Items[1].Result);
                 Assert.Equal(new[] { true, false }, chapter.Items.Select(item => item.IsMandatory));
                 Assert.Empty(factory.CreateTestChapter(new Dictionary<object, ExecutorResult>()).Items);
+            }
+        }
+    }
+
+    public class StandardAdjustmentTests
+    {
+        /// <summary>
+        /// The standard adjustment from the adjustments menu: the balance, with DSM's sensitivity reference weight on
+        /// the pan, adjusts with it, and the user finishes the adjustment.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_AdjustsTheBalanceWithTheDsmReferenceWeightOnThePan()
+        {
+            using (var program = new Program())
+            {
+                var device = program.Store.Devices.Single();
+                device.Manufacturer = "M";
+                device.DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new DsmServer.ModelWeighingConfiguration
+                {
+                    ModelName = Program.Model,
+                    Manufacturer = "M",
+                    Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g",
+                        Sensitivity = new DSM.Arm.V1.ConfigurationSensitivity { ReferenceWeight = 200m, Tolerance = 0.002m, WeightClass = "E2" } }
+                });
+                program.Instrument.SensitivityError = 0.0002m;
+                program.Instrument.LoadGram = 200m;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<StandardAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == StandardAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+                Assert.Contains("XP0603 200", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Finish();
+                await run;
+                Assert.Equal(StandardAdjustmentState.Finished, activity.State);
             }
         }
     }

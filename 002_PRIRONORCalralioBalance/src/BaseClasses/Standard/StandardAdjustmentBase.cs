@@ -12,7 +12,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
     /// Runs the standard adjustment through a single list-read command and maps the outcome to
     /// Result and TypeOfError.
     /// </summary>
-    public class StandardAdjustmentBase : ObservableObject, IStandardAdjustmentBase
+    public class StandardAdjustmentBase : ObservableObject, IStandardAdjustmentBase, Adjustment.Standard.StandardAdjustment.IStandardAdjustment
     {
         private readonly ISicsClient _sicsClient;
 
