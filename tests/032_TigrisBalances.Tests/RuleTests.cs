@@ -9,6 +9,7 @@ using PRIRONOR.Calralio.Balance.Test.Sensitivity.McCertificate;
 using PRIRONOR.Calralio.Balance.Workflow.Configuration;
 using PRIRONOR.Calralio.Workflow;
 using Xunit;
+using Text = PRIRONOR.Calralio.Balance.Properties.Text;
 
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
 {
@@ -41,7 +42,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
     {
         /// <summary>
         /// The certificate chapter built again from the results of the tests already done: only those, in the
-        /// chapter's order, with their results.
+        /// chapter's order, under the names of their tests, with their results.
         /// </summary>
         [Fact]
         public async Task McCertificateChapter_FromFinishedResults_HoldsOnlyTheFinishedTestsWithTheirResults()
@@ -54,13 +55,13 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 var chapter = factory.CreateTestChapter(new Dictionary<object, ExecutorResult>
                 {
                     [MassComparatorTest.McSensitivity] = ExecutorResult.Failed,
+                    [MassComparatorTest.McEccentricity] = ExecutorResult.Accepted,
                     [MassComparatorTest.McExternalRepeatabilityAbaMandatory] = ExecutorResult.Passed
                 });
 
-                Assert.Equal(new[] { program.Core.GetActivityDisplayName(typeof(McCertificateExternalRepeatabilityAbaMandatoryTestActivity)), program.Core.GetActivityDisplayName(typeof(McCertificateSensitivityTestActivity)) },
-                    chapter.Items.Select(item => item.Name));
-                Assert.Equal(new[] { true, false }, chapter.Items.Select(item => item.IsMandatory).ToArray());
-                Assert.Equal(new[] { ExecutorResult.Passed, ExecutorResult.Failed }, chapter.Items.Select(item => item.Result).ToArray());
+                Assert.Equal(new[] { Text.RepeatabilityAbaMandatory, Text.Eccentricity, Text.Sensitivity }, chapter.Items.Select(item => item.Name));
+                Assert.Equal(new[] { true, false, false }, chapter.Items.Select(item => item.IsMandatory).ToArray());
+                Assert.Equal(new[] { ExecutorResult.Passed, ExecutorResult.Accepted, ExecutorResult.Failed }, chapter.Items.Select(item => item.Result).ToArray());
             }
         }
     }
