@@ -6,7 +6,8 @@ using PRIRONOR.Calralio.Balance.Weighing;
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensitivity.ExternalService
 {
   /// <summary>
-  /// Settings that accept only weights between 30 % and 100 % of Capacity2 as adjustment weights.
+  /// Settings that accept only weights between 30 % and 100 % of Capacity2 (Capacity1 on a balance
+  /// with one range) as adjustment weights.
   /// </summary>
   public class ExternalSensitivityAdjustmentSettings : PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings
   {
@@ -25,14 +26,14 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
                                                     (object) Weight.DecimalsInUnit(9, this.MeasurementUnit)));
         if (value <= Weight.Zero)
           throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
-        if (value > this._specification.Capacity2)
+        if (value > (this._specification.Capacity2 ?? this._specification.Capacity1))
           throw new BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,
-                                                           (object) (this._specification.Capacity2.ToString(this._specification.Unit,
+                                                           (object) ((this._specification.Capacity2 ?? this._specification.Capacity1).ToString(this._specification.Unit,
                                                                                                             true)
                                                                      + this._specification.Unit
                                                                           .LocaleInvariantAbbreviation())));
         // With a Capacity2 of 220 g any value below 66 g is rejected, and 66 g itself is accepted.
-        if (value.Gram < this._specification.Capacity2.Gram * 0.3m)
+        if (value.Gram < (this._specification.Capacity2 ?? this._specification.Capacity1).Gram * 0.3m)
           throw new BalanceCapacityException(Text.ValueMustBeBetween30And100Percent);
         this._referenceWeight = value;
         this.RaisePropertyChanged(nameof (ReferenceWeight));
@@ -55,13 +56,13 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
                                                     (object) Weight.DecimalsInUnit(9, this.MeasurementUnit)));
         if (value <= Weight.Zero)
           throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
-        if (value > this._specification.Capacity2)
+        if (value > (this._specification.Capacity2 ?? this._specification.Capacity1))
           throw new BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,
-                                                           (object) (this._specification.Capacity2.ToString(this._specification.Unit,
+                                                           (object) ((this._specification.Capacity2 ?? this._specification.Capacity1).ToString(this._specification.Unit,
                                                                                                             true)
                                                                      + this._specification.Unit
                                                                           .LocaleInvariantAbbreviation())));
-        if (value.Gram < this._specification.Capacity2.Gram * 0.3m)
+        if (value.Gram < (this._specification.Capacity2 ?? this._specification.Capacity1).Gram * 0.3m)
           throw new BalanceCapacityException(Text.ValueMustBeBetween30And100Percent);
         this._conventionalWeight = value;
         this.RaisePropertyChanged(nameof (ConventionalWeight));

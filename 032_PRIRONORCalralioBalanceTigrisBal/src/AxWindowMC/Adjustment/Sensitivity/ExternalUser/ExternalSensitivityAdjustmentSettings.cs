@@ -6,7 +6,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
 {
     /// <summary>
     /// Balance-specific settings for external sensitivity adjustment; reference and conventional
-    /// weights must lie between 30 % and 100 % of Capacity2.
+    /// weights must lie between 30 % and 100 % of Capacity2 (Capacity1 on a balance with one range).
     /// </summary>
     public class ExternalSensitivityAdjustmentSettings : BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentSettings
     {
@@ -33,13 +33,13 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
                 }
                 // The upper bound is checked first, so a value above capacity reports the capacity
                 // error rather than the range error.
-                if (value > _specification.Capacity2)
+                if (value > (_specification.Capacity2 ?? _specification.Capacity1))
                 {
-                    throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,_specification.Capacity2.ToString(_specification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(_specification.Unit)));
+                    throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,(_specification.Capacity2 ?? _specification.Capacity1).ToString(_specification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(_specification.Unit)));
                 }
                 // Lower bound compared in grams: with Capacity2 of 200 g, anything under 60 g is
                 // rejected, while exactly 60 g passes.
-                if (value.Gram < _specification.Capacity2.Gram * 0.3M)
+                if (value.Gram < (_specification.Capacity2 ?? _specification.Capacity1).Gram * 0.3M)
                 {
                     throw new BalanceCapacityException(Text.ValueMustBeBetween30And100Percent);
                 }
@@ -69,11 +69,11 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
                     {
                         throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
                     }
-                    if (value > _specification.Capacity2)
+                    if (value > (_specification.Capacity2 ?? _specification.Capacity1))
                     {
-                        throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,_specification.Capacity2.ToString(_specification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(_specification.Unit)));
+                        throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,(_specification.Capacity2 ?? _specification.Capacity1).ToString(_specification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(_specification.Unit)));
                     }
-                    if (value.Gram < _specification.Capacity2.Gram * 0.3M)
+                    if (value.Gram < (_specification.Capacity2 ?? _specification.Capacity1).Gram * 0.3M)
                     {
                         throw new BalanceCapacityException(Text.ValueMustBeBetween30And100Percent);
                     }
@@ -104,9 +104,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
                     {
                         throw new ArgumentException(Text.ArgumentExceptionWeightCannotBeNegative);
                     }
-                    if (value > _specification.Capacity2)
+                    if (value > (_specification.Capacity2 ?? _specification.Capacity1))
                     {
-                        throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionToleranceCannotExceedCapacity,_specification.Capacity2.ToString(_specification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(_specification.Unit)));
+                        throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionToleranceCannotExceedCapacity,(_specification.Capacity2 ?? _specification.Capacity1).ToString(_specification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(_specification.Unit)));
                     }
                     
                     _tolerance = value;
