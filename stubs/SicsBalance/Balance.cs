@@ -1,6 +1,6 @@
 // Stands in for a SICS balance: it keeps the state of an instrument (identification, the load a
 // test puts on the pan, zero and tare, adjustment and its history, the built-in weight, draft shield doors, locked
-// command sets, the boot monitor with its program memory) and computes the answer lines of each
+// command sets, the designation and type definition number a type data load writes, the boot monitor with its program memory) and computes the answer lines of each
 // command line from it.
 namespace SicsBalance
 {
@@ -229,6 +229,17 @@ namespace SicsBalance
 
                     InBootMonitor = true;
                     return new[] { "XP3100 A" };
+                case "XP0301":
+                case "XP0303":
+                    // A type data load ends by writing the model designation and the type definition number.
+                    if (args.Count != 1)
+                    {
+                        return new[] { code + " L" };
+                    }
+
+                    Model = code == "XP0301" ? args[0] : Model;
+                    TypeDefinitionNumber = code == "XP0303" ? args[0] : TypeDefinitionNumber;
+                    return new[] { code + " A" };
                 case "XP0400":
                     return Restart();
                 default:

@@ -30,7 +30,8 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Tests
             // The capacity of 20 g in the unit of the specification.
             decimal capacity = unit == "mg" ? 20000m : 20m;
             // The type data of the balance: its type definition set for its main board.
-            WriteTypeData(new[] { "TB \"3.1.7.0.1\" \"" + Model + "\" \"30000017\" 1 1 1 2021 31 12 9999 0 0" });
+            WriteTypeData(new[] { "TB \"3.1.7.0.1\" \"" + Model + "\" \"30000017\" 1 1 1 2021 31 12 9999 0 0" },
+                "HW 3", "XP0335 0", "ZL 1", "ST 0", "QL 7", "KD 1");
             SignIn("<SkillSetBalances>True</SkillSetBalances>" + rights, "Dana", "Service", "T17", "Service Seventeen");
             Store.Devices.Add(new Device { Id = 17, SerialNumber = SerialNumber, ModelName = Model, Manufacturer = "Pipette Balances", ModelType = "Balance", CustomerId = "C17", CustomerName = "Pipette Lab", SystemName = "P1",
                 DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = capacity, D1 = 0.0001m, UnitOfMeasure = unit } });
