@@ -2,8 +2,8 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.FirmwareUpdate;
 using PRIRONOR.Calralio.FirmwareUpdate;
 using Xunit;
 
@@ -13,28 +13,46 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
     {
         private static readonly string[] Records = { "S1130000000102030405060708090A0B0C0D0E0F74", "S9030000FC" };
 
+        /// <summary>
+        /// The folder DSM downloads the packages of the device class's archive folder to.
+        /// </summary>
+        private static string Downloads => Path.Combine((string)typeof(FirmwareArchive).GetField("DownloadBaseDirectory", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "OemBalances");
+
         [Fact]
-        public async Task FirmwareUpdate_ProgramsTheModuleWithTheArchivesPackageForItsHardware()
+        public async Task FirmwareUpdate_OffersTheArchivesPackageForTheModulesHardware_AndProgramsTheChosenOne()
         {
             using (var program = new Program("JALRATO"))
             {
                 await program.ConnectAsync();
-                var updater = program.Device.GetInstance<IFirmwareUpdater>();
-                var archive = program.Device.GetInstance<IFirmwareArchive>();
-                // The packages DSM has downloaded for the device class's archive folder.
-                string downloads = Path.Combine((string)typeof(FirmwareArchive).GetField("DownloadBaseDirectory", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null), "OemBalances");
-                Package(downloads, "Fw1", program.Instrument.HardwareId, "3.2.0");
-                Package(downloads, "Fw2", "HW-0001", "9.9.9");
+                Package(Downloads, "Fw1", program.Instrument.HardwareId, "3.2.0");
+                Package(Downloads, "Fw2", "HW-0001", "9.9.9");
 
-                await updater.ProceedAsync(CancellationToken.None);
-                await archive.InitializeAsync(updater.Identification, CancellationToken.None);
-                updater.Firmware = archive.Firmwares.Single();
-                await updater.ProceedAsync(CancellationToken.None);
+                var activity = await program.StartAsync<FirmwareUpdateBaseActivity>();
+                Assert.Equal(FirmwareUpdaterState.SelectFirmware, activity.State);
+                activity.SelectedFirmware = activity.Firmwares.Single();
+                await activity.UpdateAsync();
 
-                Assert.Equal("3.2.0", updater.Firmware.Version);
-                Assert.Equal(FirmwareUpdaterState.UpdateCompleted, updater.State);
+                Assert.Equal("3.2.0", activity.SelectedFirmware.Version);
+                Assert.Equal(FirmwareUpdaterState.UpdateCompleted, activity.State);
                 Assert.Equal(Records, program.Instrument.ProgramMemory);
                 Assert.False(program.Instrument.InBootMonitor);
+            }
+        }
+
+        [Fact]
+        public async Task FirmwareUpdate_BeforeDsmHasDownloadedAnyPackage_OpensWithNoneToChoose()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                await program.ConnectAsync();
+                if (Directory.Exists(Downloads))
+                {
+                    Directory.Delete(Downloads, true);
+                }
+
+                var activity = await program.StartAsync<FirmwareUpdateBaseActivity>();
+
+                Assert.Empty(activity.Firmwares);
             }
         }
 

@@ -49,7 +49,7 @@ namespace PRIRONOR.Calralio.FirmwareUpdate
 			if (!Directory.Exists(ArchiveDirectory))
 				Directory.CreateDirectory(ArchiveDirectory);
 
-			foreach (string zip in Directory.EnumerateFiles(DownloadDirectory))
+			foreach (string zip in Directory.Exists(DownloadDirectory) ? Directory.EnumerateFiles(DownloadDirectory) : new string[0])
 			{
 				if (zip.EndsWith(".zip"))
 				{

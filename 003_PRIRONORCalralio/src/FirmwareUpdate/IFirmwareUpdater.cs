@@ -63,8 +63,8 @@ namespace PRIRONOR.Calralio.FirmwareUpdate
         // The device updaters name these steps in their own words; the first step of each is
         // the zero state, where an updater starts. Steps of one updater only are steps of their own.
         Beginning = Uninitialized, Unknown = Uninitialized, Init = Uninitialized, Detected = Uninitialized,
-        Idle = SelectFirmware, Ready = SelectFirmware,
-        PlugUsb = InstructUpdateMode, UpdateModeRequired = InstructUpdateMode, ProceedUpdateMode = InstructUpdateMode,
+        Idle = SelectFirmware, Ready = SelectFirmware, UpdateModeRequired = SelectFirmware,
+        PlugUsb = InstructUpdateMode, ProceedUpdateMode = InstructUpdateMode,
         PreparingToEnterUpdateMode = PrepareUpdateMode, CheckBootMonitor = PrepareUpdateMode,
         SwitchingToUpdateMode = EnteringUpdateMode,
         InUpdateMode = UpdateModeReady, UpdateModeEntered = UpdateModeReady, UpdateMode = UpdateModeReady,
