@@ -1,11 +1,13 @@
 // Stands in for a SICS balance (continued): a Tigris balance, which lists its adjustments in its own
 // commands and record layout, and the system index list of a modular balance ("XP0345": the evaluation unit's and
 // the weighing module's system numbers) with the change log its changes write ("I27"), its setting blocks ("XP1700") and
-// its linearity adjustment with the built-in weights ("XP0605"). The answers are computed from the balance's state.
+// its linearity adjustment with the built-in weights ("XP0605"), and the stability, load reading and least-square
+// linearity values of its blocks 97 and 7 ("XP1700 n"). The answers are computed from the balance's state.
 namespace SicsBalance
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
 
     public partial class Balance
@@ -33,6 +35,11 @@ namespace SicsBalance
         public SortedDictionary<int, int> SettingBlocks { get; } = new SortedDictionary<int, int> { [1] = 0, [7] = 0 };
 
         /// <summary>
+        /// The eight values a least-square linearity adjustment last wrote ("XP1700 7 v1 ... v8"); empty before.
+        /// </summary>
+        public List<double> LeastSquareValues { get; } = new List<double>();
+
+        /// <summary>
         /// The answers a Tigris balance gives in its own way; null for every other command.
         /// </summary>
         private IList<string> TigrisAnswer(string code, List<string> args)
@@ -44,7 +51,7 @@ namespace SicsBalance
                 case "I27":
                     return Tigris ? List(code, ChangeLog) : null;
                 case "XP1700":
-                    return Tigris && args.Count == 0 ? List(code, SettingBlocks.Select(block => block.Key + " " + block.Value)) : null;
+                    return Tigris && args.Count == 0 ? List(code, SettingBlocks.Select(block => block.Key + " " + block.Value)) : Tigris ? Block(args) : null;
                 case "XP0605":
                     return Tigris ? LinearityAdjustment(code) : null;
                 case "XU0002":
@@ -62,6 +69,33 @@ namespace SicsBalance
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// "XP1700 97": 1 while the reading is stable, else 0; "XP1700 7": the reading of the load on the pan in gram;
+        /// "XP1700 7 v1 ... v8" takes the eight values of a least-square linearity adjustment.
+        /// </summary>
+        private IList<string> Block(List<string> args)
+        {
+            double value;
+            if (args.Count == 1 && args[0] == "97")
+            {
+                return new[] { "XP1700 A " + (Stable ? 1 : 0) };
+            }
+
+            if (args.Count == 1 && args[0] == "7")
+            {
+                return new[] { "XP1700 A " + Format(GrossGram) };
+            }
+
+            if (args.Count != 9 || args[0] != "7" || args.Skip(1).Any(v => !double.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out value)))
+            {
+                return new[] { "XP1700 L" };
+            }
+
+            LeastSquareValues.Clear();
+            LeastSquareValues.AddRange(args.Skip(1).Select(v => double.Parse(v, NumberStyles.Float, CultureInfo.InvariantCulture)));
+            return new[] { "XP1700 A" };
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare;
 using Xunit;
 using GeneralLinearityAdjustment = PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity;
 using CompactLinearityAdjustment = PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity;
@@ -101,6 +102,39 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 await run;
                 Assert.Equal((int)LinearityState.Completed, (int)activity.State);
                 Assert.Equal(typeof(CompactLinearityAdjustment).FullName, program.Records.Types.Single());
+            }
+        }
+    }
+
+    public class LeastSquareLinearityAdjustmentTests
+    {
+        [Fact]
+        public async Task LeastSquareLinearity_FitsTheReadingsOfTheFourWeightsAndWritesTheEightValuesToBlock7()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Store.WeighingConfigurations[0].Configuration.Repeatability = new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0003m, Points = 2 };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LeastSquareActivity>();
+                await Program.Until(() => activity.ActLeastSquareLinState == LeastSquareLinState.Ready);
+
+                // The loads of the screen's steps: each weight alone between zero readings, then the combinations.
+                decimal a = 20.0003m, b = 100.0010m, c = 19.9998m, d = 50.0002m;
+                foreach (decimal load in new[] { 0, a, 0, b, 0, c, 0, d, 0, a, a + b, a + b + c, a + b + c + d, b + c + d, c + d, d, 0 })
+                {
+                    program.Instrument.LoadGram = load;
+                    await activity.Proceed();
+                }
+
+                Assert.Equal(LeastSquareLinState.ReadyToWriteLsLinToDevice, activity.ActLeastSquareLinState);
+                await activity.Proceed();
+                await activity.Proceed();
+
+                // The masses the fit finds, then the coefficients of a deviation from linear the balance does not have.
+                Assert.Equal(new[] { 20.0003, 100.001, 19.9998, 50.0002 }, program.Instrument.LeastSquareValues.Take(4).Select(v => Math.Round(v, 4)));
+                Assert.All(program.Instrument.LeastSquareValues.Skip(4), v => Assert.True(Math.Abs(v) < 1e-9));
+                Assert.Equal(typeof(LeastSquareActivity).FullName, program.Records.Types.Single());
+                Assert.Equal(1, program.Records.Finished);
             }
         }
     }
