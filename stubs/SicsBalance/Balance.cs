@@ -1,7 +1,7 @@
 // Stands in for a SICS balance: it keeps the state of an instrument (identification, the load a
 // test puts on the pan, zero and tare, adjustment and its history, the built-in weight, draft shield doors, locked
-// command sets, the designation and type definition number a type data load writes, the boot monitor with its program memory) and computes the answer lines of each
-// command line from it.
+// command sets, the designation and type definition number a type data load writes, the boot monitor with its
+// program memory) and computes the answer lines of each command line from it.
 namespace SicsBalance
 {
     using System;
