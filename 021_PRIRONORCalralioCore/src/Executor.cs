@@ -187,13 +187,21 @@ namespace PRIRONOR.Calralio.Core
                 executable = create();
 
                 // The executable it replaces is canceled, unless it is the sticky one, which only
-                // loses its activity until it becomes current again.
+                // loses its activity until it becomes current again. Its failure is logged and does
+                // not fail the one that takes its place.
                 IExecutable previous = CurrentExecutable;
                 SetCurrent(null);
                 if (previous != null && previous != _stickyExecutable)
                 {
                     Detach(previous);
-                    await previous.CancelAsync();
+                    try
+                    {
+                        await previous.CancelAsync();
+                    }
+                    catch (Exception e)
+                    {
+                        Logger.Error("Canceling " + previous.Name + " failed.", e);
+                    }
                 }
 
                 if (flags.HasFlag(ActivationFlags.StartSticky))
