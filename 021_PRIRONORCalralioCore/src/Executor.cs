@@ -28,6 +28,12 @@ namespace PRIRONOR.Calralio.Core
         /// </summary>
         private readonly SemaphoreSlim _switchLock = new SemaphoreSlim(1, 1);
 
+        /// <summary>
+        /// The start of the activity an executable made current itself (outside a switch); a cancel
+        /// waits for it.
+        /// </summary>
+        private Task _starting = Task.FromResult(0);
+
         private ExecutorState _state;
         private bool _isShutDown;
         private IExecutable _stickyExecutable;
@@ -100,6 +106,10 @@ namespace PRIRONOR.Calralio.Core
             try
             {
                 State = _isShutDown ? ExecutorState.ShuttingDown : ExecutorState.Canceling;
+
+                // An activity still starting is deactivated once it has started; a failed start was
+                // published when it failed.
+                await _starting.ContinueWith(task => { });
 
                 var toCancel = new List<IExecutable>();
                 if (CurrentExecutable != null && CurrentExecutable != _stickyExecutable)
@@ -322,7 +332,7 @@ namespace PRIRONOR.Calralio.Core
                 switch (e.PropertyName)
                 {
                     case nameof(IExecutable.CurrentActivity):
-                        await StartActivityAsync(CurrentExecutable.CurrentActivity);
+                        await (_starting = StartActivityAsync(CurrentExecutable.CurrentActivity));
                         break;
                     case nameof(IExecutable.CurrentPath):
                         RaisePropertyChanged(nameof(CurrentPath));

@@ -14,6 +14,7 @@ using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.Repor
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.MaintenanceReport.CreateCertificate;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.VisualChecksAndCleaning;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
@@ -34,6 +35,29 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
 
                 // The SD20/SD50 variant's inputs test, handed to the maintenance by the device container.
                 Assert.IsType<InputsTestResistivityActivity>(((Workflow.ActivityWorkflowItem)maintenance.Chapters.Last().Items.Last()).CreateActivity());
+            }
+        }
+
+        /// <summary>
+        /// The technician leaves the maintenance while its first step still releases the instrument: the step is
+        /// ended once it has started, and the home screen is back.
+        /// </summary>
+        [Fact]
+        public async Task Maintenance_LeftWhileVisualChecksReleaseTheInstrument_EndsOnTheHomeScreen()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteVoltmeter();
+                ToolFiles.WriteMeterKit((94.98m, 1.0000m));
+                await program.ConnectAsync();
+                var maintenance = (SevenDirectMaintenanceExecutable)await program.StartExecutableAsync<SevenDirectMaintenanceExecutable>();
+                ((Activities.Maintenance.MaintenanceReport.Preparation.PreparationActivity)await program.StartItemAsync(maintenance, maintenance.Chapters.Single().Items.Single())).Proceed();
+                maintenance.StartItem(maintenance.Chapters.Last().Items[0]);
+                Assert.IsType<VisualChecksAndCleaningActivity>(maintenance.CurrentActivity);
+
+                await program.Executor.CancelAsync();
+
+                Assert.IsType<Activities.HomeActivity.HomeActivity>(program.Executor.CurrentActivity);
             }
         }
 
