@@ -59,6 +59,24 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
             }
         }
 
+        /// <summary>
+        /// Visual checks picked from the menu while the home screen, back after the cleaning, reads its data again: the
+        /// pick waits for the home screen, as the shell's menu picks do, and opens.
+        /// </summary>
+        [Fact]
+        public async Task VisualChecks_PickedWhileTheHomeScreenReadsItsDataAgain_Opens()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                await Check(await program.StartAsync<CleaningActivity>(), "Balance:NA");
+
+                var activity = await program.StartAsync<VisualChecksActivity>();
+
+                Assert.Same(activity, program.Executor.CurrentActivity);
+            }
+        }
+
         [Fact]
         public async Task FunctionalChecks_AnItemNeedingAttentionDoesNotFailTheChecks()
         {

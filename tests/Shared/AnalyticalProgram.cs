@@ -121,9 +121,10 @@ namespace PRIRONOR.Calralio.Tests.Harness
         protected IConnector Connector { get; set; }
 
         /// <summary>
-        /// How the menu's picks are activated.
+        /// How the menu's picks are activated: as the shell's menu activates them, waiting for a running switch (the
+        /// home screen reading its data again after a screen ended) instead of being refused.
         /// </summary>
-        protected ActivationFlags Activation { get; set; } = ActivationFlags.IsUserActivity;
+        protected ActivationFlags Activation { get; set; } = ActivationFlags.IsUserActivity | ActivationFlags.Enqueue;
 
         /// <summary>
         /// Whether the end cancels the executor's screens and closes the connection, as the shell's disconnect does,
