@@ -1,7 +1,7 @@
 // Stands in for a SICS balance (continued): a MarcoPolo balance, a compact balance that keeps its service data (the
 // same as a modular balance's, see ServiceData) and answers its own commands: its mode ("I26" 0 weighing, 2 service;
-// "XP0600" restarts into a mode once the extended commands are open), serial number, service provider address
-// ("XM1014"), service menu lock and reminder, a Juno balance's counters ("XM0071", "I33"), the two unit sets of its
+// "XP0600" restarts into a mode once the extended commands are open; "XP3110 1" into its update mode), serial number,
+// service provider address ("XM1014"), service reminder, a Juno balance's counters ("XM0071", "I33"), the two unit sets of its
 // unit menu ("XP0320", "XP0321"), its MinWeigh data, and its adjustments with an external weight ("C2" with "M19",
 // "XP0601") and with the built-in weight ("XP0602"). Every answer is computed from the balance's state.
 namespace SicsBalance
@@ -21,9 +21,9 @@ namespace SicsBalance
         public bool MarcoPolo { get; set; }
 
         /// <summary>
-        /// "XM1039": 0 the service menu is open, 1 locked.
+        /// "XP3110 1" has put the balance into its firmware update mode.
         /// </summary>
-        public int ServiceMenuLock { get; set; }
+        public bool UpdateMode { get; private set; }
 
         /// <summary>
         /// "XM1022": 1 when the service reminder is off; "XM1023": the service interval in working hours.
@@ -68,17 +68,6 @@ namespace SicsBalance
                 return null;
             }
 
-            if (ServiceData.ContainsKey(code))
-            {
-                if (args.Count == 0)
-                {
-                    return new[] { code + " A " + ServiceData[code] };
-                }
-
-                ServiceData[code] = string.Join(" ", args.Select(a => code == "XM1003" ? "\"" + a + "\"" : a));
-                return new[] { code + " A" };
-            }
-
             switch (code)
             {
                 case "I26":
@@ -102,15 +91,12 @@ namespace SicsBalance
                     bool wasStandby = _standby;
                     _standby = args.Count == 1 && args[0] == "0";
                     return wasStandby && !_standby ? new[] { "PWR A" }.Concat(Restart()).ToList() : (IList<string>)new[] { "PWR A" };
-                case "XP0207":
-                case "XP0208":
-                case "XP0209":
-                case "XP0216":
-                    return new[] { code + " A 0 " + (Adjusted[code] ? "1" : "0") };
                 case "XM1014":
                     return ServiceProviderAnswer(code, args);
-                case "XM1039":
-                    return Setting(code, args, v => ServiceMenuLock = v, ServiceMenuLock);
+                case "XP3110":
+                    // Into the update mode, in which it is reached over USB only.
+                    UpdateMode = args.Count == 1 && args[0] == "1";
+                    return new[] { code + (UpdateMode ? " A" : " L") };
                 case "XM1022":
                     return Setting(code, args, v => ServiceReminder[0] = v, ServiceReminder[0]);
                 case "XM1023":

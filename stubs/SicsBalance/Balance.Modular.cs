@@ -27,15 +27,19 @@ namespace SicsBalance
         public int[] CorruptEaromPages { get; set; } = { 0, 0 };
 
         /// <summary>
-        /// The service data a modular balance keeps, each as the fields of its read answer: the
-        /// service dates (day month year; XM1000 battery change, XM1001 last, XM1002 next service),
+        /// The service data a balance keeps, each as the fields of its read answer: the
+        /// service dates (day month year; XM1000 battery change, XP0346 on some balances, XM1001 last, XM1002 next service),
         /// the technician (XM1003), cell (XP0305), analog board (XP0362), load cell material
         /// (XP0307), production date (XP0306), cluster (XP0314), standard calibration weight
-        /// (XP0215). A write of the same command replaces the fields.
+        /// (XP0215), and what its type data allow: weighing modes (XP0348), environments (XP0371)
+        /// and value releases (XP0372) as bit sets, readabilities (XP0959), the auto zero setting
+        /// (XP0330, third field; 2 or more changeable) and the total range (XP0339: range, smallest
+        /// and largest capacity in gram, range id, range size). A write of the same command replaces the fields.
         /// </summary>
         public Dictionary<string, string> ServiceData { get; } = new Dictionary<string, string>
         {
             ["XM1000"] = "0 0 0",
+            ["XP0346"] = "0 0 0",
             ["XM1001"] = "0 0 0",
             ["XM1002"] = "0 0 0",
             ["XM1003"] = "\"\"",
@@ -45,6 +49,12 @@ namespace SicsBalance
             ["XP0306"] = "1 6 2020",
             ["XP0314"] = "\"A\"",
             ["XP0215"] = "200.0000 g",
+            ["XP0348"] = "1 0",
+            ["XP0371"] = "7 0",
+            ["XP0372"] = "7 0",
+            ["XP0959"] = "1",
+            ["XP0330"] = "0 0 2",
+            ["XP0339"] = "1 0.1 220 1 1",
         };
 
         /// <summary>
@@ -62,19 +72,19 @@ namespace SicsBalance
         };
 
         /// <summary>
-        /// The answers of a modular laboratory balance; null for the commands it shares with the
-        /// others and for a compact balance.
+        /// The answers of a modular laboratory balance, and the service data, adjustment states and
+        /// firmware histories every balance keeps; null for the commands it shares with the others.
         /// </summary>
         private IList<string> ModularAnswer(string code, List<string> args)
         {
-            if (code == "XM0006" && FirmwareHistory.Count > 0)
+            if (code == "XM0006" || code == "XU0004")
             {
-                return List(code, FirmwareHistory.Select(entry => Quote("", entry).TrimStart()));
+                return List(code, (code == "XM0006" ? FirmwareHistory : TerminalFirmwareHistory).Select(entry => Quote("", entry).TrimStart()));
             }
 
-            if (Modules.Count == 0)
+            if (Adjusted.ContainsKey(code))
             {
-                return null;
+                return new[] { code + " A 0 " + (Adjusted[code] ? "1" : "0") };
             }
 
             if (ServiceData.ContainsKey(code))
@@ -88,19 +98,17 @@ namespace SicsBalance
                 return new[] { code + " A " + ServiceData[code] };
             }
 
+            if (Modules.Count == 0)
+            {
+                return null;
+            }
+
             switch (code)
             {
                 case "XM1015":
                     return ServiceProviderAnswer(code, args);
-                case "XP0207":
-                case "XP0208":
-                case "XP0209":
-                case "XP0216":
-                    return new[] { code + " A 0 " + (Adjusted[code] ? "1" : "0") };
                 case "XP2300":
                     return new[] { "XP2300 A 1 8" };
-                case "XM1073":
-                    return new[] { "XM1073 A" };
                 case "XP0623":
                     return StandardAdjustment(args);
                 case "XP0622":
@@ -199,9 +207,14 @@ namespace SicsBalance
 
         /// <summary>
         /// The software loaded into the balance ("XM0006"), each as name, software id, version,
-        /// date and time; empty: the balance does not know the command.
+        /// date and time.
         /// </summary>
         public List<string> FirmwareHistory { get; } = new List<string>();
+
+        /// <summary>
+        /// The software loaded into the terminal ("XU0004"), as <see cref="FirmwareHistory"/>.
+        /// </summary>
+        public List<string> TerminalFirmwareHistory { get; } = new List<string>();
 
         /// <summary>
         /// Whether the level changed since the balance was last levelled ("LEVEL").

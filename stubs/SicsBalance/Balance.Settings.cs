@@ -1,5 +1,5 @@
-// Stands in for a SICS balance (continued): its weighing settings, units, service mode, tolerance
-// profiles, MinWeigh entries, adjustment history list, inclination, temperature and the stream of
+// Stands in for a SICS balance (continued): its weighing settings, units, service mode, service menu lock, tolerance
+// profiles, calibrations, MinWeigh entries, adjustment history list, inclination, temperature and the stream of
 // samples it sends while its signal is recorded. Every answer is computed from this state.
 namespace SicsBalance
 {
@@ -41,6 +41,17 @@ namespace SicsBalance
         /// The MinWeigh entries: profile id, index and the nine values after them as sent.
         /// </summary>
         public List<string[]> MinWeighs { get; } = new List<string[]>();
+
+        /// <summary>
+        /// The calibrations ("XM1073"): id, type, certificate, description, date, next due date (dd.MM.yyyy), two
+        /// reserved fields, validity (0 not legal, 1 usable, 2 legal) and the five weighing settings.
+        /// </summary>
+        public List<string[]> Calibrations { get; } = new List<string[]>();
+
+        /// <summary>
+        /// "XM1039": 0 the service menu is open, 1 locked.
+        /// </summary>
+        public int ServiceMenuLock { get; set; }
 
         /// <summary>
         /// The channels (bit n: channel n) the balance streams samples of; 0 while it does not.
@@ -100,6 +111,13 @@ namespace SicsBalance
                     return args.Count == 0 ? List(code, Profiles.Select(p => p.ToString())) : SaveProfile(args);
                 case "XM1072":
                     return Delete(code, Profiles.RemoveAll(p => args.Count == 1 && p.Id.ToString(CultureInfo.InvariantCulture) == args[0]));
+                case "XM1073":
+                    return args.Count == 0 ? List(code, Calibrations.Select(c => string.Join(" ", c.Select((value, i) => i == 2 || i == 3 ? Quote(string.Empty, value).Substring(1) : value))))
+                        : SaveCalibration(args);
+                case "XM1074":
+                    return Delete(code, Calibrations.RemoveAll(c => args.Count == 1 && c[0] == args[0]));
+                case "XM1039":
+                    return Setting(code, args, v => ServiceMenuLock = v, ServiceMenuLock);
                 case "XM1075":
                     return args.Count == 0 ? List(code, MinWeighs.Select(MinWeighLine)) : SaveMinWeigh(args);
                 case "XM1076":
@@ -211,6 +229,32 @@ namespace SicsBalance
             profile.Name = args[1];
             profile.Values = numbers.Skip(2).ToArray();
             return new[] { "XM1071 A" };
+        }
+
+        /// <summary>
+        /// "XM1073 id type certificate description date due 0 0 validity wm env vr az rd": id 0 adds a calibration,
+        /// another id replaces that one.
+        /// </summary>
+        private IList<string> SaveCalibration(List<string> args)
+        {
+            int index = Calibrations.FindIndex(c => c[0] == args[0]);
+            if (args.Count != 14 || (args[0] != "0" && index < 0))
+            {
+                return new[] { "XM1073 L" };
+            }
+
+            var calibration = args.ToArray();
+            if (index < 0)
+            {
+                calibration[0] = (Calibrations.Select(c => int.Parse(c[0], CultureInfo.InvariantCulture)).DefaultIfEmpty().Max() + 1).ToString(CultureInfo.InvariantCulture);
+                Calibrations.Add(calibration);
+            }
+            else
+            {
+                Calibrations[index] = calibration;
+            }
+
+            return new[] { "XM1073 A" };
         }
 
         /// <summary>

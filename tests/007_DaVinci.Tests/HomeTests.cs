@@ -65,6 +65,23 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Contains(Balance.Properties.Text.MassComparatorTestsMenuGroup, excluded);
             }
         }
+
+        [Fact]
+        public async Task Connect_ACompactNarfiBalancesHomeScreenReadsTheServiceDataAndTheBridge()
+        {
+            using (var program = new Program("XPR205N", Program.Compact))
+            {
+                program.Instrument.ServiceData["XM1001"] = "2 3 2026";
+                program.Instrument.ServiceData["XM1003"] = "\"Ada Tech\"";
+                await program.ConnectAsync();
+
+                var home = Assert.IsType<Narfi.Home.HomeActivity>(program.Executor.CurrentActivity);
+                await Program.Until(() => home.BalanceState.BridgeSoftwareVersion != null);
+                Assert.Equal(new DateTime(2026, 3, 2), home.BalanceState.LastServiceDate);
+                Assert.Equal("Ada Tech", home.BalanceState.ServiceTechnicianName);
+                Assert.Equal(Program.SerialNumber, home.BalanceState.BridgeSerialNumber);
+            }
+        }
     }
 
     public class ModelDecomposerTests

@@ -56,5 +56,26 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 Assert.Equal(MarcoPoloText.NoDfuDeviceFound, activity.Instruction);
             }
         }
+
+        [Fact]
+        public async Task DfuUpdate_AnApprovedBalanceIsPutIntoUpdateModeByTheProgram()
+        {
+            using (var program = new Program(approved: true))
+            {
+                Distribute(program, "Fw31", "3.1", Program.HardwareId);
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<FirmwareUpdateBaseActivity>();
+                activity.SelectedFirmware = Assert.Single(activity.Firmwares);
+                await activity.UpdateAsync();
+                Assert.Equal(FirmwareUpdaterState.PlugUsb, activity.State);
+
+                // The balance leaves SICS for its update mode; without a DFU device the download then fails.
+                await Assert.ThrowsAnyAsync<System.Exception>(() => activity.UpdateAsync());
+                Assert.True(program.Instrument.UpdateMode);
+                Assert.Null(activity.Checklist);
+                Assert.Equal(MarcoPoloText.NoDfuDeviceFound, activity.Instruction);
+            }
+        }
     }
 }

@@ -119,6 +119,27 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
             }
         }
 
+        [Fact]
+        public async Task InstrumentConfigurationReport_ShowsTheCalibrationOfEachWeighingProfile()
+        {
+            using (var program = new Program(Model))
+            {
+                program.Instrument.Calibrations.Add(new[] { "4", "1", "K-17", "Routine", "01.03.2026", "01.03.2027", "0", "0", "2", "0", "2", "1", "0", "0" });
+                foreach (int calibration in new[] { 4, 0, 0 })
+                {
+                    program.Instrument.Answer("XM1071 0 P" + program.Instrument.Profiles.Count + " " + calibration + " 1 1 0 2 1 0 0");
+                }
+
+                program.Store.RightsManagementData["T1"] = program.Store.RightsManagementData["T1"].Replace("</View1>", "<DmsSetupReport>True</DmsSetupReport></View1>");
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<Juno.Report.WeighingSettingsReportActivity>();
+
+                var certificates = activity.Report.Groups.Where(g => g.Key.StartsWith("WeighingProfile")).Select(g => g.Items.Single(i => i.Key == "CertificateID").ValueAsFound);
+                Assert.Equal(new[] { "K-17", null, null }, certificates);
+            }
+        }
+
         private static string Archive(Program program)
         {
             // The program's folder of instrument software, with the device class's archive folder ("Juno") in it.

@@ -33,6 +33,23 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         }
 
         [Fact]
+        public async Task ServiceMenuLock_ReadsTheAnalyzersLockAndLocksItsServiceMenu()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.ActivateAsync<Inspection.ServiceMenuLockActivity>();
+                Assert.Equal(ServiceMenuLock.Unlocked, activity.ServiceMenuLock);
+
+                activity.ServiceMenuLock = ServiceMenuLock.Locked;
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Completed, activity.Result);
+                Assert.Equal(1, program.Instrument.ServiceMenuLock);
+            }
+        }
+
+        [Fact]
         public async Task DoorTest_DoorClosedWithoutBeingOpened_IsNotCountedAndFails()
         {
             using (var program = new Program())

@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.AdjustmentHistory.ServiceAdjustmentHistory;
 using FirmwareHistoryItem = PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory.FirmwareHistoryItem;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory.BridgeFirmwareHistory;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory.TerminalFirmwareHistory;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.TemperatureHistory;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.TemperatureHistory.ServiceTemperatureAdjustmentHistory;
 using PRIRONOR.Calralio.Sics.Balance;
@@ -69,6 +70,35 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 var item = (FirmwareHistoryItem)activity.HistoryItems.Single();
                 Assert.Equal(new[] { "Bridge", "30012345", "1.20", "JD" }, new[] { item.Name, item.SoftwareId, item.Version, item.User });
                 Assert.Equal(new DateTime(2017, 9, 20, 5, 42, 0), item.Timestamp);
+            }
+        }
+
+        [Fact]
+        public async Task BridgeFirmwareHistory_OfAnHeAnalyzerWithoutLoadedSoftware_IsEmpty()
+        {
+            using (var program = new Program("HE60"))
+            {
+                await program.ConnectAsync();
+
+                var activity = await program.ActivateAsync<BridgeFirmwareHistoryActivity>();
+
+                Assert.Empty(activity.HistoryItems);
+            }
+        }
+
+        [Fact]
+        public async Task TerminalFirmwareHistory_ReadsTheSoftwareLoadedIntoTheTerminal()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.TerminalFirmwareHistory.Add("Terminal 30012399 2.40 21.09.2017 06:10 J D");
+                await program.ConnectAsync();
+
+                var activity = await program.ActivateAsync<TerminalFirmwareHistoryActivity>();
+
+                var item = (FirmwareHistoryItem)activity.HistoryItems.Single();
+                Assert.Equal(new[] { "Terminal", "30012399", "2.40", "JD" }, new[] { item.Name, item.SoftwareId, item.Version, item.User });
+                Assert.Equal(new DateTime(2017, 9, 21, 6, 10, 0), item.Timestamp);
             }
         }
     }

@@ -35,5 +35,30 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                     record.SkipWhile(text => text != "Balance:CheckDraftShieldOem").Take(4));
             }
         }
+
+        [Theory]
+        [InlineData("CALDANOR")]
+        [InlineData("JALRATO")]
+        [InlineData("PBK")]
+        [InlineData("SELDEVEX")]
+        [InlineData("TORDEVIO")]
+        [InlineData("WMF")]
+        [InlineData("WMS")]
+        public async Task ServiceMenuLock_ReadsTheModulesLockAndLocksItsServiceMenu(string model)
+        {
+            using (var program = new Program(model))
+            {
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(Inspection.ServiceMenuLockActivity).FullName);
+                var activity = (Inspection.ServiceMenuLockActivity)await program.Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity);
+                Assert.Equal(ServiceMenuLock.Unlocked, activity.ServiceMenuLock);
+
+                activity.ServiceMenuLock = ServiceMenuLock.Locked;
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Completed, activity.Result);
+                Assert.Equal(1, program.Instrument.ServiceMenuLock);
+            }
+        }
     }
 }

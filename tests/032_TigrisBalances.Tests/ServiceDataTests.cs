@@ -1,0 +1,88 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Calibration;
+using PRIRONOR.Calralio.Balance.Inspection;
+using PRIRONOR.Calralio.Balance.ToleranceProfile;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
+{
+    /// <summary>
+    /// The balance base's service data items as the Tigris lines offer them: dates, the service menu lock and the
+    /// calibrations the tolerance profiles link to.
+    /// </summary>
+    public class ServiceDataTests
+    {
+        [Fact]
+        public async Task ServiceDate_WritesTodayAndTheProposedNextServiceDateIntoTheBalance()
+        {
+            using (var program = new Program("XP205"))
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ServiceDateActivity>();
+
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
+                var today = DateTime.Today;
+                Assert.Equal($"{today.Day} {today.Month} {today.Year}", program.Instrument.ServiceData["XM1001"]);
+                Assert.Equal($"{activity.NextServiceDate.Day} {activity.NextServiceDate.Month} {activity.NextServiceDate.Year}", program.Instrument.ServiceData["XM1002"]);
+            }
+        }
+
+        [Theory]
+        [InlineData("XP205", "XM1000")]
+        [InlineData("AX26", "XP0346")]
+        public async Task NextBatteryChange_ReadsTheBalancesDateAndWritesTheNewOne(string model, string command)
+        {
+            using (var program = new Program(model))
+            {
+                program.Instrument.ServiceData[command] = "1 3 2026";
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<NextBatteryChangeActivity>();
+                Assert.Equal(new DateTime(2026, 3, 1), activity.CurrentBatteryChangeDate);
+
+                activity.NewBatteryChangeDate = DateTime.Today.AddYears(2);
+                await activity.Finish();
+
+                Assert.Equal(NextBatteryChangeState.Finished, activity.State);
+                var date = activity.NewBatteryChangeDate;
+                Assert.Equal($"{date.Day} {date.Month} {date.Year}", program.Instrument.ServiceData[command]);
+            }
+        }
+
+        [Fact]
+        public async Task ServiceMenuLock_ReadsTheLockAndOpensTheServiceMenu()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.ServiceMenuLock = 1;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ServiceMenuLockActivity>();
+                Assert.Equal(ServiceMenuLock.Locked, activity.ServiceMenuLock);
+
+                activity.ServiceMenuLock = ServiceMenuLock.Unlocked;
+                await activity.Finish();
+
+                Assert.Equal(ExecutorResult.Completed, activity.Result);
+                Assert.Equal(0, program.Instrument.ServiceMenuLock);
+            }
+        }
+
+        [Fact]
+        public async Task ToleranceProfiles_OfferTheCalibrationsTheBalanceKeeps()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.Calibrations.Add(new[] { "4", "1", "K-17", "Routine check", "01.03.2026", "01.03.2027", "0", "0", "2", "0", "2", "1", "0", "0" });
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ToleranceProfileActivity>();
+
+                var calibration = Assert.Single(activity.ActivityCalibrations);
+                Assert.Equal(("K-17", "Routine check", new DateTime(2027, 3, 1)), (calibration.CertificateId, calibration.Description, calibration.NextCalibrationDueDate));
+                Assert.Equal(CalibrationValidity.Legally, calibration.Validity);
+            }
+        }
+    }
+}
