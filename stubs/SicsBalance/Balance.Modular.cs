@@ -73,13 +73,19 @@ namespace SicsBalance
 
         /// <summary>
         /// The answers of a modular laboratory balance, and the service data, adjustment states and
-        /// firmware histories every balance keeps; null for the commands it shares with the others.
+        /// firmware histories every balance but an industrial one keeps; null for the commands it shares with the others.
         /// </summary>
         private IList<string> ModularAnswer(string code, List<string> args)
         {
             if (code == "XM0006" || code == "XU0004")
             {
                 return List(code, (code == "XM0006" ? FirmwareHistory : TerminalFirmwareHistory).Select(entry => Quote("", entry).TrimStart()));
+            }
+
+            // An industrial balance's terminal keeps none of the service data.
+            if (Industrial)
+            {
+                return null;
             }
 
             if (Adjusted.ContainsKey(code))
