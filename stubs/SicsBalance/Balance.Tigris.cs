@@ -21,10 +21,9 @@ namespace SicsBalance
         public bool Tigris { get; set; }
 
         /// <summary>
-        /// The commands a Tigris balance answers as a modular balance does: the cell's, its load cell data's and the analog
-        /// board's data (see ServiceData), and its languages.
+        /// The commands a Tigris balance answers as a modular balance does: its languages.
         /// </summary>
-        private static readonly string[] TigrisModularCodes = { "XP0305", "XP0314", "XP0362", "XP0312", "XP0313" };
+        private static readonly string[] TigrisModularCodes = { "XP0312", "XP0313" };
 
         public string EvaluationUnitSystemNumber { get; set; } = "E1000001";
 
@@ -58,12 +57,6 @@ namespace SicsBalance
         /// The date the MinWeigh test is next due, day month year ("I17", written with "XP0350").
         /// </summary>
         public string MinWeighTestDate { get; set; } = "31 12 2030";
-
-        /// <summary>
-        /// The weighing modes, environments and value releases the balance offers, as bit sets ("XP0348", "XP0371",
-        /// "XP0372").
-        /// </summary>
-        public int[] OfferedSettings { get; } = { 33, 5, 11 };
 
         /// <summary>
         /// The eight values a least-square linearity adjustment last wrote ("XP1700 7 v1 ... v8"); empty before.
@@ -121,10 +114,6 @@ namespace SicsBalance
                     return new[] { "XP0350 A" };
                 case "I17":
                     return Tigris ? new[] { "I17 A " + MinWeighTestDate } : null;
-                case "XP0348":
-                case "XP0371":
-                case "XP0372":
-                    return Tigris ? new[] { code + " A " + OfferedSettings[code == "XP0348" ? 0 : code == "XP0371" ? 1 : 2] } : null;
                 default:
                     return null;
             }
