@@ -26,7 +26,8 @@ namespace PRIRONOR.Calralio.Sics
     public interface ISicsProcessor : ISicsClient
     {
         /// <summary>
-        /// Sends a line inside the running command, e.g. the "continue" step of an adjustment.
+        /// Sends a line inside the running command, e.g. the "continue" step of an adjustment; a command
+        /// that has ended is run again with the line.
         /// </summary>
         Task SendEmbeddedLineAsync(SicsCommand command, string line);
     }

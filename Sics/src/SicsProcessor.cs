@@ -132,13 +132,17 @@ namespace PRIRONOR.Calralio.Sics
             return new StatusCommand(this, xp ? "XP0000" : "XM0000").AddArgument(4712 + (int)commandSet).ExecuteAsync(cancellationToken);
         }
 
+        /// <summary>
+        /// Writes the line inside the running command; a command that has ended (e.g. on a "C" answer, the balance
+        /// waiting for the operator) is run again with the line, its answers going to it as before.
+        /// </summary>
         public Task SendEmbeddedLineAsync(SicsCommand command, string line)
         {
             lock (_lock)
             {
-                if (_current == null || _current.Command != command)
+                if (_current == null || _current.Command != command || _current.Done.Task.IsCompleted)
                 {
-                    throw new InvalidOperationException("The command " + command?.RequestCode + " is not running.");
+                    return RunAsync(command, new ExecutionOptions(), CancellationToken.None, line);
                 }
             }
 
@@ -211,7 +215,7 @@ namespace PRIRONOR.Calralio.Sics
             }
         }
 
-        private async Task RunAsync(SicsCommand command, ExecutionOptions options, CancellationToken cancellationToken)
+        private async Task RunAsync(SicsCommand command, ExecutionOptions options, CancellationToken cancellationToken, string embeddedLine = null)
         {
             ThrowIfDisposed();
             await _line.WaitAsync(cancellationToken).ConfigureAwait(false);
@@ -232,7 +236,7 @@ namespace PRIRONOR.Calralio.Sics
                     _current = execution;
                 }
 
-                await WriteLineAsync(command.CommandLine).ConfigureAwait(false);
+                await WriteLineAsync(embeddedLine ?? command.CommandLine).ConfigureAwait(false);
                 if (!options.DiscardData)
                 {
                     foreach (string line in earlier)

@@ -3,7 +3,8 @@ using System.Collections.Generic;
 namespace PRIRONOR.Calralio.Sics
 {
     /// <summary>
-    /// A command whose answer is a status: "A" ends it, "B" announces more lines, any other status
+    /// A command whose answer is a status: "A" ends it, "B" announces more lines, "C" (waiting for
+    /// the operator) reports an error that a stepped command may take as its end, any other status
     /// ("I" not executable now, "L" wrong parameter, ...) fails it.
     /// </summary>
     public class StatusCommand : SicsCommand
@@ -35,6 +36,8 @@ namespace PRIRONOR.Calralio.Sics
                     return State.Completed;
                 case "B":
                     return State.IsRunning;
+                case "C":
+                    return State.Error;
                 default:
                     throw CommandFailedException.FromResponse(response);
             }

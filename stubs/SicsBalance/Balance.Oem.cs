@@ -1,7 +1,10 @@
 // Stands in for a SICS balance (continued): an OEM weigh module (a weighing bridge, see Modules), which tells its mode
 // with "I26", switches it with "XP0600" without an unlocked command set, lists its component versions, reads its hardware
 // identification once the boot monitor commands are open, and runs its own adjustment commands (linearity "XP0632", external service sensitivity "XP0624", external user sensitivity "C2" with
-// the adjustment weight "M19", factory zero "XP0620"/"XP0625"). Every answer is computed from the balance's state.
+// the adjustment weight "M19", factory zero "XP0620"/"XP0625"). With step control on ("C5 1" for the user adjustment,
+// "XP0620 1" for the service adjustments) the user adjustment waits for the operator ("C") to take its result and the
+// standard adjustment "XP0623" until the weight is off the pan, going on with "C2 C"/"XP0623 C". Every answer is
+// computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -19,6 +22,14 @@ namespace SicsBalance
         /// The external weight the user adjustment ("C2") expects on the pan, in gram.
         /// </summary>
         public decimal AdjustmentWeightGram { get; set; } = 100m;
+
+        private bool _userStepControl;
+        private bool _serviceStepControl;
+
+        /// <summary>
+        /// The step line of the adjustment that waits for the operator ("C"); null while none waits.
+        /// </summary>
+        private string _waitingStep;
 
         /// <summary>
         /// The answers an OEM weigh module gives in its own way; null for every other command and for the other balances.
@@ -49,7 +60,11 @@ namespace SicsBalance
                     return _unlocked.Contains(4715) ? new[] { Quote("XP3101 A", HardwareId) } : new[] { "XP3101 I" };
                 case "M19":
                     return new[] { "M19 A " + Format(AdjustmentWeightGram) + " g" };
+                case "C5":
+                    _userStepControl = args.Count == 1 && args[0] == "1";
+                    return new[] { "C5 A" };
                 case "XP0620":
+                    _serviceStepControl = args.Count == 1 && args[0] == "1";
                     return new[] { "XP0620 A" };
                 case "XP0625":
                     return OemFactoryZero();
@@ -58,7 +73,9 @@ namespace SicsBalance
                 case "XP0624":
                     return OemExternalSensitivityAdjustment(args);
                 case "C2":
-                    return OemUserSensitivityAdjustment();
+                    return args.Count == 1 && args[0] == "C" ? OemContinue(code) : OemUserSensitivityAdjustment();
+                case "XP0623":
+                    return args.Count == 1 && args[0] == "C" ? OemContinue(code) : _serviceStepControl ? OemStandardAdjustment(args) : null;
                 default:
                     return null;
             }
@@ -141,7 +158,65 @@ namespace SicsBalance
 
             SensitivityError = 0;
             Adjusted["XP0209"] = true;
+            if (_userStepControl)
+            {
+                // Waits with the deviation of the adjustment weight from the nominal one that is left after the adjustment.
+                _waitingStep = "C2 C 1 R 0 \"\" " + Format(GrossGram - _zero - AdjustmentWeightGram);
+                return new[] { "C2 B", _waitingStep };
+            }
+
             return new[] { "C2 B", "C2 A" };
+        }
+
+        /// <summary>
+        /// "XP0623 2 w" with step control: the standard adjustment with the reference weight w (in gram) on the stable
+        /// pan (within 5 %), the steps (code, "R", reference, reading, deviation: 0 weight handled, 3 adjusting, 4
+        /// adjusted), then it waits for the operator; without the weight it ends ("XP0623 I").
+        /// </summary>
+        private IList<string> OemStandardAdjustment(List<string> args)
+        {
+            decimal reference;
+            if (args.Count != 2 || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            {
+                return new[] { "XP0623 L" };
+            }
+
+            decimal reading = GrossGram - _zero;
+            if (!Stable || Math.Abs(reading - reference) > reference / 20)
+            {
+                return new[] { "XP0623 I" };
+            }
+
+            var lines = new List<string> { "XP0623 B" };
+            lines.Add(string.Join(" ", "XP0623 B 0 R", Format(reference), Format(reading), Format(reading - reference)));
+            lines.Add(string.Join(" ", "XP0623 B 3 R", Format(reference), Format(reading), Format(reading - reference)));
+            SensitivityError = 0;
+            Adjusted["XP0208"] = true;
+            reading = GrossGram - _zero;
+            lines.Add(string.Join(" ", "XP0623 B 4 R", Format(reference), Format(reading), Format(reading - reference)));
+            _waitingStep = "XP0623 C";
+            lines.Add(_waitingStep);
+            return lines;
+        }
+
+        /// <summary>
+        /// "C2 C"/"XP0623 C": the operator goes on; the user adjustment ends, the standard adjustment once the pan is
+        /// empty (else it waits again). Without a waiting adjustment of that command the balance cannot go on ("I").
+        /// </summary>
+        private IList<string> OemContinue(string code)
+        {
+            if (_waitingStep == null || !_waitingStep.StartsWith(code + " ", StringComparison.Ordinal))
+            {
+                return new[] { code + " I" };
+            }
+
+            if (code == "XP0623" && !PanEmpty)
+            {
+                return new[] { _waitingStep };
+            }
+
+            _waitingStep = null;
+            return new[] { code + " A" };
         }
     }
 }

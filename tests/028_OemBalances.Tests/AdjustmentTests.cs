@@ -132,6 +132,68 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
     }
 
+    public class StepControlAdjustmentTests
+    {
+        /// <summary>
+        /// The module adjusts with its adjustment weight on the pan and waits for the operator ("C") to take the
+        /// deviation left; Continue sends "C2 C".
+        /// </summary>
+        [Fact]
+        public async Task CaldanorExternalUserSensitivityAdjustmentFromTheMenu_WaitsForTheOperatorToTakeTheResult()
+        {
+            using (var program = new Program("CALDANOR"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                await program.ConnectAsync();
+                program.Instrument.LoadGram = 100m;
+                program.Instrument.SensitivityError = 0.001m;
+                var activity = await program.StartAsync<CALDANOR.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
+                activity.Continue();
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains(activity.StepLogs, step => step.StepName == SensitivityAdjustmentState.AdjustmentPassed);
+                Assert.Equal(new[] { "C5 1", "C2", "C2 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("C", System.StringComparison.Ordinal)));
+                Assert.True(program.Instrument.Adjusted["XP0209"]);
+            }
+        }
+
+        /// <summary>
+        /// The module adjusts with the reference weight on the pan and waits for the operator ("C") until the weight is
+        /// off the pan; each Continue sends "XP0623 C".
+        /// </summary>
+        [Fact]
+        public async Task CaldanorStandardAdjustmentFromTheMenu_WaitsForTheOperatorToRemoveTheWeight()
+        {
+            using (var program = new Program("CALDANOR"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                await program.ConnectAsync();
+                program.Instrument.LoadGram = 100m;
+                program.Instrument.SensitivityError = 0.001m;
+                var activity = await program.StartAsync<CALDANOR.Adjustment.Standard.StandardAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
+                activity.Continue();
+                await Program.Until(() => activity.IsWaitingToContinue);
+                program.Instrument.LoadGram = 0m;
+                activity.Continue();
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0620 1", program.Instrument.ReceivedLines);
+                Assert.Equal(2, program.Instrument.ReceivedLines.Count(line => line == "XP0623 C"));
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+            }
+        }
+    }
+
     public class FactoryZeroAdjustmentTests
     {
         [Fact]
