@@ -31,7 +31,7 @@ namespace PRIRONOR.Calralio.Checkweigher
         }
 
         /// <inheritdoc />
-        public override string Name => CheckweigherConnectorText.ConnectToCheckweigher;
+        public override string Name => string.Format(CheckweigherConnectorText.ConnectToCheckweigher, "checkweigher");
 
         /// <summary>
         /// Gets the <see cref="CoreState"/>.
