@@ -316,16 +316,11 @@ namespace SicsBalance
         /// </summary>
         private IList<string> StandardAdjustment(List<string> args)
         {
-            decimal reference;
-            if (args.Count != 2 || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            decimal reference, reading;
+            var refusal = StandardAdjustmentRefusal(args, out reference, out reading);
+            if (refusal != null)
             {
-                return new[] { "XP0623 L" };
-            }
-
-            decimal reading = GrossGram - _zero;
-            if (!Stable || Math.Abs(reading - reference) > reference / 20)
-            {
-                return new[] { "XP0623 I" };
+                return refusal;
             }
 
             var lines = new List<string>();
@@ -338,6 +333,22 @@ namespace SicsBalance
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings));
             lines.Add("XP0623 A");
             return lines;
+        }
+
+        /// <summary>
+        /// The reference weight w of "XP0623 m w" and the load on the pan; null, or the balance's refusal: "L" for a
+        /// wrong argument, "I" without the weight on the stable pan (within 5 %).
+        /// </summary>
+        private IList<string> StandardAdjustmentRefusal(List<string> args, out decimal reference, out decimal reading)
+        {
+            reference = 0;
+            reading = GrossGram - _zero;
+            if (args.Count != 2 || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            {
+                return new[] { "XP0623 L" };
+            }
+
+            return !Stable || Math.Abs(reading - reference) > reference / 20 ? new[] { "XP0623 I" } : null;
         }
 
         /// <summary>

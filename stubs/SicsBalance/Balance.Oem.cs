@@ -175,16 +175,11 @@ namespace SicsBalance
         /// </summary>
         private IList<string> OemStandardAdjustment(List<string> args)
         {
-            decimal reference;
-            if (args.Count != 2 || !decimal.TryParse(args[1], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            decimal reference, reading;
+            var refusal = StandardAdjustmentRefusal(args, out reference, out reading);
+            if (refusal != null)
             {
-                return new[] { "XP0623 L" };
-            }
-
-            decimal reading = GrossGram - _zero;
-            if (!Stable || Math.Abs(reading - reference) > reference / 20)
-            {
-                return new[] { "XP0623 I" };
+                return refusal;
             }
 
             var lines = new List<string> { "XP0623 B" };
