@@ -6,7 +6,7 @@ using System;
 namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Eccentricity
 {
   /// <summary>
-  /// Eccentricity settings limited to a maximum of Capacity2, with no 30 % lower limit.
+  /// Eccentricity settings limited to a maximum of Capacity2 (Capacity1 on a balance with one range), with no 30 % lower limit.
   /// </summary>
   internal class EccentricityAdjustmentSettings : EccentricityAdjustmentBaseSettings
   {
@@ -21,9 +21,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Eccentr
         if (value <= Weight.Zero)
           throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
         // A test weight equal to Capacity2 is still accepted.
-        if (value > BaseSpecification.Capacity2)
+        if (value > (BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1))
           throw new BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,
-                                                           BaseSpecification.Capacity2
+                                                           (BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1)
                                                                             .ToString(BaseSpecification.Unit, true)
                                                          + BaseSpecification.Unit.LocaleInvariantAbbreviation()));
 
@@ -44,9 +44,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Eccentr
         // Unlike TestWeight, a tolerance of zero is accepted.
         if (value < Weight.Zero)
           throw new ArgumentException(Text.ArgumentExceptionWeightCannotBeNegative);
-        if (value > BaseSpecification.Capacity2)
+        if (value > (BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1))
           throw new BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionToleranceCannotExceedCapacity,
-                                                           BaseSpecification.Capacity2
+                                                           (BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1)
                                                                             .ToString(BaseSpecification.Unit, true)
                                                          + BaseSpecification.Unit.LocaleInvariantAbbreviation()));
 

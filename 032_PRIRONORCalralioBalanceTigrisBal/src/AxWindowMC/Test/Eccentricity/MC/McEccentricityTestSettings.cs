@@ -7,7 +7,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Test.Eccentricity.
 {
     /// <summary>
     /// Balance-specific eccentricity settings that bound the test weight and tolerance by the
-    /// balance's Capacity2.
+    /// balance's Capacity2 (Capacity1 on a balance with one range).
     /// </summary>
     public class McEccentricityTestSettings : BaseClasses.Eccentricity.Test.MC.McEccentricityTestSettings
     {
@@ -38,9 +38,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Test.Eccentricity.
                 {
                     throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
                 }
-                if (value > BaseSpecification.Capacity2)
+                if (value > (BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1))
                 {
-                    throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,BaseSpecification.Capacity2.ToString(BaseSpecification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(BaseSpecification.Unit)));
+                    throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,(BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1).ToString(BaseSpecification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(BaseSpecification.Unit)));
                 }
                 
                 // The reference center weight is always kept equal to the test weight, so the
@@ -74,9 +74,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Test.Eccentricity.
                 {
                     throw new ArgumentException(Text.ArgumentExceptionWeightCannotBeNegative);
                 }
-                if (value > BaseSpecification.Capacity2)
+                if (value > (BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1))
                 {
-                    throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionToleranceCannotExceedCapacity,BaseSpecification.Capacity2.ToString(BaseSpecification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(BaseSpecification.Unit)));
+                    throw new BalanceCapacityException(String.Format(Text.BalanceCapacityExceptionToleranceCannotExceedCapacity,(BaseSpecification.Capacity2 ?? BaseSpecification.Capacity1).ToString(BaseSpecification.Unit, true)+Weighing.UnitMethods.LocaleInvariantAbbreviation(BaseSpecification.Unit)));
                 }
                 
                 ToleranceBase = value;
