@@ -1,9 +1,9 @@
 // Stands in for an Aquarius titrator (EVA) in service mode: the instrument with its terminal and the modules
 // attached to it (dDrive burette drives with their burettes, dSens sensors, dPump pumps), each with its serial
-// number and usage counters as properties, its service dates, service life and contact, and the service methods the
-// tool starts. The piston force test measures the force of the drive the tool's input file names against the limits
-// of the tool's limits file and writes its result as a pdkdb file; a method the instrument does not know writes no
-// result.
+// number and usage counters as properties, its service dates (following the service life written to it) and contact,
+// and the service methods the tool starts. The piston force test measures the force of the drive the tool's input
+// file names against the limits of the tool's limits file and writes its result as a pdkdb file; a method the
+// instrument does not know writes no result.
 namespace ProtobufInstrument
 {
     using System;
@@ -104,6 +104,27 @@ namespace ProtobufInstrument
 
             Info.Modules.Add(new MModuleInfo { ModuleId = Info.Modules.Count + 1, ModuleName = moduleInfoName, ModuleSerialNumber = serialNumber, ModuleVersionSw = firmware });
             return number;
+        }
+
+        /// <summary>
+        /// A service life written counts its days from the day it is written: that day becomes the last service, and the
+        /// next one lies that many days on.
+        /// </summary>
+        protected override bool Set(string path, MProperty value)
+        {
+            if (!base.Set(path, value))
+            {
+                return false;
+            }
+
+            if (path == "Service.ServiceLife")
+            {
+                var today = DateTime.SpecifyKind(DateTime.Today, DateTimeKind.Utc);
+                Properties["Service.LastDate"] = new MProperty { ValueDatetime = Timestamp.FromDateTime(today) };
+                Properties["Service.NextDate"] = new MProperty { ValueDatetime = Timestamp.FromDateTime(today.AddDays(value.ValueInt32)) };
+            }
+
+            return true;
         }
 
         private IDictionary<string, byte[]> Run(string method, string comment)

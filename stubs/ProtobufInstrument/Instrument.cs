@@ -369,7 +369,7 @@ namespace ProtobufInstrument
         /// <summary>
         /// Only a property that exists can be set, and only with a value of its own type.
         /// </summary>
-        private bool Set(string path, MProperty value)
+        protected virtual bool Set(string path, MProperty value)
         {
             if (value == null || !Properties.TryGetValue(path, out var current) || current.ValueTypeCase != value.ValueTypeCase)
             {

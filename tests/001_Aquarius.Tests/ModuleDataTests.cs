@@ -83,7 +83,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
         }
 
         [Fact]
-        public async Task ServiceDate_TheServiceLifeUntilTheNextDateAndTheTechnicianAreWrittenToTheInstrument()
+        public async Task ServiceDate_TheServiceLifeUntilTheNextDateAndTheTechnicianAreWritten_TheHomeScreenShowsTheNextDate()
         {
             using (var program = new Program())
             {
@@ -97,6 +97,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 Assert.Equal(ExecutorResult.ValueStored, activity.Result);
                 Assert.Equal(180, program.Instrument.Properties["Service.ServiceLife"].ValueInt32);
                 Assert.Equal(program.Core.Session.User.DisplayName, program.Instrument.Properties["Service.Contact"].ValueString);
+                // The instrument counts the service life from today: back on the home screen, the next service is the date chosen.
+                Assert.True(SpinWait.SpinUntil(() => program.Executor.CurrentActivity is HomeActivity.HomeActivity home && home.IsUpdated
+                                                     && home.NextServiceDate.Date == DateTime.Today.AddDays(180), 10000));
             }
         }
 

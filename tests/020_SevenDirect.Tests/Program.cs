@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
                 new[] { typeof(CommonBaseConstants), typeof(WorkflowBase.Checklist.WorkflowChecklistBaseActivity) }, new[] { typeof(Connectors.SevenServiceUsbConnector.ISevenServiceUsbDevice) })
         {
             Store.LocalFolder = BasePath + "DSM";
-            SignIn("<ServiceDocument101>True</ServiceDocument101><ServiceDocument103>True</ServiceDocument103>");
+            SignIn("<ServiceDocument101>True</ServiceDocument101><ServiceDocument103>True</ServiceDocument103>", "<SignatureFile>ada-tech.png</SignatureFile>");
             AddDevice(SerialNumber, Model, "SevenDirect");
             Connector = new Connectors.SevenServiceUsbConnector.SevenServiceUsbConnector(Core, Instrument);
             // A screen that has just completed is still handing back to the home screen: a pick waits for that.
@@ -45,18 +45,29 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
         }
 
         /// <summary>
-        /// Starts a step of the running workflow, as its dashboard does, and waits until the step's screen is open.
+        /// Starts a step of the running workflow, as its dashboard does, and waits until the step's screen is open: the
+        /// executor reports its current activity once that is activated.
         /// </summary>
         public async Task<IActivity> StartItemAsync(Workflow.WorkflowExecutable workflow, Workflow.IWorkflowItem item)
         {
             SpinWait.SpinUntil(() => Executor.CurrentActivity == workflow.CurrentActivity, 10000);
+            var opened = new System.Collections.Concurrent.ConcurrentBag<IActivity>();
+            System.ComponentModel.PropertyChangedEventHandler reported = (sender, e) =>
+            {
+                if (e.PropertyName == nameof(Executor.CurrentActivity))
+                {
+                    opened.Add(Executor.CurrentActivity);
+                }
+            };
+            Executor.PropertyChanged += reported;
             workflow.StartItem(item);
             var activity = workflow.CurrentActivity;
-            while (Executor.CurrentActivity != activity)
+            for (int wait = 0; wait < 500 && !System.Linq.Enumerable.Contains(opened, activity); wait++)
             {
                 await Task.Delay(20);
             }
 
+            Executor.PropertyChanged -= reported;
             return activity;
         }
     }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -15,6 +16,8 @@ using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.MaintenanceReport.CreateCertificate;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.VisualChecksAndCleaning;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Checklist;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Data.ServiceDate;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
@@ -172,6 +175,59 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
                 // The test's entry, its results read from its result file, and the section of the tool files.
                 Assert.Equal(2, ids.Count(id => id == "InputsResistivity"));
                 Assert.Contains("Certification Tools", ids);
+            }
+        }
+
+        [Fact]
+        public async Task Maintenance_RunToItsEnd_SendsItsReportWithTheChecklistAnswersToDsm()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteVoltmeter();
+                ToolFiles.WriteMeterKit((30.0m, 1.0974m));
+                program.Store.ServiceDocumentTypes.Add("Maintenance");
+                await program.ConnectAsync();
+                var maintenance = (SevenDirectMaintenanceExecutable)await program.StartExecutableAsync<SevenDirectMaintenanceExecutable>();
+                ((Activities.Maintenance.MaintenanceReport.Preparation.PreparationActivity)await program.StartItemAsync(maintenance, maintenance.Chapters.Single().Items.Single())).Proceed();
+                var steps = maintenance.Chapters.Last().Items;
+                var answered = new List<string>();
+                foreach (var step in steps.Take(2))
+                {
+                    var checklist = (ChecklistBaseActivity)await program.StartItemAsync(maintenance, step);
+                    foreach (var item in checklist.ChecklistTables.SelectMany(table => table.Checklist))
+                    {
+                        item.Options[0].IsChecked = true;
+                        answered.Add(item.Text);
+                    }
+
+                    await checklist.Finish();
+                }
+
+                foreach (var step in steps.Skip(2))
+                {
+                    var test = (Activities.BaseClasses.Executor.ExecutorBaseActivity)await program.StartItemAsync(maintenance, step);
+                    if (test is InputsTestResistivityActivity inputs)
+                    {
+                        ToolFiles.Select(inputs, ToolFiles.Voltmeter);
+                        inputs.FileName2 = ToolFiles.MeterKit;
+                        inputs.FullFileName2 = Path.Combine(CommonBaseConstants.ConfigDataPath, ToolFiles.MeterKit);
+                    }
+
+                    await test.Proceed();
+                    ToolFiles.WaitForMethod(test);
+                    await test.Proceed();
+                }
+
+                var serviceDate = (ServiceDateActivity)await program.StartItemAsync(maintenance, maintenance.Chapters.Last().Items.Single());
+                Assert.True(SpinWait.SpinUntil(() => serviceDate.State == CommonBaseClasses.Data.ServiceDate.ServiceDateActivityState.ReadyState, 10000));
+                serviceDate.NextServiceDate = DateTime.Today.AddDays(200);
+                await serviceDate.Finish();
+                var create = (CreateMaintenanceReportActivity)await program.StartItemAsync(maintenance, maintenance.Chapters.Last().Items.Single());
+                await create.ProceedAsync();
+
+                // The report of the maintenance, as DSM keeps it, holds what the technician answered in both checklists.
+                var report = System.Text.Encoding.UTF8.GetString(program.Store.Files.Single(file => file.Key.EndsWith(@"\Maintenance\Maintenance.xml")).Value);
+                Assert.All(answered, text => Assert.Contains(System.Security.SecurityElement.Escape(text), report));
             }
         }
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.DSM;
@@ -17,7 +18,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Checklist
     /// <summary>
     /// A checklist step that can also add its answers and its remark to the customer report.
     /// </summary>
-    public abstract class WorkflowChecklistBaseActivity : ChecklistActivity
+    public abstract class WorkflowChecklistBaseActivity : ChecklistActivity, IReportActivity
     {
         protected bool _needsCustomerReportEntry;
 

@@ -65,7 +65,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Maintenance.Mai
 
         protected override TypeOfReport TypeOfReport
         {
-            get { return TypeOfReport.Maintenancereport; }
+            get { return TypeOfReport.Maintenance; }
         }
         #endregion
 
