@@ -717,8 +717,8 @@ namespace PRIRONOR.Calralio.Sics.Balance
         }
 
         /// <summary>
-        /// Per tolerance profile: its id, the certificate and dates of its calibration, and the
-        /// smallest net weight of its first MinWeigh entry with that entry's unit.
+        /// Per tolerance profile: its id, the certificate and dates of its calibration (1 January
+        /// 1970, not set, without one), and the smallest net weight of its first MinWeigh entry with that entry's unit.
         /// </summary>
         public async Task<Tuple<List<uint>, List<string>, List<DateTime>, List<DateTime>, List<decimal?>, List<Unit>>> GetCalibrationAndMinWeighSettings(CancellationToken cancellationToken)
         {
@@ -731,8 +731,8 @@ namespace PRIRONOR.Calralio.Sics.Balance
                 var minWeigh = minWeighs.MinWeighSettingsCollection.FirstOrDefault(m => m.ToleranceProfileId == profile.Id);
                 result.Item1.Add((uint)profile.Id);
                 result.Item2.Add(calibration?.CertificateId);
-                result.Item3.Add(calibration?.CalibrationDate ?? default(DateTime));
-                result.Item4.Add(calibration?.NextCalibrationDueDate ?? default(DateTime));
+                result.Item3.Add(calibration?.CalibrationDate ?? new DateTime(1970, 1, 1));
+                result.Item4.Add(calibration?.NextCalibrationDueDate ?? new DateTime(1970, 1, 1));
                 result.Item5.Add(minWeigh == null ? (decimal?)null : (decimal)minWeigh.MinWeighValue);
                 result.Item6.Add(minWeigh?.MinWeighUnit ?? Unit.Gram);
             }

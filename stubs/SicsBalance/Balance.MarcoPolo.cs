@@ -1,9 +1,10 @@
 // Stands in for a SICS balance (continued): a MarcoPolo balance, a compact balance that keeps its service data (the
 // same as a modular balance's, see ServiceData) and answers its own commands: its mode ("I26" 0 weighing, 2 service;
 // "XP0600" restarts into a mode once the extended commands, or a Juno's own set, are open; "XP3110 1" into its update
-// mode), serial number, service provider address ("XM1014"), service reminder, a Juno balance's counters ("XM0071", "I33"), the two unit sets of its
-// unit menu ("XP0320", "XP0321"), its MinWeigh data, and its adjustments with an external weight ("C2" with "M19",
-// "XP0601") and with the built-in weight ("XP0602"). Every answer is computed from the balance's state.
+// mode), serial number, service provider address ("XM1014"), service reminder, a Juno balance's counters ("XM0071",
+// "I33") and its three weighing profiles, the two unit sets of its unit menu ("XP0320", "XP0321"), its MinWeigh data,
+// and its adjustments with an external weight ("C2" with "M19", "XP0601") and with the built-in weight ("XP0602").
+// Every answer is computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -14,11 +15,30 @@ namespace SicsBalance
     public partial class Balance
     {
         private bool _standby;
+        private bool _juno;
 
         /// <summary>
         /// A MarcoPolo balance.
         /// </summary>
         public bool MarcoPolo { get; set; }
+
+        /// <summary>
+        /// A Juno balance: it keeps three weighing profiles (tolerance profiles, "XM1071"), made with its weighing
+        /// settings, without a calibration, the first one active (default).
+        /// </summary>
+        public bool Juno
+        {
+            get { return _juno; }
+            set
+            {
+                _juno = value;
+                while (value && Profiles.Count < 3)
+                {
+                    SaveProfile(new[] { "0", "Profile" + (Profiles.Count + 1), "0", Profiles.Count == 0 ? "1" : "0", "2" }
+                        .Concat(WeighingSettings.Select(setting => setting.ToString(CultureInfo.InvariantCulture))).ToList());
+                }
+            }
+        }
 
         /// <summary>
         /// "XP3110 1" has put the balance into its firmware update mode.

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
@@ -424,6 +425,33 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 await Program.Until(() => activity.Result == ExecutorResult.Success);
 
                 Assert.Equal(3, program.Instrument.WeighingSettings[1]);
+            }
+        }
+
+        [Fact]
+        public async Task ToleranceProfile_AProfileSetFromTheOfferedWeighingModeAndReadabilityIsSavedOnTheBalance()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Answer("XM1071 0 Routine 0 1 2 0 2 1 0 0");
+                // The readabilities the type data allow: 1 d and 2 d.
+                program.Instrument.ServiceData["XP0959"] = "17";
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Balance.ToleranceProfile.ToleranceProfileActivity>();
+                Assert.Equal(Balance.ToleranceProfile.ToleranceProfileState.AwaitingToleranceProfileSelectionConfirmation, activity.State);
+
+                var profile = activity.CreateNewToleranceProfileExtended();
+                profile.NewToleranceProfileName = "Daily";
+                var setting = new Weighing.WeighingSetting
+                {
+                    WeighingMode = activity.WeighingModesList.Last(), EnvironmentMode = activity.EnviromentModeList.First(),
+                    ValueRelease = activity.ValueReleaseList.Last(), AutoZero = Weighing.AutoZero.On, Readability = activity.ReadabilitiesList.Last()
+                };
+                await activity.SaveToleranceProfileAsync(profile, null, setting, new List<Weighing.Unit> { Weighing.Unit.Gram }, new List<Balance.ToleranceProfile.GuiMinWeighData>(), 0, false, false);
+
+                Assert.Equal(Balance.ToleranceProfile.ToleranceProfileState.ReadyToFinish, activity.State);
+                // Dynamic weighing 4, very stable 0, very reliable 4, auto zero on 0, 2 d 1 ("M23" as the MarcoPolo balances read it).
+                Assert.Equal(new[] { 4, 0, 4, 0, 1 }, program.Instrument.Profiles.Single(p => p.Name == "Daily").Values.Skip(3));
             }
         }
     }

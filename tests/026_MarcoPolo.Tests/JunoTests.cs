@@ -140,23 +140,22 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         [Fact]
-        public async Task InstrumentConfigurationReport_ShowsTheCalibrationOfEachWeighingProfile()
+        public async Task InstrumentConfigurationReport_ShowsTheCalibrationOfEachOfTheThreeWeighingProfiles_AProfileWithoutOneHasNoDate()
         {
             using (var program = new Program(Model))
             {
                 program.Instrument.Calibrations.Add(new[] { "4", "1", "K-17", "Routine", "01.03.2026", "01.03.2027", "0", "0", "2", "0", "2", "1", "0", "0" });
-                foreach (int calibration in new[] { 4, 0, 0 })
-                {
-                    program.Instrument.Answer("XM1071 0 P" + program.Instrument.Profiles.Count + " " + calibration + " 1 1 0 2 1 0 0");
-                }
-
+                // The first of the balance's own three weighing profiles is linked to the calibration.
+                program.Instrument.Answer("XM1071 1 Profile1 4 1 2 0 2 1 0 0");
                 program.Store.RightsManagementData["T1"] = program.Store.RightsManagementData["T1"].Replace("</View1>", "<DmsSetupReport>True</DmsSetupReport></View1>");
                 await program.ConnectAsync();
 
                 var activity = await program.StartActivityAsync<Juno.Report.WeighingSettingsReportActivity>();
 
-                var certificates = activity.Report.Groups.Where(g => g.Key.StartsWith("WeighingProfile")).Select(g => g.Items.Single(i => i.Key == "CertificateID").ValueAsFound);
-                Assert.Equal(new[] { "K-17", null, null }, certificates);
+                var profiles = activity.Report.Groups.Where(g => g.Key.StartsWith("WeighingProfile")).ToList();
+                Assert.Equal(new[] { "K-17", null, null }, profiles.Select(g => g.Items.Single(i => i.Key == "CertificateID").ValueAsFound));
+                Assert.Equal(new[] { new DateTime(2026, 3, 1).ToShortDateString(), PRIRONOR.Calralio.Balance.Properties.Text.NA, PRIRONOR.Calralio.Balance.Properties.Text.NA },
+                    profiles.Select(g => g.Items.Single(i => i.Key == "Actualcalibrationdate").ValueAsFound));
             }
         }
 

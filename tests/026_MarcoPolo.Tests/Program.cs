@@ -37,7 +37,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         /// <param name="adjustmentsSelectable">Whether the model's type data let the user select adjustments ("XP0333").</param>
         public Program(string model = "ML204T", bool approved = false, bool adjustmentsSelectable = true)
             : base("lars-", FilesOf(FamilyTypes), FilesOf(BalanceLibraries),
-                new SicsBalance.Balance { Model = model, SerialNumber = SerialNumber, TypeDefinitionNumber = Tdnr, HardwareId = HardwareId, MarcoPolo = true }, userFolder: UserHome)
+                new SicsBalance.Balance { Model = model, SerialNumber = SerialNumber, TypeDefinitionNumber = Tdnr, HardwareId = HardwareId, MarcoPolo = true, Juno = model == JunoTests.Model }, userFolder: UserHome)
         {
             Approved = approved;
             AdjustmentsSelectable = adjustmentsSelectable;

@@ -147,7 +147,7 @@ namespace PRIRONOR.Calralio.Sics.Balance.Tests
             Assert.Equal("Ada Tech", item("BalanceConfigurationExportHeader", "CurrentUser").Label);
             Assert.Equal(new[] { "XS205", "B912345678", "2.30.1" },
                 new[] { "BalanceType", "BridgeSerialNumber", "BalanceSoftwareVersion" }.Select(key => item("BalanceInfoHeader", key).Value));
-            Assert.Equal(new[] { "g", "Dosing", "Unstable", "Very reliable", "Off", "Micro" },
+            Assert.Equal(new[] { "g", "Dosing", "Unstable", "Very reliable", "Off", "Twenty D" },
                 new[] { "Unit", "WeighingMode", "Environment", "ValueRelease", "AutoZero", "Readability" }.Select(key => item("InstrumentSettings", key).Value));
         }
 

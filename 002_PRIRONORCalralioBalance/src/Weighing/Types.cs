@@ -38,10 +38,11 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")]
         DynamicWeighing,
-        // The names the SICS balance library (part 030) reads from and writes to the balance.
-        AlibiMemory, FastDosing, Analytical, Optimum,
+        // The names the SICS balance library (part 030) reads from and writes to the balance ("M01" 0, 1, 3, 4; Dosing is 2).
+        [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] AlibiMemory = NormalWeighing, [Display(ResourceType = typeof(Properties.Text), Name = "SensorMode")] FastDosing = FixedFilter,
+        [Display(ResourceType = typeof(Properties.Text), Name = "CheckWeighing")] Analytical = CheckWeighing, [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")] Optimum = DynamicWeighing,
         // The names the Tigris balances (part 032) use.
-        AdaptiveFilterMode, Applicate, FastestMode, FilterOff, FilterOn, Synerex, USP, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
+        AdaptiveFilterMode = DynamicWeighing + 1, Applicate, FastestMode, FilterOff, FilterOn, Synerex, USP, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
         // The names the laboratory balances (part 007) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Standard = NormalWeighing, Fastest = FastestMode, High = USP + 1, Quick, Smart,
         // The names the moisture analyzers (part 027) use.
@@ -292,10 +293,14 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")]
         R500D,
-        // The names the SICS balance library (part 030) reads from and writes to the balance.
-        OneTenThousandth, OneHundredThousandth, Exactly, Analytical, Micro, Semimikro, Super, Wide, Counting, Custom,
+        // The names the SICS balance library (part 030) reads from and writes to the balance ("M23" 0 to 9, as the MarcoPolo balances read it).
+        [Display(ResourceType = typeof(Properties.Text), Name = "OneD")] OneTenThousandth = R1D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoD")] OneHundredThousandth = R2D,
+        [Display(ResourceType = typeof(Properties.Text), Name = "FiveD")] Exactly = R5D, [Display(ResourceType = typeof(Properties.Text), Name = "TenD")] Analytical = R10D,
+        [Display(ResourceType = typeof(Properties.Text), Name = "TwentyD")] Micro = R20D, [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")] Semimikro = R50D,
+        [Display(ResourceType = typeof(Properties.Text), Name = "HundredD")] Super = R100D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoHundredD")] Wide = R200D,
+        [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")] Counting = R500D, [Display(ResourceType = typeof(Properties.Text), Name = "ThousandD")] Custom = R1000D,
         // The names the Tigris balances (part 032) use.
-        Disabled, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
+        Disabled = R500D + 1, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
         // The names the OEM balances (part 028) use.
         Hidden = _1mg + 1, Two, Three, Four, Five,
         // The names the moisture analyzers (part 027) use.
