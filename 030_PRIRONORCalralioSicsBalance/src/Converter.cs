@@ -219,7 +219,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
 				case 1: return Readability.OneHundredThousandth;
 				case 2: return Readability.Exactly;
 				case 3: return Readability.Analytical;
-				case 4: return Readability.Micro;
+				case 4: return Readability.R20D;
 				case 5: return Readability.Semimikro;
 				case 6: return Readability.Super;
 				case 7: return Readability.Wide;
@@ -243,7 +243,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
 				case Readability.OneHundredThousandth: return 1;
 				case Readability.Exactly: return 2;
 				case Readability.Analytical: return 3;
-				case Readability.Micro: return 4;
+				case Readability.R20D: return 4;
 				case Readability.Semimikro: return 5;
 				case Readability.Super: return 6;
 				case Readability.Wide: return 7;

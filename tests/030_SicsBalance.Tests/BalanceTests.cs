@@ -68,7 +68,7 @@ namespace PRIRONOR.Calralio.Sics.Balance.Tests
     {
         private static readonly WeighingSetting Dosing = new WeighingSetting
         {
-            WeighingMode = WeighingMode.Dosing, EnvironmentMode = EnvironmentMode.Bad, ValueRelease = ValueRelease.Fine, AutoZero = AutoZero.Off, Readability = Readability.Micro
+            WeighingMode = WeighingMode.Dosing, EnvironmentMode = EnvironmentMode.Bad, ValueRelease = ValueRelease.Fine, AutoZero = AutoZero.Off, Readability = Readability.R20D
         };
 
         [Fact]

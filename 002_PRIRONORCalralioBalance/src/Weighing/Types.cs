@@ -293,14 +293,14 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         /// </summary>
         [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")]
         R500D,
-        // The names the SICS balance library (part 030) reads from and writes to the balance ("M23" 0 to 9, as the MarcoPolo balances read it).
+        // The names the SICS balance library (part 030) reads from and writes to the balance ("M23" 0 to 9, as the MarcoPolo balances read it; code 4 is R20D, Micro is the AX's own).
         [Display(ResourceType = typeof(Properties.Text), Name = "OneD")] OneTenThousandth = R1D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoD")] OneHundredThousandth = R2D,
         [Display(ResourceType = typeof(Properties.Text), Name = "FiveD")] Exactly = R5D, [Display(ResourceType = typeof(Properties.Text), Name = "TenD")] Analytical = R10D,
-        [Display(ResourceType = typeof(Properties.Text), Name = "TwentyD")] Micro = R20D, [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")] Semimikro = R50D,
+        [Display(ResourceType = typeof(Properties.Text), Name = "FiftyD")] Semimikro = R50D,
         [Display(ResourceType = typeof(Properties.Text), Name = "HundredD")] Super = R100D, [Display(ResourceType = typeof(Properties.Text), Name = "TwoHundredD")] Wide = R200D,
-        [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")] Counting = R500D, [Display(ResourceType = typeof(Properties.Text), Name = "ThousandD")] Custom = R1000D,
+        [Display(ResourceType = typeof(Properties.Text), Name = "FifeHundredD")] Counting = R500D, [Display(ResourceType = typeof(Properties.Text), Name = "ThousandD")] Custom = R1000D, Micro = R500D + 1,
         // The names the Tigris balances (part 032) use.
-        Disabled = R500D + 1, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
+        Disabled, Enough, Enough2, Enough3, High, High2, High3, Highest, Highest2, Highest3, Hundred, Low, Milli, One, Ten, _0d15g, _0d1mg, _100mg, _10mg, _1g, _1mg, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unspecified = Na,
         // The names the OEM balances (part 028) use.
         Hidden = _1mg + 1, Two, Three, Four, Five,
         // The names the moisture analyzers (part 027) use.
