@@ -4,7 +4,8 @@
 // display key ("XM1070 k" presses key k, "XM1070" reads the last one), the pipette tolerance in percent ("LH01"), the service
 // provider address ("XM1014"), its serial number ("XP0304 n", taken in the single range, the one a service program switches
 // to), the adjustment weight ("M19") and its adjustments with an external weight: the user's with the
-// adjustment weight ("C2") and the service's with a reference weight ("XP0601 w"). Every answer is computed from its state.
+// adjustment weight ("C2") and the service's with a reference weight ("XP0601 w"), and whether its type data make it an approved
+// balance ("XP0335"). Every answer is computed from its state.
 namespace SicsBalance
 {
     using System;
@@ -32,6 +33,11 @@ namespace SicsBalance
         /// The pipette tolerance in percent ("LH01", entry 1).
         /// </summary>
         public int PipetteTolerance { get; set; } = 5;
+
+        /// <summary>
+        /// "XP0335": 1 when the balance's type data make it an approved balance, else 0.
+        /// </summary>
+        public int Approved { get; set; } = 1;
 
         /// <summary>
         /// The answers a DropLet balance gives in its own way; null for every other command and for the other balances.
@@ -83,6 +89,18 @@ namespace SicsBalance
                     return ServiceProviderAnswer(code, args);
                 case "M19":
                     return new[] { "M19 A " + Format(AdjustmentWeightGram) + " g" };
+                case "XP0335":
+                    return Setting(code, args, v => Approved = v, Approved);
+                case "XP0301":
+                case "XP0303":
+                    // The balance's one component (its row in Modules) takes the designation and the type definition number a
+                    // type data load writes; the balance's own answer keeps them as well.
+                    if (args.Count == 1)
+                    {
+                        Modules.ForEach(module => module[code == "XP0301" ? 1 : 5] = args[0]);
+                    }
+
+                    return null;
                 case "C2":
                     return MarcoPoloAdjustment(code, AdjustmentWeightGram, Math.Abs(LoadGram - AdjustmentWeightGram) <= AdjustmentWeightGram / 1000,
                         code + " B " + Format(AdjustmentWeightGram) + " g");

@@ -1,9 +1,11 @@
 // Stands in for a SICS balance (continued): a Tigris balance, which lists its adjustments in its own
 // commands and record layout, and the system index list of a modular balance ("XP0345": the evaluation unit's and
 // the weighing module's system numbers) with the change log its changes write ("I27"), its setting blocks ("XP1700") and
-// its linearity adjustment with the built-in weights ("XP0605"), its MinWeigh methods ("XP0351", "XP0349", "XP0353"), its
-// level sensor ("XP0609"), and the stability, load reading and least-square linearity values of its blocks 97 and 7
-// ("XP1700 n"). The answers are computed from the balance's state.
+// its linearity adjustment with the built-in weights ("XP0605"), its MinWeigh methods ("XP0351", "XP0349", "XP0353", the one
+// in use "XP0352"; an AX, MX or UMX balance keeps one) with the applications the user may select ("XP0322"), its
+// level sensor ("XP0609"), the stability, load reading and least-square linearity values of its blocks 97 and 7
+// ("XP1700 n"), its adjustments with an external weight ("C2", "XP0601 w"), its restart after a type data load ("XA0002")
+// and the bridge and terminal "I14" lists of a balance of the XP lines. The answers are computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -42,11 +44,33 @@ namespace SicsBalance
         public SortedDictionary<int, int> SettingBlocks { get; } = new SortedDictionary<int, int> { [1] = 0, [7] = 0 };
 
         /// <summary>
-        /// The MinWeigh methods of a Tigris balance, numbered from 1: each its name and test parameters ("XP0351"), the tare
-        /// and the smallest net weight of its three ranges ("XP0349") and its weighing mode, environment and auto zero
-        /// ("XP0353").
+        /// The places of the MinWeigh methods of a Tigris balance, numbered from 1 (a free place has no name): each its name and
+        /// test parameters ("XP0351"), the tare and the smallest net weight of its three ranges ("XP0349") and its weighing mode,
+        /// environment and auto zero ("XP0353").
         /// </summary>
-        public List<string[]> MinWeighMethods { get; } = new List<string[]>();
+        public List<string[]> MinWeighMethods { get; } = Enumerable.Range(0, 4).Select(place => new[] { "", "", "0", "0", "0", "0", "0", "0", "0", "0", "0" }).ToList();
+
+        /// <summary>
+        /// The MinWeigh method in use ("XP0352"; 0 none).
+        /// </summary>
+        public int MinWeighMethod { get; set; }
+
+        /// <summary>
+        /// An AX, MX or UMX balance keeps one MinWeigh method (the first place): "XP0351" reads and writes its test
+        /// parameters only, "XP0349" and "XP0353" its ranges and settings without the method's number.
+        /// </summary>
+        public bool SingleMinWeighMethod { get; set; }
+
+        /// <summary>
+        /// The applications the user may select ("XP0322"; bit 8 MinWeigh), then the factory's, as bit sets.
+        /// </summary>
+        public int[] SelectableApplications { get; } = { 0, 0 };
+
+        /// <summary>
+        /// The terminal of a balance of the XP lines as "I14" lists it after the balance's bridge: model, type, software
+        /// version, serial number and type definition number; null for a balance without one.
+        /// </summary>
+        public string[] Terminal { get; set; }
 
         /// <summary>
         /// The value release the MinWeigh methods share ("XP0357").
@@ -88,20 +112,33 @@ namespace SicsBalance
                         return null;
                     }
 
-                    // The mode the balance is in needs no restart.
+                    // The mode the balance is in needs no restart; another one is taken, then the balance restarts into it.
                     if ((args[0] == "1") == ServiceMode)
                     {
                         return new[] { "XP0600 A" };
                     }
 
                     ServiceMode = args[0] == "1";
-                    return Restart();
+                    return new[] { "XP0600 A" }.Concat(Restart()).ToList();
                 case "XP0609":
                     return Tigris ? LevelSensor(args) : null;
                 case "XP0351":
                 case "XP0349":
                 case "XP0353":
-                    return Tigris ? TigrisMinWeigh(code, args) : null;
+                    return !Tigris ? null : SingleMinWeighMethod ? SingleMinWeigh(code, args) : TigrisMinWeigh(code, args);
+                case "XP0352":
+                    return Tigris ? Setting(code, args, v => MinWeighMethod = v, MinWeighMethod) : null;
+                case "XP0322":
+                    return !Tigris ? null : args.Count == 0 ? new[] { "XP0322 A " + string.Join(" ", SelectableApplications) } : WriteAll(code, args, SelectableApplications);
+                case "C2":
+                    return Tigris ? MarcoPoloAdjustment(code, AdjustmentWeightGram, Math.Abs(LoadGram - AdjustmentWeightGram) <= AdjustmentWeightGram / 1000,
+                        code + " B " + Format(AdjustmentWeightGram)) : null;
+                case "XP0601":
+                    return Tigris ? ExternalAdjustment(args) : null;
+                case "XA0002":
+                    return Tigris ? Restart() : null;
+                case "I14":
+                    return Tigris && Terminal != null ? BridgeAndTerminal(args) : null;
                 case "XP0357":
                     return Tigris ? Setting(code, args, v => MinWeighValueRelease = v, MinWeighValueRelease) : null;
                 case "XP0350":
@@ -123,21 +160,16 @@ namespace SicsBalance
         /// The MinWeigh methods: "XP0351" lists each method's number, name and test parameters, "XP0349" each method's
         /// ranges with the range's number, tare and smallest net weight, "XP0353 m" the method's weighing mode (0),
         /// environment (1) and auto zero (2); the last line of a list is the "A" one. "XP0351 m name parameters",
-        /// "XP0349 m r tare weight" and "XP0353 m type value" write them (a new number adds a method).
+        /// "XP0349 m r tare weight" and "XP0353 m type value" write them.
         /// </summary>
         private IList<string> TigrisMinWeigh(string code, List<string> args)
         {
             int method;
             if (args.Count == (code == "XP0349" ? 4 : 3))
             {
-                if (!int.TryParse(args[0], out method) || method < 1 || method > MinWeighMethods.Count + 1)
+                if (!int.TryParse(args[0], out method) || method < 1 || method > MinWeighMethods.Count)
                 {
                     return new[] { code + " L" };
-                }
-
-                if (method > MinWeighMethods.Count)
-                {
-                    MinWeighMethods.Add(new[] { "", "", "0", "0", "0", "0", "0", "0", "0", "0", "0" });
                 }
 
                 var values = MinWeighMethods[method - 1];
@@ -165,6 +197,57 @@ namespace SicsBalance
             }
 
             return lines.Count == 0 ? new[] { code + " A" } : lines.Select((line, i) => code + (i < lines.Count - 1 ? " B " : " A ") + line).ToList();
+        }
+
+        /// <summary>
+        /// The one MinWeigh method of an AX, MX or UMX balance (the first place), named by no number: "XP0351" its test
+        /// parameters, "XP0349" its ranges, "XP0353" its settings; "XP0351 parameters", "XP0349 r tare weight" and
+        /// "XP0353 type value" write them.
+        /// </summary>
+        private IList<string> SingleMinWeigh(string code, List<string> args)
+        {
+            var method = MinWeighMethods[0];
+            if (code == "XP0351")
+            {
+                return args.Count == 1 ? TigrisMinWeigh(code, new List<string> { "1", method[0], args[0] }) : new[] { Quote("XP0351 A", method[1]) };
+            }
+
+            if (code == "XP0349" && args.Count == 0)
+            {
+                return Enumerable.Range(0, 3).Select(r => string.Join(" ", code, r < 2 ? "B" : "A", r, method[2 + 2 * r], method[3 + 2 * r])).ToList();
+            }
+
+            // "XP0353 1" reads the one method as well.
+            return TigrisMinWeigh(code, code == "XP0353" && args.Count == 1 ? args : new[] { "1" }.Concat(args).ToList());
+        }
+
+        /// <summary>
+        /// "XP0601 w": the service's adjustment with the reference weight w on the pan: the load it reads, then the end.
+        /// </summary>
+        private IList<string> ExternalAdjustment(List<string> args)
+        {
+            decimal reference;
+            if (args.Count != 1 || !decimal.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out reference) || reference <= 0)
+            {
+                return new[] { "XP0601 L" };
+            }
+
+            return MarcoPoloAdjustment("XP0601", reference, Math.Abs(LoadGram - reference) <= reference / 1000, "XP0601 B 1 " + Format(GrossGram - _zero));
+        }
+
+        /// <summary>
+        /// "I14 n" of a balance of the XP lines: category n (see Identification) of its bridge, then of its terminal.
+        /// </summary>
+        private IList<string> BridgeAndTerminal(List<string> args)
+        {
+            int category;
+            if (args.Count != 1 || !int.TryParse(args[0], out category) || category < 0 || category > 5)
+            {
+                return new[] { "I14 L" };
+            }
+
+            var bridge = new[] { "Bridge", Model, "Bridge", SoftwareVersion, SerialNumber, TypeDefinitionNumber };
+            return new[] { Quote("I14 B " + category + " 1", bridge[category]), Quote("I14 A " + category + " 2", new[] { "Terminal" }.Concat(Terminal).ElementAt(category)) };
         }
 
         /// <summary>

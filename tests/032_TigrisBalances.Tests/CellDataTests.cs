@@ -42,6 +42,22 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.False(program.Instrument.ServiceMode);
             }
         }
+
+        [Fact]
+        public async Task CompactLoadCellData_InServiceMode_RestartsTheBalanceIntoMode0AndReadsItsSerialNumber()
+        {
+            using (var program = new Program("UMX2"))
+            {
+                program.Instrument.ServiceMode = true;
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<CompactLoadCellData>();
+                await Program.Until(() => activity.State == LoadCellDataState.WaitingForUserInteraction);
+
+                Assert.Equal(Program.SerialNumber, activity.ActSerialNumber);
+                Assert.False(program.Instrument.ServiceMode);
+            }
+        }
     }
 
     public class LoadPcbaDataTests

@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Balance.TigrisBalances.Data.SystemNumber;
 using PRIRONOR.Calralio.Record;
 using Xunit;
@@ -50,6 +51,29 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal("M2000002", program.Instrument.ModuleSystemNumber);
                 Assert.False(program.Instrument.ServiceMode);
                 Assert.Empty(program.Records.Types);
+            }
+        }
+    }
+
+    public class TypeDataTests
+    {
+        [Fact]
+        public async Task TypeData_LoadsTheChosenSetIntoTheBridgeRestartsTheBalanceAndRecordsIt()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.WriteTypeDataSet("1.3.7.2.2", "X205T");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<XP.TypeDataActivity>();
+                Assert.Equal("1.3.7.2.1", activity.MainTdnr.ToString());
+
+                activity.SelectedTypeDataSet = activity.MainTypeDataSets.Single();
+                await activity.LoadAsync();
+
+                Assert.Equal(TypeDataActivityState.ReadyToFinish, activity.State);
+                Assert.Equal("1.3.7.2.2", program.Instrument.TypeDefinitionNumber);
+                Assert.Contains("XA0002", program.Instrument.ReceivedLines);
+                Assert.Contains(typeof(XP.TypeDataActivity).FullName, program.Records.Types);
             }
         }
     }

@@ -34,7 +34,13 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
 
         private Program(string model, RecordSpy records)
             : base("lars-", Directory.GetFiles(Output, "PRIRONOR.Calralio.Balance.TigrisBalances*.dll"), Shared.Select(name => Path.Combine(Output, name + ".dll")),
-                new SicsBalance.Balance { Model = model, SerialNumber = SerialNumber, SoftwareVersion = "4.10", TypeDefinitionNumber = "1.3.7.2.1", Tigris = true }, records: records)
+                new SicsBalance.Balance
+                {
+                    Model = model, SerialNumber = SerialNumber, SoftwareVersion = "4.10", TypeDefinitionNumber = "1.3.7.2.1", Tigris = true,
+                    // A balance of the XP lines is a bridge with a terminal; an AX, MX or UMX balance keeps one MinWeigh method.
+                    Terminal = model.StartsWith("X") ? new[] { "PAT", "Terminal", "4.10", "T012345678", "2.1.1.1.1" } : null,
+                    SingleMinWeighMethod = model.StartsWith("AX") || model.StartsWith("MX") || model.StartsWith("UMX")
+                }, records: records)
         {
             Records = records;
             SignIn("<SkillSetBalances>True</SkillSetBalances>");
@@ -55,6 +61,17 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
         }
 
         public RecordSpy Records { get; }
+
+        /// <summary>
+        /// DSM's type data hold one type definition set of that designation for the balance's hardware, with the data set
+        /// of each element its type definition number names.
+        /// </summary>
+        public void WriteTypeDataSet(string typeDefinitionNumber, string designation)
+        {
+            string[] parts = typeDefinitionNumber.Split('.');
+            WriteTypeData(new[] { "TB \"" + typeDefinitionNumber + "\" \"" + designation + "\" \"" + Instrument.HardwareId + "\" 1 1 1 2021 31 12 9999 0 0" },
+                "HW " + parts[0], "ZL " + parts[1], "QL " + parts[2], "ST " + parts[3], "KD " + parts[4]);
+        }
     }
 
     /// <summary>

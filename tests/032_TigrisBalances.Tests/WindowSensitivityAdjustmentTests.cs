@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Weighing;
@@ -39,6 +40,47 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(SensitivityAdjustmentState.AwaitingSettingsConfirmation, activity.State);
                 Assert.Equal(200m, activity.Settings.ReferenceWeight.Gram);
                 Assert.Throws<BalanceCapacityException>(() => activity.Settings.ReferenceWeight = new Weight(230m, Unit.Gram));
+            }
+        }
+
+        [Fact]
+        public async Task WindowExternalUserAdjustment_WithTheBalancesAdjustmentWeightOnThePan_AdjustsTheBalance()
+        {
+            using (var program = new Program("AX1006"))
+            {
+                program.Instrument.AdjustmentWeightGram = 200m;
+                program.Instrument.SensitivityError = 0.0001m;
+                program.Instrument.LoadGram = 200m;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<WindowExternalUserAdjustment>();
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.RemoveWeight);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Reset();
+                await run;
+            }
+        }
+
+        [Fact]
+        public async Task WindowExternalServiceAdjustment_WithTheReferenceWeightOnThePan_AdjustsTheBalanceAndRecordsIt()
+        {
+            using (var program = new Program("AX1006"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                program.Instrument.LoadGram = 200m;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<WindowExternalServiceAdjustment>();
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.Completed);
+
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Single(program.Instrument.AdjustmentHistory);
+                activity.Finish();
+                await run;
+                Assert.Equal(typeof(WindowExternalServiceAdjustment).FullName, program.Records.Types.Single());
             }
         }
     }
