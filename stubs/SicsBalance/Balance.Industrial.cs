@@ -1,6 +1,6 @@
 // Stands in for a SICS balance (continued): an industrial balance, whose terminal answers "I3" with
 // the software version and the type definition number, "SXI" with every weight of one reading, and
-// "XP0603" with the standard adjustment.
+// "XP0603" with the standard adjustment, "XP0602" with the adjustment with the built-in weight.
 // The answers are computed from the balance's state.
 namespace SicsBalance
 {
@@ -34,6 +34,9 @@ namespace SicsBalance
                     return new[] { AllWeightsLine() };
                 case "XP0603":
                     return IndustrialStandardAdjustment(args);
+                case "XP0602":
+                    // The adjustment with the built-in weight on an empty pan, which the terminal runs without a service mode.
+                    return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000, code + " B 0 0", code + " B 1 0", code + " B 3 0");
                 default:
                     return null;
             }
@@ -58,7 +61,7 @@ namespace SicsBalance
             }
 
             SensitivityError = 0;
-            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings));
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings, true));
             return new[] { "XP0603 B 3 " + Format(reference), "XP0603 B 4 " + Format(reference), "XP0603 A" };
         }
 

@@ -104,7 +104,8 @@ namespace SicsBalance
                 return new[] { code + " A " + ServiceData[code] };
             }
 
-            if (Modules.Count == 0 && !(Tigris && TigrisModularCodes.Contains(code)))
+            // A compact balance of the MarcoPolo or Tigris family does not know them; a compact laboratory balance does.
+            if (Modules.Count == 0 && (MarcoPolo || Tigris && !TigrisModularCodes.Contains(code)))
             {
                 return null;
             }
@@ -113,8 +114,9 @@ namespace SicsBalance
             {
                 case "XM1015":
                     return ServiceProviderAnswer(code, args);
-                case "XP2300":
-                    return new[] { "XP2300 A 1 8" };
+                case "XP1700":
+                    // The least-square linearity adjustment's blocks 97 and 7.
+                    return args.Count > 0 ? Block(args) : null;
                 case "XP0623":
                     return StandardAdjustment(args);
                 case "XP0622":
@@ -330,7 +332,7 @@ namespace SicsBalance
             }
 
             SensitivityError = 0;
-            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings));
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings, true));
             lines.Add("XP0623 A");
             return lines;
         }
@@ -396,7 +398,7 @@ namespace SicsBalance
 
             string deviation = (SensitivityError * 100).ToString("0.0000", CultureInfo.InvariantCulture);
             SensitivityError = 0;
-            _adjustments.Add(new Adjustment(_adjustments.Count + 1, deviation, TemperatureCelsius, weight, WeighingSettings));
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, deviation, TemperatureCelsius, weight, WeighingSettings, kind == "external"));
             return new[]
             {
                 code + " B",

@@ -322,25 +322,28 @@ namespace SicsBalance
             private readonly decimal _temperature;
             private readonly decimal _referenceGram;
             private readonly int[] _settings;
+            private readonly bool _external;
 
-            public Adjustment(int number, string deviationText, decimal temperature, decimal referenceGram, int[] settings)
+            /// <param name="external">Made with an external weight, not the built-in one.</param>
+            public Adjustment(int number, string deviationText, decimal temperature, decimal referenceGram, int[] settings, bool external = false)
             {
                 _number = number;
                 _deviation = deviationText;
                 _temperature = temperature;
                 _referenceGram = referenceGram;
                 _settings = (int[])settings.Clone();
+                _external = external;
             }
 
             /// <summary>
-            /// Group 0 type 1 (internal), trigger 0, the time, both temperatures, the reference in
+            /// Group 0 type 1 (internal) or 3 (external, with weights), trigger 0, the time, both temperatures, the reference in
             /// milligram, the deviation, the settings, two reserved fields, the technician (none)
             /// and the inclination (in range).
             /// </summary>
             public string Line()
             {
                 string temperature = _temperature.ToString(CultureInfo.InvariantCulture);
-                return string.Join(" ", "0 1 0", _time.ToString("yyyy M d H m s", CultureInfo.InvariantCulture), temperature, temperature,
+                return string.Join(" ", "0", _external ? 3 : 1, "0", _time.ToString("yyyy M d H m s", CultureInfo.InvariantCulture), temperature, temperature,
                     (_referenceGram * 1000).ToString(CultureInfo.InvariantCulture), _deviation,
                     _settings[0], _settings[1], _settings[2], _settings[3], "0 0 \"\" 0");
             }
@@ -360,7 +363,7 @@ namespace SicsBalance
 
             public override string ToString()
             {
-                return _number + " internal " + _deviation;
+                return _number + (_external ? " external " : " internal ") + _deviation;
             }
         }
     }

@@ -1,7 +1,9 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using Xunit;
 using ExternalServiceSensitivityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Sensitivity.ExternalServiceSensitivity.ExternalServiceSensitivityAdjustmentActivity;
@@ -76,6 +78,25 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
 
         [Fact]
+        public async Task InternalUserSensitivityAdjustment_OnACompactNarfiBalanceCalibratesWithTheBuiltInWeight()
+        {
+            using (var program = new Program("XPR205N", Program.Compact))
+            {
+                await program.ConnectAsync();
+                program.Instrument.SensitivityError = 0.0001m;
+                var activity = await program.StartAsync<InternalUserSensitivityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                activity.Finish();
+                await run;
+            }
+        }
+
+        [Fact]
         public async Task ExternalServiceSensitivityAdjustment_WaitsUntilTheLevelIsUnchangedThenCalibratesWithTheWeight()
         {
             using (var program = new Program())
@@ -123,6 +144,29 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
 
                 Assert.NotEqual(ExecutorResult.Ok, activity.Result);
                 Assert.Single(program.Instrument.AdjustmentHistory);
+            }
+        }
+
+        [Fact]
+        public async Task LeastSquareLinearityAdjustment_ReadsTheFourWeightsFromBlock7AndWritesTheFittedValues()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LeastSquareActivity>();
+                await Program.Until(() => activity.ActLeastSquareLinState == LeastSquareLinState.Ready);
+
+                // Each weight alone between zero readings, then the combinations.
+                decimal a = 20.0003m, b = 100.0010m, c = 19.9998m, d = 50.0002m;
+                foreach (decimal load in new[] { 0, a, 0, b, 0, c, 0, d, 0, a, a + b, a + b + c, a + b + c + d, b + c + d, c + d, d, 0 })
+                {
+                    program.Instrument.LoadGram = load;
+                    await activity.Proceed();
+                }
+
+                await activity.Proceed();
+                Assert.Equal(LeastSquareLinState.ReadyToFinish, activity.ActLeastSquareLinState);
+                Assert.Equal(new[] { 20.0003, 100.001, 19.9998, 50.0002 }, program.Instrument.LeastSquareValues.Take(4).Select(v => Math.Round(v, 4)));
             }
         }
 

@@ -141,6 +141,29 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
     }
 
+    public class AdjustmentHistoryTests
+    {
+        [Fact]
+        public async Task AdjustmentHistory_TellsTheStandardAdjustmentWithItsReferenceWeightFromTheInternalOne()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.LoadGram = 200m;
+                program.Instrument.Answer("XP0623 1 200");
+                program.Instrument.LoadGram = 0m;
+                program.Instrument.Answer("C3");
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<Balance.History.AdjustmentHistoryActivity>();
+                await Program.Until(() => activity.HistoryItems.Count == 2);
+
+                var items = activity.HistoryItems.Cast<Balance.History.IAdjustmentHistoryItem>().ToList();
+                Assert.Equal(AdjustmentType.ExternalWithWeights, items[0].Type);
+                Assert.Equal(AdjustmentType.Internal, items[1].Type);
+            }
+        }
+    }
+
     public class InternalWeightTests
     {
         [Fact]

@@ -8,6 +8,8 @@ using PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator;
 using PRIRONOR.Calralio.Balance.IndustryBalances.BalanceDisplay;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment;
+using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.Properties;
 using PRIRONOR.Calralio.Balance.Test.Eccentricity.MC;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential.MC;
@@ -251,6 +253,29 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
                 activity.Finish();
                 await run;
                 Assert.Equal(StandardAdjustmentState.Finished, activity.State);
+            }
+        }
+    }
+
+    public class InternalServiceSensitivityAdjustmentTests
+    {
+        [Fact]
+        public async Task InternalServiceSensitivityAdjustment_AdjustsWithTheBuiltInWeightWithoutSwitchingMode()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<InternalServiceSensitivityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                Assert.Contains("XP0602", program.Instrument.ReceivedLines);
+                activity.Finish();
+                await run;
             }
         }
     }
