@@ -224,7 +224,7 @@ namespace SicsBalance
 
         /// <summary>
         /// An adjustment with a weight: its progress lines, then "A" when the weight lies right (the sensitivity error
-        /// is gone and the history gets an entry with the deviation found) or "I" when it does not.
+        /// is gone and the history gets an entry with the deviation found, external unless the built-in weight's "XP0602") or "I" when it does not.
         /// </summary>
         private IList<string> MarcoPoloAdjustment(string code, decimal weight, bool weightRight, params string[] progress)
         {
@@ -238,7 +238,7 @@ namespace SicsBalance
 
             decimal deviation = Math.Round(weight * SensitivityError, Decimals);
             SensitivityError = 0;
-            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, weight, WeighingSettings));
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, weight, WeighingSettings, code != "XP0602"));
             lines.Add(code + " A");
             return lines;
         }
