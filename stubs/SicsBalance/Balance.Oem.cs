@@ -3,8 +3,8 @@
 // identification once the boot monitor commands are open, and runs its own adjustment commands (linearity "XP0632", external service sensitivity "XP0624", external user sensitivity "C2" with
 // the adjustment weight "M19", factory zero "XP0620"/"XP0625"). With step control on ("C5 1" for the user adjustment,
 // "XP0620 1" for the service adjustments) the user adjustment waits for the operator ("C") to take its result and the
-// standard adjustment "XP0623" until the weight is off the pan, going on with "C2 C"/"XP0623 C". Every answer is
-// computed from the balance's state.
+// service adjustments ("XP0623", "XP0624", "XP0632") until the pan is empty, going on with "C2 C"/"XP0623 C"/... Every
+// answer is computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -69,9 +69,9 @@ namespace SicsBalance
                 case "XP0625":
                     return OemFactoryZero();
                 case "XP0632":
-                    return OemLinearityAdjustment(args);
+                    return args.Count == 1 && args[0] == "C" ? OemContinue(code) : OemLinearityAdjustment(args);
                 case "XP0624":
-                    return OemExternalSensitivityAdjustment(args);
+                    return args.Count == 1 && args[0] == "C" ? OemContinue(code) : OemExternalSensitivityAdjustment(args);
                 case "C2":
                     return args.Count == 1 && args[0] == "C" ? OemContinue(code) : OemUserSensitivityAdjustment();
                 case "XP0623":
@@ -121,7 +121,7 @@ namespace SicsBalance
             }
 
             Adjusted["XP0207"] = true;
-            return new[] { "XP0632 B", "XP0632 B 1 R 0 1+0 " + Format(InternalWeightGram), "XP0632 A" };
+            return new[] { "XP0632 B", "XP0632 B 1 R 0 1+0 " + Format(InternalWeightGram), ServiceAdjustmentEnd("XP0632") };
         }
 
         /// <summary>
@@ -143,7 +143,21 @@ namespace SicsBalance
 
             SensitivityError = 0;
             Adjusted["XP0208"] = true;
-            return new[] { "XP0624 B", "XP0624 B 1 R 0 \"\" " + Format(weight), "XP0624 A" };
+            return new[] { "XP0624 B", "XP0624 B 1 R 0 \"\" " + Format(weight), ServiceAdjustmentEnd("XP0624") };
+        }
+
+        /// <summary>
+        /// The last line of a service adjustment: "A", or with step control "C", waiting for the operator.
+        /// </summary>
+        private string ServiceAdjustmentEnd(string code)
+        {
+            if (!_serviceStepControl)
+            {
+                return code + " A";
+            }
+
+            _waitingStep = code + " C";
+            return _waitingStep;
         }
 
         /// <summary>
@@ -195,8 +209,8 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "C2 C"/"XP0623 C": the operator goes on; the user adjustment ends, the standard adjustment once the pan is
-        /// empty (else it waits again). Without a waiting adjustment of that command the balance cannot go on ("I").
+        /// "C2 C"/"XP0623 C"/"XP0624 C"/"XP0632 C": the operator goes on; the user adjustment ends, a service adjustment
+        /// once the pan is empty (else it waits again). Without a waiting adjustment of that command the balance cannot go on ("I").
         /// </summary>
         private IList<string> OemContinue(string code)
         {
@@ -205,7 +219,7 @@ namespace SicsBalance
                 return new[] { code + " I" };
             }
 
-            if (code == "XP0623" && !PanEmpty)
+            if (code != "C2" && !PanEmpty)
             {
                 return new[] { _waitingStep };
             }

@@ -64,11 +64,11 @@ namespace SicsBalance
         {
             using (client)
             {
-                var stream = client.GetStream();
-                var session = new Session(Balance, bytes => stream.Write(bytes, 0, bytes.Length));
                 var buffer = new byte[4096];
                 try
                 {
+                    var stream = client.GetStream();
+                    var session = new Session(Balance, bytes => stream.Write(bytes, 0, bytes.Length));
                     int count;
                     while ((count = stream.Read(buffer, 0, buffer.Length)) > 0)
                     {
@@ -77,7 +77,7 @@ namespace SicsBalance
                 }
                 catch (Exception)
                 {
-                    // The client went away.
+                    // The client went away, or was closed before this thread started.
                 }
             }
         }

@@ -192,6 +192,60 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.Equal(0m, program.Instrument.SensitivityError);
             }
         }
+
+        /// <summary>
+        /// The screen's first method (three points, external) is the module's linearity method 6; the module
+        /// linearizes and waits for the operator ("C") before it ends.
+        /// </summary>
+        [Fact]
+        public async Task CaldanorLinearityAdjustmentFromTheMenu_RunsTheScreensMethodAndWaitsForTheOperator()
+        {
+            using (var program = new Program("CALDANOR"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                await program.ConnectAsync();
+                program.Instrument.Adjusted["XP0207"] = false;
+                var activity = await program.StartAsync<CALDANOR.Adjustment.Linearity.LinearityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish && activity.IsWaitingToContinue);
+                activity.Continue();
+                activity.Finish();
+                await run;
+
+                Assert.Equal(LinearityMethod.ThreePointExternal, activity.SelectedMethod);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new[] { "XP0620 1", "XP0632 6 100.0000", "XP0632 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("XP06", System.StringComparison.Ordinal) && !line.StartsWith("XP0600", System.StringComparison.Ordinal)));
+                Assert.True(program.Instrument.Adjusted["XP0207"]);
+            }
+        }
+
+        /// <summary>
+        /// The module adjusts with the weight on the pan and waits for the operator ("C") until the weight is off.
+        /// </summary>
+        [Fact]
+        public async Task CaldanorExternalServiceSensitivityAdjustmentFromTheMenu_WaitsForTheOperatorToRemoveTheWeight()
+        {
+            using (var program = new Program("CALDANOR"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                await program.ConnectAsync();
+                program.Instrument.LoadGram = 100m;
+                program.Instrument.SensitivityError = 0.001m;
+                var activity = await program.StartAsync<CALDANOR.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
+                program.Instrument.LoadGram = 0m;
+                activity.Continue();
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new[] { "XP0620 1", "XP0624 100.0000", "XP0624 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("XP062", System.StringComparison.Ordinal)));
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+            }
+        }
     }
 
     public class FactoryZeroAdjustmentTests

@@ -41,12 +41,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         // The names the Tigris balances (part 032) use.
         DeltaTDefault, Enhanced, FourPoint, Off, Simplified,
         // The names the OEM balances (part 028) use.
-        Builtin, ExtraLinearity, Linearity, Nonlinear, Quadratic, SEVEN_CHANGELOAD, SIXTEEN_CHANGELOAD,
+        Builtin, Nonlinear, Quadratic, SEVEN_CHANGELOAD, SIXTEEN_CHANGELOAD,
         // The names the moisture analyzers (part 027) use.
         Direct = SIXTEEN_CHANGELOAD + 1, Indirect,
         // The names the MarcoPolo balances (part 026) use.
         AlwaysFourPointAdjust = Indirect + 1,
         // The names the laboratory balances (part 007) use.
-        [Display(ResourceType = typeof(Text), Name = "ThreePointInternal")] ProductionLinearization = ThreePointInternal, [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] StandardCalibration = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] ProductionCalibration = FivePointExternal
+        [Display(ResourceType = typeof(Text), Name = "ThreePointInternal")] ProductionLinearization = ThreePointInternal, [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] StandardCalibration = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] ProductionCalibration = FivePointExternal,
+        // The names the CALDANOR balances (part 028) use for the external methods their screen offers.
+        [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] Linearity = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] ExtraLinearity = FivePointExternal
     }
 }
