@@ -177,22 +177,23 @@ namespace SampleChanger
                 {
                     return;
                 }
-                accepted.NoDelay = true;
-                Stream stream = accepted.GetStream();
-                lock (sync)
-                {
-                    client = stream;
-                    Monitor.PulseAll(sync);
-                }
                 try
                 {
+                    // A client closed before it is served throws here as well.
+                    accepted.NoDelay = true;
+                    Stream stream = accepted.GetStream();
+                    lock (sync)
+                    {
+                        client = stream;
+                        Monitor.PulseAll(sync);
+                    }
                     ModernTimesMessage message;
                     while ((message = decode(stream)) != null)
                     {
                         handle(message.cmd, message.paramsList.ToArray());
                     }
                 }
-                catch (Exception e) when (e is IOException || e is ObjectDisposedException)
+                catch (Exception e) when (e is IOException || e is ObjectDisposedException || e is SocketException || e is InvalidOperationException)
                 {
                 }
                 accepted.Close();
