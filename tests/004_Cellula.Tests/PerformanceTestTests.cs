@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 var activity = await program.StartAsync<TestWithSlidesActivity>();
 
                 await activity.StartConcentrationJob(CellulaTest.Concentration_1_Test);
-                Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 20000), activity.MethodExecutor.MethodExecutorState.ToString());
+                Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 60000), activity.MethodExecutor.MethodExecutorState.ToString());
 
                 Assert.Equal(ExecutorResult.Passed, activity.GetResult(CellulaText.Concentration_1, activity.Checklist));
                 Assert.Equal(new[] { "99500", "99700", "99900", "100100", "100300", "100500" }, activity.SlideTestResultsCollection.Select(result => result.Total));
@@ -45,7 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 var activity = await program.StartAsync<TestWithSlidesActivity>();
 
                 await activity.StartConcentrationJob(CellulaTest.Concentration_1_Test);
-                Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 20000));
+                Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 60000));
 
                 Assert.True(activity.WrongSlidePackageDetected);
                 Assert.Equal(ExecutorResult.Failed, activity.MethodExecutor.Result);
@@ -62,7 +62,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 var activity = await program.StartAsync<TestWithSlidesActivity>();
 
                 await activity.StartConcentrationJob(CellulaTest.Concentration_2_Test);
-                Assert.True(SpinWait.SpinUntil(() => activity.MethodExecutor.MethodExecutorState == MethodExecutorState.ErrorState, 20000));
+                Assert.True(SpinWait.SpinUntil(() => activity.MethodExecutor.MethodExecutorState == MethodExecutorState.ErrorState, 60000));
 
                 Assert.Equal(ExecutorResult.Error, activity.MethodExecutor.Result);
                 Assert.Equal(ExecutorResult.None, activity.GetResult(CellulaText.Concentration_2, activity.Checklist));

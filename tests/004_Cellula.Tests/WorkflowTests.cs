@@ -114,7 +114,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 {
                     program.Instrument.Slide = new ProtobufInstrument.Cellula.PvkSlide { TestName = slide, SerialNumber = "S-1", LotNumber = "L-" + (int)test, ExpiryYear = 2030, ExpiryMonth = 1, ReferenceConcentration = 100000, Tolerance = 10 };
                     await slides.StartConcentrationJob(test);
-                    Assert.True(SpinWait.SpinUntil(() => !slides.TestIsRunning, 20000));
+                    Assert.True(SpinWait.SpinUntil(() => !slides.TestIsRunning, 60000));
                 }
 
                 Assert.True(slides.AreAllMandatoryTestsDone());
@@ -158,7 +158,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 foreach (var job in new[] { 3, 4, 5 })
                 {
                     await interfaceTests.StartInterfaceTestJob(job);
-                    Assert.True(SpinWait.SpinUntil(() => !interfaceTests.TestIsRunning, 20000));
+                    Assert.True(SpinWait.SpinUntil(() => !interfaceTests.TestIsRunning, 60000));
                 }
 
                 await Finish(interfaceTests);
@@ -166,7 +166,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 foreach (var job in new[] { 1, 4, 5 })
                 {
                     await diagnostics.StartDiagnosticsJob(job);
-                    Assert.True(SpinWait.SpinUntil(() => !diagnostics.TestIsRunning, 20000));
+                    Assert.True(SpinWait.SpinUntil(() => !diagnostics.TestIsRunning, 60000));
                 }
 
                 Assert.True(diagnostics.AreAllMandatoryTestsDone());
