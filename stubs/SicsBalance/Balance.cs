@@ -169,6 +169,12 @@ namespace SicsBalance
                 return oem;
             }
 
+            var wms = WmsAnswer(code, args);
+            if (wms != null)
+            {
+                return wms;
+            }
+
             var modular = ModularAnswer(code, args);
             if (modular != null)
             {

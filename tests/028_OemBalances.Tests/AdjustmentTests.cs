@@ -16,6 +16,72 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 {
     public class LinearityAdjustmentTests
     {
+        /// <summary>
+        /// The WMS menu's three-point external service linearity switches to service mode, takes the method from the
+        /// balance's setting block 7 (1: three points, external) and runs the balance's adjustment ("XP0605"), whose steps
+        /// ask for the operator's weights one by one.
+        /// </summary>
+        [Fact]
+        public async Task WmsThreePointExternalServiceLinearityAdjustmentFromTheMenu_RunsTheBalancesMethodInServiceMode()
+        {
+            using (var program = WmsProgram())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SettingBlocks[7] = 1;
+                program.Instrument.SensitivityError = 0.001m;
+                var activity = await program.StartAsync<Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(LinearityMethod.ThreePointExternal, activity.SelectedMethod);
+                Assert.Equal(ExecutorResult.MeasureOk, activity.Result);
+                Assert.True(program.Instrument.ServiceMode);
+                // Two weights of half the capacity (220 g).
+                Assert.Equal(new[] { 110m, 110m }, activity.Steps.Where(step => step.TestWeight.Gram > 0).Select(step => step.TestWeight.Gram));
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+            }
+        }
+
+        /// <summary>
+        /// The JALRATO linearity screen of a WMS module (one built-in weight: external methods only) runs the balance's
+        /// adjustment ("XP0605") of the method the balance is set to (block 7: 0, five points), as the operator chose it.
+        /// </summary>
+        [Fact]
+        public async Task WmsLinearityAdjustmentFromTheJalratoScreen_RunsTheBalancesFivePointMethod()
+        {
+            using (var program = WmsProgram())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<JALRATO.Adjustment.Linearity.LinearityJalratoAdjustmentActivity>();
+                activity.SelectedMethod = LinearityMethod.FivePointExternal;
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.MeasureOk, activity.Result);
+                // Four weights of a quarter of the capacity, one after the other.
+                Assert.Equal(new[] { 55m, 55m, 55m, 55m }, activity.Steps.Where(step => step.TestWeight.Gram > 0).Select(step => step.TestWeight.Gram));
+                Assert.Contains("XP0605", program.Instrument.ReceivedLines);
+            }
+        }
+
+        /// <summary>
+        /// A WMS module (220 g) whose linearity specification DSM holds.
+        /// </summary>
+        private static Program WmsProgram()
+        {
+            var program = new Program("WMS");
+            program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+            program.Store.WeighingConfigurations.Add(new DsmServer.ModelWeighingConfiguration { ModelName = "WMS",
+                Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Linearity = new DSM.Arm.V1.ConfigurationLinearity { ReferenceWeight = 200m, Tolerance = 0.002m, MaxCap = 220m } } });
+            return program;
+        }
+
         [Fact]
         public async Task PbkLinearityAdjustment_SwitchesToServiceModeAndLinearizesWithTheBuiltInWeight()
         {
