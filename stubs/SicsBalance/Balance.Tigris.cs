@@ -51,7 +51,7 @@ namespace SicsBalance
         public List<string[]> MinWeighMethods { get; } = Enumerable.Range(0, 4).Select(place => new[] { "", "", "0", "0", "0", "0", "0", "0", "0", "0", "0" }).ToList();
 
         /// <summary>
-        /// The MinWeigh method in use ("XP0352"; 0 none).
+        /// The MinWeigh method in use ("XP0352"; 0 none; a place the balance does not keep is refused, "L").
         /// </summary>
         public int MinWeighMethod { get; set; }
 
@@ -127,9 +127,17 @@ namespace SicsBalance
                 case "XP0353":
                     return !Tigris ? null : SingleMinWeighMethod ? SingleMinWeigh(code, args) : TigrisMinWeigh(code, args);
                 case "XP0352":
+                    int place;
+                    if (Tigris && args.Count == 1 && int.TryParse(args[0], out place) && (place < 0 || place > (SingleMinWeighMethod ? 1 : MinWeighMethods.Count)))
+                    {
+                        return new[] { code + " L" };
+                    }
+
                     return Tigris ? Setting(code, args, v => MinWeighMethod = v, MinWeighMethod) : null;
                 case "XP0322":
                     return !Tigris ? null : args.Count == 0 ? new[] { "XP0322 A " + string.Join(" ", SelectableApplications) } : WriteAll(code, args, SelectableApplications);
+                case "M19":
+                    return Tigris ? new[] { "M19 A " + Format(AdjustmentWeightGram) + " g" } : null;
                 case "C2":
                     return Tigris ? MarcoPoloAdjustment(code, AdjustmentWeightGram, Math.Abs(LoadGram - AdjustmentWeightGram) <= AdjustmentWeightGram / 1000,
                         code + " B " + Format(AdjustmentWeightGram)) : null;

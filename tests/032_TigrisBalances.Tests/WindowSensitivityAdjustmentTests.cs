@@ -10,13 +10,13 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
 {
     /// <summary>
     /// The external adjustments of the AX window MC on a balance whose DSM record has one range (220 g): each starts
-    /// with DSM's sensitivity reference weight, awaits the confirmation of its settings, and takes no weight over
-    /// that range.
+    /// with its weight (the service adjustment with DSM's sensitivity reference weight, the user adjustment with the
+    /// balance's own adjustment weight), awaits the confirmation of its settings, and takes no weight over that range.
     /// </summary>
     public class WindowSensitivityAdjustmentTests
     {
         [Fact]
-        public async Task WindowExternalUserAdjustment_OfABalanceWithOneRange_StartsWithTheDsmReferenceWeight()
+        public async Task WindowExternalUserAdjustment_OfABalanceWithOneRange_TakesNoWeightOverThatRange()
         {
             using (var program = new Program("AX1006"))
             {
@@ -24,7 +24,6 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 var activity = await program.StartAsync<WindowExternalUserAdjustment>();
 
                 Assert.Equal(SensitivityAdjustmentState.AwaitingSettingsConfirmation, activity.State);
-                Assert.Equal(200m, activity.Settings.ConventionalWeight.Gram);
                 Assert.Throws<BalanceCapacityException>(() => activity.Settings.ConventionalWeight = new Weight(230m, Unit.Gram));
             }
         }
@@ -44,15 +43,16 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
         }
 
         [Fact]
-        public async Task WindowExternalUserAdjustment_WithTheBalancesAdjustmentWeightOnThePan_AdjustsTheBalance()
+        public async Task WindowExternalUserAdjustment_ShowsTheBalancesAdjustmentWeightAndWithItOnThePan_AdjustsTheBalance()
         {
             using (var program = new Program("AX1006"))
             {
-                program.Instrument.AdjustmentWeightGram = 200m;
+                program.Instrument.AdjustmentWeightGram = 80m;
                 program.Instrument.SensitivityError = 0.0001m;
-                program.Instrument.LoadGram = 200m;
+                program.Instrument.LoadGram = 80m;
                 await program.ConnectAsync();
                 var activity = await program.StartAsync<WindowExternalUserAdjustment>();
+                Assert.Equal(80m, activity.Settings.ConventionalWeight.Gram);
                 var run = activity.StartAsync();
                 await Program.Until(() => activity.State == SensitivityAdjustmentState.RemoveWeight);
 
