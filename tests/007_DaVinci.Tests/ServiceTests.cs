@@ -452,7 +452,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
 
         [Fact]
-        public async Task ToleranceProfile_AProfileSetFromTheOfferedWeighingModeAndReadabilityIsSavedOnTheBalance()
+        public async Task ToleranceProfile_AProfileSetFromTheOfferedWeighingModeEnvironmentAndReadabilityIsSavedOnTheBalance()
         {
             using (var program = new Program())
             {
@@ -467,14 +467,14 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 profile.NewToleranceProfileName = "Daily";
                 var setting = new Weighing.WeighingSetting
                 {
-                    WeighingMode = activity.WeighingModesList.Last(), EnvironmentMode = activity.EnviromentModeList.First(),
+                    WeighingMode = activity.WeighingModesList.Last(), EnvironmentMode = activity.EnviromentModeList.Last(),
                     ValueRelease = activity.ValueReleaseList.Last(), AutoZero = Weighing.AutoZero.On, Readability = activity.ReadabilitiesList.Last()
                 };
                 await activity.SaveToleranceProfileAsync(profile, null, setting, new List<Weighing.Unit> { Weighing.Unit.Gram }, new List<Balance.ToleranceProfile.GuiMinWeighData>(), 0, false, false);
 
                 Assert.Equal(Balance.ToleranceProfile.ToleranceProfileState.ReadyToFinish, activity.State);
-                // Dynamic weighing 4, very stable 0, very reliable 4, auto zero on 0, 2 d 1 ("M23" as the MarcoPolo balances read it).
-                Assert.Equal(new[] { 4, 0, 4, 0, 1 }, program.Instrument.Profiles.Single(p => p.Name == "Daily").Values.Skip(3));
+                // Dynamic weighing 4, automatic 5 (bit 5 of "XP0371"), very reliable 4, auto zero on 0, 2 d 1 ("M23" as the MarcoPolo balances read it).
+                Assert.Equal(new[] { 4, 5, 4, 0, 1 }, program.Instrument.Profiles.Single(p => p.Name == "Daily").Values.Skip(3));
             }
         }
     }

@@ -29,8 +29,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Standard))] Medium = Standard,
         [Display(ResourceType = typeof(Text), Name = nameof(Text.Unstable))] Bad = Unstable,
         [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryUnstable))] VeryBad = VeryUnstable,
-        // The names the SICS balance library (part 030) reads from and writes to the balance.
-        Extreme = 6,
+        // The names the SICS balance library (part 030) reads from and writes to the balance ("M02" 5, bit 5 of "XP0371").
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.Automatic))] Extreme = Automatic,
         // The names the Tigris balances (part 032) use.
         Economic, Fast, Moisture, NonRespecting, Normal, Sensitive, Unspecified, Vibrating,
         // The names the laboratory balances (part 007) use.
