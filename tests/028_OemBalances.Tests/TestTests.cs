@@ -1,8 +1,11 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using DsmServer;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
 using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.Internal;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Tests.Harness;
@@ -54,6 +57,70 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 var record = records.Texts.Last(texts => texts[0] == typeof(InternalRepeatabilityTestActivity).FullName);
                 Assert.Equal(new[] { "Balance:NumberOfTests", "2" }, record.SkipWhile(text => text != "Balance:NumberOfTests").Take(2));
                 Assert.Equal(new[] { "Balance:TestResult", "Passed" }, record.Skip(record.Count - 2));
+            }
+        }
+
+        /// <summary>
+        /// The 50 g test weight read on each preload step up to 200 g, the one on the 50 g preload 1 mg heavy: the
+        /// deviation it leaves is beyond the tolerance, and the test fails.
+        /// </summary>
+        [Fact]
+        public async Task LinearityDifferential_WithATestWeightOutOfToleranceOnOneStep_FailsAndIsRecorded()
+        {
+            using (var program = new Program("PBK"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = "PBK",
+                    Configuration = new ConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g", Linearity = new ConfigurationLinearity { ReferenceWeight = 50m, Tolerance = 0.0002m, MaxCap = 200m } }
+                });
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LinearityDifferentialTestActivity>();
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() =>
+                {
+                    var state = activity.State;
+                    switch (state)
+                    {
+                        case LinearityTestState.AwaitingPanEmptyConfirmation:
+                            activity.ConfirmPanEmpty();
+                            break;
+                        case LinearityTestState.AwaitingTestWeightLoad:
+                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram + (activity.PreloadStepWeight.Gram == 50m ? 50.001m : 50m);
+                            break;
+                        case LinearityTestState.AwaitingPreloadMove:
+                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram - 50m;
+                            break;
+                        case LinearityTestState.AwaitingPreload:
+                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram;
+                            break;
+                        case LinearityTestState.AwaitingTestWeightTakeoverRequest:
+                        case LinearityTestState.AwaitingPreloadWeightTakeoverRequest:
+                            try
+                            {
+                                activity.TakeWeight();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                            }
+
+                            break;
+                    }
+
+                    return state == LinearityTestState.ReadyToFinish;
+                }, 60);
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Equal(new[] { 50m, 50.001m, 50m, 50m }, activity.LinTestResult.TestMeasurements.Select(m => m.TestWeight.Gram));
+                Assert.Equal(0.0005m, activity.LinTestResult.LinearityDeviation.Gram);
+                activity.Finish();
+                await run;
+                var record = records.Texts.Last(texts => texts[0] == typeof(LinearityDifferentialTestActivity).FullName);
+                Assert.Equal(new[] { "Balance:TestResult", "Failed" }, record.Skip(record.Count - 2));
             }
         }
     }

@@ -32,8 +32,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
         internal void SetPreLoadWeightSample(Weight preLoadWeight)
         {
             PreLoadWeight = preLoadWeight;
-            // A null preload reopens the step, so undo returns it to InProgress.
-            StepState = preLoadWeight != null ? EnumStepState.Done : EnumStepState.InProgress;
+            // A preload starts the step, so the test weight is read next; a null preload returns the
+            // step untouched, as undo expects.
+            StepState = preLoadWeight != null ? EnumStepState.InProgress : EnumStepState.None;
         }
         internal override void SetTestWeightSample(Weight testWeight) 
         {

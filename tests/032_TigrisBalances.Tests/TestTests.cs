@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
+{
+    public class LinearityDifferentialTests
+    {
+        /// <summary>
+        /// The 50 g test weight read on each preload step up to 200 g: on the empty pan first, then on each preload, which
+        /// is put on in its place and tared.
+        /// </summary>
+        [Fact]
+        public async Task LinearityDifferential_ReadsTheTestWeightOnEachPreloadStepAndRecordsThePass()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Store.WeighingConfigurations[0].Configuration.Linearity = new DSM.Arm.V1.ConfigurationLinearity { ReferenceWeight = 50m, Tolerance = 0.0002m, MaxCap = 200m };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LinearityDifferentialTestActivity>();
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await Program.Until(() =>
+                {
+                    var state = activity.State;
+                    switch (state)
+                    {
+                        case LinearityTestState.AwaitingPanEmptyConfirmation:
+                            activity.ConfirmPanEmpty();
+                            break;
+                        case LinearityTestState.AwaitingTestWeightLoad:
+                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram + 50m;
+                            break;
+                        case LinearityTestState.AwaitingPreloadMove:
+                            // The test weight comes off for the next preload.
+                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram - 50m;
+                            break;
+                        case LinearityTestState.AwaitingPreload:
+                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram;
+                            break;
+                        case LinearityTestState.AwaitingTestWeightTakeoverRequest:
+                        case LinearityTestState.AwaitingPreloadWeightTakeoverRequest:
+                            try
+                            {
+                                activity.TakeWeight();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                            }
+
+                            break;
+                    }
+
+                    return state == LinearityTestState.ReadyToFinish;
+                }, 60);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                var steps = activity.LinTestResult.TestMeasurements.Cast<LinearityDifferentialTestMeasurement>().ToList();
+                Assert.Equal(new[] { 0m, 50m, 100m, 150m }, steps.Select(m => m.PreLoadStepWeight.Gram));
+                Assert.All(steps, m => Assert.Equal(0m, m.PreLoadWeight.Gram));
+                Assert.All(steps, m => Assert.Equal(50m, m.TestWeight.Gram));
+                activity.Finish();
+                await run;
+                Assert.Equal(typeof(LinearityDifferentialTestActivity).FullName, program.Records.Types.Single());
+            }
+        }
+    }
+}
