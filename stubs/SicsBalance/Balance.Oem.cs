@@ -1,7 +1,9 @@
 // Stands in for a SICS balance (continued): an OEM weigh module (a weighing bridge, see Modules), which tells its mode
 // with "I26", switches it with "XP0600" without an unlocked command set, lists its component versions, reads its hardware
 // identification once the boot monitor commands are open, and runs its own adjustment commands (linearity "XP0632", external service sensitivity "XP0624", external user sensitivity "C2" with
-// the adjustment weight "M19", factory zero "XP0620"/"XP0625"). With step control on ("C5 1" for the user adjustment,
+// the adjustment weight "M19", factory zero "XP0620"/"XP0625"). A linearity adjustment with external weights (this
+// module's "XP0632", a modular balance's "XP0622") asks for each load and goes on once the operator has it on the
+// pan. With step control on ("C5 1" for the user adjustment,
 // "XP0620 1" for the service adjustments) the user adjustment waits for the operator ("C") to take its result and the
 // service adjustments ("XP0623", "XP0624", "XP0632") until the pan is empty, going on with "C2 C"/"XP0623 C"/... Every
 // answer is computed from the balance's state.
@@ -10,6 +12,7 @@ namespace SicsBalance
     using System;
     using System.Collections.Generic;
     using System.Globalization;
+    using System.Linq;
 
     public partial class Balance
     {
@@ -104,8 +107,25 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "XP0632 method weight": in service mode with an empty pan the module linearizes itself with its built-in
-        /// weight ("B 1 R 0 1+0 weight"); a load on the pan or a reference weight beyond its capacity fails it ("E 1").
+        /// The load patterns of a linearity adjustment with two (three points) or four (five points) equal external
+        /// weights: the weights put on one by one, then taken off, the first one first, then from the last one.
+        /// </summary>
+        private static readonly string[] ThreePoints = { "1+0", "1+2", "0+2", "0+0" };
+        private static readonly string[] FivePoints = { "1+0+0+0", "1+2+0+0", "1+2+3+0", "1+2+3+4", "0+2+3+4", "0+2+3+0", "0+2+0+0", "0+0+0+0" };
+
+        /// <summary>
+        /// The load steps of the external linearity adjustment that waits for the operator, each as its load (gram) and
+        /// the lines sent once that load is on the pan; and its end, run after the last step. Null while none waits.
+        /// </summary>
+        private readonly Queue<Tuple<decimal, string[]>> _loadSteps = new Queue<Tuple<decimal, string[]>>();
+        private Func<string> _loadStepsEnd;
+
+        /// <summary>
+        /// "XP0632 method weight": in service mode with an empty pan the module linearizes itself with the operator's
+        /// weights adding up to the reference weight, two (three points, methods 5 and 6) or four (five points, methods
+        /// 2 and 3), see <see cref="ExternalLinearity"/>; the first weight's step is marked "E" (an "R" there is the
+        /// module's built-in weight). Another method is refused ("L"); a load on the pan or a reference weight beyond
+        /// its capacity fails it ("E 1").
         /// </summary>
         private IList<string> OemLinearityAdjustment(List<string> args)
         {
@@ -115,13 +135,80 @@ namespace SicsBalance
                 return new[] { "XP0632 I" };
             }
 
+            if (!new[] { "2", "3", "5", "6" }.Contains(args[0]))
+            {
+                return new[] { "XP0632 L" };
+            }
+
             if (!PanEmpty || weight > CapacityGram)
             {
                 return new[] { "XP0632 E 1" };
             }
 
-            Adjusted["XP0207"] = true;
-            return new[] { "XP0632 B", "XP0632 B 1 R 0 1+0 " + Format(InternalWeightGram), ServiceAdjustmentEnd("XP0632") };
+            return ExternalLinearity("XP0632 B 1", args[0] == "5" || args[0] == "6" ? ThreePoints : FivePoints, weight, "E", () =>
+            {
+                Adjusted["XP0207"] = true;
+                return ServiceAdjustmentEnd("XP0632");
+            });
+        }
+
+        /// <summary>
+        /// Starts a linearity adjustment with the operator's equal weights adding up to the total (gram): its answer
+        /// asks for the first load ("prefix C 0 pattern load"); each step ("prefix R 0 pattern load", the first one
+        /// marked as given) follows once the operator has its load on the stable pan, with the request of the next
+        /// load (see <see cref="LoadSteps"/>), and the end after the last one.
+        /// </summary>
+        private IList<string> ExternalLinearity(string prefix, string[] patterns, decimal total, string firstMark, Func<string> end)
+        {
+            var loads = patterns.Select(pattern => pattern.Split('+').Count(slot => slot != "0") * total / (patterns.Length / 2)).ToList();
+            for (int i = 0; i < patterns.Length; i++)
+            {
+                var lines = new List<string> { string.Join(" ", prefix, i == 0 ? firstMark : "R", "0", patterns[i], Format(loads[i])) };
+                if (i + 1 < patterns.Length)
+                {
+                    lines.Add(string.Join(" ", prefix, "C 0", patterns[i + 1], Format(loads[i + 1])));
+                }
+
+                _loadSteps.Enqueue(Tuple.Create(loads[i], lines.ToArray()));
+            }
+
+            _loadStepsEnd = end;
+            return new[] { prefix.Substring(0, prefix.IndexOf(' ')) + " B", string.Join(" ", prefix, "C 0", patterns[0], Format(loads[0])) };
+        }
+
+        /// <summary>
+        /// The lines that follow an answer: those of each load step of a waiting linearity adjustment once the operator
+        /// has its load on the stable pan (looked at every 20 ms), then its end; none while no adjustment waits.
+        /// </summary>
+        public IEnumerable<string> LoadSteps()
+        {
+            while (_loadStepsEnd != null)
+            {
+                string[] lines = null;
+                lock (_lock)
+                {
+                    if (_loadSteps.Count == 0)
+                    {
+                        lines = new[] { _loadStepsEnd() };
+                        _loadStepsEnd = null;
+                    }
+                    else if (Stable && Math.Abs(GrossGram - _zero - _loadSteps.Peek().Item1) <= CapacityGram / 1000)
+                    {
+                        lines = _loadSteps.Dequeue().Item2;
+                    }
+                }
+
+                if (lines == null)
+                {
+                    System.Threading.Thread.Sleep(20);
+                    continue;
+                }
+
+                foreach (string line in lines)
+                {
+                    yield return line;
+                }
+            }
         }
 
         /// <summary>

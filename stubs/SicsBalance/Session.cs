@@ -1,6 +1,7 @@
 // Stands in for the line of a SICS balance: reads command lines (CR LF) from a byte stream and
 // writes the balance's answer lines back; a bell character is answered with a bell by the boot
-// monitor. While the balance streams samples, a thread sends its frames every 20 ms.
+// monitor. While the balance streams samples, a thread sends its frames every 20 ms; the load steps of an adjustment
+// that waits for the operator's weights follow its answer as the operator loads them.
 namespace SicsBalance
 {
     using System;
@@ -34,6 +35,7 @@ namespace SicsBalance
                 else if (c == '\n')
                 {
                     Send(_balance.Answer(_line.ToString().TrimEnd('\r')), "\r\n");
+                    Send(_balance.LoadSteps(), "\r\n");
                     _line.Clear();
                     if (_balance.StreamChannels != 0 && (_streamer == null || !_streamer.IsAlive))
                     {

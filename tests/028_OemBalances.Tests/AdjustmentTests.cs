@@ -16,25 +16,58 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 {
     public class LinearityAdjustmentTests
     {
+        /// <summary>
+        /// The screen's first method (three points, external) is the module's method 5 with the specification's
+        /// capacity; the module asks for its two weights, one after the other, and for taking them off again.
+        /// </summary>
         [Fact]
-        public async Task PbkLinearityAdjustment_SwitchesToServiceModeAndLinearizesWithTheBuiltInWeight()
+        public async Task PbkLinearityAdjustmentFromTheMenu_RunsTheScreensMethodWithTheOperatorsWeights()
         {
             using (var program = new Program("PBK"))
             {
+                Specify(program, "PBK");
                 await program.ConnectAsync();
                 program.Instrument.Adjusted["XP0207"] = false;
-                var adjustment = program.Device.GetInstance<PbkLinearityAdjustment>();
-                adjustment.ReferenceWeight = new Weight(100m);
-                adjustment.DefinitionUnit = Unit.Gram;
+                var activity = await program.StartAsync<PBK.Adjustment.Linearity.LinearityAdjustmentActivity>();
 
-                await adjustment.Execute(LinearityMethod.Quadratic, CancellationToken.None);
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 5 200"));
+                await LoadEachWeight(program, activity, 100m, LinearityState.RunningExternalTestWeight, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
 
-                Assert.Equal(ExecutorResult.Ok, adjustment.ExecutorResult);
-                Assert.True(program.Instrument.ServiceMode);
-                // The quadratic method is number 5; the balance reports its built-in weight.
-                Assert.Contains("XP0632 5 100", program.Instrument.ReceivedLines);
-                Assert.Equal(200m, adjustment.TestWeight.Gram);
+                Assert.Equal(LinearityMethod.ThreePointExternal, activity.SelectedMethod);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new[] { LinearityState.RunningExternalTestWeight, LinearityState.PushPan, LinearityState.PutWeightTwoCorrect, LinearityState.PulledPanCorrect }, activity.Steps.Select(step => step.State).SkipWhile(state => state != LinearityState.RunningExternalTestWeight).ToArray());
+                Assert.Equal(100m, activity.TestWeight.Gram);
                 Assert.True(program.Instrument.Adjusted["XP0207"]);
+            }
+        }
+
+        /// <summary>
+        /// The screen's first method (three points, external) is the module's XP0622 method 2; the module asks for its
+        /// two weights of half its capacity, one after the other, and for taking them off again.
+        /// </summary>
+        [Fact]
+        public async Task JalratoLinearityAdjustmentFromTheMenu_RunsTheScreensMethodWithTheOperatorsWeights()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                Specify(program, "JALRATO");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<JALRATO.Adjustment.Linearity.LinearityJalratoAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0622 2"));
+                await LoadEachWeight(program, activity, 110m, LinearityState.PushedPanCorrect, 220m, LinearityState.PushPan, 110m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(LinearityMethod.ThreePointExternal, activity.SelectedMethod);
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
+                Assert.Equal(new[] { LinearityState.PushedPanCorrect, LinearityState.PushPan, LinearityState.PutWeightTwoCorrect, LinearityState.PulledPanCorrect }, activity.Steps.Select(step => step.State).SkipWhile(state => state != LinearityState.PushedPanCorrect).ToArray());
+                Assert.Equal(110m, activity.TestWeight.Gram);
+                Assert.Contains("external", program.Instrument.AdjustmentHistory.Single());
             }
         }
 
@@ -52,6 +85,31 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 await adjustment.Execute(LinearityMethod.Nonlinear, CancellationToken.None);
 
                 Assert.Equal(ExecutorResult.Fail, adjustment.ExecutorResult);
+            }
+        }
+
+        /// <summary>
+        /// The module's linearity specification in DSM: its capacity of 200 g.
+        /// </summary>
+        private static void Specify(Program program, string model)
+        {
+            program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+            program.Store.WeighingConfigurations.Add(new DsmServer.ModelWeighingConfiguration
+            {
+                ModelName = model,
+                Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Linearity = new DSM.Arm.V1.ConfigurationLinearity { ReferenceWeight = 100m, Tolerance = 0.003m, MaxCap = 200m } }
+            });
+        }
+
+        /// <summary>
+        /// The operator puts each load (gram) on the pan and waits for the screen's step that follows it.
+        /// </summary>
+        internal static async Task LoadEachWeight(Program program, LinearityBaseAdjustmentActivity activity, params object[] loadsAndSteps)
+        {
+            for (int i = 0; i < loadsAndSteps.Length; i += 2)
+            {
+                program.Instrument.LoadGram = (decimal)loadsAndSteps[i];
+                await Program.Until(() => activity.State == (LinearityState)loadsAndSteps[i + 1]);
             }
         }
     }
@@ -194,8 +252,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
-        /// The screen's first method (three points, external) is the module's linearity method 6; the module
-        /// linearizes and waits for the operator ("C") before it ends.
+        /// The screen's first method (three points, external) is the module's linearity method 6; the module asks
+        /// for the operator's two weights and for taking them off, and waits for the operator ("C") before it ends.
         /// </summary>
         [Fact]
         public async Task CaldanorLinearityAdjustmentFromTheMenu_RunsTheScreensMethodAndWaitsForTheOperator()
@@ -208,7 +266,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 var activity = await program.StartAsync<CALDANOR.Adjustment.Linearity.LinearityAdjustmentActivity>();
 
                 var run = activity.StartAsync();
-                await Program.Until(() => activity.State == LinearityState.ReadyToFinish && activity.IsWaitingToContinue);
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 6 100.0000"));
+                await LinearityAdjustmentTests.LoadEachWeight(program, activity, 50m, LinearityState.RunningExternalTestWeight, 100m, LinearityState.PushPan, 50m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await Program.Until(() => activity.IsWaitingToContinue);
                 activity.Continue();
                 activity.Finish();
                 await run;

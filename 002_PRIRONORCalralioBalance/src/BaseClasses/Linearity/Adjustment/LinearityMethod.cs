@@ -41,14 +41,17 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
         // The names the Tigris balances (part 032) use.
         DeltaTDefault, Enhanced, FourPoint, Off, Simplified,
         // The names the OEM balances (part 028) use.
-        Builtin, Nonlinear, Quadratic, SEVEN_CHANGELOAD, SIXTEEN_CHANGELOAD,
+        Builtin,
         // The names the moisture analyzers (part 027) use.
-        Direct = SIXTEEN_CHANGELOAD + 1, Indirect,
+        Direct = Builtin + 1, Indirect,
         // The names the MarcoPolo balances (part 026) use.
         AlwaysFourPointAdjust = Indirect + 1,
         // The names the laboratory balances (part 007) use.
         [Display(ResourceType = typeof(Text), Name = "ThreePointInternal")] ProductionLinearization = ThreePointInternal, [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] StandardCalibration = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] ProductionCalibration = FivePointExternal,
         // The names the CALDANOR balances (part 028) use for the external methods their screen offers.
-        [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] Linearity = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] ExtraLinearity = FivePointExternal
+        [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] Linearity = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] ExtraLinearity = FivePointExternal,
+        // The names the PBK (and SELDEVEX) and TORDEVIO balances (part 028) use, joined by their XP0632 method numbers as CALDANOR's: 5 three points, 3 and 2 five points.
+        [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] Quadratic = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] Nonlinear = FivePointExternal,
+        [Display(ResourceType = typeof(Text), Name = "ThreePointExternal")] SIXTEEN_CHANGELOAD = ThreePointExternal, [Display(ResourceType = typeof(Text), Name = "FivePointExternal")] SEVEN_CHANGELOAD = FivePointExternal
     }
 }
