@@ -46,7 +46,7 @@ namespace PRIRONOR.Calralio.Balance
         // The names the laboratory balances (part 007) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "User")] Normal = User, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] CalibrationMode = Service, [Display(ResourceType = typeof(Properties.Text), Name = "User")] FlowThrough = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] Quantos = User, [Display(ResourceType = typeof(Properties.Text), Name = "User")] DigiDos = User,
         // The names the OEM balances (part 028) use.
-        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Test = Service, PrePlot = Transport + 1, MANUFACTURED,
+        [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Test = Service, PrePlot = Transport + 1, [Display(ResourceType = typeof(Properties.Text), Name = "Service")] MANUFACTURED = Service,
         // The names the moisture analyzers (part 027) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")] AdjustmentPrepared = Service,
         // The names the MarcoPolo balances (part 026) use.
@@ -59,7 +59,7 @@ namespace PRIRONOR.Calralio.Balance
         [Display(ResourceType = typeof(Properties.Text), Name = "Service")] Field = Service,
         [Display(ResourceType = typeof(Properties.Text), Name = "User")] Safe = User,
         // The names the DropLet balances (part 017) use.
-        DualRange = MANUFACTURED + 1
+        DualRange = PrePlot + 1
     }
 
     /// <summary>

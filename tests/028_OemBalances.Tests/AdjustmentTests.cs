@@ -137,6 +137,31 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
             }
         }
 
+        /// <summary>
+        /// TORDEVIO's adjustment behind the JALRATO screen: the screen's first method (three points, external) is the
+        /// module's method 5 with the specification's capacity the screen hands on; the module asks for its two weights.
+        /// </summary>
+        [Fact]
+        public async Task TordevioLinearityAdjustmentFromTheMenu_RunsTheScreensMethodWithTheSpecifiedCapacity()
+        {
+            using (var program = new Program("TORDEVIO"))
+            {
+                Specify(program, "TORDEVIO");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<JALRATO.Adjustment.Linearity.LinearityJalratoAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 5 200"));
+                await LoadEachWeight(program, activity, 100m, LinearityState.PushedPanIncorrect, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.SUCCESS, activity.Result);
+                Assert.Equal(100m, activity.TestWeight.Gram);
+                Assert.True(program.Instrument.Adjusted["XP0207"]);
+            }
+        }
+
         [Fact]
         public async Task LinearityAdjustmentTheBalanceReportsAsFailed_EndsFailedWithoutAnException()
         {
