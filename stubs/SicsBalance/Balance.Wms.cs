@@ -1,9 +1,10 @@
 // Stands in for a SICS balance (continued): an OEM weigh module of the WMS family, which lists its setting blocks
 // ("XP1700", as a Tigris balance does) and runs the linearity adjustment of the method its block 7 is set to ("XP0605":
-// 0 five points and 1 three points with the operator's weights, 2 with the built-in weight). Every answer is computed
-// from the balance's state.
+// 0 five points and 1 three points with the operator's weights, each step once its load is on the pan, 2 with the
+// built-in weight). Every answer is computed from the balance's state.
 namespace SicsBalance
 {
+    using System;
     using System.Collections.Generic;
     using System.Linq;
 
@@ -37,16 +38,25 @@ namespace SicsBalance
 
         /// <summary>
         /// "XP0605" with the operator's weights, each the capacity's share: its steps, each with the load on the pan ("1"
-        /// zero, "3" to "6" one weight more each, "8" zero again); it corrects the sensitivity and is listed in the history.
+        /// zero, "3" to "6" one weight more each, "8" zero again), each once the operator has that load on the stable pan
+        /// (see <see cref="LoadSteps"/>); at its end it corrects the sensitivity and is listed in the history.
         /// </summary>
         private IList<string> ExternalLinearityAdjustment(int weights)
         {
-            var lines = new List<string> { "XP0605 B 1 " + Format(0m) };
-            lines.AddRange(Enumerable.Range(1, weights).Select(n => "XP0605 B " + (n + 2) + " " + Format(CapacityGram * n / weights)));
-            lines.AddRange(new[] { "XP0605 B 8 " + Format(0m), "XP0605 A" });
-            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(CapacityGram * SensitivityError), TemperatureCelsius, CapacityGram, WeighingSettings, true));
-            SensitivityError = 0;
-            return lines;
+            var loads = new[] { 0m }.Concat(Enumerable.Range(1, weights).Select(n => CapacityGram * n / weights)).Concat(new[] { 0m }).ToList();
+            var steps = new[] { 1 }.Concat(Enumerable.Range(3, weights)).Concat(new[] { 8 }).ToList();
+            for (int i = 0; i < loads.Count; i++)
+            {
+                _loadSteps.Enqueue(Tuple.Create(loads[i], new[] { "XP0605 B " + steps[i] + " " + Format(loads[i]) }));
+            }
+
+            _loadStepsEnd = () =>
+            {
+                _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(CapacityGram * SensitivityError), TemperatureCelsius, CapacityGram, WeighingSettings, true));
+                SensitivityError = 0;
+                return "XP0605 A";
+            };
+            return new[] { "XP0605 B" };
         }
     }
 }

@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         /// <summary>
         /// The WMS menu's three-point external service linearity switches to service mode, takes the method from the
         /// balance's setting block 7 (1: three points, external) and runs the balance's adjustment ("XP0605"), whose steps
-        /// ask for the operator's weights one by one.
+        /// follow as the operator loads the weights one by one and takes them off.
         /// </summary>
         [Fact]
         public async Task WmsThreePointExternalServiceLinearityAdjustmentFromTheMenu_RunsTheBalancesMethodInServiceMode()
@@ -32,7 +32,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 var activity = await program.StartAsync<Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity>();
 
                 var run = activity.StartAsync();
-                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0605"));
+                await LoadEachWeight(program, activity, 110m, LinearityState.PreparingTest, 220m, LinearityState.PreparingAdjustment, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
@@ -47,7 +48,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
         /// <summary>
         /// The JALRATO linearity screen of a WMS module (one built-in weight: external methods only) runs the balance's
-        /// adjustment ("XP0605") of the method the balance is set to (block 7: 0, five points), as the operator chose it.
+        /// adjustment ("XP0605") of the method the balance is set to (block 7: 0, five points), as the operator chose it,
+        /// each step once the operator has loaded the next weight.
         /// </summary>
         [Fact]
         public async Task WmsLinearityAdjustmentFromTheJalratoScreen_RunsTheBalancesFivePointMethod()
@@ -59,14 +61,15 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 activity.SelectedMethod = LinearityMethod.FivePointExternal;
 
                 var run = activity.StartAsync();
-                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0605"));
+                await LoadEachWeight(program, activity, 55m, LinearityState.PreparingTest, 110m, LinearityState.PreparingAdjustment, 165m, LinearityState.WaitingForWeightDetail,
+                    220m, LinearityState.WaitingForWeightRemoval, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
                 Assert.Equal(ExecutorResult.MeasureOk, activity.Result);
                 // Four weights of a quarter of the capacity, one after the other.
                 Assert.Equal(new[] { 55m, 55m, 55m, 55m }, activity.Steps.Where(step => step.TestWeight.Gram > 0).Select(step => step.TestWeight.Gram));
-                Assert.Contains("XP0605", program.Instrument.ReceivedLines);
             }
         }
 
