@@ -22,6 +22,12 @@ namespace SicsBalance
         public bool Oem { get; set; }
 
         /// <summary>
+        /// An OEM weigh module of the TORDEVIO family, which reads its linearity steps as a modular balance does ("R" a
+        /// step done, the first one too).
+        /// </summary>
+        public bool Tordevio { get; set; }
+
+        /// <summary>
         /// The external weight the user adjustment ("C2") expects on the pan, in gram.
         /// </summary>
         public decimal AdjustmentWeightGram { get; set; } = 100m;
@@ -124,8 +130,8 @@ namespace SicsBalance
         /// "XP0632 method weight": in service mode with an empty pan the module linearizes itself with the operator's
         /// weights adding up to the reference weight, two (three points, methods 5 and 6) or four (five points, methods
         /// 2 and 3), see <see cref="ExternalLinearity"/>; the first weight's step is marked "E" (an "R" there is the
-        /// module's built-in weight). Another method is refused ("L"); a load on the pan or a reference weight beyond
-        /// its capacity fails it ("E 1").
+        /// module's built-in weight), "R" on a TORDEVIO module. Another method is refused ("L"); a load on the pan or a
+        /// reference weight beyond its capacity fails it ("E 1").
         /// </summary>
         private IList<string> OemLinearityAdjustment(List<string> args)
         {
@@ -145,7 +151,7 @@ namespace SicsBalance
                 return new[] { "XP0632 E 1" };
             }
 
-            return ExternalLinearity("XP0632 B 1", args[0] == "5" || args[0] == "6" ? ThreePoints : FivePoints, weight, "E", () =>
+            return ExternalLinearity("XP0632 B 1", args[0] == "5" || args[0] == "6" ? ThreePoints : FivePoints, weight, Tordevio ? "R" : "E", () =>
             {
                 Adjusted["XP0207"] = true;
                 return ServiceAdjustmentEnd("XP0632");

@@ -155,7 +155,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 5 200"));
-                await LoadEachWeight(program, activity, 100m, LinearityState.PushedPanIncorrect, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await LoadEachWeight(program, activity, 100m, LinearityState.PushedPanCorrect, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 

@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
         public Program(string model, bool approved = false)
             : base("lars-oem-", FilesOf(Families), FilesOf(BalanceLibraries),
-                new SicsBalance.Balance { Model = model, SerialNumber = SerialNumber, SoftwareVersion = "3.1.4", TypeDefinitionNumber = "2.7.1.8.2", Oem = true, Wms = model == "WMS" })
+                new SicsBalance.Balance { Model = model, SerialNumber = SerialNumber, SoftwareVersion = "3.1.4", TypeDefinitionNumber = "2.7.1.8.2", Oem = true, Wms = model == "WMS", Tordevio = model == "TORDEVIO" })
         {
             // A weigh module is one weighing bridge.
             Instrument.Modules.Add(new[] { "Bridge", model, "WM", Instrument.SoftwareVersion, SerialNumber, Instrument.TypeDefinitionNumber });
