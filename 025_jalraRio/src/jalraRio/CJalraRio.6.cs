@@ -980,7 +980,8 @@ namespace jalraRio
 		}
         
 		/// <summary>
-		/// The connected flag is cleared first, so the other calls return early during teardown.
+		/// The connected flag is cleared first, so the other calls return early during teardown,
+		/// and again once the receiver has stopped, which sets it on every message it receives.
 		/// The life-sign thread stops on its next loop check. It is not joined.
 		/// </summary>
 		public bool disconnect()
@@ -1002,6 +1003,7 @@ namespace jalraRio
 					receiverThread.Dispose();
 					receiverThread = null;
 				}
+				connectionstate.connected = false;
 				if (pxHeatingThread != null)
 				{
 					abortPXHeatingThread();
