@@ -81,38 +81,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 var activity = await program.StartAsync<LinearityDifferentialTestActivity>();
                 var run = activity.StartAsync();
                 activity.ConfirmSettings();
-                await Program.Until(() =>
-                {
-                    var state = activity.State;
-                    switch (state)
-                    {
-                        case LinearityTestState.AwaitingPanEmptyConfirmation:
-                            activity.ConfirmPanEmpty();
-                            break;
-                        case LinearityTestState.AwaitingTestWeightLoad:
-                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram + (activity.PreloadStepWeight.Gram == 50m ? 50.001m : 50m);
-                            break;
-                        case LinearityTestState.AwaitingPreloadMove:
-                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram - 50m;
-                            break;
-                        case LinearityTestState.AwaitingPreload:
-                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram;
-                            break;
-                        case LinearityTestState.AwaitingTestWeightTakeoverRequest:
-                        case LinearityTestState.AwaitingPreloadWeightTakeoverRequest:
-                            try
-                            {
-                                activity.TakeWeight();
-                            }
-                            catch (InvalidOperationException)
-                            {
-                            }
-
-                            break;
-                    }
-
-                    return state == LinearityTestState.ReadyToFinish;
-                }, 60);
+                await program.RunLinearityDifferentialAsync(activity, 50m, preload => preload == 50m ? 50.001m : 50m);
 
                 Assert.Equal(ExecutorResult.Failed, activity.Result);
                 Assert.Equal(new[] { 50m, 50.001m, 50m, 50m }, activity.LinTestResult.TestMeasurements.Select(m => m.TestWeight.Gram));

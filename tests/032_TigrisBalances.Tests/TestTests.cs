@@ -1,7 +1,5 @@
-using System;
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using Xunit;
@@ -24,39 +22,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 var activity = await program.StartAsync<LinearityDifferentialTestActivity>();
                 var run = activity.StartAsync();
                 activity.ConfirmSettings();
-                await Program.Until(() =>
-                {
-                    var state = activity.State;
-                    switch (state)
-                    {
-                        case LinearityTestState.AwaitingPanEmptyConfirmation:
-                            activity.ConfirmPanEmpty();
-                            break;
-                        case LinearityTestState.AwaitingTestWeightLoad:
-                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram + 50m;
-                            break;
-                        case LinearityTestState.AwaitingPreloadMove:
-                            // The test weight comes off for the next preload.
-                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram - 50m;
-                            break;
-                        case LinearityTestState.AwaitingPreload:
-                            program.Instrument.LoadGram = activity.PreloadStepWeight.Gram;
-                            break;
-                        case LinearityTestState.AwaitingTestWeightTakeoverRequest:
-                        case LinearityTestState.AwaitingPreloadWeightTakeoverRequest:
-                            try
-                            {
-                                activity.TakeWeight();
-                            }
-                            catch (InvalidOperationException)
-                            {
-                            }
-
-                            break;
-                    }
-
-                    return state == LinearityTestState.ReadyToFinish;
-                }, 60);
+                await program.RunLinearityDifferentialAsync(activity, 50m);
 
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 var steps = activity.LinTestResult.TestMeasurements.Cast<LinearityDifferentialTestMeasurement>().ToList();

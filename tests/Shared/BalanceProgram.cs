@@ -11,6 +11,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using DsmServer;
 using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Core.DependencyInjection;
@@ -187,6 +189,48 @@ namespace PRIRONOR.Calralio.Tests.Harness
 
                 await Task.Delay(50);
             }
+        }
+
+        /// <summary>
+        /// Runs the linearity differential test as the operator does, until it is ready to finish: confirms the empty pan,
+        /// puts the test weight (its mass on a preload step given, else the test weight) on each preload, takes it off
+        /// for the next preload, and has each weight taken over.
+        /// </summary>
+        public async Task RunLinearityDifferentialAsync(LinearityDifferentialTestActivity activity, decimal testWeightGram, Func<decimal, decimal> massOnPreload = null)
+        {
+            await Until(() =>
+            {
+                var state = activity.State;
+                switch (state)
+                {
+                    case LinearityTestState.AwaitingPanEmptyConfirmation:
+                        activity.ConfirmPanEmpty();
+                        break;
+                    case LinearityTestState.AwaitingTestWeightLoad:
+                        Instrument.LoadGram = activity.PreloadStepWeight.Gram + (massOnPreload?.Invoke(activity.PreloadStepWeight.Gram) ?? testWeightGram);
+                        break;
+                    case LinearityTestState.AwaitingPreloadMove:
+                        // The test weight comes off for the next preload.
+                        Instrument.LoadGram = activity.PreloadStepWeight.Gram - testWeightGram;
+                        break;
+                    case LinearityTestState.AwaitingPreload:
+                        Instrument.LoadGram = activity.PreloadStepWeight.Gram;
+                        break;
+                    case LinearityTestState.AwaitingTestWeightTakeoverRequest:
+                    case LinearityTestState.AwaitingPreloadWeightTakeoverRequest:
+                        try
+                        {
+                            activity.TakeWeight();
+                        }
+                        catch (InvalidOperationException)
+                        {
+                        }
+
+                        break;
+                }
+
+                return state == LinearityTestState.ReadyToFinish;
+            }, 60);
         }
 
         public virtual void Dispose()
