@@ -3,7 +3,7 @@
 // identification once the boot monitor commands are open, and runs its own adjustment commands (linearity "XP0632", external service sensitivity "XP0624", external user sensitivity "C2" with
 // the adjustment weight "M19", factory zero "XP0620"/"XP0625"). A linearity adjustment with external weights (this
 // module's "XP0632", a modular balance's "XP0622") asks for each load and goes on once the operator has it on the
-// pan. With step control on ("C5 1" for the user adjustment,
+// pan; the next command ends it. With step control on ("C5 1" for the user adjustment,
 // "XP0620 1" for the service adjustments) the user adjustment waits for the operator ("C") to take its result and the
 // service adjustments ("XP0623", "XP0624", "XP0632") until the pan is empty, going on with "C2 C"/"XP0623 C"/... Every
 // answer is computed from the balance's state.
@@ -183,37 +183,27 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// The lines that follow an answer: those of each load step of a waiting linearity adjustment once the operator
-        /// has its load on the stable pan (looked at every 20 ms), then its end; none while no adjustment waits.
+        /// The lines of the waiting linearity adjustment that are due now: those of its next load step once the operator
+        /// has its load on the stable pan, its end after the last step, else none; null while no adjustment waits (the
+        /// next command ends a waiting one, see <see cref="Answer"/>).
         /// </summary>
-        public IEnumerable<string> LoadSteps()
+        public IList<string> LoadSteps()
         {
-            while (_loadStepsEnd != null)
+            lock (_lock)
             {
-                string[] lines = null;
-                lock (_lock)
+                if (_loadStepsEnd == null)
                 {
-                    if (_loadSteps.Count == 0)
-                    {
-                        lines = new[] { _loadStepsEnd() };
-                        _loadStepsEnd = null;
-                    }
-                    else if (Stable && Math.Abs(GrossGram - _zero - _loadSteps.Peek().Item1) <= CapacityGram / 1000)
-                    {
-                        lines = _loadSteps.Dequeue().Item2;
-                    }
+                    return null;
                 }
 
-                if (lines == null)
+                if (_loadSteps.Count > 0)
                 {
-                    System.Threading.Thread.Sleep(20);
-                    continue;
+                    return Stable && Math.Abs(GrossGram - _zero - _loadSteps.Peek().Item1) <= CapacityGram / 1000 ? _loadSteps.Dequeue().Item2 : new string[0];
                 }
 
-                foreach (string line in lines)
-                {
-                    yield return line;
-                }
+                var end = new[] { _loadStepsEnd() };
+                _loadStepsEnd = null;
+                return end;
             }
         }
 

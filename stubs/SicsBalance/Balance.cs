@@ -108,6 +108,10 @@ namespace SicsBalance
                     return InBootMonitor ? new[] { "\a" } : new string[0];
                 }
 
+                // A new command ends the linearity adjustment that waits for the operator's loads: none of its steps follows.
+                _loadSteps.Clear();
+                _loadStepsEnd = null;
+
                 if (_expectedRecords > 0 && line.StartsWith("S", StringComparison.Ordinal) && line.Length > 1 && char.IsDigit(line[1]))
                 {
                     return Program(line);

@@ -1,7 +1,7 @@
 // Stands in for the line of a SICS balance: reads command lines (CR LF) from a byte stream and
 // writes the balance's answer lines back; a bell character is answered with a bell by the boot
-// monitor. While the balance streams samples, a thread sends its frames every 20 ms; the load steps of an adjustment
-// that waits for the operator's weights follow its answer as the operator loads them.
+// monitor. While the balance streams samples, a thread sends its frames every 20 ms; while an adjustment waits for the
+// operator's weights, a thread sends its load steps as the operator loads them, and the line goes on answering.
 namespace SicsBalance
 {
     using System;
@@ -17,6 +17,7 @@ namespace SicsBalance
         private readonly StringBuilder _line = new StringBuilder();
         private readonly object _writing = new object();
         private Thread _streamer;
+        private Thread _stepper;
 
         public Session(Balance balance, Action<byte[]> write)
         {
@@ -34,8 +35,18 @@ namespace SicsBalance
                 }
                 else if (c == '\n')
                 {
-                    Send(_balance.Answer(_line.ToString().TrimEnd('\r')), "\r\n");
-                    Send(_balance.LoadSteps(), "\r\n");
+                    lock (_writing)
+                    {
+                        Send(_balance.Answer(_line.ToString().TrimEnd('\r')), "\r\n");
+                        var steps = _stepper == null ? _balance.LoadSteps() : null;
+                        if (steps != null)
+                        {
+                            Send(steps, "\r\n");
+                            _stepper = new Thread(Step) { IsBackground = true, Name = "SICS balance load steps" };
+                            _stepper.Start();
+                        }
+                    }
+
                     _line.Clear();
                     if (_balance.StreamChannels != 0 && (_streamer == null || !_streamer.IsAlive))
                     {
@@ -58,6 +69,36 @@ namespace SicsBalance
                 {
                     Write(_balance.Frame());
                     Thread.Sleep(20);
+                }
+            }
+            catch (Exception)
+            {
+                // The line was closed.
+            }
+        }
+
+        /// <summary>
+        /// Sends the load steps as they fall due (looked at every 20 ms) until no adjustment waits; each is taken and sent
+        /// as one with respect to the answers, so none follows the answer to the command that ended its adjustment.
+        /// </summary>
+        private void Step()
+        {
+            try
+            {
+                while (true)
+                {
+                    Thread.Sleep(20);
+                    lock (_writing)
+                    {
+                        var lines = _balance.LoadSteps();
+                        if (lines == null)
+                        {
+                            _stepper = null;
+                            return;
+                        }
+
+                        Send(lines, "\r\n");
+                    }
                 }
             }
             catch (Exception)

@@ -114,6 +114,34 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
+        /// The operator cancels the adjustment from its screen while the module waits for the first weight; the menu
+        /// item chosen again gets its answers and runs to its result, with none of the left adjustment's steps.
+        /// </summary>
+        [Fact]
+        public async Task LinearityAdjustmentCanceledFromItsScreen_TheMenuItemChosenAgainRunsToItsResult()
+        {
+            using (var program = new Program("PBK"))
+            {
+                Specify(program, "PBK");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<PBK.Adjustment.Linearity.LinearityAdjustmentActivity>();
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 5 200"));
+                activity.Reset();
+                await Assert.ThrowsAnyAsync<System.OperationCanceledException>(() => run);
+
+                activity = await program.StartAsync<PBK.Adjustment.Linearity.LinearityAdjustmentActivity>();
+                run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Count(line => line == "XP0632 5 200") == 2);
+                await LoadEachWeight(program, activity, 100m, LinearityState.RunningExternalTestWeight, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+            }
+        }
+
+        /// <summary>
         /// The screen's first method (three points, external) is the module's XP0622 method 2; the module asks for its
         /// two weights of half its capacity, one after the other, and for taking them off again.
         /// </summary>
