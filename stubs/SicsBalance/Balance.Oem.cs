@@ -129,9 +129,9 @@ namespace SicsBalance
         /// <summary>
         /// "XP0632 method weight": in service mode with an empty pan the module linearizes itself with the operator's
         /// weights adding up to the reference weight, two (three points, methods 5 and 6) or four (five points, methods
-        /// 2 and 3), see <see cref="ExternalLinearity"/>; the first weight's step is marked "E" (an "R" there is the
-        /// module's built-in weight), "R" on a TORDEVIO module. Another method is refused ("L"); a load on the pan or a
-        /// reference weight beyond its capacity fails it ("E 1").
+        /// 2 and 3), see <see cref="ExternalLinearity"/>; the first weight's step of three points is marked "E" (an "R"
+        /// there is the module's built-in weight), with five points and on a TORDEVIO module "R", as the other steps.
+        /// Another method is refused ("L"); a load on the pan or a reference weight beyond its capacity fails it ("E 1").
         /// </summary>
         private IList<string> OemLinearityAdjustment(List<string> args)
         {
@@ -151,7 +151,8 @@ namespace SicsBalance
                 return new[] { "XP0632 E 1" };
             }
 
-            return ExternalLinearity("XP0632 B 1", args[0] == "5" || args[0] == "6" ? ThreePoints : FivePoints, weight, Tordevio ? "R" : "E", () =>
+            bool threePoints = args[0] == "5" || args[0] == "6";
+            return ExternalLinearity("XP0632 B 1", threePoints ? ThreePoints : FivePoints, weight, threePoints && !Tordevio ? "E" : "R", () =>
             {
                 Adjusted["XP0207"] = true;
                 return ServiceAdjustmentEnd("XP0632");

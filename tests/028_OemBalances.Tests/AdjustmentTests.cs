@@ -114,6 +114,33 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
+        /// The screen's five-point method is the module's method 3: it asks for the operator's four weights one by one
+        /// and for taking them off, and the screen shows each step correct, the first one too.
+        /// </summary>
+        [Fact]
+        public async Task PbkFivePointLinearityAdjustmentFromTheMenu_ShowsEachStepCorrect()
+        {
+            using (var program = new Program("PBK"))
+            {
+                Specify(program, "PBK");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<PBK.Adjustment.Linearity.LinearityAdjustmentActivity>();
+                activity.SelectedMethod = LinearityMethod.Nonlinear;
+
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 3 200"));
+                await LoadEachWeight(program, activity, 50m, LinearityState.PushedPanCorrect, 100m, LinearityState.MeasuredOneCorrect, 150m, LinearityState.PutWeightFourCorrect, 200m, LinearityState.PushPan,
+                    150m, LinearityState.PutWeightTwoCorrect, 100m, LinearityState.MeasuredTwoCorrect, 50m, LinearityState.ParkedPanCorrect, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(LinearityState.PulledPanCorrect, activity.Steps.Last().State);
+                Assert.Equal(50m, activity.TestWeight.Gram);
+            }
+        }
+
+        /// <summary>
         /// The operator cancels the adjustment from its screen while the module waits for the first weight; the menu
         /// item chosen again gets its answers and runs to its result, with none of the left adjustment's steps.
         /// </summary>
