@@ -380,12 +380,7 @@ namespace SicsBalance
 
             if (args[0] == "4" || args[0] == (Oem ? "2" : "1"))
             {
-                return ExternalLinearity("XP0622 B " + args[0], args[0] == "4" ? FivePoints : ThreePoints, CapacityGram, "R", () =>
-                {
-                    SensitivityError = 0;
-                    _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(0m), TemperatureCelsius, CapacityGram, WeighingSettings, true));
-                    return "XP0622 A";
-                });
+                return ExternalLinearity("XP0622 B " + args[0], args[0] == "4" ? FivePoints : ThreePoints, CapacityGram, "R", () => ExternalLinearityEnd("XP0622"));
             }
 
             decimal half = InternalWeightGram / 2;
@@ -395,6 +390,17 @@ namespace SicsBalance
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(0m), TemperatureCelsius, InternalWeightGram, WeighingSettings));
             lines.Add("XP0622 A");
             return lines;
+        }
+
+        /// <summary>
+        /// The end of a linearity adjustment with the operator's weights adding up to the capacity: it corrects the
+        /// sensitivity and lists the adjustment in the history with the deviation it found at the capacity.
+        /// </summary>
+        private string ExternalLinearityEnd(string code)
+        {
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(CapacityGram * SensitivityError), TemperatureCelsius, CapacityGram, WeighingSettings, true));
+            SensitivityError = 0;
+            return code + " A";
         }
 
         /// <summary>

@@ -50,12 +50,7 @@ namespace SicsBalance
                 _loadSteps.Enqueue(Tuple.Create(loads[i], new[] { "XP0605 B " + steps[i] + " " + Format(loads[i]) }));
             }
 
-            _loadStepsEnd = () =>
-            {
-                _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(CapacityGram * SensitivityError), TemperatureCelsius, CapacityGram, WeighingSettings, true));
-                SensitivityError = 0;
-                return "XP0605 A";
-            };
+            _loadStepsEnd = () => ExternalLinearityEnd("XP0605");
             return new[] { "XP0605 B" };
         }
     }
