@@ -1,6 +1,7 @@
 // Stands in for a SICS balance (continued): an industrial balance, whose terminal answers "I3" with
 // the software version and the type definition number, "SXI" with every weight of one reading, and
-// "XP0603" with the standard adjustment, "XP0602" with the adjustment with the built-in weight.
+// "XP0603" with the standard adjustment, "XP0602" with the adjustment with the built-in weight, "XP0622" with the
+// linearity adjustment as the balance base's adjustment numbers its methods.
 // The answers are computed from the balance's state.
 namespace SicsBalance
 {
@@ -37,6 +38,8 @@ namespace SicsBalance
                 case "XP0602":
                     // The adjustment with the built-in weight on an empty pan, which the terminal runs without a service mode.
                     return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000, code + " B 0 0", code + " B 1 0", code + " B 3 0");
+                case "XP0622":
+                    return LinearityAdjustment(args);
                 default:
                     return null;
             }

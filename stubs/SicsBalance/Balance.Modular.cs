@@ -356,10 +356,10 @@ namespace SicsBalance
         /// <summary>
         /// "XP0622 m": the linearity adjustment on an empty, stable pan, with the two built-in weights
         /// (method 1; a laboratory balance's method 2): each load step ("1+0", "1+2", "0+2", "0+0")
-        /// with "R" and the load; or with the operator's weights adding up to the capacity, two (an
-        /// OEM module's method 2; a laboratory balance's method 1) or four (method 4), see
-        /// ExternalLinearity. "L" for another method, "E 1" when the pan cannot be zeroed, "E 0" when
-        /// the pan is not empty.
+        /// with "R" and the load; or with the operator's weights adding up to the capacity, two (method 2
+        /// as the balance base's adjustment numbers it, which OEM modules and industrial balances run; a
+        /// laboratory balance's own method 1) or four (method 4), see ExternalLinearity. "L" for another
+        /// method, "E 1" when the pan cannot be zeroed, "E 0" when the pan is not empty.
         /// </summary>
         private IList<string> LinearityAdjustment(List<string> args)
         {
@@ -378,7 +378,7 @@ namespace SicsBalance
                 return new[] { "XP0622 E 0" };
             }
 
-            if (args[0] == "4" || args[0] == (Oem ? "2" : "1"))
+            if (args[0] == "4" || args[0] == (Oem || Industrial ? "2" : "1"))
             {
                 return ExternalLinearity("XP0622 B " + args[0], args[0] == "4" ? FivePoints : ThreePoints, CapacityGram, "R", () => ExternalLinearityEnd("XP0622"));
             }

@@ -19,6 +19,7 @@ using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalMan
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalOptional;
 using PRIRONOR.Calralio.Balance.Test.Repeatability.ABA.McCertificate.ExternalCombinedMandatory;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity;
 using PRIRONOR.Calralio.Balance.Test.Eccentricity.McCertificate;
@@ -257,6 +258,40 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
         }
     }
 
+    public class LinearityAdjustmentTests
+    {
+        /// <summary>
+        /// The linearity adjustment from the adjustments menu with its first method (three points, external): the
+        /// balance asks for the operator's two weights of half its capacity one after the other and for taking them off,
+        /// and lists the adjustment with the deviation it corrected at the capacity.
+        /// </summary>
+        [Fact]
+        public async Task LinearityAdjustment_RunsTheThreePointMethodWithTheOperatorsWeightsAndListsTheCorrection()
+        {
+            using (var program = new Program())
+            {
+                McCertificateTestTests.Configure(program, null, new DSM.Arm.V1.ConfigurationLinearity { ReferenceWeight = 100m, Tolerance = 0.0002m, MaxCap = 200m });
+                program.Instrument.SensitivityError = 0.0005m;
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Balance.Adjustment.Linearity.LinearityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0622 2"));
+                foreach (var (load, state) in new[] { (110m, LinearityState.PushedPanCorrect), (220m, LinearityState.PushPan), (110m, LinearityState.PutWeightTwoCorrect), (0m, LinearityState.ReadyToFinish) })
+                {
+                    program.Instrument.LoadGram = load;
+                    await Program.Until(() => activity.State == state);
+                }
+
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
+                Assert.Equal(110m, activity.TestWeight.Gram);
+                Assert.Equal("1 external 0.1100", program.Instrument.AdjustmentHistory.Single());
+                activity.Finish();
+                await run;
+            }
+        }
+    }
+
     public class InternalServiceSensitivityAdjustmentTests
     {
         [Fact]
@@ -285,7 +320,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Tests
         /// <summary>
         /// DSM's weighing configuration of the balance model with the given repeatability.
         /// </summary>
-        private static void Configure(Program program, DSM.Arm.V1.ConfigurationRepeatability repeatability, DSM.Arm.V1.ConfigurationLinearity linearity = null,
+        internal static void Configure(Program program, DSM.Arm.V1.ConfigurationRepeatability repeatability, DSM.Arm.V1.ConfigurationLinearity linearity = null,
             DSM.Arm.V1.ConfigurationEccentricity eccentricity = null)
         {
             var device = program.Store.Devices.Single();
