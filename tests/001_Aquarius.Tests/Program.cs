@@ -6,9 +6,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
 {
     /// <summary>
     /// The program as the bootstrapper joins it, without its views (see <see cref="AnalyticalProgram{TInstrument}"/>):
-    /// Default.xml and Aquarius.xml with the Aquarius assembly in Extension\Device, and the Aquarius stand-in on a
-    /// loopback port. The connection is made as the connectors make it; only the finding is done by the test's
-    /// connector, which dials the stand-in at the port the test picked.
+    /// Default.xml and Aquarius.xml with the Aquarius assembly in Extension\Device, Extension\Connector as the shell ships
+    /// it, and the Aquarius stand-in on a loopback port. The connection is made as the connectors make it; only the
+    /// finding is done by the test's connector, which dials the stand-in at the port the test picked.
     /// </summary>
     internal sealed class Program : AnalyticalProgram<ProtobufInstrument.Aquarius>
     {
@@ -27,7 +27,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
         public Program()
             : base("aquarius-", new ProtobufInstrument.Aquarius(Model, SerialNumber, "2.1.0.0"), new[] { typeof(HomeActivity.HomeActivity) },
                 new[] { typeof(WorkflowBase.Workflow.TestChapterType), typeof(CommonBaseClasses.Data.ModuleType) },
-                new[] { typeof(Connectors.G5EthernetConnector.G5EthernetConnector), typeof(Connectors.SevenServiceUsbConnector.SevenServiceUsbConnector), typeof(Connectors.ConnectorBaseClasses.ServiceInterfaceConnection) })
+                null)
         {
             // The Aquarius device class as shipped, with the test's connector beside its USB one; the G5
             // connector is left out, as it listens on the fixed port that the G5 connector tests use.

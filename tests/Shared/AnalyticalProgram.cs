@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.ServiceModel;
 using System.Threading;
 using System.Threading.Tasks;
@@ -50,7 +51,8 @@ namespace PRIRONOR.Calralio.Tests.Harness
         /// <param name="instrument">The instrument stand-in.</param>
         /// <param name="devices">Types of the family's assemblies, for Extension\Device.</param>
         /// <param name="shared">Types of the shared assemblies, for Extension\Shared.</param>
-        /// <param name="connectors">Types of the connector assemblies, for Extension\Connector.</param>
+        /// <param name="connectors">Types of the connector assemblies, for Extension\Connector; null for the Extension\Connector
+        /// folder the build lays out beside the program (the test assembly's LarsOutputPath metadata names the program's folder).</param>
         protected AnalyticalProgram(string name, TInstrument instrument, IEnumerable<Type> devices, IEnumerable<Type> shared, IEnumerable<Type> connectors)
         {
             BasePath = Path.Combine(Path.GetTempPath(), name + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
@@ -61,14 +63,33 @@ namespace PRIRONOR.Calralio.Tests.Harness
                 Directory.CreateDirectory(folder);
             }
 
-            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device")))
-            {
-                File.Copy(file, DeploymentInfo.DeviceClassPath + Path.GetFileName(file));
-            }
-
+            Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device"), DeploymentInfo.DeviceClassPath);
             Deploy(devices, DeploymentInfo.DeviceClassPath);
             Deploy(shared, DeploymentInfo.SharedPath);
-            Deploy(connectors, DeploymentInfo.ConnectorPath);
+            if (connectors == null)
+            {
+                string shipped = Path.Combine(GetType().Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().Single(a => a.Key == "LarsOutputPath").Value, "Extension", "Connector");
+
+                // An assembly is loaded once a process: from the shipped folder, not from the first run's, it keeps the
+                // files it reads beside it (jalraRio's) after that run's folder is gone.
+                foreach (string file in Directory.GetFiles(shipped, "*.dll"))
+                {
+                    try
+                    {
+                        Assembly.LoadFrom(file);
+                    }
+                    catch (BadImageFormatException)
+                    {
+                        // A native library.
+                    }
+                }
+
+                Copy(shipped, DeploymentInfo.ConnectorPath);
+            }
+            else
+            {
+                Deploy(connectors, DeploymentInfo.ConnectorPath);
+            }
 
             Instrument = instrument;
             Store = new DsmStore();
@@ -83,6 +104,7 @@ namespace PRIRONOR.Calralio.Tests.Harness
             var eventNotifier = new EventNotifier();
             Executor = new Executor(Core, eventNotifier);
             Container.Inject(typeof(IEventNotifier), eventNotifier);
+            Container.Inject(typeof(ISerialInterfaceTapService), new SerialTapService(Core));
             Container.Inject(typeof(ICore), Core);
             Container.Inject(typeof(ICoreManager), Core);
             Container.Inject(typeof(IActivityFactory), Core);
@@ -235,6 +257,14 @@ namespace PRIRONOR.Calralio.Tests.Harness
         protected void AddDevice(string serialNumber, string model, string modelType)
         {
             Store.Devices.Add(new Device { Id = Store.Devices.Count + 7, SerialNumber = serialNumber, ModelName = model, ModelType = modelType, CustomerId = "C1", CustomerName = "Lab One", SystemName = "S1" });
+        }
+
+        private static void Copy(string from, string folder)
+        {
+            foreach (string file in Directory.GetFiles(from))
+            {
+                File.Copy(file, folder + Path.GetFileName(file));
+            }
         }
 
         private static void Deploy(IEnumerable<Type> types, string folder)
