@@ -94,28 +94,38 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         [Fact]
-        public async Task ServiceProfile_OffersTheSettingsOfTheTypeDataAndSavesTheChosenOnesToTheBalance()
+        public async Task ServiceProfile_EachOfferedEnvironmentAndWeighingModeIsSavedAsItsBitsCodeAndReadBack()
         {
             using (var program = new Program(Model))
             {
                 await program.ConnectAsync();
+                // The codes ("M01", "M02") each pair of offered settings is saved as: Percentage 2 and Normal 1, Counting 1 and Remote 5.
+                var codes = new[] { new[] { 2, 1 }, new[] { 1, 5 } };
+                for (int offered = 0; offered <= codes.Length; offered++)
+                {
+                    var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
+                    // "XP0348 6", "XP0371 34", "XP0372 11" of the model's type data, as the SICS library reads their bits.
+                    Assert.Equal(new[] { WeighingMode.Percentage, WeighingMode.FixedFilter }, activity.WModes);
+                    Assert.Equal(new[] { EnvironmentMode.Stable, EnvironmentMode.Remote }, activity.EModes);
+                    Assert.Equal(new[] { ValueRelease.Fine, ValueRelease.Medium, ValueRelease.Fast }, activity.VReleases);
+                    // The profile the balance holds ("XM1084"): at first weighing mode 0 and environment 2, then the pair saved last.
+                    Assert.Equal(offered == 0 ? WeighingMode.NormalWeighing : activity.WModes[offered - 1], activity.SelectedWModes.Single());
+                    Assert.Equal(offered == 0 ? EnvironmentMode.Medium : activity.EModes[offered - 1], activity.SelectedEModes.Single());
+                    if (offered == codes.Length)
+                    {
+                        break;
+                    }
 
-                var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
-                // "XP0348 33", "XP0371 5", "XP0372 11" of the model's type data.
-                Assert.Equal(new[] { WeighingMode.Direct, WeighingMode.PreloadPercentage }, activity.WModes);
-                Assert.Equal(new[] { EnvironmentMode.Stable, EnvironmentMode.Unstable }, activity.EModes);
-                Assert.Equal(new[] { ValueRelease.Fine, ValueRelease.Medium, ValueRelease.Fast }, activity.VReleases);
-                // The profile the balance holds ("XM1084"): environment 2.
-                Assert.Equal(EnvironmentMode.Medium, activity.SelectedEModes.Single());
+                    activity.SelectedWModes[0] = activity.WModes[offered];
+                    activity.SelectedEModes[0] = activity.EModes[offered];
+                    // The technician marks the profile passed instead of not applicable.
+                    activity.Checklist.Single().Options.Last().IsChecked = false;
+                    activity.Checklist.Single().Options.First().IsChecked = true;
+                    await activity.Finish();
 
-                activity.SelectedEModes[0] = EnvironmentMode.Unstable;
-                // The technician marks the profile passed instead of not applicable.
-                activity.Checklist.Single().Options.Last().IsChecked = false;
-                activity.Checklist.Single().Options.First().IsChecked = true;
-                await activity.Finish();
-
-                Assert.Equal(3, program.Instrument.WeighingSettings[1]);
-                await Program.Until(() => program.Records.Texts.Any(t => t[0] == typeof(EditServiceProfileActivity).FullName));
+                    Assert.Equal(codes[offered], program.Instrument.WeighingSettings.Take(2));
+                    await Program.Until(() => program.Executor.CurrentActivity is Juno.HomeActivity);
+                }
             }
         }
 

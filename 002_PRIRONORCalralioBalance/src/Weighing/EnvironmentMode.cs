@@ -39,7 +39,8 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         Manual = Reserved + 1, Challenging, Coarse, Filling, Invalid, Weighing, IndustrialWeighingOrFilling, HighAccuracy, SortWeighing,
         // The names the moisture analyzers (part 027) use.
         Off = SortWeighing + 1, Dynamic,
-        // The names the MarcoPolo balances (part 026) use.
-        Slow = Dynamic + 1, Faster, Vibration, Fine, Remote
+        // The names the MarcoPolo balances (part 026) use; a Juno's service profile offers Fine and Remote as bits 4 and 5 of "XP0371" ("M02" 4 and 5).
+        Slow = Dynamic + 1, Faster, Vibration,
+        [Display(ResourceType = typeof(Text), Name = nameof(Text.VeryUnstable))] Fine = VeryUnstable, [Display(ResourceType = typeof(Text), Name = nameof(Text.Automatic))] Remote = Automatic
     }
 }

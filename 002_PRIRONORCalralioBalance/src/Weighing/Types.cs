@@ -47,8 +47,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Standard = NormalWeighing, Fastest = FastestMode, High = USP + 1, Quick, Smart,
         // The names the moisture analyzers (part 027) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na, [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Normal = NormalWeighing, Fast = Smart + 1, Quixx, IS, IV,
-        // The names the MarcoPolo balances (part 026) use.
-        Moderate = IV + 1, Comparator, Counting, Direct, Percentage, PreloadCounting, Formulation, PreloadPercentage,
+        // The names the MarcoPolo balances (part 026) use; a Juno's service profile offers Direct, Percentage, PreloadCounting and Formulation as bits 0, 1, 3 and 4 of "XP0348" ("M01" 0, 2, 3, 4).
+        Moderate = IV + 1, Comparator, Counting, [Display(ResourceType = typeof(Properties.Text), Name = "Universal")] Direct = NormalWeighing, [Display(ResourceType = typeof(Properties.Text), Name = "Dosing")] Percentage = Dosing,
+        [Display(ResourceType = typeof(Properties.Text), Name = "CheckWeighing")] PreloadCounting = CheckWeighing, [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")] Formulation = DynamicWeighing, PreloadPercentage = Counting + 1,
         [Display(ResourceType = typeof(Properties.Text), Name = "Dynamic")] Dynamic = DynamicWeighing,
         // The names the DropLet balances (part 017) use.
         OndemandInterval = PreloadPercentage + 1, OndemandIntervalPOW, StableOnly, Autoprint_HFD, StableOnly2

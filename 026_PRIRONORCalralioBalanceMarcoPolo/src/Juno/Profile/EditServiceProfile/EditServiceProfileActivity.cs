@@ -284,7 +284,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
         {
             EModes.Clear();
             // Same bit decoding as the value releases. Bits 6 and 7 have no case and are skipped.
-            // Example: 5 (binary 101) gives Stable and Unstable.
+            // Example: 5 (binary 101) gives VeryStable and Standard, as the SICS library reads bit k as "M02" k.
             var bytes = new BitArray(new byte[] { (byte)actEnviroments });
             var bits = bytes.Cast<bool>().Select(bit => bit ? 1 : 0).ToArray();
             for (int i = 0; i < bits.Length; i++)
@@ -294,16 +294,16 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
                     switch (i)
                     {
                         case 0:  //bit 0
-                            EModes.Add(EnvironmentMode.Stable);
+                            EModes.Add(EnvironmentMode.VeryStable);
                             break;
                         case 1: //bit 1
-                            EModes.Add(EnvironmentMode.Normal);
+                            EModes.Add(EnvironmentMode.Stable);
                             break;
                         case 2: //bit 2
-                            EModes.Add(EnvironmentMode.Unstable);
+                            EModes.Add(EnvironmentMode.Standard);
                             break;
                         case 3:  //bit 3
-                            EModes.Add(EnvironmentMode.VeryUnstable);
+                            EModes.Add(EnvironmentMode.Unstable);
                             break;
                         case 4: //bit 4
                             EModes.Add(EnvironmentMode.Fine);
@@ -323,7 +323,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
         {
             WModes.Clear();
             // Same bit decoding as above. Example: 33 (bits 0 and 5) gives Direct and
-            // PreloadPercentage. Bits 6 and 7 are ignored.
+            // PreloadPercentage. Bits 6 and 7 are ignored. Bits 0 to 4 are the modes the SICS library reads them
+            // as ("M01" 0, 2, 1, 3, 4); bit 5 has no "M01" code.
             var bytes = new BitArray(new byte[] { (byte)filters });
             var bits = bytes.Cast<bool>().Select(bit => bit ? 1 : 0).ToArray();
             for (int i = 0; i < bits.Length; i++)
@@ -339,7 +340,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
                             WModes.Add(WeighingMode.Percentage);
                             break;
                         case 2:
-                            WModes.Add(WeighingMode.Counting);
+                            WModes.Add(WeighingMode.FixedFilter);
                             break;
                         case 3:
                             WModes.Add(WeighingMode.PreloadCounting);
