@@ -115,8 +115,8 @@ namespace SicsBalance
                 case "XM1015":
                     return ServiceProviderAnswer(code, args);
                 case "XP1700":
-                    // The least-square linearity adjustment's blocks 97 and 7.
-                    return args.Count > 0 ? Block(args) : null;
+                    // The setting blocks, and the least-square linearity adjustment's blocks 97 and 7.
+                    return Block(args);
                 case "XP0623":
                     return StandardAdjustment(args);
                 case "XP0622":

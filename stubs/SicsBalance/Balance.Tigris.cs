@@ -99,7 +99,7 @@ namespace SicsBalance
                 case "I27":
                     return Tigris ? List(code, ChangeLog) : null;
                 case "XP1700":
-                    return Tigris && args.Count == 0 ? List(code, SettingBlocks.Select(block => block.Key + " " + block.Value)) : Tigris ? Block(args) : null;
+                    return Tigris ? Block(args) : null;
                 case "XP0605":
                     return Tigris ? LinearityAdjustment(code) : null;
                 case "XU0002":
@@ -259,12 +259,18 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "XP1700 97": 1 while the reading is stable, else 0; "XP1700 7": the reading of the load on the pan in gram;
-        /// "XP1700 7 v1 ... v8" takes the eight values of a least-square linearity adjustment.
+        /// "XP1700": the setting blocks, each as its number and value; "XP1700 97": 1 while the reading is stable, else 0;
+        /// "XP1700 7": the reading of the load on the pan in gram; "XP1700 7 v1 ... v8" takes the eight values of a
+        /// least-square linearity adjustment.
         /// </summary>
         private IList<string> Block(List<string> args)
         {
             double value;
+            if (args.Count == 0)
+            {
+                return List("XP1700", SettingBlocks.Select(block => block.Key + " " + block.Value));
+            }
+
             if (args.Count == 1 && args[0] == "97")
             {
                 return new[] { "XP1700 A " + (Stable ? 1 : 0) };
@@ -321,7 +327,7 @@ namespace SicsBalance
         private IList<string> LinearityAdjustment(string code)
         {
             decimal deviation = Math.Round(InternalWeightGram * SensitivityError, Decimals);
-            var lines = new List<string> { code + " B 1 " + Format(0m), code + " B 3 " + Format(InternalWeightGram), code + " B 8 " + Format(0m), code + " A" };
+            var lines = LinearityStep(1, 0m).Concat(LinearityStep(3, InternalWeightGram)).Concat(LinearityStep(8, 0m)).Concat(new[] { code + " A" }).ToList();
             SensitivityError = 0;
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(deviation), TemperatureCelsius, InternalWeightGram, WeighingSettings));
             return lines;

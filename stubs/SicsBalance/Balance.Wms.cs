@@ -1,7 +1,7 @@
-// Stands in for a SICS balance (continued): an OEM weigh module of the WMS family, which lists its setting blocks
-// ("XP1700", as a Tigris balance does) and runs the linearity adjustment of the method its block 7 is set to ("XP0605":
-// 0 five points and 1 three points with the operator's weights, each step once its load is on the pan, 2 with the
-// built-in weight). Every answer is computed from the balance's state.
+// Stands in for a SICS balance (continued): an OEM weigh module of the WMS family, and likewise a MarcoPolo balance and a
+// moisture analyzer, which list their setting blocks ("XP1700", as a Tigris balance does) and run the linearity adjustment
+// of the method their block 7 is set to ("XP0605": 0 five points and 1 three points with the operator's weights, each
+// step once its load is on the pan, 2 with the built-in weight). Every answer is computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -16,11 +16,12 @@ namespace SicsBalance
         public bool Wms { get; set; }
 
         /// <summary>
-        /// The answers a WMS module gives in its own way; null for every other command and for the other balances.
+        /// The answers a WMS module, a MarcoPolo balance and a moisture analyzer give in the WMS way; null for every other
+        /// command and for the other balances.
         /// </summary>
         private IList<string> WmsAnswer(string code, List<string> args)
         {
-            if (!Wms || args.Count != 0)
+            if (!(Wms || MarcoPolo || MoistureAnalyzer) || args.Count != 0)
             {
                 return null;
             }
@@ -28,7 +29,7 @@ namespace SicsBalance
             switch (code)
             {
                 case "XP1700":
-                    return List(code, SettingBlocks.Select(block => block.Key + " " + block.Value));
+                    return Block(args);
                 case "XP0605":
                     return SettingBlocks[7] == 2 ? LinearityAdjustment(code) : ExternalLinearityAdjustment(SettingBlocks[7] == 0 ? 4 : 2);
                 default:
@@ -47,7 +48,7 @@ namespace SicsBalance
             var steps = new[] { 1 }.Concat(Enumerable.Range(3, weights)).Concat(new[] { 8 }).ToList();
             for (int i = 0; i < loads.Count; i++)
             {
-                _loadSteps.Enqueue(Tuple.Create(loads[i], new[] { "XP0605 B " + steps[i] + " " + Format(loads[i]) }));
+                _loadSteps.Enqueue(Tuple.Create(loads[i], LinearityStep(steps[i], loads[i])));
             }
 
             _loadStepsEnd = () =>
@@ -57,6 +58,15 @@ namespace SicsBalance
                 return "XP0605 A";
             };
             return new[] { "XP0605 B" };
+        }
+
+        /// <summary>
+        /// The line of an "XP0605" step with its load; none for a zero step ("1", "8") of a MarcoPolo balance, whose code
+        /// reads no zero step ("1" is an error there, "8" a load).
+        /// </summary>
+        private string[] LinearityStep(int step, decimal load)
+        {
+            return MarcoPolo && (step == 1 || step == 8) ? new string[0] : new[] { "XP0605 B " + step + " " + Format(load) };
         }
     }
 }

@@ -147,6 +147,30 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
             }
         }
 
+        /// <summary>
+        /// The three-point external service item takes the method from the balance's setting block 7 (2: three points with
+        /// the built-in weights) and runs it.
+        /// </summary>
+        [Fact]
+        public async Task ServiceLinearityAdjustment_TakesTheMethodFromTheBalancesSettingBlock7AndRunsIt()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SettingBlocks[7] = 2;
+                var activity = await program.StartActivityAsync<Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(LinearityMethod.ThreePointInternal, activity.SelectedMethod);
+                Assert.Equal(ExecutorResult.Ok, activity.Result);
+                Assert.Contains("XP0622 2", program.Instrument.ReceivedLines);
+            }
+        }
+
         [Fact]
         public async Task LeastSquareLinearityAdjustment_ReadsTheFourWeightsFromBlock7AndWritesTheFittedValues()
         {

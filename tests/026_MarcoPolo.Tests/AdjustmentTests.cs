@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUserSensitivity;
 using Xunit;
@@ -183,6 +184,38 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 Assert.Equal(ExecutorResult.Failed, activity.Result);
                 Assert.Equal(0.0001m, program.Instrument.SensitivityError);
                 Assert.Empty(program.Instrument.AdjustmentHistory);
+            }
+        }
+    }
+
+    public class LinearityAdjustmentTests
+    {
+        /// <summary>
+        /// The three-point external service item takes the method from the balance's setting block 7 (1: three points,
+        /// external); the balance's adjustment ("XP0605") takes each weight the operator loads and ends once the pan is
+        /// empty again, its steps all read as loads.
+        /// </summary>
+        [Fact]
+        public async Task ServiceLinearityAdjustment_RunsTheBalancesThreePointMethodWithTheOperatorsWeights()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SettingBlocks[7] = 1;
+                program.Instrument.SensitivityError = 0.001m;
+                var activity = await program.StartActivityAsync<Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0605"));
+                await program.LoadEachWeight(activity, 110m, LinearityState.GLPAdjustmentRequiredToLoad_1, 220m,
+                    LinearityState.TwoPointAdjustment_OneTestWeight_Or_GLP_AdjustmentRequiredToLoad_1, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+                Assert.Equal(new[] { LinearityState.ReadyToStart, LinearityState.Adjusting, LinearityState.GLPAdjustmentRequiredToLoad_1,
+                    LinearityState.TwoPointAdjustment_OneTestWeight_Or_GLP_AdjustmentRequiredToLoad_1 }, activity.Steps.Select(step => step.State).ToArray());
+                Assert.Equal(0m, program.Instrument.SensitivityError);
             }
         }
     }

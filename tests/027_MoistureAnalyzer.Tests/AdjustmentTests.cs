@@ -1,7 +1,11 @@
 using System.Linq;
 using System.Threading.Tasks;
+using DsmServer;
 using PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.LevelSensor;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity;
+using PRIRONOR.Calralio.DSM.Arm.V1;
 using Xunit;
 
 namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
@@ -60,6 +64,68 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 Assert.Equal(LevelSensorAdjustmentState.Finished, adjustment.State);
                 Assert.DoesNotContain(program.Records.Texts, texts => texts[0] == typeof(LevelSensorAdjustmentActivity).FullName);
             }
+        }
+
+        /// <summary>
+        /// The three-point external service item takes the method from the analyzer's setting block 7 (0 as delivered: five
+        /// points); the analyzer's adjustment ("XP0605") takes each of the operator's four weights, then the empty pan.
+        /// </summary>
+        [Fact]
+        public async Task ServiceLinearity_RunsTheAnalyzersFivePointMethodWithTheOperatorsWeights()
+        {
+            using (var program = LinearitySpecified())
+            {
+                await program.ConnectAsync();
+                var activity = await program.ActivateAsync<GeneralLinearityAdjustmentActivity>();
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.WaitingForLoadingWeight);
+                await program.LoadEachWeight(activity, 30m, LinearityState.WaitingForPlacingTestWeight, 60m, LinearityState.WaitingForPlacingHalfTestWeight,
+                    90m, LinearityState.WaitingForRemovingWeight, 120m, LinearityState.WaitingForRemovingWeightTerminal, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(LinearityMethod.FivePointExternal, activity.SelectedMethod);
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+            }
+        }
+
+        /// <summary>
+        /// The linearity adjustment's method (three points, external) is the one the analyzer is set to (block 7: 1); the
+        /// analyzer's adjustment ("XP0605") takes the operator's two weights, then the empty pan.
+        /// </summary>
+        [Fact]
+        public async Task LinearityAdjustment_RunsTheAnalyzersThreePointMethodWithTheOperatorsWeights()
+        {
+            using (var program = LinearitySpecified())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SettingBlocks[7] = 1;
+                var activity = await program.ActivateAsync<Calralio.Balance.Adjustment.Linearity.LinearityAdjustmentActivity>();
+                activity.SelectedMethod = LinearityMethod.ThreePointExternal;
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.WaitingForLoadingWeight);
+                await program.LoadEachWeight(activity, 60m, LinearityState.WaitingForPlacingTestWeight, 120m, LinearityState.WaitingForPlacingHalfTestWeight, 0m, LinearityState.ReadyToFinish);
+                activity.Finish();
+                await run;
+
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+                // Two weights of half the capacity.
+                Assert.Equal(new[] { 60m, 60m }, activity.Steps.Where(step => step.TestWeight.Gram > 0).Select(step => step.TestWeight.Gram));
+            }
+        }
+
+        /// <summary>
+        /// An analyzer whose linearity specification DSM holds.
+        /// </summary>
+        private static Program LinearitySpecified()
+        {
+            var program = new Program();
+            program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g" };
+            program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration { ModelName = "HX60",
+                Configuration = new ConfigurationWeighing { UnitOfMeasure = "g", Linearity = new ConfigurationLinearity { ReferenceWeight = 60m, Tolerance = 0.003m, MaxCap = 120m } } });
+            return program;
         }
 
         /// <summary>

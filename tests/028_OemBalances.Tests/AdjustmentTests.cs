@@ -198,14 +198,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         /// <summary>
         /// The operator puts each load (gram) on the pan and waits for the screen's step that follows it.
         /// </summary>
-        internal static async Task LoadEachWeight(Program program, LinearityBaseAdjustmentActivity activity, params object[] loadsAndSteps)
-        {
-            for (int i = 0; i < loadsAndSteps.Length; i += 2)
-            {
-                program.Instrument.LoadGram = (decimal)loadsAndSteps[i];
-                await Program.Until(() => activity.State == (LinearityState)loadsAndSteps[i + 1]);
-            }
-        }
+        internal static Task LoadEachWeight(Program program, LinearityBaseAdjustmentActivity activity, params object[] loadsAndSteps) => program.LoadEachWeight(activity, loadsAndSteps);
     }
 
     public class SensitivityAdjustmentTests

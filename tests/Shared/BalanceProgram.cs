@@ -11,6 +11,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using DsmServer;
 using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Connector;
@@ -231,6 +232,18 @@ namespace PRIRONOR.Calralio.Tests.Harness
 
                 return state == LinearityTestState.ReadyToFinish;
             }, 60);
+        }
+
+        /// <summary>
+        /// The operator of a linearity adjustment puts each load (gram) on the pan and waits for the screen's step that follows it.
+        /// </summary>
+        public async Task LoadEachWeight(LinearityBaseAdjustmentActivity activity, params object[] loadsAndSteps)
+        {
+            for (int i = 0; i < loadsAndSteps.Length; i += 2)
+            {
+                Instrument.LoadGram = (decimal)loadsAndSteps[i];
+                await Until(() => activity.State == (LinearityState)loadsAndSteps[i + 1]);
+            }
         }
 
         public virtual void Dispose()
