@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
@@ -27,6 +29,35 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.IsType(home, program.Executor.CurrentActivity);
                 Assert.Equal(Program.SerialNumber, await ((IBalance)program.Core.Context.Device).GetSerialNumberAsync(CancellationToken.None));
             }
+        }
+
+        /// <summary>
+        /// Every item the device class of each of the 16 lines offers is built by the device container, as the menu builds it.
+        /// </summary>
+        [Fact]
+        public async Task EveryMenuItemOfEachLineIsBuiltByTheDeviceContainer()
+        {
+            var failures = new List<string>();
+            foreach (var model in new[] { "AX26", "AX1006", "WXTP3DU", "WXSS205", "XA205", "XA6002S", "XPE205", "XPE26PC", "XPE6002S", "XP205", "XP26", "XP6002S", "XSE205", "XS204", "XS6002S", "X6002S" })
+            {
+                using (var program = new Program(model))
+                {
+                    await program.ConnectAsync();
+                    failures.AddRange(program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Where(item =>
+                    {
+                        try
+                        {
+                            return (item.Class == "Activity" ? (object)program.Core.RetrieveInstance<Activity.IActivity>(item.Type) : program.Core.RetrieveInstance<IExecutable>(item.Type)) == null;
+                        }
+                        catch (Exception)
+                        {
+                            return true;
+                        }
+                    }).Select(item => program.Core.Context.DeviceInfo.Name + ": " + item.Type));
+                }
+            }
+
+            Assert.True(failures.Count == 0, string.Join("\n", failures));
         }
     }
 }
