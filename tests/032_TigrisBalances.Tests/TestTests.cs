@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential;
@@ -10,10 +11,11 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
     {
         /// <summary>
         /// The 50 g test weight read on each preload step up to 200 g: on the empty pan first, then on each preload, which
-        /// is put on in its place and tared.
+        /// is put on in its place and tared. The operator undoes the empty pan's reading in the first step and the preload's
+        /// in the second: each is read again, and the test still passes.
         /// </summary>
         [Fact]
-        public async Task LinearityDifferential_ReadsTheTestWeightOnEachPreloadStepAndRecordsThePass()
+        public async Task LinearityDifferential_WithAnUndoInTheFirstAndSecondStep_ReadsTheTestWeightOnEachPreloadStepAndRecordsThePass()
         {
             using (var program = new Program("XP205"))
             {
@@ -22,8 +24,10 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 var activity = await program.StartAsync<LinearityDifferentialTestActivity>();
                 var run = activity.StartAsync();
                 activity.ConfirmSettings();
-                await program.RunLinearityDifferentialAsync(activity, 50m);
+                var undone = new HashSet<int>();
+                await program.RunLinearityDifferentialAsync(activity, 50m, undo: step => step <= 2 && undone.Add(step));
 
+                Assert.Equal(new[] { 1, 2 }, undone);
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 var steps = activity.LinTestResult.TestMeasurements.Cast<LinearityDifferentialTestMeasurement>().ToList();
                 Assert.Equal(new[] { 0m, 50m, 100m, 150m }, steps.Select(m => m.PreLoadStepWeight.Gram));

@@ -194,20 +194,32 @@ namespace PRIRONOR.Calralio.Tests.Harness
         /// <summary>
         /// Runs the linearity differential test as the operator does, until it is ready to finish: confirms the empty pan,
         /// puts the test weight (its mass on a preload step given, else the test weight) on each preload, takes it off
-        /// for the next preload, and has each weight taken over.
+        /// for the next preload, and has each weight taken over. Where the undo hook asks it for a step (by its number), the
+        /// step's preload reading is undone instead, and nothing is loaded until the test has taken the undo.
         /// </summary>
-        public async Task RunLinearityDifferentialAsync(LinearityDifferentialTestActivity activity, decimal testWeightGram, Func<decimal, decimal> massOnPreload = null)
+        public async Task RunLinearityDifferentialAsync(LinearityDifferentialTestActivity activity, decimal testWeightGram, Func<decimal, decimal> massOnPreload = null, Func<int, bool> undo = null)
         {
+            var undoing = false;
             await Until(() =>
             {
                 var state = activity.State;
+                undoing &= state == LinearityTestState.AwaitingTestWeightLoad;
                 switch (state)
                 {
                     case LinearityTestState.AwaitingPanEmptyConfirmation:
                         activity.ConfirmPanEmpty();
                         break;
                     case LinearityTestState.AwaitingTestWeightLoad:
-                        Instrument.LoadGram = activity.PreloadStepWeight.Gram + (massOnPreload?.Invoke(activity.PreloadStepWeight.Gram) ?? testWeightGram);
+                        if (!undoing && undo?.Invoke(activity.LinTestResult.CurrentMeasurement.Number.Value) == true)
+                        {
+                            undoing = true;
+                            activity.Undo();
+                        }
+                        else if (!undoing)
+                        {
+                            Instrument.LoadGram = activity.PreloadStepWeight.Gram + (massOnPreload?.Invoke(activity.PreloadStepWeight.Gram) ?? testWeightGram);
+                        }
+
                         break;
                     case LinearityTestState.AwaitingPreloadMove:
                         // The test weight comes off for the next preload.

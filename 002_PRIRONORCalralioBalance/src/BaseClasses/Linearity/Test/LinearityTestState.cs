@@ -78,9 +78,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
         Finished,
         // Other names the code uses for these values.
         SwitchingModeFailure,
-        PreloadRequest,
-        TestWeightRequest,
         Initialized,
+        PreloadRequest = AwaitingPanEmptyConfirmation,
+        TestWeightRequest = AwaitingPanEmptyConfirmation,
         // The names the moisture analyzers (part 027) use.
         MeasuringAbsoluteWeighingTwo = Initialized + 1
     }

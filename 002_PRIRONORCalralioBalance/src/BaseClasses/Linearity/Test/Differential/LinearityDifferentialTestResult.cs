@@ -79,9 +79,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
             if (currentMeasurement == null)
                 return;
 
-            // An in-progress step has nothing to undo yet, so undo moves back to the previous
+            // An untouched step has nothing to undo yet, so undo moves back to the previous
             // step.
-            if (currentMeasurement.StepState == EnumStepState.InProgress && CurrentIndex > 0)
+            if (currentMeasurement.StepState == EnumStepState.None && CurrentIndex > 0)
             {
                 CurrentIndex--;
                 currentMeasurement = (LinearityDifferentialTestMeasurement)Measurements[CurrentIndex];
