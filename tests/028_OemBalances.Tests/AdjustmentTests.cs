@@ -33,7 +33,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0605"));
-                await LoadEachWeight(program, activity, 110m, LinearityState.PreparingTest, 220m, LinearityState.PreparingAdjustment, 0m, LinearityState.ReadyToFinish);
+                await program.LoadEachWeight(activity, 110m, LinearityState.PreparingTest, 220m, LinearityState.PreparingAdjustment, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
@@ -62,7 +62,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0605"));
-                await LoadEachWeight(program, activity, 55m, LinearityState.PreparingTest, 110m, LinearityState.PreparingAdjustment, 165m, LinearityState.WaitingForWeightDetail,
+                await program.LoadEachWeight(activity, 55m, LinearityState.PreparingTest, 110m, LinearityState.PreparingAdjustment, 165m, LinearityState.WaitingForWeightDetail,
                     220m, LinearityState.WaitingForWeightRemoval, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
@@ -101,7 +101,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 5 200"));
-                await LoadEachWeight(program, activity, 100m, LinearityState.RunningExternalTestWeight, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await program.LoadEachWeight(activity, 100m, LinearityState.RunningExternalTestWeight, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
@@ -129,7 +129,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 3 200"));
-                await LoadEachWeight(program, activity, 50m, LinearityState.PushedPanCorrect, 100m, LinearityState.MeasuredOneCorrect, 150m, LinearityState.PutWeightFourCorrect, 200m, LinearityState.PushPan,
+                await program.LoadEachWeight(activity, 50m, LinearityState.PushedPanCorrect, 100m, LinearityState.MeasuredOneCorrect, 150m, LinearityState.PutWeightFourCorrect, 200m, LinearityState.PushPan,
                     150m, LinearityState.PutWeightTwoCorrect, 100m, LinearityState.MeasuredTwoCorrect, 50m, LinearityState.ParkedPanCorrect, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
@@ -160,7 +160,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 activity = await program.StartAsync<PBK.Adjustment.Linearity.LinearityAdjustmentActivity>();
                 run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Count(line => line == "XP0632 5 200") == 2);
-                await LoadEachWeight(program, activity, 100m, LinearityState.RunningExternalTestWeight, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await program.LoadEachWeight(activity, 100m, LinearityState.RunningExternalTestWeight, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
@@ -183,7 +183,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0622 2"));
-                await LoadEachWeight(program, activity, 110m, LinearityState.PushedPanCorrect, 220m, LinearityState.PushPan, 110m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await program.LoadEachWeight(activity, 110m, LinearityState.PushedPanCorrect, 220m, LinearityState.PushPan, 110m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
@@ -210,7 +210,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 5 200"));
-                await LoadEachWeight(program, activity, 100m, LinearityState.PushedPanCorrect, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await program.LoadEachWeight(activity, 100m, LinearityState.PushedPanCorrect, 200m, LinearityState.PushPan, 100m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
                 activity.Finish();
                 await run;
 
@@ -249,11 +249,6 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Linearity = new DSM.Arm.V1.ConfigurationLinearity { ReferenceWeight = 100m, Tolerance = 0.003m, MaxCap = 200m } }
             });
         }
-
-        /// <summary>
-        /// The operator puts each load (gram) on the pan and waits for the screen's step that follows it.
-        /// </summary>
-        internal static Task LoadEachWeight(Program program, LinearityBaseAdjustmentActivity activity, params object[] loadsAndSteps) => program.LoadEachWeight(activity, loadsAndSteps);
     }
 
     public class SensitivityAdjustmentTests
@@ -409,7 +404,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
                 var run = activity.StartAsync();
                 await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0632 6 100.0000"));
-                await LinearityAdjustmentTests.LoadEachWeight(program, activity, 50m, LinearityState.RunningExternalTestWeight, 100m, LinearityState.PushPan, 50m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
+                await program.LoadEachWeight(activity, 50m, LinearityState.RunningExternalTestWeight, 100m, LinearityState.PushPan, 50m, LinearityState.PutWeightTwoCorrect, 0m, LinearityState.ReadyToFinish);
                 await Program.Until(() => activity.IsWaitingToContinue);
                 activity.Continue();
                 activity.Finish();
