@@ -40,7 +40,8 @@ namespace SicsBalance
         /// <summary>
         /// "XP0605" with the operator's weights, each the capacity's share: its steps, each with the load on the pan ("1"
         /// zero, "3" to "6" one weight more each, "8" zero again), each once the operator has that load on the stable pan
-        /// (see <see cref="LoadSteps"/>); at its end it corrects the sensitivity and is listed in the history.
+        /// (see <see cref="LoadSteps"/>; the first zero step is looked at with the answer, so that it is taken before the
+        /// operator can load the first weight); at its end it corrects the sensitivity and is listed in the history.
         /// </summary>
         private IList<string> ExternalLinearityAdjustment(int weights)
         {
@@ -52,7 +53,7 @@ namespace SicsBalance
             }
 
             _loadStepsEnd = () => ExternalLinearityEnd("XP0605");
-            return new[] { "XP0605 B" };
+            return new[] { "XP0605 B" }.Concat(LoadSteps()).ToList();
         }
 
         /// <summary>
