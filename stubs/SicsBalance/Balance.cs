@@ -218,6 +218,14 @@ namespace SicsBalance
                 case "T":
                     return TareNow();
                 case "TA":
+                    // "TA w g" presets the tare to w; its weight, as every weight here, in gram.
+                    decimal preset = _tare;
+                    if (args.Count > 0 && (args.Count != 2 || args[1] != "g" || !decimal.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out preset)))
+                    {
+                        return new[] { "TA L" };
+                    }
+
+                    _tare = preset;
                     return new[] { "TA A " + Format(_tare) + " g" };
                 case "TAC":
                     _tare = 0;
