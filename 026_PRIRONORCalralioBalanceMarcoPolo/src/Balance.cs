@@ -271,6 +271,9 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
                             return Weighing.EnvironmentMode.Faster;
                         case "4":
                             return Weighing.EnvironmentMode.Vibration;
+                        // The environment a Juno's service profile saves for bit 5 of "XP0371".
+                        case "5":
+                            return Weighing.EnvironmentMode.Remote;
                         default:
                             throw new ResponseParsingException();
                     }

@@ -104,10 +104,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 for (int offered = 0; offered <= codes.Length; offered++)
                 {
                     var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
-                    // "XP0348 6", "XP0371 34", "XP0372 11" of the model's type data, as the SICS library reads their bits.
-                    Assert.Equal(new[] { WeighingMode.Percentage, WeighingMode.FixedFilter }, activity.WModes);
+                    // "XP0348 38", "XP0371 34", "XP0372 11" of the model's type data, as the SICS library reads their bits.
+                    Assert.Equal(new[] { WeighingMode.Percentage, WeighingMode.FixedFilter, WeighingMode.PreloadPercentage }, activity.WModes);
                     Assert.Equal(new[] { EnvironmentMode.Stable, EnvironmentMode.Remote }, activity.EModes);
-                    Assert.Equal(new[] { ValueRelease.Fine, ValueRelease.Medium, ValueRelease.Fast }, activity.VReleases);
+                    Assert.Equal(new[] { ValueRelease.VeryFast, ValueRelease.Medium, ValueRelease.Reliably }, activity.VReleases);
                     // The profile the balance holds ("XM1084"): at first weighing mode 0 and environment 2, then the pair saved last.
                     Assert.Equal(offered == 0 ? WeighingMode.NormalWeighing : activity.WModes[offered - 1], activity.SelectedWModes.Single());
                     Assert.Equal(offered == 0 ? EnvironmentMode.Medium : activity.EModes[offered - 1], activity.SelectedEModes.Single());
@@ -118,14 +118,72 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
 
                     activity.SelectedWModes[0] = activity.WModes[offered];
                     activity.SelectedEModes[0] = activity.EModes[offered];
-                    // The technician marks the profile passed instead of not applicable.
-                    activity.Checklist.Single().Options.Last().IsChecked = false;
-                    activity.Checklist.Single().Options.First().IsChecked = true;
-                    await activity.Finish();
+                    await SaveAsync(activity);
 
                     Assert.Equal(codes[offered], program.Instrument.WeighingSettings.Take(2));
                     await Program.Until(() => program.Executor.CurrentActivity is Juno.HomeActivity);
                 }
+            }
+        }
+
+        [Fact]
+        public async Task ServiceProfile_EachOfferedValueReleaseIsSavedAsItsBitsCodeAndReadBack()
+        {
+            using (var program = new Program(Model))
+            {
+                await program.ConnectAsync();
+                // "XP0372 11": bits 0, 1 and 3, saved as "M29" 0, 1 and 3; the balance holds 1 at first.
+                var codes = new[] { 0, 1, 3 };
+                for (int offered = 0; offered <= codes.Length; offered++)
+                {
+                    var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
+                    Assert.Equal(offered == 0 ? ValueRelease.Fast : activity.VReleases[offered - 1], activity.SelectedVReleases.Single());
+                    if (offered == codes.Length)
+                    {
+                        break;
+                    }
+
+                    activity.SelectedVReleases[0] = activity.VReleases[offered];
+                    await SaveAsync(activity);
+
+                    Assert.Equal(codes[offered], program.Instrument.WeighingSettings[2]);
+                    await Program.Until(() => program.Executor.CurrentActivity is Juno.HomeActivity);
+                }
+            }
+        }
+
+        [Fact]
+        public async Task ServiceProfile_AfterTheAutomaticEnvironmentIsSaved_TheHomeScreenReadsTheBalancesStateAgain()
+        {
+            using (var program = new Program(Model))
+            {
+                var home = await HomeTests.ConnectAsync<Juno.HomeActivity>(program);
+                var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
+                activity.SelectedEModes[0] = EnvironmentMode.Remote;
+                await SaveAsync(activity);
+                Assert.Equal(5, program.Instrument.WeighingSettings[1]);
+
+                // The next menu item starts once the home screen the program returned to has read the balance's state.
+                await program.StartActivityAsync<EditServiceProfileActivity>();
+                Assert.True(home.IsUpdated);
+                Assert.Equal(EnvironmentMode.Remote, home.MarcoPoloBalanceState.WeighingSetting.EnvironmentMode);
+            }
+        }
+
+        [Fact]
+        public async Task ServiceProfile_TheOfferedPreloadPercentageIsSavedWithTheOtherChoicesKeepingTheBalancesWeighingMode()
+        {
+            using (var program = new Program(Model))
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<EditServiceProfileActivity>();
+                // Bit 5 of "XP0348 38".
+                activity.SelectedWModes[0] = WeighingMode.PreloadPercentage;
+                activity.SelectedEModes[0] = EnvironmentMode.Stable;
+                await SaveAsync(activity);
+
+                // Weighing mode 0 as the balance holds it, environment 1.
+                Assert.Equal(new[] { 0, 1 }, program.Instrument.WeighingSettings.Take(2));
             }
         }
 
@@ -167,6 +225,16 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 Assert.Equal(new[] { new DateTime(2026, 3, 1).ToShortDateString(), PRIRONOR.Calralio.Balance.Properties.Text.NA, PRIRONOR.Calralio.Balance.Properties.Text.NA },
                     profiles.Select(g => g.Items.Single(i => i.Key == "Actualcalibrationdate").ValueAsFound));
             }
+        }
+
+        /// <summary>
+        /// The technician marks the profile passed instead of not applicable and finishes the screen.
+        /// </summary>
+        private static async Task SaveAsync(EditServiceProfileActivity activity)
+        {
+            activity.Checklist.Single().Options.Last().IsChecked = false;
+            activity.Checklist.Single().Options.First().IsChecked = true;
+            await activity.Finish();
         }
 
         private static string Archive(Program program)

@@ -48,7 +48,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 "XP0333 " + (AdjustmentsSelectable ? 1 : 0),
                 "XP0335 " + (Approved ? 1 : 0),
                 // The settings a service profile may take: weighing modes, environments, value releases, readabilities.
-                "XP0348 6",
+                "XP0348 38",
                 "XP0371 34",
                 "XP0372 11",
                 "XP0959 1");

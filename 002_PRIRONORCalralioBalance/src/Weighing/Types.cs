@@ -359,8 +359,9 @@ namespace PRIRONOR.Calralio.Balance.Weighing
         Off, On,
         // The names the moisture analyzers (part 027) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "NA")] None = Na,
-        // The names the MarcoPolo balances (part 026) use.
-        Medium = On + 1, Coarse, QuickCheck,
+        // The names the MarcoPolo balances (part 026) use; a Juno's service profile offers Medium, Coarse and QuickCheck as bits 1, 2 and 4 of "XP0372" ("M29" 1, 2 and 4).
+        [Display(ResourceType = typeof(Properties.Text), Name = "Fast")] Medium = Fast, [Display(ResourceType = typeof(Properties.Text), Name = "ReliableAndFast")] Coarse = ReliablyAndFast,
+        [Display(ResourceType = typeof(Properties.Text), Name = "VeryReliable")] QuickCheck = VeryReliably,
         // The names the DropLet balances (part 017) use.
         [Display(ResourceType = typeof(Properties.Text), Name = "NA")] Unknown = Na
     }

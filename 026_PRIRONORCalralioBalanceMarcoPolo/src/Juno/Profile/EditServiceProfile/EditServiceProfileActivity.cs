@@ -128,7 +128,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
                 EnvironmentMode = SelectedEModes[0],
                 Readability = SelectedReadabilities[0],
                 ValueRelease = SelectedVReleases[0],
-                WeighingMode = SelectedWModes[0]
+                // PreloadPercentage (bit 5 of "XP0348") has no "M01" code: the weighing mode the balance holds is written again.
+                WeighingMode = SelectedWModes[0] == WeighingMode.PreloadPercentage ? _toleranceProfileManager.ServiceToleranceProfile.WeighingSetting.WeighingMode : SelectedWModes[0]
             };
             IServiceToleranceProfile serviceToleranceProfile = new ServiceToleranceProfile(new WeighingSetting(), false);
             await _toleranceProfileManager.SaveServiceToleranceProfileAsync(serviceToleranceProfile, weighingSetting, CancellationTokenSource.Token);
@@ -249,8 +250,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
         {
             VReleases.Clear();
             // Only the low 8 bits survive the byte cast, and BitArray puts the least significant
-            // bit at index 0. Example: 11 (binary 1011) sets bits 0, 1 and 3, giving Fine, Medium
-            // and Fast. Bits 5 to 7 have no case and add nothing.
+            // bit at index 0. Example: 11 (binary 1011) sets bits 0, 1 and 3, giving VeryFast, Medium
+            // and Reliably, as the SICS library reads bit k as "M29" k. Bits 5 to 7 have no case and add nothing.
             var bytes = new BitArray(new byte[] { (byte)actValueReleases });
             var bits = bytes.Cast<bool>().Select(bit => bit ? 1 : 0).ToArray();
             for (int i = 0; i < bits.Length; i++)
@@ -260,7 +261,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
                     switch (i)
                     {
                         case 0:
-                            VReleases.Add(ValueRelease.Fine);
+                            VReleases.Add(ValueRelease.VeryFast);
                             break;
                         case 1:
                             VReleases.Add(ValueRelease.Medium);
@@ -269,7 +270,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
                             VReleases.Add(ValueRelease.Coarse);
                             break;
                         case 3:
-                            VReleases.Add(ValueRelease.Fast);
+                            VReleases.Add(ValueRelease.Reliably);
                             break;
                         case 4:
                             VReleases.Add(ValueRelease.QuickCheck);
