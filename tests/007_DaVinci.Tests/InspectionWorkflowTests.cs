@@ -1,0 +1,45 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
+using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
+using Xunit;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
+{
+    public class InspectionWorkflowTests
+    {
+        /// <summary>
+        /// The maintenance from its menu item: its cleaning and then its inspection step are started from the workflow
+        /// and checked off on their screens (all passed, then Finish).
+        /// </summary>
+        [Theory]
+        [InlineData("XPR205")]
+        [InlineData("XPR2002S")]
+        public async Task Maintenance_CleaningAndInspectionSteps_RunToPassedFromTheWorkflow(string model)
+        {
+            using (var program = new Program(model))
+            {
+                await program.ConnectAsync();
+                var maintenance = await program.StartAsync<MaintenanceExecutable>();
+                var steps = program.Device.GetInstance<ICleaningAndInspectionWorkflow>().Chapters.Single().Items.Take(2).ToArray();
+
+                foreach (var step in steps)
+                {
+                    maintenance.StartItem(step);
+                    var activity = (ChecklistActivity)maintenance.CurrentActivity;
+                    await Program.Until(() => program.Executor.CurrentActivity == activity);
+                    var screen = (ChecklistActivityViewModel)program.Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity);
+                    screen.ProceedCommand.Execute();
+                    await Program.Until(() => activity.State == ChecklistActivityState.Started);
+                    screen.CheckAllCommand.Execute(screen.ChecklistOptions.First(option => option.RelatedResult == ExecutorResult.Passed));
+                    screen.ProceedCommand.Execute();
+                    await Program.Until(() => activity.State == ChecklistActivityState.Finished);
+                }
+
+                Assert.All(steps, step => Assert.Equal(ExecutorResult.Passed, step.Result));
+            }
+        }
+    }
+}
