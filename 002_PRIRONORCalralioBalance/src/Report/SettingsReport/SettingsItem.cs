@@ -86,7 +86,11 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
         /// An as-left value that differs from the as-found one while they must agree.
         /// </summary>
         [XmlIgnore]
-        public bool AsLeftValueHasError => AsFoundAsLeftValuesAreDifferent;
+        public bool AsLeftValueHasError
+        {
+            get { return AsFoundAsLeftValuesAreDifferent; }
+            set { AsFoundAsLeftValuesAreDifferent = value; }
+        }
 
         internal SettingsItem Copy()
         {
