@@ -57,7 +57,8 @@ namespace SicsBalance
 
         /// <summary>
         /// An AX, MX or UMX balance keeps one MinWeigh method (the first place): "XP0351" reads and writes its test
-        /// parameters only, "XP0349" and "XP0353" its ranges and settings without the method's number.
+        /// parameters only, "XP0349" and "XP0353" its ranges and settings without the method's number. Such a compact balance
+        /// answers "I3" with its version, type definition number and model.
         /// </summary>
         public bool SingleMinWeighMethod { get; set; }
 
@@ -159,6 +160,8 @@ namespace SicsBalance
                     return new[] { "XP0350 A" };
                 case "I17":
                     return Tigris ? new[] { "I17 A " + MinWeighTestDate } : null;
+                case "I3":
+                    return Tigris && SingleMinWeighMethod ? new[] { Quote("I3 A", SoftwareVersion + " " + TypeDefinitionNumber + " " + Model) } : null;
                 default:
                     return null;
             }
