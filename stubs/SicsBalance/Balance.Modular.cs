@@ -386,8 +386,8 @@ namespace SicsBalance
             decimal half = InternalWeightGram / 2;
             var steps = new[] { Tuple.Create("1+0", half), Tuple.Create("1+2", InternalWeightGram), Tuple.Create("0+2", half), Tuple.Create("0+0", 0m) };
             var lines = steps.Select(step => string.Join(" ", "XP0622 B", args[0], "R", "0", step.Item1, Format(step.Item2))).ToList();
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(InternalWeightGram * SensitivityError), TemperatureCelsius, InternalWeightGram, WeighingSettings));
             SensitivityError = 0;
-            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(0m), TemperatureCelsius, InternalWeightGram, WeighingSettings));
             lines.Add("XP0622 A");
             return lines;
         }

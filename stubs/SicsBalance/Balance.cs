@@ -250,6 +250,7 @@ namespace SicsBalance
                     Model = code == "XP0301" ? args[0] : Model;
                     TypeDefinitionNumber = code == "XP0303" ? args[0] : TypeDefinitionNumber;
                     return new[] { code + " A" };
+                case "XA0002":
                 case "XP0400":
                     return Restart();
                 default:

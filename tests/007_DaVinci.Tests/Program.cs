@@ -57,7 +57,9 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
             }
 
             // The type data the balance state checks the bridge's and terminal's type definition numbers against.
-            WriteTypeData(new[] { "TB \"1.2.3.4.5\" \"XR205T\" \"30000001\" 1 1 1 2020 31 12 9999 0 0", "TB \"9.8.7.6.5\" \"PRAT\" \"30000002\" 1 1 1 2020 31 12 9999 0 0" });
+            // A second set of the bridge, 1.2.3.4.6, and the data sets of both, for a type data load.
+            WriteTypeData(new[] { "TB \"1.2.3.4.5\" \"XR205T\" \"30000001\" 1 1 1 2020 31 12 9999 0 0", "TB \"1.2.3.4.6\" \"XR205T\" \"30000001\" 1 1 1 2020 31 12 9999 0 0",
+                "TB \"9.8.7.6.5\" \"PRAT\" \"30000002\" 1 1 1 2020 31 12 9999 0 0" }, "HW 1", "ZL 2", "QL 3", "ST 4", "KD 5", "KD 6");
             SignIn("<SkillSetBalances>True</SkillSetBalances><DmsSetupReport>True</DmsSetupReport>");
             Store.Devices.Add(new Device { Id = 7, SerialNumber = SerialNumber, ModelName = model, Manufacturer = Manufacturer, ModelType = "Balance", CustomerId = "C1", CustomerName = "Lab One", SystemName = "S1",
                 DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g" } });

@@ -1,0 +1,55 @@
+using System.Linq;
+using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
+using PRIRONOR.Calralio.Tests.Harness;
+using Xunit;
+using LinearityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Linearity.LinearityAdjustmentActivity;
+using TypeDataActivity = PRIRONOR.Calralio.Balance.TypeData.TypeDataActivity;
+
+namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
+{
+    public class TypeDataTests
+    {
+        [Fact]
+        public async Task TypeData_LoadsTheChosenSetIntoTheBridgeRestartsTheBalanceAndRecordsIt()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<TypeDataActivity>();
+
+                activity.SelectedTypeDataSet = activity.MainTypeDataSets.Single(set => set.Tdnr.ToString() == "1.2.3.4.6");
+                await activity.LoadAsync();
+
+                Assert.Equal(TypeDataActivityState.ReadyToFinish, activity.State);
+                Assert.Equal("1.2.3.4.6", activity.MainTdnr.ToString());
+                Assert.Equal("1.2.3.4.6", program.Instrument.TypeDefinitionNumber);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == typeof(TypeDataActivity).FullName && texts.Contains("1.2.3.4.6")));
+            }
+        }
+    }
+
+    public class LinearityAdjustmentHistoryTests
+    {
+        [Fact]
+        public async Task LinearityAdjustmentWithTheBuiltInWeights_TheAdjustmentHistoryListsTheDeviationItFound()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SensitivityError = 0.0001m;
+                var adjustment = await program.StartAsync<LinearityAdjustmentActivity>();
+                adjustment.SelectedMethod = LinearityMethod.ProductionLinearization;
+                _ = adjustment.StartAsync();
+                await Program.Until(() => adjustment.State == LinearityState.ReadyToFinish);
+
+                var history = await program.StartAsync<Balance.History.AdjustmentHistoryActivity>();
+                await Program.Until(() => history.HistoryItems.Count == 1);
+                Assert.Equal(0.02m, ((Balance.History.IAdjustmentHistoryItem)history.HistoryItems.Single()).Deviation);
+            }
+        }
+    }
+}
