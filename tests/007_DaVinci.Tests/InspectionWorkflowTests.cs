@@ -1,7 +1,5 @@
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Activity;
-using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
 using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using Xunit;
@@ -24,19 +22,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 await program.ConnectAsync();
                 var maintenance = await program.StartAsync<MaintenanceExecutable>();
                 var steps = program.Device.GetInstance<ICleaningAndInspectionWorkflow>().Chapters.Single().Items.Take(2).ToArray();
-
-                foreach (var step in steps)
-                {
-                    maintenance.StartItem(step);
-                    var activity = (ChecklistActivity)maintenance.CurrentActivity;
-                    await Program.Until(() => program.Executor.CurrentActivity == activity);
-                    var screen = (ChecklistActivityViewModel)program.Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity);
-                    screen.ProceedCommand.Execute();
-                    await Program.Until(() => activity.State == ChecklistActivityState.Started);
-                    screen.CheckAllCommand.Execute(screen.ChecklistOptions.First(option => option.RelatedResult == ExecutorResult.Passed));
-                    screen.ProceedCommand.Execute();
-                    await Program.Until(() => activity.State == ChecklistActivityState.Finished);
-                }
+                await program.CheckOffAsync(maintenance, ExecutorResult.Passed, steps);
 
                 Assert.All(steps, step => Assert.Equal(ExecutorResult.Passed, step.Result));
             }

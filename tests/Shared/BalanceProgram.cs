@@ -193,6 +193,26 @@ namespace PRIRONOR.Calralio.Tests.Harness
         }
 
         /// <summary>
+        /// Runs the workflow's checklist steps in turn as the operator does on their screens: starts each from the workflow,
+        /// proceeds, checks every item with the option of that result and proceeds to finish.
+        /// </summary>
+        public async Task CheckOffAsync(Workflow.WorkflowExecutable workflow, ExecutorResult result, params Workflow.IWorkflowItem[] steps)
+        {
+            foreach (var step in steps)
+            {
+                workflow.StartItem(step);
+                var activity = (Activity.Checklist.ChecklistActivity)workflow.CurrentActivity;
+                await Until(() => Executor.CurrentActivity == activity);
+                var screen = (Activity.Checklist.ChecklistActivityViewModel)Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity);
+                screen.ProceedCommand.Execute();
+                await Until(() => activity.State == Activity.Checklist.ChecklistActivityState.Started);
+                screen.CheckAllCommand.Execute(screen.ChecklistOptions.First(option => option.RelatedResult == result));
+                screen.ProceedCommand.Execute();
+                await Until(() => activity.State == Activity.Checklist.ChecklistActivityState.Finished);
+            }
+        }
+
+        /// <summary>
         /// Runs the linearity differential test as the operator does, until it is ready to finish: confirms the empty pan,
         /// puts the test weight (its mass on a preload step given, else the test weight) on each preload, takes it off
         /// for the next preload, and has each weight taken over. Where the undo hook asks it for a step (by its number), the
