@@ -230,5 +230,23 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Contains("XP0600 1", program.Instrument.ReceivedLines);
             }
         }
+
+        [Fact]
+        public async Task LinearityAdjustmentWithTheBuiltInWeights_TheAdjustmentHistoryListsTheDeviationItFound()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.SensitivityError = 0.0001m;
+                var adjustment = await program.StartAsync<LinearityAdjustmentActivity>();
+                adjustment.SelectedMethod = LinearityMethod.ProductionLinearization;
+                _ = adjustment.StartAsync();
+                await Program.Until(() => adjustment.State == LinearityState.ReadyToFinish);
+
+                var history = await program.StartAsync<Balance.History.AdjustmentHistoryActivity>();
+                await Program.Until(() => history.HistoryItems.Count == 1);
+                Assert.Equal(0.02m, ((Balance.History.IAdjustmentHistoryItem)history.HistoryItems.Single()).Deviation);
+            }
+        }
     }
 }

@@ -1,10 +1,8 @@
 using System.Linq;
 using System.Threading.Tasks;
-using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.TypeData;
 using PRIRONOR.Calralio.Tests.Harness;
 using Xunit;
-using LinearityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Linearity.LinearityAdjustmentActivity;
 using TypeDataActivity = PRIRONOR.Calralio.Balance.TypeData.TypeDataActivity;
 
 namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
@@ -28,27 +26,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal("1.2.3.4.6", activity.MainTdnr.ToString());
                 Assert.Equal("1.2.3.4.6", program.Instrument.TypeDefinitionNumber);
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == typeof(TypeDataActivity).FullName && texts.Contains("1.2.3.4.6")));
-            }
-        }
-    }
-
-    public class LinearityAdjustmentHistoryTests
-    {
-        [Fact]
-        public async Task LinearityAdjustmentWithTheBuiltInWeights_TheAdjustmentHistoryListsTheDeviationItFound()
-        {
-            using (var program = new Program())
-            {
-                await program.ConnectAsync();
-                program.Instrument.SensitivityError = 0.0001m;
-                var adjustment = await program.StartAsync<LinearityAdjustmentActivity>();
-                adjustment.SelectedMethod = LinearityMethod.ProductionLinearization;
-                _ = adjustment.StartAsync();
-                await Program.Until(() => adjustment.State == LinearityState.ReadyToFinish);
-
-                var history = await program.StartAsync<Balance.History.AdjustmentHistoryActivity>();
-                await Program.Until(() => history.HistoryItems.Count == 1);
-                Assert.Equal(0.02m, ((Balance.History.IAdjustmentHistoryItem)history.HistoryItems.Single()).Deviation);
             }
         }
     }
