@@ -1,6 +1,6 @@
 // Stands in for a SICS balance (continued): an industrial balance, whose terminal answers "I3" with
-// the software version and the type definition number, "SXI" with every weight of one reading, and
-// "XP0603" with the standard adjustment, "XP0602" with the adjustment with the built-in weight, "XP0622" with the
+// the software version and the type definition number, "SXI" with every weight of one reading,
+// "XP0602" with the adjustment with the built-in weight, "XP0622" with the
 // linearity adjustment as the balance base's adjustment numbers its methods.
 // The answers are computed from the balance's state.
 namespace SicsBalance
@@ -33,8 +33,6 @@ namespace SicsBalance
                     return new[] { Quote("I3 A", SoftwareVersion + " " + TypeDefinitionNumber) };
                 case "SXI":
                     return new[] { AllWeightsLine() };
-                case "XP0603":
-                    return IndustrialStandardAdjustment(args);
                 case "XP0602":
                     // The adjustment with the built-in weight on an empty pan, which the terminal runs without a service mode.
                     return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000, code + " B 0 0", code + " B 1 0", code + " B 3 0");
@@ -46,7 +44,7 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "XP0603 w": the standard adjustment with the reference weight w, which the balance asks to be put on
+        /// "XP0603 w", on every balance: the standard adjustment with the reference weight w, which the balance asks to be put on
         /// (step 3) and taken off (step 4); without it on the pan (within 5 %) the balance gives up waiting ("E 0").
         /// </summary>
         private IList<string> IndustrialStandardAdjustment(List<string> args)

@@ -207,6 +207,8 @@ namespace SicsBalance
                     return new[] { Quote("I11 A", Model) };
                 case "I14":
                     return Identification(args);
+                case "XP0603":
+                    return IndustrialStandardAdjustment(args);
                 case "XM0007":
                     return new[] { Quote("XM0007 A", HardwareId) };
                 case "S":
