@@ -53,9 +53,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
         {
             try
             {
-                if (_activity.State == StandardAdjustmentState.NotStarted)
+                if (_activity.State == StandardAdjustmentState.AwaitingSettingsConfirmation)
                 {
-                    _activity.Start();
+                    await _activity.StartAsync();
                     return;
                 }
 
