@@ -76,5 +76,25 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Contains(typeof(XP.TypeDataActivity).FullName, program.Records.Types);
             }
         }
+
+        [Fact]
+        public async Task CompactTypeData_LoadsTheChosenSetRestartsTheBalanceWithXP0701AndRecordsIt()
+        {
+            using (var program = new Program("MX5"))
+            {
+                program.WriteTypeDataSet("1.3.7.2.2", "MX5");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<AxMxUmx.TypeData.TypeDataActivity>();
+
+                activity.SelectedTypeDataSet = activity.MainTypeDataSets.Single();
+                await activity.LoadAsync();
+
+                Assert.Equal(TypeDataActivityState.ReadyToFinish, activity.State);
+                Assert.Contains("XP0701", program.Instrument.ReceivedLines);
+                Assert.Contains(typeof(AxMxUmx.TypeData.TypeDataActivity).FullName, program.Records.Types);
+                activity.Finish();
+                Assert.Equal("1.3.7.2.2", (await program.StartAsync<AxMxUmx.TypeData.TypeDataActivity>()).MainTdnr.ToString());
+            }
+        }
     }
 }
