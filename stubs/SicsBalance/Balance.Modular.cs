@@ -1,6 +1,7 @@
 // Stands in for a SICS balance (continued): a modular laboratory balance, made of a weighing bridge
 // and a terminal and possibly further modules (dosing unit, sample changer, multi-channel pipetting
-// module), each identified by "I14"; its service commands (adjustments, alibi memory, the modules'
+// module), each identified by "I14" (its bridge takes the designation and type definition number a type data load
+// writes, "XP0301"/"XP0303"); its service commands (adjustments, alibi memory, the modules'
 // motors and serial numbers, the dosing head's RFID tag "XM0057", the terminal's screen "RM49", the
 // languages "XP0312" and factory language "XP0313", the pan lift's height stops "XP2404"/"XP2401")
 // answer from the balance's state.
@@ -200,6 +201,17 @@ namespace SicsBalance
                 case "XM0055":
                     SampleChangerSlot = int.Parse(args[0], CultureInfo.InvariantCulture);
                     return new[] { "XM0055 A" };
+                case "XP0301":
+                case "XP0303":
+                    // The bridge (its row in Modules) takes what a type data load writes; "I2" and "I11" keep the balance's model.
+                    var bridge = Modules.FirstOrDefault(module => module[0] == "Bridge");
+                    if (bridge == null || args.Count != 1)
+                    {
+                        return null;
+                    }
+
+                    bridge[code == "XP0301" ? 1 : 5] = args[0];
+                    return new[] { code + " A" };
                 case "XP0706":
                     if (args.Count == 0)
                     {

@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
     public class TypeDataTests
     {
         [Fact]
-        public async Task TypeData_LoadsTheChosenSetIntoTheBridgeRestartsTheBalanceAndRecordsIt()
+        public async Task TypeData_LoadsTheChosenSetIntoTheBridgeRecordsItAndTheHomeScreenReadsIt()
         {
             using (var program = new Program())
             {
@@ -23,9 +23,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 await activity.LoadAsync();
 
                 Assert.Equal(TypeDataActivityState.ReadyToFinish, activity.State);
-                Assert.Equal("1.2.3.4.6", activity.MainTdnr.ToString());
-                Assert.Equal("1.2.3.4.6", program.Instrument.TypeDefinitionNumber);
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == typeof(TypeDataActivity).FullName && texts.Contains("1.2.3.4.6")));
+
+                // Back on the home screen, the balance shows the bridge's new type definition number.
+                activity.Finish();
+                await Program.Until(() => (program.Executor.CurrentActivity as Analytical.HomeActivity)?.DaVinciBalanceState.BridgeTdnr?.ToString() == "1.2.3.4.6");
             }
         }
     }
