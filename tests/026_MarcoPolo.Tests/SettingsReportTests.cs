@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Report.SettingsReport;
 using Xunit;
@@ -18,21 +20,31 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
             return path;
         }
 
-        private static async Task<WeighingSettingsReportActivityViewModel> OpenScreen(Program program)
+        /// <summary>
+        /// Starts the menu item with its screen made as the shell makes it.
+        /// </summary>
+        private static async Task<WeighingSettingsReportActivityViewModel> OpenScreen(Program program, Dictionary<IModel, IViewModel> screens)
         {
             var activity = await program.StartActivityAsync<WeighingSettingsReportActivity>();
-            return new WeighingSettingsReportActivityViewModel(activity, program.Container.GetInstance<IMediaManager>(), program.Container.GetInstance<IEventNotifier>());
+            return (WeighingSettingsReportActivityViewModel)screens[activity];
+        }
+
+        private static Program AllowedToReport(string model)
+        {
+            var program = new Program(model);
+            program.Store.RightsManagementData["T1"] = program.Store.RightsManagementData["T1"].Replace("</View1>", "<DmsSetupReport>True</DmsSetupReport></View1>");
+            return program;
         }
 
         [Fact]
         public async Task InstrumentConfigurationReport_ScreenBuildsItsRowsFromTheFileAndAfterReopening()
         {
-            using (var program = new Program("LA204"))
+            using (var program = AllowedToReport("LA204"))
             {
-                program.Store.RightsManagementData["T1"] = program.Store.RightsManagementData["T1"].Replace("</View1>", "<DmsSetupReport>True</DmsSetupReport></View1>");
                 await program.ConnectAsync();
+                var screens = program.MakeScreens();
 
-                var screen = await OpenScreen(program);
+                var screen = await OpenScreen(program, screens);
                 screen.AsFoundFileName = SettingsFile(program, "found.xml", "g");
                 Assert.Null(screen.GetErrors(nameof(screen.AsFoundFileName)));
                 Assert.Equal(BalanceSettingsReportState.EditModeNew, screen.Activity.State);
@@ -41,13 +53,29 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 screen.ProceedCommand.Execute();
                 Assert.Equal(BalanceSettingsReportState.Finished, screen.Activity.State);
 
-                screen = await OpenScreen(program);
+                screen = await OpenScreen(program, screens);
                 screen.IsAsFoundAndAsLeftButtonChecked = true;
                 await Program.Until(() => screen.Activity.State == BalanceSettingsReportState.AwaitingAsLeftFile);
                 screen.AsFoundFileName = SettingsFile(program, "left.xml", "mg");
                 Assert.Null(screen.GetErrors(nameof(screen.AsFoundFileName)));
                 Assert.Equal(BalanceSettingsReportState.EditFinalAsLeft, screen.Activity.State);
                 Assert.Equal(6, screen.EditableItems.Count);
+            }
+        }
+
+        [Fact]
+        public async Task InstrumentConfigurationReport_ReadFromTheBalance_OpensANewReportOnItsScreen()
+        {
+            using (var program = AllowedToReport("ML204T"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+
+                var screen = await OpenScreen(program, screens);
+
+                Assert.Equal(BalanceSettingsReportState.EditModeNew, screen.Activity.State);
+                Assert.Equal(ReportMode.ModeNew, screen.Activity.Mode);
+                Assert.Equal(4, screen.EditableItems.Count);
             }
         }
     }

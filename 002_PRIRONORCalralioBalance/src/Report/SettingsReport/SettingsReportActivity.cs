@@ -301,9 +301,9 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
                 return;
             }
 
+            Mode = ReportMode.ModeNew;
             Report = await CreateReport(ReportMode.AsFound);
             CertificateReferenceData = CreateCertificateReferenceGroup();
-            Mode = ReportMode.ModeNew;
             State = BalanceSettingsReportState.EditModeNew;
         }
 
