@@ -78,5 +78,32 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 Assert.Equal(4, screen.EditableItems.Count);
             }
         }
+
+        [Fact]
+        public async Task InstrumentConfigurationReport_AsLeftSettingsThatDifferFromTheAsFoundOnesAreMarkedOnTheirRows()
+        {
+            using (var program = AllowedToReport("ML204T"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var screen = await OpenScreen(program, screens);
+                screen.EditableItems.Single(row => row.Key == "DraftShield").ValueAsFound = "Balance:Yes";
+                screen.ProceedCommand.Execute();
+                screen.ProceedCommand.Execute();
+                // During the service the environment goes from "stable" to "very unstable" and the draft shield is taken off.
+                program.Instrument.WeighingSettings[1] = 4;
+
+                screen = await OpenScreen(program, screens);
+                screen.IsAsFoundAndAsLeftButtonChecked = true;
+                await Program.Until(() => screen.Activity.State == BalanceSettingsReportState.EditFinalAsLeft);
+                var draftShield = screen.EditableItems.Single(row => row.Key == "DraftShield");
+                draftShield.ValueAsLeft = "Balance:No";
+
+                var rows = screen.Groups.Single(g => g.Key == SettingsReport.KEY_InstrumentSettings).Items;
+                Assert.Equal(new[] { "Environment" }, rows.Where(row => row.AsLeftValueHasError).Select(row => row.Key));
+                Assert.True(draftShield.AsLeftValueHasError);
+                Assert.True(screen.ProceedCommand.CanExecute());
+            }
+        }
     }
 }

@@ -67,8 +67,12 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
         [XmlIgnore]
         public string DefaultValue => ValueOptions?.FirstOrDefault();
 
+        /// <summary>
+        /// On unless a report turns it off; the merges write the as-left values into the as-found
+        /// items and count on it.
+        /// </summary>
         [XmlIgnore]
-        public bool DoComparison { get; set; }
+        public bool DoComparison { get; set; } = true;
 
         [XmlIgnore]
         public bool AsFoundAsLeftValuesAreDifferent

@@ -300,7 +300,11 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
             EditableItems = group == null ? null : new ProjectedObservableCollection<SettingsItemViewModel, SettingsItem>(group.Items, ItemFactory);
         }
 
-        protected virtual bool EditableItemsHaveErrors() => EditableItems?.Any(item => item.HasErrors) ?? false;
+        /// <summary>
+        /// An as-found value the item refuses; an as-left value that differs from the as-found one
+        /// is only marked on its row (the error of ValueAsLeft).
+        /// </summary>
+        protected virtual bool EditableItemsHaveErrors() => EditableItems?.Any(item => item.GetErrors(nameof(SettingsItemViewModel.ValueAsFound)) != null) ?? false;
 
         /// <summary>
         /// Up to 10 parameters of the technician's own (those without value options) while the
