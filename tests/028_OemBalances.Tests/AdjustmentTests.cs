@@ -445,6 +445,78 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
     }
 
+    public class StandardAdjustmentTests
+    {
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: Start with DSM's reference weight on the pan, the
+        /// module adjusts with it ("XP0603", in its definition unit), and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task SeldevexStandardAdjustmentFromTheMenu_AdjustsWithTheReferenceWeightOnThePanAndRecordsIt()
+        {
+            using (var program = Specified("SELDEVEX"))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<SELDEVEX.Adjustment.Standard.StandardAdjustmentActivity>();
+                var screen = (SELDEVEX.Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 100m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0603 100", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+            }
+        }
+
+        /// <summary>
+        /// The PBK menu (as WMS's and WMF's) lists the balance base's screen, whose OEM adjustment sends the weight in the
+        /// module's definition unit: the adjustment reads that unit from the module.
+        /// </summary>
+        [Fact]
+        public async Task PbkStandardAdjustmentFromTheMenu_AdjustsWithTheReferenceWeightOnThePanAndRecordsIt()
+        {
+            using (var program = Specified("PBK"))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity>();
+                var screen = (Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 100m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0603 100", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+            }
+        }
+
+        /// <summary>
+        /// A module whose sensitivity specification DSM holds (100 g, F1), its reading 0.1 % off.
+        /// </summary>
+        private static Program Specified(string model)
+        {
+            var program = new Program(model);
+            program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+            program.Store.WeighingConfigurations.Add(new DsmServer.ModelWeighingConfiguration { ModelName = model,
+                Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Sensitivity = new DSM.Arm.V1.ConfigurationSensitivity { ReferenceWeight = 100m, Tolerance = 0.003m, WeightClass = "F1" } } });
+            program.Instrument.SensitivityError = 0.001m;
+            return program;
+        }
+    }
+
     public class FactoryZeroAdjustmentTests
     {
         [Fact]

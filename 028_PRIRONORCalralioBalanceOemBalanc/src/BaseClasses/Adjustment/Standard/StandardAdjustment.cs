@@ -1,5 +1,7 @@
 namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Standard
 {
+    using System.Threading;
+    using System.Threading.Tasks;
     using PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Standard;
     using PRIRONOR.Calralio.Sics;
 
@@ -10,9 +12,20 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Standard
     /// </summary>
     public class StandardAdjustment : OemStandardBaseAdjustment, IStandardAdjustment
     {
-        public StandardAdjustment(ISicsClient sicsClient)
+        private readonly IBalance _balance;
+
+        public StandardAdjustment(ISicsClient sicsClient, IBalance balance)
             : base(sicsClient)
         {
+            _balance = balance;
+        }
+
+        /// <summary>
+        /// The base part's activity does not set the definition unit, as the OEM one does: the adjustment reads it.
+        /// </summary>
+        protected override async Task PerformAdditionalTasksBeforeStartingAdjustment(CancellationToken cancellationToken)
+        {
+            DefinitionUnit = await _balance.GetDefinitionUnitAsync(cancellationToken);
         }
 
         protected override SicsCommand GetSicsCommand(decimal weight)
