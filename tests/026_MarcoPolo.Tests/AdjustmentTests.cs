@@ -188,6 +188,36 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
     }
 
+    public class StandardAdjustmentTests
+    {
+        /// <summary>
+        /// The standard adjustment from its menu item, its screen made as the shell makes it: Start with DSM's reference
+        /// weight on the pan, the balance adjusts with it ("XP0603"), and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_AdjustsWithTheReferenceWeightOnThePanAndRecordsIt()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity>();
+                var screen = (Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 200m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0603 200", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                await Program.Until(() => program.Records.Texts.Any(t => t[0] == activity.GetType().FullName));
+            }
+        }
+    }
+
     public class LinearityAdjustmentTests
     {
         /// <summary>

@@ -117,6 +117,42 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         }
 
         /// <summary>
+        /// The standard adjustment from its menu item, its screen made as the shell makes it: Start with DSM's reference
+        /// weight on the pan, the analyzer adjusts with it ("XP0603"), and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_AdjustsWithTheReferenceWeightOnThePanAndRecordsIt()
+        {
+            using (var program = new Program())
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration { ModelName = "HX60",
+                    Configuration = new ConfigurationWeighing { UnitOfMeasure = "g", Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 50m, Tolerance = 0.003m, WeightClass = "F1" } } });
+                program.Instrument.SensitivityError = 0.001m;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.ActivateAsync<Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity>();
+                var screen = (Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 50m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0603 50", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                await Program.Until(() =>
+                {
+                    lock (program.Records.Texts)
+                    {
+                        return program.Records.Texts.Any(texts => texts[0] == activity.GetType().FullName);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
         /// An analyzer whose linearity specification DSM holds.
         /// </summary>
         private static Program LinearitySpecified()

@@ -57,6 +57,37 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
         }
     }
 
+    public class StandardAdjustmentTests
+    {
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: Start with DSM's reference weight on the pan, the
+        /// balance adjusts with it ("XP0603") in service mode, and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_AdjustsWithTheReferenceWeightOnThePanAndRecordsIt()
+        {
+            using (var program = new Program("XS204"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Adjustment.Standard.StandardAdjustmentActivity>();
+                var screen = (Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 200m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0603 200", program.Instrument.ReceivedLines);
+                Assert.Equal(0m, program.Instrument.SensitivityError);
+                await Program.Until(() => program.Records.Finished == 1);
+                Assert.Equal(typeof(Adjustment.Standard.StandardAdjustmentActivity).FullName, program.Records.Types.Single());
+            }
+        }
+    }
+
     public class LinearityAdjustmentTests
     {
         [Fact]
