@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using DsmServer;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Test.Linearity.Absolute;
+using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using Xunit;
 
@@ -67,6 +68,38 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 var record = program.Records.Last(typeof(LinearityAbsoluteTestActivity).FullName);
                 Assert.Equal(new[] { "2", "50 g", "50.001 g" }, record.SkipWhile(text => text != "2").Take(3));
                 Assert.Equal(new[] { "3", "100 g", "100.002 g" }, record.SkipWhile(text => text != "3").Take(3));
+            }
+        }
+
+        /// <summary>
+        /// The linearity differential test from the tests menu of both lines, 25 g on each preload step up to 100 g: the
+        /// program tares each preload with the analyzer's zero (Z) and reads the tare back, and the test runs to its result
+        /// and is recorded.
+        /// </summary>
+        [Theory]
+        [InlineData("HX60")]
+        [InlineData("HE60")]
+        public async Task LinearityDifferential_TaresEachPreloadWithZ_PassesAndIsRecorded(string model)
+        {
+            using (var program = new Program(model))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = model,
+                    Configuration = new ConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g", Linearity = new ConfigurationLinearity { ReferenceWeight = 25m, Tolerance = 0.003m, MaxCap = 100m } }
+                });
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LinearityDifferentialTestActivity>();
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                await program.RunLinearityDifferentialAsync(activity, 25m);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                activity.Finish();
+                await run;
+                var record = program.Records.Last(typeof(LinearityDifferentialTestActivity).FullName);
+                Assert.Equal(new[] { "Balance:TestResult", "Success" }, record.Skip(record.Count - 2));
             }
         }
     }
