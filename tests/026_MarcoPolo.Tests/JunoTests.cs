@@ -171,7 +171,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         [Fact]
-        public async Task ServiceProfile_TheOfferedPreloadPercentageIsSavedWithTheOtherChoicesKeepingTheBalancesWeighingMode()
+        public async Task ServiceProfile_TheOfferedPreloadPercentageIsSavedWithTheOtherChoicesKeepingTheBalancesWeighingMode_WhichTheRecordNames()
         {
             using (var program = new Program(Model))
             {
@@ -182,8 +182,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 activity.SelectedEModes[0] = EnvironmentMode.Stable;
                 await SaveAsync(activity);
 
-                // Weighing mode 0 as the balance holds it, environment 1.
+                // Weighing mode 0 (Universal) as the balance holds it, environment 1; the record names what was saved.
                 Assert.Equal(new[] { 0, 1 }, program.Instrument.WeighingSettings.Take(2));
+                var record = program.Records.Texts.Last(texts => texts[0] == typeof(EditServiceProfileActivity).FullName);
+                Assert.Equal(new[] { "Weighing Mode", "Universal" }, record.SkipWhile(text => text != "Weighing Mode").Take(2));
             }
         }
 

@@ -227,12 +227,12 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
             var result = new FormattedResult();
             result.AppendTitle(new Title { Key = "MarcoPolo:ServiceProfil" });
             result.AppendTitle(new Title { Key = "MarcoPolo:WeighingParameters" });
-            // Each row shows the translated key of the selection at SelectedTabIndex. An index
-            // past the end of a collection throws here.
+            // Each row shows the translated key of the selection at SelectedTabIndex (for PreloadPercentage the
+            // weighing mode Finish saves instead). An index past the end of a collection throws here.
             result.AppendTableRow(
                 new TableRow { Values = new[] { Text.Environment, LocalizationManager.Translate(SelectedEModes[SelectedTabIndex].GetKey()) } });
             result.AppendTableRow(
-                new TableRow { Values = new[] { Text.WeighingMode, LocalizationManager.Translate(SelectedWModes[SelectedTabIndex].GetKey()) } });
+                new TableRow { Values = new[] { Text.WeighingMode, LocalizationManager.Translate((SelectedWModes[SelectedTabIndex] == WeighingMode.PreloadPercentage ? _toleranceProfileManager.ServiceToleranceProfile.WeighingSetting.WeighingMode : SelectedWModes[SelectedTabIndex]).GetKey()) } });
             result.AppendTableRow(
                 new TableRow { Values = new[] { Text.ValueRelease, LocalizationManager.Translate(SelectedVReleases[SelectedTabIndex].GetKey()) } });
             result.AppendTableRow(
