@@ -56,10 +56,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
         {
             using (var program = new Program())
             {
+                // The technician has the right the report asks for.
+                program.Store.RightsManagementData["T1"] = program.Store.RightsManagementData["T1"].Replace("</View1>", "<ServiceDocument114>True</ServiceDocument114></View1>");
                 await program.ConnectAsync();
                 var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items)
                     .Single(i => i.Type == typeof(Workflow.FunctionalTest.FunctionalTestReport.FunctionalTestReportExecutable).FullName);
+                // The dashboard is shown (the executor's current activity changes) once it has looked up the device and the rights.
+                var dashboardShown = false;
+                program.Executor.PropertyChanged += (sender, e) => dashboardShown |= e.PropertyName == nameof(program.Executor.CurrentActivity)
+                    && program.Executor.CurrentActivity is Workflow.FunctionalTest.FunctionalTestReport.FunctionalTestReportActivity;
                 var executable = (WorkflowExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity | ActivationFlags.Enqueue);
+                Assert.True(SpinWait.SpinUntil(() => dashboardShown, 10000));
 
                 executable.StartItem(executable.Chapters.Single().Items.Single());
                 var defineModules = (DefineModulesBaseActivity)executable.CurrentActivity;
