@@ -1,7 +1,7 @@
 // Stands in for a SICS balance (continued): an industrial balance, whose terminal answers "I3" with
-// the software version and the type definition number, "SXI" with every weight of one reading,
-// "XP0602" with the adjustment with the built-in weight, "XP0622" with the
-// linearity adjustment as the balance base's adjustment numbers its methods.
+// the software version and the type definition number, "SXI" with every weight of one reading, "XP0602" with the
+// adjustment with the built-in weight, "XP0622" with the linearity adjustment as the balance base's adjustment numbers
+// its methods; its standard adjustment ("XP0603") is every balance's.
 // The answers are computed from the balance's state.
 namespace SicsBalance
 {
