@@ -5,6 +5,7 @@ using PRIRONOR.Calralio.Balance.Adjustment.Standard;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Tests.Harness;
 using Xunit;
 using ExternalServiceSensitivityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Sensitivity.ExternalServiceSensitivity.ExternalServiceSensitivityAdjustmentActivity;
 using InternalUserSensitivityAdjustmentActivity = PRIRONOR.Calralio.Balance.DaVinci.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivity;
@@ -43,6 +44,33 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Single(program.Instrument.AdjustmentHistory);
                 activity.Finish();
                 await run;
+            }
+        }
+
+        /// <summary>
+        /// The standard adjustment from its menu item, its screen made as the shell makes it: Start with the reference weight
+        /// on the pan, then Finish ends the run: its record is written and the screen gives way to the home screen.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_FinishOnItsScreenRecordsTheRunAndClosesTheScreen()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<StandardAdjustmentActivity>();
+                var screen = (Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 200.0003m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == StandardAdjustmentState.WaitingForManualStatusUpdate);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+                await Program.Until(() => program.Executor.CurrentActivity != activity);
             }
         }
 

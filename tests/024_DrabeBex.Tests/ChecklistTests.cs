@@ -1,8 +1,11 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection;
 using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.Core.Record;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
@@ -49,6 +52,32 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
         }
 
         /// <summary>
+        /// The visual inspection from its menu item, its screen made as the shell makes it: with every item answered on the
+        /// screen, the screen's Finish ends the inspection with its result and writes its record.
+        /// </summary>
+        [Fact]
+        public async Task VisualInspection_EveryItemAnswered_TheScreensFinishEndsItWithItsResultAndRecord()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordTypes();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<VisualInspectionActivity>();
+                var screen = (VisualInspectionActivityViewModel)screens[activity];
+
+                screen.CheckAllCommand.Execute(screen.ChecklistOptions.First(option => option.RelatedResult == ExecutorResult.Passed));
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains(typeof(VisualInspectionActivity).FullName, records);
+            }
+        }
+
+        /// <summary>
         /// Every entry of the checklists menu starts on its own, as the shell's menu starts it; the screens that read
         /// the parts from a workflow's maintenance report are not offered there.
         /// </summary>
@@ -65,6 +94,18 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                     Assert.NotNull(await program.Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity));
                     await program.Executor.CancelAsync();
                 }
+            }
+        }
+
+        /// <summary>
+        /// The types of the records the program writes.
+        /// </summary>
+        private sealed class RecordTypes : List<string>, IRecordProcessor
+        {
+            public Task ProcessAsync(Record.Record record, string deviceSerialNumber)
+            {
+                Add(record.Type);
+                return Task.FromResult(0);
             }
         }
     }

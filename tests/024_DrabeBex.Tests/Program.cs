@@ -173,6 +173,24 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
             return (T)await Executor.ActivateActivityAsync(item, ActivationFlags.IsUserActivity);
         }
 
+        /// <summary>
+        /// From now on the view model of each screen is made as the shell makes it: when the executor's current activity
+        /// changes, once per activity (the shell's view model locator keeps them so).
+        /// </summary>
+        public Dictionary<IModel, IViewModel> MakeScreens()
+        {
+            var screens = new Dictionary<IModel, IViewModel>();
+            Executor.PropertyChanged += (sender, e) =>
+            {
+                var activity = Executor.CurrentActivity;
+                if (e.PropertyName == nameof(Executor.CurrentActivity) && activity != null && !screens.ContainsKey(activity))
+                {
+                    screens.Add(activity, Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity));
+                }
+            };
+            return screens;
+        }
+
         public void Dispose()
         {
             try

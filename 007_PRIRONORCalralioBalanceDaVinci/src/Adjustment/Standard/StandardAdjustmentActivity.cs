@@ -123,9 +123,9 @@ public class StandardAdjustmentActivity : Calralio.Balance.Adjustment.Standard.S
         _semaphore?.Dispose();
         _semaphore = null;
 
-        // Error runs write the record and complete here. After a relevel request only the record
-        // is written, and completion is left to other code.
-        if (State == StandardAdjustmentState.Error)
+        // Finished and error runs write the record and complete here. After a relevel request only
+        // the record is written, and completion is left to other code.
+        if (State == StandardAdjustmentState.Error || State == StandardAdjustmentState.Finished)
         {
             await CreateRecord(cancellationToken);
             RaiseCompleted();

@@ -54,7 +54,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection
                 switch (_activity.State)
                 {
                     case ChecklistActivityState.Waiting:
-                    case ChecklistActivityState.Active:
+                    case ChecklistActivityState.ReadyToFinish:
                     case ChecklistActivityState.Finished:
                     {
                         return new Instruction(DrabeBexText.VisualInspectionInstruction);
@@ -81,7 +81,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection
                         await _activity.StartAsync();
                         break;
                     }
-                    case ChecklistActivityState.Active:
+                    case ChecklistActivityState.ReadyToFinish:
                     {
                         await _activity.Finish();
                         break;
