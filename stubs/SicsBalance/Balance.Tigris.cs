@@ -24,9 +24,9 @@ namespace SicsBalance
         public bool Tigris { get; set; }
 
         /// <summary>
-        /// The commands a Tigris balance answers as a modular balance does: its languages.
+        /// The commands a Tigris balance answers as a modular balance does: its languages and the service provider's address lines.
         /// </summary>
-        private static readonly string[] TigrisModularCodes = { "XP0312", "XP0313" };
+        private static readonly string[] TigrisModularCodes = { "XP0312", "XP0313", "XM1015" };
 
         public string EvaluationUnitSystemNumber { get; set; } = "E1000001";
 

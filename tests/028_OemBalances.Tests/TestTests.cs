@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using DsmServer;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Repeatability;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.Internal;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Core;
@@ -90,6 +91,43 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 await run;
                 var record = records.Texts.Last(texts => texts[0] == typeof(LinearityDifferentialTestActivity).FullName);
                 Assert.Equal(new[] { "Balance:TestResult", "Failed" }, record.Skip(record.Count - 2));
+            }
+        }
+
+        /// <summary>
+        /// From the PBK menu with its screen made as the shell makes it: Start on the empty pan, DSM's reference weight
+        /// (100 g) placed and taken with Next, and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task PbkExternalSensitivityTestFromTheMenu_RunsOnItsScreenAndIsRecorded()
+        {
+            using (var program = new Program("PBK"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = "PBK",
+                    Configuration = new ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 100m, Tolerance = 0.003m, WeightClass = "F1" } }
+                });
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<PBK.Test.Sensitivity.External.ExternalSensitivityTestActivity>();
+                var screen = (SensitivityTestBaseActivityViewModel)screens[activity];
+
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityState.AwaitingLoad);
+                program.Instrument.LoadGram = 100m;
+                await Program.Until(() => activity.State == SensitivityState.AwaitingWeightTakeoverRequest && screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityState.ReadyToFinish && screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityState.Finished);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
             }
         }
     }

@@ -84,5 +84,39 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(CalibrationValidity.Legally, calibration.Validity);
             }
         }
+
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: the technician types the eight lines (the last an
+        /// e-mail address) and Finish writes them and the technician's name into the balance and records them.
+        /// </summary>
+        [Fact]
+        public async Task ServiceProvider_TheEightLinesTypedOnTheScreenAreWrittenIntoTheBalanceAndRecorded()
+        {
+            using (var program = new Program("XS204"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<ServiceProviderActivity>();
+                var screen = (ServiceProviderActivityViewModel)screens[activity];
+                var lines = new[] { "Service One", "Lab Street 1", "8000 Town", "Country", "+41 00 000 00 00", "Desk 2", "Ref 7", "service@one.example" };
+
+                screen.Line1 = lines[0];
+                screen.Line2 = lines[1];
+                screen.Line3 = lines[2];
+                screen.Line4 = lines[3];
+                screen.Line5 = lines[4];
+                screen.Line6 = lines[5];
+                screen.Line7 = lines[6];
+                screen.Line8 = lines[7];
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.Result == ExecutorResult.Success);
+
+                Assert.Equal(lines, program.Instrument.ServiceProviderAddress);
+                Assert.Equal("\"" + activity.ServiceTechnicianName + "\"", program.Instrument.ServiceData["XM1003"]);
+                Assert.Equal(typeof(ServiceProviderActivity).FullName, program.Records.Types.Single());
+                Assert.Equal(1, program.Records.Finished);
+            }
+        }
     }
 }
