@@ -476,6 +476,33 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
+        /// With the pan empty the module refuses the adjustment ("XP0603 E 0"): the screen shows the refusal as the run's
+        /// result, and Finish records it.
+        /// </summary>
+        [Fact]
+        public async Task SeldevexStandardAdjustmentFromTheMenu_EmptyPan_ShowsTheModulesRefusalAndRecordsItOnFinish()
+        {
+            using (var program = Specified("SELDEVEX"))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<SELDEVEX.Adjustment.Standard.StandardAdjustmentActivity>();
+                var screen = (SELDEVEX.Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Failed, screen.Result);
+                Assert.Equal(Calralio.Balance.Properties.Text.AdjustmentResultFailed, screen.Instruction.Text);
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+                Assert.Equal(Localization.EnumToTranslatableKey.GetKey(ExecutorResult.Failed), records.Texts.Single(texts => texts[0] == activity.GetType().FullName).Last());
+            }
+        }
+
+        /// <summary>
         /// The PBK menu (as WMS's and WMF's) lists the balance base's screen, whose OEM adjustment sends the weight in the
         /// module's definition unit: the adjustment reads that unit from the module.
         /// </summary>

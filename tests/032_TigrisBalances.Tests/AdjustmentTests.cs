@@ -86,6 +86,36 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(typeof(Adjustment.Standard.StandardAdjustmentActivity).FullName, program.Records.Types.Single());
             }
         }
+
+        /// <summary>
+        /// With the pan empty the balance refuses the adjustment ("XP0603 E 0"): the screen shows the refusal as the run's
+        /// result, and Finish records it; the same on the balance base's screen (XS204) and on the AX/MX/UMX one (AX26).
+        /// </summary>
+        [Theory]
+        [InlineData("XS204", typeof(Adjustment.Standard.StandardAdjustmentActivity))]
+        [InlineData("AX26", typeof(AxMxUmx.Adjustment.Standard.StandardAdjustmentActivity))]
+        public async Task StandardAdjustment_EmptyPan_ShowsTheBalancesRefusalAndRecordsItOnFinish(string model, Type type)
+        {
+            using (var program = new Program(model))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == type.FullName);
+                var activity = (Adjustment.Standard.StandardAdjustmentActivity)await program.Executor.ActivateActivityAsync(item, Calralio.Core.ActivationFlags.IsUserActivity);
+                var screen = (Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+
+                Assert.Equal(ExecutorResult.Error, screen.Result);
+                Assert.Equal(Calralio.Balance.Properties.Text.AdjustmentResultFailed, screen.Instruction.Text);
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => program.Records.Finished == 1);
+                Assert.Equal(type.FullName, program.Records.Types.Single());
+                Assert.Equal(Localization.EnumToTranslatableKey.GetKey(ExecutorResult.Error), program.Records.Parts.OfType<Calralio.Record.FormattedResult>().Last()
+                    .Items.OfType<Calralio.Record.TranslatableParameter>().Single(p => p.Key == "Balance:TestResult").Value);
+            }
+        }
     }
 
     public class LinearityAdjustmentTests

@@ -124,15 +124,15 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
 
                     Result = _adjustment.Result;
 
-                    // Success, Timeout and Aborted go through NewStateHandler so the last step log
-                    // entry gets its final outcome. Incomplete sets State directly and leaves the
-                    // step log unchanged. Any other result leaves State as it is, but the
-                    // semaphore wait still follows.
+                    // Incomplete sets State directly and leaves the step log unchanged; every other
+                    // result, the balance's refusal too, goes through NewStateHandler so the last
+                    // step log entry gets its final outcome.
                     switch (Result)
                     {
                         case ExecutorResult.Success:
                         case ExecutorResult.Timeout:
                         case ExecutorResult.Aborted:
+                        default:
                             NewStateHandler(StandardAdjustmentState.ReadyToFinish);
                             break;
                         case ExecutorResult.Incomplete:

@@ -245,7 +245,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
                         return new Instruction(BalanceText.TakingMeasurementInstruction);
                     case StandardAdjustmentState.Finished:
                     // Finished and ReadyToFinish share the result message; any result value not
-                    // listed throws.
+                    // listed, such as the balance's refusal, is shown as a failed adjustment.
                     case StandardAdjustmentState.ReadyToFinish:
                         switch (Result)
                         {
@@ -257,6 +257,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
                                     BalanceText.ClickFinishToCloseTheAdjustment,
                                     InstructionCharacter.High);
                             case ExecutorResult.Failed:
+                            default:
                                 return new Instruction(BalanceText.AdjustmentResultFailed, BalanceText.FinishAdjustmentInstruction,
                                     InstructionCharacter.High);
                             case ExecutorResult.Timeout:
@@ -266,8 +267,6 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
                                 // The step instruction stays empty while the run has no outcome
                                 // yet.
                                 return new Instruction("");
-                            default:
-                                throw new ArgumentOutOfRangeException();
                         }
                     default:
                         return new Instruction("");

@@ -210,6 +210,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
                         case ExecutorResult.Finished:
                         case ExecutorResult.IncorrectSetting:
                         case ExecutorResult.AutomaticFinished:
+                        default:
                              NewStateHandler(StandardAdjustmentState.ReadyToFinish); break;
                         // Undefined skips NewStateHandler, so the last step log entry keeps its
                         // in-progress state.

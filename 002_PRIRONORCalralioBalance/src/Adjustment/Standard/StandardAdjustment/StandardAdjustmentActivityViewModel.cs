@@ -326,6 +326,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
                                             Text.ClickFinishToCloseTheAdjustment,
                                             InstructionCharacter.Error));
                   case ExecutorResult.Fail:
+                  default:
                     return (new Instruction(Text.AdjustmentResultFailed,
                                             Text.FinishAdjustmentInstruction,
                                             InstructionCharacter.Error));
@@ -335,9 +336,6 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
                                             InstructionCharacter.Error));
                   case ExecutorResult.None:
                     return (new Instruction(""));
-                  default:
-                    // Reached only for a result value not handled above.
-                    throw new ArgumentOutOfRangeException();
                 }
 
               default:

@@ -85,12 +85,13 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
 
                     Result = _adjustment.Result;
 
-                    // Results other than these four leave the state unchanged here.
+                    // Every result, the balance's refusal too, completes the run.
                     switch (Result)
                     {
                         case ExecutorResult.Terminated:
                         case ExecutorResult.Timeout:
                         case ExecutorResult.Cancelled:
+                        default:
                             NewStateHandler(StandardAdjustmentState.Completed);
                             break;
 
