@@ -45,7 +45,8 @@ namespace SicsBalance
 
         /// <summary>
         /// "XP0603 w", on every balance: the standard adjustment with the reference weight w, which the balance asks to be put on
-        /// (step 3) and taken off (step 4); without it on the pan (within 5 %) the balance gives up waiting ("E 0").
+        /// (step 3) and taken off (step 4); without it on the pan (within 5 %) the balance gives up waiting ("E 0"). The load it
+        /// took for w reads as w afterwards.
         /// </summary>
         private IList<string> IndustrialStandardAdjustment(List<string> args)
         {
@@ -61,7 +62,7 @@ namespace SicsBalance
                 return new[] { "XP0603 E 0" };
             }
 
-            SensitivityError = 0;
+            SensitivityError = reference / LoadGram - 1;
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings, true));
             return new[] { "XP0603 B 3 " + Format(reference), "XP0603 B 4 " + Format(reference), "XP0603 A" };
         }

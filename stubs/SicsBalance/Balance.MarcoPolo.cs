@@ -1,9 +1,10 @@
 // Stands in for a SICS balance (continued): a MarcoPolo balance, a compact balance that keeps its service data (the
 // same as a modular balance's, see ServiceData) and answers its own commands: its mode ("I26" 0 weighing, 2 service;
-// "XP0600" restarts into a mode once the extended commands, or a Juno's own set, are open; "XP3110 1" into its update
-// mode), serial number, service provider address ("XM1014"), service reminder, a Juno balance's counters ("XM0071",
-// "I33") and its three weighing profiles, the two unit sets of its unit menu ("XP0320", "XP0321"), its MinWeigh data,
-// and its adjustments with an external weight ("C2" with "M19", "XP0601") and with the built-in weight ("XP0602").
+// "XP0600" restarts into the service mode once the extended commands, or a Juno's own set, are open, into the weighing
+// mode without them; "XP3110 1" into its update mode), serial number, service provider address ("XM1014"), service
+// reminder, a Juno balance's counters ("XM0071", "I33") and its three weighing profiles, the two unit sets of its unit
+// menu ("XP0320", "XP0321"), its MinWeigh data, and its adjustments with an external weight ("C2" with "M19", "XP0601")
+// and with the built-in weight ("XP0602").
 // Every answer is computed from the balance's state.
 namespace SicsBalance
 {
@@ -93,14 +94,14 @@ namespace SicsBalance
                 case "I26":
                     return new[] { "I26 A " + (ServiceMode ? 2 : 0) };
                 case "XP0600":
-                    // The mode the balance is in needs no restart; another one needs the extended commands.
+                    // The mode the balance is in needs no restart; the service mode needs the extended commands.
                     if (args.Count != 1 || (args[0] == "1") == ServiceMode)
                     {
                         return new[] { "XP0600 A" };
                     }
 
-                    // A MarcoPolo balance opens its extended commands (4717) for it, a Juno balance its own set (4716).
-                    if (!_unlocked.Contains(4717) && !_unlocked.Contains(4716))
+                    // A MarcoPolo balance opens its extended commands (4717) for the service mode, a Juno its own set (4716).
+                    if (args[0] == "1" && !_unlocked.Contains(4717) && !_unlocked.Contains(4716))
                     {
                         return new[] { "ES" };
                     }

@@ -4,9 +4,9 @@
 // its linearity adjustment with the built-in weights ("XP0605"), its MinWeigh methods ("XP0351", "XP0349", "XP0353", the one
 // in use "XP0352"; an AX, MX or UMX balance keeps one) with the applications the user may select ("XP0322"), its
 // level sensor ("XP0609"), the stability, load reading and least-square linearity values of its blocks 97 and 7
-// ("XP1700 n"), its adjustments with an external weight ("C2", "XP0601 w"), its restart after a type data load ("XA0002";
-// an AX, MX or UMX balance's "XP0701") and the bridge and terminal "I14" lists of a balance of the XP lines. The answers
-// are computed from the balance's state.
+// ("XP1700 n"), its adjustments with an external weight ("C2", "XP0601 w") and with the built-in weight ("XP0602"), its
+// restart after a type data load ("XA0002"; an AX, MX or UMX balance's "XP0701") and the bridge and terminal "I14" lists
+// of a balance of the XP lines. The answers are computed from the balance's state.
 namespace SicsBalance
 {
     using System;
@@ -145,6 +145,9 @@ namespace SicsBalance
                         code + " B " + Format(AdjustmentWeightGram)) : null;
                 case "XP0601":
                     return Tigris ? ExternalAdjustment(args) : null;
+                case "XP0602":
+                    return Tigris ? MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000,
+                        code + " B 0 0", code + " B 1 0", code + " B 3 0") : null;
                 case "XA0002":
                     return Tigris ? Restart() : null;
                 case "XP0701":

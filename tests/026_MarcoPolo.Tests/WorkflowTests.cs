@@ -64,5 +64,56 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 Assert.Equal(7, inspection.Checklist.Count());
             }
         }
+
+        /// <summary>
+        /// The adjustments the as-left tests of a balance missing its adjustments start with, each started from the
+        /// maintenance workflow and run on its screen: the internal service adjustment puts the balance into service
+        /// mode, the internal user adjustment after it takes it back to weighing mode, and the tests after the
+        /// adjustments follow.
+        /// </summary>
+        [Fact]
+        public async Task Maintenance_InternalUserAdjustmentAfterTheServiceOne_LeavesServiceModeAndOpensTheTestsAfterTheAdjustments()
+        {
+            using (var program = new Program("LA204C"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var maintenance = await program.StartExecutableAsync<LAintCal.Workflow.Maintenance.MaintenanceExecutable>();
+                var asLeft = (BaseClasses.Workflow.AsLeftTest.AsLeftTestBaseWorkflow)typeof(BaseClasses.Workflow.Maintenance.MaintenanceBaseExecutable)
+                    .GetField("_asLeftTestWorkflow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(maintenance);
+                var steps = asLeft.Chapters.Single().Items;
+                Assert.Equal(new[] { typeof(Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity),
+                    typeof(Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity),
+                    typeof(Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity.InternalUserSensitivityAdjustmentActivity) }.Select(program.Core.GetActivityDisplayName), steps.Select(step => step.Name));
+
+                // The standard adjustment with DSM's reference weight on the pan, then the adjustments with the built-in weight,
+                // each until the workflow is back on its dashboard.
+                program.Instrument.LoadGram = 200m;
+                maintenance.StartItem(steps[0]);
+                var standardAdjustment = (Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivity)maintenance.CurrentActivity;
+                await Program.Until(() => screens.ContainsKey(standardAdjustment));
+                var standard = (Calralio.Balance.Adjustment.Standard.StandardAdjustment.StandardAdjustmentActivityViewModel)screens[standardAdjustment];
+                standard.ProceedCommand.Execute();
+                await Program.Until(() => standardAdjustment.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                standard.ProceedCommand.Execute();
+                await Program.Until(() => maintenance.CurrentActivity != standardAdjustment);
+                program.Instrument.LoadGram = 0m;
+                foreach (var step in steps.Skip(1))
+                {
+                    maintenance.StartItem(step);
+                    var adjustment = (BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentActivityBase)maintenance.CurrentActivity;
+                    await Program.Until(() => screens.ContainsKey(adjustment));
+                    var screen = (BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentActivityViewModelBase)screens[adjustment];
+                    screen.ProceedCommand.Execute();
+                    await Program.Until(() => adjustment.State == BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentState.ReadyToFinish);
+                    screen.ProceedCommand.Execute();
+                    await Program.Until(() => maintenance.CurrentActivity != adjustment);
+                }
+
+                Assert.False(program.Instrument.ServiceMode);
+                Assert.Equal(BaseClasses.Workflow.AsLeftTest.AsLeftTestState.Retesting, asLeft.State);
+                Assert.True(asLeft.CanStartItem(asLeft.Chapters.Last().Items.First()));
+            }
+        }
     }
 }

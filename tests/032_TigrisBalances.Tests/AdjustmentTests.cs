@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare;
 using Xunit;
@@ -55,6 +56,33 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(1, program.Records.Finished);
             }
         }
+
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: Start switches the balance into service mode, the
+        /// balance adjusts with its built-in weight ("XP0602"), and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task InternalServiceAdjustment_AdjustsWithTheBuiltInWeightInServiceModeAndRecordsIt()
+        {
+            using (var program = new Program("XS204"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustmentActivity>();
+                var screen = (Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustmentActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish, 30);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.True(program.Instrument.ServiceMode);
+                Assert.Equal(new[] { "1 internal 0.0200" }, program.Instrument.AdjustmentHistory);
+                await Program.Until(() => program.Records.Finished == 1);
+                Assert.Equal(activity.GetType().FullName, program.Records.Types.Single());
+            }
+        }
     }
 
     public class StandardAdjustmentTests
@@ -84,6 +112,41 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(0m, program.Instrument.SensitivityError);
                 await Program.Until(() => program.Records.Finished == 1);
                 Assert.Equal(typeof(Adjustment.Standard.StandardAdjustmentActivity).FullName, program.Records.Types.Single());
+            }
+        }
+
+        /// <summary>
+        /// The standard adjustment done with a 199 g weight taken as DSM's 200 g reference weight, then the sensitivity test
+        /// from its menu item with that weight: the balance reads it as the reference weight the adjustment took it for.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_WithAWrongButAcceptedWeight_LeavesTheBalanceReadingItAsTheReferenceWeight()
+        {
+            using (var program = new Program("XS204"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var adjustment = await program.StartAsync<Adjustment.Standard.StandardAdjustmentActivity>();
+                var adjustmentScreen = (Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[adjustment];
+                program.Instrument.LoadGram = 199m;
+                adjustmentScreen.ProceedCommand.Execute();
+                await Program.Until(() => adjustment.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                adjustmentScreen.ProceedCommand.Execute();
+                await Program.Until(() => program.Records.Finished == 1);
+
+                // The menu item once the home screen is back.
+                program.Instrument.LoadGram = 0m;
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.Type == typeof(Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity).FullName);
+                var test = (Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity)await program.Executor.ActivateActivityAsync(item, Core.ActivationFlags.IsUserActivity | Core.ActivationFlags.Enqueue);
+                var testScreen = (Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivityViewModel)screens[test];
+                testScreen.ProceedCommand.Execute();
+                await Program.Until(() => test.State == SensitivityState.AwaitingLoad, 30);
+                program.Instrument.LoadGram = 199m;
+                await Program.Until(() => test.State == SensitivityState.AwaitingWeightTakeoverRequest);
+                testScreen.ProceedCommand.Execute();
+                await Program.Until(() => test.State == SensitivityState.ReadyToFinish);
+
+                Assert.Equal(200m, test.TestWeightWeighing.Gram);
             }
         }
     }
