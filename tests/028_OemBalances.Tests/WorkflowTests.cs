@@ -1,10 +1,16 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
+using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
+using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.OemBalances.Checklist;
 using PRIRONOR.Calralio.Balance.Workflow.CleaningAndInspection;
 using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.Tests.Harness;
 using PRIRONOR.Calralio.Workflow;
 using Xunit;
 
@@ -82,6 +88,111 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.Equal(program.Core.GetActivityDisplayName(typeof(CleaningAndInspectionActivity)), step.Name);
                 Assert.True(step.IsMandatory);
             }
+        }
+
+        /// <summary>
+        /// The module's maintenance from its menu item, each mandatory step in turn started on the dashboard's screen and
+        /// done on its own: the checklists checked off as passed, the sensitivity tests with the reference weight on the
+        /// pan, the service data as proposed. Then the final steps: each marked done and finished, and the dashboard's
+        /// Finish records the visit.
+        /// </summary>
+        [Fact]
+        public async Task Maintenance_EndsWithTheFinalSteps_WhoseFinishLetsTheDashboardFinishTheVisitWithItsRecord()
+        {
+            using (var program = new Program("JALRATO"))
+            {
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                // The module's adjustments are all done, so that the tests as left come first.
+                program.Instrument.Adjusted["XP0209"] = true;
+                // The module's test specification in DSM: the sensitivity tests take their reference weight from it.
+                var device = program.Store.Devices.Single();
+                device.Manufacturer = "M";
+                device.DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new DsmServer.ModelWeighingConfiguration
+                {
+                    ModelName = "JALRATO",
+                    Manufacturer = "M",
+                    Configuration = new DSM.Arm.V1.ConfigurationWeighing { Capacity1 = 220m, D1 = 0.0001m, UnitOfMeasure = "g",
+                        Sensitivity = new DSM.Arm.V1.ConfigurationSensitivity { ReferenceWeight = 200m, Tolerance = 0.002m, WeightClass = "E2" } }
+                });
+                var screens = program.MakeScreens();
+                var maintenance = await StartAsync<Workflow.MaintenanceTestExecutable>(program);
+                var overview = program.Executor.CurrentActivity;
+                var dashboard = (Calralio.Balance.Workflow.Maintenance.MaintenanceActivityViewModel)screens[overview];
+                IActivity activity = null;
+                while (!(activity is FinalStepsActivity))
+                {
+                    int made = screens.Count;
+                    dashboard.StartStepCommand.Execute(maintenance.Chapters.SelectMany(chapter => chapter.Items)
+                        .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && dashboard.StartStepCommand.CanExecute(item)));
+                    await Program.Until(() => screens.Count > made, 30);
+                    activity = program.Executor.CurrentActivity;
+                    await DoStepAsync(program, activity, screens[activity]);
+                    await Program.Until(() => program.Executor.CurrentActivity == overview, 30);
+                }
+
+                Assert.IsType<FinalStepsActivityViewModel>(screens[activity]);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.True(dashboard.ProceedCommand.CanExecute());
+                dashboard.ProceedCommand.Execute();
+                Assert.Equal(ExecutorResult.Passed, maintenance.Result);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == typeof(Workflow.MaintenanceTestExecutable).FullName));
+            }
+        }
+
+        /// <summary>
+        /// Does the step on its screen as the technician does: a checklist is started and each item checked off (as passed,
+        /// the final steps as done), a sensitivity test run with the reference weight on the pan, the service date taken
+        /// as proposed; then Finish.
+        /// </summary>
+        private static async Task DoStepAsync(Program program, IActivity activity, IViewModel screen)
+        {
+            switch (screen)
+            {
+                case ChecklistActivityViewModel checklistScreen:
+                    var checklist = (ChecklistActivity)activity;
+                    await PressUntilTakenAsync(checklistScreen.ProceedCommand, () => checklist.State != ChecklistActivityState.AwaitingStart);
+                    await Program.Until(() => checklist.State == ChecklistActivityState.Started || checklist.State == ChecklistActivityState.ReadyToFinish, 30);
+                    foreach (var option in checklist.Checklist.SelectMany(item => item.Options.Where(option => option.RelatedResult == ExecutorResult.Passed).Take(1)))
+                    {
+                        option.IsChecked = true;
+                    }
+
+                    await Program.Until(() => checklistScreen.ProceedCommand.CanExecute(), 30);
+                    checklistScreen.ProceedCommand.Execute();
+                    break;
+                case SensitivityTestBaseActivityViewModel testScreen:
+                    var test = (SensitivityTestBaseActivity)activity;
+                    await PressUntilTakenAsync(testScreen.ProceedCommand, () => test.State != SensitivityState.AwaitingSettingsConfirmation);
+                    await Program.Until(() => test.State == SensitivityState.AwaitingLoad, 30);
+                    program.Instrument.LoadGram = test.TestWeight.Gram;
+                    await Program.Until(() => test.State == SensitivityState.AwaitingWeightTakeoverRequest, 30);
+                    testScreen.ProceedCommand.Execute();
+                    await Program.Until(() => test.State == SensitivityState.ReadyToFinish, 30);
+                    program.Instrument.LoadGram = 0m;
+                    testScreen.ProceedCommand.Execute();
+                    break;
+                case ServiceDateActivityViewModel dateScreen:
+                    dateScreen.ProceedCommand.Execute();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Start is pressed again until the screen, which may still be activating its step, has taken it.
+        /// </summary>
+        private static Task PressUntilTakenAsync(Prism.Commands.DelegateCommand command, Func<bool> taken)
+        {
+            return Program.Until(() =>
+            {
+                if (!taken())
+                {
+                    command.Execute();
+                }
+
+                return taken();
+            }, 30);
         }
     }
 }
