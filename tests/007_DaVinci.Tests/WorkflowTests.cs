@@ -1,13 +1,10 @@
-using System;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Activity.Checklist;
-using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Workflow.Maintenance;
 using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
-using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using PRIRONOR.Calralio.Tests.Harness;
 using PRIRONOR.Calralio.Workflow;
@@ -98,7 +95,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                     dashboard.StartStepCommand.Execute(maintenance.Chapters.SelectMany(chapter => chapter.Items).Single(item => item.IsNext));
                     await Program.Until(() => screens.Count > made, 30);
                     activity = program.Executor.CurrentActivity;
-                    await DoStepAsync(program, activity, screens[activity]);
+                    await program.DoStepAsync(activity, screens[activity]);
                     await Program.Until(() => program.Executor.CurrentActivity == overview, 30);
                 }
 
@@ -109,63 +106,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal(ExecutorResult.Passed, maintenance.Result);
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == typeof(MaintenanceExecutable).FullName));
             }
-        }
-
-        /// <summary>
-        /// Does the step on its screen as the technician does: a checklist is started and each item checked off (as passed,
-        /// the final steps as done), a sensitivity test run with the reference weight on the pan, the service data taken
-        /// as proposed; then Finish.
-        /// </summary>
-        private static async Task DoStepAsync(Program program, IActivity activity, IViewModel screen)
-        {
-            switch (screen)
-            {
-                case ChecklistActivityViewModel checklistScreen:
-                    var checklist = (ChecklistActivity)activity;
-                    await PressUntilTakenAsync(checklistScreen.ProceedCommand, () => checklist.State != ChecklistActivityState.AwaitingStart);
-                    await Program.Until(() => checklist.State == ChecklistActivityState.Started || checklist.State == ChecklistActivityState.ReadyToFinish, 30);
-                    foreach (var option in checklist.Checklist.SelectMany(item => item.Options.Where(option => option.RelatedResult == ExecutorResult.Passed).Take(1)))
-                    {
-                        option.IsChecked = true;
-                    }
-
-                    await Program.Until(() => checklistScreen.ProceedCommand.CanExecute(), 30);
-                    checklistScreen.ProceedCommand.Execute();
-                    break;
-                case SensitivityTestBaseActivityViewModel testScreen:
-                    var test = (SensitivityTestBaseActivity)activity;
-                    await PressUntilTakenAsync(testScreen.ProceedCommand, () => test.State != SensitivityState.AwaitingSettingsConfirmation);
-                    await Program.Until(() => test.State == SensitivityState.AwaitingLoad, 30);
-                    program.Instrument.LoadGram = test.TestWeight.Gram;
-                    await Program.Until(() => test.State == SensitivityState.AwaitingWeightTakeoverRequest, 30);
-                    testScreen.ProceedCommand.Execute();
-                    await Program.Until(() => test.State == SensitivityState.ReadyToFinish, 30);
-                    program.Instrument.LoadGram = 0m;
-                    testScreen.ProceedCommand.Execute();
-                    break;
-                case ServiceProviderActivityViewModel providerScreen:
-                    providerScreen.ProceedCommand.Execute();
-                    break;
-                case ServiceDateActivityViewModel dateScreen:
-                    dateScreen.ProceedCommand.Execute();
-                    break;
-            }
-        }
-
-        /// <summary>
-        /// Start is pressed again until the screen, which may still be activating its step, has taken it.
-        /// </summary>
-        private static Task PressUntilTakenAsync(Prism.Commands.DelegateCommand command, Func<bool> taken)
-        {
-            return Program.Until(() =>
-            {
-                if (!taken())
-                {
-                    command.Execute();
-                }
-
-                return taken();
-            }, 30);
         }
     }
 }

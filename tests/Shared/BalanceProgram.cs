@@ -11,8 +11,11 @@ using System.Threading;
 using System.Threading.Tasks;
 using DsmServer;
 using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
+using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Core;
@@ -183,6 +186,63 @@ namespace PRIRONOR.Calralio.Tests.Harness
                 }
             };
             return screens;
+        }
+
+        /// <summary>
+        /// Does the step on its screen as the technician does: a checklist is started and each item checked off (as passed,
+        /// the final steps as done), a sensitivity test run with the reference weight on the pan, the service data taken
+        /// as proposed; then Finish.
+        /// </summary>
+        public async Task DoStepAsync(IActivity activity, IViewModel screen)
+        {
+            switch (screen)
+            {
+                case ChecklistActivityViewModel checklistScreen:
+                    var checklist = (ChecklistActivity)activity;
+                    await PressUntilTakenAsync(checklistScreen.ProceedCommand, () => checklist.State != ChecklistActivityState.AwaitingStart);
+                    await Until(() => checklist.State == ChecklistActivityState.Started || checklist.State == ChecklistActivityState.ReadyToFinish, 30);
+                    foreach (var option in checklist.Checklist.SelectMany(item => item.Options.Where(option => option.RelatedResult == ExecutorResult.Passed).Take(1)))
+                    {
+                        option.IsChecked = true;
+                    }
+
+                    await Until(() => checklistScreen.ProceedCommand.CanExecute(), 30);
+                    checklistScreen.ProceedCommand.Execute();
+                    break;
+                case SensitivityTestBaseActivityViewModel testScreen:
+                    var test = (SensitivityTestBaseActivity)activity;
+                    await PressUntilTakenAsync(testScreen.ProceedCommand, () => test.State != SensitivityState.AwaitingSettingsConfirmation);
+                    await Until(() => test.State == SensitivityState.AwaitingLoad, 30);
+                    Instrument.LoadGram = test.TestWeight.Gram;
+                    await Until(() => test.State == SensitivityState.AwaitingWeightTakeoverRequest, 30);
+                    testScreen.ProceedCommand.Execute();
+                    await Until(() => test.State == SensitivityState.ReadyToFinish, 30);
+                    Instrument.LoadGram = 0m;
+                    testScreen.ProceedCommand.Execute();
+                    break;
+                case ServiceProviderActivityViewModel providerScreen:
+                    providerScreen.ProceedCommand.Execute();
+                    break;
+                case ServiceDateActivityViewModel dateScreen:
+                    dateScreen.ProceedCommand.Execute();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Start is pressed again until the screen, which may still be activating its step, has taken it.
+        /// </summary>
+        private static Task PressUntilTakenAsync(Prism.Commands.DelegateCommand command, Func<bool> taken)
+        {
+            return Until(() =>
+            {
+                if (!taken())
+                {
+                    command.Execute();
+                }
+
+                return taken();
+            }, 30);
         }
 
         /// <summary>

@@ -4,8 +4,8 @@ using PRIRONOR.Calralio.Activity.Checklist;
 namespace PRIRONOR.Calralio.Balance.Checklist.FinalSteps
 {
     /// <summary>
-    /// The steps before the balance is handed back, each done or not applicable, for every balance whose family has no
-    /// list of its own; the same items on every read, so that the final steps see the options the user checked.
+    /// The steps before the balance is handed back, each done or not applicable; the same items on every read, so
+    /// that the final steps see the options the user checked.
     /// </summary>
     public class FinalStepsList : IFinalStepsList
     {
