@@ -51,6 +51,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
             }
         }
 
+        /// <summary>
+        /// The dDrive counters from their menu entry: the chapter and the steps the workflow's dashboard shows have their names.
+        /// </summary>
+        [Fact]
+        public async Task SetCounters_TheDashboardNamesItsChapterAndSteps()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var item = program.Core.Context.DeviceInfo.Groups.SelectMany(group => group.Items).Single(i => i.DisplayName == "Aquarius:DDriveSetResetCountersTitle");
+                var executable = (WorkflowExecutable)await program.Executor.ActivateExecutableAsync(item, ActivationFlags.IsUserActivity);
+
+                Assert.All(executable.Chapters.SelectMany(chapter => chapter.Items.Select(step => step.Name).Prepend(chapter.Name)), name => Assert.NotEmpty(name));
+            }
+        }
+
         [Fact]
         public async Task FunctionalTests_TheTestChapterHoldsTheTestsOfTheDefinedModulesOnly()
         {

@@ -34,6 +34,23 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
             }
         }
 
+        /// <summary>
+        /// The load data workflow from its menu item, its dashboard made as the shell makes it: each step it shows has its name.
+        /// </summary>
+        [Fact]
+        public async Task LoadData_TheDashboardNamesEveryStep()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                await program.StartExecutableAsync<LoadDataExecutable>();
+                var dashboard = (LoadDataActivityViewModel)screens[program.Executor.CurrentActivity];
+
+                Assert.All(dashboard.Chapters.SelectMany(chapter => chapter.Items), item => Assert.NotEmpty(item.Name));
+            }
+        }
+
         [Fact]
         public async Task Maintenance_LeadsFromPreparationThroughTheFamilysWorkflowsToTheFinalSteps()
         {
