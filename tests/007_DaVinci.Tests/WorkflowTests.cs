@@ -86,18 +86,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 await program.ConnectAsync();
                 var screens = program.MakeScreens();
                 var maintenance = await program.StartAsync<MaintenanceExecutable>();
-                var overview = program.Executor.CurrentActivity;
-                var dashboard = (MaintenanceActivityViewModel)screens[overview];
-                IActivity activity = null;
-                while (!(activity is FinalStepsActivity))
-                {
-                    int made = screens.Count;
-                    dashboard.StartStepCommand.Execute(maintenance.Chapters.SelectMany(chapter => chapter.Items).Single(item => item.IsNext));
-                    await Program.Until(() => screens.Count > made, 30);
-                    activity = program.Executor.CurrentActivity;
-                    await program.DoStepAsync(activity, screens[activity]);
-                    await Program.Until(() => program.Executor.CurrentActivity == overview, 30);
-                }
+                var dashboard = (MaintenanceActivityViewModel)screens[program.Executor.CurrentActivity];
+                var activity = await program.DoStepsUntilFinalStepsAsync(screens, shown => maintenance.Chapters.SelectMany(chapter => chapter.Items).Single(item => item.IsNext));
 
                 Assert.IsType<FinalStepsActivityViewModel>(screens[activity]);
                 Assert.Equal(ExecutorResult.Passed, activity.Result);

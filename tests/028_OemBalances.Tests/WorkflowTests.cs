@@ -115,19 +115,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 });
                 var screens = program.MakeScreens();
                 var maintenance = await StartAsync<Workflow.MaintenanceTestExecutable>(program);
-                var overview = program.Executor.CurrentActivity;
-                var dashboard = (Calralio.Balance.Workflow.Maintenance.MaintenanceActivityViewModel)screens[overview];
-                IActivity activity = null;
-                while (!(activity is FinalStepsActivity))
-                {
-                    int made = screens.Count;
-                    dashboard.StartStepCommand.Execute(maintenance.Chapters.SelectMany(chapter => chapter.Items)
-                        .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && dashboard.StartStepCommand.CanExecute(item)));
-                    await Program.Until(() => screens.Count > made, 30);
-                    activity = program.Executor.CurrentActivity;
-                    await program.DoStepAsync(activity, screens[activity]);
-                    await Program.Until(() => program.Executor.CurrentActivity == overview, 30);
-                }
+                var dashboard = (Calralio.Balance.Workflow.Maintenance.MaintenanceActivityViewModel)screens[program.Executor.CurrentActivity];
+                var activity = await program.DoStepsUntilFinalStepsAsync(screens, shown => maintenance.Chapters.SelectMany(chapter => chapter.Items)
+                    .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && shown.StartStepCommand.CanExecute(item)));
 
                 Assert.IsType<FinalStepsActivityViewModel>(screens[activity]);
                 Assert.Equal(ExecutorResult.Passed, activity.Result);

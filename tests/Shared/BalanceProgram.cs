@@ -15,7 +15,9 @@ using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test;
+using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
 using PRIRONOR.Calralio.Balance.Inspection;
+using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using PRIRONOR.Calralio.Balance.Test.Linearity.Differential;
 using PRIRONOR.Calralio.Connector;
 using PRIRONOR.Calralio.Core;
@@ -186,6 +188,28 @@ namespace PRIRONOR.Calralio.Tests.Harness
                 }
             };
             return screens;
+        }
+
+        /// <summary>
+        /// From the maintenance dashboard now shown, the step that <paramref name="next"/> picks on the dashboard's screen is
+        /// started there and done on its own screen, and so on until the final steps are done; they are given back.
+        /// </summary>
+        public async Task<IActivity> DoStepsUntilFinalStepsAsync(Dictionary<IModel, IViewModel> screens, Func<MaintenanceActivityViewModel, Workflow.IWorkflowItem> next)
+        {
+            var overview = Executor.CurrentActivity;
+            var dashboard = (MaintenanceActivityViewModel)screens[overview];
+            IActivity activity = null;
+            while (!(activity is FinalStepsActivity))
+            {
+                int made = screens.Count;
+                dashboard.StartStepCommand.Execute(next(dashboard));
+                await Until(() => screens.Count > made, 30);
+                activity = Executor.CurrentActivity;
+                await DoStepAsync(activity, screens[activity]);
+                await Until(() => Executor.CurrentActivity == overview, 30);
+            }
+
+            return activity;
         }
 
         /// <summary>
