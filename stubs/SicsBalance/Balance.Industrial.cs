@@ -62,7 +62,7 @@ namespace SicsBalance
                 return new[] { "XP0603 E 0" };
             }
 
-            SensitivityError = reference / LoadGram - 1;
+            SensitivityError = AdjustedSensitivityError(reference);
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings, true));
             return new[] { "XP0603 B 3 " + Format(reference), "XP0603 B 4 " + Format(reference), "XP0603 A" };
         }

@@ -343,7 +343,7 @@ namespace SicsBalance
                 lines.Add(string.Join(" ", "XP0623 B", step, "R", Format(reference), Format(reading), Format(reading - reference)));
             }
 
-            SensitivityError = 0;
+            SensitivityError = AdjustedSensitivityError(reference);
             _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings, true));
             lines.Add("XP0623 A");
             return lines;

@@ -225,7 +225,7 @@ namespace SicsBalance
                 return new[] { "XP0624 E 0" };
             }
 
-            SensitivityError = 0;
+            SensitivityError = AdjustedSensitivityError(weight);
             Adjusted["XP0208"] = true;
             return new[] { "XP0624 B", "XP0624 B 1 R 0 \"\" " + Format(weight), ServiceAdjustmentEnd("XP0624") };
         }
@@ -254,7 +254,7 @@ namespace SicsBalance
                 return new[] { "C2 B", "C2 I" };
             }
 
-            SensitivityError = 0;
+            SensitivityError = AdjustedSensitivityError(AdjustmentWeightGram);
             Adjusted["XP0209"] = true;
             if (_userStepControl)
             {
@@ -283,7 +283,7 @@ namespace SicsBalance
             var lines = new List<string> { "XP0623 B" };
             lines.Add(string.Join(" ", "XP0623 B 0 R", Format(reference), Format(reading), Format(reading - reference)));
             lines.Add(string.Join(" ", "XP0623 B 3 R", Format(reference), Format(reading), Format(reading - reference)));
-            SensitivityError = 0;
+            SensitivityError = AdjustedSensitivityError(reference);
             Adjusted["XP0208"] = true;
             reading = GrossGram - _zero;
             lines.Add(string.Join(" ", "XP0623 B 4 R", Format(reference), Format(reading), Format(reading - reference)));

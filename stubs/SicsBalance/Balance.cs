@@ -96,6 +96,12 @@ namespace SicsBalance
         public decimal GrossGram => Math.Round(LoadGram * (1 + SensitivityError), Decimals);
 
         /// <summary>
+        /// The sensitivity error that adjusting with the load on the pan as the reference weight leaves: the load then
+        /// reads as the reference weight above the zero.
+        /// </summary>
+        private decimal AdjustedSensitivityError(decimal reference) => (reference + _zero) / LoadGram - 1;
+
+        /// <summary>
         /// The answer lines to one command line.
         /// </summary>
         public IList<string> Answer(string line)

@@ -74,6 +74,31 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
             }
         }
 
+        /// <summary>
+        /// The standard adjustment from its menu item on its screen, a 196 g weight taken for DSM's 200 g reference weight:
+        /// afterwards the balance reads that weight as the reference weight.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_WithAWrongButAcceptedWeight_LeavesTheBalanceReadingItAsTheReferenceWeight()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<StandardAdjustmentActivity>();
+                var screen = (Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 196m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == StandardAdjustmentState.WaitingForManualStatusUpdate);
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => program.Executor.CurrentActivity != activity);
+
+                Assert.Contains("XP0623 1 200", program.Instrument.ReceivedLines);
+                Assert.Equal("S S   200.0000 g", program.Instrument.Answer("S")[0]);
+            }
+        }
+
         [Fact]
         public async Task InternalUserSensitivityAdjustment_CalibratesWithTheBuiltInWeightAndReportsTheDeviation_ALoadedPanFailsIt()
         {

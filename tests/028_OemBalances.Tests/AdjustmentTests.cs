@@ -389,6 +389,36 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
+        /// From the menu on its screen, a 98 g weight taken for the 100 g reference weight: afterwards the module reads
+        /// that weight as the reference weight.
+        /// </summary>
+        [Fact]
+        public async Task CaldanorStandardAdjustmentFromTheMenu_WithAWrongButAcceptedWeight_LeavesTheModuleReadingItAsTheReferenceWeight()
+        {
+            using (var program = new Program("CALDANOR"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<CALDANOR.Adjustment.Standard.StandardAdjustmentActivity>();
+                var screen = (CALDANOR.Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 98m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
+                program.Instrument.LoadGram = 0m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => !activity.IsWaitingToContinue);
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => program.Executor.CurrentActivity != activity);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                program.Instrument.LoadGram = 98m;
+                Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
+            }
+        }
+
+        /// <summary>
         /// The screen's first method (three points, external) is the module's linearity method 6; the module asks
         /// for the operator's two weights and for taking them off, and waits for the operator ("C") before it ends.
         /// </summary>

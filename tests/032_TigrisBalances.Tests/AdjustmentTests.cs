@@ -179,6 +179,36 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(200m, test.TestWeightWeighing.Gram);
             }
         }
+
+        /// <summary>
+        /// The balance in service mode zeroed with a 4 g container on the pan, then the standard adjustment from its menu item
+        /// with a 199 g weight added for DSM's 200 g reference weight: afterwards the balance reads that weight as the
+        /// reference weight.
+        /// </summary>
+        [Fact]
+        public async Task StandardAdjustment_OnAZeroedContainer_LeavesTheBalanceReadingTheWeightAsTheReferenceWeight()
+        {
+            using (var program = new Program("XS204"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                program.Instrument.ServiceMode = true;
+                program.Instrument.LoadGram = 4m;
+                Assert.Equal("Z A", program.Instrument.Answer("Z")[0]);
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Adjustment.Standard.StandardAdjustmentActivity>();
+                var screen = (Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 203m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => program.Records.Finished == 1);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal("S S   200.0000 g", program.Instrument.Answer("S")[0]);
+            }
+        }
     }
 
     public class LinearityAdjustmentTests
