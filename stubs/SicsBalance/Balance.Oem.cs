@@ -281,6 +281,7 @@ namespace SicsBalance
             }
 
             var lines = new List<string> { "XP0623 B" };
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, Format(reading - reference), TemperatureCelsius, reference, WeighingSettings, true));
             lines.Add(string.Join(" ", "XP0623 B 0 R", Format(reference), Format(reading), Format(reading - reference)));
             lines.Add(string.Join(" ", "XP0623 B 3 R", Format(reference), Format(reading), Format(reading - reference)));
             SensitivityError = 0;

@@ -1,19 +1,25 @@
 // Stands in for a SICS balance (continued): its weighing settings, units, service mode, service menu lock, tolerance
-// profiles, calibrations, MinWeigh entries, adjustment history list, inclination, temperature and the stream of
-// samples it sends while its signal is recorded. Every answer is computed from this state.
+// profiles, calibrations, MinWeigh entries, the service and the user adjustment history lists, inclination, temperature
+// and the stream of samples it sends while its signal is recorded. Every answer is computed from this state.
 namespace SicsBalance
 {
     using System;
     using System.Collections.Generic;
+    using System.Collections.ObjectModel;
     using System.Globalization;
     using System.Linq;
 
     public partial class Balance
     {
         private static readonly string[] SettingCodes = { "M01", "M02", "M29", "M03", "M23" };
-        private readonly List<Adjustment> _adjustments = new List<Adjustment>();
+        private readonly AdjustmentList _adjustments;
         private int _nextProfileId = 1;
         private int _frameCounter;
+
+        public Balance()
+        {
+            _adjustments = new AdjustmentList(this);
+        }
 
         /// <summary>
         /// The balance's weighing settings, by their ids: weighing mode, environment, value release,
@@ -123,9 +129,9 @@ namespace SicsBalance
                 case "XM1076":
                     return Delete(code, MinWeighs.RemoveAll(m => args.Count == 2 && m[0] == args[0] && m[1] == args[1]));
                 case "XM0029":
-                    return List(code, Enumerable.Empty<string>());
+                    return List(code, _adjustments.Where(a => a.Service).Select(a => a.Line()));
                 case "XM0030":
-                    return List(code, _adjustments.Select(a => a.Line()));
+                    return List(code, _adjustments.Where(a => !a.Service).Select(a => a.Line()));
                 case "XM0002":
                     int channels;
                     if (args.Count != 1 || !int.TryParse(args[0], out channels))
@@ -311,6 +317,25 @@ namespace SicsBalance
         }
 
         /// <summary>
+        /// The adjustments in the order they were made, each filed under the mode the balance was in then.
+        /// </summary>
+        private sealed class AdjustmentList : Collection<Adjustment>
+        {
+            private readonly Balance _balance;
+
+            public AdjustmentList(Balance balance)
+            {
+                _balance = balance;
+            }
+
+            protected override void InsertItem(int index, Adjustment item)
+            {
+                item.Service = _balance.ServiceMode;
+                base.InsertItem(index, item);
+            }
+        }
+
+        /// <summary>
         /// One adjustment: when, the temperature, the reference weight and the deviation found,
         /// and the weighing settings it was made with.
         /// </summary>
@@ -336,6 +361,11 @@ namespace SicsBalance
             }
 
             /// <summary>
+            /// Made in service mode: listed with the service adjustments, else with the user adjustments.
+            /// </summary>
+            public bool Service { get; set; }
+
+            /// <summary>
             /// Group 0 type 1 (internal) or 3 (external, with weights), trigger 0, the time, both temperatures, the reference in
             /// milligram, the deviation, the settings, two reserved fields, the technician (none)
             /// and the inclination (in range).
@@ -350,15 +380,15 @@ namespace SicsBalance
 
             /// <summary>
             /// As a Tigris balance lists it: type 1 (sensitivity), trigger 1 (operator), the date and the time,
-            /// both temperatures, the reference in gram, the deviation, the settings, two reserved fields and
-            /// the inclination (1 unchanged).
+            /// both temperatures, the reference in gram, the deviation, the settings, two reserved fields, in a service
+            /// record the technician (none), and the inclination (1 unchanged).
             /// </summary>
             public string TigrisLine(int decimals)
             {
                 string temperature = _temperature.ToString(CultureInfo.InvariantCulture);
                 return string.Join(" ", "1 1", _time.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture), temperature, temperature,
                     _referenceGram.ToString("F" + decimals, CultureInfo.InvariantCulture), _deviation,
-                    _settings[0], _settings[1], _settings[2], _settings[3], "0 0 1");
+                    _settings[0], _settings[1], _settings[2], _settings[3], Service ? "0 0 \"\" 1" : "0 0 1");
             }
 
             public override string ToString()

@@ -17,8 +17,8 @@ namespace SicsBalance
     public partial class Balance
     {
         /// <summary>
-        /// A Tigris balance: its adjustment history in the Tigris record layout ("XU0002" the service adjustments, none
-        /// here, "XU0003" the user adjustments), "XP0600 m" switching its mode without the XP command set opened first (restarting
+        /// A Tigris balance: its adjustment history in the Tigris record layout ("XU0002" the service adjustments,
+        /// "XU0003" the user adjustments), "XP0600 m" switching its mode without the XP command set opened first (restarting
         /// only into another mode), and its level sensor ("XP0609"), read and adjusted as a moisture analyzer's.
         /// </summary>
         public bool Tigris { get; set; }
@@ -105,9 +105,9 @@ namespace SicsBalance
                 case "XP0605":
                     return Tigris ? LinearityAdjustment(code) : null;
                 case "XU0002":
-                    return Tigris ? List(code, Enumerable.Empty<string>()) : null;
+                    return Tigris ? List(code, _adjustments.Where(a => a.Service).Select(a => a.TigrisLine(Decimals))) : null;
                 case "XU0003":
-                    return Tigris ? List(code, _adjustments.Select(a => a.TigrisLine(Decimals))) : null;
+                    return Tigris ? List(code, _adjustments.Where(a => !a.Service).Select(a => a.TigrisLine(Decimals))) : null;
                 case "XP0600":
                     if (!Tigris || args.Count != 1)
                     {

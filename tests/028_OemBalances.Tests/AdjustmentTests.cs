@@ -531,6 +531,34 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
+        /// From the menu with its screen made as the shell makes it: CALDANOR's standard adjustment ("XP0623 2" with step
+        /// control) adjusts with the reference weight on the pan and, as the other balances' adjustments, adds its entry
+        /// with the deviation found to the module's adjustment history; Continue with the pan empty ends it.
+        /// </summary>
+        [Fact]
+        public async Task CaldanorStandardAdjustmentFromTheMenu_AddsTheAdjustmentToTheHistory()
+        {
+            using (var program = Specified("CALDANOR"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<CALDANOR.Adjustment.Standard.StandardAdjustmentActivity>();
+                var screen = (CALDANOR.Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 100m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
+                program.Instrument.LoadGram = 0m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains("XP0623 C"));
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new[] { "1 external 0.1000" }, program.Instrument.AdjustmentHistory);
+            }
+        }
+
+        /// <summary>
         /// A module whose sensitivity specification DSM holds (100 g, F1), its reading 0.1 % off.
         /// </summary>
         private static Program Specified(string model)

@@ -34,6 +34,33 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(Sics.Balance.Converter.EnvironmentalConditionFromId(3), item.EnvironmentMode);
             }
         }
+
+        /// <summary>
+        /// The internal service adjustment, run from its menu item on its screen, is made in service mode: the provider of
+        /// the adjustment history screen (whose view model does not load without WPF) lists it with the service adjustments.
+        /// </summary>
+        [Fact]
+        public async Task AdjustmentHistory_ListsAnAdjustmentMadeInServiceModeAsAServiceAdjustment()
+        {
+            using (var program = new Program("XS204"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var adjustment = await program.StartAsync<Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustmentActivity>();
+                var screen = (Adjustment.Sensitivity.InternalService.InternalServiceSensitivityAdjustmentActivityViewModel)screens[adjustment];
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => adjustment.State == BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentState.ReadyToFinish, 30);
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => program.Records.Finished == 1);
+
+                var history = program.Device.GetInstance<IAdjustmentHistoryProvider>();
+                await history.ReadHistoryAsync(System.Threading.CancellationToken.None);
+
+                var item = (IAdjustmentHistoryItem)history.HistoryItems.Single();
+                Assert.Equal((AdjustmentMode.Service, 200m, 0.02m), (item.Mode, item.ReferenceWeight.Gram, item.Deviation));
+            }
+        }
     }
 
     public class ChangeHistoryTests
