@@ -10,12 +10,12 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances
         { }
 
         /// <summary>
-        /// No service provider address is reported, so callers always get its eight lines unset
-        /// (null) to fill in.
+        /// No service provider address is reported, so callers always get its eight lines empty
+        /// to fill in.
         /// </summary>
         public override Task<string[]> GetServiceProviderAddress(CancellationToken cancellationToken)
         {
-            return Task.FromResult(new string[8]);
+            return Task.FromResult(new[] { "", "", "", "", "", "", "", "" });
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Calibration;
@@ -115,6 +116,36 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(lines, program.Instrument.ServiceProviderAddress);
                 Assert.Equal("\"" + activity.ServiceTechnicianName + "\"", program.Instrument.ServiceData["XM1003"]);
                 Assert.Equal(typeof(ServiceProviderActivity).FullName, program.Records.Types.Single());
+                Assert.Equal(1, program.Records.Finished);
+            }
+        }
+
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: the eight lines open empty, only the e-mail line asks
+        /// for its "@", the untouched screen holds no unsaved data for the shell to ask about, and with only the e-mail
+        /// line typed Finish writes and records the address.
+        /// </summary>
+        [Fact]
+        public async Task ServiceProvider_OpensWithEmptyLinesAndFinishesWithOnlyTheEmailLineTyped()
+        {
+            using (var program = new Program("XS204"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<ServiceProviderActivity>();
+                var screen = (ServiceProviderActivityViewModel)screens[activity];
+
+                var opened = new[] { screen.Line1, screen.Line2, screen.Line3, screen.Line4, screen.Line5, screen.Line6, screen.Line7, screen.Line8 };
+                Assert.All(opened, line => Assert.Equal("", line));
+                Assert.Equal(new[] { nameof(screen.Line8) }, ((IDictionary<string, IList<string>>)screen.GetErrors(null)).Keys);
+                Assert.False(program.Executor.CurrentExecutable.HasUnsavedData);
+
+                screen.Line8 = "service@one.example";
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.Result == ExecutorResult.Success);
+
+                Assert.Equal(new[] { "", "", "", "", "", "", "", "service@one.example" }, program.Instrument.ServiceProviderAddress);
                 Assert.Equal(1, program.Records.Finished);
             }
         }
