@@ -130,5 +130,42 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
             }
         }
+
+        /// <summary>
+        /// The SELDEVEX screen allows Start, Next and Finish in its own state names: from its menu, Start on the empty pan,
+        /// DSM's reference weight (100 g) placed and taken with Next, and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task SeldevexExternalSensitivityTestFromTheMenu_StartsOnItsScreenAndIsRecorded()
+        {
+            using (var program = new Program("SELDEVEX"))
+            {
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = "SELDEVEX",
+                    Configuration = new ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 100m, Tolerance = 0.003m, WeightClass = "F1" } }
+                });
+                var records = new RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<SELDEVEX.Test.Sensitivity.External.ExternalSensitivityTestActivity>();
+                var screen = (SensitivityTestBaseActivityViewModel)screens[activity];
+
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityState.AwaitingLoad);
+                program.Instrument.LoadGram = 100m;
+                await Program.Until(() => activity.State == SensitivityState.AwaitingWeightTakeoverRequest && screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityState.ReadyToFinish && screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityState.Finished);
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+            }
+        }
     }
 }

@@ -58,7 +58,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
         // The names the Tigris balances (part 032) use.
         CheckingBalanceIn, SwitchingBalanceModeError,
         // The names the OEM balances (part 028) use.
-        Pending = AwaitingStart, Completed = ReadyToFinish, Proceeded = SwitchingBalanceModeError + 1, UndoCompleted, Failed, BalanceNotStandstill, FailedRepeatability, BalanceWeightValueNotZero,
+        Pending = AwaitingSettingsConfirmation, Completed = ReadyToFinish, Proceeded = AwaitingWeightTakeoverRequest, UndoCompleted = SwitchingBalanceModeError + 1, Failed, BalanceNotStandstill, FailedRepeatability, BalanceWeightValueNotZero,
         // The names the DropLet balances (part 017) use.
         None = AwaitingStart, CheckTolerance = AwaitingSettingsConfirmation, Taring = Zeroing, Weighing = BalanceWeightValueNotZero + 1, Error
     }
