@@ -1,7 +1,14 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using DsmServer;
+using PRIRONOR.Calralio.Activity;
+using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
+using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData;
+using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using PRIRONOR.Calralio.Core;
+using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Balance.Workflow;
 using PRIRONOR.Calralio.Workflow;
 using Xunit;
@@ -52,6 +59,66 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 Assert.True(workflow.CanStartItem(items[0]));
                 Assert.False(workflow.CanStartItem(items[1]));
                 Assert.False(workflow.CanFinish);
+            }
+        }
+
+        /// <summary>
+        /// The maintenance from its menu item, each next mandatory step started on the dashboard's screen and done on its
+        /// own: the checklists (preparation, cleaning, the analyzer's inspection) checked off as passed, the sensitivity
+        /// tests with the reference weight on the pan, the technician's name and the service date as proposed. Then the
+        /// final steps, and the dashboard's Finish records the visit.
+        /// </summary>
+        [Fact]
+        public async Task Maintenance_RunsFromItsMenuItemThroughEveryChapter_ToTheFinalSteps_WhoseFinishRecordsTheVisit()
+        {
+            using (var program = new Program("HX60/A"))
+            {
+                // The analyzer's test specification in DSM: the sensitivity tests take their reference weight from it.
+                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g" };
+                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
+                {
+                    ModelName = "HX60/A",
+                    Configuration = new ConfigurationWeighing { Capacity1 = 120m, D1 = 0.001m, UnitOfMeasure = "g",
+                        Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 100m, Tolerance = 0.002m, WeightClass = "E2" } }
+                });
+                // The analyzer's adjustments are all done, so that the tests as left come first.
+                program.Instrument.Adjusted["XP0209"] = true;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var maintenance = (Workflow.Maintenance.MaintenanceExecutable)await program.Executor.ActivateExecutableAsync(program.MenuItem(typeof(Workflow.Maintenance.MaintenanceExecutable)), ActivationFlags.IsUserActivity);
+                var overview = program.Executor.CurrentActivity;
+                var dashboard = (MaintenanceActivityViewModel)screens[overview];
+                IActivity activity = null;
+                var steps = new List<System.Type>();
+                while (!(activity is FinalStepsActivity))
+                {
+                    int made = screens.Count;
+                    dashboard.StartStepCommand.Execute(maintenance.Chapters.SelectMany(chapter => chapter.Items)
+                        .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && dashboard.StartStepCommand.CanExecute(item)));
+                    await Program.Until(() => screens.Count > made, 30000);
+                    activity = program.Executor.CurrentActivity;
+                    steps.Add(activity.GetType());
+                    if (screens[activity] is ServiceTechnicianActivityViewModel technician)
+                    {
+                        await Program.Until(() => technician.ServiceTechnicianName != null);
+                        technician.ProceedCommand.Execute();
+                    }
+                    else
+                    {
+                        await program.DoStepAsync(activity, screens[activity]);
+                    }
+
+                    await Program.Until(() => program.Executor.CurrentActivity == overview, 30000);
+                }
+
+                Assert.Equal(new[] { typeof(WorkflowBase.StdWfActivities.Preparation.PreparationActivity), typeof(Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity),
+                    typeof(Calralio.Balance.Checklist.Cleaning.CleaningActivity), typeof(Checklist.Inspection.InspectionActivity), typeof(Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity),
+                    typeof(ServiceTechnicianActivity), typeof(ServiceDateActivity), typeof(FinalStepsActivity) }, steps);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.True(dashboard.ProceedCommand.CanExecute());
+                dashboard.ProceedCommand.Execute();
+                Assert.Equal(ExecutorResult.Passed, maintenance.Result);
+                await Program.Until(() => program.Records.Texts.Any(texts => texts[0] == typeof(Workflow.Maintenance.MaintenanceExecutable).FullName));
             }
         }
     }
