@@ -42,10 +42,17 @@ namespace SampleChanger
         };
 
         /// <summary>
-        /// Time the instrument takes before it answers, and again before it reports a move as
-        /// done; the library sends a command before it starts to wait for the answer.
+        /// Time the instrument takes before it answers; the library sends a command before it
+        /// starts to wait for the answer.
         /// </summary>
         private const int REPLY_DELAY_MS = 20;
+
+        /// <summary>
+        /// Time the mechanics take from the acknowledge of a reset or move until it is reported
+        /// done: the program reads the acknowledge in that time, even on a loaded machine, and
+        /// waits at least 10 s for the report.
+        /// </summary>
+        private const int MECHANICS_DELAY_MS = 500;
 
         private readonly TcpListener listener;
         private readonly object sync = new object();
@@ -329,7 +336,7 @@ namespace SampleChanger
 
         private void report(EModernTimes_MsgIdCode id, params uint[] parameters)
         {
-            Thread.Sleep(REPLY_DELAY_MS);
+            Thread.Sleep(MECHANICS_DELAY_MS);
             reply((uint)id, parameters);
         }
 
