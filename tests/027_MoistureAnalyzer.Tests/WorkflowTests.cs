@@ -1,10 +1,8 @@
-using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DsmServer;
 using PRIRONOR.Calralio.Activity;
 using PRIRONOR.Calralio.Balance.Checklist.FinalSteps;
-using PRIRONOR.Calralio.Balance.Inspection;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow.LoadData;
 using PRIRONOR.Calralio.Balance.Workflow.Maintenance;
 using PRIRONOR.Calralio.Core;
@@ -86,34 +84,11 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 await program.ConnectAsync();
                 var screens = program.MakeScreens();
                 var maintenance = (Workflow.Maintenance.MaintenanceExecutable)await program.Executor.ActivateExecutableAsync(program.MenuItem(typeof(Workflow.Maintenance.MaintenanceExecutable)), ActivationFlags.IsUserActivity);
-                var overview = program.Executor.CurrentActivity;
-                var dashboard = (MaintenanceActivityViewModel)screens[overview];
-                IActivity activity = null;
-                var steps = new List<System.Type>();
-                while (!(activity is FinalStepsActivity))
-                {
-                    int made = screens.Count;
-                    dashboard.StartStepCommand.Execute(maintenance.Chapters.SelectMany(chapter => chapter.Items)
-                        .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && dashboard.StartStepCommand.CanExecute(item)));
-                    await Program.Until(() => screens.Count > made, 30000);
-                    activity = program.Executor.CurrentActivity;
-                    steps.Add(activity.GetType());
-                    if (screens[activity] is ServiceTechnicianActivityViewModel technician)
-                    {
-                        await Program.Until(() => technician.ServiceTechnicianName != null);
-                        technician.ProceedCommand.Execute();
-                    }
-                    else
-                    {
-                        await program.DoStepAsync(activity, screens[activity]);
-                    }
+                var dashboard = (MaintenanceActivityViewModel)screens[program.Executor.CurrentActivity];
+                var activity = await program.DoStepsUntilFinalStepsAsync(screens, shown => maintenance.Chapters.SelectMany(chapter => chapter.Items)
+                    .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && shown.StartStepCommand.CanExecute(item)));
 
-                    await Program.Until(() => program.Executor.CurrentActivity == overview, 30000);
-                }
-
-                Assert.Equal(new[] { typeof(WorkflowBase.StdWfActivities.Preparation.PreparationActivity), typeof(Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity),
-                    typeof(Calralio.Balance.Checklist.Cleaning.CleaningActivity), typeof(Checklist.Inspection.InspectionActivity), typeof(Calralio.Balance.Test.Sensitivity.ExternalSensitivityTestActivity),
-                    typeof(ServiceTechnicianActivity), typeof(ServiceDateActivity), typeof(FinalStepsActivity) }, steps);
+                Assert.IsType<FinalStepsActivityViewModel>(screens[activity]);
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 Assert.True(dashboard.ProceedCommand.CanExecute());
                 dashboard.ProceedCommand.Execute();

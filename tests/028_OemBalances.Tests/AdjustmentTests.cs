@@ -389,36 +389,6 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
-        /// From the menu on its screen, a 98 g weight taken for the 100 g reference weight: afterwards the module reads
-        /// that weight as the reference weight.
-        /// </summary>
-        [Fact]
-        public async Task CaldanorStandardAdjustmentFromTheMenu_WithAWrongButAcceptedWeight_LeavesTheModuleReadingItAsTheReferenceWeight()
-        {
-            using (var program = new Program("CALDANOR"))
-            {
-                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
-                await program.ConnectAsync();
-                var screens = program.MakeScreens();
-                var activity = await program.StartAsync<CALDANOR.Adjustment.Standard.StandardAdjustmentActivity>();
-                var screen = (CALDANOR.Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
-
-                program.Instrument.LoadGram = 98m;
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
-                program.Instrument.LoadGram = 0m;
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => !activity.IsWaitingToContinue);
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => program.Executor.CurrentActivity != activity);
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
-                program.Instrument.LoadGram = 98m;
-                Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
-            }
-        }
-
-        /// <summary>
         /// The screen's first method (three points, external) is the module's linearity method 6; the module asks
         /// for the operator's two weights and for taking them off, and waits for the operator ("C") before it ends.
         /// </summary>
@@ -562,11 +532,12 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
         /// <summary>
         /// From the menu with its screen made as the shell makes it: CALDANOR's standard adjustment ("XP0623 2" with step
-        /// control) adjusts with the reference weight on the pan and, as the other balances' adjustments, adds its entry
-        /// with the deviation found to the module's adjustment history; Continue with the pan empty ends it.
+        /// control) adjusts with a 98 g weight taken for the 100 g reference weight and, as the other balances' adjustments,
+        /// adds its entry with the deviation found to the module's adjustment history; Continue with the pan empty ends it,
+        /// and the module then reads that weight as the reference weight.
         /// </summary>
         [Fact]
-        public async Task CaldanorStandardAdjustmentFromTheMenu_AddsTheAdjustmentToTheHistory()
+        public async Task CaldanorStandardAdjustmentFromTheMenu_AddsItToTheHistoryAndLeavesTheModuleReadingTheWeightAsTheReferenceWeight()
         {
             using (var program = Specified("CALDANOR"))
             {
@@ -575,7 +546,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 var activity = await program.StartAsync<CALDANOR.Adjustment.Standard.StandardAdjustmentActivity>();
                 var screen = (CALDANOR.Adjustment.Standard.StandardAdjustmentActivityViewModel)screens[activity];
 
-                program.Instrument.LoadGram = 100m;
+                program.Instrument.LoadGram = 98m;
                 screen.ProceedCommand.Execute();
                 await Program.Until(() => activity.State == Calralio.Balance.Adjustment.Standard.StandardAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
                 program.Instrument.LoadGram = 0m;
@@ -584,7 +555,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 screen.ProceedCommand.Execute();
 
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
-                Assert.Equal(new[] { "1 external 0.1000" }, program.Instrument.AdjustmentHistory);
+                Assert.Equal(new[] { "1 external -1.9020" }, program.Instrument.AdjustmentHistory);
+                program.Instrument.LoadGram = 98m;
+                Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
             }
         }
 

@@ -99,70 +99,40 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         /// (100 g) placed and taken with Next, and Finish writes the record.
         /// </summary>
         [Fact]
-        public async Task PbkExternalSensitivityTestFromTheMenu_RunsOnItsScreenAndIsRecorded()
+        public Task PbkExternalSensitivityTestFromTheMenu_RunsOnItsScreenAndIsRecorded()
         {
-            using (var program = new Program("PBK"))
-            {
-                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
-                program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
-                {
-                    ModelName = "PBK",
-                    Configuration = new ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 100m, Tolerance = 0.003m, WeightClass = "F1" } }
-                });
-                var records = new RecordTexts();
-                program.RecordService.AddProcessor(records);
-                await program.ConnectAsync();
-                var screens = program.MakeScreens();
-                var activity = await program.StartAsync<PBK.Test.Sensitivity.External.ExternalSensitivityTestActivity>();
-                var screen = (SensitivityTestBaseActivityViewModel)screens[activity];
-
-                Assert.True(screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => activity.State == SensitivityState.AwaitingLoad);
-                program.Instrument.LoadGram = 100m;
-                await Program.Until(() => activity.State == SensitivityState.AwaitingWeightTakeoverRequest && screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => activity.State == SensitivityState.ReadyToFinish && screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => activity.State == SensitivityState.Finished);
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
-                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
-            }
+            return ExternalSensitivityTestFromTheMenu_RunsOnItsScreenAndIsRecorded<PBK.Test.Sensitivity.External.ExternalSensitivityTestActivity>("PBK");
         }
 
         /// <summary>
-        /// The SELDEVEX screen allows Start, Next and Finish in its own state names: from its menu, Start on the empty pan,
-        /// DSM's reference weight (100 g) placed and taken with Next, and Finish writes the record.
+        /// The SELDEVEX screen allows Start, Next and Finish in its own state names, each pressed only once it is enabled.
         /// </summary>
         [Fact]
-        public async Task SeldevexExternalSensitivityTestFromTheMenu_StartsOnItsScreenAndIsRecorded()
+        public Task SeldevexExternalSensitivityTestFromTheMenu_StartsOnItsScreenAndIsRecorded()
         {
-            using (var program = new Program("SELDEVEX"))
+            return ExternalSensitivityTestFromTheMenu_RunsOnItsScreenAndIsRecorded<SELDEVEX.Test.Sensitivity.External.ExternalSensitivityTestActivity>("SELDEVEX");
+        }
+
+        private static async Task ExternalSensitivityTestFromTheMenu_RunsOnItsScreenAndIsRecorded<T>(string model) where T : SensitivityTestBaseActivity
+        {
+            using (var program = new Program(model))
             {
                 program.Store.Devices.Single().DeviceConfigurationWeighingData = new DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
                 program.Store.WeighingConfigurations.Add(new ModelWeighingConfiguration
                 {
-                    ModelName = "SELDEVEX",
+                    ModelName = model,
                     Configuration = new ConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g", Sensitivity = new ConfigurationSensitivity { ReferenceWeight = 100m, Tolerance = 0.003m, WeightClass = "F1" } }
                 });
                 var records = new RecordTexts();
                 program.RecordService.AddProcessor(records);
                 await program.ConnectAsync();
                 var screens = program.MakeScreens();
-                var activity = await program.StartAsync<SELDEVEX.Test.Sensitivity.External.ExternalSensitivityTestActivity>();
-                var screen = (SensitivityTestBaseActivityViewModel)screens[activity];
+                var activity = await program.StartAsync<T>();
 
-                Assert.True(screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => activity.State == SensitivityState.AwaitingLoad);
-                program.Instrument.LoadGram = 100m;
-                await Program.Until(() => activity.State == SensitivityState.AwaitingWeightTakeoverRequest && screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => activity.State == SensitivityState.ReadyToFinish && screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
+                await program.DoStepAsync(activity, screens[activity]);
                 await Program.Until(() => activity.State == SensitivityState.Finished);
 
+                Assert.Equal(100m, activity.TestWeight.Gram);
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
             }

@@ -214,8 +214,8 @@ namespace PRIRONOR.Calralio.Tests.Harness
 
         /// <summary>
         /// Does the step on its screen as the technician does: a checklist is started and each item checked off (as passed,
-        /// the final steps as done), a sensitivity test run with the reference weight on the pan, the service data taken
-        /// as proposed; then Finish.
+        /// the final steps as done), a sensitivity test run with the reference weight on the pan, the service data (the technician's
+        /// name from DSM) taken as proposed; then Finish.
         /// </summary>
         public async Task DoStepAsync(IActivity activity, IViewModel screen)
         {
@@ -238,29 +238,35 @@ namespace PRIRONOR.Calralio.Tests.Harness
                     await PressUntilTakenAsync(testScreen.ProceedCommand, () => test.State != SensitivityState.AwaitingSettingsConfirmation);
                     await Until(() => test.State == SensitivityState.AwaitingLoad, 30);
                     Instrument.LoadGram = test.TestWeight.Gram;
-                    await Until(() => test.State == SensitivityState.AwaitingWeightTakeoverRequest, 30);
+                    await Until(() => test.State == SensitivityState.AwaitingWeightTakeoverRequest && testScreen.ProceedCommand.CanExecute(), 30);
                     testScreen.ProceedCommand.Execute();
-                    await Until(() => test.State == SensitivityState.ReadyToFinish, 30);
+                    await Until(() => test.State == SensitivityState.ReadyToFinish && testScreen.ProceedCommand.CanExecute(), 30);
                     Instrument.LoadGram = 0m;
                     testScreen.ProceedCommand.Execute();
                     break;
                 case ServiceProviderActivityViewModel providerScreen:
+                    await Until(() => providerScreen.ProceedCommand.CanExecute(), 30);
                     providerScreen.ProceedCommand.Execute();
                     break;
+                case ServiceTechnicianActivityViewModel technicianScreen:
+                    await Until(() => technicianScreen.ServiceTechnicianName != null && technicianScreen.ProceedCommand.CanExecute(), 30);
+                    technicianScreen.ProceedCommand.Execute();
+                    break;
                 case ServiceDateActivityViewModel dateScreen:
+                    await Until(() => dateScreen.ProceedCommand.CanExecute(), 30);
                     dateScreen.ProceedCommand.Execute();
                     break;
             }
         }
 
         /// <summary>
-        /// Start is pressed again until the screen, which may still be activating its step, has taken it.
+        /// Start is pressed again, while it is enabled, until the screen, which may still be activating its step, has taken it.
         /// </summary>
         private static Task PressUntilTakenAsync(Prism.Commands.DelegateCommand command, Func<bool> taken)
         {
             return Until(() =>
             {
-                if (!taken())
+                if (!taken() && command.CanExecute())
                 {
                     command.Execute();
                 }
