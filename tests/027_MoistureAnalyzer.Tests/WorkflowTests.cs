@@ -83,7 +83,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                 program.Instrument.Adjusted["XP0209"] = true;
                 await program.ConnectAsync();
                 var screens = program.MakeScreens();
-                var maintenance = (Workflow.Maintenance.MaintenanceExecutable)await program.Executor.ActivateExecutableAsync(program.MenuItem(typeof(Workflow.Maintenance.MaintenanceExecutable)), ActivationFlags.IsUserActivity);
+                var maintenance = await program.StartAsync<Workflow.Maintenance.MaintenanceExecutable>();
                 var dashboard = (MaintenanceActivityViewModel)screens[program.Executor.CurrentActivity];
                 var activity = await program.DoStepsUntilFinalStepsAsync(screens, shown => maintenance.Chapters.SelectMany(chapter => chapter.Items)
                     .First(item => item.IsMandatory && item.Result != ExecutorResult.Passed && shown.StartStepCommand.CanExecute(item)));

@@ -62,13 +62,12 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow
         /// <summary>
         /// Success, Skipped and Cancelled count as done; any other result blocks finishing.
         /// </summary>
-        public bool CanFinish =>
-            (_cleaningWorkflowItem.Result == ExecutorResult.Success ||
-             _cleaningWorkflowItem.Result == ExecutorResult.Skipped ||
-             _cleaningWorkflowItem.Result == ExecutorResult.Cancelled)
-            && (_inspectionWorkflowItem.Result == ExecutorResult.Success ||
-                _inspectionWorkflowItem.Result == ExecutorResult.Skipped ||
-                _inspectionWorkflowItem.Result == ExecutorResult.Cancelled);
+        public bool CanFinish => IsDone(_cleaningWorkflowItem) && IsDone(_inspectionWorkflowItem);
+
+        private static bool IsDone(ActivityWorkflowItem item)
+        {
+            return item.Result == ExecutorResult.Success || item.Result == ExecutorResult.Skipped || item.Result == ExecutorResult.Cancelled;
+        }
 
         /// <summary>
         /// Cleaning can always start; the inspection only once the cleaning is Success, Skipped or
@@ -83,9 +82,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Workflow
 
             if (item == _inspectionWorkflowItem)
             {
-                return _cleaningWorkflowItem.Result == ExecutorResult.Success
-                       || _cleaningWorkflowItem.Result == ExecutorResult.Skipped
-                       || _cleaningWorkflowItem.Result == ExecutorResult.Cancelled;
+                return IsDone(_cleaningWorkflowItem);
             }
 
             throw new InvalidOperationException();
