@@ -1,11 +1,13 @@
 // Stands in for a SICS balance (continued): an OEM weigh module of the WMS family, and likewise a MarcoPolo balance and a
 // moisture analyzer, which list their setting blocks ("XP1700", as a Tigris balance does) and run the linearity adjustment
 // of the method their block 7 is set to ("XP0605": 0 five points and 1 three points with the operator's weights, each
-// step once its load is on the pan, 2 with the built-in weight). Every answer is computed from the balance's state.
+// step once its load is on the pan, 2 with the built-in weight); a WMS module also runs its external service sensitivity
+// adjustment ("XP0601 w"). Every answer is computed from the balance's state.
 namespace SicsBalance
 {
     using System;
     using System.Collections.Generic;
+    using System.Globalization;
     using System.Linq;
 
     public partial class Balance
@@ -21,6 +23,11 @@ namespace SicsBalance
         /// </summary>
         private IList<string> WmsAnswer(string code, List<string> args)
         {
+            if (Wms && code == "XP0601")
+            {
+                return WmsExternalSensitivityAdjustment(args);
+            }
+
             if (!(Wms || MarcoPolo || MoistureAnalyzer) || args.Count != 0)
             {
                 return null;
@@ -35,6 +42,27 @@ namespace SicsBalance
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// "XP0601 w": in service mode, with the reference weight w (in gram) on the pan within its tolerance (as "XP0624"),
+        /// the module takes the load as w and lists the adjustment in its history; it answers "B", then ends with the
+        /// reference and the deviation it found. Outside the service mode or without the weight it refuses ("I").
+        /// </summary>
+        private IList<string> WmsExternalSensitivityAdjustment(List<string> args)
+        {
+            decimal reference;
+            if (!ServiceMode || args.Count != 1 || !decimal.TryParse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture, out reference)
+                || Math.Abs(LoadGram - reference) > reference / 1000)
+            {
+                return new[] { "XP0601 I" };
+            }
+
+            string deviation = Format(GrossGram - _zero - reference);
+            _adjustments.Add(new Adjustment(_adjustments.Count + 1, deviation, TemperatureCelsius, reference, WeighingSettings, true));
+            SensitivityError = AdjustedSensitivityError(reference);
+            Adjusted["XP0208"] = true;
+            return new[] { "XP0601 B", "XP0601 A " + Format(reference) + " " + deviation };
         }
 
         /// <summary>

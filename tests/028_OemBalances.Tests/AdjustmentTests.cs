@@ -325,6 +325,37 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.False(program.Instrument.Adjusted["XP0209"]);
             }
         }
+
+        /// <summary>
+        /// From the WMS menu with its screen made as the shell makes it: the technician's 100.07 g weight on the pan for DSM's
+        /// 100 g reference weight; the module, switched to service mode, adjusts with it ("XP0601 100"), takes the load as the
+        /// reference weight and adds its entry to the history; Finish records the result.
+        /// </summary>
+        [Fact]
+        public async Task WmsExternalServiceSensitivityAdjustmentFromTheMenu_TakesTheTechniciansWeightAsTheReferenceWeightAndRecordsIt()
+        {
+            using (var program = StandardAdjustmentTests.Specified("WMS"))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivity>();
+                var screen = (JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivityViewModel)screens[activity];
+
+                program.Instrument.LoadGram = 100.07m;
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0601 100", program.Instrument.ReceivedLines);
+                Assert.Equal(new[] { "1 external 0.1701" }, program.Instrument.AdjustmentHistory);
+                Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
+                Assert.Equal(Localization.EnumToTranslatableKey.GetKey(ExecutorResult.Passed), records.Texts.Single(texts => texts[0] == activity.GetType().FullName).Last());
+            }
+        }
     }
 
     public class StepControlAdjustmentTests
@@ -564,7 +595,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         /// <summary>
         /// A module whose sensitivity specification DSM holds (100 g, F1), its reading 0.1 % off.
         /// </summary>
-        private static Program Specified(string model)
+        internal static Program Specified(string model)
         {
             var program = new Program(model);
             program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
