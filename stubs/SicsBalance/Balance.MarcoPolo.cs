@@ -165,13 +165,7 @@ namespace SicsBalance
                     return MarcoPoloAdjustment(code, reference, Math.Abs(LoadGram - reference) <= reference / 1000,
                         code + " B 1 " + Format(Math.Abs(LoadGram - reference) <= reference / 1000 ? reference : 0));
                 case "XP0602":
-                    if (!ServiceMode)
-                    {
-                        return new[] { code + " I" };
-                    }
-
-                    return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000,
-                        code + " B 0 0", code + " B 1 0", code + " B 3 0");
+                    return ServiceInternalAdjustment(code);
                 default:
                     return null;
             }
@@ -221,6 +215,20 @@ namespace SicsBalance
             set[0] = bits;
             set[1] = unit;
             return new[] { code + " A" };
+        }
+
+        /// <summary>
+        /// "XP0602" in service mode only: the adjustment with the built-in weight, on an empty pan.
+        /// </summary>
+        private IList<string> ServiceInternalAdjustment(string code)
+        {
+            if (!ServiceMode)
+            {
+                return new[] { code + " I" };
+            }
+
+            return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000,
+                code + " B 0 0", code + " B 1 0", code + " B 3 0");
         }
 
         /// <summary>

@@ -4,8 +4,10 @@
 // one each time the opened door is closed with "WS 0"), keeps its adjustment and temperature histories in its own record
 // layout, and answers the terminal, memory, service counter and network commands. It switches its mode ("XP0600 m")
 // without the XP command set opened first, and its level sensor ("XP0609") reads the analyzer's tilt and is adjusted
-// from an inclined and a level reading. Its "Z" zeroes a load within the zero range and takes a larger one on its pan as
-// its tare (read back with "TA"), as the analyzer tares with it. Every answer is computed from the analyzer's state.
+// from an inclined and a level reading. It adjusts with its built-in weight in service mode ("XP0602") as a MarcoPolo
+// balance does, the adjustment going into the balance's adjustment list. Its "Z" zeroes a load within the zero range and
+// takes a larger one on its pan as its tare (read back with "TA"), as the analyzer tares with it. Every answer is
+// computed from the analyzer's state.
 namespace SicsBalance
 {
     using System;
@@ -143,6 +145,8 @@ namespace SicsBalance
                     return Restart();
                 case "XP0609":
                     return LevelSensor(args);
+                case "XP0602":
+                    return ServiceInternalAdjustment(code);
                 case "Z" when Stable && Math.Abs(GrossGram) > CapacityGram / 50:
                     _tare = GrossGram - _zero;
                     return new[] { "Z A" };

@@ -153,6 +153,38 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         }
 
         /// <summary>
+        /// The internal service sensitivity adjustment from its menu item on an HE analyzer in service mode, its screen made
+        /// as the shell makes it: Start, the analyzer adjusts with its built-in weight ("XP0602") and adds the adjustment to
+        /// its history, and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task InternalServiceSensitivityAdjustment_AdjustsWithTheBuiltInWeightAndRecordsIt()
+        {
+            using (var program = new Program("HE60"))
+            {
+                program.Instrument.SensitivityError = 0.0001m;
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.ActivateAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
+                var screen = (Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == Calralio.Balance.BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(new[] { "1 internal 0.020" }, program.Instrument.AdjustmentHistory);
+                await Program.Until(() =>
+                {
+                    lock (program.Records.Texts)
+                    {
+                        return program.Records.Texts.Any(texts => texts[0] == activity.GetType().FullName);
+                    }
+                });
+            }
+        }
+
+        /// <summary>
         /// An analyzer whose linearity specification DSM holds.
         /// </summary>
         private static Program LinearitySpecified()
