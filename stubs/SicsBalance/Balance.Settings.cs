@@ -317,7 +317,8 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// The adjustments in the order they were made, each filed under the mode the balance was in then.
+        /// The adjustments in the order they were made, each filed under the mode the balance was in then, with its inclination
+        /// and technician then.
         /// </summary>
         private sealed class AdjustmentList : Collection<Adjustment>
         {
@@ -331,6 +332,8 @@ namespace SicsBalance
             protected override void InsertItem(int index, Adjustment item)
             {
                 item.Service = _balance.ServiceMode;
+                item.Inclination = _balance.Inclination;
+                item.Technician = _balance.ServiceData["XM1003"];
                 base.InsertItem(index, item);
             }
         }
@@ -366,29 +369,40 @@ namespace SicsBalance
             public bool Service { get; set; }
 
             /// <summary>
+            /// The balance's inclination ("I28") when the adjustment was made.
+            /// </summary>
+            public int Inclination { get; set; }
+
+            /// <summary>
+            /// The technician the balance held ("XM1003", quoted) when the adjustment was made.
+            /// </summary>
+            public string Technician { get; set; }
+
+            /// <summary>
             /// Group 0 type 1 (internal) or 3 (external, with weights), trigger 0, the time, both temperatures, the reference in
             /// milligram, the deviation, the settings, two reserved fields, the technician (none)
-            /// and the inclination (in range).
+            /// and the inclination as "I28" gives it.
             /// </summary>
             public string Line()
             {
                 string temperature = _temperature.ToString(CultureInfo.InvariantCulture);
                 return string.Join(" ", "0", _external ? 3 : 1, "0", _time.ToString("yyyy M d H m s", CultureInfo.InvariantCulture), temperature, temperature,
                     (_referenceGram * 1000).ToString(CultureInfo.InvariantCulture), _deviation,
-                    _settings[0], _settings[1], _settings[2], _settings[3], "0 0 \"\" 0");
+                    _settings[0], _settings[1], _settings[2], _settings[3], "0 0 \"\"", Inclination);
             }
 
             /// <summary>
             /// As a Tigris balance lists it: type 1 (sensitivity), trigger 1 (operator), the date and the time,
             /// both temperatures, the reference in gram, the deviation, the settings, two reserved fields, in a service
-            /// record the technician (none), and the inclination (1 unchanged).
+            /// record the technician, and the inclination (1 unchanged: in the working range or near its edge, 2 incorrect: outside it,
+            /// 3 corrected: in the levelling range).
             /// </summary>
             public string TigrisLine(int decimals)
             {
                 string temperature = _temperature.ToString(CultureInfo.InvariantCulture);
                 return string.Join(" ", "1 1", _time.ToString("dd.MM.yyyy HH:mm:ss", CultureInfo.InvariantCulture), temperature, temperature,
                     _referenceGram.ToString("F" + decimals, CultureInfo.InvariantCulture), _deviation,
-                    _settings[0], _settings[1], _settings[2], _settings[3], Service ? "0 0 \"\" 1" : "0 0 1");
+                    _settings[0], _settings[1], _settings[2], _settings[3], Service ? "0 0 " + Technician : "0 0", Math.Max(1, Inclination));
             }
 
             public override string ToString()

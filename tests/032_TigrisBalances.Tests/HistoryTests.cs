@@ -61,6 +61,29 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal((AdjustmentMode.Service, 200m, 0.02m), (item.Mode, item.ReferenceWeight.Gram, item.Deviation));
             }
         }
+
+        /// <summary>
+        /// An adjustment made in service mode lists the inclination and the technician the balance had when it was made.
+        /// </summary>
+        [Fact]
+        public async Task AdjustmentHistory_ListsTheInclinationAndTechnicianOfTheBalanceAtTheAdjustment()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.Inclination = 2;
+                program.Instrument.Answer("XM1003 \"Ada Tech\"");
+                program.Instrument.Answer("XP0600 1");
+                program.Instrument.Answer("C3");
+                program.Instrument.Inclination = 0;
+                await program.ConnectAsync();
+
+                var activity = await program.StartAsync<AdjustmentHistoryActivity>();
+                await Program.Until(() => activity.HistoryItems.Count == 1);
+
+                var item = (IAdjustmentHistoryItem)activity.HistoryItems.Single();
+                Assert.Equal((AdjustmentMode.Service, InclinationState.Incorrect, "Ada Tech"), (item.Mode, item.InclinationState, item.ServiceTechnicianName));
+            }
+        }
     }
 
     public class ChangeHistoryTests
