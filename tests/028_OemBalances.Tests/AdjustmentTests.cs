@@ -325,38 +325,56 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.False(program.Instrument.Adjusted["XP0209"]);
             }
         }
+
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: Start with the technician's weight (100.08 g for DSM's
+        /// 100 g, and for the module's adjustment weight 100 g) on the pan, the module's command, then Proceed pressed while
+        /// enabled, the pan emptied, until it is finished (on CALDANOR first its step control's Continue); Finish records it.
+        /// </summary>
+        [Theory]
+        [InlineData("CALDANOR", typeof(CALDANOR.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity), new[] { "XP0620 1", "XP0624 100", "XP0624 C" })]
+        [InlineData("CALDANOR", typeof(CALDANOR.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity), new[] { "C5 1", "C2", "C2 C" })]
+        [InlineData("SELDEVEX", typeof(SELDEVEX.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity), new[] { "XP0624 100" })]
+        [InlineData("SELDEVEX", typeof(SELDEVEX.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity), new[] { "C2" })]
+        public async Task ExternalSensitivityAdjustmentFromTheMenu_StartsOnItsScreenWithTheTechniciansWeightAndIsRecorded(string model, System.Type item, string[] lines)
+        {
+            using (var program = StandardAdjustmentTests.Specified(model))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                await (Task)typeof(Program).GetMethod(nameof(Program.StartAsync)).MakeGenericMethod(item).Invoke(program, null);
+                var activity = (SensitivityAdjustmentActivityBase)program.Executor.CurrentActivity;
+                var screen = (Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentActivityViewModelBase)screens[activity];
+
+                program.Instrument.LoadGram = 100.08m;
+                await Program.Until(() => screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && screen.ProceedCommand.CanExecute());
+                program.Instrument.LoadGram = 0m;
+                await Program.Until(() =>
+                {
+                    if (screen.ProceedCommand.CanExecute())
+                    {
+                        screen.ProceedCommand.Execute();
+                    }
+
+                    return activity.State == SensitivityAdjustmentState.Finished;
+                });
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains(lines.Last()));
+                Assert.Equal(lines, program.Instrument.ReceivedLines.Where(lines.Contains));
+                program.Instrument.LoadGram = 100.08m;
+                Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
+            }
+        }
     }
 
     public class StepControlAdjustmentTests
     {
-        /// <summary>
-        /// The module adjusts with its adjustment weight on the pan and waits for the operator ("C") to take the
-        /// deviation left; Continue sends "C2 C".
-        /// </summary>
-        [Fact]
-        public async Task CaldanorExternalUserSensitivityAdjustmentFromTheMenu_WaitsForTheOperatorToTakeTheResult()
-        {
-            using (var program = new Program("CALDANOR"))
-            {
-                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
-                await program.ConnectAsync();
-                program.Instrument.LoadGram = 100m;
-                program.Instrument.SensitivityError = 0.001m;
-                var activity = await program.StartAsync<CALDANOR.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity>();
-
-                var run = activity.StartAsync();
-                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
-                activity.Continue();
-                activity.Finish();
-                await run;
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
-                Assert.Contains(activity.StepLogs, step => step.StepName == SensitivityAdjustmentState.AdjustmentPassed);
-                Assert.Equal(new[] { "C5 1", "C2", "C2 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("C", System.StringComparison.Ordinal)));
-                Assert.True(program.Instrument.Adjusted["XP0209"]);
-            }
-        }
-
         /// <summary>
         /// The module adjusts with the reference weight on the pan and waits for the operator ("C") until the weight is
         /// off the pan; each Continue sends "XP0623 C".
@@ -414,33 +432,6 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 Assert.Equal(new[] { "XP0620 1", "XP0632 6 100.0000", "XP0632 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("XP06", System.StringComparison.Ordinal) && !line.StartsWith("XP0600", System.StringComparison.Ordinal)));
                 Assert.True(program.Instrument.Adjusted["XP0207"]);
-            }
-        }
-
-        /// <summary>
-        /// The module adjusts with the weight on the pan and waits for the operator ("C") until the weight is off.
-        /// </summary>
-        [Fact]
-        public async Task CaldanorExternalServiceSensitivityAdjustmentFromTheMenu_WaitsForTheOperatorToRemoveTheWeight()
-        {
-            using (var program = new Program("CALDANOR"))
-            {
-                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
-                await program.ConnectAsync();
-                program.Instrument.LoadGram = 100m;
-                program.Instrument.SensitivityError = 0.001m;
-                var activity = await program.StartAsync<CALDANOR.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity>();
-
-                var run = activity.StartAsync();
-                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
-                program.Instrument.LoadGram = 0m;
-                activity.Continue();
-                activity.Finish();
-                await run;
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
-                Assert.Equal(new[] { "XP0620 1", "XP0624 100.0000", "XP0624 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("XP062", System.StringComparison.Ordinal)));
-                Assert.Equal(0m, program.Instrument.SensitivityError);
             }
         }
     }
@@ -564,7 +555,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         /// <summary>
         /// A module whose sensitivity specification DSM holds (100 g, F1), its reading 0.1 % off.
         /// </summary>
-        private static Program Specified(string model)
+        internal static Program Specified(string model)
         {
             var program = new Program(model);
             program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };

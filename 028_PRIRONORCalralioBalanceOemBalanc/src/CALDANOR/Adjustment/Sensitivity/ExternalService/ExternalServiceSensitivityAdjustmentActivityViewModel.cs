@@ -35,7 +35,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Sensitivity.
         {
             // Continues the device step only while it waits mid-run; otherwise Proceed keeps its
             // base behaviour.
-            if (_activity.IsWaitingToContinue && _activity.State != SensitivityAdjustmentState.WaitingForStart && _activity.State != SensitivityAdjustmentState.AdjustmentPaused && _activity.State != SensitivityAdjustmentState.MissingDependency)
+            if (_activity.IsWaitingToContinue && _activity.State != SensitivityAdjustmentState.WaitingForStart && _activity.State != SensitivityAdjustmentState.MissingDependency)
             {
                 _activity.Continue();
 

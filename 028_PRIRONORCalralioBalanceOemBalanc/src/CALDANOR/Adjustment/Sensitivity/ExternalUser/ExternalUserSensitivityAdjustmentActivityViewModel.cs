@@ -41,12 +41,12 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.CALDANOR.Adjustment.Sensitivity.
         }
 
         /// <summary>
-        /// Continues the device step only while it waits mid-run. In the start, paused and
-        /// missing-dependency states Proceed keeps its base meaning even if the flag is set.
+        /// Continues the device step while it waits, also once paused ready to finish. In the start
+        /// and missing-dependency states Proceed keeps its base meaning even if the flag is set.
         /// </summary>
         protected override void Proceed()
         {
-            if (_activity.IsWaitingToContinue && _activity.State != SensitivityAdjustmentState.WaitingForStart && _activity.State != SensitivityAdjustmentState.AdjustmentPaused && _activity.State != SensitivityAdjustmentState.MissingDependency)
+            if (_activity.IsWaitingToContinue && _activity.State != SensitivityAdjustmentState.WaitingForStart && _activity.State != SensitivityAdjustmentState.MissingDependency)
             {
                 // The proceed button is re-evaluated at once because Continue has already cleared
                 // the waiting flag.
