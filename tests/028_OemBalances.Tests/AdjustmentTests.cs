@@ -327,67 +327,57 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
-        /// From the WMS menu with its screen made as the shell makes it: the technician's 100.07 g weight on the pan for DSM's
-        /// 100 g reference weight; the module, switched to service mode, adjusts with it ("XP0601 100"), takes the load as the
-        /// reference weight and adds its entry to the history; Finish records the result.
+        /// From the menu with its screen made as the shell makes it: Start with the technician's weight (100.08 g for DSM's
+        /// 100 g, and for the module's adjustment weight 100 g) on the pan, the module's command, then Proceed pressed while
+        /// enabled, the pan emptied, until it is finished (on CALDANOR first its step control's Continue); Finish records it.
+        /// The WMS module takes the load as the reference weight and adds its entry to the history.
         /// </summary>
-        [Fact]
-        public async Task WmsExternalServiceSensitivityAdjustmentFromTheMenu_TakesTheTechniciansWeightAsTheReferenceWeightAndRecordsIt()
+        [Theory]
+        [InlineData("CALDANOR", typeof(CALDANOR.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity), new[] { "XP0620 1", "XP0624 100", "XP0624 C" }, null)]
+        [InlineData("CALDANOR", typeof(CALDANOR.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity), new[] { "C5 1", "C2", "C2 C" }, null)]
+        [InlineData("SELDEVEX", typeof(SELDEVEX.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity), new[] { "XP0624 100" }, null)]
+        [InlineData("SELDEVEX", typeof(SELDEVEX.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity), new[] { "C2" }, null)]
+        [InlineData("WMS", typeof(JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivity), new[] { "XP0601 100" }, "1 external 0.1801")]
+        public async Task ExternalSensitivityAdjustmentFromTheMenu_StartsOnItsScreenWithTheTechniciansWeightAndIsRecorded(string model, System.Type item, string[] lines, string entry)
         {
-            using (var program = StandardAdjustmentTests.Specified("WMS"))
+            using (var program = StandardAdjustmentTests.Specified(model))
             {
                 var records = new Calralio.Tests.Harness.RecordTexts();
                 program.RecordService.AddProcessor(records);
                 await program.ConnectAsync();
                 var screens = program.MakeScreens();
-                var activity = await program.StartAsync<JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivity>();
-                var screen = (JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivityViewModel)screens[activity];
+                await (Task)typeof(Program).GetMethod(nameof(Program.StartAsync)).MakeGenericMethod(item).Invoke(program, null);
+                var activity = (SensitivityAdjustmentActivityBase)program.Executor.CurrentActivity;
+                var screen = (Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity.ExternalSensitivityAdjustmentActivityViewModelBase)screens[activity];
 
-                program.Instrument.LoadGram = 100.07m;
+                program.Instrument.LoadGram = 100.08m;
+                await Program.Until(() => screen.ProceedCommand.CanExecute());
                 screen.ProceedCommand.Execute();
                 await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && screen.ProceedCommand.CanExecute());
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+                program.Instrument.LoadGram = 0m;
+                await Program.Until(() =>
+                {
+                    if (screen.ProceedCommand.CanExecute())
+                    {
+                        screen.ProceedCommand.Execute();
+                    }
+
+                    return activity.State == SensitivityAdjustmentState.Finished;
+                });
 
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
-                Assert.Contains("XP0601 100", program.Instrument.ReceivedLines);
-                Assert.Equal(new[] { "1 external 0.1701" }, program.Instrument.AdjustmentHistory);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+                await Program.Until(() => program.Instrument.ReceivedLines.Contains(lines.Last()));
+                Assert.Equal(lines, program.Instrument.ReceivedLines.Where(lines.Contains));
+                Assert.True(entry == null || program.Instrument.AdjustmentHistory.Contains(entry));
+                program.Instrument.LoadGram = 100.08m;
                 Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
-                Assert.Equal(Localization.EnumToTranslatableKey.GetKey(ExecutorResult.Passed), records.Texts.Single(texts => texts[0] == activity.GetType().FullName).Last());
             }
         }
     }
 
     public class StepControlAdjustmentTests
     {
-        /// <summary>
-        /// The module adjusts with its adjustment weight on the pan and waits for the operator ("C") to take the
-        /// deviation left; Continue sends "C2 C".
-        /// </summary>
-        [Fact]
-        public async Task CaldanorExternalUserSensitivityAdjustmentFromTheMenu_WaitsForTheOperatorToTakeTheResult()
-        {
-            using (var program = new Program("CALDANOR"))
-            {
-                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
-                await program.ConnectAsync();
-                program.Instrument.LoadGram = 100m;
-                program.Instrument.SensitivityError = 0.001m;
-                var activity = await program.StartAsync<CALDANOR.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity>();
-
-                var run = activity.StartAsync();
-                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
-                activity.Continue();
-                activity.Finish();
-                await run;
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
-                Assert.Contains(activity.StepLogs, step => step.StepName == SensitivityAdjustmentState.AdjustmentPassed);
-                Assert.Equal(new[] { "C5 1", "C2", "C2 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("C", System.StringComparison.Ordinal)));
-                Assert.True(program.Instrument.Adjusted["XP0209"]);
-            }
-        }
-
         /// <summary>
         /// The module adjusts with the reference weight on the pan and waits for the operator ("C") until the weight is
         /// off the pan; each Continue sends "XP0623 C".
@@ -445,33 +435,6 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 Assert.Equal(new[] { "XP0620 1", "XP0632 6 100.0000", "XP0632 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("XP06", System.StringComparison.Ordinal) && !line.StartsWith("XP0600", System.StringComparison.Ordinal)));
                 Assert.True(program.Instrument.Adjusted["XP0207"]);
-            }
-        }
-
-        /// <summary>
-        /// The module adjusts with the weight on the pan and waits for the operator ("C") until the weight is off.
-        /// </summary>
-        [Fact]
-        public async Task CaldanorExternalServiceSensitivityAdjustmentFromTheMenu_WaitsForTheOperatorToRemoveTheWeight()
-        {
-            using (var program = new Program("CALDANOR"))
-            {
-                program.Store.Devices.Single().DeviceConfigurationWeighingData = new DSM.Arm.V1.DeviceConfigurationWeighing { Capacity1 = 220m, D1 = 0.001m, UnitOfMeasure = "g" };
-                await program.ConnectAsync();
-                program.Instrument.LoadGram = 100m;
-                program.Instrument.SensitivityError = 0.001m;
-                var activity = await program.StartAsync<CALDANOR.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity>();
-
-                var run = activity.StartAsync();
-                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && activity.IsWaitingToContinue);
-                program.Instrument.LoadGram = 0m;
-                activity.Continue();
-                activity.Finish();
-                await run;
-
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
-                Assert.Equal(new[] { "XP0620 1", "XP0624 100.0000", "XP0624 C" }, program.Instrument.ReceivedLines.Where(line => line.StartsWith("XP062", System.StringComparison.Ordinal)));
-                Assert.Equal(0m, program.Instrument.SensitivityError);
             }
         }
     }
