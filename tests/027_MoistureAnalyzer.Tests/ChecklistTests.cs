@@ -124,5 +124,29 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                     program.Records.Last(typeof(TemperatureAdjustmentBasedOnTestResultActivity).FullName).SkipWhile(text => text != "MoistureAnalyzer:TemperatureAdjustmentResult"));
             }
         }
+
+        [Fact]
+        public async Task Inspection_FailAnsweredOnOneItemOnItsScreen_FinishesFailed()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.ActivateAsync<Checklist.Inspection.InspectionActivity>();
+                var screen = (Checklist.Inspection.InspectionActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == ChecklistActivityState.Started);
+                foreach (var item in activity.Checklist)
+                {
+                    item.Options.Single(option => option.NameKey == (item == activity.Checklist.First() ? "Balance:ChecklistResultFail" : "Balance:ChecklistResultPass")).IsChecked = true;
+                }
+
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+            }
+        }
     }
 }

@@ -35,7 +35,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             return new IChecklistItemOption[]
             {
                 new ChecklistItemOption {Name = Text.ChecklistResultPass, RelatedResult = ExecutorResult.Success},
-                new ChecklistItemOption {Name = Text.ChecklistResultFail, RelatedResult = ExecutorResult.Aborted},
+                new ChecklistItemOption {Name = Text.ChecklistResultFail, RelatedResult = ExecutorResult.Failed},
                 new ChecklistItemOption { Name = Text.NA, RelatedResult = ExecutorResult.Undefined },
             };
         }

@@ -79,7 +79,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps
                 new ChecklistItemOption()
                 {
                     Name = Text.ChecklistResultFail,
-                    RelatedResult = ExecutorResult.Error
+                    RelatedResult = ExecutorResult.Failed
                 },
                 new ChecklistItemOption()
                 {

@@ -40,12 +40,12 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Checklist.Inspection
 			{
 				new ChecklistItemOption
 				{
-					// Pass maps to Ok, Fail to Error, and N/A to Cancelled.
+					// Pass maps to Ok, Fail to Failed, and N/A to Cancelled.
 					Name           = "Balance:ChecklistResultPass", RelatedResult = ExecutorResult.Ok
 				},
 				new ChecklistItemOption
 				{
-					Name           = "Balance:ChecklistResultFail", RelatedResult = ExecutorResult.Error
+					Name           = "Balance:ChecklistResultFail", RelatedResult = ExecutorResult.Failed
 				},
 				new ChecklistItemOption
 				{
