@@ -174,6 +174,41 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(ChecklistActivityState.Finished, activity.State);
             }
         }
+
+        /// <summary>
+        /// A KF Pro from the menu, its screen made as the shell makes it: after one passing vial detection the
+        /// vial item holds its pass alone, and the screen's Proceed ends the test with its result and record.
+        /// </summary>
+        [Fact]
+        public async Task VialDetectionTest_Passed_ProceedEndsTheTestWithItsResultAndRecord()
+        {
+            using (var program = new Program())
+            {
+                // A KF function board, a rack and a vial on tower A.
+                program.Instrument.Store("Options", new uint[0], 0x20, 0, 0, 0, 0, 0, 0, 0);
+                program.Instrument.Store("RackPresent", new uint[0], 1);
+                program.Instrument.Store("RackType", new uint[0], (uint)EModernTimes_RackType.eModernTimes_Rack_3_34_100mL, 0, 0);
+                program.Instrument.Store("BeakerPresent", new uint[] { 0 }, 1);
+                var records = new ChecklistTests.RecordTypes();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<AutoSensorsTestActivity>();
+                var screen = (AutoSensorsTestActivityViewModel)screens[activity];
+
+                screen.StartBeakerDetectionATestAsyncCommand.Execute();
+                screen.ProceedCommand.Execute();
+                for (int i = 0; i < 300 && !screen.ProceedCommand.CanExecute(); i++) await Task.Delay(100);
+                Assert.Equal(AutoSensorsTestState.ReadyState, activity.ActAutoSensorsTestState);
+                Assert.Equal(ExecutorResult.Pass, activity.Checklist.Single(item => item.TextKey == "DrabeBex:VialDetectionTestReturned").Options.Single(option => option.IsChecked).RelatedResult);
+                screen.ProceedCommand.Execute();
+                for (int i = 0; i < 300 && activity.State != ChecklistActivityState.Finished; i++) await Task.Delay(100);
+
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains(typeof(AutoSensorsTestActivity).FullName, records);
+            }
+        }
     }
 
     public class BarcodeRfIdTestTests

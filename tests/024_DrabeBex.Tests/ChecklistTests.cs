@@ -100,7 +100,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
         /// <summary>
         /// The types of the records the program writes.
         /// </summary>
-        private sealed class RecordTypes : List<string>, IRecordProcessor
+        internal sealed class RecordTypes : List<string>, IRecordProcessor
         {
             public Task ProcessAsync(Record.Record record, string deviceSerialNumber)
             {

@@ -29,6 +29,22 @@ namespace PRIRONOR.Calralio.Activity.Checklist
             TextKey = textKey;
             Options = options;
             IsEditable = isEditable;
+
+            // The options of an item are one group: ticking one clears the others, so an item
+            // holds one answer however it is ticked (on the screen, by a test's result or by N/A).
+            foreach (var option in options ?? new IChecklistItemOption[0])
+            {
+                option.PropertyChanged += (sender, e) =>
+                {
+                    foreach (var other in Options)
+                    {
+                        if (option.IsChecked && other != option)
+                        {
+                            other.IsChecked = false;
+                        }
+                    }
+                };
+            }
         }
     }
 }
