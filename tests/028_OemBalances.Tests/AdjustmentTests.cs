@@ -355,15 +355,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 screen.ProceedCommand.Execute();
                 await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish && screen.ProceedCommand.CanExecute());
                 program.Instrument.LoadGram = 0m;
-                await Program.Until(() =>
-                {
-                    if (screen.ProceedCommand.CanExecute())
-                    {
-                        screen.ProceedCommand.Execute();
-                    }
-
-                    return activity.State == SensitivityAdjustmentState.Finished;
-                });
+                await Program.PressUntilTakenAsync(screen.ProceedCommand, () => activity.State == SensitivityAdjustmentState.Finished);
 
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));

@@ -260,9 +260,10 @@ namespace PRIRONOR.Calralio.Tests.Harness
         }
 
         /// <summary>
-        /// Start is pressed again, while it is enabled, until the screen, which may still be activating its step, has taken it.
+        /// A button (Start, or Proceed through a run's steps) is pressed again, while it is enabled, until the screen, which may
+        /// still be activating its step, has taken it.
         /// </summary>
-        private static Task PressUntilTakenAsync(Prism.Commands.DelegateCommand command, Func<bool> taken)
+        public static Task PressUntilTakenAsync(Prism.Commands.DelegateCommand command, Func<bool> taken)
         {
             return Until(() =>
             {
