@@ -218,9 +218,10 @@ namespace SicsBalance
         }
 
         /// <summary>
-        /// "XP0602" in service mode only: the adjustment with the built-in weight, on an empty pan.
+        /// "XP0602" in service mode only: the adjustment with the built-in weight, on an empty pan; its progress lines those
+        /// given (a balance's own layout), else "B 0 0", "B 1 0", "B 3 0".
         /// </summary>
-        private IList<string> ServiceInternalAdjustment(string code)
+        private IList<string> ServiceInternalAdjustment(string code, params string[] progress)
         {
             if (!ServiceMode)
             {
@@ -228,7 +229,7 @@ namespace SicsBalance
             }
 
             return MarcoPoloAdjustment(code, InternalWeightGram, Math.Abs(GrossGram - _zero) <= CapacityGram / 1000,
-                code + " B 0 0", code + " B 1 0", code + " B 3 0");
+                progress.Length > 0 ? progress : new[] { code + " B 0 0", code + " B 1 0", code + " B 3 0" });
         }
 
         /// <summary>

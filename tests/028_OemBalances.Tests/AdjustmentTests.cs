@@ -366,6 +366,34 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 Assert.Equal("S S   100.0000 g", program.Instrument.Answer("S")[0]);
             }
         }
+
+        /// <summary>
+        /// CALDANOR's internal service sensitivity adjustment from its menu item with its screen made as the shell makes it:
+        /// Start, the module adjusts in service mode with its built-in weight ("XP0602") and adds its entry to the history,
+        /// and Finish writes the record.
+        /// </summary>
+        [Fact]
+        public async Task CaldanorInternalServiceSensitivityAdjustmentFromTheMenu_AdjustsWithTheBuiltInWeightAndRecordsIt()
+        {
+            using (var program = StandardAdjustmentTests.Specified("CALDANOR"))
+            {
+                var records = new Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
+                var screen = (Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains("XP0602", program.Instrument.ReceivedLines);
+                Assert.Equal(new[] { "1 internal 0.2000" }, program.Instrument.AdjustmentHistory);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+            }
+        }
     }
 
     public class StepControlAdjustmentTests
