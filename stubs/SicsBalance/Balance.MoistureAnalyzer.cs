@@ -5,7 +5,8 @@
 // layout, and answers the terminal, memory, service counter and network commands. It switches its mode ("XP0600 m")
 // without the XP command set opened first, and its level sensor ("XP0609") reads the analyzer's tilt and is adjusted
 // from an inclined and a level reading. It adjusts with its built-in weight in service mode ("XP0602") as a MarcoPolo
-// balance does, the adjustment going into the balance's adjustment list. Its "Z" zeroes a load within the zero range and
+// balance does, the adjustment going into the balance's adjustment list and, as its user adjustments ("C3", "XP0603")
+// do too, into its own service or user adjustment history. Its "Z" zeroes a load within the zero range and
 // takes a larger one on its pan as its tare (read back with "TA"), as the analyzer tares with it. Every answer is
 // computed from the analyzer's state.
 namespace SicsBalance
@@ -110,7 +111,7 @@ namespace SicsBalance
 
             if (Histories.ContainsKey(code))
             {
-                return List(code, Histories[code].Select(record => string.Join(" ", record.Select(field => field.Contains(' ') ? "\"" + field + "\"" : field))));
+                return List(code, Histories[code].Select(record => string.Join(" ", record.Select(field => field.Contains(' ') || field.Length == 0 ? "\"" + field + "\"" : field))));
             }
 
             switch (code)
@@ -146,7 +147,11 @@ namespace SicsBalance
                 case "XP0609":
                     return LevelSensor(args);
                 case "XP0602":
-                    return ServiceInternalAdjustment(code);
+                    return SensitivityAdjustment(code, args, () => ServiceInternalAdjustment(code));
+                case "C3":
+                    return SensitivityAdjustment(code, args, InternalAdjustment);
+                case "XP0603":
+                    return SensitivityAdjustment(code, args, () => IndustrialStandardAdjustment(args));
                 case "Z" when Stable && Math.Abs(GrossGram) > CapacityGram / 50:
                     _tare = GrossGram - _zero;
                     return new[] { "Z A" };
@@ -163,6 +168,33 @@ namespace SicsBalance
                 default:
                     return null;
             }
+        }
+
+        /// <summary>
+        /// A sensitivity adjustment: when the balance takes it into its adjustment list, its record goes into the service
+        /// ("XP0602") or the user history ("C3", "XP0603") in the analyzer's layout: method (1 built-in weight, 16 external
+        /// weight), trigger 0 (manual), 0, the time, both temperatures, the reference weight in kilogram, the deviation
+        /// factor found (the reading's relative error), the four weighing settings, two reserved fields, the technician
+        /// ("XM1003") and the inclination state 1 (its level sensor is enabled).
+        /// </summary>
+        private IList<string> SensitivityAdjustment(string code, List<string> args, Func<IList<string>> adjust)
+        {
+            int count = _adjustments.Count;
+            decimal reading = GrossGram - _zero, error = SensitivityError;
+            var answer = adjust();
+            if (_adjustments.Count > count)
+            {
+                bool external = code == "XP0603";
+                decimal reference = external ? decimal.Parse(args[0], NumberStyles.Float, CultureInfo.InvariantCulture) : InternalWeightGram;
+                decimal factor = Math.Round(external ? reading / reference - 1 : error, 8);
+                Histories[code == "XP0602" ? "XM0029" : "XM0030"].Add(new[] { external ? "16" : "1", "0", "0" }
+                    .Concat(DateTime.Now.ToString("yyyy M d H m s", CultureInfo.InvariantCulture).Split(' '))
+                    .Concat(new[] { TemperatureCelsius, TemperatureCelsius, reference / 1000, factor }.Select(value => value.ToString(CultureInfo.InvariantCulture)))
+                    .Concat(WeighingSettings.Take(4).Select(setting => setting.ToString(CultureInfo.InvariantCulture)))
+                    .Concat(new[] { "0", "0", ServiceData["XM1003"].Trim('"'), "1" }).ToArray());
+            }
+
+            return answer;
         }
 
         /// <summary>
