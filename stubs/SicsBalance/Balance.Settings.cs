@@ -380,15 +380,15 @@ namespace SicsBalance
 
             /// <summary>
             /// Group 0 type 1 (internal) or 3 (external, with weights), trigger 0, the time, both temperatures, the reference in
-            /// milligram, the deviation, the settings, two reserved fields, the technician (none)
-            /// and the inclination as "I28" gives it.
+            /// milligram, the deviation, the settings, two reserved fields, the technician (in a service record the one the
+            /// entry holds, else none) and the inclination as "I28" gives it.
             /// </summary>
             public string Line()
             {
                 string temperature = _temperature.ToString(CultureInfo.InvariantCulture);
                 return string.Join(" ", "0", _external ? 3 : 1, "0", _time.ToString("yyyy M d H m s", CultureInfo.InvariantCulture), temperature, temperature,
                     (_referenceGram * 1000).ToString(CultureInfo.InvariantCulture), _deviation,
-                    _settings[0], _settings[1], _settings[2], _settings[3], "0 0 \"\"", Inclination);
+                    _settings[0], _settings[1], _settings[2], _settings[3], Service ? "0 0 " + Technician : "0 0 \"\"", Inclination);
             }
 
             /// <summary>
