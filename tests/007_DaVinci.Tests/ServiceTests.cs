@@ -391,6 +391,37 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal(ExecutorResult.Fail, Assert.Single(options.Where(o => o.IsChecked)).RelatedResult);
             }
         }
+
+        /// <summary>
+        /// The QS3 function test from its menu item on its screen: Start, the item answered, the motor test run (its time
+        /// given as the sample changer control gives it), then Finish ends the test with the answered result and its record.
+        /// </summary>
+        [Fact]
+        public async Task Qs3FunctionTest_FinishOnItsScreenEndsTheTestWithTheAnsweredResultAndItsRecord()
+        {
+            using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))
+            {
+                program.Instrument.MotorRanges["8"] = new[] { 0.2m, 31m };
+                var records = new PRIRONOR.Calralio.Tests.Harness.RecordTexts();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<SampleChangerTestActivity>();
+                var screen = (SampleChangerTestActivityViewModel)screens[activity];
+
+                await Program.PressUntilTakenAsync(screen.ProceedCommand, () => activity.State != ChecklistActivityState.AwaitingStart);
+                Assert.Single(activity.Checklist).Options.First(option => option.RelatedResult == ExecutorResult.Passed).IsChecked = true;
+                screen.MotorTestCommand.Execute();
+                await Program.Until(() => activity.MovingState == MovingState.TestOkay, 30);
+                screen.ElapsedMovingTime = 12;
+                await Program.Until(() => screen.ProceedCommand.CanExecute(), 30);
+                screen.ProceedCommand.Execute();
+
+                await Program.Until(() => activity.State == ChecklistActivityState.Finished, 30);
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
+            }
+        }
     }
 
     public class TransportTests

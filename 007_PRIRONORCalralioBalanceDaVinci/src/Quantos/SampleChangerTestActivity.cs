@@ -383,7 +383,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             await _motorDevicesCtrl.MoveAllDevicesToHome();
             _motorDevicesCtrl.MotorStateChanged -= OnMotorStateChanged;
             _motorDevicesCtrl = null;
-            State = ChecklistActivityState.Finished;
+            State = ChecklistActivityState.ReadyToFinish;
 
             await base.Finish();
         }
