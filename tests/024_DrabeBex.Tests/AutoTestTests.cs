@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Threading.Tasks;
 using jalraRio;
+using ModernTimes.dev.INTERFACE;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.BarcodeRfId;
@@ -64,6 +65,45 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Empty(activity.ErrorList);
                 await activity.Proceed();
                 Assert.Equal(ChecklistActivityState.Finished, activity.State);
+            }
+        }
+
+        /// <summary>
+        /// A KF Pro from the menu, its screen made as the shell makes it: arm A's home light barrier is stuck, so
+        /// its test fails; the screen offers Reset mechanics, after which the test can run again and Proceed ends
+        /// it with its failed result and record.
+        /// </summary>
+        [Fact]
+        public async Task ArmTest_Failed_ResetMechanicsLetsTheTestGoOnAndEnd()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Store("Options", new uint[0], 0x20, 0, 0, 0, 0, 0, 0, 0);
+                // Arm A is in place (presence and surface sensors); its home light barrier always reads blocked.
+                foreach (uint sensor in new uint[] { 29, 34, (uint)EModernTimes_SensorId.eModernTimes_SurfaceDetectionOuterFrontMiddleTowerA, (uint)EModernTimes_SensorId.eModernTimes_SurfaceInitializationOuterFrontMiddleTowerA, (uint)EModernTimes_SensorId.eModernTimes_HomePositionArmSensorA })
+                {
+                    program.Instrument.Store("SensorValueTest", new[] { sensor }, 1);
+                }
+                var records = new ChecklistTests.RecordTypes();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<AutoMechanicsTestActivity>();
+                var screen = (AutoMechanicsTestActivityViewModel)screens[activity];
+
+                screen.RunArmTestAAsyncCommand.Execute();
+                for (int i = 0; i < 300 && activity.ActAutoMechanicsTestState != AutoMechanicsTestState.ArmATestFailedState; i++) await Task.Delay(100);
+                Assert.Equal(ExecutorResult.Failed, activity.Checklist.Single(item => item.Identifier == "ArmATest").Options.Single(option => option.IsChecked).RelatedResult);
+                Assert.True(screen.ResetMechanicsAsyncCommand.CanExecute());
+                screen.ResetMechanicsAsyncCommand.Execute();
+                for (int i = 0; i < 300 && activity.ActAutoMechanicsTestState != AutoMechanicsTestState.ReadyState; i++) await Task.Delay(100);
+                Assert.True(screen.RunArmTestAAsyncCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                for (int i = 0; i < 300 && activity.State != ChecklistActivityState.Finished; i++) await Task.Delay(100);
+
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Contains(typeof(AutoMechanicsTestActivity).FullName, records);
             }
         }
     }

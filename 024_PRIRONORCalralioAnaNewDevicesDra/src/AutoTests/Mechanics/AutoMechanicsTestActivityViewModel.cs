@@ -8,7 +8,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 {
     /// <summary>
     /// View model of the automatic mechanics test: one command a test, enabled only while the
-    /// activity is ready; everything is read through to the activity.
+    /// activity is ready or a test has failed; everything is read through to the activity.
     /// </summary>
     public class AutoMechanicsTestActivityViewModel : ChecklistActivityViewModel
     {
@@ -78,8 +78,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 
         private bool CanDo()
         {
-            return ActAutoMechanicsTestState == AutoMechanicsTestState.ReadyState || ActAutoMechanicsTestState == AutoMechanicsTestState.RemoveRackState;
+            return ActAutoMechanicsTestState == AutoMechanicsTestState.ReadyState || ActAutoMechanicsTestState == AutoMechanicsTestState.RemoveRackState || IsFailed;
         }
+
+        private bool IsFailed => ActAutoMechanicsTestState == AutoMechanicsTestState.TowerATestFailedState
+                                 || ActAutoMechanicsTestState == AutoMechanicsTestState.TowerBTestFailedState
+                                 || ActAutoMechanicsTestState == AutoMechanicsTestState.ArmATestFailedState
+                                 || ActAutoMechanicsTestState == AutoMechanicsTestState.ArmBTestFailedState
+                                 || ActAutoMechanicsTestState == AutoMechanicsTestState.RackTestFailedState;
 
         public override async void Proceed()
         {
