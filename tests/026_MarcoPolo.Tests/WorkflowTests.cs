@@ -109,6 +109,42 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         /// <summary>
+        /// The function check of the maintenance's cleaning and inspection, started on its screen, one item ticked, then
+        /// reset (confirmed) and started again: its new items all ticked Pass offer Finish, which ends it passed and recorded.
+        /// </summary>
+        [Fact]
+        public async Task Maintenance_FunctionCheckResetOnItsScreen_IsCheckedOffAgainAndRecorded()
+        {
+            using (var program = new Program("LA204C"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var maintenance = (BaseClasses.Workflow.Maintenance.MaintenanceBaseExecutable)await program.StartExecutableAsync<LAintCal.Workflow.Maintenance.MaintenanceExecutable>();
+                var cleaningAndInspection = (ICleaningAndInspectionWorkflow)typeof(BaseClasses.Workflow.Maintenance.MaintenanceBaseExecutable)
+                    .GetField("_cleaningAndInspectionWorkflow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(maintenance);
+                var steps = cleaningAndInspection.Chapters.Single().Items.Take(3).ToArray();
+                await program.CheckOffAsync(maintenance, ExecutorResult.Passed, steps[0], steps[1]);
+
+                maintenance.StartItem(steps[2]);
+                var functionCheck = (FunctionTestActivity)maintenance.CurrentActivity;
+                await Program.Until(() => screens.ContainsKey(functionCheck));
+                var screen = (FunctionTestActivityViewModel)screens[functionCheck];
+                screen.CancelConfirmationRequest.Raised += (sender, e) => { ((Prism.Interactivity.InteractionRequest.IConfirmation)e.Context).Confirmed = true; e.Callback(); };
+                await Program.PressUntilTakenAsync(screen.ProceedCommand, () => functionCheck.State == Activity.Checklist.ChecklistActivityState.Started);
+                functionCheck.Checklist.First().Options.First().IsChecked = true;
+                screen.ResetCommand.Execute();
+                await Program.PressUntilTakenAsync(screen.ProceedCommand, () => functionCheck.State == Activity.Checklist.ChecklistActivityState.Started);
+                screen.CheckAllCommand.Execute(screen.ChecklistOptions.First(option => option.RelatedResult == ExecutorResult.Passed));
+
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                await Program.Until(() => functionCheck.State == Activity.Checklist.ChecklistActivityState.Finished);
+                Assert.Equal(ExecutorResult.Passed, steps[2].Result);
+                await Program.Until(() => program.Records.Texts.Any(texts => texts[0] == typeof(FunctionTestActivity).FullName));
+            }
+        }
+
+        /// <summary>
         /// The adjustments the as-left tests of a balance missing its adjustments start with, each started from the
         /// maintenance workflow and run on its screen: the internal service adjustment puts the balance into service
         /// mode, the internal user adjustment after it takes it back to weighing mode, and the tests after the

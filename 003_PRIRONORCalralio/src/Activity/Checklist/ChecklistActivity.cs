@@ -26,6 +26,7 @@ namespace PRIRONOR.Calralio.Activity.Checklist
 
         private string _remark = "";
         private ChecklistActivityState _state;
+        private bool _watching;
 
         private readonly Record.IRecordService _recordService;
         private ICustomerReportFileHandler _CustomerReportFileHandler;
@@ -114,10 +115,11 @@ namespace PRIRONOR.Calralio.Activity.Checklist
 
         /// <summary>
         /// Handlers are attached on activation and removed on deactivation, so state follows ticks
-        /// only while active.
+        /// only while active; a reset while active moves them to the items it puts in place.
         /// </summary>
         protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
+            _watching = true;
             foreach (var item in Checklist)
             {
                 foreach (var option in item.Options)
@@ -130,6 +132,7 @@ namespace PRIRONOR.Calralio.Activity.Checklist
 
         protected override void OnDeactivate()
         {
+            _watching = false;
             foreach (var item in Checklist)
             {
                 foreach (var option in item.Options)
@@ -244,7 +247,17 @@ namespace PRIRONOR.Calralio.Activity.Checklist
         
         private void InternalReset()
         {
+            foreach (var option in (_watching ? Checklist : Enumerable.Empty<IChecklistItem>()).SelectMany(item => item.Options))
+            {
+                option.PropertyChanged -= Item_PropertyChanged;
+            }
+
             OnReset();
+
+            foreach (var option in (_watching ? Checklist : Enumerable.Empty<IChecklistItem>()).SelectMany(item => item.Options))
+            {
+                option.PropertyChanged += Item_PropertyChanged;
+            }
 
             // The explicit notification for Remark covers the case where it was already empty,
             // because the setter raises nothing on an unchanged value.
