@@ -266,9 +266,9 @@ namespace SicsBalance
 
         /// <summary>
         /// The travel ranges (lowest and highest position, mm) of the modules' motors by device id
-        /// ("XM1092 id"; 5 the dosing lift).
+        /// ("XM1092 id"; 5 the dosing lift, 8 the sample changer).
         /// </summary>
-        public Dictionary<string, decimal[]> MotorRanges { get; } = new Dictionary<string, decimal[]> { ["5"] = new[] { 0.48m, 5.59m } };
+        public Dictionary<string, decimal[]> MotorRanges { get; } = new Dictionary<string, decimal[]> { ["5"] = new[] { 0.48m, 5.59m }, ["8"] = new[] { 0.2m, 31m } };
 
         /// <summary>
         /// The dosing lift's position ("XM0058 n": 0 home, 1 lowest, 2 safe, 3 dosing).

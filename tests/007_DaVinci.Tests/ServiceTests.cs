@@ -373,7 +373,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
             {
                 program.Instrument.SampleChangerSlot = 5;
                 program.Instrument.LiftPosition = 2;
-                program.Instrument.MotorRanges["8"] = new[] { 0.2m, 31m };
                 await program.ConnectAsync();
                 var activity = await program.StartActivityAsync<SampleChangerTestActivity>();
                 var options = activity.Checklist.Single(item => item.Identifier == "PerformTheMotorTest").Options.ToList();
@@ -401,7 +400,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         {
             using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))
             {
-                program.Instrument.MotorRanges["8"] = new[] { 0.2m, 31m };
                 var records = new PRIRONOR.Calralio.Tests.Harness.RecordTexts();
                 program.RecordService.AddProcessor(records);
                 await program.ConnectAsync();

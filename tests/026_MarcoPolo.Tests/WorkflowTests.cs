@@ -83,34 +83,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         /// <summary>
-        /// The maintenance from its menu item, its screens made as the shell makes them: the cleaning, the inspection and
-        /// the function check of its cleaning and inspection are checked off on their screens, all passed, then Finish.
-        /// </summary>
-        [Fact]
-        public async Task Maintenance_FunctionCheckOfTheCleaningAndInspection_IsCheckedOffOnItsScreenAndRecorded()
-        {
-            using (var program = new Program("LA204C"))
-            {
-                await program.ConnectAsync();
-                var screens = program.MakeScreens();
-                var maintenance = (BaseClasses.Workflow.Maintenance.MaintenanceBaseExecutable)await program.StartExecutableAsync<LAintCal.Workflow.Maintenance.MaintenanceExecutable>();
-                var cleaningAndInspection = (ICleaningAndInspectionWorkflow)typeof(BaseClasses.Workflow.Maintenance.MaintenanceBaseExecutable)
-                    .GetField("_cleaningAndInspectionWorkflow", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(maintenance);
-                var steps = cleaningAndInspection.Chapters.Single().Items.Take(3).ToArray();
-
-                await program.CheckOffAsync(maintenance, ExecutorResult.Passed, steps);
-
-                var functionCheck = screens.Keys.OfType<FunctionTestActivity>().Single();
-                Assert.Equal(functionCheck.GetType().FullName + "ViewModel", screens[functionCheck].GetType().FullName);
-                Assert.Equal(ExecutorResult.Passed, steps[2].Result);
-                Assert.True(cleaningAndInspection.CanStartItem(cleaningAndInspection.Chapters.Single().Items.ElementAt(3)));
-                await Program.Until(() => program.Records.Texts.Any(texts => texts[0] == typeof(FunctionTestActivity).FullName));
-            }
-        }
-
-        /// <summary>
-        /// The function check of the maintenance's cleaning and inspection, started on its screen, one item ticked, then
-        /// reset (confirmed) and started again: its new items all ticked Pass offer Finish, which ends it passed and recorded.
+        /// The maintenance from its menu item, its screens made as the shell makes them: the cleaning and the inspection of
+        /// its cleaning and inspection checked off, then the function check started on its screen, one item ticked, reset
+        /// (confirmed) and started again: its new items all ticked Pass offer Finish, which ends it passed and recorded and
+        /// opens the step after it.
         /// </summary>
         [Fact]
         public async Task Maintenance_FunctionCheckResetOnItsScreen_IsCheckedOffAgainAndRecorded()
@@ -140,6 +116,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
                 screen.ProceedCommand.Execute();
                 await Program.Until(() => functionCheck.State == Activity.Checklist.ChecklistActivityState.Finished);
                 Assert.Equal(ExecutorResult.Passed, steps[2].Result);
+                Assert.True(cleaningAndInspection.CanStartItem(cleaningAndInspection.Chapters.Single().Items.ElementAt(3)));
                 await Program.Until(() => program.Records.Texts.Any(texts => texts[0] == typeof(FunctionTestActivity).FullName));
             }
         }
