@@ -5,6 +5,8 @@ using PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor;
 using PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.LevelSensor;
 using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity;
+using PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.AdjustmentHistory.ServiceAdjustmentHistory;
+using PRIRONOR.Calralio.Sics.Balance;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using Xunit;
 
@@ -154,8 +156,9 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
 
         /// <summary>
         /// The internal service sensitivity adjustment from its menu item on an HE analyzer in service mode, its screen made
-        /// as the shell makes it: Start, the analyzer adjusts with its built-in weight ("XP0602") and adds the adjustment to
-        /// its history, and Finish writes the record.
+        /// as the shell's view model locator makes it: Start, the analyzer adjusts with its built-in weight ("XP0602") and adds
+        /// the adjustment to its history, and Finish writes the record; then the service adjustment history from its menu item
+        /// lists it (the history's own screen holds a WPF view, which Mono lacks, so no screens are made for every activity).
         /// </summary>
         [Fact]
         public async Task InternalServiceSensitivityAdjustment_AdjustsWithTheBuiltInWeightAndRecordsIt()
@@ -164,9 +167,9 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
             {
                 program.Instrument.SensitivityError = 0.0001m;
                 await program.ConnectAsync();
-                var screens = program.MakeScreens();
                 var activity = await program.ActivateAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
-                var screen = (Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivityViewModel)screens[activity];
+                var screen = (Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivityViewModel)program.Core.RetrieveInstance<IViewModel>(
+                    activity.GetType().FullName + "ViewModel", "activity", activity);
 
                 screen.ProceedCommand.Execute();
                 await Program.Until(() => activity.State == Calralio.Balance.BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentState.ReadyToFinish);
@@ -181,6 +184,11 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
                         return program.Records.Texts.Any(texts => texts[0] == activity.GetType().FullName);
                     }
                 });
+
+                var item = (AdjustmentHistoryItem)(await program.ActivateAsync<ServiceAdjustmentHistoryActivity>()).HistoryItems.Single();
+                Assert.Equal(AdjustmentType.InternalTestweight, item.Type);
+                Assert.Equal(program.Instrument.InternalWeightGram, item.ReferenceWeight.Gram);
+                Assert.Equal(0.0001m, item.Deviation);
             }
         }
 

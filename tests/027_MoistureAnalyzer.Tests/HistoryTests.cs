@@ -56,34 +56,6 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
             }
         }
 
-        /// <summary>
-        /// The internal service sensitivity adjustment from its menu item, its screen made as the shell makes it; then the
-        /// service adjustment history from its menu item lists the adjustment the analyzer made with its built-in weight.
-        /// </summary>
-        [Fact]
-        public async Task ServiceAdjustmentHistory_ListsTheInternalServiceSensitivityAdjustmentJustMade()
-        {
-            using (var program = new Program("HE60"))
-            {
-                program.Instrument.SensitivityError = 0.000026m;
-                await program.ConnectAsync();
-                var adjustment = await program.ActivateAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
-                // As the shell's view model locator finds it (the history's own screen holds a WPF view, which Mono lacks).
-                var screen = (Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivityViewModel)program.Core.RetrieveInstance<IViewModel>(
-                    adjustment.GetType().FullName + "ViewModel", "activity", adjustment);
-                screen.ProceedCommand.Execute();
-                await Program.Until(() => adjustment.State == Calralio.Balance.BaseClasses.Sensitivity.Adjustment.SensitivityAdjustmentState.ReadyToFinish);
-                screen.ProceedCommand.Execute();
-
-                var activity = await program.ActivateAsync<ServiceAdjustmentHistoryActivity>();
-
-                var item = (AdjustmentHistoryItem)activity.HistoryItems.Single();
-                Assert.Equal(AdjustmentType.InternalTestweight, item.Type);
-                Assert.Equal(program.Instrument.InternalWeightGram, item.ReferenceWeight.Gram);
-                Assert.Equal(0.000026m, item.Deviation);
-            }
-        }
-
         [Fact]
         public async Task BridgeFirmwareHistory_ReadsNameIdVersionTimeAndTheJoinedUser_DropsAnEntryWithAnInvalidDate()
         {

@@ -56,7 +56,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         /// </summary>
         public async Task<T> ActivateAsync<T>() where T : class, IActivity
         {
-            return (T)await Executor.ActivateActivityAsync(MenuItem(typeof(T)), ActivationFlags.IsUserActivity);
+            return (T)await Executor.ActivateActivityAsync(MenuItem(typeof(T)), ActivationFlags.IsUserActivity | ActivationFlags.Enqueue);
         }
 
         public IItem MenuItem(Type type)
