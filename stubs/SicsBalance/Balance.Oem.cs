@@ -1,7 +1,8 @@
 // Stands in for a SICS balance (continued): an OEM weigh module (a weighing bridge, see Modules), which tells its mode
 // with "I26", switches it with "XP0600" without an unlocked command set, lists its component versions, reads its hardware
 // identification once the boot monitor commands are open, and runs its own adjustment commands (linearity "XP0632", external service sensitivity "XP0624", external user sensitivity "C2" with
-// the adjustment weight "M19", internal service sensitivity "XP0602" with the built-in weight, factory zero "XP0620"/"XP0625"). A linearity adjustment with external weights (this
+// the adjustment weight "M19", internal service sensitivity "XP0602" with the built-in weight (a WMF module's in the
+// balances' default layout), factory zero "XP0620"/"XP0625"). A linearity adjustment with external weights (this
 // module's "XP0632", a modular balance's "XP0622") asks for each load and goes on once the operator has it on the
 // pan; the next command ends it. With step control on ("C5 1" for the user adjustment,
 // "XP0620 1" for the service adjustments) the user adjustment waits for the operator ("C") to take its result and the
@@ -86,8 +87,9 @@ namespace SicsBalance
                 case "XP0623":
                     return args.Count == 1 && args[0] == "C" ? OemContinue(code) : _serviceStepControl ? OemStandardAdjustment(args) : null;
                 case "XP0602":
-                    // In the module's layout of a step with its built-in weight ("R"), as its other adjustments' steps.
-                    return ServiceInternalAdjustment(code, code + " B 1 R 0 \"\" " + Format(InternalWeightGram));
+                    // In the module's layout of a step with its built-in weight ("R"), as its other adjustments' steps; a WMF
+                    // module in the balances' default layout ("B n 0").
+                    return Model == "WMF" ? ServiceInternalAdjustment(code) : ServiceInternalAdjustment(code, code + " B 1 R 0 \"\" " + Format(InternalWeightGram));
                 default:
                     return null;
             }

@@ -368,18 +368,22 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
-        /// CALDANOR's internal service sensitivity adjustment from its menu item with its screen made as the shell makes it:
-        /// Start, the module adjusts in service mode with its built-in weight ("XP0602") and adds its entry to the history,
-        /// and Finish writes the record.
+        /// A module's internal service sensitivity adjustment from its menu item with its screen made as the shell makes it
+        /// (CALDANOR's own, WMF's the balance base's): Start, the module adjusts in service mode with its built-in weight
+        /// ("XP0602") and adds its entry to the history, and Finish writes the record; with a load on the pan it fails.
         /// </summary>
-        [Fact]
-        public async Task CaldanorInternalServiceSensitivityAdjustmentFromTheMenu_AdjustsWithTheBuiltInWeightAndRecordsIt()
+        [Theory]
+        [InlineData("CALDANOR", 0)]
+        [InlineData("WMF", 0)]
+        [InlineData("WMF", 50)]
+        public async Task InternalServiceSensitivityAdjustmentFromTheMenu_AdjustsWithTheBuiltInWeightAndRecordsIt(string model, int load)
         {
-            using (var program = StandardAdjustmentTests.Specified("CALDANOR"))
+            using (var program = StandardAdjustmentTests.Specified(model))
             {
                 var records = new Calralio.Tests.Harness.RecordTexts();
                 program.RecordService.AddProcessor(records);
                 await program.ConnectAsync();
+                program.Instrument.LoadGram = load;
                 var screens = program.MakeScreens();
                 var activity = await program.StartAsync<Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivity>();
                 var screen = (Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensitivity.InternalServiceSensitivityAdjustmentActivityViewModel)screens[activity];
@@ -388,9 +392,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 await Program.Until(() => activity.State == SensitivityAdjustmentState.ReadyToFinish);
                 screen.ProceedCommand.Execute();
 
-                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Equal(load == 0 ? ExecutorResult.Passed : ExecutorResult.Failed, activity.Result);
                 Assert.Contains("XP0602", program.Instrument.ReceivedLines);
-                Assert.Equal(new[] { "1 internal 0.2000" }, program.Instrument.AdjustmentHistory);
+                Assert.Equal(load == 0 ? new[] { "1 internal 0.2000" } : new string[0], program.Instrument.AdjustmentHistory);
                 await Program.Until(() => records.Texts.Any(texts => texts[0] == activity.GetType().FullName));
             }
         }
