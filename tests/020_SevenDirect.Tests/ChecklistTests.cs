@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
@@ -8,6 +9,8 @@ using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Checkli
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.ParameterCheck;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.VisualChecksAndCleaning;
+using PRIRONOR.Calralio.Core.Record;
+using PRIRONOR.Calralio.Record;
 using Xunit;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
@@ -37,6 +40,49 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
             }
         }
 
+        /// <summary>
+        /// Visual checks from the menu item on the screen the shell makes: two rows ticked, Reset confirmed (the screen is
+        /// told of the new rows), then every row the tables now hold answered; the screen's Finish ends the checklist
+        /// Passed with its record.
+        /// </summary>
+        [Fact]
+        public async Task VisualChecks_AnsweredAfterReset_TheScreensFinishEndsItPassedWithItsRecord()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordTypes();
+                ((RecordService)program.Container.GetInstance<IRecordService>()).AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<VisualChecksAndCleaningActivity>();
+                var screen = (VisualChecksAndCleaningActivityViewModel)screens[activity];
+                screen.CancelConfirmationRequest.Raised += (sender, e) => { ((Prism.Interactivity.InteractionRequest.IConfirmation)e.Context).Confirmed = true; e.Callback(); };
+                foreach (var item in activity.ChecklistTables.SelectMany(table => table.Checklist).Take(2))
+                {
+                    item.Options[0].IsChecked = true;
+                }
+
+                var told = false;
+                screen.ChecklistTables.First().PropertyChanged += (sender, e) => told |= e.PropertyName == "Checklist";
+                screen.ResetCommand.Execute();
+                Assert.True(told);
+                foreach (var item in activity.ChecklistTables.SelectMany(table => table.Checklist))
+                {
+                    item.Options[0].IsChecked = true;
+                }
+
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                for (int wait = 0; wait < 500 && activity.State != ChecklistActivityState.Finished; wait++)
+                {
+                    await Task.Delay(20);
+                }
+
+                Assert.Equal(ExecutorResult.Passed, activity.Result);
+                Assert.Contains(typeof(VisualChecksAndCleaningActivity).FullName, records);
+            }
+        }
+
         [Fact]
         public async Task ParameterCheck_PowerUpNotOk_AsksForTheInstrumentToBeRestartedBeforeItCanFinish()
         {
@@ -59,6 +105,39 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
                 Assert.Equal(ChecklistActivityState.AskForRestartState, activity.State);
                 await Assert.ThrowsAsync<InvalidOperationException>(() => activity.Finish());
             }
+        }
+
+        /// <summary>
+        /// The types of the records the program writes.
+        /// </summary>
+        private sealed class RecordTypes : List<string>, IRecordProcessor
+        {
+            public Task ProcessAsync(Record.Record record, string deviceSerialNumber)
+            {
+                Add(record.Type);
+                return Task.FromResult(0);
+            }
+        }
+    }
+
+    internal static class ProgramScreens
+    {
+        /// <summary>
+        /// From now on the view model of each screen is made as the shell makes it: when the executor's current activity
+        /// changes, once per activity.
+        /// </summary>
+        public static Dictionary<IModel, IViewModel> MakeScreens(this Program program)
+        {
+            var screens = new Dictionary<IModel, IViewModel>();
+            program.Executor.PropertyChanged += (sender, e) =>
+            {
+                var activity = program.Executor.CurrentActivity;
+                if (e.PropertyName == nameof(program.Executor.CurrentActivity) && activity != null && !screens.ContainsKey(activity))
+                {
+                    screens.Add(activity, program.Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity));
+                }
+            };
+            return screens;
         }
     }
 }

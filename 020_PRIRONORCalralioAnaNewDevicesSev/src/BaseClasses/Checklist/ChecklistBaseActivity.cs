@@ -30,6 +30,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
     {
         protected ICore Core { get; private set; }
         protected IDeviceCommunication DeviceCommunication { get; private set; }
+        private bool _watching;
         
         public IEnumerable<ChecklistTable> ChecklistTables { get; protected set; }
 
@@ -76,9 +77,18 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
 
         protected override void OnReset()
         {
+            // While active the handlers move from the old rows' options to the new ones.
+            foreach (var option in ChecklistTables.Where(table => _watching).SelectMany(table => table.Checklist).SelectMany(item => item.Options))
+            {
+                option.PropertyChanged -= Item_PropertyChanged;
+            }
             foreach (var table in ChecklistTables)
             {
                 table.Reset();
+            }
+            foreach (var option in ChecklistTables.Where(table => _watching).SelectMany(table => table.Checklist).SelectMany(item => item.Options))
+            {
+                option.PropertyChanged += Item_PropertyChanged;
             }
             base.OnReset();
         }
@@ -89,6 +99,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
         /// </summary>
         protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
+            _watching = true;
             foreach (var option in ChecklistTables.SelectMany(table => table.Checklist).SelectMany(item => item.Options))
             {
                 option.PropertyChanged += Item_PropertyChanged;
@@ -99,6 +110,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
 
         protected override void OnDeactivate()
         {
+            _watching = false;
             foreach (var option in ChecklistTables.SelectMany(table => table.Checklist).SelectMany(item => item.Options))
             {
                 option.PropertyChanged -= Item_PropertyChanged;

@@ -29,6 +29,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
         {
             // Checklist stays null until Reset has run once.
             _items = _checklistItems.Checklist;
+            RaisePropertyChanged("Checklist");
         }
     }
 }
