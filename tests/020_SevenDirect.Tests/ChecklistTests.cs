@@ -119,25 +119,4 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
             }
         }
     }
-
-    internal static class ProgramScreens
-    {
-        /// <summary>
-        /// From now on the view model of each screen is made as the shell makes it: when the executor's current activity
-        /// changes, once per activity.
-        /// </summary>
-        public static Dictionary<IModel, IViewModel> MakeScreens(this Program program)
-        {
-            var screens = new Dictionary<IModel, IViewModel>();
-            program.Executor.PropertyChanged += (sender, e) =>
-            {
-                var activity = program.Executor.CurrentActivity;
-                if (e.PropertyName == nameof(program.Executor.CurrentActivity) && activity != null && !screens.ContainsKey(activity))
-                {
-                    screens.Add(activity, program.Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity));
-                }
-            };
-            return screens;
-        }
-    }
 }

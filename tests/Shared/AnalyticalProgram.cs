@@ -174,6 +174,24 @@ namespace PRIRONOR.Calralio.Tests.Harness
         }
 
         /// <summary>
+        /// From now on the view model of each screen is made as the shell makes it: when the executor's current activity
+        /// changes, once per activity.
+        /// </summary>
+        public Dictionary<IModel, IViewModel> MakeScreens()
+        {
+            var screens = new Dictionary<IModel, IViewModel>();
+            Executor.PropertyChanged += (sender, e) =>
+            {
+                var activity = Executor.CurrentActivity;
+                if (e.PropertyName == nameof(Executor.CurrentActivity) && activity != null && !screens.ContainsKey(activity))
+                {
+                    screens.Add(activity, Core.RetrieveInstance<IViewModel>(activity.GetType().FullName + "ViewModel", "activity", activity));
+                }
+            };
+            return screens;
+        }
+
+        /// <summary>
         /// Starts the menu item of the type given, as the shell's menu does.
         /// </summary>
         protected async Task<T> StartAsync<T>(Type type) where T : class

@@ -78,7 +78,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
         protected override void OnReset()
         {
             // While active the handlers move from the old rows' options to the new ones.
-            foreach (var option in ChecklistTables.Where(table => _watching).SelectMany(table => table.Checklist).SelectMany(item => item.Options))
+            foreach (var option in (_watching ? ChecklistTables : Enumerable.Empty<ChecklistTable>()).SelectMany(table => table.Checklist).SelectMany(item => item.Options))
             {
                 option.PropertyChanged -= Item_PropertyChanged;
             }
@@ -86,7 +86,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
             {
                 table.Reset();
             }
-            foreach (var option in ChecklistTables.Where(table => _watching).SelectMany(table => table.Checklist).SelectMany(item => item.Options))
+            foreach (var option in (_watching ? ChecklistTables : Enumerable.Empty<ChecklistTable>()).SelectMany(table => table.Checklist).SelectMany(item => item.Options))
             {
                 option.PropertyChanged += Item_PropertyChanged;
             }
