@@ -338,6 +338,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         [InlineData("SELDEVEX", typeof(SELDEVEX.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity), new[] { "XP0624 100" }, null)]
         [InlineData("SELDEVEX", typeof(SELDEVEX.Adjustment.Sensitivity.ExternalUser.ExternalUserSensitivityAdjustmentActivity), new[] { "C2" }, null)]
         [InlineData("WMS", typeof(JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivity), new[] { "XP0601 100" }, "1 external 0.1801")]
+        [InlineData("TORDEVIO", typeof(JALRATO.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityJalratoAdjustmentActivity), new[] { "XP0624 100" }, null)]
         public async Task ExternalSensitivityAdjustmentFromTheMenu_StartsOnItsScreenWithTheTechniciansWeightAndIsRecorded(string model, System.Type item, string[] lines, string entry)
         {
             using (var program = StandardAdjustmentTests.Specified(model))

@@ -35,6 +35,10 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.JALRATO.Adjustment.Sensitivity.E
             {
                 Settings.SetDefinitionUnit(Unit.Gram);
             }
+
+            // An OEM module's adjustment sends the reference weight in the unit the settings read.
+            if (Adjustment is BaseClasses.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityBaseAdjustment oemAdjustment)
+                oemAdjustment.DefinitionUnit = Settings.DefinitionUnit;
         }
 
         protected override async Task RunAsync(CancellationToken cancellationToken)
