@@ -369,13 +369,15 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
 
         /// <summary>
         /// A module's internal service sensitivity adjustment from its menu item with its screen made as the shell makes it
-        /// (CALDANOR's own, WMF's the balance base's): Start, the module adjusts in service mode with its built-in weight
+        /// (CALDANOR's and TORDEVIO's own, WMF's the balance base's): Start, the module adjusts in service mode with its built-in weight
         /// ("XP0602") and adds its entry to the history, and Finish writes the record; with a load on the pan it fails.
         /// </summary>
         [Theory]
         [InlineData("CALDANOR", 0)]
         [InlineData("WMF", 0)]
         [InlineData("WMF", 50)]
+        [InlineData("TORDEVIO", 0)]
+        [InlineData("TORDEVIO", 50)]
         public async Task InternalServiceSensitivityAdjustmentFromTheMenu_AdjustsWithTheBuiltInWeightAndRecordsIt(string model, int load)
         {
             using (var program = StandardAdjustmentTests.Specified(model))
