@@ -83,6 +83,42 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
             }
         }
 
+        /// <summary>
+        /// Parameter check from the menu item on the screen the shell makes: with a row open Finish is not offered; with
+        /// the last row, D), answered Not ok, the screen's Finish ends it not Passed with its record.
+        /// </summary>
+        [Fact]
+        public async Task ParameterCheck_ARowOpenThenOneNotOk_FinishIsHeldBackThenEndsItFailedWithItsRecord()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordTypes();
+                ((RecordService)program.Container.GetInstance<IRecordService>()).AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<ParameterCheckActivity>();
+                var screen = (ParameterCheckActivityViewModel)screens[activity];
+                var items = activity.ChecklistTables.Single().Checklist.ToList();
+                foreach (var item in items.Where(item => item.Identifier != "ParameterCheckChecklist4"))
+                {
+                    item.Options[0].IsChecked = true;
+                }
+
+                Assert.False(screen.ProceedCommand.CanExecute());
+                // D) Date and time: not set correctly.
+                items.Single(item => item.Identifier == "ParameterCheckChecklist4").Options[1].IsChecked = true;
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                for (int wait = 0; wait < 500 && activity.State != ChecklistActivityState.Finished; wait++)
+                {
+                    await Task.Delay(20);
+                }
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Contains(typeof(ParameterCheckActivity).FullName, records);
+            }
+        }
+
         [Fact]
         public async Task ParameterCheck_PowerUpNotOk_AsksForTheInstrumentToBeRestartedBeforeItCanFinish()
         {

@@ -127,10 +127,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
         
         protected override ExecutorResult GetExecutorResult()
         {
-            // Single assumes exactly one ticked option per item; a table with no options counts as
-            // Ok.
+            // Single assumes exactly one ticked option per item; a Nok answer fails the checklist,
+            // and a table with no options counts as Ok.
             return ChecklistOptions.Any()
-                ? ChecklistTables.All(table => table.Checklist.All(item => item.Options.Single(option => option.IsChecked)
+                ? ChecklistTables.Any(table => table.Checklist.Any(item => item.Options.Single(option => option.IsChecked).RelatedResult == ExecutorResult.Nok)) ? ExecutorResult.Nok
+                : ChecklistTables.All(table => table.Checklist.All(item => item.Options.Single(option => option.IsChecked)
                                                        .RelatedResult != ExecutorResult.WarningOccured)) ? ExecutorResult.Ok : ExecutorResult.WarningOccured
                 : ExecutorResult.Ok;
         }
