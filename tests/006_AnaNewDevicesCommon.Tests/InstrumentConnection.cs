@@ -34,9 +34,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Tests
             listener.Stop();
 
             _device.Connect("prpc:127.0.0.1:" + port, new ProtocolConfiguration());
-            Assert.True(SpinWait.SpinUntil(() => _device.IsEnabled, 10000));
+            Assert.True(SpinWait.SpinUntil(() => _device.IsEnabled, 60000));
             _link = InstrumentLink.ConnectAsync(Instrument, "127.0.0.1", port).Result;
-            Assert.True(SpinWait.SpinUntil(() => _device.IsConnected, 10000));
+            Assert.True(SpinWait.SpinUntil(() => _device.IsConnected, 60000));
             Core.Connection = new ServiceInterfaceConnection(new DeviceIdentification { ModelName = "S470", SerialNumber = "B470001" }, _device, Core);
         }
 

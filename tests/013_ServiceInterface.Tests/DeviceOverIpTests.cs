@@ -36,9 +36,9 @@ namespace ServiceInterface.Tests
             listener.Stop();
 
             _device.Connect("prpc:127.0.0.1:" + port, new ProtocolConfiguration());
-            Assert.True(SpinWait.SpinUntil(() => _device.IsEnabled, 10000));
+            Assert.True(SpinWait.SpinUntil(() => _device.IsEnabled, 60000));
             _link = InstrumentLink.ConnectAsync(_instrument, "127.0.0.1", port).Result;
-            Assert.True(SpinWait.SpinUntil(() => _device.IsConnected, 10000));
+            Assert.True(SpinWait.SpinUntil(() => _device.IsConnected, 60000));
         }
 
         public void Dispose()

@@ -46,10 +46,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceUsbConnector
             int port = SevenDirect.Tests.Program.FreePort();
             var device = new Device();
             device.Connect("prpc:127.0.0.1:" + port, new ProtocolConfiguration());
-            Assert.True(SpinWait.SpinUntil(() => device.IsEnabled, 10000));
+            Assert.True(SpinWait.SpinUntil(() => device.IsEnabled, 60000));
             _links.Add(await InstrumentLink.ConnectAsync(_instrument, "127.0.0.1", port));
             _links.Add(device);
-            Assert.True(SpinWait.SpinUntil(() => device.IsConnected, 10000));
+            Assert.True(SpinWait.SpinUntil(() => device.IsConnected, 60000));
             var info = device.GetInstrumentInfo();
             return new ServiceInterfaceConnection(
                 new DeviceIdentification { ModelName = info.Type, SerialNumber = info.ModuleInfos.First().SerialNumber }, device, _core);

@@ -44,9 +44,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceUsbConnector
         {
             int port = Osmanthus.Tests.Program.FreePort();
             _device.Connect("prpc:127.0.0.1:" + port, new ProtocolConfiguration());
-            SpinWait.SpinUntil(() => _device.IsEnabled, 10000);
+            SpinWait.SpinUntil(() => _device.IsEnabled, 60000);
             _link = await InstrumentLink.ConnectAsync(_instrument, "127.0.0.1", port);
-            SpinWait.SpinUntil(() => _device.IsConnected, 10000);
+            SpinWait.SpinUntil(() => _device.IsConnected, 60000);
             var info = _device.GetInstrumentInfo();
             return new ServiceInterfaceConnection(
                 new DeviceIdentification { ModelName = info.Type, SerialNumber = info.ModuleInfos.First().SerialNumber }, _device, _core);

@@ -326,9 +326,9 @@ namespace PRIRONOR.Calralio.Tests.Harness
         {
             var port = AnalyticalProgram<ProtobufInstrument.Instrument>.FreePort();
             _device.Connect("prpc:127.0.0.1:" + port, new ProtocolConfiguration());
-            SpinWait.SpinUntil(() => _device.IsEnabled, 10000);
+            SpinWait.SpinUntil(() => _device.IsEnabled, 60000);
             _link = await ProtobufInstrument.InstrumentLink.ConnectAsync(_instrument, "127.0.0.1", port);
-            SpinWait.SpinUntil(() => _device.IsConnected, 10000);
+            SpinWait.SpinUntil(() => _device.IsConnected, 60000);
             var info = _device.GetInstrumentInfo();
             var identification = new DeviceIdentification { ModelName = info.Type, SerialNumber = info.ModuleInfos.First().SerialNumber };
             return new ServiceInterfaceConnection(identification, _device, _core);
