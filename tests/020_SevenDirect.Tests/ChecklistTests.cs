@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Checklist;
+using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Checklist.ParameterCheck;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Device;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.ParameterCheck;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Checklist.VisualChecksAndCleaning;
@@ -119,13 +120,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
             }
         }
 
+        /// <summary>
+        /// Parameter check from the menu item on the screen the shell makes, A) answered Not ok: it asks for the instrument to
+        /// be restarted and offers no Finish until the second power-up is counted (this machine has no USB, so the test
+        /// counts them as the activity's worker does); then the screen's Finish ends it Failed with its record.
+        /// </summary>
         [Fact]
-        public async Task ParameterCheck_PowerUpNotOk_AsksForTheInstrumentToBeRestartedBeforeItCanFinish()
+        public async Task ParameterCheck_PowerUpNotOk_AsksForTwoRestartsThenTheScreensFinishEndsItFailedWithItsRecord()
         {
             using (var program = new Program())
             {
+                var records = new RecordTypes();
+                ((RecordService)program.Container.GetInstance<IRecordService>()).AddProcessor(records);
                 await program.ConnectAsync();
+                var screens = program.MakeScreens();
                 var activity = await program.StartAsync<ParameterCheckActivity>();
+                var screen = (ParameterCheckActivityViewModel)screens[activity];
                 // It watches the instrument restart on the USB.
                 Assert.IsType<SevenDirectDeviceCommunication>(typeof(ChecklistBaseActivity)
                     .GetProperty("DeviceCommunication", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(activity));
@@ -137,9 +147,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
 
                 // A): the instrument showed errors while powering up.
                 items[0].Options[1].IsChecked = true;
+                for (int powerUps = 1; powerUps <= 2; powerUps++)
+                {
+                    Assert.Equal(ChecklistActivityState.AskForRestartState, activity.State);
+                    Assert.False(screen.ProceedCommand.CanExecute());
+                    typeof(ParameterCheckBaseActivity).GetField("_deviceDetectedCounter", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(activity, powerUps);
+                    typeof(ParameterCheckBaseActivity).GetMethod("Item_PropertyChanged", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(activity, new object[] { activity, null });
+                }
 
-                Assert.Equal(ChecklistActivityState.AskForRestartState, activity.State);
-                await Assert.ThrowsAsync<InvalidOperationException>(() => activity.Finish());
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                for (int wait = 0; wait < 500 && activity.State != ChecklistActivityState.Finished; wait++)
+                {
+                    await Task.Delay(20);
+                }
+
+                Assert.Equal(ExecutorResult.Failed, activity.Result);
+                Assert.Contains(typeof(ParameterCheckActivity).FullName, records);
             }
         }
 

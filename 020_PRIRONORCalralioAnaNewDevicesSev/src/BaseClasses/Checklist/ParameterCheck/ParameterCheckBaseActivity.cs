@@ -221,12 +221,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Che
             var accessLevelReplaced = ChecklistTables.First().Checklist.First(checklist => checklist.Identifier == "ParameterCheckChecklist1").Options.First(option => option.Name == Properties.AnaSevenText.Replaced).IsChecked;
             var powerOffNotOk = ChecklistTables.First().Checklist.First(checklist => checklist.Identifier == "ParameterCheckChecklist5").Options.First(option => option.Name == Properties.AnaSevenText.NotOk).IsChecked;
             var powerOffReplaced = ChecklistTables.First().Checklist.First(checklist => checklist.Identifier == "ParameterCheckChecklist5").Options.First(option => option.Name == Properties.AnaSevenText.Replaced).IsChecked;
-            // Not all checked while any item is still unanswered; then completed if fewer than two
-            // restarts have been seen and neither item A) nor E) is marked not ok, or either of
-            // them is marked replaced; otherwise ask for a restart.
+            // Not all checked while any item is still unanswered; then completed once two restarts
+            // have been seen, or if neither item A) nor E) is marked not ok, or either of them is
+            // marked replaced; otherwise ask for a restart.
             State = ChecklistTables.Any(table => table.Checklist.Any(item => item.Options.All(option => !option.IsChecked)))
                 ? Activity.Checklist.ChecklistActivityState.NotAllChecked
-                : (!_deviceHasRestartedTwice && !accessLevelNotOk && !powerOffNotOk) ||
+                : (_deviceHasRestartedTwice || !accessLevelNotOk && !powerOffNotOk) ||
                  accessLevelReplaced || powerOffReplaced
                 ? Activity.Checklist.ChecklistActivityState.ListCompletedState
                 : Activity.Checklist.ChecklistActivityState.AskForRestartState;
