@@ -68,7 +68,6 @@ namespace ProtobufInstrument
                 Properties["Setup.Device." + counter] = new MProperty { ValueInt32 = 0 };
             }
 
-            MethodDuration = 600;
             RunningNotificationInterval = 100;
             MethodWork = Run;
         }

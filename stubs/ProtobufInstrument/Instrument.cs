@@ -53,9 +53,10 @@ namespace ProtobufInstrument
         public Func<string, string, IDictionary<string, byte[]>> MethodWork { get; set; }
 
         /// <summary>
-        /// How long a method runs, in milliseconds.
+        /// How long a method runs, in milliseconds: seconds, as an instrument's method does, far longer than the program
+        /// takes to follow a run it started (it takes the run's notifications only once the start has returned).
         /// </summary>
-        public int MethodDuration { get; set; } = 100;
+        public int MethodDuration { get; set; } = 3000;
 
         /// <summary>
         /// Every how many milliseconds of a run the instrument notifies that the method is running;

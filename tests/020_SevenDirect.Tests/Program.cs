@@ -24,7 +24,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
         }
 
         public Program(string firmware = "1.0.3")
-            : base("lars-", new SevenDirectInstrument(Model, SerialNumber, firmware) { MethodDuration = 50 }, new[] { typeof(Activities.HomeActivity.HomeActivity) },
+            : base("lars-", new SevenDirectInstrument(Model, SerialNumber, firmware), new[] { typeof(Activities.HomeActivity.HomeActivity) },
                 new[] { typeof(CommonBaseConstants), typeof(WorkflowBase.Checklist.WorkflowChecklistBaseActivity) }, new[] { typeof(Connectors.SevenServiceUsbConnector.ISevenServiceUsbDevice) })
         {
             Store.LocalFolder = BasePath + "DSM";

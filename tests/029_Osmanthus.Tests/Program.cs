@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests
         }
 
         public Program(string model = "Easy UV")
-            : base("lars-", new OsmanthusInstrument(model, SerialNumber, "1.2.0") { MethodDuration = 50 },
+            : base("lars-", new OsmanthusInstrument(model, SerialNumber, "1.2.0"),
                 new[] { typeof(ExecutorBaseActivity), typeof(Device.EasyUv.HomeActivity.HomeActivity), typeof(Device.EasyVis.HomeActivity.HomeActivity) },
                 new[] { typeof(CommonBaseConstants), typeof(WorkflowBase.Checklist.WorkflowChecklistBaseActivity) }, new[] { typeof(Connectors.SevenServiceUsbConnector.ISevenServiceUsbDevice) })
         {

@@ -53,6 +53,15 @@ namespace PRIRONOR.Calralio.Tests.Harness
         private readonly DsmServerHost _dsmServer;
         private readonly TcpBalance _lan;
 
+        static BalanceProgram()
+        {
+            // Mono's WCF holds pool threads while the DSM stand-in's host listens and while the program's DSM client waits
+            // for its answer, more than the pool starts with during a connect; Mono adds threads to a starved pool only
+            // slowly, the more slowly the busier the machine. Threads at hand from the start keep the program's own work
+            // from waiting behind them.
+            ThreadPool.SetMinThreads(64, 64);
+        }
+
         /// <param name="name">The start of the name of the run's folder in the temporary folder.</param>
         /// <param name="devices">The family's assembly files, for Extension\Device.</param>
         /// <param name="shared">The library files, for Extension\Shared.</param>
