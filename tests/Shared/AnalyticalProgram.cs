@@ -202,6 +202,17 @@ namespace PRIRONOR.Calralio.Tests.Harness
                 : (T)(object)await Executor.ActivateActivityAsync(item, Activation);
         }
 
+        /// <summary>
+        /// A technician's pause between a run's result showing and the next run started on the same executor: a
+        /// second, twenty times the 50 ms at which the executors poll a run, so even under the run's own load. The
+        /// result shows while the run's poller is still in its last wait; a run started before that wait ends clears
+        /// the stop flag the poller shares, and the old poller polls on beside the new run's and reads its results too.
+        /// </summary>
+        public static Task ReadTheResultAsync()
+        {
+            return Task.Delay(1000);
+        }
+
         public static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
