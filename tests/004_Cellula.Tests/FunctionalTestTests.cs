@@ -24,6 +24,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
 
                 await activity.StartDiagnosticsJob(1);
                 Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 15000));
+                await Program.ReadTheResultAsync();
                 await activity.StartDiagnosticsJob(2);
                 Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 15000));
 
@@ -44,6 +45,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
 
                 await activity.StartInterfaceTestJob(3);
                 Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 15000));
+                await Program.ReadTheResultAsync();
                 await activity.StartInterfaceTestJob(4);
                 Assert.True(SpinWait.SpinUntil(() => !activity.TestIsRunning, 15000));
 

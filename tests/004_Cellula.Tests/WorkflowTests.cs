@@ -115,6 +115,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                     program.Instrument.Slide = new ProtobufInstrument.Cellula.PvkSlide { TestName = slide, SerialNumber = "S-1", LotNumber = "L-" + (int)test, ExpiryYear = 2030, ExpiryMonth = 1, ReferenceConcentration = 100000, Tolerance = 10 };
                     await slides.StartConcentrationJob(test);
                     Assert.True(SpinWait.SpinUntil(() => !slides.TestIsRunning, 60000));
+                    await Program.ReadTheResultAsync();
                 }
 
                 Assert.True(slides.AreAllMandatoryTestsDone());
@@ -159,6 +160,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 {
                     await interfaceTests.StartInterfaceTestJob(job);
                     Assert.True(SpinWait.SpinUntil(() => !interfaceTests.TestIsRunning, 60000));
+                    await Program.ReadTheResultAsync();
                 }
 
                 await Finish(interfaceTests);
@@ -167,6 +169,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 {
                     await diagnostics.StartDiagnosticsJob(job);
                     Assert.True(SpinWait.SpinUntil(() => !diagnostics.TestIsRunning, 60000));
+                    await Program.ReadTheResultAsync();
                 }
 
                 Assert.True(diagnostics.AreAllMandatoryTestsDone());
