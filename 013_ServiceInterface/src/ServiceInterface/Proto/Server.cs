@@ -67,7 +67,8 @@ namespace ServiceInterface.Proto
 
         public void Startup()
         {
-            _task = Task.Run(() =>
+            // Assigned before it starts: IsEnabled, read in the handlers of the change raised below, reads it.
+            _task = new Task(() =>
             {
                 // Start runs on a worker task, so IsEnabled is raised from that thread, not the
                 // caller's.
@@ -75,6 +76,7 @@ namespace ServiceInterface.Proto
                 _server.Start();
                 RaisePropertyChanged("IsEnabled");
             });
+            _task.Start(TaskScheduler.Default);
         }
 
         public void Shutdown()
