@@ -376,7 +376,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration.Buret
                 // The spreadsheet is built on a worker thread so the file work does not block the
                 // caller; the path is stored on the checklist only after all of its tests have
                 // reported a result file.
-                calibrationChecklistTest.ResultFileFullPath = (await Task.Run(() => CreateExcelExportFile(_resultFileList[calibrationChecklistTest]))).ToString();
+                calibrationChecklistTest.ResultFileFullPath = (await Task.Run(() => CreateExcelExportFile(_resultFileList[calibrationChecklistTest])))?.ToString() ?? string.Empty;
             }
         }
 
