@@ -122,6 +122,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.ChecklistTest
         /// </summary>
         public void ResetTest()
         {
+            foreach (var option in Options)
+            {
+                option.IsChecked = false;
+            }
             SetResult(ExecutorResult.Failure);
             ResetErrorText();
         }
