@@ -81,9 +81,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters.Res
             // Append the activity's title.
             newRecord.AppendTitle(new Title { Key = ActivityNameTextId});
 
-            // Only the first property list is recorded, and an empty PropertiesToModify throws
-            // from First. Unselected counters are still listed, with No.
-            foreach (var prop in PropertiesToModify.First().List)
+            // Every property list is recorded. Unselected counters are still listed, with No.
+            foreach (var prop in PropertiesToModify.SelectMany(x => x.List))
             {
                 var parameter = new TranslatableParameter
                 {
