@@ -111,7 +111,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SwUpdate
         {
 
             //If the core enters offline when the software load is awaiting update to finish, make it finish.
-            if (_core.CoreState == CoreState.Offline)
+            if (_core.CoreState == CoreState.Offline && State == LoadSoftwareState.AwaitingFinishLoadFile)
             {
                 // Losing the connection during the update is taken as the device restarting, which
                 // lets the technician finish.
@@ -149,7 +149,18 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SwUpdate
                     // instruction and locks file selection while the transfer runs.
                     State = LoadSoftwareState.AwaitingFinishLoadFile;
 
-                    await _methodExecutor.InitiatBackup(CancellationTokenSource.Token, FileName);
+                    try
+                    {
+                        await _methodExecutor.InitiatBackup(CancellationTokenSource.Token, FileName);
+                    }
+                    catch (Exception)
+                    {
+                        // The transfer did not complete, so the flow returns to the load confirmation step.
+                        if (State == LoadSoftwareState.AwaitingFinishLoadFile)
+                        {
+                            State = LoadSoftwareState.AwaitingLoadFileConfirmation;
+                        }
+                    }
                     break;
                 case LoadSoftwareState.AwaitingFinishLoadFile:
                     // Only records success here. Completion is raised later from ReadyToFinish.
