@@ -178,6 +178,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SwUpdate
                         return new Instruction(Balance.Properties.Text.ClickNextToLoadTheFile);
                     case LoadSoftwareState.ReadyToFinish:
                     case LoadSoftwareState.FileLoadedToDevice:
+                    case LoadSoftwareState.LoadedWithWarnings:
                         return new Instruction(Properties.AquariusText.UpdateFinished + "\n" + Properties.AquariusText.PleaseCheckTheSoftwareVersionOnTheDevice, Balance.Properties.Text.ClickFinishToCloseTheActivity);
                     case LoadSoftwareState.AwaitingFinishLoadFile:
                         return new Instruction(Properties.AquariusText.SeeTheUpdateStatusOnTheDeviceDisplay, Properties.AquariusText.DoNotCloseThisTaskUntilTheUpdateHasFinished, InstructionCharacter.Exclamation);
@@ -202,6 +203,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SwUpdate
                     case LoadSoftwareState.AwaitingLoadFileConfirmation:
                     case LoadSoftwareState.AwaitingFinishLoadFile:
                     case LoadSoftwareState.None:
+                    case LoadSoftwareState.AwaitingWrongFileTypeConfirmation:
                         return PRIRONOR.Calralio.Properties.Text.Next;
                     case LoadSoftwareState.ReadyToFinish:
                         return PRIRONOR.Calralio.Properties.Text.Finish;
