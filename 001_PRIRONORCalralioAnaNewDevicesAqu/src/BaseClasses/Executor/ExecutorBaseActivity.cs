@@ -432,6 +432,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                 Section section = CreateReportSection();
                 CustomerReportFileHandler.AddDataToFile(section);
             }
+            CleanupMethod();
             _methodExecutor.Cleanup();
             Result = ExecutorResult.Cancelled;
             await base.OnCancelAsync();
