@@ -409,6 +409,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                                     }
 
                                     string fileNameWithResult = string.Empty;
+                                    string resultLocalPath = workingDir;
 
                                     for (int i = 0; i < methodResults.Length; i++)
                                     {
@@ -423,10 +424,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                                         string newFileName = $"{this.TestType.ToString()}{Path.GetExtension(fileName)}";
 
                                         // With more than one result the files go into a subfolder
-                                        // named after the test, e.g. workingDir\Foo\Foo.xml, but
-                                        // the result file is read below from workingDir\Foo.xml
-                                        // directly, so with several results it is only found if
-                                        // that file already exists there.
+                                        // named after the test, e.g. workingDir\Foo\Foo.xml, and
+                                        // the result file is read below from that same folder.
                                         if (methodResults.Length > 1)
                                         {
                                             fileLocalPath = Path.Combine(workingDir, this.TestType.ToString());
@@ -437,6 +436,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                                         if (fileName.Contains(".xml"))
                                         {
                                             fileNameWithResult = newFileName;
+                                            resultLocalPath = fileLocalPath;
                                             this.ResultFilename = newFileName;
                                         }
 
@@ -461,7 +461,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Executor
                                         // branch below.
                                         if (fileNameWithResult != string.Empty)
                                         {
-                                            string fileNameWithResultFullPath = Path.Combine(workingDir, fileNameWithResult);
+                                            string fileNameWithResultFullPath = Path.Combine(resultLocalPath, fileNameWithResult);
 
                                             Result = AquariusTableHelper.GetExecutorResultFromResultFile(fileNameWithResultFullPath);
                                             // The part is appended before FinishRecord, and only
