@@ -49,7 +49,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity
         /// Null when either the instrument info or the DSM device is missing, shown as "Status N/A"
         /// in the record.
         /// </summary>
-        public bool? ModelDesignationIsOk => this.InstrumentInfo?.Type == this._dsmDevice?.ModelName;
+        public bool? ModelDesignationIsOk => this.InstrumentInfo == null || this._dsmDevice == null
+            ? (bool?) null
+            : this.InstrumentInfo.Type == this._dsmDevice.ModelName;
         public IInstrumentInfo InstrumentInfo
         {
             get
@@ -269,7 +271,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity
 
             // Also runs after a failed update, so the connect record may hold default service
             // dates and empty status data.
-            if(!this._connectRecordCreated)
+            if(!this._connectRecordCreated && this.InstrumentInfo != null)
             {
                 this.CreateRecord("Base:Connect");
                 this._connectRecordCreated = true;
