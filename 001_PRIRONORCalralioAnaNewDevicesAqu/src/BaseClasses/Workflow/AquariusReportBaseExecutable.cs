@@ -144,9 +144,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow
                 else
                 {
                     // Skips activation if the first chapter of the next workflow is already shown,
-                    // so its chapters are not added twice. This needs the next workflow to have at
-                    // least one inactive chapter, because First() throws when the list is empty.
-                    if (!Chapters.Contains(nextWorkflow.InactiveChapters.First()))
+                    // so its chapters are not added twice.
+                    if (!Chapters.Contains(nextWorkflow.Chapters.FirstOrDefault()))
                     {
                         ActiveSubWorkflows.Add(nextWorkflow);
                         AddWorkflowChaptersToActiveChapters(nextWorkflow);
