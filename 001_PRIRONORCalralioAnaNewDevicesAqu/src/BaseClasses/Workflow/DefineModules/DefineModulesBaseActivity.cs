@@ -65,8 +65,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineMo
             if(_core.CoreState != CoreState.Connected)
                 throw new ConnectionRequiredException();
 
-            // A failed command leaves the module list as far as it got; the step still opens, so
-            // Modules may be partial after this.
+            // A failed command leaves the module list as far as it got, so the failure is passed
+            // on and the step does not open with a partial Modules list.
             try
             {
                 await _systemOverview.Initialize(cancellationToken);
@@ -82,6 +82,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.DefineMo
             }
             catch (CommandFailedException)
             {
+                throw;
             }
         }
 
