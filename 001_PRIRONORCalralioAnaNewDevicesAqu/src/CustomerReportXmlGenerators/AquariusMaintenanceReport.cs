@@ -208,8 +208,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 			tableIdsWithSerialNumbers.Add(ModuleType.dSens, new List<string>() { "DSensSensorCommunicationTest", "DSensPolarizedSensorFunctionalTest" });
 			tableIdsWithSerialNumbers.Add(ModuleType.Burette, new List<string>() { "DBuretteCheck" });
 			tableIdsWithSerialNumbers.Add(ModuleType.dPump, new List<string>() { "DPumpCheck" });
-			// Unknown reuses the Eva terminal table id; if both Eva and Unknown lack defined
-			// modules, the bare id is added twice and Add throws.
+			// Unknown reuses the Eva terminal table id; a bare id that is already present is kept
+			// only once.
 			tableIdsWithSerialNumbers.Add(ModuleType.None, new List<string>() { "EvaTerminalTests" });
 
 			var foundTables = new Dictionary<string, List<ICustomerReportItem>>();
@@ -230,7 +230,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
 				{
 					foreach (var tableId in kvp.Value)
 					{
-						foundTables.Add(tableId, new List<ICustomerReportItem>());
+						if (!foundTables.ContainsKey(tableId))
+						{
+							foundTables.Add(tableId, new List<ICustomerReportItem>());
+						}
 					}
 				}
 			}
