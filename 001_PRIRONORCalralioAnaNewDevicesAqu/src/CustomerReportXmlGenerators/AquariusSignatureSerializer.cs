@@ -1,3 +1,5 @@
+using System;
+using System.Security;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer;
 
@@ -11,22 +13,27 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
         }
 
         /// <summary>
-        /// Attribute values are concatenated without escaping, so quotes or ampersands in the id,
-        /// title or signature value reach the XML unchanged.
+        /// Attribute values are escaped before concatenation, so quotes or ampersands in the id,
+        /// title or signature value reach the XML as entities.
         /// </summary>
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem,
             bool inclAttributeType)
         {
-            var result = " Key=\"" + customerReportItem.getItemId() + "\"" +
-                         " Label=\"" + customerReportItem.getTitle()+ "\"";
+            var result = " Key=\"" + EscapeAttribute(customerReportItem.getItemId()) + "\"" +
+                         " Label=\"" + EscapeAttribute(customerReportItem.getTitle())+ "\"";
             // Items that are not signatures still get Key and Label, just without SignatureData.
             var customerReportSignature = customerReportItem as ICustomerReportSignature;
             if (customerReportSignature != null)
             {
-                result = result + " SignatureData=\"" + customerReportSignature.SignatureValue + "\"";
+                result = result + " SignatureData=\"" + EscapeAttribute(customerReportSignature.SignatureValue) + "\"";
             }
 
             return result;
+        }
+
+        private static string EscapeAttribute(object value)
+        {
+            return SecurityElement.Escape(Convert.ToString(value));
         }
     }
 }
