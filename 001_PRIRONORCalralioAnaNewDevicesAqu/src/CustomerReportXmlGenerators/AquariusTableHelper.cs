@@ -966,7 +966,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportXmlGenerators
          formattedResult.AppendParameter(new Record.Parameter() { Key = "" });
 
          // results
-         if (aquariusRecord.sequence_main_result.Length < 5 ||
+         if (aquariusRecord.sequence_main_result == null ||
+             aquariusRecord.sequence_main_result.Length < 5 ||
              aquariusRecord.sequence_main_result[0].measured_values.Length < 10 ||
              aquariusRecord.sequence_main_result[1].measured_values.Length < 10 ||
              aquariusRecord.sequence_main_result[2].measured_values.Length < 10 ||
