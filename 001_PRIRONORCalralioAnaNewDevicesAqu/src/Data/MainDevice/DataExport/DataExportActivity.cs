@@ -174,6 +174,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport
 				// A missing connection sets the state back to Ready so the technician can retry;
 				// the exception still reaches the view model.
 				State = DataExportActivityState.Ready;
+				CanGetData = true;
 				throw;
 			}
 		}
