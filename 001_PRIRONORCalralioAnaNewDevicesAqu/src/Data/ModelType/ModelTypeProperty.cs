@@ -8,7 +8,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ModelType
 {
     /// <summary>
     /// Model type choice limited to EvaV1 and EvaV3; a new value is accepted only if it equals the
-    /// device's current value.
+    /// device's current value, or if the device reports no current value.
     /// </summary>
     public class ModelTypeProperty : EnumBaseProperty
     {
@@ -51,12 +51,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ModelType
         }
 
         /// <summary>
-        /// Rejects any value that differs from CurrentValue, so this property can only reload the
-        /// value already on the device.
+        /// Rejects any value that differs from a non-empty CurrentValue, so this property can only
+        /// reload the value already on the device once one is set.
         /// </summary>
         protected override void CheckValue(string value)
         {
-            if (value != CurrentValue)
+            if (!string.IsNullOrEmpty(CurrentValue) && value != CurrentValue)
             {
                 throw new ArgumentException(AquariusText.LoadingThisTypeNotAllowed);
             }
