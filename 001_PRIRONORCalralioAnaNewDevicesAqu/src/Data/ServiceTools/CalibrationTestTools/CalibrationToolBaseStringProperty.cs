@@ -27,7 +27,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
 
         public void UpdateValues(string defaultValue)
         {
-            SetDefaultValue(defaultValue);
+            SetDefaultValue(defaultValue?.Replace(".", CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator));
         }
     }
 }
