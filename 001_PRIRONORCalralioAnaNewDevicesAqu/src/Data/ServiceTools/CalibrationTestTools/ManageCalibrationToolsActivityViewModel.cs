@@ -273,6 +273,7 @@ public class ManageCalibrationToolsActivityViewModel : ValidatableObservableObje
                     }
                 case ManageCalibrationToolsActivityState.Loading:
                     return false;
+                case ManageCalibrationToolsActivityState.Error:
                 case ManageCalibrationToolsActivityState.Finished:
                     return true;
             }
