@@ -187,6 +187,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             MultiMeterData multiMeter = new MultiMeterData();
             multiMeter.InitializeData();
             multiMeter.UpdateData(_selectedMultiMeter);
+            multiMeter.PropertyChanged += SelectedMultiMeter_PropertyChanged;
             // A fresh row is built and filled from the working copy, so later edits to the working
             // copy do not reach the stored entry.
             _multiMeterDataList.Add(multiMeter);
@@ -204,7 +205,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             }
             else
             {
-                GetSelectedMultiMeter().UpdateData(_selectedMultiMeter);
+                MultiMeterData selectedMultiMeterRow = GetSelectedMultiMeter();
+
+                if (selectedMultiMeterRow != null)
+                {
+                    selectedMultiMeterRow.UpdateData(_selectedMultiMeter);
+                }
             }
         }
 
