@@ -184,12 +184,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Maintena
                 {
                     case RepeatChapterType.Adjustment:
                         // Swaps the adjustments chapter for a functional-test chapter only once.
-                        // The removal assumes the adjustments chapter sits second to last, just
-                        // before the newly added chapter.
+                        // The new chapter is inserted just before the closing next-steps chapter,
+                        // and the adjustments chapter before it is removed.
                         if (!currentWorkflow.Chapters.Any(chapter => chapter.Name == AquariusText.FunctionalTestsAfterAdjustmentsWorkflowTitle))
                         {
-                            currentWorkflow.Chapters.Add(((IRepeatAdjustmentsWorkflow)currentWorkflow).CreateFunctionalTestsAfterAdjustmentsChapter());
-                            currentWorkflow.Chapters.Remove(currentWorkflow.Chapters[currentWorkflow.Chapters.Count - 2]); // remove Adjustments Chapter
+                            currentWorkflow.Chapters.Insert(currentWorkflow.Chapters.Count - 1, ((IRepeatAdjustmentsWorkflow)currentWorkflow).CreateFunctionalTestsAfterAdjustmentsChapter());
+                            currentWorkflow.Chapters.Remove(currentWorkflow.Chapters[currentWorkflow.Chapters.Count - 3]); // remove Adjustments Chapter
                         }
                         break;
                     case RepeatChapterType.FunctionalTest:
