@@ -66,7 +66,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Recommen
             }
         }
 
-        public AttentionNeededPartsGroup AttentionNeededParts { get; set; }
+        private AttentionNeededPartsGroup _attentionNeededParts;
+
+        public AttentionNeededPartsGroup AttentionNeededParts
+        {
+            get
+            {
+                return _attentionNeededParts;
+            }
+            set
+            {
+                if (value != _attentionNeededParts)
+                {
+                    _attentionNeededParts = value;
+                    RaisePropertyChanged(nameof(AttentionNeededParts));
+                }
+            }
+        }
 
         /// <summary>
         /// Rebuilds the list from the current customer report on every activation, dropping earlier
@@ -76,7 +92,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Recommen
         {
             var xmlGen = new AquariusMaintenanceReport(_customerReportFileHandler.GetActCustomerReport(), "");
 
-            AttentionNeededParts = new AttentionNeededPartsGroup
+            // The group is filled before it is assigned, so the change notice carries the parts.
+            var attentionNeededParts = new AttentionNeededPartsGroup
             {
                 Items = new ObservableCollection<AttentionNeededPartsItem>()
             };
@@ -85,8 +102,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Recommen
             {
                 // Each name passes through the PartName setter, so an inspected name over 50
                 // characters or with a rejected character throws here.
-                AttentionNeededParts.Items.Add(new AttentionNeededPartsItem { PartName = part });
+                attentionNeededParts.Items.Add(new AttentionNeededPartsItem { PartName = part });
             }
+
+            AttentionNeededParts = attentionNeededParts;
 
             return base.OnActivateAsync(cancellationToken);
         }
