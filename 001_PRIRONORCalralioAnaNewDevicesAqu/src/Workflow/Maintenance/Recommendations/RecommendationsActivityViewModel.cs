@@ -113,6 +113,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Recommen
                     {
                         AddAttentionNeededPart();
                     }
+                    else
+                    {
+                        foreach (var item in comp.Items)
+                        {
+                            item.PropertyChanged -= _attentionNeededPartsItem_PropertyChanged;
+                            item.PropertyChanged += _attentionNeededPartsItem_PropertyChanged;
+                        }
+                    }
 
                     AttentionNeededPartsGroupItems = new ProjectedObservableCollection<AttentionNeededPartsItemViewModel, AttentionNeededPartsItem>(comp.Items, AttentionNeededPartsItemFactory);
                 }
