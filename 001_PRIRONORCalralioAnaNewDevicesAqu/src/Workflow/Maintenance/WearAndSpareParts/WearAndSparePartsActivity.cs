@@ -45,7 +45,19 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.WearAndS
       }
 
       private string _remarks = string.Empty;
-      public ReplacedPartsGroup ReplacedParts { get; set; }
+      private ReplacedPartsGroup _replacedParts;
+      public ReplacedPartsGroup ReplacedParts
+      {
+         get => _replacedParts;
+         set
+         {
+            if (value != _replacedParts)
+            {
+               _replacedParts = value;
+               RaisePropertyChanged(nameof(ReplacedParts));
+            }
+         }
+      }
 
       public WearAndSparePartsActivity(IAquariusCustomerReportFileHandler customerReportFileHandler)
       {
@@ -59,8 +71,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.WearAndS
       protected override Task OnActivateAsync(CancellationToken cancellationToken)
       {
          // Each activation starts a fresh list, so edits made on an earlier visit are dropped.
-         ReplacedParts = new ReplacedPartsGroup();
-         ReplacedParts.Items = new ObservableCollection<ReplacedPartsItem>();
+         // The group is filled before it is assigned, so the change notice carries the parts.
+         var replacedPartsGroup = new ReplacedPartsGroup();
+         replacedPartsGroup.Items = new ObservableCollection<ReplacedPartsItem>();
          // Seeds the list with parts already marked as replaced in the current customer report.
          var aquariusMaintenanceReport = new AquariusMaintenanceReport(_customerReportFileHandler.GetActCustomerReport(), "");
          IEnumerable<string> replacedParts = aquariusMaintenanceReport.GetInspectedParts(Text.Replaced);
@@ -68,8 +81,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.WearAndS
          foreach (var part in replacedParts)
          {
             // Only the name is set, so the number starts empty.
-            ReplacedParts.Items.Add(new ReplacedPartsItem{PartName = part});
+            replacedPartsGroup.Items.Add(new ReplacedPartsItem{PartName = part});
          }
+
+         ReplacedParts = replacedPartsGroup;
 
          return base.OnActivateAsync(cancellationToken);
       }
