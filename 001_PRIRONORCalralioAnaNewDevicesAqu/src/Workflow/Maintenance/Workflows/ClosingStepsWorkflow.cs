@@ -75,9 +75,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
 					}		
 					
 				}
-				// The old chapters are cleared whenever exactly one inactive chapter remains,
-				// whether or not a stopped chapter was found.
-				Chapters.Clear();
+				// The old chapters are cleared when exactly one inactive chapter remains
+				// and a stopped chapter was found.
+				if (lastChapter != null)
+				{
+					Chapters.Clear();
+				}
 			}
 			// Optional chapters are added together with the next mandatory one, so the loop ends
 			// only after adding a chapter with mandatory items.
