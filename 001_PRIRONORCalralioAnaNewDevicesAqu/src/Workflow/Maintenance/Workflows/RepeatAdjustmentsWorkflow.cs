@@ -86,9 +86,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
                 foreach (var key in finishedResults.Keys.Reverse())
                 {
                     var keyString = key.ToString();
-                    // "RepeatAdj 1" is also contained in "RepeatAdj 10", so with ten or more
-                    // repeats a key can match more than one counter.
-                    if (keyString.Contains($"RepeatAdj {counter}"))
+                    // Keys are matched on their ending, so "RepeatAdj 1" does not match
+                    // "RepeatAdj 10".
+                    if (keyString.EndsWith($"RepeatAdj {counter}"))
                     {
                         // The first word of the key plus " Adj" becomes the lookup key for the
                         // adjustments chapter, e.g. "Piston RepeatAdj 2" is stored as "Piston
@@ -99,8 +99,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
                             // Only when this repeat holds exactly one adjustment result and no
                             // after-adjustment result are chapters added here; otherwise the
                             // RepeatAfterAdj branch adds them.
-                            if (finishedResults.Keys.Count(k => k.ToString().Contains($"RepeatAdj {counter}")) == 1 &&
-                                finishedResults.Keys.Count(k => k.ToString().Contains($"RepeatAfterAdj {counter}")) == 0)
+                            if (finishedResults.Keys.Count(k => k.ToString().EndsWith($"RepeatAdj {counter}")) == 1 &&
+                                finishedResults.Keys.Count(k => k.ToString().EndsWith($"RepeatAfterAdj {counter}")) == 0)
                             {
                                 // only adjustment repeat was selected
                                 chapterList.Add(_adjustmentsChapterFactory.CreateTestChapter(finishedResultsPerRepeat));
@@ -108,7 +108,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
                             }
                         }
                     }
-                    else if (keyString.Contains($"RepeatAfterAdj {counter}"))
+                    else if (keyString.EndsWith($"RepeatAfterAdj {counter}"))
                     {
                         // Uses whatever adjustment results were gathered for this counter so far,
                         // which may be empty if no RepeatAdj key came first.
@@ -257,9 +257,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.Workflow
         {
             await Task.Run(() =>
             {
-                // Busy-waits on a pool thread until an item completes; the field is not volatile,
-                // so the loop relies on the thread seeing the write from the completion handler.
-                while (_currentWorkflowItem == null) { }
+                // Waits on a pool thread until an item completes; the field is read with volatile
+                // semantics so the write from the completion handler is observed.
+                System.Threading.SpinWait.SpinUntil(() => System.Threading.Volatile.Read(ref _currentWorkflowItem) != null);
                 return;
             });
 
