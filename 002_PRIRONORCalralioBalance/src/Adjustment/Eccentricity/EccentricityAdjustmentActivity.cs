@@ -86,6 +86,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
                 throw new InvalidOperationException(Text.UnitDefinedInDsmNotSupported, e);
             }
 
+            bool instrumentNotReady = false;
             try
             {
                 var displayUnit = await GetDisplayUnitAsync(cancellationToken);
@@ -108,6 +109,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
                 // then lets the user leave the activity.
                 ErrorState = ErrorState.InstrumentBusy;
                 State = EccentricityState.InstrumentNotReady;
+                instrumentNotReady = true;
                 _logger.Error(e.Message);
             }
 
@@ -118,6 +120,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
             _settings.ResetToDefaults();
             _testResult.Reset(_settings.Tolerance, _settings.NumberOfTestsRequested);
 	    	State = EccentricityState.AwaitingSettingsConfirmation;
+            if (instrumentNotReady)
+            {
+                State = EccentricityState.InstrumentNotReady;
+            }
             await base.OnInitializeAsync(cancellationToken);
         }
 
@@ -465,8 +471,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
                             // still following the outer cancellation token.
                             using (this.SubTaskCancellationToken = new CancellationTokenSource())
                             {
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                {
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                }
                             }
                         }
                         catch (ConnectorException)
@@ -651,7 +659,17 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
                 switch (DisplayUnit)
                 {
                     default:
-                        var displayUnit = await GetDisplayUnitAsync(CancellationTokenSource.Token);
+                        Unit displayUnit;
+                        try
+                        {
+                            displayUnit = await GetDisplayUnitAsync(CancellationTokenSource.Token);
+                        }
+                        catch (Exception e)
+                        {
+                            ErrorState = ErrorState.InstrumentBusy;
+                            _logger.Error(e.Message);
+                            return;
+                        }
                         DisplayUnit = displayUnit;
 
                         break;
