@@ -133,8 +133,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Eccentricity
                     (measurement as EccentricityAdjustmentBaseMeasurement).DeviationState =
                     (measurement.Deviation.RoundedValue == tolerance.RoundedValue &&
                     measurement.Deviation.RoundedValue > 0)
-                        ? EccentricityAdjustmentBaseMeasurement.EDeviationState.Pass
-                        : EccentricityAdjustmentBaseMeasurement.EDeviationState.Fail;
+                        ? EccentricityAdjustmentBaseMeasurement.EDeviationState.Fail
+                        : EccentricityAdjustmentBaseMeasurement.EDeviationState.Pass;
                 }
             }
         }
