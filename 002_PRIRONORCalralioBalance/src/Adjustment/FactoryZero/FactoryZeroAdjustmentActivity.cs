@@ -148,10 +148,10 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
             try
             {
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                // Links outer cancellation to the sub-task source, which Reset can also cancel
+                // on its own.
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    // Links outer cancellation to the sub-task source, which Reset can also cancel
-                    // on its own.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
                     _startCondition = await RecordHelper.GetBalanceStatusAtStartAsync(_balance, cancellationToken);
                     _startAdjustmentCondition = await RecordHelper.GetAdjustmentStatusAtStartAsync(_balance, cancellationToken);
                     await _adjustment.Execute(_subTaskCancellationToken.Token);
@@ -207,6 +207,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.FactoryZero
                 // Disposed and nulled so later Release calls become no-ops through the null check.
                 _semaphore?.Dispose();
                 _semaphore = null;
+                _subTaskCancellationToken = null;
             }
 
             // A record is written only on finish or repeat; Reset discards the run without one.
