@@ -301,5 +301,22 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal(0.02m, ((Balance.History.IAdjustmentHistoryItem)history.HistoryItems.Single()).Deviation);
             }
         }
+
+        [Fact]
+        public async Task HeightStopAdjustment_ALowerStopFurtherOutThanTheUpperOne_IsOutsideTolerance()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.HeightStops[0] = 0.20m;
+                program.Instrument.HeightStops[1] = -0.50m;
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<Balance.Adjustment.HeightStop.HeightStopAdjustmentActivity>();
+
+                await activity.TestPositions();
+
+                Assert.Equal(Balance.Adjustment.HeightStop.PositionStatus.OutsideTolerance, activity.PositionStatus);
+                Assert.Equal(Balance.Adjustment.HeightStop.Correction.Up, activity.Correction);
+            }
+        }
     }
 }

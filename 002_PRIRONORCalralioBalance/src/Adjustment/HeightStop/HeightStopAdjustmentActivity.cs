@@ -169,12 +169,12 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.HeightStop
                 CurrentTask = _adjustment.GetLowerPositionAsync(CancellationTokenSource.Token);
                 LowerPosition = await (Task<double>)CurrentTask;
 
-                // Compares magnitudes by difference, not absolute difference: upper 0.30 and lower
-                // 0.25 gives 0.05, within tolerance; upper 0.20 and lower 0.50 gives -0.30, also
-                // within tolerance.
-                if (Math.Abs(UpperPosition) - Math.Abs(LowerPosition) <= 0.1)
+                // Compares magnitudes by absolute difference: upper 0.30 and lower
+                // 0.25 gives 0.05, within tolerance; upper 0.20 and lower 0.50 gives 0.30,
+                // outside tolerance.
+                if (Math.Abs(Math.Abs(UpperPosition) - Math.Abs(LowerPosition)) <= 0.1)
                     PositionStatus = PositionStatus.WithinTolerance;
-                else if (Math.Abs(UpperPosition) - Math.Abs(LowerPosition) > 0.1)
+                else if (Math.Abs(Math.Abs(UpperPosition) - Math.Abs(LowerPosition)) > 0.1)
                     PositionStatus = PositionStatus.OutsideTolerance;
 
                 // Uses values rounded to two decimals, the same precision written to the record,
