@@ -92,6 +92,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.HeightStop
             RaisePropertyChanged(nameof(LowerPosition));
             RaisePropertyChanged(nameof(Correction));
             RaisePropertyChanged(nameof(PositionStatus));
+            RaisePropertyChanged(nameof(ErrorState));
             RaisePropertyChanged(nameof(Instruction));
             RaisePropertyChanged(nameof(ShowResults));
             RaisePropertyChanged(nameof(ShowCorrection));
