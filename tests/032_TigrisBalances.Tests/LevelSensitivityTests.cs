@@ -79,5 +79,25 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(typeof(LoadCellLevelSensitivity).FullName, program.Records.Types.Single());
             }
         }
+
+        [Fact]
+        public async Task WindowLevelSensitivity_ALevelBalance_CompletesTheActivitySuccessfully()
+        {
+            using (var program = new Program("AX1006"))
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<WindowLevelSensitivity>();
+                bool completed = false;
+                activity.Completed += (s, e) => completed = true;
+                var run = activity.StartAsync();
+
+                await RoundAsync(program, activity, state => 100m, LevelSensitivityAdjustmentState.BalanceLeveled);
+                activity.Proceed();
+                await run;
+
+                Assert.True(completed);
+                Assert.Equal(ExecutorResult.Success, activity.Result);
+            }
+        }
     }
 }

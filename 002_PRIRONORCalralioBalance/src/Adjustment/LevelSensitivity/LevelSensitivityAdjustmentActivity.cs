@@ -291,6 +291,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
                 if (State == LevelSensitivityAdjustmentState.Finished)
                 {
                     await CreateRecord(cancellationToken);
+                    this.Result = ExecutorResult.Success;
+                    RaiseCompleted();
                     return;
                 }
                 State = LevelSensitivityAdjustmentState.AwaitingStart;
@@ -399,8 +401,8 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
                         if (currentWeight?.Reading != null && currentWeight.Reading.IsInRange(ReferenceWeight, new Weight(ReferenceWeight.Gram * (decimal)0.1)))
                         {
                             currentWeight = await GetCurrentWeight(cancellationToken);
-                            // The second sample is not checked for null before IsStable is read.
-                            if (currentWeight.IsStable)
+                            // A missing second sample is handled like an unstable one.
+                            if (currentWeight?.Reading != null && currentWeight.IsStable)
                             {
                                 SetWeightValue(State, currentWeight.Reading);
                                 //Send a signal.
@@ -449,7 +451,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
                         if (currentWeight?.Reading != null && currentWeight.Reading.IsInRange(Weight.Zero, new Weight(ReferenceWeight.Gram * (decimal)0.1)))
                         {
                             currentWeight = await GetCurrentWeight(cancellationToken);
-                            if (currentWeight.IsStable)
+                            if (currentWeight != null && currentWeight.IsStable)
                             {
                                 //Send a signal.
                                 Console.Beep(1000, 500);
