@@ -387,8 +387,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
     {
       switch (e.PropertyName)
       {
-        // A state change affects nearly every derived property, so all of them are refreshed; the
-        // per-weight visibility flags are not included.
+        // A state change affects nearly every derived property, so all of them are refreshed.
         case "State":
           {
             ProceedCommand.RaiseCanExecuteChanged();
@@ -400,6 +399,11 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
             RaisePropertyChanged("ProceedLabel");
             RaisePropertyChanged("Instruction");
             RaisePropertyChanged("CanChangeReferenceWeight");
+            RaisePropertyChanged("InternalWeightVisible");
+            RaisePropertyChanged("InternalWeightVisible2");
+            RaisePropertyChanged("ExternalWeightVisible");
+            RaisePropertyChanged("ExternalWeightLoadArrow");
+            RaisePropertyChanged("ExternalWeightUnloadArrow");
             break;
           }
         case "Result":
@@ -421,6 +425,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
           }
         case "ErrorState":
           {
+            ProceedCommand.RaiseCanExecuteChanged();
             RaisePropertyChanged("Instruction");
             break;
           }
