@@ -394,7 +394,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
 
                         await StartStatusRecord(cancellationToken);
 
-                        _settings.SetMeasurementUnit(await GetDisplayUnitAsync(cancellationToken));
+                        Weighing.Unit confirmedUnit = await GetDisplayUnitAsync(cancellationToken);
+                        if (confirmedUnit.IsSupported())
+                            _settings.SetMeasurementUnit(confirmedUnit);
+                        else
+                            ErrorState = ErrorState.WrongBalanceUnit;
                         RaisePropertyChanged("ResultTolerance");
                         State = EccentricityState.AwaitingPanEmptyConfirmation;
                     }
@@ -411,8 +415,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
                             // Cancelling the run also cancels the zeroing.
                             using (var SubTaskCancellationToken = new CancellationTokenSource())
                             {
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
                              }
                         }
                         catch (ConnectorException)
@@ -623,7 +627,20 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Adjustment
             // returns early and base.Reset is not called.
             if (State == EccentricityState.AwaitingSettingsConfirmation)
             {
-                DisplayUnit = await GetDisplayUnitAsync(CancellationTokenSource.Token);
+                try
+                {
+                    DisplayUnit = await GetDisplayUnitAsync(CancellationTokenSource.Token);
+                }
+                catch (ConnectorException)
+                {
+                    _eventNotifier.Publish(new ConnectionRequiredEvent());
+                    return;
+                }
+                catch (Exception)
+                {
+                    ErrorState = ErrorState.InstrumentBusy;
+                    return;
+                }
                 if (!DisplayUnit.IsSupported())
                 {
                     ErrorState = ErrorState.WrongBalanceUnit;
