@@ -122,9 +122,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
                     return;
                 }
 
-                // Every take-over state, empty pan or any position, takes a reading; CanProceed
-                // does not list Left, Rear, Right or Front, so the button stays disabled in those
-                // states.
+                // Every take-over state, empty pan or any position, takes a reading.
                 if (Activity.State == EccentricityState.AwaitingEmptyTakeoverRequest 
                     || Activity.State == EccentricityState.AwaitingWeightTakeoverRequestCenterReference 
                     || Activity.State == EccentricityState.AwaitingWeightTakeoverRequestLeft 
@@ -209,6 +207,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity
                 || State == EccentricityState.AwaitingSettingsConfirmation
                 || State == EccentricityState.AwaitingPanEmptyConfirmation
                 || State == EccentricityState.AwaitingWeightTakeoverRequestCenterReference
+                || State == EccentricityState.AwaitingWeightTakeoverRequestLeft
+                || State == EccentricityState.AwaitingWeightTakeoverRequestRear
+                || State == EccentricityState.AwaitingWeightTakeoverRequestRight
+                || State == EccentricityState.AwaitingWeightTakeoverRequestFront
                 || State == EccentricityState.AwaitingWeightTakeoverRequestLeftFront
                 || State == EccentricityState.AwaitingWeightTakeoverRequestLeftRear
                 || State == EccentricityState.AwaitingWeightTakeoverRequestRightRear
