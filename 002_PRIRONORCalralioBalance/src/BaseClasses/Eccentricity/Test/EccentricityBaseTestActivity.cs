@@ -384,8 +384,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test
 								State = EccentricityState.Zeroing;
 								// Cancelling the outer token also cancels the zeroing through this
 								// linked sub-task source.
-								cancellationToken.Register(SubTaskCancellationToken.Cancel);
-								await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+								using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+								{
+									await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+								}
 								State = GetNextLoadState();
 							}
 						}
@@ -477,7 +479,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test
 					}
 					break;
 				case EccentricityState.AwaitingLoadStabilityCenterReference:
-					if (currentWeightSample.IsStable)
+					if (!isInLoadRange)
+					{
+						State = GetNextLoadState();
+					}
+					else if (currentWeightSample.IsStable)
 					{
 						EccentricityTestResult.SetPendingMeasurement(currentWeightSample);
 						// The first stable centre reading becomes the reference that defines the
