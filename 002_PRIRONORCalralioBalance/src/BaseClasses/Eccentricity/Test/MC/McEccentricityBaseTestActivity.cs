@@ -226,8 +226,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
             }
             catch (Exception exception)
             {
-                Result = ExecutorResult.Aborted;
+                var errorStateBeforeReset = ErrorState;
                 ResetInternal();
+                Result = ExecutorResult.Aborted;
+                ErrorState = errorStateBeforeReset;
                 State = EccentricityState.AwaitingSettingsConfirmation;
                 // Cancellation and connector errors keep the error state they already had. Any
                 // other failure is shown as instrument busy before it is rethrown.
@@ -519,8 +521,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
                                 // The zeroing runs on its own token. Cancelling the outer token
                                 // cancels it too, and the sub-task token can also be cancelled on
                                 // its own.
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                {
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                }
                                 State = EccentricityState.AwaitingEmptyStability;
                             }
                         }
@@ -633,8 +637,11 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
                 case EccentricityState.AwaitingLoadStabilityRightRear:
                 case EccentricityState.AwaitingLoadStabilityRightFront:
                 case EccentricityState.AwaitingLoadStabilityCenter:
-                    // The reading is taken from this pass's sample. If a valid weight is missing,
-                    // the sample may have a null reading.
+                    // The reading is taken from this pass's sample once it is valid and stable.
+                    if (ErrorState != ErrorState.NoError || currentWeightSample.Reading == null || !currentWeightSample.IsStable)
+                    {
+                        break;
+                    }
                     _stabilizationTimer.End();
                     McEccTestResult.SetPendingMeasurement(currentWeightSample, currentCellTemperature);
                     Beep(BaseResult.NumberOfTestMeasurementsFinished);
@@ -663,7 +670,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Eccentricity.Test.MC
                 case EccentricityState.AwaitingUnloadCenterRf:
                     // An unload step ends as soon as the reading leaves the load band. For a 200 g
                     // test weight, that is once the reading is at or below 180 g.
-                    if (!isInLoadRange)
+                    if (!isInLoadRange && ErrorState == ErrorState.NoError)
                     {
                         State = GetNextLoadState();
                     }
