@@ -264,7 +264,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.InternalWeightTest
                 { }
             }
 
-            base.OnDeinitialize();
+            base.OnDeactivate();
         }
 
         /// <summary>
