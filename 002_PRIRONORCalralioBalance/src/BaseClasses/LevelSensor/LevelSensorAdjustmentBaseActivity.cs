@@ -26,6 +26,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
         private readonly IEventNotifier EventNotifier;
         private readonly IBalance _balance;
         private ChecklistItem[] _items;
+        private int _resetCount;
 
         public string Remark
         {
@@ -372,19 +373,24 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
         private async Task StartContinuousPositionReadingAsync(CancellationToken cancellationToken)
         {
             _asyncRequest = AsyncRequest.None;
+            int resetCount = Volatile.Read(ref _resetCount);
             try
             {
-                // The loop stops once Finish sets State to Finished or once Reset sets
-                // _asyncRequest to Reset. Because the field is volatile, a change made by another
-                // caller is seen on the next check.
+                // The loop stops once Finish sets State to Finished, once _asyncRequest is Reset,
+                // or once Reset has been called since the loop started.
                 while (State != LevelSensorAdjustmentState.Finished &&
-                    _asyncRequest != AsyncRequest.Reset)
+                    _asyncRequest != AsyncRequest.Reset &&
+                    Volatile.Read(ref _resetCount) == resetCount)
                 {
                     try
                     {
                         _asyncRequest = AsyncRequest.ReadPosition;
                         InclinometerStatus status =
                             await _balance.GetInclinometerStatus(cancellationToken);
+                        if (Volatile.Read(ref _resetCount) != resetCount)
+                        {
+                            break;
+                        }
                         // This is a bitwise flag test: the status counts as level when all the
                         // LevelOk bits are set, whatever other bits are present.
                         State = (status & InclinometerStatus.LevelOk) == InclinometerStatus.LevelOk
@@ -497,6 +503,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
         /// </summary>
         public async void Reset()
         {
+            Interlocked.Increment(ref _resetCount);
             _asyncRequest = AsyncRequest.Reset;
             try
             {
