@@ -391,12 +391,23 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LevelSensor
         #region Methods
 
         /// <summary>
-        /// Proceed is async void, so any exception from the activity's Proceed is not caught here,
-        /// unlike the light commands.
+        /// Proceed is async void, so exceptions from the activity's Proceed are handled here the
+        /// same way as for the light commands.
         /// </summary>
         public async void Proceed()
         {
-            await _activity.Proceed();
+            try
+            {
+                await _activity.Proceed();
+            }
+            catch (ConnectorException)
+            {
+                _eventNotifier.Publish(new ConnectionRequiredEvent());
+            }
+            catch (Exception exception)
+            {
+                Logger.Error(exception);
+            }
         }
 
         /// <summary>
