@@ -511,13 +511,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
         }
 
         /// <summary>
-        /// Builds a native rows×1 array holding the collected readings and returns an unmanaged
-        /// copy of its descriptor. The descriptor copy from AllocHGlobal is handed to the native
-        /// code as the array pointer.
+        /// Builds a native rows×1 array holding the collected readings and returns the native
+        /// descriptor pointer. That pointer is handed to the native code as the array pointer.
         /// </summary>
         private static IntPtr argInit_Unboundedx1_real_T()
         {
-            var emxArray = Marshal.PtrToStructure<emxArray_real_T>(emxCreate_real_T(_blockSevenWeightValues.Count, 1));
+            var ptrNative = emxCreate_real_T(_blockSevenWeightValues.Count, 1);
+            var emxArray = Marshal.PtrToStructure<emxArray_real_T>(ptrNative);
             _logger.Debug("Gesammelte Werte");
             foreach (double d in _blockSevenWeightValues)
             {
@@ -528,7 +528,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             // Copies the readings into the data buffer the native create call allocated for
             // exactly Count doubles.
             Marshal.Copy(delArray, 0, emxArray.data, delArray.Length);
-            var ptrEmxArray = Marshal.AllocHGlobal(Marshal.SizeOf(emxArray));
+            var ptrEmxArray = ptrNative;
             Marshal.StructureToPtr(emxArray, ptrEmxArray, false);
             return ptrEmxArray;
         }
