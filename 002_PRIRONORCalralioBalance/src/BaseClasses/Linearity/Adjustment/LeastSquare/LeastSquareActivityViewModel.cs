@@ -218,8 +218,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             {
                 await _activity.Proceed();
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                new PRIRONOR.Calralio.Logging.Logger().Error(ex);
                 
             }
         }
