@@ -201,14 +201,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
 
 					break;
 				case @"0+2":
-					State = correct ? LinearityState.PutWeightTwoCorrect : LinearityState.PutWeightFourIncorrect;
+					State = correct ? LinearityState.PutWeightTwoCorrect : LinearityState.PutWeightTwoIncorrect;
 					break;
 				case @"0+0":
 					if (_state == LinearityState.MeasurementThree ||
 						_state == LinearityState.RemoveWeightTwo ||
 						_state == LinearityState.MeasurementFour)
 					{
-						State = correct ? LinearityState.MeasuredFourCorrect : LinearityState.MeasuredThreeIncorrect;
+						State = correct ? LinearityState.MeasuredThreeCorrect : LinearityState.MeasuredThreeIncorrect;
 					}
 
 					else
