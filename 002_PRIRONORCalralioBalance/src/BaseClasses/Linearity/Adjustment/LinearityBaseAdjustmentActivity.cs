@@ -285,6 +285,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
                             State = LinearityState.ReadyToFinish;
                             await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
                         }
+                        else if (_asyncRequest == AsyncRequest.Reset && State == LinearityState.ReadyToFinish)
+                        {
+                            State = LinearityState.AwaitingStart;
+                        }
                         else
                         {
                             // Unexpected errors clear the partial run and rethrow, so no record is
