@@ -106,6 +106,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
 
             _activity = activity;
             _eventNotifier = eventNotifier;
+            _selectedMethod = activity.SelectedMethod;
 
             ProceedCommand = new DelegateCommand(Proceed, CanProceed);
             ResetCommand = new DelegateCommand(Reset, CanReset);
