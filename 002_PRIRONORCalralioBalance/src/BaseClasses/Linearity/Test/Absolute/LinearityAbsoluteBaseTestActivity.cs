@@ -121,9 +121,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Absolute
               // A linked source lets zeroing be cancelled either by the outer token or through
               // SubTaskCancellationToken.
               using (SubTaskCancellationToken = new CancellationTokenSource())
+              using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
               {
                 State = LinearityTestState.Zeroing;
-                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                 await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
                 State = LinearityTestState.AwaitingEmptyStability;
               }
@@ -216,9 +216,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Absolute
           }
           else if (req == AsyncRequest.TakeWeight)
           {
-            // A stable pan keeps this state and an unstable one goes back to waiting for
+            // A stable pan moves on to the next load step and an unstable one goes back to waiting for
             // stability.
-            State = currentWeightSample.IsStable ? LinearityTestState.AwaitingEmptyTakeoverRequest : LinearityTestState.AwaitingEmptyStability;
+            State = currentWeightSample.IsStable ? LinearityTestState.AwaitingTestWeightLoad : LinearityTestState.AwaitingEmptyStability;
           }
           break;
 
