@@ -172,9 +172,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
                             // The linked source lets either the outer token or this source cancel
                             // zeroing.
                             using (SubTaskCancellationToken = new CancellationTokenSource())
+                            using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
                             {
                                 State = LinearityTestState.Zeroing;
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                                 await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
 
                                 // Called with State already Zeroing, so the same pass advances
@@ -305,8 +305,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
                         try
                         {
                             using (SubTaskCancellationToken = new CancellationTokenSource())
+                            using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
                             {
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                                 await TareAsync(SubTaskCancellationToken.Token);
                                 // The tare is read back from the balance rather than assumed,
                                 // because target weights are computed from it.
@@ -447,6 +447,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
             try
             {
                 using (SubTaskCancellationToken = new CancellationTokenSource())
+                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
                 {
                     // Must run after State is set above, because UndoTare only acts when State is
                     // AwaitingPreload.
@@ -472,7 +473,6 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
         {
             if (State == LinearityTestState.AwaitingPreload)
             {
-                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                 // Counts the preload weights still on the pan after the undone step, which is the
                 // finished count minus one.
                 var numberLoadedPreloadDifferentialWeightsAfterTest = LTestResult.CountMeasurementFinished() - 1;
