@@ -189,8 +189,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
                 switch (Activity.State)
                 {
                     case LinearityTestState.Initialized:
-                        // Start failures, including cancellation, are swallowed here and never
-                        // reach the outer handlers.
+                        // Cancellation is swallowed here; other start failures are rethrown to
+                        // the outer handlers.
                         try
                         {
                             await Activity.StartAsync();
@@ -200,6 +200,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
                         }
                         catch (Exception)
                         {
+                            throw;
                         }
                         break;
                     // While zeroing, Proceed takes the current reading rather than advancing
