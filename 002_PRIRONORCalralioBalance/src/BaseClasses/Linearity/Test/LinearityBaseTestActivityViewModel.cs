@@ -363,6 +363,16 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
                     {
                     }
                 }
+                else if (Activity.State == LinearityTestState.AwaitingStart)
+                {
+                    try
+                    {
+                        await Activity.StartAsync();
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
+                }
                 else if (Activity.State == LinearityTestState.AwaitingPanEmptyConfirmation)
                 {
                     Activity.ConfirmPanEmpty();
