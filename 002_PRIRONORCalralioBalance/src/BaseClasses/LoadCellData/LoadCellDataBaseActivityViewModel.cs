@@ -160,7 +160,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData
         #endregion DelegateCommands
 
         /// <summary>
-        /// Advances automatically in every state except the three that wait for a Next or Finish
+        /// Advances automatically in every state except the four that wait for a Next or Finish
         /// click. Because Proceed changes State, this handler runs again, and the chain continues
         /// until a waiting state is reached, e.g. FileIsOpen leads straight to
         /// AwaitingLoadFileConfirmation.
@@ -179,7 +179,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData
             }
 
             if (_activity.State != LoadCellDataState.AwaitingLoadFileConfirmation && _activity.State != LoadCellDataState.ReadyToFinish && 
-                _activity.State !=LoadCellDataState.LoadedWithWarnings)
+                _activity.State !=LoadCellDataState.LoadedWithWarnings && _activity.State != LoadCellDataState.NotPossibleToContinue)
             {
                 // The dialog is modal in effect. The state only moves on after Raise returns,
                 // whatever the reply, so a wrong ID still leads to load confirmation.
@@ -219,11 +219,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData
                             _activity.State != LoadCellDataState.None &&
                             _activity.State != LoadCellDataState.Finished;
 
-            // The button is enabled only in the three states where ProceedFromProperty stops and
+            // The button is enabled only in the four states where ProceedFromProperty stops and
             // waits for the user.
             return _activity.State == LoadCellDataState.AwaitingLoadFileConfirmation ||
                 _activity.State == LoadCellDataState.ReadyToFinish ||
-                _activity.State == LoadCellDataState.LoadedWithWarnings;
+                _activity.State == LoadCellDataState.LoadedWithWarnings ||
+                _activity.State == LoadCellDataState.NotPossibleToContinue;
         }
 
 
