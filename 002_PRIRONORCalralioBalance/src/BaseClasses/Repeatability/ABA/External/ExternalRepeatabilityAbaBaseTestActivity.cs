@@ -163,7 +163,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.External
               using (SubTaskCancellationToken = new CancellationTokenSource())
               {
                 State = RepeatabilityState.Zeroing;
-                cancellationToken.Register(SubTaskCancellationToken.Cancel);
+                using var registration = cancellationToken.Register(SubTaskCancellationToken.Cancel);
                 await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
                 State = RepeatabilityState.AwaitingEmptyStability;
                 // Advances to the first measurement slot only after zeroing succeeded, so a failed
