@@ -146,12 +146,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.External.Windo
                             using (SubTaskCancellationToken = new CancellationTokenSource())
                             {
                                 State = RepeatabilityState.Zeroing;
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
-                                State = RepeatabilityState.AwaitingEmptyStability;
-                                // Move the result to its first measurement slot only after zeroing
-                                // has succeeded.
-                                RepAbaTestResult.SetNextMeasurement();
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                {
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                    State = RepeatabilityState.AwaitingEmptyStability;
+                                    // Move the result to its first measurement slot only after zeroing
+                                    // has succeeded.
+                                    RepAbaTestResult.SetNextMeasurement();
+                                }
                             }
                         }
                         catch (Connector.ConnectorException)
