@@ -271,8 +271,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.ExternalCombin
                             using (SubTaskCancellationToken = new CancellationTokenSource())
                             {
                                 State = RepeatabilityState.Zeroing;
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                {
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                }
                                 // The next measurement slot is opened only after zeroing has
                                 // succeeded. If zeroing fails, no empty slot is left behind.
                                 State = RepeatabilityState.AwaitingWithoutTestWeight;
@@ -555,7 +557,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.ExternalCombin
                                 : RepeatabilityState.AwaitingPanEmptyConfirmation;
                         break;
                     case RepeatabilityState.AwaitingTestWeightTakeoverRequest2:
-                        State = RepeatabilityState.AwaitingWithoutTestWeightUndo;
+                        State =
+                            RepeatTestResult.ReadOnlyTestMeasurements.Any()
+                                ? RepeatabilityState.AwaitingWithoutTestWeightUndo
+                                : RepeatabilityState.AwaitingPanEmptyConfirmation;
                         break;
                     case RepeatabilityState.AwaitingTestWeightLoad:
                         State =
