@@ -135,9 +135,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal
                     State = RepeatabilityState.Finished;
                 }
             }
-            // Settings confirmation is requested again after activation. The number of built-in
-            // weights is read only if the state is not Finished.
-            State = RepeatabilityState.AwaitingSettingsConfirmation;
+            // Settings confirmation is requested again after activation unless the state is
+            // Finished. The number of built-in weights is read only if the state is not Finished.
+            if (State != RepeatabilityState.Finished)
+                State = RepeatabilityState.AwaitingSettingsConfirmation;
 
             // The number of built-in weights is needed before confirming settings, because
             // LoadInternalWeight depends on it.
@@ -321,8 +322,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal
                                 // zeroing. The sub-source stays reachable through
                                 // SubTaskCancellationToken, so zeroing alone can be cancelled
                                 // without ending the run.
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
 
                                 State = RepeatabilityState.AwaitingEmptyStability;
                                 RepAbaTestResult.SetNextMeasurement();
@@ -622,8 +623,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.Internal
             try
             {
                 using (SubTaskCancellationToken = new CancellationTokenSource())
+                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
                 {
-                    cancellationToken.Register(SubTaskCancellationToken.Cancel);
                     await _builtInWeights.ApplyWeight(SubTaskCancellationToken.Token, builtInWeight);
                 }
             }
