@@ -155,5 +155,60 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(typeof(WindowInternalRepeatability).FullName, program.Records.Types.Single());
             }
         }
+
+        /// <summary>
+        /// The first reading taken is undone: the test asks again for the empty pan, is zeroed anew and runs to its pass.
+        /// </summary>
+        [Fact]
+        public async Task WindowExternalRepeatability_UndoOfTheOnlyReading_AsksForTheEmptyPanAgainAndRunsToThePass()
+        {
+            using (var program = new Program("AX26"))
+            {
+                program.Store.WeighingConfigurations[0].Configuration.Repeatability = new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0002m, Points = 5, McStabilisationTimeValue = 1 };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<WindowExternalRepeatability>();
+                var run = activity.StartAsync();
+                activity.ConfirmSettings();
+                var undone = false;
+                await Program.Until(() =>
+                {
+                    switch (activity.State)
+                    {
+                        case RepeatabilityState.AwaitingPanEmptyConfirmation:
+                            program.Instrument.LoadGram = 3m;
+                            activity.ConfirmPanEmpty();
+                            break;
+                        case RepeatabilityState.AwaitingTestWeightUnload when !undone:
+                            undone = true;
+                            activity.Undo();
+                            break;
+                        case RepeatabilityState.AwaitingAfterZeroRemoveWeight:
+                        case RepeatabilityState.AwaitingTestWeightUnload:
+                            program.Instrument.LoadGram = 0m;
+                            break;
+                        case RepeatabilityState.AwaitingTestWeightLoad:
+                            program.Instrument.LoadGram = 100m;
+                            break;
+                        case RepeatabilityState.AwaitingTestWeightTakeoverRequest2:
+                            try
+                            {
+                                activity.TakeWeight();
+                            }
+                            catch (InvalidOperationException)
+                            {
+                            }
+
+                            break;
+                    }
+
+                    return activity.State == RepeatabilityState.ReadyToFinish;
+                }, 60);
+
+                await Program.Until(() => activity.Result == ExecutorResult.Passed, 2); // set just after the state
+                Assert.Equal(new[] { "A", "B", "C", "B", "C", "B", "C", "B", "C", "B", "CLast" }, Types(activity));
+                activity.Finish();
+                await run;
+            }
+        }
     }
 }

@@ -397,14 +397,14 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
                     {
                         try
                         {
+                            // Zeroing runs on its own token source so that Reset can cancel
+                            // just the zeroing through SubTaskCancellationToken. Registering
+                            // it on the outer token makes cancelling the whole run cancel
+                            // zeroing as well.
                             using (SubTaskCancellationToken = new CancellationTokenSource())
+                            using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
                             {
                                 State = RepeatabilityState.Zeroing;
-                                // Zeroing runs on its own token source so that Reset can cancel
-                                // just the zeroing through SubTaskCancellationToken. Registering
-                                // it on the outer token makes cancelling the whole run cancel
-                                // zeroing as well.
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                                 await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
 
                                 State = RepeatabilityState.AwaitingEmptyStability;
@@ -465,6 +465,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
                     // that, so the measurement is still taken.
                     if(!isInLoadRange)
                     {
+                        StabilizationTimer.End();
                         State = RepeatabilityState.AwaitingTestWeightLoad;
                     }
                     if (asyncRequest == AsyncRequest.TakeWeight)
@@ -530,13 +531,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
         {
             StabilizationTimer.End();
             // An undo with no stored measurements changes nothing. Otherwise, removing the last
-            // finished measurement returns to settings confirmation. Any other case waits for the
+            // finished measurement returns to the empty-pan confirmation. Any other case waits for the
             // weight to be unloaded before the next load.
             if (RepeatTestResult.ReadOnlyTestMeasurements.Any())
             {
                 RepeatTestResult.Undo();
                 State = RepAbaTestResult.NumberOfIndividualMeasurementsFinished == 0
-                    ? RepeatabilityState.AwaitingSettingsConfirmation :
+                    ? RepeatabilityState.AwaitingPanEmptyConfirmation :
                     RepeatabilityState.AwaitingTestWeightUnload;
                 this.Result = ExecutorResult.None;
             }
