@@ -319,12 +319,16 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
 					case RepeatabilityState.Created:
 						try
 						{
-							// Any start failure in the Created state is swallowed, so Proceed does
-							// nothing visible.
+							// Cancellation in the Created state is ignored; other start failures
+							// are reported.
 							await Activity.StartAsync();
 						}
 						catch ( OperationCanceledException ) {}
-						catch ( Exception ){}
+						catch ( ConnectorException )
+						{
+							EventNotifier.Publish( new ConnectionRequiredEvent() );
+						}
+						catch ( Exception ex ){ Logger.Error( ex ); }
                         break;
 					case RepeatabilityState.AwaitingSettingsConfirmation:
 						// Unsaved edits in the view are dropped and the model values reloaded
