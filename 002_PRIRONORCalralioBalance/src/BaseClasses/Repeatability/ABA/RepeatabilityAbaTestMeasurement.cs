@@ -234,8 +234,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA
 			AReading = null;
 			BReading = null;
 			Timestamp = null;
+			Temperature = null;
+			Difference = null;
 			// Set through the field, so no change event fires until RaiseAllPropertiesChanged.
 			_actualStdDeviation = null;
+			_isActualStdDeviationNa = false;
+			_isTemperatureNa = false;
 			RaiseAllPropertiesChanged();
 		}
 
