@@ -181,13 +181,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
                     RaisePropertyChanged("IsTestAtLowLoad");
                     // Switching low load on or off replaces both test weight and tolerance;
                     // fine-range values are used when the specification gives them, otherwise the
-                    // normal reference values in grams.
+                    // normal reference values.
                     if (_isTestAtLowLoad)
                     {
                         // Through the checking setters, so this can throw if the chosen value with
                         // the current tare exceeds capacity.
-                        TestWeight = new Weight(Specification.RepRefWtValueFineRange ?? Specification.ReferenceWeight.Gram, Specification.Unit);
-                        Tolerance = new Weight(Specification.RepTolWtValuePlusFineRange ?? Specification.ToleranceWeight.Gram, Specification.Unit);
+                        TestWeight = Specification.RepRefWtValueFineRange != null ? new Weight(Specification.RepRefWtValueFineRange.Value, Specification.Unit) : Specification.ReferenceWeight;
+                        Tolerance = Specification.RepTolWtValuePlusFineRange != null ? new Weight(Specification.RepTolWtValuePlusFineRange.Value, Specification.Unit) : Specification.ToleranceWeight;
                     }
                     else
                     {
