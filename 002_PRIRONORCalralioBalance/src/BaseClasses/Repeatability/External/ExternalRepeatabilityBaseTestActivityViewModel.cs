@@ -366,21 +366,33 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.External
 
         protected override async void Repeat()
         {
-            // After a normal finish the test is started again; otherwise the activity repeats from
-            // its own state.
-            if (Activity.State == RepeatabilityState.Finished)
+            try
             {
-                try
+                // After a normal finish the test is started again; otherwise the activity repeats from
+                // its own state.
+                if (Activity.State == RepeatabilityState.Finished)
                 {
-                    await Activity.StartAsync();
+                    try
+                    {
+                        await Activity.StartAsync();
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
                 }
-                catch (OperationCanceledException)
+                else
                 {
+                    Activity.Repeat();
                 }
             }
-            else
+            catch (ConnectorException ex)
             {
-                Activity.Repeat();
+                EventNotifier.Publish(new ConnectionRequiredEvent());
+                Logger.Error(ex);
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
             }
         }
     }
