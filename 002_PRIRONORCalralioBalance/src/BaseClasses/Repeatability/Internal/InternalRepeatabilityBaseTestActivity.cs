@@ -477,9 +477,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                                 State = RepeatabilityState.Zeroing;
 
                                 //monitor cancellationToken to cancel sub activity if this activity is cancelled
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
-
-                                await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                                {
+                                    await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
+                                }
                                 // The measurement slot is opened only after a successful zeroing,
                                 // so a failed zero leaves no empty row.
                                 InternalRepeatTestResult.SetNextMeasurement();
@@ -796,8 +797,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                 // move.
                 using (SubTaskCancellationToken = new CancellationTokenSource())
                 {
-                    cancellationToken.Register(SubTaskCancellationToken.Cancel);
-                    await _builtInWeights.ApplyWeight(SubTaskCancellationToken.Token, builtInWeight);
+                    using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
+                    {
+                        await _builtInWeights.ApplyWeight(SubTaskCancellationToken.Token, builtInWeight);
+                    }
                 }
             }
             catch (ConnectorException)
