@@ -308,8 +308,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
         {
             try
             {
-                // Starting from NotStarted swallows all start errors and returns before the other
-                // branches run.
+                // Starting from NotStarted passes start errors to the outer handlers and returns
+                // before the other branches run.
                 if (Activity.State == RepeatabilityState.NotStarted)
                 {
                     try
@@ -323,7 +323,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                     }
                     catch (Exception)
                     {
-                        return;
+                        throw;
                     }
                 }
                 if (Activity.State == RepeatabilityState.AwaitingSettingsConfirmation)
