@@ -177,9 +177,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                             // The linked source lets a cancellation of the whole run stop the
                             // zeroing, and it is disposed when zeroing ends.
                             using (SubTaskCancellationToken = new CancellationTokenSource())
+                            using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
                             {
                                 State = RepeatabilityState.Zeroing;
-                                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                                 await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
                                 State = RepeatabilityState.RepeatPoint;
                             }
