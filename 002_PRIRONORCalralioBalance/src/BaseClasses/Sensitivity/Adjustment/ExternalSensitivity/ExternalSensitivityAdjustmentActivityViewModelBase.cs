@@ -219,6 +219,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
                     RaisePropertyChanged("SettingsVisible");
                     RaisePropertyChanged("DifferenceVisible");
                     RaisePropertyChanged("CanChangeReferenceWeight");
+                    RaisePropertyChanged("CanChangeRefWeightConventional");
+                    RaisePropertyChanged("CanChangeToleranceWeight");
                     break;
                 case nameof(Activity.Result):
                     RaisePropertyChanged("Result");
