@@ -65,7 +65,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
             {
                 _testWeightMeasurement = value;
                 // Replacing the measurement subscribes to the new one without unsubscribing from
-                // the old one. Only EmptyPanWeighing and TestWeightWeighing changes are forwarded.
+                // the old one. Only EmptyPanWeighing and TestWeightWeighing changes are forwarded,
+                // and a TestWeightWeighing change also announces Deviation and TestResult.
                 _testWeightMeasurement.PropertyChanged += SensitivityMeasurement_PropertyChanged;
                 RaiseAllPropertiesChanged();
             }
@@ -107,6 +108,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
             else if (e.PropertyName == nameof(TestWeightWeighing))
             {
                 RaisePropertyChanged(nameof(TestWeightWeighing));
+                RaisePropertyChanged(nameof(Deviation));
+                RaisePropertyChanged(nameof(TestResult));
             }
         }
         /// <summary>
