@@ -318,8 +318,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
         // The new weight is rounded to two decimals, e.g. 100.004 g becomes 100.00 g, before
         // validation.
         decimal value = new Weight(newReferenceWeight.Gram, 2).RoundedValue;
-        _newReferenceWeight = new Weight(value);
-        ReferenceWeight = _newReferenceWeight;
+        Weight weight = new Weight(value);
+        ReferenceWeight = weight;
+        _newReferenceWeight = weight;
         ResetToDefaults();
       }
     }
