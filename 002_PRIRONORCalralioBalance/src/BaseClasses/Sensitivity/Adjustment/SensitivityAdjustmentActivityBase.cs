@@ -165,9 +165,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment
             {
                 //a cancellation token for only tasks in the activities
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                //register a cancellation to our token, so we stop also when the users stop
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    //register a cancellation to our token, so we stop also when the users stop
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
 
                     // Start status is captured before the adjustment runs, because CreateRecord
                     // later pairs it with the end status.
