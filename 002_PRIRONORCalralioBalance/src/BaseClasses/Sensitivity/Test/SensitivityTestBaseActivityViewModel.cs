@@ -357,11 +357,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Test
             {
                 if (Activity.State == SensitivityState.AwaitingStart)
                 {
-                    // A failed or cancelled start from AwaitingStart is ignored, so the activity
-                    // remains in its current state.
+                    // A cancelled start from AwaitingStart is ignored, so the activity remains in
+                    // its current state. Other start failures reach the outer handlers.
                     try { await Activity.StartAsync(); }
                     catch (OperationCanceledException) { }
-                    catch (Exception) { }
                 }
                 else if (Activity.State == SensitivityState.AwaitingSettingsConfirmation)
                 {
