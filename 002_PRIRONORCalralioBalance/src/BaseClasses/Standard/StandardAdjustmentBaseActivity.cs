@@ -106,13 +106,13 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
             await SwitchBalanceMode(cancellationToken);
 
             using (_subTaskCancellationToken = new CancellationTokenSource())
+            // Links the caller's token into the sub-token, so an outer cancellation also
+            // stops the weight query, the adjustment and the wait for the operator, while
+            // Reset can cancel only the sub-token.
+            using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
             {
                 try
                 {
-                    // Links the caller's token into the sub-token, so an outer cancellation also
-                    // stops the weight query, the adjustment and the wait for the operator, while
-                    // Reset can cancel only the sub-token.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
 
                     StandardSettings.NumberOfInternalWeights = await _builtInWeights.GetNumberOfWeights(_subTaskCancellationToken.Token);
                     // Start status is captured before the adjustment runs, so the record can show
