@@ -428,6 +428,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
                     RaisePropertyChanged(nameof(Result));
                     RaisePropertyChanged(nameof(SettingsVisible));
                     RaisePropertyChanged(nameof(MeasurementVisible));
+                    RaisePropertyChanged(nameof(InternalWeightVisible));
+                    RaisePropertyChanged(nameof(InternalWeightVisible2));
+                    RaisePropertyChanged(nameof(ExternalWeightVisible));
+                    RaisePropertyChanged(nameof(ExternalWeightLoadArrow));
+                    RaisePropertyChanged(nameof(ExternalWeightUnloadArrow));
+                    RaisePropertyChanged(nameof(ResultAvailable));
                     RaisePropertyChanged(nameof(ProceedLabel));
                     RaisePropertyChanged(nameof(Instruction));
                     RaisePropertyChanged(nameof(CanChangeReferenceWeight));
@@ -452,6 +458,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
                 // Instruction checks ErrorState before State, so an error change must refresh the
                 // instruction even when State is unchanged.
                 case nameof(ErrorState):
+                    ProceedCommand.RaiseCanExecuteChanged();
                     RaisePropertyChanged(nameof(Instruction));
                     break;
             }
