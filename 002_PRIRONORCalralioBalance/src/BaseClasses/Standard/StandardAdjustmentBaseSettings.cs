@@ -215,9 +215,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
             }
             else
             {
-                // Otherwise the conventional weight starts equal to the reference weight, with the
-                // same decimals, which always lies inside the 10% tolerance band.
-                ConventionalWeight = new Weight(ReferenceWeight.Gram, ReferenceWeight.Decimals);
+                // Otherwise the conventional weight starts equal to the specification's conventional
+                // weight, with the same decimals.
+                ConventionalWeight = new Weight(_specification.ConventionalWeight.Gram, _specification.ConventionalWeight.Decimals);
             }
 
             // Written to the field because the Remarks setter rejects an empty string.
