@@ -470,8 +470,11 @@ namespace PRIRONOR.Calralio.Balance.Calibration
             {
                 //nothing to do
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.Debug(ex);
+                State = CalibrationState.AwaitingNoDataFoundConfirmation;
+                return;
             }
 
             //Preselection test, if balance is calibrated, then directly preselect
