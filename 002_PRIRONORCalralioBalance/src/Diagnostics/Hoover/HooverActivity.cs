@@ -129,12 +129,14 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
                 {
                     // Links the outer token to the inner source so cancelling the step also stops
                     // the core and the wait.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);                    
+                    using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
+                    {
 
-                    await _hooverCore.ExecuteAsync(Settings, _subTaskCancellationToken.Token);
-                    // Waiting here keeps RunAsync alive after the recording until the technician
-                    // finishes or resets.
-                    await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+                        await _hooverCore.ExecuteAsync(Settings, _subTaskCancellationToken.Token);
+                        // Waiting here keeps RunAsync alive after the recording until the technician
+                        // finishes or resets.
+                        await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+                    }
                 }
             }
             catch (InvalidOperationException invalidOperationException)
@@ -162,11 +164,14 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
                 throw new InvalidOperationException();
 
             State = HooverActivityState.Finished;
-            _semaphore?.Release();
+            SemaphoreSlim semaphore = _semaphore;
+            semaphore?.Release();
 
             // Drops all core change subscribers so late core updates no longer reach this step.
             _hooverCore.PropertyChanged = null;            
-            RaiseCompleted();
+            // A waiting run raises completion itself once released.
+            if (semaphore == null)
+                RaiseCompleted();
         }
 
         public void Reset()
