@@ -54,12 +54,13 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
             // _XB-205_1234_R12_test_yyyyMMdd_HHmmss.sh1 with local date and time. An empty comment
             // leaves two adjacent underscores.
             _fileName = $"{laboratory}_{balanceName}_{sn}_{location}_{comment}_{shortDateString}_{shortTimeString}.sh1";
+            foreach (var c in Path.GetInvalidFileNameChars()) _fileName = _fileName.Replace(c, '-');
+            _fileName = _fileName.Replace('\\', '-');
             // This creates any missing folders of the configured path. An existing directory is
             // left as it is.
             Directory.CreateDirectory(_fullPath);
-            _fullPath += _fileName;
 
-            return Open(_fullPath);
+            return Open(_fullPath + _fileName);
         }
 
         /// <summary>
@@ -230,7 +231,7 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
             else
             {
                 // write encrypted data
-                if (_encryptedData.Length > 0)
+                if (_encryptedData != null && _encryptedData.Length > 0)
                 {
                     // _encrypt is already false at this point, so the marker line goes to the file
                     // unencrypted, directly before the blocks.
