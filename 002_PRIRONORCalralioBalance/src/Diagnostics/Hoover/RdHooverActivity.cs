@@ -158,10 +158,10 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 			try
 			{
 				using (_subTaskCancellationToken = new CancellationTokenSource())
+				// Outer cancellation is forwarded to the sub-task token that ExecuteAsync and
+				// the semaphore wait observe.
+				using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
 				{
-					// Outer cancellation is forwarded to the sub-task token that ExecuteAsync and
-					// the semaphore wait observe.
-					cancellationToken.Register(_subTaskCancellationToken.Cancel);
 					// Settings are persisted off the UI thread before the measurement starts, so
 					// an aborted run still keeps the entered values.
 					await Task.Run(() =>
@@ -213,10 +213,13 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
 			if (State != HooverActivityState.ReadyToFinish)
 				throw new InvalidOperationException();
 			State = HooverActivityState.Finished;
-			_semaphore?.Release();
+			SemaphoreSlim semaphore = _semaphore;
+			semaphore?.Release();
 			// Clears every subscriber on the core, including the handler added in OnActivateAsync.
 			_hooverCore.PropertyChanged = null;
-			RaiseCompleted();
+			// A waiting run raises completion itself once released.
+			if (semaphore == null)
+				RaiseCompleted();
 		}
 
 		public void Reset()
