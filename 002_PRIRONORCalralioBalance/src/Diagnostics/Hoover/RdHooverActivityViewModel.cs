@@ -286,8 +286,8 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
                                             HooverModeValue == HooverMode.ExternalRepeatability;
         /// <summary>
         /// Settings errors count only for the mode they belong to. Remark is checked in every mode,
-        /// Repetitions only in Off, duration and start delay only in the internal repeatability
-        /// modes, and WaitTime only in DialWeights. A property is treated as valid when GetErrors
+        /// Repetitions only in Off, duration only in Continuous, start delay only in the internal
+        /// repeatability modes, and WaitTime only in DialWeights. A property is treated as valid when GetErrors
         /// returns null. Because &amp;&amp; binds tighter than ||, each mode check stays paired
         /// with its own error checks.
         /// </summary>
@@ -295,8 +295,8 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
                                                GetErrors("Repetitions") != null) ||
                                                (HooverMode.InternalRepeatability == HooverModeValue ||
                                                 HooverMode.InternalRepeatabilityHalfLoad == HooverModeValue)
-                                               && (GetErrors("DurationInMinutes") != null ||
-                                                   GetErrors("StartDelayInMinutes") != null) ||
+                                               && GetErrors("StartDelayInMinutes") != null ||
+                                               (HooverMode.Continuous == HooverModeValue && GetErrors("DurationInMinutes") != null) ||
                                                (HooverMode.DialWeights == HooverModeValue && GetErrors("WaitTime") != null);
 
         public IList<HooverMode> HooverModeList => _activity.Settings.HooverModeList;
@@ -522,17 +522,16 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
                             // the external weights moving and fewer than 10 reads have happened
                             // since the log count changed. For example, after a weights-up entry
                             // the first ten reads return "Hoovering without weight" and the
-                            // eleventh falls through to the plain "Hoovering". Last() runs only
-                            // when HooverLogs is not null, but an empty sequence would still throw
-                            // here.
-                            if (HooverLogs?.Last().LogMessage ==
+                            // eleventh falls through to the plain "Hoovering". An empty or missing
+                            // log list yields no message and falls through as well.
+                            if (HooverLogs?.Select(l => l.LogMessage).LastOrDefault() ==
                                 Text.HooverMessageExternalWeightsUp && _loopCounter < 10)
                             {
                                 _loopCounter++;
                                 return new Instruction("Hoovering without weight", "",
                                     InstructionCharacter.HappyFace);
                             }
-                            if (HooverLogs?.Last().LogMessage ==
+                            if (HooverLogs?.Select(l => l.LogMessage).LastOrDefault() ==
                                 Text.HooverMessageExternalWeightsDown && _loopCounter < 10)
                             {
                                 _loopCounter++;
