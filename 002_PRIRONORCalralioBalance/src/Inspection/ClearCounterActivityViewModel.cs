@@ -43,9 +43,8 @@ namespace PRIRONOR.Calralio.Balance.Inspection
             _activity = activity;
             _eventNotifier = eventNotifier;
             _activity.PropertyChanged += _activity_PropertyChanged;
-            // Handlers are attached only to the Counter objects present when the view model is
-            // built. Counters created by a later reload do not update AllSelected or the proceed
-            // command.
+            // Handlers are attached to the Counter objects present when the view model is
+            // built, and again to the counters of each later reload.
             foreach (var counter in Counters)
             {
                 counter.PropertyChanged += Counter_PropertyChanged;
@@ -75,7 +74,14 @@ namespace PRIRONOR.Calralio.Balance.Inspection
             }
             if (e.PropertyName == "Counters")
             {
+                foreach (var counter in Counters)
+                {
+                    counter.PropertyChanged -= Counter_PropertyChanged;
+                    counter.PropertyChanged += Counter_PropertyChanged;
+                }
                 RaisePropertyChanged("Counters");
+                RaisePropertyChanged("AllSelected");
+                ProceedCommand.RaiseCanExecuteChanged();
             }
         }
 
