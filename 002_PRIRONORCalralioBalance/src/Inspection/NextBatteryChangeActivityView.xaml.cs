@@ -26,7 +26,17 @@ namespace PRIRONOR.Calralio.Balance.Inspection
 
         private void NextBatteryChangeActivityView_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
+            if (this._viewModel != null)
+            {
+                this._viewModel.PropertyChanged -= this.ViewModel_PropertyChanged;
+            }
+
             this._viewModel = (NextBatteryChangeActivityViewModel)this.DataContext;
+            if (this._viewModel == null)
+            {
+                return;
+            }
+
             this._viewModel.PropertyChanged += this.ViewModel_PropertyChanged;
 
             // Index 0 preselects the five-year default, which pushes a date into the view model
