@@ -80,5 +80,29 @@ namespace PRIRONOR.Calralio.Balance.Tests
             Assert.Equal(1, _records.Finished);
             Assert.Throws<ServiceDateException>(() => activity.NextServiceDate = DateTime.Today.AddDays(-1));
         }
+
+        [Fact]
+        public async Task ServiceDatesTheBalanceRefusesOnceCanBeSavedAgainFromTheScreen()
+        {
+            var refusals = 1;
+            var maintenance = Fake<IBalanceMaintenanceInfo>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["SetLastServiceDate"] = a => refusals-- > 0 ? Task.FromException(new InvalidOperationException("busy")) : Task.FromResult(0),
+            });
+            var core = Fake<ICore>.Create(new Dictionary<string, Func<object[], object>> { ["get_CoreState"] = a => CoreState.Connected });
+            var activity = new ServiceDateActivity(maintenance, _records, core, Fake<IBalance>.Create(new Dictionary<string, Func<object[], object>>()));
+            var screen = new ServiceDateActivityViewModel(activity, Fake<IEventNotifier>.Create(new Dictionary<string, Func<object[], object>>()));
+            await activity.ActivateAsync();
+            await activity.ActivatedAsync();
+
+            screen.ProceedCommand.Execute();
+            for (var i = 0; i < 50 && !screen.ProceedCommand.CanExecute(); i++) await Task.Delay(100);
+            Assert.True(screen.ProceedCommand.CanExecute());
+            screen.ProceedCommand.Execute();
+
+            for (var i = 0; i < 50 && _records.Finished == 0; i++) await Task.Delay(100);
+            Assert.Equal(1, _records.Finished);
+            Assert.Equal(ExecutorResult.Ok, activity.Result);
+        }
     }
 }

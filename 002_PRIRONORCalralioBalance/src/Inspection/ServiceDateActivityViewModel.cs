@@ -16,6 +16,7 @@ namespace PRIRONOR.Calralio.Balance.Inspection
     {
         private static readonly ILogger Logger = new Logger();
         private readonly IEventNotifier _eventNotifier;
+        private bool _finishFailed;
 
         /// <summary>
         /// Protected so derived view models can reuse the activity and override the instruction
@@ -67,6 +68,7 @@ namespace PRIRONOR.Calralio.Balance.Inspection
         {
             if (e.PropertyName == nameof(ServiceDateActivity.State))
             {
+                _finishFailed = false;
                 switch (_activity.State)
                 {
                     case ServiceDateActivityState.IdleState:
@@ -115,18 +117,24 @@ namespace PRIRONOR.Calralio.Balance.Inspection
         /// </summary>
         private async void Proceed()
         {
+            _finishFailed = false;
+            ProceedCommand.RaiseCanExecuteChanged();
             try
             {
                 await _activity.Finish();
             }
             catch (ConnectorException)
             {
+                _finishFailed = true;
+                ProceedCommand.RaiseCanExecuteChanged();
                 // A lost connection is reported through the event notifier instead of the busy
                 // warning.
                 _eventNotifier.Publish(new ConnectionRequiredEvent());
             }
             catch (Exception e)
             {
+                _finishFailed = true;
+                ProceedCommand.RaiseCanExecuteChanged();
                 Instruction = new Instruction(Text.InstrumentBusyError, Text.InstrumentBusyInstruction, InstructionCharacter.Warning);
                 RaisePropertyChanged(nameof(Instruction));
                 Logger.Error(e);
@@ -134,7 +142,8 @@ namespace PRIRONOR.Calralio.Balance.Inspection
         }
         private bool CanProceed()
         {
-            return !HasErrors && _activity.State == ServiceDateActivityState.ReadyState;
+            return !HasErrors && (_activity.State == ServiceDateActivityState.ReadyState
+                || (_finishFailed && _activity.State == ServiceDateActivityState.LoadDateState));
         }
     }
 }
