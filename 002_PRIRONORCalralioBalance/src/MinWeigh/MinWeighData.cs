@@ -353,8 +353,9 @@ namespace PRIRONOR.Calralio.Balance.MinWeigh
         private string GetZeroValue()
         {
             string decimalSeperator = CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            var decimaloffset = _tare1.IndexOf(decimalSeperator, StringComparison.Ordinal);
-            var numberofdecimals = _tare1.Length - (decimaloffset + decimalSeperator.Length);
+            var tare1 = _tare1 ?? string.Empty;
+            var decimaloffset = tare1.IndexOf(decimalSeperator, StringComparison.Ordinal);
+            var numberofdecimals = tare1.Length - (decimaloffset + decimalSeperator.Length);
             StringBuilder stringBuilder = new StringBuilder();
             stringBuilder.Append("0" + decimalSeperator);
             for (int i = 0; i < numberofdecimals; i++)
