@@ -313,9 +313,8 @@ namespace PRIRONOR.Calralio.Balance.Report.SettingsReport
 			{
 				foreach (SettingsGroup subGroup in group.Groups)
 				{
-					// Sub groups always use the default comparison setting; doComparison is not
-					// passed down.
-					FixGroupValuesForMode(subGroup, mode);
+					// Sub groups use the same comparison setting as their parent.
+					FixGroupValuesForMode(subGroup, mode, doComparison);
 				}
 			}
 
