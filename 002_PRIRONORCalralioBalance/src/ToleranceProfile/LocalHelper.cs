@@ -47,10 +47,15 @@ namespace PRIRONOR.Calralio.Balance.ToleranceProfile
                     {
                         // if the child's name is of the request name
                         foundChild = (T)child;
-                        // A child of type T with another name is not searched further, so a match
-                        // nested inside it is never found.
                         break;
                     }
+
+                    // A child of type T with another name is searched further, so a match
+                    // nested inside it is found.
+                    foundChild = FindChild<T>(child, childName);
+
+                    // If the child is found, break so we do not overwrite the found child.
+                    if (foundChild != null) break;
                 }
                 else
                 {
