@@ -1245,7 +1245,8 @@ namespace PRIRONOR.Calralio.Balance.ToleranceProfile
 
             if (Activity.State == ToleranceProfileState.AwaitingGenerateMinWeighDataConfirmation
                 && GetErrors("CertivicateId") == null && !HasWeighingToleranceError && IsMinweighReady()
-                && GetErrors("ExpansionsFactor") == null && GetErrors("WeighingTolerance") == null)
+                && GetErrors("ExpansionsFactor") == null && GetErrors("WeighingTolerance") == null
+                && GetErrors("SafetyFactor") == null)
             {
                 return true;
             }
