@@ -134,7 +134,8 @@ namespace PRIRONOR.Calralio.Balance.Tools
         {
             // Only weight and offline states poll; during taring or zeroing the loop just blanks
             // the reading and waits.
-            while (this.ToolState == ToolState.Running)
+            var cancellationTokenSource = _cancellationTokenSource;
+            while (this.ToolState == ToolState.Running && !cancellationTokenSource.IsCancellationRequested)
             {
                 try
                 {
@@ -144,8 +145,8 @@ namespace PRIRONOR.Calralio.Balance.Tools
                         // together take longer than 1000 ms, even though the weight call itself
                         // may wait up to 30000.
                         _timer.Change(OfflineTimeout, 200);
-                        CurrentWeight = await _weightProvider.GetCurrentWeight(_cancellationTokenSource.Token, 30000);
-                        CurrentInclinationState = await _balance.GetInclinationState(_cancellationTokenSource.Token);
+                        CurrentWeight = await _weightProvider.GetCurrentWeight(cancellationTokenSource.Token, 30000);
+                        CurrentInclinationState = await _balance.GetInclinationState(cancellationTokenSource.Token);
                         // Pushes the timeout out again after a good reading; the timer is never
                         // disabled, so it fires 1000 ms after the last success.
                         _timer.Change(OfflineTimeout, 200);
@@ -156,7 +157,7 @@ namespace PRIRONOR.Calralio.Balance.Tools
                         CurrentWeight = null;
                         CurrentInclinationState = InclinationState.WithinLimits;
                     }
-                    await Task.Delay(200, _cancellationTokenSource.Token);
+                    await Task.Delay(200, cancellationTokenSource.Token);
                 }
                 catch (Exception)
                 {
@@ -164,9 +165,9 @@ namespace PRIRONOR.Calralio.Balance.Tools
                     CurrentInclinationState = InclinationState.WithinLimits;
                     State = BalanceDisplayState.Offline;
 
-                    if (_cancellationTokenSource.IsCancellationRequested)
+                    if (cancellationTokenSource.IsCancellationRequested)
                     {
-                        _cancellationTokenSource.Dispose();
+                        cancellationTokenSource.Dispose();
                         break;
                     }
 
