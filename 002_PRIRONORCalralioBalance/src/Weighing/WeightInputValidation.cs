@@ -21,22 +21,19 @@ namespace PRIRONOR.Calralio.Balance.Weighing
 
             if (weightValue.Contains("+"))
                 throw new ArgumentException(Text.InputValueMustBeDecimal);
-            // A minus sign is allowed only in the first position, yet the loop below still counts
-            // it as an unexpected character.
+            // A minus sign is allowed only in the first position.
             if (weightValue.Contains("-") && weightValue[0]!='-')
                 throw new ArgumentException(Text.InputValueMustBeDecimal);
             var decimalSeperators = 0;
             var otherSeperators = 0;
-            // Only digits and the current culture's decimal separator pass. Group separators are
-            // rejected even when formatProvider is another culture, e.g. "1,5" fails in an en-US
-            // culture.
+            // Only digits, a leading minus sign and the format provider's decimal separator pass.
+            // Group separators are rejected, e.g. "1,5" fails in an en-US culture.
             for (var i = 0; i < weightValue.Length && (decimalSeperators < 2 && otherSeperators == 0); i++)
             {
-                if (!char.IsDigit(weightValue[i]))
+                if (!char.IsDigit(weightValue[i]) && !(i == 0 && weightValue[i] == '-'))
                 {
-                    // Uses CurrentCulture, not formatProvider, so checking and parsing can
-                    // disagree.
-                    if (weightValue[i] == CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator[0])
+                    // Uses the same format provider as the parsing below.
+                    if (weightValue[i] == NumberFormatInfo.GetInstance(formatProvider).NumberDecimalSeparator[0])
                         decimalSeperators++;
                     else
                     {
