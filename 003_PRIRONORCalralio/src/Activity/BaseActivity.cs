@@ -26,6 +26,8 @@ namespace PRIRONOR.Calralio.Activity
         /// </summary>
         protected CancellationTokenSource CancellationTokenSource { get; private set; } = new CancellationTokenSource();
 
+        private bool _isCancelling;
+
         public abstract string Name { get; }
 
         public bool IsPartOfAWorkflow { get; set; } = false;
@@ -141,41 +143,49 @@ namespace PRIRONOR.Calralio.Activity
         {
             // A second cancel while the first is in progress returns early and raises Completed
             // only once.
-            if (CancellationTokenSource.IsCancellationRequested)
+            if (_isCancelling || CancellationTokenSource.IsCancellationRequested)
             {
                 return;
             }
 
+            _isCancelling = true;
             try
-            {
-                // Exceptions thrown by cancellation callbacks are swallowed so the rest of the
-                // cancel sequence still runs.
-                CancellationTokenSource.Cancel();
-            }
-            catch
-            {
-            }
-
-            // A fresh source is made before awaiting, so the activity can be started again after
-            // cancelling.
-            CancellationTokenSource = new CancellationTokenSource();
-
-            if (CurrentTask != null)
             {
                 try
                 {
-                    // Waits for the cancelled task to finish so OnCancelAsync runs only after it
-                    // has stopped; a cancellation exception counts as normal here.
-                    await CurrentTask;
+                    // Exceptions thrown by cancellation callbacks are swallowed so the rest of the
+                    // cancel sequence still runs.
+                    CancellationTokenSource.Cancel();
                 }
-                catch (OperationCanceledException)
+                catch
                 {
                 }
-            }
 
-            await OnCancelAsync();
-            // Completed is raised only after OnCancelAsync finishes.
-            RaiseCompleted();
+                // A fresh source is made before awaiting, so the activity can be started again after
+                // cancelling.
+                CancellationTokenSource = new CancellationTokenSource();
+
+                if (CurrentTask != null)
+                {
+                    try
+                    {
+                        // Waits for the cancelled task to finish so OnCancelAsync runs only after it
+                        // has stopped; a cancellation exception counts as normal here.
+                        await CurrentTask;
+                    }
+                    catch (OperationCanceledException)
+                    {
+                    }
+                }
+
+                await OnCancelAsync();
+                // Completed is raised only after OnCancelAsync finishes.
+                RaiseCompleted();
+            }
+            finally
+            {
+                _isCancelling = false;
+            }
         }
 
         #endregion
