@@ -147,7 +147,7 @@ namespace PRIRONOR.Calralio.Activity.Checklist
         {
             // Any item with no ticked option keeps the activity in Started; once every item has
             // one it becomes ReadyToFinish.
-            State = Checklist.Any(item => item.Options.All(option => !option.IsChecked)) ? ChecklistActivityState.Started : ChecklistActivityState.ReadyToFinish;
+            State = Checklist.Any(item => item.Options.Any() && item.Options.All(option => !option.IsChecked)) ? ChecklistActivityState.Started : ChecklistActivityState.ReadyToFinish;
         }
 
         public async Task StartAsync()
@@ -171,8 +171,8 @@ namespace PRIRONOR.Calralio.Activity.Checklist
             if (!CurrentTask.IsCompleted)
             {
                 State = ChecklistActivityState.Starting;
-                await CurrentTask;
             }
+            await CurrentTask;
 
             // Without options there is nothing to tick, so the checklist can finish at once.
             State = ChecklistOptions.Any() ? ChecklistActivityState.Started : ChecklistActivityState.ReadyToFinish;
@@ -302,11 +302,11 @@ namespace PRIRONOR.Calralio.Activity.Checklist
             {
                 // Single throws unless each item has exactly one checked option. Any Failed gives
                 // Failed; if every item is NotAvailable the result is NoInfo instead.
-                var result = Checklist.All(item => item.Options.Single(option => option.IsChecked).RelatedResult != ExecutorResult.Failed)
+                var result = Checklist.Where(item => item.Options.Any()).All(item => item.Options.Single(option => option.IsChecked).RelatedResult != ExecutorResult.Failed)
                     ? ExecutorResult.Passed
                     : ExecutorResult.Failed;
 
-                if (Checklist.All(item => item.Options.Single(option => option.IsChecked).RelatedResult == ExecutorResult.NotAvailable))
+                if (Checklist.Where(item => item.Options.Any()).All(item => item.Options.Single(option => option.IsChecked).RelatedResult == ExecutorResult.NotAvailable))
                 {
                     result = ExecutorResult.NoInfo;
                 }
