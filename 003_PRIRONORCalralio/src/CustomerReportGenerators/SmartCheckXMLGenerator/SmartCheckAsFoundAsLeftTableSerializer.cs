@@ -1,4 +1,5 @@
 using System;
+using System.Security;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 
@@ -65,9 +66,9 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
         {
             if (null != inColumnHeaderRowCell)
             {
-                // The value goes into the attribute without escaping. A quote or an angle bracket
-                // in a title would produce broken XML.
-                string Value = inColumnHeaderRowCell.getTitleAndValueAsOneString(" ");
+                // The value is escaped before it goes into the attribute, so quotes or angle
+                // brackets in a title stay valid XML.
+                string Value = SecurityElement.Escape(inColumnHeaderRowCell.getTitleAndValueAsOneString(" "));
 
                 // ColumnIndex 0 maps to AsFoundLabel and 1 to AsLeftLabel. Any other index only
                 // logs a warning and adds nothing.
@@ -96,7 +97,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
         {
             if (null != inColumnHeaderRowCell)
             {
-                string Value = inColumnHeaderRowCell.getTitleAndValueAsOneString(" ");
+                string Value = SecurityElement.Escape(inColumnHeaderRowCell.getTitleAndValueAsOneString(" "));
 
                 switch (ColumnIndex)
                 {
@@ -125,7 +126,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
             {
                 if (inRow is Row)
                 {
-                    string Value = inRow.getTitleAndValueAsOneString(" ");
+                    string Value = SecurityElement.Escape(inRow.getTitleAndValueAsOneString(" "));
                     return " Label=\"" + Value + "\"";
                 }
                 else
