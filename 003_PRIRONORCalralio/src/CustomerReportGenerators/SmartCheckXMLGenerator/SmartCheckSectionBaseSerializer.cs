@@ -38,9 +38,9 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
         /// <returns></returns>
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem, bool inclAttributeType)
         {
-            // The title is inserted unescaped, and Key is always empty. The inclAttributeType flag
+            // The title is inserted XML-escaped, and Key is always empty. The inclAttributeType flag
             // is ignored.
-            return " Label=\"" + customerReportItem.getTitle() + "\" Key=\"\"";
+            return " Label=\"" + System.Security.SecurityElement.Escape(customerReportItem.getTitle()) + "\" Key=\"\"";
         }
 
         /// <summary>
