@@ -112,6 +112,30 @@ namespace PRIRONOR.Calralio.Tests
         }
 
         [Fact]
+        public void SmartCheckXmlKeepsAmpersandsQuotesAndAngleBracketsOfItsTexts()
+        {
+            var report = new CustomerReport();
+            var table = (Table)TableBuilder.createTable("T1", "Seal & door", "Load", "Deviation <= 0.1 mg");
+            TableBuilder.addDataRowToTable(table, "R1", "Series 1", "100 \"g\"", "< 0.02 mg");
+            report.addItemToMainContent(table);
+            string file = Path.GetTempFileName();
+            try
+            {
+                new SmartCheckXmlGenerator(file, report).generateReport();
+                XElement section = XElement.Load(file).Elements("Section").Single();
+                Assert.Equal("Seal & door", section.Attribute("Label").Value);
+                XElement twoColumns = section.Element("TwoColumnTable");
+                Assert.Equal("Deviation <= 0.1 mg", twoColumns.Attribute("Column2Label").Value);
+                XElement row = twoColumns.Element("TwoColumnRow");
+                Assert.Equal("100 \"g\"|< 0.02 mg", row.Attribute("Label").Value + "|" + row.Attribute("Column2").Value);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ReportAreasAreFixedAndHiddenAreasAreNotWritten()
         {
             var report = Report();

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.IO;
+using System.Security;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
@@ -95,7 +96,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
                 throw exc;
             }
 
-            String ItemTitle = customerReportItem.getTitleAndValueAsOneString(" ");
+            String ItemTitle = SecurityElement.Escape(customerReportItem.getTitleAndValueAsOneString(" "));
             if (0 < ItemTitle.Length)
             {
                 // A table under a Section is written as a Subsection, and anywhere else as a
@@ -291,7 +292,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
                 return "";
             }
 
-            string Value = inDataRowCell.getTitleAndValueAsOneString(" ");
+            string Value = SecurityElement.Escape(inDataRowCell.getTitleAndValueAsOneString(" "));
 
             // Index 0 becomes "Column1", index 1 becomes "Column2", and so on.
             int Columnnumber = ColumnIndex + 1; // human columns start with 1
@@ -308,7 +309,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
         {
             if (null != inColumnHeaderRowCell)
             {
-                string Value = inColumnHeaderRowCell.getTitleAndValueAsOneString(" ");
+                string Value = SecurityElement.Escape(inColumnHeaderRowCell.getTitleAndValueAsOneString(" "));
 
                 int Columnnumber = ColumnIndex + 1; // human columns start with 1
 
@@ -325,7 +326,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
         {
             if (null != inCell)
             {
-                string Value = inCell.getTitleAndValueAsOneString(" ");
+                string Value = SecurityElement.Escape(inCell.getTitleAndValueAsOneString(" "));
                 // Column 0 holds the row label, which getLabelAttributStringForRowElement writes
                 // instead. So the first value attribute is Column2.
                 if (ColumnIndex == 0) return ""; // Columnlabels are written via XxxxTableElement
@@ -347,7 +348,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
         {
             if (null != inTable)
             {
-                string Value = inTable.getTitleAndValueAsOneString(" ");
+                string Value = SecurityElement.Escape(inTable.getTitleAndValueAsOneString(" "));
 
                 // An empty title is replaced by "Label1", so the Label attribute always has a
                 // value.
@@ -378,7 +379,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.SmartCheckXMLGenerator
                 {
                     // The label comes from the first cell. A row with no children fails on this
                     // lookup.
-                    string Value = inRow.getChild(0).getTitleAndValueAsOneString(" ");
+                    string Value = SecurityElement.Escape(inRow.getChild(0).getTitleAndValueAsOneString(" "));
                     return " Label=\"" + Value + "\"";
                 }
                 else
