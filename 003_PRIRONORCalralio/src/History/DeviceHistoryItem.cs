@@ -204,7 +204,7 @@ namespace PRIRONOR.Calralio.History
         {
             string type = null;
 
-            while (reader.Read())
+            while (!reader.EOF)
             {
                 if (reader.IsStartElement())
                 {
@@ -227,8 +227,13 @@ namespace PRIRONOR.Calralio.History
                             _serialNumber = LocalizationManager.Translate(reader.ReadElementContentAsString());
                             break;
                         default:
+                            reader.Read();
                             break;
                     }
+                }
+                else
+                {
+                    reader.Read();
                 }
             }
 
