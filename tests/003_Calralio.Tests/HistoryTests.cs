@@ -136,7 +136,7 @@ namespace PRIRONOR.Calralio.Tests
             var item = (DeviceHistoryItem)provider.HistoryItems.Single();
 
             await Assert.ThrowsAsync<InvalidOperationException>(() => new DeviceHistoryActivity(provider).Download(item));
-            Assert.True(item.IsDownloading);
+            Assert.False(item.IsDownloading);
 
             var list = new ArrayList { ViewModel(item), ViewModel(item) };
             Assert.Throws<InvalidOperationException>(() => list.Sort(new Sorter { SortedProperty = "Colour" }));

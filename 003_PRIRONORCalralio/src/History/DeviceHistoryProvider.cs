@@ -124,13 +124,14 @@ namespace PRIRONOR.Calralio.History
         [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", MessageId = "1", Justification = "Parameter null-checked in constructor."), SuppressMessage("Microsoft.Usage", "CA2201:DoNotRaiseReservedExceptionTypes", MessageId = "PRIRONOR.Calralio.DSM.DsmNoServiceException", Justification = "DsmNoServiceException is actually thrown.")]
         public async Task DownloadDetails(DeviceHistoryItem item)
         {
-            // The item is marked as downloading before the name check, so a null file name throws
-            // while the flag is still set.
+            // The item is marked as downloading before the name check, so a null file name clears
+            // the flag before throwing.
             item.IsDownloading = true;
             string fileName = Path.GetFileName(item.ServiceEvent.File);
 
             if (fileName == null)
             {
+                item.IsDownloading = false;
                 throw new ArgumentNullException();
             }
 
@@ -142,11 +143,13 @@ namespace PRIRONOR.Calralio.History
                      
                 if (!resultOk)
                 {
+                    item.IsDownloading = false;
                     throw new InvalidOperationException();
                 }
             }
             catch (EndpointNotFoundException ex)
             {
+                item.IsDownloading = false;
                 throw new DsmNoServiceException(ex);
             }
 
