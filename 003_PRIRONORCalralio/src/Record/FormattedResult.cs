@@ -499,10 +499,9 @@ namespace PRIRONOR.Calralio.Record
 			// When Values is missing, the result is an empty array, never null.
 			if (reader.ReadToNextSibling("Values"))
 			{
-				// The do/while reads the first String before it checks for more. An empty Values
-				// element therefore makes the reader take content from the wrong position instead
-				// of giving an empty list.
-				reader.ReadToDescendant("String");
+				// The do/while reads the first String before it checks for more, and runs only
+				// when a first String exists, so an empty Values element gives an empty list.
+				if (reader.ReadToDescendant("String"))
 				do
 				{
 					values.Add(reader.ReadElementContentAsString());
@@ -524,7 +523,7 @@ namespace PRIRONOR.Calralio.Record
 			var values = new List<string>();
 			if (reader.ReadToNextSibling("Values"))
 			{
-				reader.ReadToDescendant("String");
+				if (reader.ReadToDescendant("String"))
 				do
 				{
 					values.Add(LocalizationManager.Translate(reader.ReadElementContentAsString()));
