@@ -313,6 +313,17 @@ namespace PRIRONOR.Calralio
 
         private void Model_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
+            if (string.IsNullOrEmpty(e.PropertyName))
+            {
+                foreach (var modelProperty in _propertiesByName.ToList())
+                {
+                    modelProperty.Value.ReloadFromModel(false);
+                    RaisePropertyChanged(modelProperty.Key);
+                }
+
+                return;
+            }
+
             if (_propertiesByName.ContainsKey(e.PropertyName))
             {
                 _propertiesByName[e.PropertyName].ReloadFromModel(false);
