@@ -38,6 +38,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
     private IMethod _method;
 
     private bool _stopWorker;
+    private volatile int _workerGeneration;
     private string _errorMessageFromDevice;
     private MethodExecutorState _methodExecutorState = MethodExecutorState.InitializeState;
     private ExecutorResult _result;
@@ -302,6 +303,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
     /// <param name="cancellationToken"></param>
     private void StartBackgroundWorker(CancellationToken cancellationToken)
     {
+      _workerGeneration++;
       _stopWorker = false;
 
       // Polls every 50 ms.
@@ -381,11 +383,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
 
         XmlDocument document = LoadAndValidate(fileName);
 
-        XmlNode node = document.SelectSingleNode("//param[@name='overall_status']");
+        XmlNode node = document?.SelectSingleNode("//param[@name='overall_status']");
 
         slideTestResults.Repetition = (i + 1).ToString();
 
-        // A file without overall_status adds nothing to overallResults, so it cannot fail the run
+        // A valid file without overall_status adds nothing to overallResults, so it cannot fail the run
         // on its own.
         if (node != null)
         {
@@ -393,9 +395,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
           slideTestResults.OverallStateString = (node.InnerText == "1") ? CellulaText.Passed : CellulaText.Failed;
           slideTestResults.OverallState = node.InnerText == "1";
         }
+        else if (document == null)
+        {
+          overallResults.Add(string.Empty);
+          slideTestResults.OverallStateString = CellulaText.Failed;
+          slideTestResults.OverallState = false;
+        }
         try
         {
-          XmlNodeList PVKResultNode = document.SelectNodes("/pdk-db/resources/record/param-list/param/item/record/param-list/param");
+          XmlNodeList PVKResultNode = document?.SelectNodes("/pdk-db/resources/record/param-list/param/item/record/param-list/param");
 
           if (PVKResultNode != null)
           {
@@ -544,11 +552,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
 
     /// <summary>
     /// Example: "12.5" rounds to "12" and "13.5" to "14", because Math.Round rounds halves to even.
-    /// The current culture decides the decimal separator.
+    /// The invariant culture decides the decimal separator.
     /// </summary>
     private string ConvertDoubleToIntString(string input)
     {
-      if (double.TryParse(input, NumberStyles.Any, CultureInfo.CurrentCulture, out var doubleValue))
+      if (double.TryParse(input, NumberStyles.Any, CultureInfo.InvariantCulture, out var doubleValue))
       {
         // Round to the nearest whole number
         doubleValue = Math.Round(doubleValue, 0);
@@ -568,9 +576,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.BaseClasses.Executor
     /// </summary>
     private void BackgroundWorker(int milliseconds, CancellationToken cancellationToken)
     {
+      int generation = _workerGeneration;
       Task.Run(async () =>
       {
-        while ((!cancellationToken.IsCancellationRequested) && (!_stopWorker))
+        while ((!cancellationToken.IsCancellationRequested) && (!_stopWorker) && (generation == _workerGeneration))
         {
           IMethodResult[] methodResults = null;
           try
