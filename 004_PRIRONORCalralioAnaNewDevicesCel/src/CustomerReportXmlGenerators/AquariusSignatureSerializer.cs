@@ -1,3 +1,4 @@
+using System.Security;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer;
 
@@ -16,8 +17,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.CustomerReportXmlGenerators
 
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem, bool inclAttributeType)
         {
-            // Id and title are inserted without XML escaping.
-            var result = " Key=\"" + customerReportItem.getItemId() + "\" Label=\"" + customerReportItem.getTitle() + "\"";
+            // Id is inserted without XML escaping; the title is escaped.
+            var result = " Key=\"" + customerReportItem.getItemId() + "\" Label=\"" + SecurityElement.Escape(customerReportItem.getTitle()) + "\"";
             var crsi = customerReportItem as ICustomerReportSignature;
             if (crsi != null)
             {
