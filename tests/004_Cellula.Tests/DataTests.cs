@@ -53,6 +53,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
         }
 
         [Fact]
+        public async Task ServiceDate_AnEnteredLastDateIsWrittenToTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<ServiceDateActivity>();
+
+                activity.LastServiceDate = DateTime.Today.AddDays(-5);
+                activity.NextServiceDate = DateTime.Today.AddDays(180);
+                await activity.Finish();
+
+                Assert.Equal(DateTime.Today.AddDays(-5), program.Instrument.Properties[ProtobufInstrument.Cellula.LastServiceDateProperty].ValueDatetime.ToDateTime());
+            }
+        }
+
+        [Fact]
         public async Task SoftwareUpdate_TheChosenPackageIsStartedOnTheInstrument()
         {
             using (var program = new Program())

@@ -34,6 +34,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate
         protected override int MaxDays => 5000;
 
         public override bool CanEditLastServiceDate => true;
+
+        private bool _lastServiceDateEntered;
         
         // ReSharper disable once TooManyDependencies
         public ServiceDateActivity(Record.IRecordService recordService, ICore core, IDeviceCommunication deviceCommunication)
@@ -75,6 +77,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate
             {
                 throw new ServiceDateException(PRIRONOR.Calralio.Balance.Properties.Text.ArgumentExceptionNextServiceDateNotBeforeLastServiceDate);
             }
+
+            _lastServiceDateEntered = true;
         }
 
         protected override void CheckNextServiceDateValue(DateTime dateTime)
@@ -95,9 +99,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.ServiceDate
             logger.Debug($"serviceLife value sent to device: {serviceLife}");
 
             await DeviceCommunication.SetProperty(CancellationTokenSource.Token, PropertyAddressNextServiceDate, GetDateObjectForSendingToDevice(NextServiceDate));
-            // The device's last service date is always set to today, not to the value the
-            // technician entered.
-            await DeviceCommunication.SetProperty(CancellationTokenSource.Token, PropertyAddressLastServiceDate, GetDateObjectForSendingToDevice(DateTime.Today));
+            // The device's last service date is set to the value the technician entered, else to today.
+            await DeviceCommunication.SetProperty(CancellationTokenSource.Token, PropertyAddressLastServiceDate, GetDateObjectForSendingToDevice(_lastServiceDateEntered ? LastServiceDate : DateTime.Today));
         }
 
         /// <summary>
