@@ -158,6 +158,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.StartG5SwUpdate
 						return new Instruction(Balance.Properties.Text.ClickNextToLoadTheFile);
 					case LoadSoftwareState.ReadyToFinish:
 					case LoadSoftwareState.FileLoadedToDevice:
+					case LoadSoftwareState.LoadedWithWarnings:
 						{
 							return new Instruction(Cellula.Properties.CellulaText.UpdateFinished + "\n" +  Cellula.Properties.CellulaText.PleaseCheckTheSoftwareVersionOnTheDevice, Balance.Properties.Text.ClickFinishToCloseTheActivity);
 						}
@@ -185,6 +186,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.StartG5SwUpdate
 					case LoadSoftwareState.FileIsOpen:
 					case LoadSoftwareState.AwaitingLoadFileConfirmation:
 					case LoadSoftwareState.AwaitingFinishLoadFile:
+					case LoadSoftwareState.AwaitingWrongFileTypeConfirmation:
 					case LoadSoftwareState.None:
 						return PRIRONOR.Calralio.Properties.Text.Next;
 					case LoadSoftwareState.ReadyToFinish:
