@@ -298,8 +298,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
             catch (Exception e)
             {
                 // Exceptions are only written to the console, so the caller always sees a normal
-                // completion.
+                // completion; the busy flag is cleared.
                 Console.WriteLine(e);
+                TestIsRunning = false;
             }
                
 
@@ -308,8 +309,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
 
 
         /// <summary>
-        /// Checks every option whose result matches without unchecking the others, so a row can
-        /// hold several checked options; GetResult and the report take the first checked one in
+        /// Checks the option whose result matches and unchecks the others, so a row holds one
+        /// checked option; GetResult and the report take the first checked one in
         /// Pass, Fail, N/A order.
         /// </summary>
         private void SetResult(ExecutorResult result,string testIdentifier)
@@ -320,10 +321,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
                 { 
                     foreach (var itemOption in option.Options)
                     {
-                        if (itemOption.RelatedResult == result)
-                        {
-                            itemOption.IsChecked = true;
-                        }
+                        itemOption.IsChecked = itemOption.RelatedResult == result;
                     }
                 }
             }
@@ -379,8 +377,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
         {
             TestIsRunning = true;
             actTestString = textIdentifier;
-            // Marks N/A first; with the earlier result still checked, an older Pass or Fail can
-            // still take precedence over it.
+            // Marks N/A first, clearing any earlier Pass or Fail for this row.
             SetResult(ExecutorResult.Unknown, textIdentifier);
 
             await MethodExecutor.ExecuteMethod(actJob, null, CancellationTokenSource.Token);
