@@ -231,8 +231,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
             catch (Exception e)
             {
                 // Errors are written to the console and not rethrown, so callers never see a
-                // failed start. TestIsRunning is then left true.
+                // failed start. TestIsRunning is then cleared.
                 Console.WriteLine(e);
+                TestIsRunning = false;
             }
         }
 
@@ -248,10 +249,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
                 {
                     foreach (var option in checklistItem.Options)
                     {
-                        if (option.RelatedResult == result)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
