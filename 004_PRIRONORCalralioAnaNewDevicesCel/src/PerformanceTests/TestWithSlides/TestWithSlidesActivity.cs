@@ -149,7 +149,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.PerformanceTests.TestWithSlide
                         // This checks every option of the matching item whose RelatedResult equals
                         // the given result. An identifier with no item, for example tests 4 to 6,
                         // changes nothing.
-                        if (option.RelatedResult == result) option.IsChecked = true;
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -214,8 +214,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.PerformanceTests.TestWithSlide
             catch (Exception e)
             {
                 // Exceptions from the executor call are written to the console and not rethrown,
-                // so the caller's await always completes normally.
+                // so the caller's await always completes normally; the busy flag is cleared.
                 Console.WriteLine(e);
+                TestIsRunning = false;
             }
         }
 
@@ -427,7 +428,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.PerformanceTests.TestWithSlide
                 slideResultsBinSection.AddKeyValue("TableColumnLabel_3", keyTolerance, CustomerReportFunctions.Interfaces.EValueType.Text);
                 slideResultsBinSection.AddKeyValue("TableColumnLabel_4", keyResult, CustomerReportFunctions.Interfaces.EValueType.Text);
 
-                slideResultsBinSection.AddKeyValue("NoOfRows", slideResultKeys.Length.ToString(), CustomerReportFunctions.Interfaces.EValueType.Numeric);
+                slideResultsBinSection.AddKeyValue("NoOfRows", slideTestResultsCollection.Count.ToString(), CustomerReportFunctions.Interfaces.EValueType.Numeric);
                 slideResultsBinSection.AddKeyValue("TableColumnMappingKey_1", keyConcentration, CustomerReportFunctions.Interfaces.EValueType.String);
                 slideResultsBinSection.AddKeyValue("TableColumnMappingKey_2", keyDifference, CustomerReportFunctions.Interfaces.EValueType.String);
                 slideResultsBinSection.AddKeyValue("TableColumnMappingKey_3", keyTolerance, CustomerReportFunctions.Interfaces.EValueType.String);
