@@ -18,6 +18,7 @@ namespace PRIRONOR.Calralio.Checkweigher.Calibration
     {
         private readonly CalibrationActivity _activity;
         private readonly ILogger _logger = new Logger();
+        private bool _newerOrderNotificationQueued;
 
         public CalibrationActivityViewModel(CalibrationActivity activity)
         {
@@ -78,8 +79,11 @@ namespace PRIRONOR.Calralio.Checkweigher.Calibration
         {
             get
             {
-                if (_activity.HasNewerOrder)
-                    Application.Current.Dispatcher.Invoke(DispatcherPriority.ApplicationIdle, (Action) (() => { CheckForNewerOrder(); }));
+                if (_activity.HasNewerOrder && !_newerOrderNotificationQueued)
+                {
+                    _newerOrderNotificationQueued = true;
+                    Application.Current.Dispatcher.BeginInvoke(DispatcherPriority.ApplicationIdle, (Action) (() => { CheckForNewerOrder(); }));
+                }
                 return _activity.Calibration;
             }
         }
@@ -269,13 +273,18 @@ namespace PRIRONOR.Calralio.Checkweigher.Calibration
                 RaisePropertyChanged("OrderExportFile");
                 RaisePropertyChanged("ResultImportFile");
                 RaisePropertyChanged("HasOrder");
+                RaisePropertyChanged("HasNoOrder");
                 RaisePropertyChanged("HasResult");
                 RaisePropertyChanged("OrderStateDescription");
                 RaisePropertyChanged("ResultStateDescription");
             }
 
             if (e.PropertyName == "Calibration")
+            {
+                // A newly loaded order warns again if newer orders exist.
+                _newerOrderNotificationQueued = false;
                 RaisePropertyChanged("Order");
+            }
 
             if (e.PropertyName == "OrderExportFile" || e.PropertyName == "ResultImportFile")
                 ProceedCommand.RaiseCanExecuteChanged();
