@@ -52,7 +52,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
             {
                 if (_activity.HasChecksumError)
                 {
-                    return new Instruction(CommonBaseClassesText.ActivityChecksumError, InstructionCharacter.Checkmark);
+                    return new Instruction(CommonBaseClassesText.ActivityChecksumError, InstructionCharacter.Warning);
                 }
                 else
                 {
