@@ -52,7 +52,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data
         private void Info_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             // Raise that a property in this collection has changed
-            RaisePropertyChanged(nameof(Info_PropertyChanged));
+            RaisePropertyChanged(nameof(HasUnsavedData));
+            RaisePropertyChanged(nameof(HasErrors));
         }
         #endregion
     }
