@@ -69,6 +69,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
         }
 
         [Fact]
+        public async Task ServiceDate_UnreadableDatesShowTheErrorAndFinishWritesNothing()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                program.Instrument.Properties.Remove(ProtobufInstrument.Cellula.LastServiceDateProperty);
+                var activity = await program.StartAsync<ServiceDateActivity>();
+                Assert.Equal(ServiceDateActivityState.ErrorState, activity.State);
+
+                await activity.Finish();
+
+                Assert.Equal(new DateTime(2021, 1, 1), program.Instrument.Properties[ProtobufInstrument.Cellula.NextServiceDateProperty].ValueDatetime.ToDateTime());
+            }
+        }
+
+        [Fact]
         public async Task SoftwareUpdate_TheChosenPackageIsStartedOnTheInstrument()
         {
             using (var program = new Program())

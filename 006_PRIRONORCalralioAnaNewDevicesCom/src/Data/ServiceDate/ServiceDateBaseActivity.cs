@@ -203,7 +203,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate
 				await base.OnActivatedAsync(cancellationToken);
 
 				// Any failure while activating ends in ErrorState instead of propagating.
-				State = ServiceDateActivityState.ReadyState;
+				if (State != ServiceDateActivityState.ErrorState)
+				{
+					State = ServiceDateActivityState.ReadyState;
+				}
 			}
 			catch (Exception)
 			{
@@ -221,6 +224,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate
 
 			try
 			{
+				State = ServiceDateActivityState.IdleState;
 				var lastServiceDateReply = await DeviceCommunication.GetProperty(cancellationToken, PropertyAddressLastServiceDate);
 
 				_lastServiceDate = GetDateFromDeviceReply(lastServiceDateReply);
