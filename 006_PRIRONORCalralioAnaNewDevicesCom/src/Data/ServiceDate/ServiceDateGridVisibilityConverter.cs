@@ -20,12 +20,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data.ServiceDate
 
 				if (state == ServiceDateActivityState.ReadyState)
 				{
-					return "Visible";
+					return Visibility.Visible;
 				}
 
-				return "Collapsed";
+				return Visibility.Collapsed;
 			}
-			return "Collapsed";
+			return Visibility.Collapsed;
 		}
 
 		public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
