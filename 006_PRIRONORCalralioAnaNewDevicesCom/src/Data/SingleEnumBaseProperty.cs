@@ -49,7 +49,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data
         {
             _enumProperty = property;
 
-            RegisterProperty<string>(Property, nameof(NewSelectedValue));
+            RegisterProperty<Enum>(Property, nameof(NewSelectedValue));
             RegisterProperty<bool>(_enumProperty, nameof(IsVisible));
 
             // Lets a view set the selection by passing an enum value as the command parameter.
