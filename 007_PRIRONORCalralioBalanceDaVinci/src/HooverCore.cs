@@ -190,12 +190,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 					await Task.Delay(CycleTime, cancellationToken);
 
 				}
-				// The writer is closed only on a normal finish. The catch paths return without
-				// closing it here.
-				await Task.Run(() =>
-				{
-					_hooverWriter.Close();
-				}, cancellationToken);
+				// The writer is closed in the finally block below, on every path.
 			}
 			catch (CommandFailedException e)
 			{
@@ -205,11 +200,17 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 				{
                     _typeOfError = EErrorType.EG_ERR_HOOVER_XP0000;
                 }
+				await Stop(CancellationToken.None);
+				Result = ExecutorResult.Error;
 			}
 			catch (OperationCanceledException)
 			{
 				// On cancel, Stop still runs to end streaming and reconnect.
 				await Stop(cancellationToken);
+			}
+			finally
+			{
+				_hooverWriter.Close();
 			}
 		}
 
@@ -933,7 +934,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 			_hooverWriter.StoreTextlines("ScaleFactor: " + _settings.ScaleFactor);
 			_hooverWriter.StoreTextlines("RampLength: " + _settings.RampLength);
 			_hooverWriter.StoreTextlines("RampsToSum: " + _settings.RampsToSum);
-			_hooverWriter.StoreTextlines("MultiPart: " + (GetNumberOfSetBits(_settings.Channels)-3));
+			_hooverWriter.StoreTextlines("MultiPart: " + ((int)GetNumberOfSetBits(_settings.Channels)-3));
 
 			// A frame size of 11 or more means at least 3 channels, and then a second temperature
 			// label is written.
@@ -1043,7 +1044,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 					_currentCycle = 0;
                     break;
 				case HooverMode.GlassEnclosure30Minutes:
-					_startDelayDurationInSeconds = _settings.StartDelayInMinutes;
+					_startDelayDurationInSeconds = _settings.StartDelayInMinutes * 60;
 					_repetitionCycleDurationInSeconds = _settings.DurationInMinutes;
 					_durationInSeconds = _settings.DurationInMinutes * 60;
 					_currentCycle = 0;
@@ -1053,7 +1054,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 				case HooverMode.AdjustmentSpecificHeight:
 				case HooverMode.AdjustmentUpperWeight:
 				case HooverMode.ManualMode:
-					_startDelayDurationInSeconds = _settings.StartDelayInMinutes;
+					_startDelayDurationInSeconds = _settings.StartDelayInMinutes * 60;
 					if (!RAndDHooverMode)
 					{
 						_durationInSeconds = _settings.DurationInMinutes * 60;
@@ -1082,7 +1083,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 					_durationInSeconds = _durationInSeconds + _settings.WeightOffPanTime;
 					break;
 				case HooverMode.EndlessLoopWeightOnPan:
-					_startDelayDurationInSeconds = _settings.StartDelayInMinutes;
+					_startDelayDurationInSeconds = _settings.StartDelayInMinutes * 60;
 					if (!RAndDHooverMode)
 					{
 						_durationInSeconds = _settings.DurationInMinutes * 60;
