@@ -427,6 +427,17 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
             }
         }
 
+        private string GetModelToleranceString()
+        {
+            switch (_core.Connection.DeviceIdentification.ModelName?.Substring(0, 6))
+            {
+                case "XPR105":
+                    return ToleranceString105;
+                default:
+                    return ToleranceString106;
+            }
+        }
+
         async Task<bool> BalanceUnitIsDsmUnitAsync(CancellationToken cancellationToken)
         {
             return (await _modularBalance.GetDisplayUnitAsync(cancellationToken) == DsmUnit);
@@ -486,9 +497,9 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
                                         toleranceString = ToleranceString106;
                                         break;
                                 }
-                                // The tolerance constants are in milligrams and are converted to
+                                // The tolerance constants are in grams and are converted to
                                 // the display unit only for showing and recording.
-                                ToleranceString = Weighing.Weight.FromString(toleranceString, Weighing.Unit.Milligram).ToString(DsmUnit, true, true);
+                                ToleranceString = Weighing.Weight.FromString(toleranceString, Weighing.Unit.Gram).ToString(DsmUnit, true, true);
                                 RepeatabilityState = RepeatabilityState.RepeatabilityTestFinished;
                                 StoredRepeatabilityState = RepeatabilityState.RepeatabilityTestFinished;
                                 // Any channel whose standard deviation exceeds the limit fails the
@@ -582,7 +593,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.Repeatability
                                 MaxValue = weightList.Max().Gram.ToString(CultureInfo.InvariantCulture) + unitString,
                                 MinValue = weightList.Min().Gram.ToString(CultureInfo.InvariantCulture) + unitString,
                                 StandardDeviation = stdGram.ToString("F" + (localDecimal + 1).ToString(), CultureInfo.InvariantCulture) + unitString,
-                                IsStdOutOfRange = Weighing.Weight.FromString(stdGram.ToString(CultureInfo.InvariantCulture) + unitString).Gram > 0.000012m
+                                IsStdOutOfRange = Weighing.Weight.FromString(stdGram.ToString(CultureInfo.InvariantCulture) + unitString).Gram > decimal.Parse(GetModelToleranceString(), CultureInfo.InvariantCulture)
                             };
                             // Replacing the entry at the channel index keeps StatisticList aligned
                             // with channel numbers 1..12.
