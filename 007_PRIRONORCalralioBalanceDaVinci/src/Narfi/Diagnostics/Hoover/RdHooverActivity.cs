@@ -121,11 +121,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Diagnostics.Hoover
             try
             {
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                // Cancelling the caller's token also cancels the sub-task token. That stops
+                // the core run and the semaphore wait, which throws
+                // OperationCanceledException, so RaiseCompleted below is skipped.
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    // Cancelling the caller's token also cancels the sub-task token. That stops
-                    // the core run and the semaphore wait, which throws
-                    // OperationCanceledException, so RaiseCompleted below is skipped.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
 
                     // Settings are saved before the run so the next initialization pre-fills them.
                     await Task.Run(() =>
@@ -192,10 +192,13 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Diagnostics.Hoover
             }
 
             State = HooverActivityState.Ended;
-            _semaphore?.Release();
+            SemaphoreSlim semaphore = _semaphore;
+            semaphore?.Release();
             _hooverCore.PropertyChanged = null;
 
-            RaiseCompleted();
+            // A waiting run raises completion itself once released.
+            if (semaphore == null)
+                RaiseCompleted();
         }
 
         /// <summary>
