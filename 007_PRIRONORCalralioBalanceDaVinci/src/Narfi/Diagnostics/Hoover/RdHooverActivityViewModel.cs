@@ -238,12 +238,12 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Diagnostics.Hoover
                                 // is returned.
                                 if (_activity.Settings.HooverModeValue == HooverMode.ExternalWeights)
                                 {
-                                    if (HooverLogs?.Last().LogMessage == Text.HooverMessageExternalWeightsUp && _loopCounter < 10)
+                                    if (HooverLogs != null && HooverLogs.Any() && HooverLogs.Last().LogMessage == Text.HooverMessageExternalWeightsUp && _loopCounter < 10)
                                     {
                                         _loopCounter++;
                                         return new Instruction("Hoovering without weight", "", InstructionCharacter.Inform);
                                     }
-                                    else if (HooverLogs?.Last().LogMessage == Text.HooverMessageExternalWeightsDown && _loopCounter < 10)
+                                    else if (HooverLogs != null && HooverLogs.Any() && HooverLogs.Last().LogMessage == Text.HooverMessageExternalWeightsDown && _loopCounter < 10)
                                     {
                                         _loopCounter++;
                                         return new Instruction("Hoovering with weight", "", InstructionCharacter.Inform);
