@@ -549,5 +549,20 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal(new DateTime(2017, 9, 20, 5, 42, 0), items[0].Timestamp);
             }
         }
+
+        [Fact]
+        public async Task FirmwareHistory_ADateWithATwoDigitYearIsReadInItsCentury()
+        {
+            using (var program = new Program("XPR205N", Program.Compact))
+            {
+                program.Instrument.FirmwareHistory.Add("DlcModule 30012345 1.0.0.1 20.09.17 05:42:44");
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<Narfi.FirmwareHistory.FirmwareHistoryActivity>();
+
+                var item = activity.HistoryItems.Cast<Narfi.FirmwareHistory.FirmwareHistoryItem>().Single();
+                Assert.Equal(new DateTime(2017, 9, 20, 5, 42, 0), item.Timestamp);
+            }
+        }
     }
 }

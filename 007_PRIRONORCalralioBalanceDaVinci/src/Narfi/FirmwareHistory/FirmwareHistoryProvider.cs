@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
@@ -90,7 +91,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.FirmwareHistory
                 string[] day = dayAndTime[0].Split('.');
                 string[] time = dayAndTime[1].Split(':');
                 // Seconds are dropped. A non-numeric date or time part throws FormatException.
-                item.Timestamp = new DateTime(int.Parse(day[2]), int.Parse(day[1]), int.Parse(day[0]),
+                item.Timestamp = new DateTime(CultureInfo.InvariantCulture.Calendar.ToFourDigitYear(int.Parse(day[2])), int.Parse(day[1]), int.Parse(day[0]),
                                                 int.Parse(time[0]), int.Parse(time[1]), 0);
                 //next index is for Version
                 if (!alternativeTime)
