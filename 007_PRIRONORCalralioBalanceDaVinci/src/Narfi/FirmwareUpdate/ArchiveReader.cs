@@ -50,11 +50,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.FirmwareUpdate
             foreach (string dir in Directory.EnumerateDirectories(ArchiveDirectory))
             {
                 // Single throws unless exactly one matching .mot file of each kind is in the
-                // folder. The name test runs on the full path, not just the file name.
+                // folder. The name test runs on the file name only, not the full path.
                 var firmware = new Firmware
                 {
-                    File = Directory.EnumerateFiles(dir).Single(file => file.EndsWith(".mot") && file.Contains("NarfiDlcDevice")),
-                    SubFile1 = Directory.EnumerateFiles(dir).Single(file => file.EndsWith(".mot") && file.Contains("CellConnector"))
+                    File = Directory.EnumerateFiles(dir).Single(file => file.EndsWith(".mot") && Path.GetFileName(file).Contains("NarfiDlcDevice")),
+                    SubFile1 = Directory.EnumerateFiles(dir).Single(file => file.EndsWith(".mot") && Path.GetFileName(file).Contains("CellConnector"))
                 };
 
                 var versionFileName = "version.xml";
