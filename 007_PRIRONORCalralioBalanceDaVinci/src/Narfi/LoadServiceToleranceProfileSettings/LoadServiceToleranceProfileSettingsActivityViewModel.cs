@@ -143,8 +143,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.LoadServiceToleranceProfileSet
             return new Instruction(Text.ReadabilityErrorMsg, Text.ClickNextInstruction, InstructionCharacter.INeedHelp);
           default:
             // Only the two awaiting states have an instruction. Reading this property in any other
-            // state throws.
-            throw new ArgumentOutOfRangeException();
+            // state returns null.
+            return null;
         }
       }
     }
