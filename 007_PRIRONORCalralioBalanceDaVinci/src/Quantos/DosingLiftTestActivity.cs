@@ -192,6 +192,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             // usable.
             if (_core.CoreState != CoreState.Usable)
                 throw new ConnectionRequiredException();
+            _motorDevicesCtrl.MotorStateChanged -= OnMotorStateChanged;
+            _motorDevicesCtrl.MotorStateChanged += OnMotorStateChanged;
             await base.OnActivateAsync(cancellationToken);
         }
 
