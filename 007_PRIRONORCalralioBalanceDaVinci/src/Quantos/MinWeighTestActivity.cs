@@ -573,7 +573,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 
             // The pin position arrives as text and is re-serialized in invariant culture, because
             // the motor commands need a point as the decimal separator.
-            var lowestPinPos = float.Parse(maxPinPos);
+            var lowestPinPos = float.Parse(maxPinPos, CultureInfo.InvariantCulture);
             maxPinPos = lowestPinPos.ToString(CultureInfo.InvariantCulture);
 
             await CloseMwWindow();
@@ -696,10 +696,10 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             // The test passes when the smallest net weight the user entered is at least the
             // computed minimum weight, with both rounded. SmallestNetWeight must be set before the
             // test runs, or this comparison dereferences null.
-            IsTestPassed = SmallestNetWeight.RoundedValue <= MinimumWeight.RoundedValue;
+            IsTestPassed = SmallestNetWeight.RoundedValue >= MinimumWeight.RoundedValue;
             // ReadyToFinish also selects the passed or failed wording in the record, so this state
             // and IsTestPassed have to agree.
-            State = SmallestNetWeight.RoundedValue <= MinimumWeight.RoundedValue
+            State = SmallestNetWeight.RoundedValue >= MinimumWeight.RoundedValue
                 ? MinWeighTestState.ReadyToFinish
                 : MinWeighTestState.ReadyToFinishWithError;
         }
@@ -866,7 +866,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                         try
                         {
                             var pos = await _motorDevicesCtrl.GetLowestDosingLiftPosition();
-                            LowestPos = float.Parse(pos);
+                            LowestPos = float.Parse(pos, CultureInfo.InvariantCulture);
                             if (_motorDevicesCtrl.MotorDevicesCtrlState == MotorDevicesCtrlState.Error)
                             {
                                 State = MinWeighTestState.ErrorState;
@@ -919,6 +919,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                             if (_motorDevicesCtrl.MotorDevicesCtrlState == MotorDevicesCtrlState.Error)
                             {
                                 State = MinWeighTestState.ErrorState;
+                                return;
                             }
 
                             if (tempState == MinWeighTestState.InPreparationState)
@@ -1216,6 +1217,10 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             {
                 throw new ConnectionRequiredException();
             }
+            _motorDevicesCtrl.MotorStateChanged -= OnMotorStateChanged;
+            _motorDevicesCtrl.MotorStateChanged += OnMotorStateChanged;
+            _rfIdCtrl.RfIdStateChanged -= OnRfIdStateChanged;
+            _rfIdCtrl.RfIdStateChanged += OnRfIdStateChanged;
 
             _balanceStartStatus = await RecordHelper.GetBalanceStatusAtStartAsync(_modularBalance, cancellationToken);
 
