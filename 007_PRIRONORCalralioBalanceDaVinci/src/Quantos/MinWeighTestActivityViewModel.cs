@@ -379,21 +379,28 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                         Content = Text.CancelConfirmationMessage,
                     }, async r =>
                     {
-                        if (r.Confirmed)
+                        try
                         {
-                            // The field is cleared before the activity reset so the stale text is
-                            // not written back over the reset value.
-                            SmallestNetWeight = "";
-                            await _activity.ResetActivity();
-                            // Revalidating after the reset refreshes errors for the values the
-                            // reset has just replaced.
-                            Validate(nameof(_activity.StabilizationTime), true);
-                            Validate(nameof(_activity.ProcessTolerance), true);
-                            Validate(nameof(_activity.OverallTareWeight), true);
-                            // Marking unchanged last keeps the steps above from leaving the
-                            // activity flagged as having unsaved data.
-                            _activity.SetAsUnchanged();
-                            ResetCommand.RaiseCanExecuteChanged();
+                            if (r.Confirmed)
+                            {
+                                // The field is cleared before the activity reset so the stale text is
+                                // not written back over the reset value.
+                                SmallestNetWeight = "";
+                                await _activity.ResetActivity();
+                                // Revalidating after the reset refreshes errors for the values the
+                                // reset has just replaced.
+                                Validate(nameof(_activity.StabilizationTime), true);
+                                Validate(nameof(_activity.ProcessTolerance), true);
+                                Validate(nameof(_activity.OverallTareWeight), true);
+                                // Marking unchanged last keeps the steps above from leaving the
+                                // activity flagged as having unsaved data.
+                                _activity.SetAsUnchanged();
+                                ResetCommand.RaiseCanExecuteChanged();
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Error(ex);
                         }
                     }
                     );
@@ -415,31 +422,66 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         }
 
         /// <summary>
-        /// The head, lift and repeat wrappers do not catch exceptions, unlike Proceed and Reset.
+        /// The head, lift and repeat wrappers log exceptions, like Proceed and Reset.
         /// </summary>
         private async Task RepeatActivity()
         {
-            await _activity.RepeatActivity();
+            try
+            {
+                await _activity.RepeatActivity();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+            }
         }
 
         private async Task MoveLiftToHomePosition()
         {
-            await _activity.MoveLiftToHomePosition();
+            try
+            {
+                await _activity.MoveLiftToHomePosition();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+            }
         }
 
         private async Task MoveLiftToSafePosition()
         {
-            await _activity.MoveLiftToSafePosition();
+            try
+            {
+                await _activity.MoveLiftToSafePosition();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+            }
         }
 
         private async Task LockHead()
         {
-            await _activity.LockHead();
+            try
+            {
+                await _activity.LockHead();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+            }
         }
 
         private async Task UnlockHead()
         {
-            await _activity.UnlockHead();
+            try
+            {
+                await _activity.UnlockHead();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(e);
+            }
         }
 
         public TypeOfMwWeight SelectedTypeOfMwWeight
