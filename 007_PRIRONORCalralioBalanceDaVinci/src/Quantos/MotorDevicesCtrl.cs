@@ -468,9 +468,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                 // sample changer. On a failed read this returns "", so decimal.Parse throws and
                 // the catch below reports Error.
                 string maxPos = await GetSampleChangerRadius();
-                // Parsed with the current culture, unlike the pin values, which use
-                // InvariantCulture.
-                decimal radPos = decimal.Parse(maxPos);
+                // Parsed with InvariantCulture, like the pin values.
+                decimal radPos = decimal.Parse(maxPos, CultureInfo.InvariantCulture);
                 MotorDevicesCtrlState = MotorDevicesCtrlState.Running;
 
                 // Scales the slot index 0–31 linearly over the reported range, minus 1. Example:
@@ -544,10 +543,10 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 
                 try
                 {
-                    // Both reads parse with the current culture and throw on the "" returned after
+                    // Both reads parse with InvariantCulture and throw on the "" returned after
                     // a failed read, which the catch turns into Error.
-                    var maximumPositionSoll = decimal.Parse(await GetLowestDosingLiftPosition());
-                    var positionIst = decimal.Parse(await GetActDosingLiftPosition());
+                    var maximumPositionSoll = decimal.Parse(await GetLowestDosingLiftPosition(), CultureInfo.InvariantCulture);
+                    var positionIst = decimal.Parse(await GetActDosingLiftPosition(), CultureInfo.InvariantCulture);
 
                     // If the requested offset comes within 0.5 of the maximum, it is pulled back
                     // to max - 0.8. Example: max 5.59 and request 5.2 gives 4.79.
