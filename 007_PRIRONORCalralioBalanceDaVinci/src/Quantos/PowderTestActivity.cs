@@ -574,6 +574,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             {
                 throw new ConnectionRequiredException();
             }
+            _motorDevicesCtrl.MotorStateChanged -= OnMotorStateChanged;
+            _motorDevicesCtrl.MotorStateChanged += OnMotorStateChanged;
 
             try
             {
@@ -690,7 +692,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             var numberOfDoses = await _rfIdCtrl.GetIntGetRfIdParameter(_rfIdCtrl.DosingModulRfIdReaderId, RfIdParameters.NumberOfDosages);
             // A head is unused when its remaining count equals its dosing limit. RemainingDosages
             // is the limit minus the reported count.
-            _isUnusedHead = dosingLimit == numberOfDoses;
+            _isUnusedHead = numberOfDoses == 0;
             RemainingDosages = dosingLimit - numberOfDoses;
         }
 
