@@ -137,11 +137,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             get { return _motorTestIsStarted; }
             set
             {
-                // Only a real change clears MovingState back to Ready and marks the test as
-                // running.
+                // Only a real change clears MovingState back to Ready and marks whether the test
+                // is running.
                 if (MotorTestIsStarted != value)
                 {
-                    _testIsRunning = true;
+                    _testIsRunning = value;
                     MovingState = MovingState.Ready;
                     _motorTestIsStarted = value;
                     RaisePropertyChanged(nameof(MotorTestIsStarted));
