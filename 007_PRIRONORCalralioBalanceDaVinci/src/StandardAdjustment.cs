@@ -84,7 +84,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
                     break;
                 case "1":
                     _typeOfError = EErrorType.ConvergenceFailed; //Convergence failed
-                    Result = ExecutorResult.Aborted;
+                    Result = ExecutorResult.Fail;
                     break;
                 case "2":
                     _typeOfError = EErrorType.IntervalIsTooBig; //Interval is too big
