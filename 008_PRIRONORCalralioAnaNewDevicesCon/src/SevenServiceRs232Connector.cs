@@ -155,12 +155,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceRs232Connector
             foreach (var portName in portList)
             {
                 // Check only for empty ports. Check whether the access to the port is not restricted.
+                SerialPort serialPort = null;
                 try
                 {
                     // A port held by another process throws on Open, so only ports that are free
                     // right now get probed. Cancellation raised by these delays lands in the same
                     // catch and only skips the port.
-                    var serialPort = new SerialPort(portName);
+                    serialPort = new SerialPort(portName);
                     serialPort.Open();
                     // The open/close check waits 500 + 500 before probing. An unsuccessful port
                     // also waits 1000 at the end of the loop, so each costs at least 2000 in
@@ -177,6 +178,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceRs232Connector
                 {
                     // port is maybe in use 
                     Logger.Debug("Port problem: " + portName);
+                    serialPort?.Dispose();
                     continue;
                 }
 
