@@ -146,8 +146,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
                 }
                 catch (Exception e)
                 {
+                    if (e is OperationCanceledException)
+                    {
+                        throw;
+                    }
                     Logger.Error(e);
-                    throw new Exception("Problem");
                 }
             }
 
