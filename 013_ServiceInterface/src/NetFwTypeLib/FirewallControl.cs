@@ -35,6 +35,20 @@ namespace NetFwTypeLib
     [ComImport, Guid("174A0DDA-E9F9-449D-993B-21AB667CA456"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface INetFwProfile
     {
+        int Type { [DispId(1)] get; }
+
+        bool FirewallEnabled { [DispId(2)] get; [DispId(2)] [param: In] set; }
+
+        bool ExceptionsNotAllowed { [DispId(3)] get; [DispId(3)] [param: In] set; }
+
+        bool NotificationsDisabled { [DispId(4)] get; [DispId(4)] [param: In] set; }
+
+        bool UnicastResponsesToMulticastBroadcastDisabled { [DispId(5)] get; [DispId(5)] [param: In] set; }
+
+        object RemoteAdminSettings { [DispId(6)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
+        object IcmpSettings { [DispId(7)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+
         /// <summary>
         /// Ports opened here apply to the current profile only.
         /// </summary>
@@ -47,6 +61,8 @@ namespace NetFwTypeLib
     [ComImport, Guid("C0E9D7FA-E07E-430A-B19A-090CE82D92E2"), InterfaceType(ComInterfaceType.InterfaceIsDual)]
     public interface INetFwOpenPorts : IEnumerable
     {
+        [DispId(1)]
+        int Count { [DispId(1)] get; }
         /// <summary>
         /// Dispatch ids set the call order over IDispatch, so the members must not be renumbered.
         /// </summary>
@@ -69,6 +85,9 @@ namespace NetFwTypeLib
         [DispId(1)]
         string Name { [DispId(1)] [return: MarshalAs(UnmanagedType.BStr)]get; [DispId(1)] [param: In, MarshalAs(UnmanagedType.BStr)]set; }
 
+        [DispId(2)]
+        int IpVersion { [DispId(2)]get; [DispId(2)] [param: In]set; }
+
         [DispId(3)]
         NET_FW_IP_PROTOCOL_ Protocol { [DispId(3)]get; [DispId(3)] [param: In]set; }
 
@@ -77,6 +96,9 @@ namespace NetFwTypeLib
 
         [DispId(5)]
         NET_FW_SCOPE_ Scope { [DispId(5)]get; [DispId(5)] [param: In]set; }
+
+        [DispId(6)]
+        string RemoteAddresses { [DispId(6)] [return: MarshalAs(UnmanagedType.BStr)]get; [DispId(6)] [param: In, MarshalAs(UnmanagedType.BStr)]set; }
 
         /// <summary>
         /// An added port rule stays inactive unless this is set to true.
