@@ -91,6 +91,8 @@ namespace ServiceInterface
                 throw new InvalidOperationException();
             }
 
+            var previous = _implementation;
+
             // The match is case-sensitive: "com" selects the serial transport and "prpc" the IP
             // transport.
             if (mode == "com")
@@ -100,6 +102,12 @@ namespace ServiceInterface
             else if (mode == "prpc")
             {
                 _implementation = new ProtobufDeviceOverIP();
+            }
+
+            if (previous != null && previous != _implementation)
+            {
+                previous.PropertyChanged -= _implementation_PropertyChanged;
+                previous.Dispose();
             }
 
             // Subscribed before Connect so property changes raised while connecting are already
