@@ -18,7 +18,7 @@ namespace ServiceInterface.Proto
     {
         public AbstractProtocol _protocol;
         private readonly ILogger _log = LogManager.GetLogger(MethodBase.GetCurrentMethod().DeclaringType);
-        private ProtocolConfiguration _configuration = new ProtocolConfiguration();
+        protected ProtocolConfiguration _configuration = new ProtocolConfiguration();
 
         private byte[] _session;
         public event EventHandler<NotificationEventArgs> NotificationReceived;
@@ -626,6 +626,7 @@ namespace ServiceInterface.Proto
         public void Connect(string portName, ProtocolConfiguration configuration)
         {
             _configuration = configuration;
+            base._configuration = configuration;
 
             _serialPort = new SerialPort(portName);
             _serialPort.BaudRate = 115200;
@@ -728,6 +729,8 @@ namespace ServiceInterface.Proto
 
         public void Connect(string portName, ProtocolConfiguration configuration)
         {
+            _configuration = configuration;
+
             // Expect endpoints as IP-address:port-number
             Uri endpoint;
             Uri.TryCreate(string.Format("http://{0}", portName), UriKind.Absolute, out endpoint);
