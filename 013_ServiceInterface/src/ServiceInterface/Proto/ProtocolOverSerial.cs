@@ -113,6 +113,7 @@ namespace ServiceInterface.Proto
         {
             Task.Run(() =>
             {
+                var acquired = false;
                 try
                 {
                     // Ping answers share the request slot so that frames from two writers never
@@ -122,6 +123,7 @@ namespace ServiceInterface.Proto
                         _log.Debug("_requestSemaphore.Wait");
                         return;
                     }
+                    acquired = true;
                     _transport.SendFrame((new MTelegram { Response = response }).ToByteArray());
                 }
                 catch
@@ -130,7 +132,10 @@ namespace ServiceInterface.Proto
                 }
                 finally
                 {
-                    _requestSemaphore.Release();
+                    if (acquired)
+                    {
+                        _requestSemaphore.Release();
+                    }
                 }
             });
         }
