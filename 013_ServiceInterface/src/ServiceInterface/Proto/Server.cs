@@ -20,6 +20,7 @@ namespace ServiceInterface.Proto
 
         private SslServerCredentials _credentials;
         private int _port;
+        private volatile bool _isRunning;
 
 
 
@@ -27,9 +28,8 @@ namespace ServiceInterface.Proto
         {
             get
             {
-                // Reads the startup task, so it is only valid after Startup; once that task
-                // finishes the value turns false.
-                return _task.Status == TaskStatus.Running;
+                // True once the server has started and until Shutdown stops it.
+                return _isRunning;
             }
         }
 
@@ -74,6 +74,7 @@ namespace ServiceInterface.Proto
                 // caller's.
                 Console.WriteLine("Service starts at Task thread ID: {0}", Thread.CurrentThread.ManagedThreadId);
                 _server.Start();
+                _isRunning = true;
                 RaisePropertyChanged("IsEnabled");
             });
             _task.Start(TaskScheduler.Default);
@@ -86,6 +87,7 @@ namespace ServiceInterface.Proto
             _server.ShutdownAsync().Wait();
             _task.Wait();
             _server = null;
+            _isRunning = false;
             RaisePropertyChanged("IsEnabled");
         }
     }
