@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using ServiceInterface.Proto;
 using Xunit;
 
@@ -35,6 +36,25 @@ namespace ServiceInterface.Tests
 
             Assert.Null(receiver.ReceiveFrame());
             Assert.Equal(new byte[] { 0, 4, 5 }, receiver.ReceiveFrame());
+        }
+
+        [Fact]
+        public void StreamThatEndsFailsTheReadInsteadOfSpinning()
+        {
+            var stream = new MemoryStream();
+            new Transport(stream, new CobsEncoder(), new CobsDecoder()).SendFrame(new byte[] { 1, 2, 3 });
+            var bytes = stream.ToArray();
+            var whole = new Transport(new MemoryStream(bytes), new CobsEncoder(), new CobsDecoder());
+            var cut = new Transport(new MemoryStream(bytes.Take(bytes.Length - 1).ToArray()), new CobsEncoder(), new CobsDecoder());
+
+            var reads = Task.Run(() =>
+            {
+                Assert.Equal(new byte[] { 1, 2, 3 }, whole.ReceiveFrame());
+                Assert.Throws<EndOfStreamException>(() => whole.ReceiveFrame());
+                Assert.Throws<EndOfStreamException>(() => cut.ReceiveFrame());
+            });
+
+            Assert.True(reads.Wait(5000));
         }
     }
 }

@@ -99,8 +99,12 @@ namespace ServiceInterface.Proto
                 // Collects at least two bytes before the header can be checked.
                 if (_readBufferIndex < 2)
                 {
-                    _readBufferIndex +=
-                        _stream.Read(_readBuffer, _readBufferIndex, _readBuffer.Length - _readBufferIndex);
+                    var read = _stream.Read(_readBuffer, _readBufferIndex, _readBuffer.Length - _readBufferIndex);
+                    if (read == 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
+                    _readBufferIndex += read;
                     continue;
                 }
 
@@ -160,8 +164,12 @@ namespace ServiceInterface.Proto
                     }
                 }
 
-                _readBufferIndex +=
-                    _stream.Read(_readBuffer, _readBufferIndex, _readBuffer.Length - _readBufferIndex);
+                var more = _stream.Read(_readBuffer, _readBufferIndex, _readBuffer.Length - _readBufferIndex);
+                if (more == 0 && _readBufferIndex < _readBuffer.Length)
+                {
+                    throw new EndOfStreamException();
+                }
+                _readBufferIndex += more;
             } while (_readBuffer.Length - _readBufferIndex > 0);
 
             throw new Exception("Frame exceeds maximum size");
