@@ -106,9 +106,8 @@ namespace PRIRONOR.Calralio.Ana.Connector
                                 Logger.Error(ex0);
                             }
 
-                            // Any failure on any matching port aborts the whole search, and later
-                            // ports are not tried. The original exception is only logged.
-                            throw new Exception(AnaConnectorText.FailedToConnectMessage2);
+                            // A failure on one matching port is logged, and the next port is tried.
+                            continue;
                         }
 
                         if (connection != null)
