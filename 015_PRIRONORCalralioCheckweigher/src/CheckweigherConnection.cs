@@ -117,6 +117,7 @@ namespace PRIRONOR.Calralio.Checkweigher
             catch (Exception exception)
             {
                 _logger.Error(exception);
+                OnConnectionFailed();
             }
         }
 
