@@ -149,7 +149,12 @@ namespace PRIRONOR.Calralio.Checkweigher.Communication
                     }
                     try
                     {
-                        index += await _stream.ReadAsync(buffer, index, buffer.Length - index, combinedCts.Token);
+                        var read = await _stream.ReadAsync(buffer, index, buffer.Length - index, combinedCts.Token);
+                        if (read == 0)
+                        {
+                            throw new EndOfStreamException("Connection closed by remote device");
+                        }
+                        index += read;
                     }
                     catch (ObjectDisposedException ex)
                     {
