@@ -147,7 +147,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task<string> GetSerialNumberAsync(CancellationToken cancellationToken)
@@ -162,7 +162,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         /// <summary>
@@ -178,7 +178,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task LeaveServiceAsync(CancellationToken cancellationToken)
@@ -190,7 +190,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task<IInstrumentInfo> GetInstrumentInfoAsync(CancellationToken cancellationToken)
@@ -202,7 +202,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task StartSoftwareUpdate(CancellationToken cancellationToken, string filename)
@@ -214,10 +214,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             catch (Exception)
             {
+                throw;
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task<byte[]> OpenSessionAsync(CancellationToken cancellationToken)
@@ -232,7 +233,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task CloseSessionAsync(CancellationToken cancellationToken)
@@ -244,7 +245,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task<IMethod> ExecuteMethodAsync(CancellationToken cancellationToken, string method, string comment)
@@ -259,7 +260,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task CancelAsync(CancellationToken cancellationToken)
@@ -275,7 +276,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task CleanUpAsync(CancellationToken cancellationToken)
@@ -293,7 +294,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
                 // Cleared in finally so a failed Cleanup still forgets the method and the next
                 // CancelAsync does nothing.
                 _method = null;
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task<System.Collections.Generic.IEnumerable<string>> GetListOfProperties(CancellationToken cancellationToken)
@@ -305,7 +306,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task<object> GetProperty(CancellationToken cancellationToken, string path)
@@ -317,7 +318,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
         public async Task SetProperty(CancellationToken cancellationToken, string path, object value)
@@ -331,7 +332,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
 
@@ -345,7 +346,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
 
@@ -359,7 +360,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
 
@@ -373,7 +374,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
 
@@ -410,7 +411,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             }
             finally
             {
-                _semaphore.Release();
+                _semaphore?.Release();
             }
         }
     }
