@@ -62,8 +62,8 @@ namespace PRIRONOR.Calralio.Balance.DropLet
         /// <inherit />
         public override async Task UpdateState(CancellationToken cancellationToken)
         {
-            // Page error fields are only set when this check finds damage; they are never reset
-            // here, so an earlier error text and state stay after a later clean read.
+            // Page error fields are set when this check finds damage and are reset to their
+            // initial values after a clean read.
             PageValues = await _compactBalance.GetCorruptEaromPages(cancellationToken);
 
             // A damaged result is read as exactly two values with the second above zero; any other
@@ -82,6 +82,11 @@ namespace PRIRONOR.Calralio.Balance.DropLet
                     PageErrorText = Text.EaromPageErrorWithoutCellData;
                     ActualPageErrorState = PageErrorState.DateWithoutCellDataError;
                 }
+            }
+            else
+            {
+                PageErrorText = "";
+                ActualPageErrorState = default(PageErrorState);
             }
 
             // Runs after the page check, so the base state is read even when pages are damaged,

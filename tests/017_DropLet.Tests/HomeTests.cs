@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.DropLet.Properties;
 using Xunit;
@@ -49,6 +50,24 @@ namespace PRIRONOR.Calralio.Balance.DropLet.Tests
 
                 Assert.Contains("XP0706 2 3", program.Instrument.ReceivedLines);
                 Assert.Equal(new[] { 0, 0 }, program.Instrument.CorruptEaromPages);
+            }
+        }
+
+        [Fact]
+        public async Task CorruptEarom_AfterFormattingTheNextUpdateClearsThePageError()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.CorruptEaromPages = new[] { 2, 3 };
+                await program.ConnectAsync();
+                var home = (HomeActivity)program.Executor.CurrentActivity;
+                await Program.Until(() => home.DropLetBalanceState.WeighingSetting != null);
+
+                await home.FormatEarom();
+                await home.UpdateContent(CancellationToken.None);
+
+                Assert.Equal(PageErrorState.NoPageError, home.DropLetBalanceState.ActualPageErrorState);
+                Assert.Equal("", home.DropLetBalanceState.PageErrorText);
             }
         }
 
