@@ -42,13 +42,13 @@ namespace PRIRONOR.Calralio.Peripherals.EasyScanFlex
                     xmlReader.MoveToContent();
                     xmlReader.ReadToFollowing("Name");
                     firmware.Name = xmlReader.ReadElementContentAsString();
-                    xmlReader.ReadToFollowing("Version");
+                    if (!xmlReader.IsStartElement("Version")) xmlReader.ReadToFollowing("Version");
                     firmware.Version = xmlReader.ReadElementContentAsString();
-                    xmlReader.ReadToFollowing("ReleaseDate");
+                    if (!xmlReader.IsStartElement("ReleaseDate")) xmlReader.ReadToFollowing("ReleaseDate");
                     firmware.ReleaseDate = xmlReader.ReadElementContentAsDateTime();
-                    xmlReader.ReadToFollowing("Remarks");
+                    if (!xmlReader.IsStartElement("Remarks")) xmlReader.ReadToFollowing("Remarks");
                     firmware.Remarks = xmlReader.ReadElementContentAsString();
-                    xmlReader.ReadToFollowing("HwId");
+                    if (!xmlReader.IsStartElement("HwId")) xmlReader.ReadToFollowing("HwId");
 
                     // A null or empty identification keeps every package; otherwise HwId must
                     // match exactly, including case.
