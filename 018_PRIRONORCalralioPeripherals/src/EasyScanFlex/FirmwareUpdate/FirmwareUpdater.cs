@@ -145,8 +145,13 @@ namespace PRIRONOR.Calralio.Peripherals.EasyScanFlex.FirmwareUpdate
 
         private async Task<bool> ReconnectBootMonitorAsync(CancellationToken cancellationToken)
         {
-            // An existing connected processor is not reused: the method returns false in that
-            // case, which reports SetBootMonitorFailed.
+            // An existing connected processor is not reused: it is released first so every
+            // attempt opens a fresh boot monitor connection.
+            if (InternalSicsProcessor != null && InternalSicsProcessor.IsConnected)
+            {
+                InternalSicsProcessor.Dispose();
+                InternalSicsProcessor = null;
+            }
             if (InternalSicsProcessor == null || !InternalSicsProcessor.IsConnected)
             {
                 if (ComPortInterface != null) ComPortInterface.Dispose();
