@@ -434,7 +434,11 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
             }
             catch (Exception) 
             {
-                // ignored
+                // an interrupted sequence counts as failed unless it was cancelled
+                if (Ql3PumpModuleTestState != Ql3PumpModuleTestState.CancelledState)
+                {
+                    Ql3PumpModuleTestState = Ql3PumpModuleTestState.ErrorState;
+                }
             }
             finally
             {
