@@ -14,15 +14,25 @@ namespace PRIRONOR.Calralio.Ana
     {
         
         /// <summary>
-        /// Static, so every instance shares and clears the same list, and the returned list is the
-        /// shared one, which the next call clears.
+        /// Static, so every instance shares and clears the same list; calls take turns using it and
+        /// each caller receives its own copy of the result.
         /// </summary>
         private static readonly List<List<string>> _allI14Data = new List<List<string>>();
 
+        private static readonly SemaphoreSlim _allI14DataLock = new SemaphoreSlim(1, 1);
+
         public async Task<List<List<string>>> GetAllBalanceInfo(ISicsClient sicsClient, CancellationToken cancellationToken)
         {
-            await CollectAllI14Data(sicsClient, cancellationToken);
-            return _allI14Data;
+            await _allI14DataLock.WaitAsync();
+            try
+            {
+                await CollectAllI14Data(sicsClient, cancellationToken);
+                return new List<List<string>>(_allI14Data);
+            }
+            finally
+            {
+                _allI14DataLock.Release();
+            }
         }
 
         private async Task CollectAllI14Data(ISicsClient sicsClient, CancellationToken cancellationToken)
