@@ -146,6 +146,7 @@ namespace PRIRONOR.Calralio.Ana.pHMeter.Home
 
       protected virtual void _core_CoreStateChanged(object sender, EventArgs e)
       {
+         this.ReconnectCommand.RaiseCanExecuteChanged();
          switch (this._core.CoreState)
          {
             case CoreState.Unknown:
