@@ -16,17 +16,17 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators.MassComparator
 
         /// <summary>
         /// Key and Label are always written; SignatureData only when the item implements
-        /// ICustomerReportSignature. Values are inserted without escaping.
+        /// ICustomerReportSignature. Values are XML-escaped.
         /// </summary>
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem, bool inclAttributeType)
         {
             // nothing like new line, it should be frist handled by createArgList...
-            string argList = " Key=\"" + customerReportItem.getItemId() + "\"";
-            argList = argList + " Label=\"" + customerReportItem.getTitle() + "\"";
+            string argList = " Key=\"" + System.Security.SecurityElement.Escape(customerReportItem.getItemId()) + "\"";
+            argList = argList + " Label=\"" + System.Security.SecurityElement.Escape(customerReportItem.getTitle()) + "\"";
             var signature = customerReportItem as ICustomerReportSignature;
             if (signature != null)
             {
-                argList = argList + " SignatureData=\"" + signature.SignatureValue + "\"";
+                argList = argList + " SignatureData=\"" + System.Security.SecurityElement.Escape(signature.SignatureValue) + "\"";
             }
             return argList;
         }
