@@ -5,7 +5,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.CustomerReportX
 {
     /// <summary>
     /// Writes every signature item as a Signature element with Key, Label and, when available,
-    /// SignatureData. No values are XML-escaped.
+    /// SignatureData. All values are XML-escaped.
     /// </summary>
     public class SevenDirectSignatureSerializer : XMLSerializer
     {
@@ -19,12 +19,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.CustomerReportX
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem,
             bool inclAttributeType)
         {
-            var returnValue = " Key=\"" + customerReportItem.getItemId() + "\" Label=\"" +
-                              customerReportItem.getTitle() + "\"";
+            var returnValue = " Key=\"" + System.Security.SecurityElement.Escape(customerReportItem.getItemId()) + "\" Label=\"" +
+                              System.Security.SecurityElement.Escape(customerReportItem.getTitle()) + "\"";
 
             if (customerReportItem is ICustomerReportSignature signature)
             {
-                returnValue += " SignatureData=\"" + signature.SignatureValue + "\"";
+                returnValue += " SignatureData=\"" + System.Security.SecurityElement.Escape(signature.SignatureValue) + "\"";
             }
 
             return returnValue;
