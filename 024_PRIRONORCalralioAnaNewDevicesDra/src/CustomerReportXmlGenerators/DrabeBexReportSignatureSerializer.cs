@@ -12,13 +12,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.CustomerReportXmlGenerators
 
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem, bool inclAttributeType)
         {
-            // Key and Label are emitted raw, so quotes or ampersands in them would break the XML.
-            var returnString = " Key=" + "\"" + customerReportItem.getItemId() + "\"" + " Label=" + "\"" + customerReportItem.getTitle() + "\"";
+            // Key and Label are escaped, so quotes or ampersands in them reach the XML as entities.
+            var returnString = " Key=" + "\"" + System.Security.SecurityElement.Escape(customerReportItem.getItemId()) + "\"" + " Label=" + "\"" + System.Security.SecurityElement.Escape(customerReportItem.getTitle()) + "\"";
 
             ICustomerReportSignature signature = customerReportItem as ICustomerReportSignature;
             if (signature != null)
             {
-                returnString = returnString + " SignatureData=" + "\"" + signature.SignatureValue + "\"";
+                returnString = returnString + " SignatureData=" + "\"" + System.Security.SecurityElement.Escape(signature.SignatureValue) + "\"";
             }
 
             return returnString;
