@@ -15,13 +15,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators
         /// </summary>
         protected override string getAttributeListClassElement(ICustomerReportItem customerReportItem, bool inclAttributeType)
         {
-            string ret = " Key=\"" + customerReportItem.getItemId() + "\" Label=\"" + customerReportItem.getTitle() +
+            string ret = " Key=\"" + System.Security.SecurityElement.Escape(customerReportItem.getItemId()) + "\" Label=\"" + System.Security.SecurityElement.Escape(customerReportItem.getTitle()) +
                          "\"";
-            // SignatureData is only added for signature items, and its value is written without
-            // escaping.
+            // SignatureData is only added for signature items; all values are XML-escaped.
             if (customerReportItem is ICustomerReportSignature reportSignatureItem)
             {
-                ret += " SignatureData=\"" + reportSignatureItem.SignatureValue +"\"";
+                ret += " SignatureData=\"" + System.Security.SecurityElement.Escape(reportSignatureItem.SignatureValue) +"\"";
             }
 
             return ret;
