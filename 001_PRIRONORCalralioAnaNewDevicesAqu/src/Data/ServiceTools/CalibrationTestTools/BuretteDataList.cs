@@ -278,6 +278,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             burette.InitializeData();
 
             burette.UpdateData(_selectedBurette);
+            burette.PropertyChanged += SelectedBurette_PropertyChanged;
 
             switch (SelectedToolType)
             {
@@ -322,9 +323,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
                 return;
             }
 
-            // This assumes an entry is marked. If none is, the call throws a
-            // NullReferenceException.
-            GetSelectedBurette(SelectedToolType).UpdateData(_selectedBurette);
+            // With no entry marked nothing is updated.
+            GetSelectedBurette(SelectedToolType)?.UpdateData(_selectedBurette);
         }
 
         /// <summary>
