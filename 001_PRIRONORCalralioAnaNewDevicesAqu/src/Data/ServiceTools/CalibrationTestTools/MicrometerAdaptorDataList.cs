@@ -153,6 +153,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
          var micrometerAdaptorData = new MicrometerAdaptorData();
          micrometerAdaptorData.InitializeData();
          micrometerAdaptorData.UpdateData(_selectedMicrometerAdaptor);
+         micrometerAdaptorData.PropertyChanged += SelectedMicrometerAdaptor_PropertyChanged;
          _micrometerAdaptorDataList.Add(micrometerAdaptorData);
       }
 
@@ -170,7 +171,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
          }
          else
          {
-            GetSelectedMicrometerAdaptor().UpdateData(_selectedMicrometerAdaptor);
+            GetSelectedMicrometerAdaptor()?.UpdateData(_selectedMicrometerAdaptor);
          }
       }
 
