@@ -179,11 +179,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             }
 
             // A fresh object is added, not the scratch entry itself, so later edits to the scratch
-            // entry do not leak into the list. It gets no change handler, unlike entries loaded
+            // entry do not leak into the list. It gets the same change handler as entries loaded
             // from file.
             MicrometerData newMicrometer = new MicrometerData();
             newMicrometer.InitializeData();
             newMicrometer.UpdateData(_selectedMicrometer);
+            newMicrometer.PropertyChanged += new PropertyChangedEventHandler(SelectedMicrometer_PropertyChanged);
             _micrometerDataList.Add(newMicrometer);
         }
 
@@ -203,8 +204,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
             }
             else
             {
-                // Throws if no entry is selected, since GetSelectedMicrometer then returns null.
-                GetSelectedMicrometer().UpdateData(_selectedMicrometer);
+                // With no entry selected nothing is updated.
+                GetSelectedMicrometer()?.UpdateData(_selectedMicrometer);
             }
         }
 
