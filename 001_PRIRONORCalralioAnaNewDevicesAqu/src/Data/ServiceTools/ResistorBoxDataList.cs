@@ -237,6 +237,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools
 
         resistorBox.InitializeData();
         resistorBox.UpdateData(_selectedResistorBox);
+        resistorBox.PropertyChanged += SelectedResistorBox_PropertyChanged;
 
         _resistorBoxDataList.Add(resistorBox);
       }
@@ -255,8 +256,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools
         }
         else
         {
-          // Assumes an entry is selected; with none selected this call throws.
-          GetSelectedResistorBox().UpdateData(_selectedResistorBox);
+          // With no entry selected nothing is updated.
+          GetSelectedResistorBox()?.UpdateData(_selectedResistorBox);
         }
       }
 
