@@ -60,7 +60,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.DirectConnect
                     // files the last one wins.
                     if (!string.IsNullOrEmpty(sourceFilename) && sourceFilename.Contains(".xml"))
                     {
-                        ResultFilename = targetFilename;
+                        ResultFilename = results.Length > 1 ? Path.Combine(TestType.ToString(), targetFilename) : targetFilename;
                     }
 
                     Logger.Debug($"Start pull Filename from device: {result.FileName}");
