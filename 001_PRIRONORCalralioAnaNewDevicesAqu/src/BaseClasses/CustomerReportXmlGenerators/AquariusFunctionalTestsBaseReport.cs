@@ -207,7 +207,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.CustomerReportXml
                 {
                     foreach (var tableId in pair.Value)
                     {
-                        executedModuleTableIdWithExecutionResults.Add(tableId, new List<ICustomerReportItem>());
+                        if (!executedModuleTableIdWithExecutionResults.ContainsKey(tableId))
+                        {
+                            executedModuleTableIdWithExecutionResults.Add(tableId, new List<ICustomerReportItem>());
+                        }
                     }
                 }
             }
