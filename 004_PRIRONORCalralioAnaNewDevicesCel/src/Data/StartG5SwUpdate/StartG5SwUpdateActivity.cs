@@ -117,12 +117,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.StartG5SwUpdate
         }
 
         /// <summary>
-        /// A failed factory reset jumps straight to ReadyToFinish, so the next Proceed completes
-        /// the activity with a Pass result.
+        /// A disconnect while the update runs is taken as the device restarting, so the next
+        /// Proceed completes the activity with a Pass result.
         /// </summary>
         private void CoreOnCoreStateChanged(object sender, EventArgs e)
         {
-            if (_core.CoreState == CoreState.Disconnected)
+            if (_core.CoreState == CoreState.Disconnected && State == LoadSoftwareState.AwaitingFinishLoadFile)
             {
                 State = LoadSoftwareState.ReadyToFinish;
             }
@@ -140,8 +140,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.StartG5SwUpdate
     }
 
         /// <summary>
-        /// async void: callers cannot await this, and an exception from InitiatBackup surfaces on
-        /// the synchronization context instead of being returned.
+        /// async void: callers cannot await this, so an exception from InitiatBackup is caught
+        /// here and leaves the state at AwaitingLoadFileConfirmation.
         /// </summary>
         public virtual async void Proceed()
     {
@@ -160,7 +160,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Data.StartG5SwUpdate
                 case LoadSoftwareState.AwaitingLoadFileConfirmation:
                     // The state only advances once the backup call returns; if it throws, State
                     // stays at AwaitingLoadFileConfirmation.
-                    await _methodExecutor.InitiatBackup(CancellationTokenSource.Token, FileName);
+                    try
+                    {
+                        await _methodExecutor.InitiatBackup(CancellationTokenSource.Token, FileName);
+                    }
+                    catch (Exception)
+                    {
+                        break;
+                    }
                     State = LoadSoftwareState.AwaitingFinishLoadFile;
                     break;
                 case LoadSoftwareState.AwaitingFinishLoadFile:
