@@ -101,6 +101,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.WearAndS
                {
                   AddReplacedPart();
                }
+               else
+               {
+                  foreach (var item in viewData.Items)
+                  {
+                     item.PropertyChanged -= _replacedPartsItem_PropertyChanged;
+                     item.PropertyChanged += _replacedPartsItem_PropertyChanged;
+                  }
+               }
 
                // A new group means a new projection, which is rebuilt over the new Items
                // collection.
