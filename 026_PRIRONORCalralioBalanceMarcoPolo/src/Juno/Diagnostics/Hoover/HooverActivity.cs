@@ -111,9 +111,9 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
             try
             {
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                // Cancelling the activity token also cancels ExecuteAsync and the wait below.
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    // Cancelling the activity token also cancels ExecuteAsync and the wait below.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
                     await _hooverCore.ExecuteAsync(Settings, _subTaskCancellationToken.Token).ConfigureAwait(true);
 
                     // wait until user can see the hoover logs on the next page
@@ -151,13 +151,16 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
             }
 
             State = HooverActivityState.Stopped;
-            _semaphore?.Release();
+            SemaphoreSlim semaphore = _semaphore;
+            semaphore?.Release();
 
             // Setting this to null drops every handler, including the one attached in
             // OnActivateAsync.
             _hooverCore.PropertyChanged = null;
 
-            RaiseCompleted();
+            // A waiting run raises completion itself once released.
+            if (semaphore == null)
+                RaiseCompleted();
         }
 
         public void Reset()
