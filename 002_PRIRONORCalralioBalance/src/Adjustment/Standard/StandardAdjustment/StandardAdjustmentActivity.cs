@@ -189,13 +189,13 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Standard.StandardAdjustment
             await SwitchBalanceMode(cancellationToken);
 
             using (_subTaskCancellationToken = new CancellationTokenSource())
+            // A cancel on the outer token also cancels the sub-token, while Reset can
+            // cancel only the sub-token; the catch below uses this to tell an automatic
+            // finish from a user cancel.
+            using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
             {
                 try
                 {
-                    // A cancel on the outer token also cancels the sub-token, while Reset can
-                    // cancel only the sub-token; the catch below uses this to tell an automatic
-                    // finish from a user cancel.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
                     _settings.NumberOfInternalWeights = await _builtInWeights.GetNumberOfWeights(_subTaskCancellationToken.Token);
                     // The start status is captured before the adjustment runs, so the record shows
                     // the balance as it was before adjusting.
