@@ -53,13 +53,12 @@ public class StandardAdjustmentActivity : Calralio.Balance.Adjustment.Standard.S
         await SwitchBalanceMode(cancellationToken);
 
         using (_subTaskCancellationToken = new CancellationTokenSource())
+        // Links the outer token to the sub-task source, so outer cancellation also cancels
+        // the weight query, adjustment and semaphore wait.
+        using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
         {
             try
             {
-                // Links the outer token to the sub-task source, so outer cancellation also cancels
-                // the weight query, adjustment and semaphore wait.
-                cancellationToken.Register(_subTaskCancellationToken.Cancel);
-
                 var numberOfWeights = await _builtInWeights.GetNumberOfWeights(_subTaskCancellationToken.Token);
                 // The internal weight count is stored in settings before the record is started.
                 _settings.NumberOfInternalWeights = numberOfWeights;
