@@ -89,11 +89,10 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
             try
             {
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                // If the canceled event of the Activity lcb is raised,
+                // cancel the private Cancellation token from the actual sensitivity adjustment
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    // If the canceled event of the Activity lcb is raised,
-                    // cancel the private Cancellation token from the actual sensitivity adjustment
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
-
                     _startCondition = await RecordHelper.GetBalanceStatusAtStartAsync(_balance, cancellationToken);
                     _startAdjustmentCondition = await RecordHelper.GetAdjustmentStatusAtStartAsync(_balance, cancellationToken);
                     if (_subTaskCancellationToken.IsCancellationRequested)
