@@ -74,12 +74,11 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
             try
             {
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                // Links the caller's token to the private source, so Reset can cancel the sub
+                // task without cancelling the caller, while a caller cancel still reaches the
+                // sub task.
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    // Links the caller's token to the private source, so Reset can cancel the sub
-                    // task without cancelling the caller, while a caller cancel still reaches the
-                    // sub task.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
-
                     _startCondition = await RecordHelper.GetBalanceStatusAtStartAsync(_balance, cancellationToken);
                     _startAdjustmentCondition = await RecordHelper.GetAdjustmentStatusAtStartAsync(_balance, cancellationToken);
                     // A cancel during the start-condition reads ends the run here, with no result
