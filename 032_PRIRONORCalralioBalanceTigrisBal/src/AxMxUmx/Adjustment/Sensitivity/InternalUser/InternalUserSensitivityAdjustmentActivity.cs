@@ -51,9 +51,8 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
             try
             {
                 using (_subTaskCancellationToken = new CancellationTokenSource())
+                using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
                 {
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
-
                     _startCondition = await RecordHelper.GetBalanceStatusAtStartAsync(_balance, cancellationToken);
                     _startAdjustmentCondition = await RecordHelper.GetAdjustmentStatusAtStartAsync(_balance, cancellationToken);
 
