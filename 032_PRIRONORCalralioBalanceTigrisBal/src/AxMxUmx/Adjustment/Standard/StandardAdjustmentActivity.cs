@@ -59,13 +59,12 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
             _semaphore = new SemaphoreSlim(0);
 
             using (_subTaskCancellationToken = new CancellationTokenSource())
+            // Links the caller's token so outside cancellation also stops the inner steps,
+            // which all use the inner token.
+            using (cancellationToken.Register(_subTaskCancellationToken.Cancel))
             {
                 try
                 {
-                    // Links the caller's token so outside cancellation also stops the inner steps,
-                    // which all use the inner token.
-                    cancellationToken.Register(_subTaskCancellationToken.Cancel);
-
                     var internalWeights = await _builtInWeights.GetNumberOfWeights(_subTaskCancellationToken.Token);
 
                     // Stored before the start record is written, so that record can use the weight
