@@ -132,11 +132,11 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Test.Repeatability.AB
               // A linked source lets the zero command be cancelled either by the outer token or
               // through SubTaskCancellationToken.
               using (SubTaskCancellationToken = new CancellationTokenSource())
+              using (cancellationToken.Register(SubTaskCancellationToken.Cancel))
               {
                 // WaitingForSetZero is set before the await so the view shows it while zeroing
                 // runs.
                 State = RepeatabilityState.WaitingForSetZero;
-                cancellationToken.Register(SubTaskCancellationToken.Cancel);
                 await Balance.SetBalanceToZeroAsync(SubTaskCancellationToken.Token);
                 State = RepeatabilityState.WaitingForZeroRange;
 
