@@ -90,10 +90,10 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
       try
       {
         using (this._subTaskCancellationToken = new CancellationTokenSource())
+        // Links the caller's token to the sub-task source, so Reset can cancel only the sub-task
+        // while outside cancellation still stops everything.
+        using (cancellationToken.Register(this._subTaskCancellationToken.Cancel))
         {
-          // Links the caller's token to the sub-task source, so Reset can cancel only the sub-task
-          // while outside cancellation still stops everything.
-          cancellationToken.Register(this._subTaskCancellationToken.Cancel);
           this._startCondition = await RecordHelper.GetBalanceStatusAtStartAsync(this._balance, cancellationToken);
           this._startAdjustmentCondition = await RecordHelper.GetAdjustmentStatusAtStartAsync(this._balance, cancellationToken);
           // Returning here skips the adjustment when Reset cancelled during the start-status
