@@ -161,11 +161,12 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivi
             {
                 //round reference weight to number of decimals defined in specification
                 var newValue = new Weight(newReferenceWeight.Gram, _specification.ReferenceWeight != null ? _specification.ReferenceWeight.Decimals : newReferenceWeight.Decimals).RoundedValue;
-                _newReferenceWeight = new Weight(newValue);
+                Weight weight = new Weight(newValue);
 
                 // Going through the property setter, the rounded value still has to pass the range
                 // checks and may throw.
-                ReferenceWeight = _newReferenceWeight;
+                ReferenceWeight = weight;
+                _newReferenceWeight = weight;
                 ConventionalWeight = new Weight(ReferenceWeight.Gram, ReferenceWeight.Decimals);
             }
         }
