@@ -23,9 +23,8 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Inspections.ClearCounter
             _activity = activity;
             _eventNotifier = eventNotifier;
             _activity.PropertyChanged += _activity_PropertyChanged;
-            // Handlers are attached only to the counters present now. If the activity later
-            // replaces Counters, the new items are not watched for AllSelected or the proceed
-            // state.
+            // Handlers are attached to the counters present now, and again to the counters of
+            // each later reload.
             foreach (var counter in Counters)
             {
                 counter.PropertyChanged += Counter_PropertyChanged;
@@ -58,11 +57,17 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Inspections.ClearCounter
                 RaisePropertyChanged(nameof(ProceedLabel));
             }
 
-            // A change to the counter list re-raises only Counters. It does not re-attach the
-            // counter handlers.
+            // A change to the counter list re-attaches the counter handlers.
             if (e.PropertyName == nameof(_activity.Counters))
             {
+                foreach (var counter in Counters)
+                {
+                    counter.PropertyChanged -= Counter_PropertyChanged;
+                    counter.PropertyChanged += Counter_PropertyChanged;
+                }
                 RaisePropertyChanged(nameof(Counters));
+                RaisePropertyChanged(nameof(AllSelected));
+                ProceedCommand.RaiseCanExecuteChanged();
             }
         }
 
