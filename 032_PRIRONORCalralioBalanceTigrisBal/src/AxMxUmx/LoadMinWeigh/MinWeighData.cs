@@ -444,8 +444,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
 
             // Counts the digits after the separator. For Tare1 "10.25", pos is 2 and count is 5 -
             // 3 = 2, giving "0.00".
-            int pos = _tare1.IndexOf(separator, StringComparison.Ordinal);
-            int count = _tare1.Length - (pos + separator.Length);
+            var tare1 = _tare1 ?? string.Empty;
+            int pos = tare1.IndexOf(separator, StringComparison.Ordinal);
+            int count = tare1.Length - (pos + separator.Length);
 
             StringBuilder sb = new StringBuilder();
             sb.Append("0" + separator);
