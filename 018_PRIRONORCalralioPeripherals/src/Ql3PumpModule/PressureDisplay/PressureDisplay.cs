@@ -133,7 +133,8 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule.PressureDisplay
         /// </summary>
         private async Task PollPressure()
         {
-            while (ToolState == ToolState.Running)
+            var cancellationTokenSource = _cancellationTokenSource;
+            while (ToolState == ToolState.Running && !cancellationTokenSource.IsCancellationRequested)
             {
                 try
                 {
@@ -161,7 +162,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule.PressureDisplay
 
                     // Throws on cancellation, which sends control to the catch block where the
                     // loop ends.
-                    await Task.Delay(100, _cancellationTokenSource.Token); //cycle time
+                    await Task.Delay(100, cancellationTokenSource.Token); //cycle time
                 }
                 catch (Exception)
                 {
@@ -170,9 +171,9 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule.PressureDisplay
                     State = PressureDisplayState.Offline;
                     // Only a cancelled source ends the loop; any other error waits OfflineTimeout
                     // and tries again.
-                    if (_cancellationTokenSource.IsCancellationRequested)
+                    if (cancellationTokenSource.IsCancellationRequested)
                     {
-                        _cancellationTokenSource.Dispose();
+                        cancellationTokenSource.Dispose();
                         break;
                     }
                     await Task.Delay(OfflineTimeout);
