@@ -50,6 +50,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ServiceDate
             }
             try
             {
+                State = ServiceDateActivityState.IdleState;
                 string dateFromDevice = await _drabeBexCommunication.GetLastServiceDateAsync(cancellationToken);
                 LastServiceDate = GetDateFromDeviceReply(dateFromDevice);
 
