@@ -21,7 +21,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.Certif
             {
                 if (_activity.HasChecksumError && _activity.CanFinish)
                 {
-                    return new Instruction(CommonBaseClassesText.WorkflowChecksumError, InstructionCharacter.Checkmark);
+                    return new Instruction(CommonBaseClassesText.WorkflowChecksumError, InstructionCharacter.Warning);
                 }
                 if (!_activity.DeviceNotInDsm && !_activity.HasNoUserRights && !_activity.IsSuspended
                     && !_activity.HasChecksumError && _activity.CanFinish)
