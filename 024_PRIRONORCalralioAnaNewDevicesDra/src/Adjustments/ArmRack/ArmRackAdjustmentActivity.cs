@@ -530,10 +530,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.Name == Text.NA)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
