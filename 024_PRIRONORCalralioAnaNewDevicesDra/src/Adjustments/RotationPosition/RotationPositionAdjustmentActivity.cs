@@ -501,10 +501,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RotationPosition
                     {
                         // Options are matched by their display name, so this depends on NA keeping
                         // the Text.NA name.
-                        if (result.Name == Text.NA)
-                        {
-                            result.IsChecked = true;
-                        }
+                        result.IsChecked = result.Name == Text.NA;
                     }
                 }
             }
