@@ -259,10 +259,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.BarcodeRfId
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.RelatedResult == result)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -279,10 +276,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.BarcodeRfId
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.Name == Text.NA)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
