@@ -382,8 +382,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 				if (item.Identifier == testIdentifier)
 				{
 					foreach (var option in item.Options)
-						if (option.RelatedResult == result)
-							option.IsChecked = true;
+						option.IsChecked = option.RelatedResult == result;
 				}
 		}
 
@@ -396,8 +395,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 				if (item.Identifier == testIdentifier)
 				{
 					foreach (var option in item.Options)
-						if (option.Name == Text.NA)
-							option.IsChecked = true;
+						option.IsChecked = option.Name == Text.NA;
 				}
 		}
 
