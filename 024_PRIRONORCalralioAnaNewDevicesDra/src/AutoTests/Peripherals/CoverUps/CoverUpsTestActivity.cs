@@ -312,10 +312,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.RelatedResult == result)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -333,10 +330,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.Name == Text.NA)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
