@@ -462,10 +462,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.Pumps
                 {
                     foreach (var itemOption in items.Options)
                     {
-                        if (itemOption.RelatedResult == result)
-                        {
-                            itemOption.IsChecked = true;
-                        }
+                        itemOption.IsChecked = itemOption.RelatedResult == result;
                     }
                 }
             }
@@ -484,10 +481,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.Pumps
                 {
                     foreach (var itemOption in items.Options)
                     {
-                        if (itemOption.Name == Text.NA)
-                        {
-                            itemOption.IsChecked = true;
-                        }
+                        itemOption.IsChecked = itemOption.Name == Text.NA;
                     }
                 }
             }
