@@ -613,10 +613,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 				if (test.Identifier == testIdentifier)
 				{
 					foreach (var option in test.Options)
-						if (option.RelatedResult == result)
-						{
-							option.IsChecked = true;
-						}
+						option.IsChecked = option.RelatedResult == result;
 				}
 		}
 
@@ -627,10 +624,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 				if (test.Identifier == testIdentifier)
 				{
 					foreach (var option in test.Options)
-						if (option.Name == Text.NA)
-						{
-							option.IsChecked = true;
-						}
+						option.IsChecked = option.Name == Text.NA;
 				}
 		}
 
