@@ -377,10 +377,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.RelatedResult == result)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -398,10 +395,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.BaseTestActivity
                     foreach (IChecklistItemOption option in item.Options)
                     {
                         // The N/A option is found by its display name, not by RelatedResult.
-                        if (option.Name == Text.NA)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
