@@ -882,13 +882,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
                 {
                     foreach (var option in item.Options)
                     {
-                        if (option.RelatedResult == result)
-                        {
-                            // Only the matching option is checked here and no other option is
-                            // unchecked. Any mutual exclusion between pass, fail and N/A has to
-                            // come from the option or item types.
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -932,10 +926,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
                     {
                         // The N/A option is found by its display name, not by RelatedResult, so
                         // this depends on CreateOptions naming it with Text.NA.
-                        if (option.Name == Text.NA)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
