@@ -406,10 +406,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
                 {
                     foreach (IChecklistItemOption option in item.Options)
                     {
-                        if (option.RelatedResult == result)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -427,10 +424,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
                 {
                     foreach (IChecklistItemOption option in item.Options)
                     {
-                        if (option.Name == PRIRONOR.Calralio.Balance.Properties.Text.NA)
-                        {
-                            option.IsChecked = true;
-                        }
+                        option.IsChecked = option.Name == PRIRONOR.Calralio.Balance.Properties.Text.NA;
                     }
                 }
             }
