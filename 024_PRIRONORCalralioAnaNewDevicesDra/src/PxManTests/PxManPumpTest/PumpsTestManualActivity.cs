@@ -389,7 +389,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxManPumpTest
 
                     foreach (var option in check.Options)
                     {
-                        if (option.Name == Text.NA) option.IsChecked = true;
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
