@@ -419,8 +419,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxPressureLeakageT
                 {
                     foreach (var option in checklistItem.Options)
                     {
-                        if (option.RelatedResult == result)
-                            option.IsChecked = true;
+                        option.IsChecked = option.RelatedResult == result;
                     }
                 }
             }
@@ -434,8 +433,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxPressureLeakageT
                 {
                     foreach (var option in checklistItem.Options)
                     {
-                        if (option.Name == Text.NA)
-                            option.IsChecked = true;
+                        option.IsChecked = option.Name == Text.NA;
                     }
                 }
             }
