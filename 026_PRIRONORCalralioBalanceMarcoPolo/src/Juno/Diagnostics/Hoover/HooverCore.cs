@@ -154,7 +154,6 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                     await RunStateMachine(cancellationToken);
                     await Task.Delay(CycleTime, cancellationToken);
                 }
-                await Task.Run(() => { _hooverWriter.Close(); }, cancellationToken);
             }
             catch (CommandFailedException cFEx)
             {
@@ -165,10 +164,16 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                 {
                     _typeOfError = EErrorType.TemperatureSensorError;
                 }
+                await Stop(CancellationToken.None);
+                Result = ExecutorResult.Failed;
             }
             catch (OperationCanceledException)
             {
                 await Stop(cancellationToken);
+            }
+            finally
+            {
+                _hooverWriter.Close();
             }
         }
         private async Task RunStateMachine(CancellationToken cancellationToken)
@@ -586,7 +591,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
             _hooverWriter.StoreTextlines("RampLength: " + _settings.RampLength);
             _hooverWriter.StoreTextlines("RampsToSum: " + _settings.RampsToSum);
             // Three channels give 0 here and more channels give a positive number.
-            _hooverWriter.StoreTextlines("MultiPart: " + (GetNumberOfSetBits(_settings.Channels) - 3));
+            _hooverWriter.StoreTextlines("MultiPart: " + ((int)GetNumberOfSetBits(_settings.Channels) - 3));
 
             if (_frameSize >= 11)
             {
