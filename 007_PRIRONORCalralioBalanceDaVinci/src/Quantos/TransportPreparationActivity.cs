@@ -132,6 +132,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             {
                 throw new ConnectionRequiredException();
             }
+            _motorDevicesCtrl.MotorStateChanged -= OnMotorStateChanged;
+            _motorDevicesCtrl.MotorStateChanged += OnMotorStateChanged;
             _balanceStartStatus = await RecordHelper
                 .GetBalanceStatusAtStartAsync(_modularBalance, cancellationToken);
             await base.OnActivateAsync(cancellationToken);
