@@ -254,6 +254,7 @@ namespace ServiceInterface.Proto
             // write.
             Task.Run(() =>
             {
+                var acquired = false;
                 try
                 {
                     if (_requestSemaphore.Wait(ReadTimeOut_LongCall) == false)
@@ -261,6 +262,7 @@ namespace ServiceInterface.Proto
                         _log.Debug("_requestSemaphore.Wait");
                         return;
                     }
+                    acquired = true;
                     _responseStream.WriteAsync(new MTelegram { Response = response }).Wait();
                 }
                 catch
@@ -269,7 +271,10 @@ namespace ServiceInterface.Proto
                 }
                 finally
                 {
-                    _requestSemaphore.Release();
+                    if (acquired)
+                    {
+                        _requestSemaphore.Release();
+                    }
                 }
             });
 
