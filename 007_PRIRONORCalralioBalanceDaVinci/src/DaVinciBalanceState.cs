@@ -127,7 +127,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 
                 // The corrupt-page result is only read when exactly two values come back and the
                 // second is positive. With any other count, or a second value of zero,
-                // PageErrorText and ActualPageErrorState keep the values from the previous call.
+                // PageErrorText and ActualPageErrorState are reset.
                 if (PageValues.Count == 2 && PageValues[1] > 0)
                 {
                     //LSB tells us if the cell data page is okay, anything else in this word is undefined  
@@ -143,6 +143,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
                         PageErrorText = DaVinciText.EaromPageErrorWithoutCellData;
                         ActualPageErrorState = PageErrorState.DateWithoutCellDataError;
                     }
+                }
+                else
+                {
+                    PageErrorText = "";
+                    ActualPageErrorState = PageErrorState.NoPageError;
                 }
             }
 
