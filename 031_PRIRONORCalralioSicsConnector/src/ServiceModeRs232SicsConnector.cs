@@ -92,7 +92,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
         {
           // A short open and close checks that the port can be opened; a port that throws is
           // skipped.
-          SerialPort serialPort = new SerialPort(portName);
+          using SerialPort serialPort = new SerialPort(portName);
           serialPort.Open();
           await Task.Delay(500, cancellationToken);
           serialPort.Close();
@@ -129,7 +129,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
             await connection.CloseAsync(cancellationToken);
           try
           {
-            SerialPort serialPort = new SerialPort(portName);
+            using SerialPort serialPort = new SerialPort(portName);
             serialPort.Open();
             await Task.Delay(500, cancellationToken);
             serialPort.Close();
@@ -193,7 +193,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
               await connection.CloseAsync(cancellationToken);
             try
             {
-              SerialPort serialPort = new SerialPort(portName);
+              using SerialPort serialPort = new SerialPort(portName);
               serialPort.Open();
               await Task.Delay(500, cancellationToken);
               serialPort.Close();
