@@ -174,11 +174,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceUsbConnector
                                 Logger.Error(nestedEx);
                             }
 
-                            // Any failure on one port aborts the whole search instead of trying
-                            // the remaining ports. The resource text stores line breaks as the
-                            // literal characters backslash-r backslash-n, which are turned into
-                            // real line breaks here.
-                            throw new Exception(AnaSevenConnectorText.FailedToConnectExceptionMessage.Replace("\\r\\n", "\r\n"));
+                            // A failure on one port is logged, and the next port is tried.
+                            continue;
                         }
                     }
 
