@@ -197,6 +197,7 @@ namespace PRIRONOR.Calralio.Ana.pHMeter.Inspection
         public virtual async Task Finish()
         {
             State = ServiceDateActivityState.LoadDateState;
+            ErrorState = ServiceDateErrorState.NoError;
 
             // Waits one second before writing; cancellation of the activity token throws here.
             await Task.Delay(1000, CancellationTokenSource.Token);
