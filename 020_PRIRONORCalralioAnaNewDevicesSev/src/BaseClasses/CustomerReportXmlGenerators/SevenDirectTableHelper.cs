@@ -937,10 +937,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Cus
                     List<string> columnList = new List<string>() {col1, col2, col3, col4, col5, col6, col7, col8, col9};
 
                     TableBuilder.addDataRowToTable((Table)table, uniqueId, rowLabel, columnList);
-                    // Column index 4 of the nine imported columns is measured_value, not result,
-                    // so a row counts as passed only when that column holds exactly "True". The
-                    // result flag is in the ninth column, col9.
-                    passFail = passFail && col4 == "True";
+                    // A row counts as passed only when the result column, the ninth column col9,
+                    // holds exactly "True".
+                    passFail = passFail && col9 == "True";
                 }   
             }
 
