@@ -98,6 +98,31 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Tests
         }
 
         [Fact]
+        public async Task Certification_AsFoundTest_EntersItsResultIntoTheReport()
+        {
+            using (var program = new Program())
+            {
+                ToolFiles.WriteVoltmeter();
+                ToolFiles.WriteMeterKit((94.98m, 1.0000m), (30.0m, 1.0974m));
+                await program.ConnectAsync();
+                var certification = (SevenDirectCertificateReportExecutable)await program.StartExecutableAsync<SevenDirectCertificateReportExecutable>();
+                ((PreparationActivity)await program.StartItemAsync(certification, certification.Chapters.Single().Items.Single())).Proceed();
+                var test = (PhMvInputActivity)await program.StartItemAsync(certification, certification.Chapters.Last().Items[0]);
+                ToolFiles.Select(test, ToolFiles.Voltmeter);
+                await test.Proceed();
+                ToolFiles.WaitForMethod(test);
+
+                var report = ((ICustomerReportFileHandler)typeof(Activities.BaseClasses.Executor.ExecutorBaseActivity).GetField("_customerReportFileHandler", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(test)).GetActCustomerReport();
+                ICustomerReportItem Find(ICustomerReportItem item) => item.getItemId() == "PhMvInput" ? item
+                    : Enumerable.Range(0, item.getNoOfChildren()).Select(i => Find(item.getChild(i))).FirstOrDefault(found => found != null);
+
+                Assert.Equal(ExecutorResult.Passed, test.Result);
+                // The test's entry in the report carries the verdict of the run.
+                Assert.Equal(ExecutorResult.Passed.ToString(), Find(report).getValue());
+            }
+        }
+
+        [Fact]
         public async Task Certification_NextStepsAfterTheAsFoundTests_PutTheirResultsIntoTheReportAndOpenTheAsLeftTests()
         {
             using (var program = new Program())

@@ -455,6 +455,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
                                             if (_needsCustomerReportEntry
                                                && TestType != SevenDirectTest.ExecutorTest)
                                             {
+                                                Result = result;
                                                 string resultFileName = results[0].FileName;
                                                 CreateCustomerReportEntry(resultFileName);
                                             }
