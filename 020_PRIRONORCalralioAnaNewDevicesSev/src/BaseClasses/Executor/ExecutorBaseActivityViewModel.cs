@@ -354,6 +354,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Exe
           case AnaSevenExecutorState.ReadyState:
             return new Instruction(AnaSevenText.Ready);
 
+          case AnaSevenExecutorState.ReadyToStartState:
+            return new Instruction(AnaSevenText.PressStartToExecuteTheSelectedMethod);
+
           case AnaSevenExecutorState.ReadyToFinishState:
             return new Instruction(AnaSevenText.ReadyToFinish);
 
