@@ -98,9 +98,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Tes
             switch (e.PropertyName)
             {
                 case "TestResultItems":
-                    // Only the list is raised here. VisibleCertificateAsFoundTestResultItems gets
-                    // no notification from this handler.
+                    // The list and VisibleCertificateAsFoundTestResultItems, which derives from it,
+                    // are raised here.
                     RaisePropertyChanged("CertificateAsFoundTestResultItems");
+                    RaisePropertyChanged("VisibleCertificateAsFoundTestResultItems");
                     break;
                 default:
                     base._activity_PropertyChanged(sender, e);
