@@ -49,6 +49,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.R
         {
             var activeTypeOfCustomerReport = _customerReportFileHandler.GetActTypeOfCustomerReport();
             _customerReportFileHandler.SetActTypeOfCustomerReport(_typeOfReport);
+            foreach (var results in _testResults.Values)
+            {
+                ((Dictionary<SevenDirectTest, ICustomerReportItem>)results).Clear();
+            }
             var ergebnis = IsValidCertificateReportExisting();
             _customerReportFileHandler.SetActTypeOfCustomerReport(activeTypeOfCustomerReport);
             return ergebnis;
