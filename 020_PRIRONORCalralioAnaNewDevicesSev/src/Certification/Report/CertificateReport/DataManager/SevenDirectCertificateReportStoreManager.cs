@@ -13,10 +13,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.R
     public class SevenDirectCertificateReportStoreManager : ISevenDirectCertificateReportStoreManager, IUniqueExtension
     {
         /// <summary>
-        /// Static, so the device ID of the most recently constructed instance is the one every
-        /// instance writes into the report and file name.
+        /// Per instance, so each instance writes its own device ID into the report and file name.
         /// </summary>
-        private static string _deviceId;
+        private readonly string _deviceId;
 
         /// <summary>
         /// The device ID is read once here, so a report stored later still carries the ID of the
