@@ -124,7 +124,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.CustomerReportX
             {
                 var lastResultsIndex = 0;
 
-                // A start index is recorded only when the loop reaches it. If a Picture is
+                // A start index is recorded when the loop reaches it or when it is the last child. If a Picture is
                 // followed by a Header that is the last child, the start points past the loop and
                 // is never added.
                 for (int lastIndex = ContentItem.getNoOfChildren() - 1, i = lastResultsIndex; i < lastIndex; i++)
@@ -142,6 +142,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.CustomerReportX
                     {
                         lastResultsIndex++; //Set the index to the start of the table if there is a Heading
                     }
+                }
+
+                if (lastResultsIndex == ContentItem.getNoOfChildren() - 1)
+                {
+                    startingIndexes.Add(lastResultsIndex);
                 }
             }
 
