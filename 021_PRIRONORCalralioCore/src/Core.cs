@@ -864,7 +864,7 @@ namespace PRIRONOR.Calralio.Core
                 {
                     // Only tools declared by the loaded device info are stopped. Other running
                     // tools stay running.
-                    if (_context.DeviceInfo != null && _context.DeviceInfo.ToolInfos.Any(toolInfo => toolInfo.Type == tool.GetType().FullName))
+                    if (_context?.DeviceInfo != null && _context.DeviceInfo.ToolInfos.Any(toolInfo => toolInfo.Type == tool.GetType().FullName))
                     {
                         toRemove.Add(tool);
                     }
