@@ -153,7 +153,7 @@ namespace PRIRONOR.Calralio.Core.Record
         foreach (PropertyInfo info in properties.OrderBy(p => p.Name))
         {
           MethodInfo propertyGetter = info.GetGetMethod(false);
-          if (propertyGetter != null && !propertyGetter.IsStatic)
+          if (propertyGetter != null && !propertyGetter.IsStatic && info.GetIndexParameters().Length == 0)
           {
             ProcessElement((RecordNode)nodeRecord,
                 info.GetValue(obj),
