@@ -215,7 +215,14 @@ namespace PRIRONOR.Calralio.Core.Record
           // finishes first. The catch only sees exceptions thrown before the task is returned.
           _isProcessing = true;
           processor.ProcessAsync(record, s)
-          .ContinueWith(task => _isProcessing = false);
+          .ContinueWith(task =>
+          {
+            if (task.IsFaulted)
+            {
+              _logger.Error(task.Exception);
+            }
+            _isProcessing = false;
+          });
         }
         catch (Exception e)
         {
