@@ -1208,7 +1208,14 @@ namespace PRIRONOR.Calralio.Shell
 
                                     if (temp.IsExecuting)
                                     {
-                                      groups.Last().IsExpanded = true;
+                                      if (ReferenceEquals(groupItem, miscGroup.Items))
+                                      {
+                                          miscGroup.IsExpanded = true;
+                                      }
+                                      else
+                                      {
+                                          groups.Last().IsExpanded = true;
+                                      }
                                     }
                                     groupItem.Add(temp);
                                 }
