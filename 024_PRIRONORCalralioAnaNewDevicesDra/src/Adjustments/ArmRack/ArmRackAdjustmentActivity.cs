@@ -254,8 +254,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
 
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            // Any failure while reading instrument data leaves those values at their defaults. It
-            // also skips base initialization, because the base call is inside the same try block.
+            // Any failure while reading instrument data is passed on to the caller, so the
+            // activity is not used with unset instrument values.
             try
             {
                 // With no tower argument, the default tower is queried for arm A. Arm B is queried
@@ -268,6 +268,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
             }
             catch (Exception)
             {
+                throw;
             }
         }
 
@@ -314,10 +315,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
                         return;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // If the rack-type query fails, the state stays at StartXyAdjustmentState and
-                    // no error is recorded.
+                    // If the rack-type query fails, the message is shown and the state moves to
+                    // errorState.
+                    DeviceMessage = ex.Message;
+                    ActArmRackAdjustmentState = errorState;
                     return;
                 }
             }
@@ -345,10 +348,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
                             await Task.Delay(1000);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        // A failed call here leaves the state at the in-progress value passed in
-                        // and does not record an error.
+                        // A failed call here shows the message and moves the state to errorState.
+                        DeviceMessage = ex.Message;
+                        ActArmRackAdjustmentState = errorState;
                         return;
                     }
                     break;
