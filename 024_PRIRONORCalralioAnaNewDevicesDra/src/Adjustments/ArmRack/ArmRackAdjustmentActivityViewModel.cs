@@ -58,6 +58,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
                     case ArmRackAdjustmentState.MovingRackFailedState:
                     case ArmRackAdjustmentState.SaveXyAdjustmentFailedState:
                     case ArmRackAdjustmentState.ResetXyAdjustmentFailedSate:
+                    case ArmRackAdjustmentState.MoveDeviceFailedSate:
                         // The device's message is quoted on its own line after the header text.
                         // DeviceMessage is inserted as it is, so an empty message shows as a pair
                         // of quotes.
