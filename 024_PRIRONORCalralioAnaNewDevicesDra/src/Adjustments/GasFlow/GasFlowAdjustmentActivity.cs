@@ -73,10 +73,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
             get { return targetFlowRate; }
             set
             {
-                targetFlowRate = value;
-                RaisePropertyChanged("TargetFlowRate");
-                // The field is stored and the change is raised before any check, so a value
-                // rejected below stays held in targetFlowRate when the exception is thrown.
+                // The field is stored and the change is raised only after the checks below, so a
+                // rejected value is not held in targetFlowRate when the exception is thrown.
                 if (value == null) throw new ArgumentException(DrabeBexText.InputMustBeANumber);
                 // The byte at index 2 of the decimal's flags word is its scale, the count of
                 // digits after the point. For example, 45.5 has a scale of 1 and is accepted,
@@ -94,6 +92,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
                 {
                     throw new ArgumentException(string.Format(DrabeBexText.GasFlowMustBeBetween, 180, 220));
                 }
+
+                targetFlowRate = value;
+                RaisePropertyChanged("TargetFlowRate");
             }
         }
 
@@ -120,10 +121,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
                 // setter throws on null. Clearing it here means the operator must enter a fresh
                 // value for the second point.
                 targetFlowRate = null;
+                RaisePropertyChanged("TargetFlowRate");
                 // DoFunctionAsync leaves either the failure state or its end state in place, so
                 // the second part only starts when the first set-flow call did not report a device
                 // error.
-                if (ActGasFlowAdjustmentState != GasFlowAdjustmentState.GasFlowAdjustmentSetFlowFailedState)
+                if (ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentStabilisationState)
                 {
                     await StartGasFlowAdjustmentPartTwoAsync();
                 }
@@ -131,7 +133,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.GasFlow
             else if (ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentStabilisationTwoState)
             {
                 await PerformGasFlowAdjustmentValue2();
-                if (ActGasFlowAdjustmentState != GasFlowAdjustmentState.GasFlowAdjustmentSetFlowFailedState)
+                if (ActGasFlowAdjustmentState == GasFlowAdjustmentState.GasFlowAdjustmentSaveState)
                 {
                     await SaveGasFlowAdjustmentAsync();
                 }
