@@ -154,14 +154,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
         {
             try
             {
-                // Exceptions are swallowed here. If this call fails, _instrumentInfo stays null
-                // and the base initialise is skipped.
+                // Exceptions are swallowed here. If this call fails, _instrumentInfo stays unset.
                 _instrumentInfo = await _drabeBexCommunication.GetInstrumentInfoAsync(cancellationToken);
-                await base.OnInitializeAsync(cancellationToken);
             }
             catch (Exception)
             {
             }
+            await base.OnInitializeAsync(cancellationToken);
         }
         protected override async Task OnActivateAsync(CancellationToken cancellationToken)
         {
@@ -178,8 +177,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
         private async Task DoFunctionAsync(RinsingStationAdjustmentState state, string errorText, DrabeBexMethods method, RinsingStationAdjustmentState errorState, RinsingStationAdjustmentState endState)
         {
             ActRinsingStationAdjustmentState = state;
-            // The error starts with code 0. An exception in the first two branches therefore
-            // leaves it at 0 and is treated as success.
+            // The error starts with code 0. An exception in the first two branches moves to
+            // errorState.
             DrabeBexError error=new DrabeBexError { errorCode = 0 };
             switch (method)
             {
@@ -191,8 +190,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
                         object result = await ExecuteMethod(method);
                         error = (DrabeBexError) result;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        DeviceMessage = ex.Message;
+                        ActRinsingStationAdjustmentState = errorState;
+                        return;
                     }
                     break;
 
@@ -204,8 +206,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
                         DrabeBexRinsingStationAdjRes  rsaRes = (DrabeBexRinsingStationAdjRes)result;
                         error = rsaRes.error;
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        DeviceMessage = ex.Message;
+                        ActRinsingStationAdjustmentState = errorState;
+                        return;
                     }
                     break;
                 case DrabeBexMethods.PxRinsingStationArmAdjustmentStepIn:
