@@ -258,7 +258,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RotationPosition
             // from the current state.
             _activity.ActRotationPositionAdjustmentState = RotationPositionAdjustmentState.RotationPositionAdjustmentTestRepeatState;
 
-            await _activity.Proceed();
+            try
+            {
+                await _activity.Proceed();
+            }
+            catch (Exception)
+            {
+                // ignored
+            }
         }
 
         /// <summary>
