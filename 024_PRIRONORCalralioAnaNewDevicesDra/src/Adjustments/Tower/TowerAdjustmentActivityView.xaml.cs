@@ -295,8 +295,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.Tower
             {
                 await _activity.Proceed();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message, string.Empty, MessageBoxButton.OK, MessageBoxImage.Error);
             }
         }
 
