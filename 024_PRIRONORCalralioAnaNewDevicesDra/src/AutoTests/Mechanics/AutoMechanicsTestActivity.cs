@@ -301,8 +301,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 			DrabeBexError testError = new DrabeBexError();
 
 			// Tower and arm tests return in RemoveRackState while a rack is found, unless a KF or
-			// PX function board is fitted. If the rack query throws, the test returns and the
-			// state stays in its running state.
+			// PX function board is fitted. If the rack query throws, the test returns in its
+			// failed state.
 			if (method != DrabeBexMethods.RunRackTest)
 			{
 				try
@@ -314,8 +314,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 						return;
 					}
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
+					DeviceMessage = ex.Message;
+					SetResult(ExecutorResult.Failed, test);
+					ActAutoMechanicsTestState = errorState;
 					return;
 				}
 			}
