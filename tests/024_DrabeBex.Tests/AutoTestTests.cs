@@ -160,6 +160,29 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(4, activity.CoverUpTestResults.Count);
             }
         }
+
+        /// <summary>
+        /// On its screen, made as the shell makes it, the first cover-up's test is started and run with Next; the
+        /// stand-in has no cover-ups, so it fails on the first item.
+        /// </summary>
+        [Fact]
+        public async Task FirstCoverUpTest_StartedOnTheScreen_RunsWithNext()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<CoverUpsTestActivity>();
+                var screen = (CoverUpsTestActivityViewModel)screens[activity];
+
+                screen.StartCoverUp1TestAsyncCommand.Execute();
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                for (int i = 0; i < 300 && activity.ActCoverUpsTestState != CoverUpsTestState.CoverUpTestFailedState; i++) await Task.Delay(100);
+
+                Assert.Equal(ExecutorResult.Fail, activity.Checklist.Single(item => item.Identifier == "CoverUp1Test").Options.First(option => option.IsChecked).RelatedResult);
+            }
+        }
     }
 
     public class BasicTestTests

@@ -150,6 +150,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
 		public override bool CanProceed()
 		{
 			return (ActCoverUpsTestState == CoverUpsTestState.ReadyState || ActCoverUpsTestState == CoverUpsTestState.CoverUpTestFailedState || ActCoverUpsTestState == CoverUpsTestState.CoverUpTestDoneState ||
+					ActCoverUpsTestState == CoverUpsTestState.CoverUp1TestStartedState ||
 					ActCoverUpsTestState == CoverUpsTestState.CoverUp2TestStartedState ||
 					ActCoverUpsTestState == CoverUpsTestState.CoverUp3TestStartedState ||
 					ActCoverUpsTestState == CoverUpsTestState.CoverUp4TestStartedState)&& !HasErrors;
