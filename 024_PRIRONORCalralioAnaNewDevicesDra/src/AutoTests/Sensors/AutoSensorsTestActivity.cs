@@ -365,8 +365,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Sensors
 						return;
 					}
 				}
-				catch (System.Exception)
+				catch (System.Exception ex)
 				{
+					SetResult(ExecutorResult.Fail, test);
+					DeviceMessage = ex.Message;
+					ActAutoSensorsTestState = errorState;
 					return;
 				}
 			}
