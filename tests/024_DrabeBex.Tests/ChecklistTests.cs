@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Activity.Checklist;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Cleaning;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Preparation;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection;
 using PRIRONOR.Calralio.Core;
@@ -74,6 +75,34 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(ChecklistActivityState.Finished, activity.State);
                 Assert.Equal(ExecutorResult.Passed, activity.Result);
                 Assert.Contains(typeof(VisualInspectionActivity).FullName, records);
+            }
+        }
+
+        /// <summary>
+        /// The cleaning from its menu item, its screen made as the shell makes it: the screen's Proceed starts it and,
+        /// with every step done, finishes it with its record.
+        /// </summary>
+        [Fact]
+        public async Task Cleaning_EveryStepDone_TheScreensProceedFinishesIt()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordTypes();
+                program.RecordService.AddProcessor(records);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<CleaningActivity>();
+                var screen = (CleaningActivityViewModel)screens[activity];
+
+                screen.ProceedCommand.Execute();
+                for (int i = 0; i < 300 && activity.State != ChecklistActivityState.Started; i++) await Task.Delay(100);
+                screen.CheckAllCommand.Execute(screen.ChecklistOptions.First());
+                Assert.True(screen.ProceedCommand.CanExecute());
+                screen.ProceedCommand.Execute();
+                for (int i = 0; i < 300 && activity.State != ChecklistActivityState.Finished; i++) await Task.Delay(100);
+
+                Assert.Equal(ChecklistActivityState.Finished, activity.State);
+                Assert.Contains(typeof(CleaningActivity).FullName, records);
             }
         }
 

@@ -72,10 +72,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Cleaning
             {
                 switch (_activity.State)
                 {
-                    case ChecklistActivityState.Start:
+                    case ChecklistActivityState.Reset:
                         await _activity.StartAsync();
                         break;
-                    case ChecklistActivityState.Finished:
+                    case ChecklistActivityState.ReadyToFinish:
                         await _activity.Finish();
                         break;
                 }
