@@ -49,10 +49,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.VisualInspection
         {
             get
             {
-                // Aborted and any unlisted state, Ready included, throw, so this getter must not
+                // Aborted and any unlisted state throw, so this getter must not
                 // be read in those states.
                 switch (_activity.State)
                 {
+                    case ChecklistActivityState.Ready:
                     case ChecklistActivityState.Waiting:
                     case ChecklistActivityState.ReadyToFinish:
                     case ChecklistActivityState.Finished:
