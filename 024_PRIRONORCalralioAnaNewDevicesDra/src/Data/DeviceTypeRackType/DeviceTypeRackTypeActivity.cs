@@ -172,9 +172,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType
                 // type that the rebuild replaces still counts as an unsaved change.
                 this._initialRackType = this.SelectedRackType;
 
-                // This method is async void and is not awaited. In the PX test path it can still
-                // be waiting on HwDetectionCheck when the next line and Reset run.
-                this.GenerateDeviceTypesCollection();
+                // The device list is awaited, so in the PX test path HwDetectionCheck completes
+                // before the next line and Reset run.
+                await this.GenerateDeviceTypesCollection();
                 // The rack list is rebuilt for whatever device type the device list left selected.
                 this.GenerateRackTypesCollection(this.SelectedDeviceType);
 
@@ -197,7 +197,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType
         /// Fills DeviceTypes according to the detected board. On a KF board the list stays empty
         /// unless the detected type is AIR or LMK.
         /// </summary>
-        private async void GenerateDeviceTypesCollection()
+        private async Task GenerateDeviceTypesCollection()
         {
             this.DeviceTypes.Clear();
 
