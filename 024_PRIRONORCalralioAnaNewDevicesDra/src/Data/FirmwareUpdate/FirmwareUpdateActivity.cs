@@ -93,6 +93,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.FirmwareUpdate
             switch (ActFirmwareUpdateState)
             {
                 case FirmwareUpdateState.DownloadErrorState:
+                    CreateRecord();
+                    RaiseCompleted();
+                    break;
+
                 case FirmwareUpdateState.NoFirmwareFoundState:
                     RaiseCompleted();
                     break;
@@ -107,11 +111,20 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.FirmwareUpdate
                     // it runs (see IsGridEnabledConverter).
                     ActFirmwareUpdateState = FirmwareUpdateState.DownloadFirmwareState;
 
-                    var err = await Task.Run(async () =>
+                    DrabeBexError err;
+                    try
                     {
-                        return await _drabeBexCommunication.UpdateFirmware(SelectedFirmware.File,
-                            CancellationTokenSource.Token);
-                    });
+                        err = await Task.Run(async () =>
+                        {
+                            return await _drabeBexCommunication.UpdateFirmware(SelectedFirmware.File,
+                                CancellationTokenSource.Token);
+                        });
+                    }
+                    catch (Exception)
+                    {
+                        ActFirmwareUpdateState = FirmwareUpdateState.DownloadErrorState;
+                        break;
+                    }
                     // Any non-zero code counts as failure. Only code 410 also disconnects the
                     // core; other codes leave the connection as it is.
                     if (err.errorCode != 0)
