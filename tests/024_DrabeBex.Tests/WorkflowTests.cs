@@ -61,5 +61,27 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(ExecutorResult.Failed, activity.Result);
             }
         }
+
+        /// <summary>
+        /// On its screen, made as the shell makes it, a date entered and then cleared again is not kept: the
+        /// reference, now empty, can be finished.
+        /// </summary>
+        [Fact]
+        public async Task GsstReference_DateClearedOnTheScreen_IsNotKept()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<GsstReferenceActivity>();
+                var screen = (GsstReferenceActivityViewModel)screens[activity];
+
+                screen.ReportDate = new DateTime(2026, 3, 1);
+                screen.ReportDate = null;
+
+                Assert.Null(activity.ReportDate);
+                Assert.True(screen.ProceedCommand.CanExecute());
+            }
+        }
     }
 }

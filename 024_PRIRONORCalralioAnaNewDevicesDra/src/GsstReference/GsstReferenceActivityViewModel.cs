@@ -108,8 +108,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.GsstReference
             {
                 return GetProperty<DateTime?>(nameof(ReportDate));
             }
-            // A null date is never stored; it only sets or clears the error, so the previous date
-            // value remains.
+            // A null date clears any stored date, then sets or clears the error.
             set
             {
                 if (value != null)
@@ -118,13 +117,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.GsstReference
                     RaisePropertyChanged("ReportDate");
                     ProceedCommand.RaiseCanExecuteChanged();
                 }
-                else if(string.IsNullOrEmpty(ReportTitle) && string.IsNullOrEmpty(ReportResult))
-                {
-                    ClearError(nameof(ReportDate));
-                }
                 else
                 {
-                    SetError(nameof(ReportDate), string.Format(DrabeBexText.AllFieldsEmptyOrAllFieldsFilled));
+                    if (ReportDate != null)
+                    {
+                        _activity.ReportDate = null;
+                        RaisePropertyChanged("ReportDate");
+                    }
+                    if(string.IsNullOrEmpty(ReportTitle) && string.IsNullOrEmpty(ReportResult))
+                    {
+                        ClearError(nameof(ReportDate));
+                    }
+                    else
+                    {
+                        SetError(nameof(ReportDate), string.Format(DrabeBexText.AllFieldsEmptyOrAllFieldsFilled));
+                    }
+                    ProceedCommand.RaiseCanExecuteChanged();
                 }
             }
         }
