@@ -154,13 +154,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
 
         /// <summary>
         /// Runs when the context closes. It unsubscribes the error notification added in
-        /// OnInitializeAsync and writes the disconnect record only while still connected. This
-        /// handler assumes GetDrabeBexConnection() returns non-null, whereas the subscription step
-        /// checks it.
+        /// OnInitializeAsync and writes the disconnect record only while still connected. Like
+        /// the subscription step, this handler checks GetDrabeBexConnection() for null.
         /// </summary>
         private async Task ClosingHandler(CancellationToken cancellationToken)
         {
-            _drabeBexCommunication.GetDrabeBexConnection().GetJalraRio().evtDrabeBexErrorNotifReceived -= OnevtDrabeBexErrorNotifReceived;
+            if (_drabeBexCommunication.GetDrabeBexConnection() != null)
+                _drabeBexCommunication.GetDrabeBexConnection().GetJalraRio().evtDrabeBexErrorNotifReceived -= OnevtDrabeBexErrorNotifReceived;
 
             if (_core.CoreState == CoreState.Connected)
                 CreateRecord("Base:Disconnect");
