@@ -82,6 +82,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
                     case KfManTestsState.StopValveFailedState:
                     case KfManTestsState.HeatingTubeFailedState:
                     case KfManTestsState.AirPumpFailedState:
+                    case KfManTestsState.OvenTempTestFailedState:
                     case KfManTestsState.GasFlowTestFailedState:
                         // All device-failure states show the device's own message in quotes, then
                         // require Reset Mechanics before anything else.
