@@ -72,7 +72,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.MechanicsTestActivity
                         return new Instruction(DrabeBexText.PleaseRemoveTheRack, DrabeBexText.ClickAnyControlToContinue, InstructionCharacter.BottomArrowMoving);
                 }
 
-                // Done, and any value not listed, throws ArgumentOutOfRangeException, so
+                // Any value not listed throws ArgumentOutOfRangeException, so
                 // Instruction must not be read in those states unless a test state above has
                 // already matched.
                 switch (_activity.State)
@@ -80,8 +80,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.MechanicsTestActivity
                     case ChecklistActivityState.NotStarted:
                     case ChecklistActivityState.InProcess:
                     case ChecklistActivityState.Aborted:
-                        return new Instruction(DrabeBexText.ClickTheTestButton, DrabeBexText.ClickFinishToEndTheTask);
                     case ChecklistActivityState.Done:
+                        return new Instruction(DrabeBexText.ClickTheTestButton, DrabeBexText.ClickFinishToEndTheTask);
                     default:
                         throw new ArgumentOutOfRangeException();
                 }
@@ -143,6 +143,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.MechanicsTestActivity
         {
             return ActMechanicsTestState == MechanicsTestState.ReadyState ||
                    ActMechanicsTestState == MechanicsTestState.Halt ||
+                   ActMechanicsTestState == MechanicsTestState.RackCcwFailedTestState ||
                    ActMechanicsTestState == MechanicsTestState.RackCwFailedTestState ||
                    ActMechanicsTestState == MechanicsTestState.TowerATestFailedState ||
                    ActMechanicsTestState == MechanicsTestState.TowerBTestFailedState ||
@@ -178,6 +179,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.MechanicsTestActivity
         {
             return (ActMechanicsTestState == MechanicsTestState.ReadyState ||
                     ActMechanicsTestState == MechanicsTestState.Halt ||
+                    ActMechanicsTestState == MechanicsTestState.RackCcwFailedTestState ||
                     ActMechanicsTestState == MechanicsTestState.RackCwFailedTestState ||
                     ActMechanicsTestState == MechanicsTestState.TowerATestFailedState ||
                     ActMechanicsTestState == MechanicsTestState.TowerBTestFailedState ||
