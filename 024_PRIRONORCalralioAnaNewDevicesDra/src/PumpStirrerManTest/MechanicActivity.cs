@@ -275,8 +275,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
                     return;
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                DeviceMessage = ex.Message;
+                ActMechanicsTestState = errorState;
                 return;
             }
             var returnvalue = await ExecuteMethod(method);
