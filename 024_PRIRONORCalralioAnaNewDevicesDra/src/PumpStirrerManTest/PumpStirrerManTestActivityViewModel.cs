@@ -89,6 +89,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest
                     case PumpStirrerManTestState.ResetMechanicsState:
                         return new Instruction(DrabeBexText.ResetMechanics, DrabeBexText.PleaseWait);
 
+                    case PumpStirrerManTestState.ReadyState:
+                        return new Instruction(DrabeBexText.ClickTheTestButton);
+
+                    case PumpStirrerManTestState.RackCcwFailedTestState:
+                    case PumpStirrerManTestState.RackCwFailedTestState:
                     case PumpStirrerManTestState.TowerATestFailedState:
                     case PumpStirrerManTestState.TowerBTestFailedState:
                     case PumpStirrerManTestState.ArmATestFailedState:
