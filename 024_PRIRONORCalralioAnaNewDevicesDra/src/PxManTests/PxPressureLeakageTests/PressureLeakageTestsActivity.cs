@@ -350,7 +350,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxPressureLeakageT
         {
             await DoFunctionAsync(PressureLeakageTestsState.StandardTestRunningState, FilPumpText, FilPumpText,
                 DrabeBexMethods.StartStandardPxTest, PressureLeakageTestsState.StandardTestFailedState,
-                PressureLeakageTestsState.ReadyState);
+                PressureLeakageTestsState.StandardTestDoneState);
         }
 
         public async Task StartExtendedTestAsync()
@@ -358,7 +358,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxPressureLeakageT
             await DoFunctionAsync(PressureLeakageTestsState.ExtendedTestRunningState, PressureLeakageText,
                 PressureLeakageText,
                 DrabeBexMethods.StartExtendedPxTest, PressureLeakageTestsState.ExtendedTestFailedState,
-                PressureLeakageTestsState.ReadyState);
+                PressureLeakageTestsState.ExtendedTestDoneState);
         }
 
         public async Task StopStandardTestAsyncAsync()
