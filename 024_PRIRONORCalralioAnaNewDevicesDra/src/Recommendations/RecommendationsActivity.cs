@@ -57,7 +57,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Recommendations
             }
         }
 
-        public AttentionNeededPartsGroup AttentionNeededParts { get; set; }
+        private AttentionNeededPartsGroup _attentionNeededParts;
+
+        public AttentionNeededPartsGroup AttentionNeededParts
+        {
+            get { return _attentionNeededParts; }
+            set
+            {
+                _attentionNeededParts = value;
+                RaisePropertyChanged(nameof(AttentionNeededParts));
+            }
+        }
 
         public RecommendationsActivity(ICustomerReportFileHandler customerReportFileHandler)
         {
@@ -75,7 +85,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Recommendations
         /// </summary>
         protected override Task OnActivateAsync(CancellationToken cancellationToken)
         {
-            AttentionNeededParts = new AttentionNeededPartsGroup
+            var attentionNeededParts = new AttentionNeededPartsGroup
             {
                 Items = new ObservableCollection<AttentionNeededPartsItem>()
             };
@@ -85,13 +95,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Recommendations
 
             foreach (var partName in checklistResultList)
             {
-                AttentionNeededParts.Items.Add(new AttentionNeededPartsItem
+                attentionNeededParts.Items.Add(new AttentionNeededPartsItem
                 {
                     PartName = partName
                 });
             }
 
-            // An empty list is left empty here; the view model adds the first blank entry.
+            // Set once filled, so the view model sees the whole list. An empty list is left empty
+            // here; the view model adds the first blank entry.
+            AttentionNeededParts = attentionNeededParts;
             return base.OnActivateAsync(cancellationToken);
         }
 
