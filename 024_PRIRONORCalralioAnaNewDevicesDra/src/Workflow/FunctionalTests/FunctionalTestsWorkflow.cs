@@ -70,8 +70,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
             // Adding the fourth activity if it is not present on the exclusion list
             if (deviceInfoExclusionList.Find(x => x.Equals(Properties.DrabeBexText.PumpTestTitle)) != Properties.DrabeBexText.PumpTestTitle)
             {
-                // Stirrer start is gated on this item's result, so excluding the pump test while
-                // keeping the stirrer test leaves CanStartItem reading a null item.
+                // Stirrer start is gated on this item's result, or on the sensor tests when the
+                // pump test is excluded.
                 this._pumpTestWorkflowItem = new ActivityWorkflowItem(
                         activityFactory,
                         typeof(AutoTests.Peripherals.Pumps.PumpsTestActivity),
@@ -194,8 +194,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
         private void StirrerTestActivityCompleted(object sender, EventArgs e)
         {
             // Only ends the workflow when no later test with its own finishing handler remains;
-            // the pump, valve and leakage tests are not part of this check.
-            if (this._manualTestsKfWorkflowItem == null && this._optionsTestsWorkflowItem == null && this._coverUpTestWorkflowItem == null)
+            // the pump and valve tests are not part of this check.
+            if (this._manualTestsKfWorkflowItem == null && this._optionsTestsWorkflowItem == null && this._coverUpTestWorkflowItem == null && this._pressureLeakageTestWorkflowItem == null)
             {
                 // Disabled, Failed and Passed are the final results; any other result leaves the
                 // workflow open.
@@ -223,8 +223,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
         /// <param name="e">The arguments containing the event data.</param>
         private void CoverUpTestActivityCompleted(object sender, EventArgs e)
         {
-            // Only the options test is checked as a possible later test here.
-            if (this._optionsTestsWorkflowItem == null)
+            // The options, KF and leakage tests are checked as possible later tests here.
+            if (this._optionsTestsWorkflowItem == null && this._manualTestsKfWorkflowItem == null && this._pressureLeakageTestWorkflowItem == null)
             {
                 if (this._coverUpTestWorkflowItem.Result == ExecutorResult.Disabled ||
                     this._coverUpTestWorkflowItem.Result == ExecutorResult.Failed ||
@@ -452,9 +452,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
 
             if (item == this._stirrerTestWorkflowItem)
             {
-                return this._pumpTestWorkflowItem.Result == ExecutorResult.Disabled ||
-                    this._pumpTestWorkflowItem.Result == ExecutorResult.Failed ||
-                    this._pumpTestWorkflowItem.Result == ExecutorResult.Passed;
+                var previous = this._pumpTestWorkflowItem ?? this._sensorTestsWorkflowItem;
+                return previous.Result == ExecutorResult.Disabled ||
+                    previous.Result == ExecutorResult.Failed ||
+                    previous.Result == ExecutorResult.Passed;
             }
 
             if (item == this._coverUpTestWorkflowItem)
@@ -467,7 +468,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
             if (item == this._optionsTestsWorkflowItem)
             {
                 // The options test follows the PX pump test if present, otherwise the cover-up
-                // test, otherwise the stirrer test, which is then read without a null check.
+                // test, otherwise the stirrer test, or its own predecessor if that is excluded too.
                 if (this._pumpTestPxWorkflowItem != null)
                 {
                     return this._pumpTestPxWorkflowItem.Result == ExecutorResult.Disabled ||
@@ -482,9 +483,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
                 }
                 else
                 {
-                    return this._stirrerTestWorkflowItem.Result == ExecutorResult.Disabled ||
-                        this._stirrerTestWorkflowItem.Result == ExecutorResult.Failed ||
-                        this._stirrerTestWorkflowItem.Result == ExecutorResult.Passed;
+                    var previous = this._stirrerTestWorkflowItem ?? this._pumpTestWorkflowItem ?? this._sensorTestsWorkflowItem;
+                    return previous.Result == ExecutorResult.Disabled ||
+                        previous.Result == ExecutorResult.Failed ||
+                        previous.Result == ExecutorResult.Passed;
                 }
             }
 
@@ -498,9 +500,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
                 }
                 else
                 {
-                    return this._stirrerTestWorkflowItem.Result == ExecutorResult.Disabled ||
-                        this._stirrerTestWorkflowItem.Result == ExecutorResult.Failed ||
-                        this._stirrerTestWorkflowItem.Result == ExecutorResult.Passed;
+                    var previous = this._stirrerTestWorkflowItem ?? this._pumpTestWorkflowItem ?? this._sensorTestsWorkflowItem;
+                    return previous.Result == ExecutorResult.Disabled ||
+                        previous.Result == ExecutorResult.Failed ||
+                        previous.Result == ExecutorResult.Passed;
                 }
             }
 
@@ -514,19 +517,21 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
                 }
                 else
                 {
-                    // With the options test excluded the valve test follows the PX pump test, read
-                    // without a null check.
-                    return this._pumpTestPxWorkflowItem.Result == ExecutorResult.Disabled ||
-                        this._pumpTestPxWorkflowItem.Result == ExecutorResult.Failed ||
-                        this._pumpTestPxWorkflowItem.Result == ExecutorResult.Passed;
+                    // With the options test excluded the valve test follows the PX pump test, or
+                    // the sensor tests if that is excluded too.
+                    var previous = this._pumpTestPxWorkflowItem ?? this._sensorTestsWorkflowItem;
+                    return previous.Result == ExecutorResult.Disabled ||
+                        previous.Result == ExecutorResult.Failed ||
+                        previous.Result == ExecutorResult.Passed;
                 }
             }
 
             if (item == this._pressureLeakageTestWorkflowItem)
             {
-                return this._manualValveTestWorkflowItem.Result == ExecutorResult.Disabled ||
-                    this._manualValveTestWorkflowItem.Result == ExecutorResult.Failed ||
-                    this._manualValveTestWorkflowItem.Result == ExecutorResult.Passed;
+                var previous = this._manualValveTestWorkflowItem ?? this._optionsTestsWorkflowItem ?? this._pumpTestPxWorkflowItem ?? this._sensorTestsWorkflowItem;
+                return previous.Result == ExecutorResult.Disabled ||
+                    previous.Result == ExecutorResult.Failed ||
+                    previous.Result == ExecutorResult.Passed;
             }
 
             // Any item not created by this workflow, including reloaded certificate items, is
