@@ -46,7 +46,7 @@ namespace jalraRio
             // The limit comes from the LARS or EM tolerance chosen above, for the device family of
             // the current rack. It is checked before anything is written, so a rejected tower A
             // value leaves the device unchanged.
-            if (this.calValueZ1 > maxAdjValue)
+            if (Math.Abs(this.calValueZ1) > maxAdjValue)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Tower A", Math.Abs(this.calValueZ1).ToString() + " (Limit: " + maxAdjValue.ToString() + ")");
                 return error;
@@ -74,7 +74,7 @@ namespace jalraRio
                 // Without tower B, only motor 2 is written and calValueZ2 is ignored.
                 if (this.towerB_available)
                 {
-                    if (this.calValueZ2 > maxAdjValue)
+                    if (Math.Abs(this.calValueZ2) > maxAdjValue)
                     {
                         error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Tower B", Math.Abs(this.calValueZ2).ToString() + " (Limit: " + maxAdjValue.ToString() + ")");
                         return error;
