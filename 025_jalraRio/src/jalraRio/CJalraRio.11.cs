@@ -53,15 +53,15 @@ namespace jalraRio
 
                 // Outside LARS mode each tower is only lifted, by the amount it sits above
                 // POS.moveTowerUpBeforeRackDrive, rather than fully reset. Tower B is touched only
-                // when the device reports it as available. If both towers move, tower B's result
-                // overwrites tower A's error.
+                // when the device reports it as available. If lifting tower A fails, tower B is
+                // not moved and tower A's error is reported.
                 if (!bLars)
                 {
                     int pos = getAbsPosition((int)motors.towerA);
                     if (pos > POS.moveTowerUpBeforeRackDrive)
                         res.error = gotoTestPosition((int)motors.towerA, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
 
-                    if (device.getTowerType((uint)EDrabeBexTower.eDrabeBexTower_TowerB).m_bTowerAvailable)
+                    if (!res.error.isSet() && device.getTowerType((uint)EDrabeBexTower.eDrabeBexTower_TowerB).m_bTowerAvailable)
                     {
                         pos = getAbsPosition((int)motors.towerB);
                         if (pos > POS.moveTowerUpBeforeRackDrive)
@@ -1039,6 +1039,7 @@ namespace jalraRio
                     if (!moveArmToRelPositionAndCheck(towerId, EModernTimes_ArmPositionId.eModernTimes_ArmPositionPX_Init, DEFAULT_TIMEOUT_XYZ, ref res.error))
                     {
                         setArmResults(ref res, false);
+                        device.setSensorValueTest(89, 0);
                         resetMechanics();
                         return res;
                     }
@@ -1052,12 +1053,14 @@ namespace jalraRio
                     if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdGotoAbsPosition, rackTestPos, uiParams, ref res.error))
                     {
                         setArmResults(ref res, false);
+                        device.setSensorValueTest(89, 0);
                         resetMechanics();
                         return res;
                     }
                     if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdAbsPositionReached, DEFAULT_TIMEOUT_XYZ, uiParams, ref res.error))
                     {
                         setArmResults(ref res, false);
+                        device.setSensorValueTest(89, 0);
                         resetMechanics();
                         return res;
                     }
@@ -1096,6 +1099,14 @@ namespace jalraRio
                 setArmResults(ref res, false);
                 res.error.handleException(e.Message);
                 e.finalize();
+                try
+                {
+                    device.setSensorValueTest(89, 0);
+                }
+                catch (DeviceAdapter.CDeviceAdapterException e1)
+                {
+                    e1.finalize();
+                }
             }
             clearBuffer();
             return res;
