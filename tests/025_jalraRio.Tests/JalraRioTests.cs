@@ -60,6 +60,14 @@ namespace jalraRio.Tests
         }
 
         [Fact]
+        public void RackTurnsByHandWhileTheLiftIsAtHome()
+        {
+            instrument.Store("LiftPosition", new uint[] { 0 }, (uint)EModernTimes_LiftPositionId.eModernTimes_LiftPositionHome, 0);
+
+            Assert.False(jalraRio.manOpRack(false).isSet());
+        }
+
+        [Fact]
         public void FatalErrorFromTheInstrumentRaisesTheErrorEvent()
         {
             DrabeBexError reported = null;

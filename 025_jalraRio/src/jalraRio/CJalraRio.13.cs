@@ -244,10 +244,11 @@ namespace jalraRio
             try
             {
                 device.getLiftPositionId((uint)towerId);
-                uint[] parameters_to_check_msgCmd = { (uint)towerId, IGNORE_PARAM };
-                waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdGetLiftPosition, rackTestPos, parameters_to_check_msgCmd, ref err); // don't care, if positionID is not valid
-                // Only the send path can throw here. A failed or timed-out wait is ignored, so the
-                // value is read from whatever message receiverThread last holds in slot 0. Index 1
+                uint[] parameters_to_check_msgCmd = { (uint)towerId, IGNORE_PARAM, IGNORE_PARAM };
+                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdGetLiftPosition, rackTestPos, parameters_to_check_msgCmd, ref err)) // don't care, if positionID is not valid
+                    return EModernTimes_LiftPositionId.eModernTimes_LiftPositionUndefined;
+                // Only the send path can throw here. A failed or timed-out wait returns undefined;
+                // otherwise the value is read from the message receiverThread last holds in slot 0. Index 1
                 // is taken as the lift position id; index 0 is the tower id that was checked.
                 return (EModernTimes_LiftPositionId)receiverThread.getLastMsg(0).paramsList.ToArray()[1];
             }
