@@ -542,11 +542,10 @@ namespace jalraRio
 
             res.voltageA0 = device.getSensorValueTest((uint)getAdcChannel(pump, false));
 
-            // Writes the type back to the neighbour of the A channel, which is m_originChannel
-            // only when the UID sat on the neighbour. When the pump's own A channel held the
-            // identity, this goes to the stirrer instead. Calls outside a try block can throw out
-            // of this method and leave sensor control taken.
-            device.setChannelOneWireType((uint)getNeighbourChannel(channel), (uint)m_originType, 123);
+            // Writes the type back to m_originChannel, the channel whose type was changed above.
+            // Calls outside a try block can throw out of this method and leave sensor control
+            // taken.
+            device.setChannelOneWireType((uint)m_originChannel, (uint)m_originType, 123);
             Thread.Sleep(500);
             refreshOneWireData(channel);
 
@@ -604,8 +603,8 @@ namespace jalraRio
             Thread.Sleep(rackTestPosFI);
             res.voltageB0 = device.getSensorValueTest((uint)getAdcChannel(pump, true));
 
-            // Restores the type through the A channel's neighbour, as in mode A.
-            device.setChannelOneWireType((uint)getNeighbourChannel(pumpToChannel(pump, false)), (uint)m_originType, 123);
+            // Restores the type on m_originChannel, as in mode A.
+            device.setChannelOneWireType((uint)m_originChannel, (uint)m_originType, 123);
             Thread.Sleep(500);
             refreshOneWireData(channel);
 
@@ -703,10 +702,10 @@ namespace jalraRio
             }
             try
             {
-                // The type is restored to the channel itself, not to its neighbour as in modes A
-                // and B. The restore and the release of sensor control are in their own try block,
-                // so they run even after a measurement failed.
-                device.setChannelOneWireType((uint)channel, (uint)m_originType, 123);
+                // The type is restored to m_originChannel, as in modes A and B. The restore and
+                // the release of sensor control are in their own try block, so they run even after
+                // a measurement failed.
+                device.setChannelOneWireType((uint)m_originChannel, (uint)m_originType, 123);
                 Thread.Sleep(500);
                 refreshOneWireData(channel);
 
