@@ -1005,19 +1005,27 @@ namespace jalraRio
                             testState = EPXFillPumpTestState.finalize;
                         }
 
-                        // This delay always runs and overwrites ret.error, so an error from the
-                        // rebuild can be lost. The release below also runs even if the rebuild
-                        // failed.
-                        ret.error = cancelableDelay(4000, linkedCts.Token);
+                        // This delay runs only when the rebuild succeeded, so an error from the
+                        // rebuild is kept. The release below also runs even if the rebuild
+                        // failed, and an earlier error stays the one reported.
+                        if (!ret.error.isSet())
+                        {
+                            ret.error = cancelableDelay(4000, linkedCts.Token);
+                        }
                         if(ret.error.isSet())
                         {
                             testState = EPXFillPumpTestState.finalize;
                         }
 
+                        DrabeBexError stageErr = ret.error;
                         await Task.Run(() =>
                         {
                             pxFillPumpTest_releasePressure(false, true, ref ret, linkedCts.Token);
                         }, linkedCts.Token);
+                        if (stageErr.isSet())
+                        {
+                            ret.error = stageErr;
+                        }
 
                         // The last stage always finalizes, so the pressure release above happens
                         // on every path through this stage.
