@@ -68,6 +68,15 @@ namespace jalraRio.Tests
         }
 
         [Fact]
+        public void GasFlowAdjustmentResetSavesZeroSteps()
+        {
+            instrument.Store("MotorAdjustment", new uint[] { (uint)EModernTimes_MotorAdjustmentSaveId.eModernTimes_MotorAdjustmentSaveIdZeroSteps }, 55);
+
+            Assert.False(jalraRio.startGasFlowAdjustment(0).isSet());
+            Assert.Equal(new uint[] { 0 }, instrument.Read("MotorAdjustment", (uint)EModernTimes_MotorAdjustmentSaveId.eModernTimes_MotorAdjustmentSaveIdZeroSteps));
+        }
+
+        [Fact]
         public void FatalErrorFromTheInstrumentRaisesTheErrorEvent()
         {
             DrabeBexError reported = null;

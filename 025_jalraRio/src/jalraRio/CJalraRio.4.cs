@@ -107,7 +107,7 @@ namespace jalraRio
                             // only when there is no rack drive.
                             if (i > 0)
                             {
-                                res.error = prepareNextPos_pxOne(EDrabeBexUserInstruction.insertVialWithoutCap, ref emptyRackPos);
+                                res.error = prepareNextPos_pxOne(EDrabeBexUserInstruction.insertVialWithoutCap, ref rackPos);
                                 if (res.error.isSet())
                                 {
                                     state = EPXVialDetectionCheckState.finalize;
@@ -278,6 +278,8 @@ namespace jalraRio
 
             while (isTestActive())
             {
+                try
+                {
                 switch (state)
                 {
                     case EPXPLTState.start:
@@ -321,6 +323,15 @@ namespace jalraRio
                     case EPXPLTState.finalize:
                         this.finishPXPLT(ref res);
                         return res;
+                }
+                }
+                catch (OperationCanceledException)
+                {
+                    res.error = new DrabeBexError();
+                    res.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_UserCancel);
+                    this.updateTestState(EDrabeBexTestState.cancelRequested, true);
+                    this.finishPXPLT(ref res);
+                    return res;
                 }
                 Thread.Sleep(50);
             }
@@ -1108,7 +1119,7 @@ namespace jalraRio
                         // mechanics; the result of that reset is not checked.
                         device.saveMotorAdjustment((UInt32)EModernTimes_MotorAdjustmentSaveId.eModernTimes_MotorAdjustmentSaveIdAllowanceActive, 0);
                         receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos);
-                        device.saveMotorAdjustment((UInt32)EModernTimes_MotorAdjustmentSaveId.eModernTimes_MotorAdjustmentSaveIdZeroSteps, rackTestPos);
+                        device.saveMotorAdjustment((UInt32)EModernTimes_MotorAdjustmentSaveId.eModernTimes_MotorAdjustmentSaveIdZeroSteps, 0);
                         receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos);
                         this.resetMechanics();
                         break;
