@@ -77,6 +77,16 @@ namespace jalraRio.Tests
         }
 
         [Fact]
+        public void DummyTowerTestFailsOnAWrongRotationPositionSensor()
+        {
+            instrument.Store("TowerType", new uint[] { (uint)EDrabeBexTower.eDrabeBexTower_TowerB }, 1, 0, 0);
+            instrument.Store("SensorValueTest", new uint[] { (uint)EModernTimes_Channel.eModernTimes_ChannelRotationPosSensor }, 1);
+            instrument.Store("SensorValueTest", new uint[] { (uint)EModernTimes_Channel.eModernTimes_ChannelLK2 }, 1);
+
+            Assert.Equal((uint)EDrabeBexErrorCode.eDrabeBexErrorCode_SensorValue, jalraRio.finalInspectionDummyTowerTest().errorCode);
+        }
+
+        [Fact]
         public void FatalErrorFromTheInstrumentRaisesTheErrorEvent()
         {
             DrabeBexError reported = null;

@@ -149,10 +149,16 @@ namespace jalraRio
                 device.saveMotorAdjustment(202, (int)(b * 1000));
                 // The acknowledgement for each write is awaited before the next one is sent, so
                 // the two replies cannot be mixed up.
-                receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos);
+                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos, new uint[] { 202, IGNORE_PARAM }, ref err))
+                {
+                    return err;
+                }
 
                 device.saveMotorAdjustment(201, (int)(m * 1000));
-                receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos);
+                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos, new uint[] { 201, IGNORE_PARAM }, ref err))
+                {
+                    return err;
+                }
 
                 // Gas flow is stopped only after a successful save. Error paths leave it running.
                 stopGasFlow();
@@ -470,8 +476,12 @@ namespace jalraRio
                     err.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_SensorValue, "Rotation Position Sensor", "");
                 }
 
-                // The result of the reset replaces err.
-                err = resetMechanics();
+                // The result of the reset replaces err only when no earlier error was recorded.
+                DrabeBexError resetErr = resetMechanics();
+                if (!err.isSet())
+                {
+                    err = resetErr;
+                }
 
             }
             catch (DeviceAdapter.CDeviceAdapterException e)
