@@ -941,9 +941,11 @@ namespace jalraRio
         {
           // move tower entirely down for the following steps to prevent collision
           Thread.Sleep(200);
-          // Tower B's result is not checked here; err may still carry its failure into the
-          // calculation below.
-          checkAndMoveTowerDown(EDrabeBexTower.eDrabeBexTower_TowerB, ref err);
+          // Tower B's result is checked here; a failure stops before the calculation below.
+          if (!checkAndMoveTowerDown(EDrabeBexTower.eDrabeBexTower_TowerB, ref err))
+          {
+            return err;
+          }
         }
 
         // check beaker detection sensor for PX devices
