@@ -87,6 +87,12 @@ namespace jalraRio.Tests
         }
 
         [Fact]
+        public void TowerMovedUpReportsSuccess()
+        {
+            Assert.True(jalraRio.moveTowerUp(EDrabeBexTower.eDrabeBexTower_TowerA));
+        }
+
+        [Fact]
         public void FatalErrorFromTheInstrumentRaisesTheErrorEvent()
         {
             DrabeBexError reported = null;

@@ -417,9 +417,9 @@ namespace jalraRio
                 }
                 
                 msgReceived = receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdLiftPositionReached, DEFAULT_TIMEOUT_XYZ);
-                // The reached report is checked against towerHomeFlushing, not towerUp, so the
+                // The reached report is checked against towerUp, the commanded position, so the
                 // device must report that position for the move to count as success.
-                uint[] to2 = { (uint)tower, (uint)EDrabeBexLiftPosition.towerHomeFlushing, IGNORE_PARAM };
+                uint[] to2 = { (uint)tower, (uint)EDrabeBexLiftPosition.towerUp, IGNORE_PARAM };
                 if (!checkReceivedMsg(msgReceived, (uint)EModernTimes_ReportingNotification.eRptLiftPositionReached, to2))
                 {
                     return false;
