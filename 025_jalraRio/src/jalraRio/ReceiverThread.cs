@@ -194,7 +194,13 @@ namespace jalraRio
                 {
                     // A message that was only partly filled when the exception hit is stored as it
                     // is.
-                    saveLastMsg(message);
+                    try
+                    {
+                        saveLastMsg(message);
+                    }
+                    catch (Exception)
+                    {
+                    }
                     e.GetType();
                 }
                 Thread.Sleep(1);
@@ -268,9 +274,9 @@ namespace jalraRio
             if (msg.cmd == (uint)EModernTimes_MsgIdCode.eModernTimes_MsgIdPX_Notif_LampCoverLidStateChanged)
             {
                 if (msg.paramsList[0] == (uint)EDrabeBexPxSafetyCoverState.eDrabeBexPxLampLidRemoved)
-                { onEvtDrabeBexNotifReceived(EDrabeBexNotif.notif_pxSafetyCoverRemoved); }
+                { bPXSafetyCoverRemovedNotif = true; bPXSafetyCoverAttachedNotif = false; onEvtDrabeBexNotifReceived(EDrabeBexNotif.notif_pxSafetyCoverRemoved); }
                 else if (msg.paramsList[0] == (uint)EDrabeBexPxSafetyCoverState.eDrabeBexPxLampLidPresent)
-                { onEvtDrabeBexNotifReceived(EDrabeBexNotif.notif_pxSafetyCoverAttached); }
+                { bPXSafetyCoverAttachedNotif = true; bPXSafetyCoverRemovedNotif = false; onEvtDrabeBexNotifReceived(EDrabeBexNotif.notif_pxSafetyCoverAttached); }
             }
 
             // do not consider Refill button pressed for "last" messages...
