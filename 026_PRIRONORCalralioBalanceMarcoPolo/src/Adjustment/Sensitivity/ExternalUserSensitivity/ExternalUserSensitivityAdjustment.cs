@@ -71,8 +71,9 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUse
         }
 
         /// <summary>
-        /// Sends M19 and expects three fields: the value second and the unit third. Any failure
-        /// returns null, including cancellation, so callers must check for null.
+        /// Sends M19 and expects three fields: the value second and the unit third. Any failure but
+        /// a lost connection returns null, including cancellation, so callers must check for null;
+        /// a ConnectorException is passed on.
         /// </summary>
         public async Task<Weight> GetAdjustmentWeightAsync(CancellationToken cancellationToken)
         {
@@ -94,7 +95,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Adjustment.Sensitivity.ExternalUse
                     "M19");
                 return await command.ExecuteAsync(cancellationToken, true);
             }
-            catch (Exception)
+            catch (Exception e) when (!(e is Connector.ConnectorException))
             {
                 return null;
             }
