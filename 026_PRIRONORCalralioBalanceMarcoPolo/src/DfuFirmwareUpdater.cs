@@ -362,7 +362,17 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
             }
         }
 
-        public int ProgressPercent { get; private set; }
+        private int _progressPercent;
+
+        public int ProgressPercent
+        {
+            get { return _progressPercent; }
+            private set
+            {
+                _progressPercent = value;
+                RaisePropertyChanged("ProgressPercent");
+            }
+        }
 
         private void Loader_LogMessages(object sender, LogMessageArgs e)
         {
