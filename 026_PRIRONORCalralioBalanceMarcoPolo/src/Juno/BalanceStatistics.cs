@@ -14,18 +14,18 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 		{ }
 
 		/// <summary>
-		/// Returns the count as a raw string. XP0323 is sent instead only when starting the I33
+		/// Returns the count as a raw string. XP0323 is sent instead only when the I33
 		/// request raises SyntaxErrorException.
 		/// </summary>
-		public Task<string> GetTotalNumberOfLftKeyPressesAsync(CancellationToken cancellationToken)
+		public async Task<string> GetTotalNumberOfLftKeyPressesAsync(CancellationToken cancellationToken)
 		{
 			try
 			{
-				return new SingleStringReadCommand(SicsClient, "I33").ExecuteAsync(cancellationToken);
+				return await new SingleStringReadCommand(SicsClient, "I33").ExecuteAsync(cancellationToken);
 			}
 			catch (SyntaxErrorException)
 			{
-				return new SingleStringReadCommand(SicsClient, "XP0323").ExecuteAsync(cancellationToken);
+				return await new SingleStringReadCommand(SicsClient, "XP0323").ExecuteAsync(cancellationToken);
 			}
 		}
 
