@@ -94,6 +94,18 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         [Fact]
+        public async Task SoftwareUpdate_WithoutTheArchiveFolderOnThisComputer_NoPackageForTheDeviceIsReported()
+        {
+            using (var program = new Program(Model))
+            {
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<FirmwareUpdateActivity>();
+                Assert.Equal(FirmwareUpdateState.NoFirmwareFoundState, activity.ActFirmwareUpdateState);
+            }
+        }
+
+        [Fact]
         public async Task ServiceProfile_EachOfferedEnvironmentAndWeighingModeIsSavedAsItsBitsCodeAndReadBack()
         {
             using (var program = new Program(Model))

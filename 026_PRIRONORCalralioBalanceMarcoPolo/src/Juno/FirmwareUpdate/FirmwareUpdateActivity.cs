@@ -181,7 +181,9 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.FirmwareUpdate
             }
             
             // Only files directly in the archive folder that end in .raucb are listed.
-            var firmwaresLocal = Directory.GetFiles(ArchiveDirectory, "*.raucb").AsEnumerable();
+            var firmwaresLocal = Directory.Exists(ArchiveDirectory)
+                ? Directory.GetFiles(ArchiveDirectory, "*.raucb").AsEnumerable()
+                : Enumerable.Empty<string>();
 
             Firmwares = new ObservableCollection<IFirmware>();
             String myName = _core.Context.DeviceInfo.Name;
