@@ -48,7 +48,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 				{
 					stateHandler(BalanceModeManagerState.WaitingForDoorOpen);
 					// The balance is polled every 500 ms for up to 300 s, about 600 polls. When
-					// the deadline passes, the method returns without raising, whatever the mode.
+					// the deadline passes without the mode being reached, a TimeoutException is thrown.
 					_startTime = DateTime.Now.AddSeconds(300);
 					do
 					{
@@ -77,6 +77,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno
 							}
 						}
 					} while ((_startTime - DateTime.Now).TotalSeconds >= 0);
+					if (currentMode != mode)
+						throw new TimeoutException("The balance did not switch to the requested mode in time.");
 				}
 			}
 			else
