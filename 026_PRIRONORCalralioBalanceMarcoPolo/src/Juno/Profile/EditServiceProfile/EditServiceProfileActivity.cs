@@ -198,7 +198,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
             
 
             // The Selected* collections get one entry each only when the stored profile loads. On
-            // any exception they stay as they were and the error is dropped.
+            // any exception they stay as they were and the error is passed on to the caller.
             try
             {
                 await _toleranceProfileManager.LoadServiceProfile(cancellationToken);
@@ -211,7 +211,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Profile.EditServiceProfile
             }
             catch (Exception)
             {
-                // ignored
+                throw;
             }
 
             await base.OnActivateAsync(cancellationToken);
