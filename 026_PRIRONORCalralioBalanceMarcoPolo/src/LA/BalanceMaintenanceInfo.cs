@@ -10,7 +10,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LA {
         /// <summary>
         /// Overrides the base lookup, so the balance is not asked for a battery change date.
         /// </summary>
-        public override Task<System.DateTime?> GetNextBatteryChangeDate(System.Threading.CancellationToken cancellationToken) => null;
+        public override Task<System.DateTime?> GetNextBatteryChangeDate(System.Threading.CancellationToken cancellationToken) => Task.FromResult<System.DateTime?>(null);
 
     }
 
