@@ -187,8 +187,9 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.ServiceReminder
                         Validate(nameof(NewWorkingHours), true);
                     }
                     break;
+                case nameof(_activity.State):
                 case nameof(_activity.ErrorState):
-                    // Only ErrorState changes refresh Instruction here.
+                    // State and ErrorState changes refresh Instruction here.
                     RaisePropertyChanged(nameof(Instruction));
                     break;
             }
