@@ -328,6 +328,10 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.LevelSensor
                         // middle of a status read.
                         _asyncRequest = AsyncRequest.ReadPosition;
                         InclinometerStatus inclinationStatus = await Balance.GetInclinometerStatus(cancellationToken);
+                        if (_asyncRequest != AsyncRequest.ReadPosition)
+                        {
+                            break;
+                        }
                         // LevelOk is tested as a bit flag, so other status bits set alongside it
                         // do not change the leveled result.
                         State = (inclinationStatus & InclinometerStatus.LevelOk) == InclinometerStatus.LevelOk ?
