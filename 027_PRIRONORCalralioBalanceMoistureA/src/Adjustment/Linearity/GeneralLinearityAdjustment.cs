@@ -161,7 +161,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Linearity
                     break;
                 case "6":
                     TestWeight = Weight.FromString( data[2], CultureInfo.InvariantCulture ) / 4;
-                    State = _linearityMethod == LinearityMethod.Direct ? LinearityState.ReplaceTestWeightTerminal : LinearityState.WaitingForRemovingWeightTerminal;
+                    State = _linearityMethod == LinearityMethod.Direct ? LinearityState.RemovingForDirectMethodTerminal : LinearityState.WaitingForRemovingWeightTerminal;
                     break;
                 case "7":
                     TestWeight = Weight.FromString(data[2], CultureInfo.InvariantCulture);
