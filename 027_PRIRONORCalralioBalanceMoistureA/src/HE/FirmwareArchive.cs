@@ -34,10 +34,11 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE
             var firmwares = new List<IFirmware>();
 
             // Directory.EnumerateFiles(...).Single throws when a package has no .mot file or more
-            // than one, and that exception is not caught, so one bad directory ends the whole
-            // scan.
+            // than one. That exception is logged and only that directory is skipped.
             foreach (var dir in Directory.EnumerateDirectories(ArchiveDirectory))
             {
+                try
+                {
                 var init = new Firmware
                            {
                                File = Directory.EnumerateFiles(dir).Single(file => file.EndsWith(".mot"))
@@ -77,6 +78,11 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.HE
                         new Logger().Error($"{dir}\\version.xml {e.Message}");
                     }
                     
+                }
+                }
+                catch (Exception e)
+                {
+                    new Logger().Error($"{dir} {e.Message}");
                 }
             }
 
