@@ -74,6 +74,21 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
         }
 
         [Fact]
+        public async Task BridgeFirmwareHistory_AnEntryWithoutItsDateAndTime_IsDroppedAndTheOthersAreRead()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.FirmwareHistory.Add("Bridge 30012345 1.00");
+                program.Instrument.FirmwareHistory.Add("Bridge 30012345 1.20 20.09.2017 05:42 J D");
+                await program.ConnectAsync();
+
+                var activity = await program.ActivateAsync<BridgeFirmwareHistoryActivity>();
+
+                Assert.Equal("1.20", ((FirmwareHistoryItem)activity.HistoryItems.Single()).Version);
+            }
+        }
+
+        [Fact]
         public async Task BridgeFirmwareHistory_OfAnHeAnalyzerWithoutLoadedSoftware_IsEmpty()
         {
             using (var program = new Program("HE60"))

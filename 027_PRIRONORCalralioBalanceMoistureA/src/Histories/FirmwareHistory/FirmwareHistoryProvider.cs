@@ -75,6 +75,13 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Histories.FirmwareHistory
 
             // Split the string into an array
             string[] dataArray = data[1].Split(' ');
+            if (dataArray.Length < 5)
+            {
+                Logger.Error("Wrong value count: " + dataArray.Length);
+                Logger.Error(data[1]);
+                return;
+            }
+
             var historyItem = new FirmwareHistoryItem
             {
                 Name = dataArray[0],
