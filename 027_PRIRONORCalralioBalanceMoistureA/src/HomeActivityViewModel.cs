@@ -84,11 +84,11 @@ public class HomeActivityViewModel : PRIRONOR.Calralio.Balance.Home.HomeActivity
     public Tuple<string, string>[] MacAddress => _activity.MoistureAnalyzerBalanceState.MacAddress;
 
     /// <summary>
-    /// MacAddress is read even when only the not-readable flag is set, so a null array throws here.
+    /// The not-readable flag alone counts as having a MAC address, even when the array is null.
     /// </summary>
     public bool HasMacAddress => (_activity.MoistureAnalyzerBalanceState.MacAddress != null
-                                  || _activity.MoistureAnalyzerBalanceState.IsMacAddressNotReadable)
-                                 && MacAddress.Length > 0;
+                                  && MacAddress.Length > 0)
+                                 || _activity.MoistureAnalyzerBalanceState.IsMacAddressNotReadable;
 
     public bool IsMacAddressReadable =>
         HasMacAddress && !_activity.MoistureAnalyzerBalanceState.IsMacAddressNotReadable;
