@@ -49,6 +49,8 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.PasswordReset
                 RaisePropertyChanged(nameof(CanSelectPasswords));
                 
                 ProceedCommand.RaiseCanExecuteChanged();
+                RaisePropertyChanged(nameof(CanReset));
+                ResetButtonCommand.RaiseCanExecuteChanged();
             }
 
             // This only fires when the activity raises a change named "Settings". Changes inside
