@@ -39,9 +39,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Adjustment.Sensitivity.Exter
         /// </summary>
         protected override void OnNewResponse(IReadOnlyList<string> data)
         {
-            // This guard passes on two fields, yet data[2] below needs at least three, so a
-            // two-field response throws here.
-            if (data.Count < 2)
+            // This guard sends responses with fewer than three fields, which lack data[2], to
+            // the base handling.
+            if (data.Count < 3)
             {
                 base.OnNewResponse(data);
                 return;
