@@ -158,9 +158,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Adjustment.Standard
                 //We need the check for nonstandard weight class to work
                 if (Specification.WeightClassString != null && Specification.WeightClassString.Contains("*"))
                 {
-                    // For nonstandard classes this dereferences ReferenceWeight, so a set
-                    // conventional weight with a null reference weight throws here.
-                    if (ConventionalWeight != null && ConventionalWeight.Gram != ReferenceWeight.Gram)
+                    // For nonstandard classes a set conventional weight counts as a modification
+                    // when the reference weight is null or differs in grams.
+                    if (ConventionalWeight != null && (ReferenceWeight == null || ConventionalWeight.Gram != ReferenceWeight.Gram))
                     {
                         return true;
                     }
