@@ -41,9 +41,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Linearity
                     if (value <= Weight.Zero)
                         throw new ArgumentException(Properties.Text.ValueCannotBeZeroOrNegative);
 
-                    // The accepted range is 10 % to 50 % of the maximum capacity, inclusive; for
-                    // 200 g that is 20 g to 100 g.
-                    if (value.Gram < Specification.MaxCapacity.Gram * 0.1m || value.Gram > Specification.MaxCapacity.Gram * 0.5m)
+                    // The accepted range is 16 % to 50 % of the maximum capacity, inclusive; for
+                    // 200 g that is 32 g to 100 g.
+                    if (value.Gram < Specification.MaxCapacity.Gram * 0.16m || value.Gram > Specification.MaxCapacity.Gram * 0.5m)
                         throw new BalanceCapacityException(Properties.Text.ValueMustBeBetween16And50Percent);
                 }
 
@@ -166,7 +166,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Linearity
             MeasurementUnit = Specification.Unit;
 
             // The backing field is written directly, because the reference weight can lie outside
-            // the 10 % to 50 % range that the setter enforces.
+            // the 16 % to 50 % range that the setter enforces.
             _testWeight = Specification.ReferenceWeight;
             RaisePropertyChanged(nameof(TestWeight));
 
