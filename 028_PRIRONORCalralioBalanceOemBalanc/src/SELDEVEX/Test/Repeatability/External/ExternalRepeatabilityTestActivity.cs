@@ -74,12 +74,13 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.Exte
             catch (UnsupportedUnitException exception)
             {
                 // A unit the application does not support stops initialization, while any other
-                // specification error is only logged and initialization goes on.
+                // specification error is logged and also stops initialization.
                 throw new InvalidOperationException(Properties.Text.UnitDefinedInDsmNotSupported, exception);
             }
             catch(Exception e)
             {
                 Logger.Info(e.Message);
+                throw;
             }
 
             // The defaults are reset before base initialization, so the settings start from the
