@@ -48,6 +48,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.Exte
                         Content = Text.CancelConfirmationMessage,
                     }, async r =>
                     {
+                        try
+                        {
                         if (r.Confirmed)
                         {
 
@@ -57,6 +59,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Repeatability.Exte
                             // that its defaults are in place.
                             await ResetToModelValuesAgain();
                         }
+                        }
+                        catch (Exception exception) { Logger.Error(exception); }
                     });
                 }
                 else
