@@ -158,11 +158,18 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Sensitivity.Extern
                         },
                         async r =>
                         {
-                            if (r.Confirmed)
+                            try
                             {
-                                Activity.Reset();
-                                ResetToModelValues();
-                                await ResetToModelValuesAgain();
+                                if (r.Confirmed)
+                                {
+                                    Activity.Reset();
+                                    ResetToModelValues();
+                                    await ResetToModelValuesAgain();
+                                }
+                            }
+                            catch (Exception ex)
+                            {
+                                Logger.Error(ex);
                             }
                         });
 
