@@ -54,6 +54,20 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         [Fact]
+        public async Task AFailedEccentricityTestBeforeAFailedLinearityTest_StillChainsTheLinearityAdjustment()
+        {
+            using (var program = new Program("SELDEVEX"))
+            {
+                await program.ConnectAsync();
+                var factory = program.Device.GetInstance<ITestChapterFactory>();
+
+                var chapter = factory.CreateAdjustmentChapter(new[] { Done(program, typeof(Test.Eccentricity.ExternalEccentricityTestActivity), ExecutorResult.Failed), Done(program, typeof(SELDEVEX.Test.Linearity.Differential.LinearityDifferentialTestActivity), ExecutorResult.Failed) });
+
+                Assert.Equal(program.Core.GetActivityDisplayName(typeof(SELDEVEX.Adjustment.Linearity.LinearityAdjustmentActivity)), chapter.Items.First().Name);
+            }
+        }
+
+        [Fact]
         public async Task ModuleWithBuiltInWeights_AdjustsWithThemAfterAMissingUserCalibration()
         {
             using (var program = new Program("PBK"))

@@ -61,7 +61,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Workflow
 
             var failedTests =
                 testSet.Where(
-                    x => x.Result == ExecutorResult.Failed && (x.Name != GetActivityDisplayName(typeof(ExternalSensitivityTestActivity)) ||
+                    x => x.Result == ExecutorResult.Failed && (x.Name == GetActivityDisplayName(typeof(ExternalSensitivityTestActivity)) ||
                                                                x.Name != GetActivityDisplayName(typeof(ExternalEccentricityTestActivity)))).
                     ToList();
 
