@@ -51,13 +51,13 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS
                 {
                     throw new ResponseParsingException();
                 }
-                // Only a reply whose second field is "0" sets the unit; the third field is the
+                // Only a reply whose second field matches the index sets the unit; the third field is the
                 // unit id.
                 if (index == 0 && data[1] == "0")
                 {
                     unit = Converter.UnitFromId(Int32.Parse(data[2]));
                 }
-                if (index == 1 && data[1] == "0")
+                if (index == 1 && data[1] == "1")
                 {
                     unit = Converter.UnitFromId(Int32.Parse(data[2]));
                 }
