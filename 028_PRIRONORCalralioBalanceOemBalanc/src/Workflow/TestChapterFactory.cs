@@ -76,7 +76,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Workflow
 
             List<IWorkflowItem> failedTests = testSet.Where(x =>
                 x.Result == ExecutorResult.Failed
-                && (x.Name != GetActivityDisplayName(typeof(ExternalSensitivityJalratoTestActivity))
+                && (x.Name == GetActivityDisplayName(typeof(ExternalSensitivityJalratoTestActivity))
                     || x.Name != GetActivityDisplayName(typeof(ExternalEccentricityJalratoTestActivity)))).ToList();
 
             if (failedTests.Count == 0)
