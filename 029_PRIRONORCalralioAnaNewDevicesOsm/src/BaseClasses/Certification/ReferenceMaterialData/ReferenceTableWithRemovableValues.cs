@@ -31,8 +31,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
 		public DelegateCommand RemoveWavelengthCommand { get; }
 
 		/// <summary>
-		/// Initialize reads RemovableTableValues, so the collection must exist before this runs;
-		/// only InitializeData assigns it, and only when the defaults list is non-empty.
+		/// Initialize reads RemovableTableValues and creates an empty collection if InitializeData
+		/// has not assigned one, which it does only when the defaults list is non-empty.
 		/// </summary>
 		public ReferenceTableWithRemovableValues()
 		{
@@ -44,6 +44,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
 
 		private void Initialize()
 		{
+			this.RemovableTableValues = this.RemovableTableValues ?? new ObservableCollection<SingleReferenceMaterialValueBaseProperty>();
 			foreach (var wavelength in RemovableTableValues)
 			{
 				wavelength.PropertyChanged += Info_PropertyChanged;
@@ -63,7 +64,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
 		{
 			base.InitializeData();
 
-			// With no defaults the collection is never created.
+			// With no defaults the collection is not created here.
 			if (this.RemovableTableValuesDefaultValues.Count > 0)
 			{
 				this.RemovableTableValues = new ObservableCollection<SingleReferenceMaterialValueBaseProperty>();
