@@ -89,11 +89,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
                     if (pdkdb.resources[0] is IOutputRecordWithCharts output)
                     {
                         var chartSectionRecords = output.chart_section_list;
-                        // When there is no chart list, continue skips AddDataToFile and
-                        // File.Delete for this test, so its section is not written and its file
-                        // stays.
+                        // When there is no chart list, the section is written without charts
+                        // and its file is deleted before moving to the next test.
                         if (chartSectionRecords == null)
+                        {
+                            _customerReportFileHandler.AddDataToFile(section);
+                            File.Delete(filePath);
                             continue;
+                        }
                         var pictureDataList = new List<PictureData>();
                         // The target size passed to the SVG-to-EMF conversion.
                         float imageSize = 336;
