@@ -127,13 +127,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.CustomerReportXm
             if (ContentItem != null)
             {
                 int startingIndex = 0;
-                // The loop stops one child short of the end, so a section can only start at a
-                // child that has another after it; an empty report or one with a single child
+                // The loop stops one child short of the end, so a start at the last child is
+                // added after the loop; an empty report or one with a single child
                 // yields no starting indexes.
                 for (int i = startingIndex; i < ContentItem.getNoOfChildren() - 1; i++)
                 {
-                    // A start is recorded when the loop reaches it, so a WorkflowControl that is
-                    // the second-to-last child adds no start, because the loop ends first.
+                    // A start is recorded when the loop reaches it; a start at the last child is
+                    // recorded after the loop, because the loop ends first.
                     if (i == startingIndex)
                         startingIndexes.Add(startingIndex);
 
@@ -148,6 +148,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.CustomerReportXm
                             startingIndex++;
                     }
                 }
+                if (startingIndex > 0 && startingIndex == ContentItem.getNoOfChildren() - 1)
+                    startingIndexes.Add(startingIndex);
             }
             return startingIndexes;
         }
