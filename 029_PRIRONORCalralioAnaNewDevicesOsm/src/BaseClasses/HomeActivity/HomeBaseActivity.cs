@@ -244,8 +244,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.HomeActivity
             this._core.Context.ClosingHandler = this.ClosingHandler;
             this._deviceCommunication = deviceCommunication;
             this._recordService = recordService;
-            // The device is read from the context once, here. ModelDesignationIsOk always compares
-            // against this captured value.
+            // The device is read from the context here and again on every content update.
+            // ModelDesignationIsOk compares against the most recently read value.
             this._dsmDevice = core.Context?.DsmDevice;
         }
 
@@ -360,6 +360,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.HomeActivity
                 // throws, the values read before it are already replaced and the ones after keep
                 // their previous values.
                 this.InstrumentInfo = await this._deviceCommunication.GetInstrumentInfoAsync(cancellationToken);
+                this._dsmDevice = this._core.Context?.DsmDevice;
                 // The awaited object must be a boxed int. Any other boxed type throws
                 // InvalidCastException, which the catch below does not handle, so it reaches the
                 // caller. The connect record is then not written on that pass.
