@@ -348,8 +348,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.Main
 
 
         /// <summary>
-        /// Only tests with stored results are added. Mandatory flags here differ from the fresh
-        /// chapter: USB A is mandatory and the barcode reader is optional.
+        /// Only tests with stored results are added. Mandatory flags here match the fresh
+        /// chapter: USB A is optional and the barcode reader is mandatory.
         /// </summary>
         public Chapter CreateFunctionalTestsChapter(Dictionary<object, ExecutorResult> finishedResults)
         {
@@ -362,7 +362,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.Main
             }
             if (finishedResults.ContainsKey(OsmanthusTest.UsbA))
             {
-                functionalTestChapter.AddItem(GetFunctionalTestsWorkflowItem(typeof(Tests_UsbA), functionalTestChapter, true, FunctionalTestSection.FunctionalTests, finishedResults[OsmanthusTest.UsbA]));
+                functionalTestChapter.AddItem(GetFunctionalTestsWorkflowItem(typeof(Tests_UsbA), functionalTestChapter, false, FunctionalTestSection.FunctionalTests, finishedResults[OsmanthusTest.UsbA]));
             }
             if (finishedResults.ContainsKey(OsmanthusTest.UsbB))
             {
@@ -370,7 +370,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Maintenance.Main
             }
             if (finishedResults.ContainsKey(OsmanthusTest.BarcodeReader))
             {
-                functionalTestChapter.AddItem(GetFunctionalTestsWorkflowItem(typeof(Tests_BarcodeReader), functionalTestChapter, false, FunctionalTestSection.FunctionalTests, finishedResults[OsmanthusTest.BarcodeReader]));
+                functionalTestChapter.AddItem(GetFunctionalTestsWorkflowItem(typeof(Tests_BarcodeReader), functionalTestChapter, true, FunctionalTestSection.FunctionalTests, finishedResults[OsmanthusTest.BarcodeReader]));
             }
             if (finishedResults.ContainsKey(OsmanthusTest.LidSensor))
             {
