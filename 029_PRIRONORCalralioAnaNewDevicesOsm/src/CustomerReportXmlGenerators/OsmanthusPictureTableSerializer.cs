@@ -2,6 +2,7 @@ using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer;
 using System.IO;
+using System.Security;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators
 {
@@ -58,11 +59,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.CustomerReportXmlGenerators
 
                     // Attributes are numbered from one, so two pictures give Column1Label and
                     // Column2Label on the table element.
-                    string headerString = string.Format(" Column{0}Label=\"{1}\"", i + 1, pictureData.Header);
+                    string headerString = string.Format(" Column{0}Label=\"{1}\"", i + 1, SecurityElement.Escape(pictureData.Header));
                     rowHeaderString = rowHeaderString + headerString;
 
-                    string footerString = string.Format(" Column{0}=\"{1}\"", i + 1, pictureData.Footer);
-                    // Header, Footer, Data and Type are inserted without XML escaping, so a quote
+                    string footerString = string.Format(" Column{0}=\"{1}\"", i + 1, SecurityElement.Escape(pictureData.Footer));
+                    // Data and Type are inserted without XML escaping, so a quote
                     // or angle bracket in them breaks the output.
                     string dataString = string.Format(" Image{0}=\"{1}\"", i + 1, pictureData.Data);
                     string picTypeString = string.Format(" PictureType{0}=\"{1}\"", i + 1, pictureData.Type);
