@@ -308,9 +308,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceRepor
             // by hand. UpdateUpcomingChapters preserves it only if it is already listed.
             UpcomingChapters.Add(CreateMaintenanceReportWorkflow.Chapter.Name);
 
-            // The handler is subscribed only after setup. This keeps the initial Adds above from
+            // The handler is subscribed only after setup. This keeps the chapter setup above from
             // being copied into Chapters.
-            _inactiveChapters.CollectionChanged += AsLeftChapters_CollectionChanged;
+            ((INotifyCollectionChanged)_asLeftTestWorkflow.Chapters).CollectionChanged += AsLeftChapters_CollectionChanged;
 
             IsSuspended = false;
         }
@@ -964,10 +964,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceRepor
 
 
         /// <summary>
-        /// This handler keeps Chapters in step with changes to _inactiveChapters. A chapter removed
-        /// from the inactive list is also taken out of Chapters, and the as-left workflow's own
-        /// inactive chapters are put back at the front in their order. Because of this, updates to
-        /// both lists in the step handlers run through here as well.
+        /// This handler keeps Chapters in step with changes to the as-left workflow's chapters. A
+        /// chapter removed from that list is also taken out of Chapters, and the as-left workflow's
+        /// own inactive chapters are put back at the front in their order.
         /// </summary>
         private void AsLeftChapters_CollectionChanged(object sender, System.Collections.Specialized.NotifyCollectionChangedEventArgs e)
         {
@@ -991,7 +990,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Maintenance.MaintenanceRepor
             {
                 foreach (var item in e.NewItems.Cast<Chapter>())
                 {
-                    // Chapters added to the inactive list are also placed in Chapters, before the
+                    // Chapters added to the as-left workflow are also placed in Chapters, before the
                     // service date chapter when it is shown, otherwise at the end.
                     var indexOfServiceDate = Chapters.IndexOf(_serviceDateWorkflow.Chapter);
                     if (indexOfServiceDate > -1)
