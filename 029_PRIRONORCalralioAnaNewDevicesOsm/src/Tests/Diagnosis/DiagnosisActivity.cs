@@ -148,23 +148,25 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
             formattedResult.AppendTitle(new Title { Key = "Activities:Results" });
             var firstSection = false;
 
-            var textParser = new TextFieldParser(fullPath);
-            // Lines starting with "#" are skipped, and quoted fields may contain commas.
-            textParser.CommentTokens = new[] {"#"};
-            textParser.SetDelimiters(new[] {","});
-            textParser.HasFieldsEnclosedInQuotes = true;
-
-            while (!textParser.EndOfData)
+            using (var textParser = new TextFieldParser(fullPath))
             {
-                string[] currentRowFields = textParser.ReadFields();
-                if (!firstSection)
+                // Lines starting with "#" are skipped, and quoted fields may contain commas.
+                textParser.CommentTokens = new[] {"#"};
+                textParser.SetDelimiters(new[] {","});
+                textParser.HasFieldsEnclosedInQuotes = true;
+
+                while (!textParser.EndOfData)
                 {
-                    formattedResult.AppendTableHeader(new TableHeaderFixedEqualWidth { Keys = currentRowFields });
-                    firstSection = true;
-                }
-                else
-                {
-                    formattedResult.AppendTableRow(new TableRowFixedEqualWidth { Values = currentRowFields });
+                    string[] currentRowFields = textParser.ReadFields();
+                    if (!firstSection)
+                    {
+                        formattedResult.AppendTableHeader(new TableHeaderFixedEqualWidth { Keys = currentRowFields });
+                        firstSection = true;
+                    }
+                    else
+                    {
+                        formattedResult.AppendTableRow(new TableRowFixedEqualWidth { Values = currentRowFields });
+                    }
                 }
             }
         }
