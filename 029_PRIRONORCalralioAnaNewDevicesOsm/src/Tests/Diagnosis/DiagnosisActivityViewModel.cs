@@ -96,6 +96,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
         private void Activity_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             RaisePropertyChanged("ShowOpenFileFolderButton");
+            RaisePropertyChanged("ShowDiagnosisParameters");
 
             ResetCommand.RaiseCanExecuteChanged();
             ProceedCommand.RaiseCanExecuteChanged();
