@@ -29,6 +29,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
 		/// </summary>
 		public Task ReadHistoryAsync(CancellationToken cancellationToken)
 		{
+			_cancellationTokenSource?.Cancel();
 			_historyItems.Clear();
 			ReadInternal(cancellationToken);
 			return Task.FromResult(0);
@@ -36,21 +37,26 @@ namespace PRIRONOR.Calralio.Sics.Balance
 
 		/// <summary>
 		/// All errors, cancellation included, are swallowed, and Loaded is set true in every case
-		/// so a waiting view is never left hanging.
+		/// unless a newer read has taken over, so a waiting view is never left hanging.
 		/// </summary>
 		private async void ReadInternal(CancellationToken cancellationToken)
 		{
+			var cancellationTokenSource = new CancellationTokenSource();
+			_cancellationTokenSource = cancellationTokenSource;
 			try
 			{
-				_cancellationTokenSource = new CancellationTokenSource();
 				// Linking the caller's token lets either the caller or CancelLoading stop the
 				// read.
-				cancellationToken.Register(_cancellationTokenSource.Cancel);
+				cancellationToken.Register(cancellationTokenSource.Cancel);
 
 				Loaded = false;
 
-				var command = new ListReadCommand(_sicsClient, ProcessNewItem, "I27");
-				await command.ExecuteAsync(_cancellationTokenSource.Token);
+				var command = new ListReadCommand(_sicsClient, data =>
+				{
+					if (!cancellationTokenSource.IsCancellationRequested)
+						ProcessNewItem(data);
+				}, "I27");
+				await command.ExecuteAsync(cancellationTokenSource.Token);
 			}
 			catch (Exception)
 			{
@@ -58,7 +64,8 @@ namespace PRIRONOR.Calralio.Sics.Balance
 			}
 			finally
 			{
-				Loaded = true;
+				if (_cancellationTokenSource == cancellationTokenSource)
+					Loaded = true;
 			}
 		}
 
