@@ -75,12 +75,12 @@ namespace PRIRONOR.Calralio.Sics.Balance
                         case "Bridge":
                         case "Moisture Analyzer":
                             _systemIndex[BridgeComponent] = data[2];
-                            // Indexing throws when fewer than six argument lists were collected.
+                            // Fewer than six collected argument lists count as a missing list.
                             // When the first two serial numbers match, the bridge and balance are
                             // taken as one unit and the bridge key also becomes the balance key.
                             // When they differ, or the list is short or empty, the system is
                             // treated as modular.
-                            List<string> temp505 = _allI14Data[5];
+                            List<string> temp505 = _allI14Data.Count > 5 ? _allI14Data[5] : null;
                             if (temp505 == null || temp505.Count < 2)
                             {
                                 _isModularSystem = true;
@@ -102,7 +102,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
                             }
                             break;
                         case "Terminal":
-                            List<string> temp50 = _allI14Data[5];
+                            List<string> temp50 = _allI14Data.Count > 5 ? _allI14Data[5] : null;
                             // A terminal is recorded only when the first two serial numbers are
                             // both non-empty and differ, so a terminal on a single-unit balance
                             // leaves its slot null.
@@ -159,6 +159,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
                     _isInitialized = true;
 
                 }, "I14").AddArgument(0).ExecuteAsync(cancellationToken, rethrowExeceptions: true);
+            TestSystemIndex();
         }
 
         /// <summary>
@@ -193,8 +194,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
             if (!_isInitialized)
             {
                 await Initialize(sicsClient, cancellationToken);
-                // Runs only on first use. IsDosingSystem and the other Has methods initialize
-                // without it.
+                // Initialize already runs it; a repeated call changes nothing.
                 TestSystemIndex();
             }
 
@@ -401,12 +401,14 @@ namespace PRIRONOR.Calralio.Sics.Balance
         }
 
         /// <summary>
-        /// Clears only the initialized flag. Earlier slots and flags persist and can mix with the
-        /// new scan, and TestSystemIndex is not re-run.
+        /// Clears the initialized flag, the slots and the role flags, then scans again.
         /// </summary>
         public async Task ForceGetParameterAsync(ISicsClient sicsClient, CancellationToken cancellationToken)
         {
             _isInitialized = false;
+            System.Array.Clear(_systemIndex, 0, _systemIndex.Length);
+            _isModularSystem = _isDosingSystem = _isOnlyLiquidSystem = _hasAutoSampler = false;
+            _hasIonizer = _hasMultiChannelComponent = _hasJunoDraftShield = _hasTopDoor = false;
             await Initialize(sicsClient, cancellationToken);
         }
 

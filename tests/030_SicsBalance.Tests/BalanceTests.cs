@@ -28,6 +28,15 @@ namespace PRIRONOR.Calralio.Sics.Balance.Tests
         }
 
         [Fact]
+        public async Task ComponentListsReadForTheModelAreTheBalancesI14Entries()
+        {
+            var balance = CreateBalance();
+            await balance.GetModelNameAsync(None);
+
+            Assert.Equal(6, balance.GetAllI14Entries().Count);
+        }
+
+        [Fact]
         public async Task ZeroAndTareLeaveTheLoadPutOnAfterThemAsTheStableWeight()
         {
             var balance = CreateBalance();
