@@ -102,10 +102,10 @@ namespace PRIRONOR.Calralio.Sics.Balance
             }
             set
             {
-                // This calls Equals on the new value, so assigning null throws
-                // NullReferenceException. For sequences this is usually reference equality, so an
+                // This compares with the static object.Equals, so assigning null is allowed.
+                // For sequences this is usually reference equality, so an
                 // equal but new collection still counts as a change.
-                if (!value.Equals(_allowedUnits))
+                if (!object.Equals(value, _allowedUnits))
                 {
                     _allowedUnits = value;
                     RaisePropertyChanged();
