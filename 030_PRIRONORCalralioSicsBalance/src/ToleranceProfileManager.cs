@@ -137,6 +137,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
             }
             catch (SyntaxErrorException)
             {
+                ServiceToleranceProfile = null;
             }
 
             if(ServiceToleranceProfile == null)
