@@ -53,13 +53,13 @@ namespace PRIRONOR.Calralio.Sics.Balance
 		/// </summary>
 		private int OnXp1700Response(IReadOnlyList<string> data)
 		{
-			// Exactly three tokens are expected, and the block value is token 1.
+			// Exactly three tokens are expected, and the block value is token 2.
 			if (data.Count != 3)
 			{
 				throw new ResponseParsingException();
 			}
 
-			return int.Parse(data[1]);
+			return int.Parse(data[2]);
 		}
 
 		/// <summary>
