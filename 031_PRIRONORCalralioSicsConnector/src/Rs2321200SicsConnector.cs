@@ -108,6 +108,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
                 {
                     return connection;
                 }
+                (connection as IDisposable)?.Dispose();
                 connection = null;
             }
 
