@@ -107,7 +107,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
 
                         // The "" default applies only when the key exists without PortName. The
                         // empty name then fails the open probe.
-                        var portName = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + pnpDeviceID + @"\Device Parameters", "PortName", "").ToString();
+                        var portName = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + pnpDeviceID + @"\Device Parameters", "PortName", "")?.ToString() ?? "";
 
                         // Ports whose caption contains this text are left out.
                         if (caption.Contains("com0com"))
