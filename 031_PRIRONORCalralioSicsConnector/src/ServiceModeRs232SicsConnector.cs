@@ -234,6 +234,8 @@ namespace PRIRONOR.Calralio.Sics.Connector
         {
           return connection;
         }
+        if (connection != null)
+          await connection.CloseAsync(cancellationToken);
         connection = null;
       }
       return null;
