@@ -153,7 +153,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.
 
                             this.Result = ExecutorResult.Stopped;
                             State = LinearityState.AdjustmentRequestStop;
-                            await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+                            await _semaphore.WaitAsync(cancellationToken);
                         }
                         else if (Adjustment.ExecutorResult == ExecutorResult.Restarted)
                         {
@@ -162,7 +162,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Linearity.
                             ZeroFailed = true;
                             this.Result = ExecutorResult.Restarted;
                             State = LinearityState.AdjustmentRequestStop;
-                            await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+                            await _semaphore.WaitAsync(cancellationToken);
                         }
                         else
                         {
