@@ -112,7 +112,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
                 }
                 else
                 {
-                    Result = ExecutorResult.Success;
+                    Result = ExecutorResult.Error;
                     State = SensitivityAdjustmentState.Error;
                     ErrorState = ErrorState.UnknownError;
                 }
