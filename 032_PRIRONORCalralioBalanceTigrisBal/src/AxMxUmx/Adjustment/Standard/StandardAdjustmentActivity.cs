@@ -129,7 +129,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Standard
                     }
                     else
                     {
-                        Result = ExecutorResult.Success;
+                        Result = ExecutorResult.Error;
                         State = StandardAdjustmentState.Error;
                         ErrorState = ErrorState.UnknownError;
                         throw;
