@@ -356,7 +356,6 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
                     throw new ResponseParsingException();
                 }
             }, "XP0353")
-                    .AddArgument(methodIndex)
                     .ExecuteAsync(cancellationToken, true, false);
 
             // Get value release; this setting does not depend on number of weighing methods
