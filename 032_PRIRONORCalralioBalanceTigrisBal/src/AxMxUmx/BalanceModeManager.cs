@@ -128,8 +128,8 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
 
         }
         /// <summary>
-        /// Retries until the balance is in Weighing mode, reconnecting after each
-        /// ConnectorException; the mode argument is ignored, and Weighing is always requested.
+        /// Retries until the balance is in the requested mode, reconnecting after each
+        /// ConnectorException.
         /// </summary>
         public async Task EnsureModeAsync(
             ICore core,
@@ -141,7 +141,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
             {
                 try
                 {
-                    await EnsureModeAsync(BalanceMode.Weighing, stateHandler, cancellationToken);
+                    await EnsureModeAsync(mode, stateHandler, cancellationToken);
                     break;
                 }
                 catch (ConnectorException)
