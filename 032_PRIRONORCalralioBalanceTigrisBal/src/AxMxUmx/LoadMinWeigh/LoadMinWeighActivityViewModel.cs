@@ -436,7 +436,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
             // Links each view-model property to the matching property on the settings object or on
             // SelectedMinWeighData. The objects linked are the ones present at construction, so a
             // SelectedMinWeighData replaced later is not re-linked here.
-            RegisterProperty<WeighingSetting>(_activity.LoadMinWeighDataSettings, nameof(MinWeighDataList));
+            RegisterProperty<ObservableCollection<MinWeighData>>(_activity.LoadMinWeighDataSettings, nameof(MinWeighDataList));
             RegisterProperty<string>(_activity.LoadMinWeighDataSettings, nameof(LoadMinWeighDataSettings.CurrentNextMinWeighTestDate));
             RegisterProperty<DateTime>(_activity.LoadMinWeighDataSettings, nameof(LoadMinWeighDataSettings.NextMinWeighTestDate));
             RegisterProperty<string>(_activity.LoadMinWeighDataSettings.SelectedMinWeighData, nameof(MinWeighData.MethodName));
