@@ -375,8 +375,8 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
         }
 
         /// <summary>
-        /// Writes fields directly, bypassing every setter check. FromValue and tare properties
-        /// raise no change events here.
+        /// Writes fields directly, bypassing every setter check. Change events are raised for the
+        /// copied properties afterwards.
         /// </summary>
         public void UpdateValues(MinWeighData newValues)
         {
@@ -401,6 +401,15 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.LoadMinWeigh
             WeighingSettings = newValues.WeighingSettings;
 
             RaisePropertyChanged("Id");
+            RaisePropertyChanged("FromValue1");
+            RaisePropertyChanged("Tare1");
+            RaisePropertyChanged("SmallestNetWeight1");
+            RaisePropertyChanged("FromValue2");
+            RaisePropertyChanged("Tare2");
+            RaisePropertyChanged("SmallestNetWeight2");
+            RaisePropertyChanged("FromValue3");
+            RaisePropertyChanged("Tare3");
+            RaisePropertyChanged("SmallestNetWeight3");
             RaisePropertyChanged("MaxCapacity");
             RaisePropertyChanged("MethodName");
             RaisePropertyChanged("WeighingTolerance");
