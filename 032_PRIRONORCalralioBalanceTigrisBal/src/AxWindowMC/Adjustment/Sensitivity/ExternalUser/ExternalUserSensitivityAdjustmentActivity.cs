@@ -52,9 +52,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
       {
         var l = new Logger();
         l.Debug(e);
-        // Only a run already in Calculate is rolled back to NotStarted; other states keep
-        // ExecutorBusy.
-        if(this.State == SensitivityAdjustmentState.Calculate)
+        // A run still in ExecutorBusy is rolled back to NotStarted; other states are left as
+        // they are.
+        if(this.State == SensitivityAdjustmentState.ExecutorBusy)
         {
           this.State = SensitivityAdjustmentState.NotStarted;
           this.ErrorState = Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ErrorState.BalanceControlFailed;
