@@ -1,4 +1,7 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.BaseClasses.LoadCellData;
 using PRIRONOR.Calralio.Balance.Inspection;
@@ -24,6 +27,38 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
 
                 Assert.Equal("C7654321", activity.ActCellId);
                 Assert.Contains("XP0314", program.Instrument.ReceivedLines);
+            }
+        }
+
+        /// <summary>
+        /// A balance whose load cell data are rewritten for it ("LO." cluster, "XP0238" known): a file with "XP0255" lines is
+        /// rewritten, a file opened after it without them keeps its commands.
+        /// </summary>
+        [Fact]
+        public async Task LoadCellData_AFileWithoutXP0255LinesOpenedAfterOneWithThem_KeepsItsCommands()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Instrument.ServiceData["XP0314"] = "\"LO.1\"";
+                program.Instrument.ServiceData["XP0238"] = "0";
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LoadCellData.LoadCellDataActivity>();
+                await Program.Until(() => activity.State == LoadCellDataState.Idle);
+                string file = Path.GetTempFileName();
+                try
+                {
+                    File.WriteAllText(file, Convert.ToBase64String(Encoding.UTF8.GetBytes("XP0222 5 7\nXP0255 2 9")));
+                    activity.OpenFile(file);
+                    Assert.Equal(new[] { "XP0238 1 9" }, activity.CommandList);
+
+                    File.WriteAllText(file, Convert.ToBase64String(Encoding.UTF8.GetBytes("XP0222 5 7\nXP0222 6 8")));
+                    activity.OpenFile(file);
+                    Assert.Equal(new[] { "XP0222 5 7", "XP0222 6 8" }, activity.CommandList);
+                }
+                finally
+                {
+                    File.Delete(file);
+                }
             }
         }
 

@@ -95,6 +95,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.LoadCellData
         public override void OpenFile(string fileName)
         {
             base.OpenFile(fileName);
+            _3rdCellDataModificationCheck = false;
 
             // The third flag depends on the file content, so it is set only after the base class
             // has filled the command list.
