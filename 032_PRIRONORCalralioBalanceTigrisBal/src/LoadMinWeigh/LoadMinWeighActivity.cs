@@ -377,6 +377,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.LoadMinWeigh
             {
                 _logger.Debug(ex);
                 Console.WriteLine(ex);
+                throw;
             }
         }
 
