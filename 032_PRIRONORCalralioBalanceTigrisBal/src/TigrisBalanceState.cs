@@ -300,9 +300,10 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances
 				fr.AppendParameter(new Parameter { Key = "DaVinci:TerminalType",
 					Value = TerminalModelDesignation + StatusFromBool(TerminalModelIsOk) });
 				// Unlike the bridge line, this status comes from the Tdnr's own product check
-				// rather than TerminalTdnrIsValid. A null TerminalTdnr throws here.
+				// rather than TerminalTdnrIsValid. A null TerminalTdnr counts as not valid.
 				fr.AppendParameter(new Parameter { Key = "DaVinci:TerminalTdnr",
-					Value = TerminalTdnr + StatusFromBool(TerminalTdnr.IsValidProductTdnr) });
+					Value = TerminalTdnr + StatusFromBool(TerminalTdnr != null &&
+					TerminalTdnr.IsValidProductTdnr) });
 				// There is no device record to compare the terminal serial number with, so only
 				// its presence is checked.
 				fr.AppendParameter(new Parameter { Key = "DaVinci:TerminalSerialNumber",
