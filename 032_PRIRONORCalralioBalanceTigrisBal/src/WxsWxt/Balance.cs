@@ -230,7 +230,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt
             // Grams is returned when no row matches, including for any index other than 0 or 1.
             Unit unit = Unit.Grams;
 
-            SicsCommand command = new ListReadCommand(SicsClient, async data =>
+            string? terminalRow = index == 1 ? (await HasTerminal(cancellationToken) ? "1" : "0") : null;
+
+            SicsCommand command = new ListReadCommand(SicsClient, data =>
             {
                 if (data.Count != 3)
                 {
@@ -245,7 +247,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt
 
                 // For index 1 the M21 row is "1" when a terminal is attached and "0" otherwise.
                 // With no terminal, indexes 0 and 1 read the same row.
-                if (index == 1 && data[1] == (await HasTerminal(cancellationToken) ? "1" : "0"))
+                if (index == 1 && data[1] == terminalRow)
                 {
                     unit = Converter.UnitFromId(int.Parse(data[2]));
                 }
