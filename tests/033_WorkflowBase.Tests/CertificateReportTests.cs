@@ -75,6 +75,18 @@ namespace PRIRONOR.Calralio.WorkflowBase.Tests
         }
 
         [Fact]
+        public async Task ATestTitleWithAnAmpersandGivesAWellFormedCertificate()
+        {
+            Add(CertificateTest.Linearity.ToString(), "Linearity & drift", ExecutorResult.Pass.ToString());
+            AddToolInfo();
+
+            await _files.CreateDefReportXmlAsync();
+
+            var report = XDocument.Parse(File.ReadAllText(_files.ReportPath));
+            Assert.Contains(report.Descendants("Section"), section => (string)section.Attribute("Label") == "Linearity & drift");
+        }
+
+        [Fact]
         public async Task RepairMeasuredOnlyAfterwardsIsShownAsLeft()
         {
             AddTest(CertificateTest.Eccentricity, ExecutorResult.Pass);

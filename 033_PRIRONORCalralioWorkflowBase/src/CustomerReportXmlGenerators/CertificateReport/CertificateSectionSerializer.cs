@@ -18,9 +18,8 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
         protected override string getAttributeListClassElement(
             ICustomerReportItem customerReportItem, bool inclAttributeType)
         {
-            // Title and id are concatenated without escaping, so a quote or angle bracket in
-            // either would break the attribute.
-            return " Label=\"" + customerReportItem.getTitle() + "\"" +
+            // The title is escaped for XML; the id is concatenated as is.
+            return " Label=\"" + System.Security.SecurityElement.Escape(customerReportItem.getTitle()) + "\"" +
                    " Key=\"" + customerReportItem.getItemId() + "\"";
         }
     }
