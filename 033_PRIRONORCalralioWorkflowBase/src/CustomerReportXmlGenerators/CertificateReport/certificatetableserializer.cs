@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
 using PRIRONOR.Calralio.CustomerReportFunctions.ReportHelper;
@@ -150,10 +151,10 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
         {
             if (inColumnHeaderRowCell != null)
             {
-                string ColumnLabel = inColumnHeaderRowCell.getTitleAndValueAsOneString(" ");
+                string ColumnLabel = SecurityElement.Escape(inColumnHeaderRowCell.getTitleAndValueAsOneString(" "));
                 int Index = ColumnIndex + 1;
 
-                // The label text goes into the attribute as given, with no escaping.
+                // The label text goes into the attribute with XML special characters escaped.
                 return (" Column" + Index + "Label=\"" + ColumnLabel + "\"");
             }
 
@@ -278,7 +279,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
                     Title == WorkflowBaseText.ReferenceWeights ||
                     Title == WorkflowBaseText.RemarksTitle)
                 {
-                    var Text = inTable.getTitleAndValueAsOneString(" ");
+                    var Text = SecurityElement.Escape(inTable.getTitleAndValueAsOneString(" "));
 
                     return (" Label=\"" + Text + "\"");
                 }
