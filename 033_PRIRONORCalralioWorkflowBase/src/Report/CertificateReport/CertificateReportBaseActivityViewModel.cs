@@ -88,7 +88,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.CertificateReport
                 RaisePropertyChanged(nameof(ProceedLabel));
             }
 
-            if ( e.PropertyName == nameof(_activity.DeviceNotInDsm))
+            if ( e.PropertyName == nameof(_activity.DeviceNotInDsm) || e.PropertyName == nameof(_activity.HasNoUserRights))
             {
                 //For an archived device, only when the second time, that the viewmodel returns the instruction, the value of DeviceNotInDsm is being refreshed. 
                 //To overcome this situation, we need to add the next RaisePropertyChanged(nameof(Instruction));
