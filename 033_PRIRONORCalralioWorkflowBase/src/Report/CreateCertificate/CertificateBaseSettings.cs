@@ -41,6 +41,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate
             this._defaultDateOfIssue = string.Empty;
             this._defaultCalibrationDueDate = string.Empty;
             this._defaultRemarks = string.Empty;
+            this.Reset();
         }
 
         /// <summary>
