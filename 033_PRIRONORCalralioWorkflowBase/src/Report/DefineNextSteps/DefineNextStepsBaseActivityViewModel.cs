@@ -299,6 +299,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.Report.DefineNextSteps
                 // CanProceed depends on State, so the command must be re-queried whenever State
                 // changes.
                 this.ProceedCommand.RaiseCanExecuteChanged();
+                this.CheckAllCommand.RaiseCanExecuteChanged();
             }
 
             if (e.PropertyName == "Checklist" || e.PropertyName == string.Empty)
