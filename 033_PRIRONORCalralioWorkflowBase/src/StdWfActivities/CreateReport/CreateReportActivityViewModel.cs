@@ -99,6 +99,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.StdWfActivities.CreateReport
             _activity.PropertyChanged += _activity_PropertyChanged;
 
             ProceedCommand = new DelegateCommand(Proceed, CanProceed);
+            ErrorsChanged += (s, e) => ProceedCommand.RaiseCanExecuteChanged();
 
             // Remark is backed by the activity's own Remark property, so edits land on the
             // activity.
