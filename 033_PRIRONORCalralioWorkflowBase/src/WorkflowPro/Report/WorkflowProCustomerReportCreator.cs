@@ -162,7 +162,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report
 			_CertificateBaseProXmlGenerator.XMLPrologue = _XMLPrologue;
 			string vRootNoteStart = "<" + _XMLRootNoteName;
 			if (_XMLRootNoteAttributeName != null)
-				vRootNoteStart = vRootNoteStart + " name:=\"" + _XMLRootNoteAttributeName + "\"";
+				vRootNoteStart = vRootNoteStart + " name=\"" + _XMLRootNoteAttributeName + "\"";
 			if (_XMLRootNoteAttributeXmlnsXsi != null)
 				vRootNoteStart = vRootNoteStart + " xmlns:xsi=\"" + _XMLRootNoteAttributeXmlnsXsi + "\"";
 			if (_XMLRootNoteAttributeXmlnsXsd != null)
