@@ -178,7 +178,10 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro.Report
 				// AddDataToBinFile then rejects all data.
 				isTempFileCreated = true;
 			}
-			catch (Exception) { } 
+			catch (Exception ex)
+			{
+				Logger.Debug("Could not create the Customer Report Bin file: " + ex);
+			}
 		}
 
 		/// <summary>
