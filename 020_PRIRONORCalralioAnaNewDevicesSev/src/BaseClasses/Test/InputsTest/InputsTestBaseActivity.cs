@@ -133,12 +133,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.Tes
             var tempFilePath = Path.Combine(tempFileFolder, tempFileName);
             CreateSensorTestRecordDataSection(tempFilePath, out var result);
 
+            // Finish method
+            Result = result;
+
             // Create customer report
             if (_needsCustomerReportEntry && TestType != SevenDirectTest.ExecutorTest)
                 CreateCustomerReportEntry(tempFileName);
-
-            // Finish method
-            Result = result;
         }
 
         /// <summary>
