@@ -64,9 +64,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Certification.R
 
         #region implementation
         /// <summary>
-        /// Static, so every instance overwrites the device id used by all others.
+        /// Per instance, so each instance reads the reports of its own device.
         /// </summary>
-        private static string _deviceId;
+        private readonly string _deviceId;
         private readonly ICustomerReportFileHandler _customerReportFileHandler;
 
         private DateTime _suspendDateTime;
