@@ -130,6 +130,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
 				// In these states Proceed moves the test sequence on, so the button reads Next
 				// instead of the base label.
 				if (ActCoverUpsTestState == CoverUpsTestState.CoverUpTestDoneState || 
+					ActCoverUpsTestState == CoverUpsTestState.CoverUp1TestStartedState ||
 					ActCoverUpsTestState == CoverUpsTestState.CoverUp2TestStartedState ||
 					ActCoverUpsTestState == CoverUpsTestState.CoverUp3TestStartedState ||
 					ActCoverUpsTestState == CoverUpsTestState.CoverUp4TestStartedState )
