@@ -19,7 +19,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.BarcodeRfId
         {
             if (values[0] != null && values[1] != null)
             {   
-                return Visibility.Collapsed;
+                return Visibility.Visible;
             }
             return Visibility.Collapsed;
         }
