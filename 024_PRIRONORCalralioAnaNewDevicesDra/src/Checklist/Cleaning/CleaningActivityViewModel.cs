@@ -48,11 +48,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist.Cleaning
         {
             get
             {
-                // Every other state throws, so this view model only supports reset, perform and
-                // finished states.
+                // Every other state throws, so this view model only supports reset, perform, ready
+                // to finish and finished states.
                 switch (_activity.State)
                 {
                     case ChecklistActivityState.Reset:
+                    case ChecklistActivityState.ReadyToFinish:
                     case ChecklistActivityState.Finished:
                     case ChecklistActivityState.Perform:
                         return new Instruction(DrabeBexText.DrabeBexCleaningInstruction);
