@@ -266,11 +266,12 @@ namespace jalraRio
             try
             {
                 device.getLiftPositionId((uint)towerId);
-                uint[] parameters_to_check_msgCmd = { (uint)towerId, IGNORE_PARAM };
-                waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdGetLiftPosition, rackTestPos, parameters_to_check_msgCmd, ref err); // don't care, if positionID is not valid
+                uint[] parameters_to_check_msgCmd = { (uint)towerId, IGNORE_PARAM, IGNORE_PARAM };
+                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdGetLiftPosition, rackTestPos, parameters_to_check_msgCmd, ref err)) // don't care, if positionID is not valid
+                    return IGNORE_PARAM;
                 // This is the same query as getLiftPos, but it returns index 2 of the last message
-                // instead of the position id. On an adapter exception it returns IGNORE_PARAM, so
-                // callers cannot tell that value apart from a reading.
+                // instead of the position id. On a failed wait or an adapter exception it returns
+                // IGNORE_PARAM, so callers cannot tell that value apart from a reading.
                 return receiverThread.getLastMsg(0).paramsList.ToArray()[2];
             }
             catch (CDeviceAdapterException e)
