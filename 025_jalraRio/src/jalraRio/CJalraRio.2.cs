@@ -906,6 +906,8 @@ namespace jalraRio
 
             while (isTestActive())
             {
+                try
+                {
                 switch(testState)
                 {
                     case EPXFillPumpTestState.start:
@@ -1037,6 +1039,15 @@ namespace jalraRio
                         finishPXFillPumpTest(ref ret);
 
                         return ret;
+                }
+                }
+                catch (OperationCanceledException)
+                {
+                    ret.error = new DrabeBexError();
+                    ret.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_UserCancel);
+                    updateTestState(EDrabeBexTestState.cancelRequested, true);
+                    finishPXFillPumpTest(ref ret);
+                    return ret;
                 }
 
                 Thread.Sleep(50);
