@@ -44,7 +44,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
                             var caption = queryObj.GetPropertyValue("Caption").ToString();
                             var pnpDeviceID = queryObj.GetPropertyValue("PnpDeviceID").ToString();
 
-                            var portName = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + pnpDeviceID + @"\Device Parameters", "PortName", "").ToString();
+                            var portName = Registry.GetValue(@"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + pnpDeviceID + @"\Device Parameters", "PortName", "")?.ToString() ?? "";
 
                             // Ports whose caption matches any of these texts are left out,
                             // including Bluetooth serial links.
