@@ -76,7 +76,7 @@ namespace PRIRONOR.Calralio.Sics.Connector
               string caption = managementObject.GetPropertyValue("Caption").ToString();
               string pnpDeviceId = managementObject.GetPropertyValue("PnpDeviceID").ToString();
               // The COM name comes from the device's registry parameters, not from its caption.
-              string comPortName = Registry.GetValue("HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Enum\\" + pnpDeviceId + "\\Device Parameters", "PortName", "").ToString();
+              string comPortName = Registry.GetValue("HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Enum\\" + pnpDeviceId + "\\Device Parameters", "PortName", "")?.ToString() ?? "";
               // Virtual and Bluetooth serial links are skipped by caption text.
               if (!caption.Contains("com0com") && !caption.Contains("Standard Serial over Bluetooth link") && !caption.Contains("ELTIMA Virtual Serial Port"))
               {
