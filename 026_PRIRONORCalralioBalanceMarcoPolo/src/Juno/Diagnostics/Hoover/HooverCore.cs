@@ -439,7 +439,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
         private void UpdateHooverLog(string message)
         {
             HooverLog hooverLog = new HooverLog(message, HooverLog.EnumHooverLogState.Information, DateTime.Now);
-            HooverLogs.Add(hooverLog);
+            lock (_lock)
+            {
+                HooverLogs.Add(hooverLog);
+            }
             RaisePropertyChanged("HooverLogs");
         }
         public void OnHooverReplyReceived(byte[] data)
