@@ -33,8 +33,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
                 {
                     File = Path.Combine(path, "DFUUTIL.ini")
                 };
-                // Reading version.xml sits outside the try. A missing or unreadable file aborts
-                // the whole scan, while parse errors only skip the package.
+                // A missing or unreadable version.xml, like a parse error, is logged and only
+                // skips the package.
+                try
+                {
                 using (StringReader stringReader = new StringReader(File.ReadAllText(Path.Combine(path, "version.xml"))))
                 {
                     using (XmlReader xmlReader = XmlReader.Create(stringReader))
@@ -65,6 +67,11 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
                             new Logger().Error(path + "\\version.xml " + ex.Message);
                         }
                     }
+                }
+                }
+                catch (Exception ex)
+                {
+                    new Logger().Error(path + "\\version.xml " + ex.Message);
                 }
             }
             // The list is replaced as a whole after the scan, so an aborted scan leaves the

@@ -58,6 +58,22 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Tests
         }
 
         [Fact]
+        public async Task DfuUpdate_APackageWithoutItsVersionFileIsLeftOut_TheOthersAreOffered()
+        {
+            using (var program = new Program())
+            {
+                Distribute(program, "Fw31", "3.1", Program.HardwareId);
+                string broken = Path.Combine(program.UserFolder, "broken");
+                File.WriteAllText(Path.Combine(Directory.CreateDirectory(Path.Combine(broken, "Fw30")).FullName, "DFUUTIL.ini"), "[DFU]");
+                ZipFile.CreateFromDirectory(broken, Path.Combine(program.UserFolder, @"Synerex Alnolor\DSM\Lars III\Data\Instrument SW", "MarcoPolo", "Fw30.zip"));
+                await program.ConnectAsync();
+
+                var activity = await program.StartActivityAsync<FirmwareUpdateBaseActivity>();
+                Assert.Equal("3.1", Assert.Single(activity.Firmwares).Version);
+            }
+        }
+
+        [Fact]
         public async Task DfuUpdate_AnApprovedBalanceIsPutIntoUpdateModeByTheProgram()
         {
             using (var program = new Program(approved: true))
