@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Xml;
 using PRIRONOR.Calralio.FirmwareUpdate;
+using PRIRONOR.Calralio.Logging;
 
 namespace PRIRONOR.Calralio.Balance.MarcoPolo
 {
@@ -20,8 +21,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
 
         /// <summary>
         /// Each archive subdirectory must hold exactly one file ending in ".mot" (case-sensitive
-        /// match; Single throws otherwise) and a version.xml. Any error leaves Firmwares unchanged,
-        /// since it is only replaced at the end.
+        /// match; Single throws otherwise) and a version.xml. An error in one subdirectory is
+        /// logged and skips only that package; Firmwares is only replaced at the end.
         /// </summary>
         public override async Task InitializeAsync(string identification, CancellationToken cancellationToken)
         {
@@ -31,6 +32,8 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
 
             foreach (var directory in Directory.EnumerateDirectories(ArchiveDirectory))
             {
+                try
+                {
                 var firmware = new Firmware
                 {
                     File = Directory.EnumerateFiles(directory).Single(file => file.EndsWith(".mot"))
@@ -59,6 +62,11 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo
                     {
                         firmwares.Add(firmware);
                     }
+                }
+                }
+                catch (Exception e)
+                {
+                    new Logger().Error($"{directory} {e.Message}");
                 }
             }
 
