@@ -70,8 +70,8 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.Exte
 		public override bool HasResult => false;
 
 		/// <summary>
-		/// Returns null on any failure, including cancellation, so callers must handle a missing
-		/// weight rather than an exception.
+		/// Returns null on any failure but a lost connection, including cancellation, so callers
+		/// must handle a missing weight; a ConnectorException is passed on.
 		/// </summary>
 		public async Task<Weight> GetAdjustmentWeightAsync(CancellationToken cancellationToken)
 		{
@@ -89,7 +89,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.Exte
 					return new Weight(decimal.Parse(data[1], NumberStyles.Any, CultureInfo.InvariantCulture), data[2].ToUnit());
 				}, "M19").ExecuteAsync(cancellationToken);
 			}
-			catch (Exception)
+			catch (Exception e) when (!(e is Connector.ConnectorException))
 			{
 				return null;
 			}

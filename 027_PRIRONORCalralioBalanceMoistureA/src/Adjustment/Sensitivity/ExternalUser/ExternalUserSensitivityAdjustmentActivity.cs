@@ -28,7 +28,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Adjustment.Sensitivity.Exte
 				ExternalSensitivityAdjustmentSettings targetSettings = Settings;
 
 				// This call can pass null on a failed read, because GetAdjustmentWeightAsync
-				// swallows its own errors.
+				// swallows its own errors other than a lost connection.
 				targetSettings.SetNewReferenceWeight(await ((IExtUserSensitivityAdjustment)Adjustment).GetAdjustmentWeightAsync(cancellationToken));
 			}
 			catch (ConnectorException)
