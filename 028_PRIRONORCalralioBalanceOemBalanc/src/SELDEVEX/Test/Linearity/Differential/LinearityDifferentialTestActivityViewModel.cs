@@ -52,6 +52,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Linearity.Differen
                         Content = Text.CancelConfirmationMessage,
                     }, async r =>
                     {
+                        try
+                        {
                         if (r.Confirmed)
                         {
 
@@ -61,6 +63,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.SELDEVEX.Test.Linearity.Differen
                             // that its defaults are in place.
                             await ResetToModelValuesAgain();
                         }
+                        }
+                        catch (Exception exception) { Logger.Error(exception); }
                     });
                 }
                 else
