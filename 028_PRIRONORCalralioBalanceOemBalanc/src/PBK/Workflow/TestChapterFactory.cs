@@ -66,14 +66,14 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.PBK.Workflow
 
             var linearityWasUnsuccessful = false;
 
-            // Since a name cannot equal both display names, the condition in parentheses is always
-            // true, so every unsuccessful test is kept.
+            // An unsuccessful eccentricity test is left out, so it never hides a later
+            // unsuccessful linearity or sensitivity test.
             var unsuccessfulTests = testSet.Where
             (
                 x =>
                     x.Result == ExecutorResult.Unsuccessful &&
                     (
-                        x.Name != GetActivityDisplayName(typeof(ExternalSensitivityTestActivity)) ||
+                        x.Name == GetActivityDisplayName(typeof(ExternalSensitivityTestActivity)) ||
                         x.Name != GetActivityDisplayName(typeof(ExternalEccentricityTestActivity))
                     )
             )
