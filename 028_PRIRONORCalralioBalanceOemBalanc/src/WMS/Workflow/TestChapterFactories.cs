@@ -62,9 +62,9 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMS.Workflow
             var chapter = new Chapter();
             chapter.Name = Calralio.Balance.Properties.Text.Adjustments;
             var isFirstTestSectionWithTolFailedWorkflowItemLinearity = false;
-            // The name condition is true for every item, since no name equals both display names,
-            // so every MeasureFail item is kept.
-            var failedTests = testSet.Where(x => x.Result == ExecutorResult.MeasureFail && (x.Name != GetActivityDisplayName(typeof(ExternalSensitivityTestActivity)) || x.Name != GetActivityDisplayName(typeof(ExternalEccentricityTestActivity)))).ToList();
+            // A failed eccentricity test is left out, so it never hides a later failed linearity
+            // or sensitivity test.
+            var failedTests = testSet.Where(x => x.Result == ExecutorResult.MeasureFail && (x.Name == GetActivityDisplayName(typeof(ExternalSensitivityTestActivity)) || x.Name != GetActivityDisplayName(typeof(ExternalEccentricityTestActivity)))).ToList();
             
             // No failed test gives a named but empty chapter.
             if (failedTests.Count == 0)
