@@ -54,8 +54,8 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.WMF.Workflow
             var chapter = new Chapter();
             chapter.Name = Calralio.Balance.Properties.Text.Adjustments;
             var isFirstTestSectionWithTolFailedWorkflowItemLinearity = false;
-            // The name condition is always true, so any MeasureFail item counts.
-            var failedTests = testSet.Where(x => x.Result == ExecutorResult.MeasureFail && (x.Name != GetActivityDisplayName(typeof(ExternalSensitivityJalratoTestActivity)) || x.Name != GetActivityDisplayName(typeof(ExternalEccentricityJalratoTestActivity)))).ToList();
+            // A failed eccentricity test is left out; any other MeasureFail item counts.
+            var failedTests = testSet.Where(x => x.Result == ExecutorResult.MeasureFail && (x.Name == GetActivityDisplayName(typeof(ExternalSensitivityJalratoTestActivity)) || x.Name != GetActivityDisplayName(typeof(ExternalEccentricityJalratoTestActivity)))).ToList();
             if (failedTests.Count == 0)
             {
                 return chapter;
