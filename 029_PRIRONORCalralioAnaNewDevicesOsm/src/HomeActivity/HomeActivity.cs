@@ -253,6 +253,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.HomeActivity
                 // The order matters when it fails: the properties already assigned keep their new
                 // values, and the later ones keep their previous values.
                 InstrumentInfo = await _deviceCommunication.GetInstrumentInfoAsync(cancellationToken);
+                _dsmDevice = _core.Context?.DsmDevice;
 
                 // The unboxing casts require the device to return a boxed int. Any other type
                 // throws InvalidCastException, which the catch below does not handle, so the
