@@ -148,7 +148,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity.General
 							{
 								Result = ExecutorResult.Failed_internal_error;
 								State = LinearityState.Results_finished;
-								await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+								await _semaphore.WaitAsync(cancellationToken);
 							}
 						}
 						else if (Adjustment.ExecutorResult == ExecutorResult.Failed_timeout)
@@ -157,7 +157,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Linearity.General
 							ZeroFailed = true;
 							Result = ExecutorResult.Failed_timeout;
 							State = LinearityState.Results_finished;
-							await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+							await _semaphore.WaitAsync(cancellationToken);
 						}
 						else
 						{
