@@ -128,8 +128,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx.Adjustment.Sensitivit
                 }
                 else
                 {
-                    // Result stays Success while the state carries the error.
-                    Result = ExecutorResult.Success;
+                    Result = ExecutorResult.Error;
                     State = SensitivityAdjustmentState.Error;
                     ErrorState = ErrorState.UnknownError;
                 }
