@@ -213,7 +213,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt
                 result.AppendParameter(new TranslatableParameter { Key = "Balance:CellId", Value = CellId != null ? CellId + StatusFromBool(CellIdIsOk) : "Balance:NotReadable" });
                 if (HasTerminal) {
                     result.AppendParameter(new Parameter { Key = "DaVinci:TerminalType", Value = TerminalModelDesignation + StatusFromBool(TerminalModelIsOk) });
-                    result.AppendParameter(new Parameter { Key = "DaVinci:TerminalTdnr", Value = TerminalTdnr + StatusFromBool(TerminalTdnr.IsValidProductTdnr) });
+                    result.AppendParameter(new Parameter { Key = "DaVinci:TerminalTdnr", Value = TerminalTdnr + StatusFromBool(TerminalTdnr != null && TerminalTdnr.IsValidProductTdnr) });
                     result.AppendParameter(new Parameter { Key = "DaVinci:TerminalSerialNumber", Value = TerminalSerialNumber + StatusFromBool(string.IsNullOrEmpty(TerminalSerialNumber) == false) });
                     result.AppendParameter(new Parameter { Key = "Balance:LcdType", Value = LcdType });
                     result.AppendParameter(new Parameter { Key = "Balance:TerminalMemoryBadDataBlocks", Value = TerminalMemoryBadBlocks });
