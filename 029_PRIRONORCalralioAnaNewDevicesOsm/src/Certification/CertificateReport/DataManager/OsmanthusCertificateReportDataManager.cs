@@ -21,10 +21,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
     public class OsmanthusCertificateReportDataManager : IOsmanthusCertificateReportDataManager, IUniqueExtension
     {
         /// <summary>
-        /// This field is static, so every instance overwrites it with the device of the most
-        /// recently constructed manager.
+        /// Per instance, so each instance reads the reports of its own device.
         /// </summary>
-        private static string _deviceId;
+        private readonly string _deviceId;
         private readonly ICustomerReportFileHandler _customerReportFileHandler;
 
         private static TypeOfReport _typeOfReport
@@ -62,8 +61,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
             }
         };
         /// <summary>
-        /// These result maps only grow, because entries are added once per test and nothing in the
-        /// class clears them.
+        /// These result maps are cleared at the start of each check, and entries are added once per
+        /// test.
         /// </summary>
         private readonly Dictionary<CertificateWorkflowSection, IReadOnlyDictionary<OsmanthusTest, ICustomerReportItem>> _testResults = new Dictionary
             <CertificateWorkflowSection, IReadOnlyDictionary<OsmanthusTest, ICustomerReportItem>>
@@ -94,6 +93,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.CertificateRep
             // The report type has to be set first because the suspended check and
             // GetActCustomerReport both act on the current type.
             _customerReportFileHandler.SetActTypeOfCustomerReport(TypeOfReport.RawData);
+            foreach (var results in _testResults.Values)
+            {
+                ((Dictionary<OsmanthusTest, ICustomerReportItem>) results).Clear();
+            }
             if (_customerReportFileHandler.WasSuspended())
             {
                 var lastWorkflowElement = new OsmanthusCertificateReport(_customerReportFileHandler.GetActCustomerReport())
