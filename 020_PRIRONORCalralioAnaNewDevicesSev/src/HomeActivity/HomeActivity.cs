@@ -215,6 +215,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.HomeActivity
 			try
 			{
 				InstrumentInfo = await _deviceCommunication.GetInstrumentInfoAsync(cancellationToken);
+				_dsmDevice = _core.Context?.DsmDevice;
 				IsUpdated = true;
 			}
 			catch (CommandFailedException)
