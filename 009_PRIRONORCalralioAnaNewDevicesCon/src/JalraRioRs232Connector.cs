@@ -93,7 +93,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
                                                         
                             // The port name is read from the registry key under the entity's PnP
                             // id, with an empty string as the default value.
-                            string portName = Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Enum\\" + pnpDeviceId + "\\Device Parameters", "PortName", "").ToString();                            
+                            string portName = Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\System\\CurrentControlSet\\Enum\\" + pnpDeviceId + "\\Device Parameters", "PortName", "")?.ToString() ?? "";                            
 
                             // Only ports whose caption names the ELTIMA virtual serial port are
                             // collected.
