@@ -138,7 +138,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.SevenServiceRs232Connector
                     // PortName defaults to an empty string when that value is absent.
                     var classKey = @"HKEY_LOCAL_MACHINE\System\CurrentControlSet\Enum\" + deviceId
                                        + @"\Device Parameters";
-                    var portName = Registry.GetValue(classKey, "PortName", string.Empty).ToString();
+                    var portName = Registry.GetValue(classKey, "PortName", string.Empty)?.ToString() ?? string.Empty;
 
                     // Look only for ports which are connected over com0com. 
                     if (caption.Contains("com0com"))
