@@ -93,10 +93,10 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Adjustment.Sensitivity.Extern
 
 				return retVal;
 			}
-			catch (System.Exception)
+			catch (System.Exception e) when (!(e is Connector.ConnectorException))
 			{
-				// Any failure, including cancellation or a parse error, gives null. Callers must
-				// handle null instead of catching an exception.
+				// Any failure but a lost connection, including cancellation or a parse error, gives
+				// null. Callers must handle null; a ConnectorException is passed on.
 				return null;
 			}
 		}
