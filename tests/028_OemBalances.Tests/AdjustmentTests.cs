@@ -47,6 +47,28 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
         }
 
         /// <summary>
+        /// The WMS service linearity cannot zero the pan the operator left a weight on and waits with its result; a Reset
+        /// there takes the adjustment back to its start.
+        /// </summary>
+        [Fact]
+        public async Task WmsLinearityAdjustmentThatCannotZero_ResetGoesBackToTheStart()
+        {
+            using (var program = WmsProgram())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Calralio.Balance.Adjustment.Linearity.General.GeneralLinearityAdjustmentActivity>();
+                program.Instrument.LoadGram = 110m;
+
+                var run = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+                activity.Reset();
+                await run;
+
+                Assert.Equal(LinearityState.AwaitingStart, activity.State);
+            }
+        }
+
+        /// <summary>
         /// The JALRATO linearity screen of a WMS module (one built-in weight: external methods only) runs the balance's
         /// adjustment ("XP0605") of the method the balance is set to (block 7: 0, five points), as the operator chose it,
         /// each step once the operator has loaded the next weight.

@@ -275,7 +275,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
                             {
                                 Result = ExecutorResult.Aborted;
                                 State = LinearityState.ReadyToFinish;
-                                await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+                                await _semaphore.WaitAsync(cancellationToken);
                             }
                         }
                         else if (Adjustment.ExecutorResult == ExecutorResult.ZeroFailed)
@@ -283,7 +283,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment
                             ZeroFailed = true;
                             Result = ExecutorResult.ZeroFailed;
                             State = LinearityState.ReadyToFinish;
-                            await _semaphore.WaitAsync(_subTaskCancellationToken.Token);
+                            await _semaphore.WaitAsync(cancellationToken);
                         }
                         else if (_asyncRequest == AsyncRequest.Reset && State == LinearityState.ReadyToFinish)
                         {
