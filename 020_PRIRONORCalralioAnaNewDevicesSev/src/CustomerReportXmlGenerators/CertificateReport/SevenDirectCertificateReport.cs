@@ -124,9 +124,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.CustomerReportX
             {
                 var lastResultsIndex = 0;
 
-                // A start index is recorded when the loop reaches it or when it is the last child. If a Picture is
-                // followed by a Header that is the last child, the start points past the loop and
-                // is never added.
+                // A start index is recorded when the loop reaches it. A start on the last child, such
+                // as a Header after a Picture, lies past the loop and is added after it.
                 for (int lastIndex = ContentItem.getNoOfChildren() - 1, i = lastResultsIndex; i < lastIndex; i++)
                 {
                     if (i == lastResultsIndex)
