@@ -63,6 +63,12 @@ namespace ServiceInterface.Tests
         }
 
         [Fact]
+        public void ServerKeyIsNotEmbeddedInTheAssembly()
+        {
+            Assert.DoesNotContain("ServiceInterface.Proto.server.key", typeof(Device).Assembly.GetManifestResourceNames());
+        }
+
+        [Fact]
         public void SessionTokenIsAcceptedForServiceMode()
         {
             _device.OpenSession();
