@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -79,6 +80,24 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
 
                 Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
                 Assert.Equal(12.5, program.Instrument.Properties["Device.Sensor1.ActiveTime"].ValueDouble);
+            }
+        }
+
+        [Fact]
+        public async Task DSensSetCounters_TheStepIsDoneOnlyOnceItsRecordIsWritten()
+        {
+            using (var program = new Program())
+            {
+                var records = new RecordLog();
+                ((Calralio.Core.Record.RecordService)program.Container.GetInstance<Calralio.Record.IRecordService>()).AddProcessor(records);
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<Data.DSensor.SetCounters.SetCountersActivity>();
+
+                activity.PropertiesToModify.Single().List.Single().NewValue = "1";
+                await activity.Execute();
+
+                Assert.Equal(ModifyMultipleDataState.ReadyToFinish, activity.State);
+                Assert.Contains(typeof(Data.DSensor.SetCounters.SetCountersActivity).FullName, records.Types);
             }
         }
 
@@ -202,6 +221,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
                 Assert.Equal(Program.SerialNumber, program.Instrument.Properties["Service.Paired.InstrumentSNR"].ValueString);
                 Assert.Equal(Program.Model, program.Instrument.Properties["Service.Paired.InstrumentType"].ValueString);
                 Assert.True(program.Instrument.Properties["FactoryReset"].ValueBoolean);
+            }
+        }
+
+        private sealed class RecordLog : Calralio.Core.Record.IRecordProcessor
+        {
+            public List<string> Types { get; } = new List<string>();
+
+            public Task ProcessAsync(Calralio.Record.Record record, string deviceSerialNumber)
+            {
+                Types.Add(record.Type);
+                return Task.FromResult(0);
             }
         }
     }

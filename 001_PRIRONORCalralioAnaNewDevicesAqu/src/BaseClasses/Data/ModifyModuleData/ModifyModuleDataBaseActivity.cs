@@ -201,10 +201,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyModule
         /// <summary>
         /// Creating the Record
         /// </summary>
-        protected override async void CreateRecord()
+        protected override async Task CreateRecord()
         {
-            // async void: the records are written after the caller has already returned, and
-            // failures other than the device lookup are not seen by the caller.
+            // Awaited by Execute: the records are written before it returns, and failures other
+            // than the device lookup reach it.
             foreach(var propertyList in this._propertiesToModify)
             {
                 Device newDevice;

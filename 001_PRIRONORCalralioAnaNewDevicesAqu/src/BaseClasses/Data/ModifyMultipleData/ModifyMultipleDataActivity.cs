@@ -186,9 +186,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultip
                 await UpdateProperties(CancellationTokenSource.Token);
 
                 Result = ExecutorResult.Completed;
-                // CreateRecord is async void, so it is not awaited and its exceptions do not reach
-                // this catch.
-                CreateRecord();
+                // The record is awaited, so its exceptions reach this catch.
+                await CreateRecord();
 
                 State = ModifyMultipleDataState.ReadyToFinish;
             }
@@ -217,9 +216,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyMultip
         }
 
         /// <summary>
-        /// Not awaited by Execute; the record finishes only after the registry lookup returns.
+        /// Awaited by Execute; the record finishes only after the registry lookup returns.
         /// </summary>
-        protected virtual async void CreateRecord()
+        protected virtual async Task CreateRecord()
         {
             string customerId = _core.Context.DsmDevice.DsmCustomer.Id;
             Device device = null;

@@ -80,10 +80,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.Burette.SetVolume
     }
 
     /// <summary>
-    /// Runs as async void, so the caller does not wait for the record, and any exception here is
-    /// not returned to the caller.
+    /// Awaited by Execute, so any exception here is returned to the caller.
     /// </summary>
-    protected override async void CreateRecord()
+    protected override async Task CreateRecord()
     {
       foreach (IDevicePropertiesBaseList list in PropertiesToModify)
       {

@@ -4,6 +4,7 @@ using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication;
 using PRIRONOR.Calralio.DSM.Arm.V1;
 using PRIRONOR.Calralio.Record;
 using System.Linq;
+using System.Threading.Tasks;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters.ResetCounters
 {
@@ -69,7 +70,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters.Res
         /// <summary>
         /// Creates and records a result that lists which counters were selected for clearing.
         /// </summary>
-        protected override void CreateRecord()
+        protected override Task CreateRecord()
         {
             // Start record, need to do this for every record
 
@@ -97,6 +98,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.Counters.Res
 
             // Used result part, so finish it.
             _recordService.FinishRecord();
+            return Task.CompletedTask;
         }
     }
 }

@@ -223,11 +223,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.ModifyModule
 
         // Intended to be called when the ModifyModuleData Workflow completed.  At that time
         // additional customer report information can written to the customer report xml file.
-        protected override void CreateRecord()
+        protected override async Task CreateRecord()
         {
             // The service record is written first; the customer report entries are added on top of
             // it.
-            base.CreateRecord();
+            await base.CreateRecord();
 
             if (_needsCustomerReportEntry)
             {
