@@ -11,8 +11,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Tests
 {
     /// <summary>
     /// The core as the connectors and the device communication see it: the connection a connector
-    /// found, its state, the signed-in user and the device info, and a disconnect that closes the
-    /// connection as the core does. Everything else is not used by the parts under test.
+    /// found, its state, the signed-in user, the device info and the DSM device (none unless set), and a
+    /// disconnect that closes the connection as the core does. Everything else is not used by the parts under test.
     /// </summary>
     public sealed class TestCore : ICore, IContext, IDsmSession, IDsmUser
     {
@@ -69,7 +69,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Tests
         public Task ConnectAsync(CancellationToken cancellationToken, IConnector connector) => throw new NotSupportedException();
         public Task UnloadDeviceAsync(CancellationToken cancellationToken) => throw new NotSupportedException();
         public void UpdateCoreState() => throw new NotSupportedException();
-        public IDsmDevice DsmDevice => throw new NotSupportedException();
+        public IDsmDevice DsmDevice { get; set; }
         public IDevice Device => throw new NotSupportedException();
         public IDeviceInfoExclusionList DeviceInfoExclusionList => throw new NotSupportedException();
         public IAdditionalInfoDictionaries AdditionalInfoDictionaries => throw new NotSupportedException();

@@ -214,13 +214,13 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Checklist.ModuleChec
                 {
                     if (checkup is ISingleModuleChecklist checklist)
                     {
-                        var customerId = Core.Context.DsmDevice.DsmCustomer.Id;
                         Device device;
 
-                        // A failed device lookup is swallowed, and the record is still finished
-                        // with a null device.
+                        // A failed device lookup, or a context without a DSM device or customer, is
+                        // swallowed, and the record is still finished with a null device.
                         try
                         {
+                            var customerId = Core.Context.DsmDevice.DsmCustomer.Id;
                             device = await _armService.GetDeviceAsync(customerId, checklist.ModuleData.SerialNumber);
                         }
                         catch
