@@ -159,10 +159,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Data.SerialNumber
 				_recordService.FinishRecord(null);
 				return;
 			}
-			var dsmCustomerId = _core.Context.DsmDevice.DsmCustomer.Id;
 			Device device = null;
 			try
 			{
+				var dsmCustomerId = _core.Context.DsmDevice.DsmCustomer.Id;
 				device = await _armService.GetDeviceAsync(dsmCustomerId, _serialNumber);
 			}
 			catch
