@@ -145,6 +145,21 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Tests
         }
 
         [Fact]
+        public async Task LoadModelType_TheScreenTellsThatTheInstrumentDoesNotMatchItsDsmRecord()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Properties[ProtobufInstrument.Aquarius.ModelTypeProperty] = new Evteto.MProperty { ValueString = "EVA C1" };
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Data.ModelType.LoadModelTypeActivity>();
+
+                var screen = (Data.ModelType.LoadModelTypeActivityViewModel)screens[activity];
+                Assert.Equal(Properties.AquariusText.DeviceDoesNotMatchDsmEntry, screen.Instruction.Text);
+            }
+        }
+
+        [Fact]
         public async Task SoftwareUpdate_StartsTheChosenPackageOnTheInstrument()
         {
             using (var program = new Program())

@@ -99,7 +99,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ModelType
             var property = new ModelTypeProperty(PropertyName, AquariusModel.EvaV3, currentValue);
             SingleStringProperty = new SingleEnumProperty(property);
             Result = ExecutorResult.Error;
-            State = ModifyDataState.Finished;
+            State = ModifyDataState.Error;
             ErrorDetails = errorDetails;
         }
     }
