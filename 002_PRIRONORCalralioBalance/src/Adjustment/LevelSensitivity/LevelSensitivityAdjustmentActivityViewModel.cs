@@ -219,19 +219,19 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.LevelSensitivity
                             case LevelSensitivityAdjustmentState.Awaiting_WeightCenter_LoadRead:
                                 return new Instruction(Text.WaitingForStabilityInstruction);
                             case LevelSensitivityAdjustmentState.Awaiting_WeightLeftFront_Load:
-                                return new Instruction(string.Format(Text.PlacetestloadCenterpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
+                                return new Instruction(string.Format(Text.PlacetestloadLeftfrontpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
                             case LevelSensitivityAdjustmentState.Awaiting_WeightLeftFront_LoadRead:
                                 return new Instruction(Text.WaitingForStabilityInstruction);
                             case LevelSensitivityAdjustmentState.Awaiting_WeightLeftRear_Load:
-                                return new Instruction(string.Format(Text.PlacetestloadCenterpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
+                                return new Instruction(string.Format(Text.PlacetestloadLeftrearpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
                             case LevelSensitivityAdjustmentState.Awaiting_WeightLeftRear_LoadRead:
                                 return new Instruction(Text.WaitingForStabilityInstruction);
                             case LevelSensitivityAdjustmentState.Awaiting_WeightRightFront_Load:
-                                return new Instruction(string.Format(Text.PlacetestloadCenterpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
+                                return new Instruction(string.Format(Text.PlacetestloadRightfrontpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
                             case LevelSensitivityAdjustmentState.Awaiting_WeightRightFront_LoadRead:
                                 return new Instruction(Text.WaitingForStabilityInstruction);
                             case LevelSensitivityAdjustmentState.Awaiting_WeightRightRear_Load:
-                                return new Instruction(string.Format(Text.PlacetestloadCenterpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
+                                return new Instruction(string.Format(Text.PlacetestloadRightrearpan, _activity.ReferenceWeight.ToString(_activity.DisplayUnit, true), _activity.DisplayUnit.LocaleInvariantAbbreviation()));
                             case LevelSensitivityAdjustmentState.Awaiting_WeightRightRear_LoadRead:
                                 return new Instruction(Text.WaitingForStabilityInstruction);
 
