@@ -48,7 +48,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivi
 
 		protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
 		{
-			// Initialization only goes ahead while the core is performing auto-detect mode; in any
+			// Initialization only goes ahead while the core is connected to the balance; in any
 			// other state the activity asks for a connection.
 			if (_core.CoreState != CoreState.Connected)
 			{
