@@ -49,7 +49,7 @@ namespace PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalServiceSensit
 
         protected override async Task OnInitializeAsync(CancellationToken cancellationToken)
         {
-            // Requires the core to be performing auto-detect mode; in any other state a connection
+            // Requires the core to be connected to the balance; in any other state a connection
             // is required.
             if (_core.CoreState != CoreState.Connected)
             {
