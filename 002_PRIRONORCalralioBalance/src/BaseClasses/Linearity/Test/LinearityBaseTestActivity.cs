@@ -281,8 +281,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test {
             {
                 // Any failure aborts the run, clears results and settings, and returns to the
                 // start state before rethrowing.
-                this.Result = ExecutorResult.Abort;
                 this.ResetInternal();
+                this.Result = ExecutorResult.Abort;
                 this.State = LinearityTestState.AwaitingSettingsConfirmation;
                 // Cancellation is not reported as an instrument error; every other exception shows
                 // InstrumentBusy.
