@@ -63,5 +63,17 @@ namespace PRIRONOR.Calralio.Balance.Tests
 
             Assert.Equal(ExecutorResult.Aborted, activity.Result);
         }
+
+        [Fact]
+        public async Task TestResetOnItsSettingsPageAndLeftIsNotPassed()
+        {
+            var activity = CreateActivity();
+            var screen = await StartScreenAsync(activity);
+
+            screen.ResetCommand.Execute();
+            await activity.CancelAsync();
+
+            Assert.Equal(ExecutorResult.NotAvailable, activity.Result);
+        }
     }
 }

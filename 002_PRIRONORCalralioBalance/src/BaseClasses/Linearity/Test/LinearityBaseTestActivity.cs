@@ -267,7 +267,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test {
                         // cleared. Unlike Reset, it keeps the current settings and does not
                         // restore defaults.
                         await this.CreateRecord(cancellationToken);
-                        this.Result = ExecutorResult.Success;
+                        this.Result = ExecutorResult.None;
                         this.ErrorState = PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.ErrorState.NoError;
                         this.PendingIssueProvider.ClearIssues();
                         this.LTestResult.Reset(this.Settings.MaxCapacity, this.Settings.TestWeight, this.Settings.Tolerance, this.Settings.MeasurementUnit);
@@ -334,7 +334,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test {
         /// </summary>
         protected virtual void ResetInternal()
         {
-            this.Result = ExecutorResult.Success;
+            this.Result = ExecutorResult.None;
             this.ErrorState = PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.ErrorState.NoError;
             this.PendingIssueProvider.ClearIssues();
             // The results are reset before the settings, so they take the settings in effect
