@@ -5,6 +5,8 @@ using System.Threading;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
+using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
+using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Sics;
 using SicsBalance;
 using Xunit;
@@ -60,6 +62,20 @@ namespace PRIRONOR.Calralio.Balance.Tests
 
             Assert.Equal(ExecutorResult.Failed, adjustment.Result);
             Assert.Equal(EErrorType.Failed, adjustment.ErrorType());
+            Assert.Empty(_balance.AdjustmentHistory);
+        }
+
+        [Fact]
+        public async Task BalanceRefusingTheExternalServiceAdjustmentWithoutTheWeightOnThePanEndsItInError()
+        {
+            _balance.Tigris = true;
+            var adjustment = new ExternalServiceSensitivityBaseAdjustment(_processor, Fake<IBalance>.Create(new Dictionary<string, Func<object[], object>>()),
+                Fake<IBalanceModeManager>.Create(new Dictionary<string, Func<object[], object>>())) { ReferenceWeight = new Weight(100m) };
+
+            await adjustment.Execute(CancellationToken.None);
+
+            Assert.Equal(EErrorType.Failed, adjustment.ErrorType());
+            Assert.Equal(ExecutorResult.Error, adjustment.Result);
             Assert.Empty(_balance.AdjustmentHistory);
         }
     }

@@ -62,11 +62,12 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
             }
             catch (CommandFailedException ex)
             {
-                // An XP0601 rejection with the single item "I" returns with Result still
-                // Undefined, unlike the message-based "I" case below, which sets Error.
+                // An XP0601 rejection with the single item "I" ends the run as an error, as the
+                // message-based "I" case below does.
                 if (ex.Response.ResponseCode == "XP0601" && ex.Response.Data.Count == 1 && ex.Response.Data[0] == "I")
                 {
                     TypeOfError = EErrorType.Failed;
+                    Result = ExecutorResult.Error;
                     return;
                 }
 
