@@ -85,6 +85,31 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
         }
     }
 
+    public class CompactExternalServiceAdjustmentTests
+    {
+        /// <summary>
+        /// From the menu with its screen made as the shell makes it: Reset leaves the AxMxUmx external service adjustment
+        /// idle (not started), and Proceed starts it again with the confirmation of its settings.
+        /// </summary>
+        [Fact]
+        public async Task CompactExternalServiceAdjustment_ResetAndProceed_AwaitsTheConfirmationOfItsSettingsAgain()
+        {
+            using (var program = new Program("AX26"))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<AxMxUmx.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivity>();
+                var screen = (AxMxUmx.Adjustment.Sensitivity.ExternalService.ExternalServiceSensitivityAdjustmentActivityViewModel)screens[activity];
+
+                screen.ResetCommand.Execute();
+                Assert.Equal(SensitivityAdjustmentState.NotStarted, activity.State);
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(SensitivityAdjustmentState.AwaitingSettingsConfirmation, activity.State);
+            }
+        }
+    }
+
     public class StandardAdjustmentTests
     {
         /// <summary>

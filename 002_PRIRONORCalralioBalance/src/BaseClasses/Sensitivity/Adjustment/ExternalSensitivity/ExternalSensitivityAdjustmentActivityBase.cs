@@ -132,7 +132,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
 
     public void Start()
     {
-      if (State != SensitivityAdjustmentState.Initial)
+      if (State != SensitivityAdjustmentState.NotStarted)
       {
         throw new InvalidOperationException();
       }
