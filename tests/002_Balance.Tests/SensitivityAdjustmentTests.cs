@@ -3,9 +3,11 @@ using System.Collections.Generic;
 using System.IO.Ports;
 using System.Threading;
 using System.Threading.Tasks;
+using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.ExternalServiceSensitivity;
 using PRIRONOR.Calralio.Balance.Adjustment.Sensitivity.InternalUserSensitivity;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment;
 using PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalSensitivity;
+using PRIRONOR.Calralio.Balance.Specification;
 using PRIRONOR.Calralio.Balance.Weighing;
 using PRIRONOR.Calralio.Sics;
 using SicsBalance;
@@ -77,6 +79,34 @@ namespace PRIRONOR.Calralio.Balance.Tests
             Assert.Equal(EErrorType.Failed, adjustment.ErrorType());
             Assert.Equal(ExecutorResult.Error, adjustment.Result);
             Assert.Empty(_balance.AdjustmentHistory);
+        }
+
+        [Fact]
+        public async Task RepeatAfterTheExternalServiceAdjustmentReturnsToItsSettingsConfirmation()
+        {
+            _balance.Tigris = true;
+            _balance.LoadGram = 100m;
+            var none = new Dictionary<string, Func<object[], object>>();
+            var specification = Fake<ISensitivitySpecification>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["get_Unit"] = a => Unit.Gram, ["get_Capacity1"] = a => new Weight(200m), ["get_ReferenceWeight"] = a => new Weight(100m), ["get_Tolerance"] = a => new Weight(0.1m), ["get_WeightClassString"] = a => "E2",
+            });
+            var balance = Fake<IBalance>.Create(new Dictionary<string, Func<object[], object>> { ["GetDefinitionUnitAsync"] = a => Task.FromResult(Unit.Gram) });
+            var activity = new ExternalServiceSensitivityAdjustmentActivity(balance, new ExternalServiceSensitivityBaseAdjustment(_processor, balance, Fake<IBalanceModeManager>.Create(none)),
+                Fake<IBalanceModeManager>.Create(none),
+                Fake<ITestSpecificationProvider>.Create(new Dictionary<string, Func<object[], object>> { ["GetSensitivitySpecification"] = a => Task.FromResult(specification) }),
+                new RecordSpy(), Fake<ICore>.Create(new Dictionary<string, Func<object[], object>> { ["get_CoreState"] = a => CoreState.Connected }));
+            await activity.InitializeAsync();
+            var ready = new TaskCompletionSource<bool>();
+            activity.PropertyChanged += (s, e) => { if (activity.State == SensitivityAdjustmentState.ReadyToFinish) ready.TrySetResult(true); };
+
+            var run = activity.StartAsync();
+            Assert.Same(ready.Task, await Task.WhenAny(ready.Task, Task.Delay(10000)));
+            Assert.Equal(ExecutorResult.Ok, activity.Result);
+            activity.Repeat();
+            await run;
+
+            Assert.Equal(SensitivityAdjustmentState.AwaitingSettingsConfirmation, activity.State);
         }
     }
 }

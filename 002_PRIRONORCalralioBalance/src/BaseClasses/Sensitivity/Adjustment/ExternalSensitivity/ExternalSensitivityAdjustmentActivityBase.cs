@@ -150,9 +150,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
         return;
       }
       base.Reset();
-      // If the base reset returns to Initial, the activity goes straight back to settings
+      // If the base reset returns to Activated, the activity goes straight back to settings
       // confirmation with fresh defaults.
-      if (State == SensitivityAdjustmentState.Initial)
+      if (State == SensitivityAdjustmentState.Activated)
       {
         State = SensitivityAdjustmentState.AwaitingSettingsConfirmation;
         Settings.ResetToDefaults();
@@ -162,7 +162,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
     public override void Repeat()
     {
       base.Repeat();
-      if (State == SensitivityAdjustmentState.Initial)
+      if (State == SensitivityAdjustmentState.Activated)
       {
         State = SensitivityAdjustmentState.AwaitingSettingsConfirmation;
       }
