@@ -573,9 +573,9 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         {
             try
             {
-                // Only Off starts the test and only ReadyToFinish finishes it. In every other
-                // state the command does nothing, which matches CanProceed.
-                if (_activity.State == HooverActivityState.Off)
+                // Only AwaitingStart starts the test and only ReadyToFinish finishes it. In every
+                // other state the command does nothing, which matches CanProceed.
+                if (_activity.State == HooverActivityState.AwaitingStart)
                 {
                     await _activity.StartAsync();
                 }
@@ -596,14 +596,14 @@ namespace PRIRONOR.Calralio.Balance.Diagnostics.Hoover
         }
 
         /// <summary>
-        /// Finishing is allowed regardless of the inputs. Starting requires state Off, no
+        /// Finishing is allowed regardless of the inputs. Starting requires state AwaitingStart, no
         /// validation errors on the site, path, comment and volume fields, and no settings error
         /// for the current mode.
         /// </summary>
         public bool CanProceed()
         {
             return _activity.State == HooverActivityState.ReadyToFinish ||
-                   (_activity.State == HooverActivityState.Off && GetErrors("Room") == null &&
+                   (_activity.State == HooverActivityState.AwaitingStart && GetErrors("Room") == null &&
                     GetErrors("Floor") == null && GetErrors("Building") == null && GetErrors("City") == null &&
                     GetErrors("Country") == null && GetErrors("Path") == null && GetErrors("Floor") == null &&
                     GetErrors("Comment") == null && GetErrors("InfoSignalVolume") == null &&
