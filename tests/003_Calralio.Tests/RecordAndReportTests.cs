@@ -136,6 +136,26 @@ namespace PRIRONOR.Calralio.Tests
         }
 
         [Fact]
+        public void XmlKeepsAmpersandsAndAngleBracketsOfTitlesAndValues()
+        {
+            var report = new CustomerReport();
+            report.addItemToMetaData(new ReportText("Customer", "Customer <name>", "Smith & Sons"));
+            report.addItemToLastPage(new ReportText("Remark", "", "Load < 5 g"));
+            string file = Path.GetTempFileName();
+            try
+            {
+                new XmlGenerator(file, report).generateReport();
+                XElement xml = XElement.Load(file);
+                Assert.Equal(new[] { "Customer <name>", "Smith & Sons" }, xml.Element("CustomerReportMetaData").Element("Text").Elements().Select(e => e.Value));
+                Assert.Equal("Load < 5 g", xml.Element("LastPage").Element("Text").Value);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ReportAreasAreFixedAndHiddenAreasAreNotWritten()
         {
             var report = Report();

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Security;
 using System.Collections.Generic;
 using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.CustomerReportFunctions.Interfaces;
@@ -233,9 +234,9 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
 
         protected virtual void writeSingleLineElement(ICustomerReportItem customerReportItem, string Prefix, string Postfix, ref StreamWriter ioStream)
         {
-            // Values, titles and attribute texts are written as they are, with no escaping, so
-            // characters such as < or & in them go into the file unchanged.
-            ioStream.WriteLine(Prefix + "<" + getElementName(customerReportItem) + getAttributeListClassElement(customerReportItem, true) + ">" + customerReportItem.getValue() + "</" + getElementName(customerReportItem) + ">");
+            // Values and titles are XML-escaped, so characters such as < or & in them stay text;
+            // attribute texts are written as they are.
+            ioStream.WriteLine(Prefix + "<" + getElementName(customerReportItem) + getAttributeListClassElement(customerReportItem, true) + ">" + SecurityElement.Escape(customerReportItem.getValue()) + "</" + getElementName(customerReportItem) + ">");
         }
 
         /// <summary>
@@ -267,7 +268,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
         {
             if (hasTitle(customerReportItem))
             {
-                ioStream.WriteLine(Prefix + "<Title>" + customerReportItem.getTitle() + "</Title>");
+                ioStream.WriteLine(Prefix + "<Title>" + SecurityElement.Escape(customerReportItem.getTitle()) + "</Title>");
             }
         }
 
@@ -275,7 +276,7 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
         {
             if (customerReportItem.hasValue())
             {
-                ioStream.WriteLine(Prefix + "<Value" + getAttributeListForValueElement(customerReportItem) + ">" + customerReportItem.getValue() + "</Value>");
+                ioStream.WriteLine(Prefix + "<Value" + getAttributeListForValueElement(customerReportItem) + ">" + SecurityElement.Escape(customerReportItem.getValue()) + "</Value>");
             }
         }
 
