@@ -75,6 +75,21 @@ namespace PRIRONOR.Calralio.Checkweigher.Tests
             }
         }
 
+        [Fact]
+        public async Task Authentication_ProceedWaitsForARequestCode()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<AuthenticationActivity>();
+                var screen = (AuthenticationActivityViewModel)program.Core.RetrieveInstance<IViewModel>(typeof(AuthenticationActivityViewModel).FullName, "activity", activity);
+
+                Assert.False(screen.ProceedCommand.CanExecute());
+                screen.RequestCode = "3FA91C07";
+                Assert.True(screen.ProceedCommand.CanExecute());
+            }
+        }
+
         [Theory]
         [InlineData("3FA91C0")]
         [InlineData("3FA91C07A")]

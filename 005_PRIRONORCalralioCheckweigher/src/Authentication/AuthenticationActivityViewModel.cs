@@ -24,6 +24,9 @@ namespace PRIRONOR.Calralio.Checkweigher.Authentication
             // RequestCode is forwarded to the activity's property, so its setter's exceptions
             // presumably become validation errors that HasErrors reflects.
             RegisterProperty<string>(_activity, nameof(AuthenticationActivity.RequestCode));
+            // The initial empty code is validated at once, so Proceed stays disabled until a code
+            // is entered.
+            Validate(nameof(AuthenticationActivity.RequestCode));
 
             ProceedCommand = new DelegateCommand(Proceed, CanProceed);
 
@@ -106,7 +109,7 @@ namespace PRIRONOR.Calralio.Checkweigher.Authentication
 
         private bool CanProceed()
         {
-            // An initial empty code may carry no error, so this can be true before any code is
+            // The initial empty code carries an error, so this is false before a valid code is
             // entered.
             return !HasErrors;
         }
