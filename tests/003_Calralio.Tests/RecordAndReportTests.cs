@@ -156,6 +156,23 @@ namespace PRIRONOR.Calralio.Tests
         }
 
         [Fact]
+        public void XmlKeepsAngleBracketsOfMetadataAttributes()
+        {
+            var report = new CustomerReport();
+            report.addItemToMainContent(new Section("", "", "Measured conc <10e6 cells/mL>", "Conc", null));
+            string file = Path.GetTempFileName();
+            try
+            {
+                new XmlGenerator(file, report).generateReport();
+                Assert.Equal("Measured conc <10e6 cells/mL>", XElement.Load(file).Element("MainContent").Element("Section").Attribute("Label").Value);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void ReportAreasAreFixedAndHiddenAreasAreNotWritten()
         {
             var report = Report();

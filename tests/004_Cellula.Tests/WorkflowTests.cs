@@ -127,8 +127,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
                 await report.ProceedAsync();
                 await report.ProceedAsync();
 
-                // Read as text: the report writer puts the Cellula labels into attributes as they are, and some
-                // hold angle brackets.
+                // Read as text: the rows are matched by the attribute text the report writer puts into the file.
                 var certificate = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"Synerex Alnolor\LARS III\Export", TypeOfReport.PV_REPORT + ".xml"));
                 Assert.Contains("ReportType=\"CytoDirectPerformanceVerification\"", certificate);
                 Assert.Contains($"<OneColumnRow Label=\"\" Key=\"\" Column1=\"{ExecutorResult.Passed}\" />", certificate);

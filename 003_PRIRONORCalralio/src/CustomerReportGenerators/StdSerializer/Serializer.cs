@@ -234,8 +234,8 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
 
         protected virtual void writeSingleLineElement(ICustomerReportItem customerReportItem, string Prefix, string Postfix, ref StreamWriter ioStream)
         {
-            // Values and titles are XML-escaped, so characters such as < or & in them stay text;
-            // attribute texts are written as they are.
+            // Values, titles and metadata attribute values are XML-escaped, so characters such as
+            // < or & in them stay text.
             ioStream.WriteLine(Prefix + "<" + getElementName(customerReportItem) + getAttributeListClassElement(customerReportItem, true) + ">" + SecurityElement.Escape(customerReportItem.getValue()) + "</" + getElementName(customerReportItem) + ">");
         }
 
@@ -326,11 +326,11 @@ namespace PRIRONOR.Calralio.CustomerReportGenerators.StdSerializer
             foreach (KeyValuePair<string, string> entry in MDDictionary)
             {
                 // Metadata keys become attribute names directly, so each key must be a valid XML
-                // name.
+                // name; the values are XML-escaped.
                 if (entry.Value.Length >= MinAttributValueLengh)
                     if (isAttributeSupported(entry.Key))
                     {
-                        AttributeList = AttributeList + " " + entry.Key + "=\"" + entry.Value + "\"";
+                        AttributeList = AttributeList + " " + entry.Key + "=\"" + SecurityElement.Escape(entry.Value) + "\"";
                     }
 
             }
