@@ -173,10 +173,11 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
                         TestWeight = Weight.FromString(data[5], CultureInfo.InvariantCulture) / 2;
                     }
 
-                    // The next state depends on the current one. Only after a previous "1+2"
-                    // outcome or NotOk_12 does the step report Ok_13 or NotOk_14; otherwise it is
-                    // out of sequence and becomes NotOk_10.
-                    if (_state == LinearityState.NotOk_12 || 
+                    // The next state depends on the current one. Only after a "1+0" outcome
+                    // (Ok_11 or NotOk_12) or a previous "1+2" outcome does the step report Ok_13
+                    // or NotOk_14; otherwise it is out of sequence and becomes NotOk_10.
+                    if (_state == LinearityState.Ok_11 ||
+                        _state == LinearityState.NotOk_12 || 
                         _state == LinearityState.Ok_13 || 
                         _state == LinearityState.NotOk_14)
                     {

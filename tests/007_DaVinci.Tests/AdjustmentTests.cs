@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using PRIRONOR.Calralio.Balance.Adjustment.Standard;
@@ -197,6 +198,27 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
 
                 Assert.NotEqual(ExecutorResult.Ok, activity.Result);
                 Assert.Single(program.Instrument.AdjustmentHistory);
+            }
+        }
+
+        /// <summary>
+        /// With the built-in weights the balance reports both weights on the pan ("1+2") after the first weight ("1+0"):
+        /// in that order that step is correct, not out of sequence.
+        /// </summary>
+        [Fact]
+        public async Task LinearityAdjustment_TheSecondLoadStepAfterACorrectFirstOneIsCorrect()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<LinearityAdjustmentActivity>();
+                activity.SelectedMethod = LinearityMethod.ProductionLinearization;
+
+                _ = activity.StartAsync();
+                await Program.Until(() => activity.State == LinearityState.ReadyToFinish);
+
+                Assert.Equal(new List<LinearityState> { LinearityState.Ok_11, LinearityState.Ok_13, LinearityState.Ok_19, LinearityState.Ok_08 },
+                    activity.Steps.Select(step => step.State).SkipWhile(state => state != LinearityState.Ok_11));
             }
         }
 
