@@ -210,6 +210,23 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
         }
 
         [Fact]
+        public async Task McpSerialNumber_ARefusedEntryIsNotWrittenOnProceed()
+        {
+            using (var program = new Program("XPR105DUH", "MCP-R"))
+            {
+                program.Instrument.DeviceSerialNumbers["9"] = "MCP0001";
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<McpSerialNumberActivity>();
+
+                Assert.Throws<ArgumentException>(() => activity.NewMcpSerialNumber = "MCP 2");
+                await activity.Proceed();
+
+                Assert.Equal("MCP0001", program.Instrument.DeviceSerialNumbers["9"]);
+                Assert.Equal(McpSerialNumberActivity.McpSetSerialNumberState.ErrorState, activity.ActMcpSetSerialNumberState);
+            }
+        }
+
+        [Fact]
         public async Task QuantosSerialNumbers_OfDosingModuleAndSampleChangerAreWritten()
         {
             using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))

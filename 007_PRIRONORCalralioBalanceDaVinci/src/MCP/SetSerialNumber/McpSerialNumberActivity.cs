@@ -132,6 +132,8 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.SetSerialNumber
 				case McpSetSerialNumberState.EditState:
 					try
 					{
+						// The setter keeps a refused entry, so it is checked again before the write.
+						CheckSerialNumber(NewMcpSerialNumber);
 						await SetMcpSerialNumberAsync(CancellationTokenSource.Token);
 						
 						// Parameters are reread after the write so cached device data reflects the
