@@ -246,6 +246,24 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal("", program.Instrument.DeviceSerialNumbers["8"]);
             }
         }
+
+        [Fact]
+        public async Task QuantosSerialNumbers_ARefusedEntryIsNotWrittenOnProceed()
+        {
+            using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))
+            {
+                program.Instrument.DeviceSerialNumbers["6"] = "Q3-0001";
+                program.Instrument.DeviceSerialNumbers["8"] = "QS30-0001";
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<QuantosSerialNumberActivity>();
+
+                Assert.Throws<ArgumentException>(() => activity.NewQ3SerialNumber = "Q3 0002");
+                await activity.Proceed();
+
+                Assert.Equal("Q3-0001", program.Instrument.DeviceSerialNumbers["6"]);
+                Assert.Equal(QuantosSerialNumberActivity.QuantosSetSerialNumberState.ErrorState, activity.ActQuantosSetSerialNumberState);
+            }
+        }
     }
 
     public class McpTests

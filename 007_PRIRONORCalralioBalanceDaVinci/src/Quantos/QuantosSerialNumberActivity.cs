@@ -130,6 +130,10 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
                 case QuantosSetSerialNumberState.EditState:
                     try
                     {
+                        // The setters keep a refused entry, so both are checked again before
+                        // anything is written.
+                        CheckSerialNumber(NewQ3SerialNumber);
+                        CheckSerialNumber(NewQS30SerialNumber, true);
                         // The dosing unit is written before the sample changer; if the second
                         // write fails, the first has already been applied.
                         await SetQ3SerialNumberAsync(CancellationTokenSource.Token);
