@@ -36,13 +36,14 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.LiftingLever
 		{
 			get
 			{
-				// Only the Finished, Aborted and Error activity states produce an instruction; any
-				// other state throws, so a new activity state must be added here first.
+				// Every activity state produces an instruction, also the active states in which
+				// the lever test is performed.
 				switch (_activity.State)
 				{
 					case Activity.Checklist.ChecklistActivityState.Finished:
 					case Activity.Checklist.ChecklistActivityState.Aborted:
 					case Activity.Checklist.ChecklistActivityState.Error:
+					default:
 						// A message from the device outranks every lever state and is shown in
 						// quotes as a warning.
 						if (DeviceMessage?.Length > 0)
@@ -83,8 +84,6 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.MCP.Test.LiftingLever
 						}
 						return new Instruction(DaVinciText.UseTheControlsToTestTheFunctionOfTheDosingLift,
 							DaVinciText.ConfirmResultAndClickFinishToEndTheTask);
-					default:
-						throw new ArgumentOutOfRangeException();
 				}
 			}
 		}
