@@ -228,14 +228,14 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos.QuantosControls
         if (_testIsRunning)
         {
           // The test can start before any position was picked, so a placeholder button carries Uid
-          // "30" for later snaps.
+          // "30" for later snaps; a picked button keeps its own Uid.
           if (_actRadioButton == null)
           {
             _actRadioButton = new RadioButton();
+            _actRadioButton.Uid = "30";
           }
 
           _actPosInSteps = 30 * (360 / 31.0);
-          _actRadioButton.Uid = "30";
           SampleChangerPos = 30;
         }
 
