@@ -310,7 +310,7 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.Tests
                 await adjustment.Execute(CancellationToken.None);
 
                 Assert.Equal(Calralio.Balance.BaseClasses.Sensitivity.Adjustment.EErrorType.C0NotCalibratedToSpec, adjustment.ErrorType());
-                Assert.Equal(ExecutorResult.None, adjustment.Result);
+                Assert.Equal(ExecutorResult.Error, adjustment.Result);
             }
         }
 

@@ -120,9 +120,10 @@ namespace PRIRONOR.Calralio.Balance.OemBalances.BaseClasses.Adjustment.Sensitivi
                     && executerException.Response.Data.Count == 1
                     && executerException.Response.Data[0] == "I")
                 {
-                    // This path returns without setting Result, so Result stays None while
-                    // TypeOfError reports the calibration status.
+                    // This path ends the run as an error while TypeOfError reports the
+                    // calibration status, as the message-based "I" case below does.
                     this.TypeOfError = EErrorType.C0NotCalibratedToSpec;
+                    this.Result = ExecutorResult.Error;
                     return;
                 }
              
