@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using jalraRio;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers;
 using PumpsTestManualActivity = PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps.PumpsTestManualActivity;
@@ -81,6 +82,38 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
 
                 Assert.Equal(PumpsTestState.ReadyState, activity.ActPumpsTestState);
                 Assert.Empty(activity.ErrorList);
+            }
+        }
+    }
+
+    public class KfManualTestsTests
+    {
+        /// <summary>
+        /// On a KF instrument's screen, made as the shell makes it, an oven temperature above 280 and then a
+        /// cleared field are refused: the activity keeps the last valid target, the one the oven test sends, until a
+        /// valid one is entered.
+        /// </summary>
+        [Fact]
+        public async Task OvenTemperature_OutOfRangeOrCleared_KeepsTheLastValidTarget()
+        {
+            using (var program = new Program())
+            {
+                // A KF function board.
+                program.Instrument.Store("Options", new uint[0], 0x20, 0, 0, 0, 0, 0, 0, 0);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<KfManTestsActivity>();
+                var screen = (KfManTestsActivityViewModel)screens[activity];
+
+                screen.TargetOvenTemperature = "300";
+                Assert.True(screen.HasErrors);
+                Assert.Equal(50f, activity.TargetOvenTemperature);
+                screen.TargetOvenTemperature = string.Empty;
+                Assert.Equal(50f, activity.TargetOvenTemperature);
+                screen.TargetOvenTemperature = "120";
+
+                Assert.False(screen.HasErrors);
+                Assert.Equal(120f, activity.TargetOvenTemperature);
             }
         }
     }

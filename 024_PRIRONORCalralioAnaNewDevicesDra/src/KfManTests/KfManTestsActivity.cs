@@ -221,12 +221,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
             get { return targetOvenTemperature; }
             set
             {
-                // The field is stored and PropertyChanged is raised before validation, so an
-                // out-of-range or too-precise entry stays in TargetOvenTemperature even though the
-                // setter throws. The throw is what the binding shows to the user as the field
-                // error.
-                targetOvenTemperature = value;
-                RaisePropertyChanged("TargetOvenTemperature");
+                // The value is validated before it is stored, so an empty, out-of-range or
+                // too-precise entry leaves the last valid target in place. The throw is what the
+                // binding shows to the user as the field error.
                 if (value == null)
                 {
                     throw new ArgumentException(Text.ArgumentExceptionEmptyFieldNotAllowed);
@@ -247,6 +244,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
                 {
                     throw new ArgumentException(string.Format(DrabeBexText.OvenTemperatureMustBeBetween, 40d, 280d));
                 }
+
+                targetOvenTemperature = value;
+                RaisePropertyChanged("TargetOvenTemperature");
             }
         }
 
