@@ -116,5 +116,33 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(120f, activity.TargetOvenTemperature);
             }
         }
+
+        /// <summary>
+        /// The same for the gas flow: a rate above 200 and then a cleared field leave the last valid rate, the one
+        /// the gas flow test sends.
+        /// </summary>
+        [Fact]
+        public async Task GasFlowRate_OutOfRangeOrCleared_KeepsTheLastValidRate()
+        {
+            using (var program = new Program())
+            {
+                // A KF function board.
+                program.Instrument.Store("Options", new uint[0], 0x20, 0, 0, 0, 0, 0, 0, 0);
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<KfManTestsActivity>();
+                var screen = (KfManTestsActivityViewModel)screens[activity];
+
+                screen.TargetFlowRate = "250";
+                Assert.True(screen.HasErrors);
+                Assert.Equal(80f, activity.TargetFlowRate);
+                screen.TargetFlowRate = string.Empty;
+                Assert.Equal(80f, activity.TargetFlowRate);
+                screen.TargetFlowRate = "120";
+
+                Assert.False(screen.HasErrors);
+                Assert.Equal(120f, activity.TargetFlowRate);
+            }
+        }
     }
 }

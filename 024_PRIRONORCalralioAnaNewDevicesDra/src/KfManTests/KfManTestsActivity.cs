@@ -258,11 +258,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
             get { return targetFlowRate; }
             set
             {
-                // As with the oven temperature, the value is kept and announced before it is
-                // validated, so the thrown ArgumentException only reports the error back through
-                // the binding and does not roll the value back.
-                targetFlowRate = value;
-                RaisePropertyChanged("TargetFlowRate");
+                // As with the oven temperature, the value is validated before it is stored, so the
+                // thrown ArgumentException reports the error back through the binding and the last
+                // valid rate stays.
                 if (value == null)
                 {
                     throw new ArgumentException(Text.ArgumentExceptionEmptyFieldNotAllowed);
@@ -281,6 +279,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.KfManTests
                 {
                     throw new ArgumentException(string.Format(DrabeBexText.GasFlowMustBeBetween, 20d, 200d));
                 }
+
+                targetFlowRate = value;
+                RaisePropertyChanged("TargetFlowRate");
             }
         }
 
