@@ -74,7 +74,8 @@ namespace PRIRONOR.Calralio.Ana.Connector
             // Close does nothing on a connection that is already closed or disposed.
             if (_semaphore != null)
             {
-                await _semaphore.WaitAsync(cancellationToken);
+                var semaphore = _semaphore;
+                await semaphore.WaitAsync(cancellationToken);
                 try
                 {
                     //Close the connection to the device.
@@ -100,8 +101,8 @@ namespace PRIRONOR.Calralio.Ana.Connector
                 }
                 finally
                 {
-                    _semaphore.Release();
-                    // This runs after Release because the setter disposes the semaphore. Closing
+                    semaphore.Release();
+                    // This runs after Release because the setter clears the semaphore. Closing
                     // therefore raises ConnectionFailed as well.
                     IsOpen = false;
                 }
@@ -120,8 +121,9 @@ namespace PRIRONOR.Calralio.Ana.Connector
             // Dispose also makes the connection report itself closed.
             get => _semaphore != null;
 
-            // Only the transition to closed is allowed. It disposes the semaphore, nulls it, and
-            // raises ConnectionFailed once; any later call returns early because the semaphore is
+            // Only the transition to closed is allowed. It nulls the semaphore, without disposing
+            // it so that the calls still waiting on it take it in turn and end, and raises
+            // ConnectionFailed once; any later call returns early because the semaphore is
             // already null.
             private set
             {
@@ -135,7 +137,6 @@ namespace PRIRONOR.Calralio.Ana.Connector
                     return;
                 }
 
-                _semaphore.Dispose();
                 _semaphore = null;
 
                 // Call the callback
@@ -169,10 +170,11 @@ namespace PRIRONOR.Calralio.Ana.Connector
                 while (connected)
                 {
                     Thread.Sleep(5000);
-                    // The semaphore is null-checked because it may have been disposed by
+                    // The semaphore is null-checked because it may have been cleared by
                     // CloseAsync, Dispose or a failed poll. With no semaphore the poll runs
                     // without the lock.
-                    _semaphore?.Wait();
+                    var semaphore = _semaphore;
+                    semaphore?.Wait();
                     try
                     {
                         try
@@ -192,10 +194,10 @@ namespace PRIRONOR.Calralio.Ana.Connector
                         // The lock is held for 200 ms after each poll, so the next command is not
                         // sent immediately after the device answers.
                         Thread.Sleep(200);
-                        // If the semaphore was disposed while held, this can throw
+                        // If Dispose disposed the semaphore while held, this can throw
                         // ObjectDisposedException. The outer catch handles that by marking the
                         // connection closed.
-                        _semaphore?.Release();
+                        semaphore?.Release();
                     }
                 }
             }
@@ -217,7 +219,8 @@ namespace PRIRONOR.Calralio.Ana.Connector
         {
             // On a closed connection the semaphore is null, so calling this throws
             // NullReferenceException.
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 // The call to the device is synchronous on the caller's thread; Task.FromResult
@@ -227,7 +230,7 @@ namespace PRIRONOR.Calralio.Ana.Connector
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
@@ -238,7 +241,8 @@ namespace PRIRONOR.Calralio.Ana.Connector
         /// <returns>The serial number of the instrument.</returns>
         public async Task<string> GetSerialNumberAsync(CancellationToken cancellationToken)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 // This assumes at least one module. An empty module list throws here, whereas
@@ -248,41 +252,44 @@ namespace PRIRONOR.Calralio.Ana.Connector
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
 
         public async Task<bool> EnterServiceAsync(CancellationToken cancellationToken, string userName)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.enterService(userName), cancellationToken);
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
 
         public async Task<bool> LeaveServiceAsync(CancellationToken cancellationToken)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.leaveService(), cancellationToken);
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
         public async Task<ServiceState> GetServiceStateAsync(CancellationToken cancellationToken)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.getServiceState(), cancellationToken);
@@ -292,60 +299,64 @@ namespace PRIRONOR.Calralio.Ana.Connector
                 // The same 200 ms hold as the heartbeat applies after a service state query,
                 // keeping queries spaced apart on the device.
                 Thread.Sleep(200);
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
         public async Task<string[]> GetListOfReportsAsync(CancellationToken cancellationToken)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.getListOfReports(), cancellationToken);
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
 
         public async Task<string> GetPropertyAsync(CancellationToken cancellationToken, string path)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.getProperty(path), cancellationToken);
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
         public async Task<byte[]> GetFileAsync(CancellationToken cancellationToken, string fileName)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.getFile(fileName), cancellationToken);
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 
         public async Task<InstrumentInfo> GetInstrumentInfoAsync(CancellationToken cancellationToken)
         {
-            await _semaphore.WaitAsync(cancellationToken);
+            var semaphore = _semaphore;
+            await semaphore.WaitAsync(cancellationToken);
             try
             {
                 return await Task.Run(() => LarsComClient.getInstrumentInfo(), cancellationToken);
             }
             finally
             {
-                _semaphore.Release();
+                semaphore.Release();
             }
         }
 

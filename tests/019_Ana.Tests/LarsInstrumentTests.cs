@@ -63,6 +63,36 @@ namespace PRIRONOR.Calralio.Ana.Tests
         }
 
         [Fact]
+        public async Task InstrumentLosingTheSession_CallsWaitingBehindTheFailingHeartbeat_AllEnd()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectLarsInstrumentAsync();
+                var device = (AnaUsbDevice)program.Core.Context.Device;
+
+                program.LarsInstrument.Restart();
+                // Three callers ask in turn without pause, so two of them wait whenever the heartbeat polls.
+                var callers = Task.WhenAll(Enumerable.Range(0, 3).Select(i => Task.Run(async () =>
+                {
+                    while (program.Core.CoreState != CoreState.Disconnected)
+                    {
+                        try
+                        {
+                            await device.GetServiceStateAsync(CancellationToken.None);
+                        }
+                        catch (Exception)
+                        {
+                            await Task.Delay(10);
+                        }
+                    }
+                })));
+
+                await Program.Until(() => program.Core.CoreState == CoreState.Disconnected, 10);
+                Assert.Same(callers, await Task.WhenAny(callers, Task.Delay(5000)));
+            }
+        }
+
+        [Fact]
         public async Task NoInstrumentOnTheUsb_TheConnectorFindsNone()
         {
             var deviceInfos = new DeviceInfoReader().Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device")).DeviceInfos
