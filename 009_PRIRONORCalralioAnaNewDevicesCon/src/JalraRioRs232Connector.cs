@@ -107,8 +107,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
             }
 
 
-            // The loop stops after the first port whose probe finishes without an exception, even
-            // if that probe found no device. Later ports are then not tried.
+            // The loop stops at the first port whose probe found a device. A port without one is
+            // disconnected again, so that the next port is connected and probed.
             foreach (var portName in comportlist)
             {
                 try
@@ -142,7 +142,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
                         }
                     }, cancellationToken);
 
-                    break;
+                    if (connection != null)
+                    {
+                        break;
+                    }
                 }
                 catch (Exception e)
                 {
@@ -152,6 +155,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
                     }
                     Logger.Error(e);
                 }
+                _jalraRio.disconnect();
             }
 
             if (connection != null)
