@@ -344,6 +344,21 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal(DosingLiftMovingState.VialRequested, activity.DosingLiftMovingState);
             }
         }
+
+        [Fact]
+        public async Task DosingLiftTest_ALiftThatRisesFreelyIsNotLoweredButSentHomeAndSaysSo()
+        {
+            using (var program = new Program("XPR205", "PowderDosing", "SampleChanger"))
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartActivityAsync<DosingLiftTestActivity>();
+
+                await activity.MoveLiftToLowestPos();
+
+                Assert.Equal(0, program.Instrument.LiftPosition);
+                Assert.Equal(DosingLiftMovingState.VialNotAllowed, activity.DosingLiftMovingState);
+            }
+        }
     }
 
     public class PowderTestTests

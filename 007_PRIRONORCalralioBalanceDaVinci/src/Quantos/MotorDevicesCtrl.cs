@@ -308,9 +308,9 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
 
                 await MoveLift(0);
 
-                // VialNotAllowed is set only if the state is Idle. Every lift move ends in Ready
-                // or Error, so this depends on the state value seen here.
-                if (MotorDevicesCtrlState == MotorDevicesCtrlState.Idle)
+                // VialNotAllowed is set only if the home move ended Ready; an Error from it stays
+                // visible.
+                if (MotorDevicesCtrlState == MotorDevicesCtrlState.Ready)
                 {
                     MotorDevicesCtrlState = MotorDevicesCtrlState.VialNotAllowed;
                 }
