@@ -131,6 +131,26 @@ namespace PRIRONOR.Calralio.Peripherals.Tests
         }
 
         [Fact]
+        public async Task ProceedOutOfPreparation_TurnsTheButtonFromNextToFinish()
+        {
+            using (var program = new Program(Program.Ql3))
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<Ql3PumpModuleTestActivity>();
+                var screen = (Ql3PumpModuleTestActivityViewModel)screens[activity];
+                Assert.Equal(Calralio.Properties.Text.Next, screen.ProceedLabel);
+                string shown = null;
+                screen.PropertyChanged += (sender, e) => shown = e.PropertyName == nameof(screen.ProceedLabel) ? screen.ProceedLabel : shown;
+
+                screen.ProceedCommand.Execute();
+
+                Assert.Equal(Ql3PumpModuleTestState.ReadyState, activity.Ql3PumpModuleTestState);
+                Assert.Equal(Calralio.Properties.Text.Finish, shown);
+            }
+        }
+
+        [Fact]
         public async Task ModuleReportingLeakage_EndsTheTestFailed()
         {
             using (var program = new Program(Program.Ql3))

@@ -296,6 +296,7 @@ namespace PRIRONOR.Calralio.Peripherals.Ql3PumpModule
             {
                 RaisePropertyChanged(nameof(Instruction));
                 RaisePropertyChanged(nameof(Ql3PumpModuleTestState));
+                RaisePropertyChanged(nameof(ProceedLabel));
                 ProceedCommand.RaiseCanExecuteChanged();
                 RaisePropertyChanged(nameof(ActProgressValue));
             }
