@@ -110,8 +110,8 @@ namespace PRIRONOR.Calralio.Shell
         }
 
         /// <summary>
-        /// Leaving IdentifyingDevice ends the dialog unconfirmed; unsubscribing first makes this
-        /// happen only once.
+        /// Leaving IdentifyingDevice while the dialog is open ends it unconfirmed; unsubscribing
+        /// first makes this happen only once.
         /// </summary>
         private void _core_CoreStateChanged(object sender, EventArgs e)
         {
@@ -265,6 +265,7 @@ namespace PRIRONOR.Calralio.Shell
             if (SerialNumber.ToUpper().Equals(_notInDsmText))
                 SelectedDevice = this._dsmService.CreateDsmServiceFromModelNameAndSerialNr(ModelName, _core.Connection?.DeviceIdentification?.SerialNumber ?? " ");
 
+            this._core.CoreStateChanged -= this._core_CoreStateChanged;
             this.Confirmed = true;
             this.FinishInteraction.Invoke();
         }

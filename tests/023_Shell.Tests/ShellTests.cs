@@ -86,8 +86,8 @@ namespace PRIRONOR.Calralio.Shell.Tests
                 await program.StartAsync();
                 program.Core.LoadDeviceOffline();
                 var dialog = new IdentificationRequestViewModel(program.Core, program.DsmService);
-                bool finished = false;
-                dialog.FinishInteraction = () => finished = true;
+                int finished = 0;
+                dialog.FinishInteraction = () => finished++;
                 await dialog.Initialize();
                 Assert.Equal(LarsText.DeviceIdentificationOfflineInfo, dialog.Content);
 
@@ -104,10 +104,11 @@ namespace PRIRONOR.Calralio.Shell.Tests
                 Assert.Equal("Lab One", dialog.SelectedDevice.DsmCustomer.Name);
                 dialog.AcceptCommand.Execute();
 
-                Assert.True(finished && dialog.Confirmed);
+                Assert.True(finished == 1 && dialog.Confirmed);
 
-                // As the shell does when the dialog is confirmed.
+                // As the shell does when the dialog is confirmed; the dialog, closed, stays confirmed.
                 await program.Core.ConfirmDeviceIdentification(dialog.SelectedDevice);
+                Assert.True(finished == 1 && dialog.Confirmed);
 
                 Assert.Equal(CoreState.Disconnected, program.Core.CoreState);
                 Assert.IsType<TestDevice>(program.Core.Context.Device);
