@@ -272,6 +272,7 @@ namespace PRIRONOR.Calralio.Shell
 
         private void Cancel()
         {
+            this._core.CoreStateChanged -= this._core_CoreStateChanged;
             this.Confirmed = false;
             this.FinishInteraction.Invoke();
         }

@@ -118,6 +118,27 @@ namespace PRIRONOR.Calralio.Shell.Tests
         }
 
         [Fact]
+        public async Task IdentificationCancelled_ClosesTheDialogOnceAsTheDeviceIsUnloaded()
+        {
+            using (var program = new Program())
+            {
+                await program.StartAsync();
+                program.Core.LoadDeviceOffline();
+                var dialog = new IdentificationRequestViewModel(program.Core, program.DsmService);
+                int finished = 0;
+                dialog.FinishInteraction = () => finished++;
+                await dialog.Initialize();
+
+                dialog.CancelCommand.Execute();
+                // As the shell does when the dialog is not confirmed.
+                await program.Core.UnloadDeviceAsync(System.Threading.CancellationToken.None);
+
+                Assert.Equal(CoreState.Ready, program.Core.CoreState);
+                Assert.True(finished == 1 && !dialog.Confirmed);
+            }
+        }
+
+        [Fact]
         public void Settings_SaveTheChosenLanguageForTheNextStart()
         {
             string language = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "de");
