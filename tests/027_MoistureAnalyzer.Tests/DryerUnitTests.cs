@@ -93,6 +93,27 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.Tests
             }
         }
 
+        [Fact]
+        public async Task ReferenceResistor_ConfirmedToTheEnd_CompletesOnce()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.ContactsCelsius = 130.55m;
+                await program.ConnectAsync();
+                var adjustment = await program.ActivateAsync<ReferenceResistorAdjustmentActivity>();
+                var completions = 0;
+                adjustment.Completed += (sender, e) => completions++;
+
+                var run = adjustment.StartAsync();
+                await Program.Until(() => adjustment.State == ResistorAdjustmentState.ReferenceResistorCalibrationDone);
+                adjustment.Proceed();
+                await run;
+
+                Assert.Equal(ResistorAdjustmentState.Finished, adjustment.State);
+                Assert.Equal(1, completions);
+            }
+        }
+
         /// <summary>
         /// Run from its screen: Start starts the check; a deviating resistor is confirmed into the adjustment, the
         /// adjusted analyzer reads the resistor within tolerance, then (the kit mounted) the ambient temperature.

@@ -355,10 +355,6 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer.DryerUnit.ReferenceResistor
                     ErrorState = ErrorState.NoError;
                     Result = ExecutorResult.None;
                 }
-                else if (State == ResistorAdjustmentState.Finished)
-                {
-                    RaiseCompleted();
-                }
             }
             catch(OperationCanceledException)
             {
