@@ -65,6 +65,42 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
     public class ManualPumpsTestTests
     {
         /// <summary>
+        /// On its screen, made as the shell makes it, every instruction the screen announces while the
+        /// technician finishes the test (reset of the mechanics, then the record) can be read.
+        /// </summary>
+        [Fact]
+        public async Task Pump_FinishedOnTheScreen_AlwaysShowsAnInstruction()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<PumpsTestManualActivity>();
+                var screen = (PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps.PumpsTestManualActivityViewModel)screens[activity];
+                var unreadable = new System.Collections.Concurrent.ConcurrentQueue<Exception>();
+                screen.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(screen.Instruction))
+                    {
+                        try
+                        {
+                            Assert.NotNull(screen.Instruction);
+                        }
+                        catch (Exception ex)
+                        {
+                            unreadable.Enqueue(ex);
+                        }
+                    }
+                };
+
+                await activity.Proceed();
+
+                Assert.Empty(unreadable);
+                Assert.Equal(Properties.DrabeBexText.ManualPumpTestInstruction, screen.Instruction.Text);
+            }
+        }
+
+        /// <summary>
         /// The first pump runs counter-clockwise at its preset speed and is stopped again; the
         /// instrument acknowledges both on the pump's channel.
         /// </summary>

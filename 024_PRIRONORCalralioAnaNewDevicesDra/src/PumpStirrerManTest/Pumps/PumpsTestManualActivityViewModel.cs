@@ -146,14 +146,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Pumps
                         switch (_activity.State)
                         {
                             case ChecklistActivityState.Ready:
+                            case ChecklistActivityState.ReadyToFinish:
                             case ChecklistActivityState.Completed:
                             case ChecklistActivityState.Canceled:
-                                return new Instruction(DrabeBexText.ManualPumpTestInstruction, DrabeBexText.ClickFinishToEndTheTask);
                             case ChecklistActivityState.Error:
+                                return new Instruction(DrabeBexText.ManualPumpTestInstruction, DrabeBexText.ClickFinishToEndTheTask);
                             default:
                                 // Reached when the test state is none of the three handled above
-                                // and the activity is in Error or an unknown state. The getter
-                                // then throws, so a binding to Instruction fails in that state.
+                                // and the activity is in an unknown state. The getter then
+                                // throws, so a binding to Instruction fails in that state.
                                 throw new ArgumentOutOfRangeException();
                         }
 
