@@ -39,6 +39,42 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
     public class ManualStirrersTestTests
     {
         /// <summary>
+        /// On its screen, made as the shell makes it, every instruction the screen announces while the
+        /// technician finishes the test (reset of the mechanics, then the record) can be read.
+        /// </summary>
+        [Fact]
+        public async Task Stirrer_FinishedOnTheScreen_AlwaysShowsAnInstruction()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var screens = program.MakeScreens();
+                var activity = await program.StartAsync<StirrersTestManualActivity>();
+                var screen = (StirrersTestManualActivityViewModel)screens[activity];
+                var unreadable = new System.Collections.Concurrent.ConcurrentQueue<Exception>();
+                screen.PropertyChanged += (sender, e) =>
+                {
+                    if (e.PropertyName == nameof(screen.Instruction))
+                    {
+                        try
+                        {
+                            Assert.NotNull(screen.Instruction);
+                        }
+                        catch (Exception ex)
+                        {
+                            unreadable.Enqueue(ex);
+                        }
+                    }
+                };
+
+                await activity.Proceed();
+
+                Assert.Empty(unreadable);
+                Assert.Equal(Properties.DrabeBexText.ManualStirrerTestInstruction, screen.Instruction.Text);
+            }
+        }
+
+        /// <summary>
         /// A speed above 100 % is refused; the first stirrer runs at the chosen speed and is stopped
         /// again, which the instrument acknowledges on the stirrer's channel.
         /// </summary>

@@ -126,7 +126,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers
         /// <summary>
         /// Failure shows the device's own message in quotes. Ready and any other test state fall
         /// through to the activity's checklist state. Reading this while that state is anything but
-        /// Init, InProgress or Failed throws.
+        /// Init, InProgress, Failed, Processing or Finished throws.
         /// </summary>
         public override Instruction Instruction
         {
@@ -146,6 +146,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers
                             case ChecklistActivityState.Init:
                             case ChecklistActivityState.InProgress:
                             case ChecklistActivityState.Failed:
+                            case ChecklistActivityState.Processing:
+                            case ChecklistActivityState.Finished:
                                 return new Instruction(DrabeBexText.ManualStirrerTestInstruction, DrabeBexText.ClickFinishToEndTheTask);
                             default:
                                 throw new ArgumentOutOfRangeException();
