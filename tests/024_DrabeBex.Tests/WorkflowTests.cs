@@ -38,6 +38,31 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
         }
     }
 
+    public class ReloadedSubWorkflowTests
+    {
+        /// <summary>
+        /// Rebuilt from the stored results of an earlier run, the inspection, cleaning and parts chapter still
+        /// answers for each of its items whether it can be started.
+        /// </summary>
+        [Fact]
+        public async Task InspectionCleaningAndParts_ReloadedFromStoredResults_AnswersForItsItems()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var workflow = new Workflow.InspectionCleaningAndParts.InspectionCleaningAndPartsWorkflow(program.Core, program.Core);
+
+                await workflow.InitializeAsync(new System.Collections.Generic.Dictionary<object, ExecutorResult>
+                {
+                    { CustomerReportXmlGenerators.DrabeBexActivity.VisualChecks, ExecutorResult.Completed },
+                    { CustomerReportXmlGenerators.DrabeBexActivity.Cleaning, ExecutorResult.Completed }
+                });
+
+                Assert.All(workflow.Chapters.Single().Items, item => Assert.True(workflow.CanStartItem(item)));
+            }
+        }
+    }
+
     public class GsstReferenceTests
     {
         /// <summary>

@@ -210,7 +210,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.InspectionCleaningAn
                     _cleaningWorkflowItem.Result == ExecutorResult.LeftUnfinished;
             }
 
-            // Any item other than the four created in the constructor is rejected.
+            // The items InitializeAsync(result) rebuilt from stored results can be started; any
+            // other item is rejected.
+            if (Chapters.Any(chapter => chapter.Items.Contains(item)))
+            {
+                return true;
+            }
             throw new InvalidOperationException();
         }
 
