@@ -61,6 +61,27 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.All(workflow.Chapters.Single().Items, item => Assert.True(workflow.CanStartItem(item)));
             }
         }
+
+        /// <summary>
+        /// Rebuilt from the stored results of an earlier run, the functional tests chapter still answers for
+        /// each of its items whether it can be started.
+        /// </summary>
+        [Fact]
+        public async Task FunctionalTests_ReloadedFromStoredResults_AnswersForItsItems()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var workflow = new Workflow.FunctionalTests.FunctionalTestsWorkflow(program.Core, program.Core);
+
+                await workflow.InitializeAsync(new System.Collections.Generic.Dictionary<object, ExecutorResult>
+                {
+                    { CustomerReportXmlGenerators.DrabeBexActivity.BasicTests, ExecutorResult.Passed }
+                });
+
+                Assert.All(workflow.Chapters.Single().Items, item => Assert.True(workflow.CanStartItem(item)));
+            }
+        }
     }
 
     public class GsstReferenceTests

@@ -534,8 +534,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.FunctionalTests
                     previous.Result == ExecutorResult.Passed;
             }
 
-            // Any item not created by this workflow, including reloaded certificate items, is
-            // rejected.
+            // The reloaded certificate items InitializeAsync(result) put in the chapter can be
+            // started; any item not created by this workflow is rejected.
+            if (this.Chapters.Any(chapter => chapter.Items.Contains(item)))
+            {
+                return true;
+            }
             throw new InvalidOperationException();
         }
 
