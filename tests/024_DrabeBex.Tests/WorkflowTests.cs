@@ -82,6 +82,27 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.All(workflow.Chapters.Single().Items, item => Assert.True(workflow.CanStartItem(item)));
             }
         }
+
+        /// <summary>
+        /// Rebuilt from the stored results of an earlier run, the closing steps chapter still answers for each
+        /// of its items whether it can be started.
+        /// </summary>
+        [Fact]
+        public async Task ClosingSteps_ReloadedFromStoredResults_AnswersForItsItems()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var workflow = new Workflow.ClosingSteps.ClosingStepsWorkflow(program.Core);
+
+                await workflow.InitializeAsync(new System.Collections.Generic.Dictionary<object, ExecutorResult>
+                {
+                    { CustomerReportXmlGenerators.DrabeBexActivity.NextServiceDate, ExecutorResult.Ok }
+                });
+
+                Assert.All(workflow.Chapters.Single().Items, item => Assert.True(workflow.CanStartItem(item)));
+            }
+        }
     }
 
     public class GsstReferenceTests

@@ -125,8 +125,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.ClosingSteps
 		}
 
 		/// <summary>
-		/// Any item other than the three held in the fields throws, including the items rebuilt by
-		/// InitializeAsync(result).
+		/// The items rebuilt by InitializeAsync(result) can be started; any other item than the three
+		/// held in the fields throws.
 		/// </summary>
 		public bool CanStartItem(IWorkflowItem item)
 		{
@@ -134,6 +134,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Workflow.ClosingSteps
 			if (item == _serviceDateWorkflowItem) return true;
 			if (item == _gsstReferenceWorkflowItem) return _serviceDateWorkflowItem.Result == ExecutorResult.Ok || _serviceDateWorkflowItem.Result == ExecutorResult.NotApplicable;
 			if (item == _recommendationsWorkflowItem) return _serviceDateWorkflowItem.Result == ExecutorResult.Ok || _serviceDateWorkflowItem.Result == ExecutorResult.NotApplicable;
+			if (Chapters.Any(chapter => chapter.Items.Contains(item))) return true;
 
 			// Should not happen
 			throw new InvalidOperationException();
