@@ -118,7 +118,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
             OkRequest = new InteractionRequest<IConfirmation>();
 
             // Both handlers stay attached for the life of this object; the core handler detaches
-            // itself once Loading is seen.
+            // itself once Ready is seen.
             _activity.PropertyChanged += _activity_PropertyChanged;
             _core.CoreStateChanged += _core_CoreStateChanged;
         }
@@ -133,7 +133,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
             {
                 case CoreState.Ready:
                     ReconnectStatus = string.Empty;
-                    // After Loading this view model stops listening to the core, so later states
+                    // After Ready this view model stops listening to the core, so later states
                     // no longer update ReconnectStatus.
                     _core.CoreStateChanged -= _core_CoreStateChanged;
                     break;
