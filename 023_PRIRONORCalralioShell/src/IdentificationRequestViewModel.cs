@@ -206,20 +206,26 @@ namespace PRIRONOR.Calralio.Shell
 
         /// <summary>
         /// An empty serial skips the lookup and leaves _dsmError as it was. A failed lookup stores
-        /// the message and leaves the list empty; the selection is reset on every refresh.
+        /// the message and leaves the list empty; the selection is reset on every refresh. A lookup
+        /// that ends after the serial has changed again is dropped, as a newer one has started.
         /// </summary>
         private async Task UpdateDevices()
         {
             IDsmDevice[] devices = null;
-            if (!string.IsNullOrEmpty(this.SerialNumber))
+            string serialNumber = this.SerialNumber;
+            if (!string.IsNullOrEmpty(serialNumber))
             {
                 try
                 {
-                    devices = await this._dsmService.GetDsmDevices(this.SerialNumber);
+                    devices = await this._dsmService.GetDsmDevices(serialNumber);
+                    if (serialNumber != this.SerialNumber)
+                        return;
                     this._dsmError = "";
                 }
                 catch (Exception ex)
                 {
+                    if (serialNumber != this.SerialNumber)
+                        return;
                     this._dsmError = ex.Message;
                 }
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Threading.Tasks;
 using System.Xml.Linq;
 using PRIRONOR.Calralio.Core;
 using PRIRONOR.Calralio.Core.Tests;
+using PRIRONOR.Calralio.DSM;
 using PRIRONOR.Calralio.Shell.Properties;
 using Xunit;
 
@@ -115,6 +117,49 @@ namespace PRIRONOR.Calralio.Shell.Tests
                 Assert.Null(program.Core.Connection);
                 Assert.IsType<HomeActivity>(program.Executor.CurrentActivity);
             }
+        }
+
+        [Fact]
+        public async Task SerialNumberTypedOn_TheEarlierLookupAnsweringLast_LeavesTheListOfTheTypedSerial()
+        {
+            using (var program = new Program())
+            {
+                var dsm = new HeldDsmService(program.DsmService);
+                var dialog = new IdentificationRequestViewModel(program.Core, dsm);
+                IDsmDevice device = program.DsmService.CreateDsmServiceFromModelNameAndSerialNr(Program.Model, Program.SerialNumber);
+
+                // "SN" and then "SN1" typed; off the test's context each lookup ends as its answer comes.
+                await Task.Run(() => { dialog.SerialNumber = "SN"; dialog.SerialNumber = Program.SerialNumber; });
+                dsm.Answers[1].SetResult(new[] { device });
+                dsm.Answers[0].SetResult(new IDsmDevice[0]);
+
+                Assert.Same(device, dialog.Devices.Single());
+            }
+        }
+
+        /// <summary>
+        /// The DSM service whose device lookups answer only when the test sets their answers, in the order asked.
+        /// </summary>
+        private sealed class HeldDsmService : IDsmService
+        {
+            private readonly IDsmService _dsm;
+
+            public HeldDsmService(IDsmService dsm)
+            {
+                _dsm = dsm;
+            }
+
+            public List<TaskCompletionSource<IDsmDevice[]>> Answers { get; } = new List<TaskCompletionSource<IDsmDevice[]>>();
+
+            public Task<IDsmSession> GetDsmSessionAsync() => _dsm.GetDsmSessionAsync();
+
+            public Task<IDsmDevice[]> GetDsmDevices(string serialNumber)
+            {
+                Answers.Add(new TaskCompletionSource<IDsmDevice[]>());
+                return Answers[Answers.Count - 1].Task;
+            }
+
+            public IDsmDevice CreateDsmServiceFromModelNameAndSerialNr(string modelName, string serialNr) => _dsm.CreateDsmServiceFromModelNameAndSerialNr(modelName, serialNr);
         }
 
         [Fact]
