@@ -160,7 +160,7 @@ namespace PRIRONOR.Calralio.Ana.Connector
         /// <summary>
         /// Runs on its own thread for the life of the connection. Every 5 s it takes the semaphore
         /// and asks for the service state. The first failure marks the connection closed, and the
-        /// loop ends.
+        /// loop ends; it also ends once the connection is closed or disposed.
         /// </summary>
         private void HeartbeatTask()
         {
@@ -171,10 +171,14 @@ namespace PRIRONOR.Calralio.Ana.Connector
                 {
                     Thread.Sleep(5000);
                     // The semaphore is null-checked because it may have been cleared by
-                    // CloseAsync, Dispose or a failed poll. With no semaphore the poll runs
-                    // without the lock.
+                    // CloseAsync, Dispose or a failed poll. With no semaphore the connection is
+                    // closed, so the loop ends without polling.
                     var semaphore = _semaphore;
-                    semaphore?.Wait();
+                    if (semaphore == null)
+                    {
+                        break;
+                    }
+                    semaphore.Wait();
                     try
                     {
                         try
@@ -197,7 +201,7 @@ namespace PRIRONOR.Calralio.Ana.Connector
                         // If Dispose disposed the semaphore while held, this can throw
                         // ObjectDisposedException. The outer catch handles that by marking the
                         // connection closed.
-                        semaphore?.Release();
+                        semaphore.Release();
                     }
                 }
             }

@@ -93,6 +93,23 @@ namespace PRIRONOR.Calralio.Ana.Tests
         }
 
         [Fact]
+        public async Task ConnectionDisposed_TheInstrumentStillAnswering_TheHeartbeatStopsPolling()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectLarsInstrumentAsync();
+
+                program.Core.Connection.Dispose();
+                // A poll under way as the connection is disposed ends first; the heartbeat polls every 5 s.
+                await Task.Delay(1000);
+                int lines = program.LarsInstrument.ReceivedLines.Count;
+                await Task.Delay(6000);
+
+                Assert.Equal(lines, program.LarsInstrument.ReceivedLines.Count);
+            }
+        }
+
+        [Fact]
         public async Task NoInstrumentOnTheUsb_TheConnectorFindsNone()
         {
             var deviceInfos = new DeviceInfoReader().Read(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Extension", "Device")).DeviceInfos
