@@ -1,8 +1,11 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using jalraRio;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.DeviceTypeRackType;
+using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.FirmwareUpdate;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ResetPxStatistics;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.ServiceDate;
 using PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.SetSerialNumber;
@@ -124,6 +127,33 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Tests
                 Assert.Equal(new uint[] { 0 }, program.Instrument.Read("SensorValueTest", 373));
                 Assert.Equal(ResetPxStatisticsState.ResetDoneState, activity.ActResetPxStatisticsState);
                 Assert.Equal(ExecutorResult.Done, activity.Result);
+            }
+        }
+    }
+
+    public class FirmwareUpdateTests
+    {
+        /// <summary>
+        /// On a PX (its function board in the options) the packages from 2.6 on are offered: 2.10 is newer than 2.6,
+        /// while 2.5 is too old.
+        /// </summary>
+        [Fact]
+        public async Task PxInstrument_OffersTwoDigitMinorVersionsFromTwoPointSixOn()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Store("Options", new uint[0], 0x80, 0, 0, 0, 0, 0, 0, 0);
+                await program.ConnectAsync();
+                var archive = (string)typeof(FirmwareUpdateActivity).GetField("ArchiveDirectory", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+                Directory.CreateDirectory(archive);
+                foreach (string version in new[] { "2.5.0", "2.10.0" })
+                {
+                    File.WriteAllText(Path.Combine(archive, "DrabeBex_DrabeBexSupportFirmware_iOS_" + version + "_LAB_Adapter_LAB_AnaChem.bin"), string.Empty);
+                }
+
+                var activity = await program.StartAsync<FirmwareUpdateActivity>();
+
+                Assert.Equal(new[] { "2.10" }, activity.Firmwares.Select(firmware => firmware.Version).ToArray());
             }
         }
     }

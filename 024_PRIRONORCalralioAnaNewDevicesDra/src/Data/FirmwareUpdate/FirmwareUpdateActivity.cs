@@ -177,10 +177,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Data.FirmwareUpdate
                     version = parts[0] + "." + parts[1]; // eg. Version = "2.0" From  Version = "2.0.0"
                     if (hasPxBoard)
                     {
-                        // The version must be at least 2.536 for a Px board: "2.6" is kept and
-                        // "2.5" is skipped. With both boards fitted, both checks apply, so the Px
-                        // limit decides.
-                        if (decimal.Parse(version, NumberStyles.Any, CultureInfo.InvariantCulture) < new decimal(2.536))
+                        // The version must be at least 2.6 for a Px board: "2.6" and "2.10" are
+                        // kept and "2.5" is skipped. With both boards fitted, both checks apply, so
+                        // the Px limit decides.
+                        if (new Version(version) < new Version(2, 6))
                             continue;
                     }
                     if (hasKFBoard)
