@@ -319,7 +319,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                     break;
             }
 
-            Beep();
+            if (internalWeightTask != InternalWeightTask.NoAction) Beep();
         }
         private async Task MoveWindshield(InternalWeightTask internalWeightTask, CancellationToken cancellationToken)
         {
