@@ -479,7 +479,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
         {
             if (minWeights == null || minWeights.Length < 1)
             {
-                WeighingTolerance = 0.0M;
+                _weighingTolerance = 0.0M;
                 SelectedExpansionFactor = ExpansionFactor.TwoS;
                 return;
             }
