@@ -203,6 +203,14 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 				await Stop(CancellationToken.None);
 				Result = ExecutorResult.Error;
 			}
+			catch (ConnectionRequiredException)
+			{
+				// A lost line still ends the run through Stop, which detaches the listener and
+				// takes the original interface up again, before the caller asks for a reconnect.
+				await Stop(CancellationToken.None);
+				Result = ExecutorResult.Error;
+				throw;
+			}
 			catch (OperationCanceledException)
 			{
 				// On cancel, Stop still runs to end streaming and reconnect.
