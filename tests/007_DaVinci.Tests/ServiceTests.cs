@@ -359,6 +359,21 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
                 Assert.Equal(DosingLiftMovingState.VialNotAllowed, activity.DosingLiftMovingState);
             }
         }
+
+        [Theory]
+        [InlineData(true)]
+        public async Task CouplingPin_AStepWhosePositionTheBalanceDoesNotGiveEndsInErrorWithoutThrowing(bool up)
+        {
+            using (var program = new Program("XPR205", "PowderDosing"))
+            {
+                await program.ConnectAsync();
+                var control = new MotorDevicesCtrl(program.Device.GetInstance<PRIRONOR.Calralio.Sics.ISicsClient>(), program.Device.GetInstance<IModularBalance>(), new System.Threading.CancellationTokenSource());
+
+                await (up ? control.MovePinOPointOneMmUp() : control.MovePinOPointOneMmDown());
+
+                Assert.Equal(MotorDevicesCtrlState.Error, control.MotorDevicesCtrlState);
+            }
+        }
     }
 
     public class PowderTestTests

@@ -164,27 +164,37 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// </summary>
         public async Task MovePinOPointOneMmUp()
         {
-            // Rounds the current pin reading to one decimal and steps 0.1 toward smaller values,
-            // which this class treats as up. Example: 4.56 rounds to 4.6 and the target is 4.5.
-            _actValue = Decimal.Round(decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture), 1) - (decimal.One / 10);
-            // Below 1 the head is taken as unlocked. It is locked first and the position is read
-            // again.
-            if (_actValue < decimal.One)
+            try
             {
-                await LockHead();
+                // Rounds the current pin reading to one decimal and steps 0.1 toward smaller values,
+                // which this class treats as up. Example: 4.56 rounds to 4.6 and the target is 4.5.
                 _actValue = Decimal.Round(decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture), 1) - (decimal.One / 10);
-            }
-            // 4.3 is the upper travel limit. At that point the current position is re-read into
-            // _actValue instead of the target, so a later save starts from the real position.
-            if (_actValue < (decimal)4.3)
-            {
-                _actValue = Decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture);
-                _actValue = Math.Round(_actValue, 1);
-                MotorDevicesCtrlState = MotorDevicesCtrlState.HighestPositionReached;
-                return;
-            }
+                // Below 1 the head is taken as unlocked. It is locked first and the position is read
+                // again.
+                if (_actValue < decimal.One)
+                {
+                    await LockHead();
+                    _actValue = Decimal.Round(decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture), 1) - (decimal.One / 10);
+                }
+                // 4.3 is the upper travel limit. At that point the current position is re-read into
+                // _actValue instead of the target, so a later save starts from the real position.
+                if (_actValue < (decimal)4.3)
+                {
+                    _actValue = Decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture);
+                    _actValue = Math.Round(_actValue, 1);
+                    MotorDevicesCtrlState = MotorDevicesCtrlState.HighestPositionReached;
+                    return;
+                }
 
-            await MovePin(_actValue.ToString(CultureInfo.InvariantCulture));
+                await MovePin(_actValue.ToString(CultureInfo.InvariantCulture));
+            }
+            catch (Exception e)
+            {
+                // A failed read returns "", which does not parse; like every other step here the
+                // failure is reported through the state and DeviceMessage, not thrown.
+                DeviceMessage = e.Message;
+                MotorDevicesCtrlState = MotorDevicesCtrlState.Error;
+            }
 
         }
         /// <summary>
