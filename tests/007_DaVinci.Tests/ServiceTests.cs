@@ -362,6 +362,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Tests
 
         [Theory]
         [InlineData(true)]
+        [InlineData(false)]
         public async Task CouplingPin_AStepWhosePositionTheBalanceDoesNotGiveEndsInErrorWithoutThrowing(bool up)
         {
             using (var program = new Program("XPR205", "PowderDosing"))

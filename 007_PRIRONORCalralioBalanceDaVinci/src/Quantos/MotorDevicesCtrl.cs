@@ -202,23 +202,31 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// </summary>
         public async Task MovePinOPointOneMmDown()
         {
-            _actValue = Decimal.Round(decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture), 1) + (decimal.One / 10);
-            if (_actValue < decimal.One)
+            try
             {
-                await LockHead();
                 _actValue = Decimal.Round(decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture), 1) + (decimal.One / 10);
-            }
+                if (_actValue < decimal.One)
+                {
+                    await LockHead();
+                    _actValue = Decimal.Round(decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture), 1) + (decimal.One / 10);
+                }
 
-            // 5.8 is the lower travel limit for single 0.1 steps.
-            if (_actValue > (decimal)5.8)
+                // 5.8 is the lower travel limit for single 0.1 steps.
+                if (_actValue > (decimal)5.8)
+                {
+                    _actValue = Decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture);
+                    _actValue = Math.Round(_actValue, 1);
+                    MotorDevicesCtrlState = MotorDevicesCtrlState.LowestPositionReached;
+                    return;
+                }
+
+                await MovePin(_actValue.ToString(CultureInfo.InvariantCulture));
+            }
+            catch (Exception e)
             {
-                _actValue = Decimal.Parse(await GetActPosition(OpeningDeviceId), CultureInfo.InvariantCulture);
-                _actValue = Math.Round(_actValue, 1);
-                MotorDevicesCtrlState = MotorDevicesCtrlState.LowestPositionReached;
-                return;
+                DeviceMessage = e.Message;
+                MotorDevicesCtrlState = MotorDevicesCtrlState.Error;
             }
-
-            await MovePin(_actValue.ToString(CultureInfo.InvariantCulture));
         }
 
         /// <summary>
