@@ -787,7 +787,10 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 		{
 			HooverLog hooverLog = new HooverLog(message, HooverLog.EnumHooverLogState.Running, DateTime.Now);
 
-			HooverLogs.Add(hooverLog);
+			lock (_lock)
+			{
+				HooverLogs.Add(hooverLog);
+			}
 			RaisePropertyChanged(nameof(HooverLogs));
 		}
 
