@@ -228,7 +228,10 @@ namespace PRIRONOR.Calralio.Balance.DaVinci
 			{
 				case HooverActivityState.Starting:
 					TimeLeft = TimeSpan.Zero;
-					HooverLogs.Clear();
+					lock (_lock)
+					{
+						HooverLogs.Clear();
+					}
 					UpdateHooverLog(Text.HooverMessageStarting);
 					if (_settings.HooverModeValue != HooverMode.GlassEnclosureWeightOnPan && _settings.HooverModeValue != HooverMode.AdjustmentSpecificHeight && _settings.HooverModeValue != HooverMode.AdjustmentUpperWeight && _settings.HooverModeValue != HooverMode.GlassEnclosure)
 					{
