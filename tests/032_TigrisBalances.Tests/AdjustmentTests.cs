@@ -316,5 +316,26 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.Tests
                 Assert.Equal(1, program.Records.Finished);
             }
         }
+
+        [Fact]
+        public async Task LeastSquareLinearity_StepsTakenWithTheWeightsLeftOffThePan_WriteNoFitToTheBalance()
+        {
+            using (var program = new Program("XP205"))
+            {
+                program.Store.WeighingConfigurations[0].Configuration.Repeatability = new DSM.Arm.V1.ConfigurationRepeatability { ReferenceWeight = 100m, Tolerance = 0.0003m, Points = 2 };
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<LeastSquareActivity>();
+                await Program.Until(() => activity.ActLeastSquareLinState == LeastSquareLinState.Ready);
+
+                // Every reading zero: the fit cannot find the masses and reports a failure.
+                for (int step = 0; step < 17; step++)
+                {
+                    await activity.Proceed();
+                }
+
+                Assert.Equal(LeastSquareLinState.Error, activity.ActLeastSquareLinState);
+                Assert.Empty(program.Instrument.LeastSquareValues);
+            }
+        }
     }
 }

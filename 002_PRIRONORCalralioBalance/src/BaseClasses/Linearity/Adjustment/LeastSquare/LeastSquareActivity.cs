@@ -284,9 +284,9 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             if (ActJobPos==JobCollection.Count)
             {
                 _logger.Debug("Starte Berechnungen");
-                main_LSLinLars();
+                var fitted = main_LSLinLars();
                 _logger.Debug("Berechnungen abgeschlossen");
-                ActLeastSquareLinState = LeastSquareLinState.ReadyToWriteLsLinToDevice;
+                ActLeastSquareLinState = fitted ? LeastSquareLinState.ReadyToWriteLsLinToDevice : LeastSquareLinState.Error;
             }
         }
 
@@ -533,7 +533,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             return ptrEmxArray;
         }
 
-        private static void main_LSLinLars()
+        private static bool main_LSLinLars()
         {
             IntPtr win;
             double modelFlag;
@@ -541,8 +541,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             // every call.
             const double wstd = 0.0001;
             double status = 0.0;
-            // The native routine fills exactly eight result values; all eight are appended to the
-            // write list.
+            // On a fit (status 0) the native routine fills exactly eight result values; all eight
+            // are appended to the write list, which is written only after a fit.
             double[] xp0207 = new double[8];
             char[] msg = new char[100];
             int[] sz = new int[2];
@@ -573,6 +573,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Adjustment.LeastSquare
             }
 
             emxDestroyArray_real_T(win);
+            return status == 0;
         }
     }
 
