@@ -55,6 +55,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
             }
         }
 
+        [Fact]
+        public async Task InterfaceTests_CancelledWhileACheckRuns_TheCheckIsCancelledOnTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<InterfaceTestsActivity>();
+
+                await activity.StartInterfaceTestJob(3);
+                await program.Executor.CancelAsync();
+                await Task.Delay(program.Instrument.MethodDuration + 1000);
+
+                // A check that ran on to its end would have written its result file.
+                Assert.Empty(program.Instrument.Files[Evteto.EFilesystem.KResults]);
+            }
+        }
+
         /// <summary>
         /// The first checked option of the row, as the checklist's report reads it (the view's radio buttons
         /// uncheck the others).

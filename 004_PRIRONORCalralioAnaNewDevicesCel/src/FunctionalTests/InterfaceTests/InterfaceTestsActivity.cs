@@ -114,6 +114,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.InterfaceTests
         protected override async Task OnCancelAsync()
         {
             MethodExecutor.PropertyChanged -= MethodExecutorOnPropertyChanged;
+            MethodExecutor.Cancel();
             await base.OnCancelAsync();
         }
 
