@@ -35,6 +35,22 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
         }
 
         [Fact]
+        public async Task Diagnostics_CancelledWhileACheckRuns_TheCheckIsCancelledOnTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<DiagnosticsActivity>();
+
+                await activity.StartDiagnosticsJob(1);
+                await program.Executor.CancelAsync();
+                await Task.Delay(program.Instrument.MethodDuration + 1000);
+
+                Assert.Empty(program.Instrument.Files[Evteto.EFilesystem.KResults]);
+            }
+        }
+
+        [Fact]
         public async Task InterfaceTests_AnUndetectedAdapterFailsItsRow_AWorkingReaderPassesItsRow()
         {
             using (var program = new Program())

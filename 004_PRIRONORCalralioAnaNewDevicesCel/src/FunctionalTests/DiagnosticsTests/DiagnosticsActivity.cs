@@ -120,6 +120,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.FunctionalTests.DiagnosticsTes
         protected override async Task OnCancelAsync()
         {
             MethodExecutor.PropertyChanged -= MethodExecutorOnPropertyChanged;
+            MethodExecutor.Cancel();
             await base.OnCancelAsync();
         }
 
