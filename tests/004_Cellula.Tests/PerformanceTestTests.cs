@@ -36,6 +36,23 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.Tests
         }
 
         [Fact]
+        public async Task TestWithSlides_CancelledWhileTheSlideIsCounted_TheCountIsCancelledOnTheInstrument()
+        {
+            using (var program = new Program())
+            {
+                program.Instrument.Slide = Slide("PV_Test_Slide_1E5");
+                await program.ConnectAsync();
+                var activity = await program.StartAsync<TestWithSlidesActivity>();
+
+                await activity.StartConcentrationJob(CellulaTest.Concentration_1_Test);
+                await program.Executor.CancelAsync();
+                await Task.Delay(program.Instrument.MethodDuration + 1000);
+
+                Assert.Empty(program.Instrument.Files[Evteto.EFilesystem.KResults]);
+            }
+        }
+
+        [Fact]
         public async Task TestWithSlides_ASlideOfAnotherConcentrationGivesNoResult()
         {
             using (var program = new Program())

@@ -134,6 +134,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Cellula.PerformanceTests.TestWithSlide
             // Unsubscribe on cancel, so later executor state changes cannot write results into
             // this checklist.
             MethodExecutor.PropertyChanged -= MethodExecutorOnPropertyChanged;
+            MethodExecutor.Cancel();
             await base.OnCancelAsync();
         }
 
