@@ -167,6 +167,14 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
                 await Stop(CancellationToken.None);
                 Result = ExecutorResult.Failed;
             }
+            catch (ConnectionRequiredException)
+            {
+                // A lost line still ends the run through Stop, which detaches the listener and
+                // takes the original interface up again, before the caller asks for a reconnect.
+                await Stop(CancellationToken.None);
+                Result = ExecutorResult.Failed;
+                throw;
+            }
             catch (OperationCanceledException)
             {
                 await Stop(cancellationToken);
