@@ -190,7 +190,10 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.Diagnostics.Hoover
             {
                 case HooverActivityState.Initialize:
                     TimeLeft = TimeSpan.Zero;
-                    HooverLogs.Clear();
+                    lock (_lock)
+                    {
+                        HooverLogs.Clear();
+                    }
                     UpdateHooverLog(BC.Properties.Text.HooverMessageStarting);
                     // This setting is changed in place, so only DynamicPanLoad ever opens the
                     // draft shield.
