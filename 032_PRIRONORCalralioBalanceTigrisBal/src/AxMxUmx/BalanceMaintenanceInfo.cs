@@ -43,12 +43,9 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
             return WriteDate("XP0307", date, cancellationToken);
         }
 
-        public Task GetSerialNumberAsync(string serialNumber, CancellationToken cancellationToken)
+        public Task<string> GetSerialNumberAsync(CancellationToken cancellationToken)
         {
-
-            // The serialNumber argument is not used; only a status reply is awaited, and no value
-            // is returned.
-            return new StatusCommand(_sicsClient, "XP0304")
+            return new SingleStringReadCommand(_sicsClient, "XP0304")
                 .ExecuteAsync(cancellationToken, true, false);
         }
 
