@@ -524,7 +524,7 @@ namespace PRIRONOR.Calralio.Balance.MoistureAnalyzer
         /// Sets the parameter control mode to <c>off</c>.
         /// </summary>
         /// <param name="cancellationToken">Cancellation token.</param>
-        public async void SwitchParameterControlOff(CancellationToken cancellationToken)
+        public async Task SwitchParameterControlOff(CancellationToken cancellationToken)
         {
             await new StatusCommand(SicsClient, "XM1036")
                 .AddArgument(0)
