@@ -7,7 +7,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
 {
     /// <summary>
     /// Device commands used by the service tools; they cover session, properties, files, methods
-    /// and updates.
+    /// and updates. Every async call takes the cancellation token first, before its other
+    /// arguments.
     /// </summary>
     public interface IDeviceCommunication
     {
@@ -24,6 +25,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
         /// Returns the session id as a hex string.
         /// </summary>
         Task<string> OpenSession(CancellationToken cancellationToken);
+        /// <summary>
+        /// Service mode runs under the given user name; LeaveServiceAsync ends it.
+        /// </summary>
         Task EnterServiceAsync(CancellationToken cancellationToken, string userName);
         Task LeaveServiceAsync(CancellationToken cancellationToken);
 
@@ -49,11 +53,15 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
         /// </summary>
         Task CleanUpAsync(CancellationToken cancellationToken);
         Task<IEnumerable<string>> GetListOfProperties(CancellationToken cancellationToken);
+        /// <summary>
+        /// Returns an untyped value; callers cast it to the type they expect.
+        /// </summary>
         Task<object> GetProperty(CancellationToken cancellationToken, string propertyName);
         Task SetProperty(CancellationToken cancellationToken, string path, object value);
 
         /// <summary>
-        /// Gets the list of files on the device
+        /// Gets the list of files on the device.
+        /// File operations address one device file system per call.
         /// </summary>
         /// <param Name="cancellationToken">A CancellationToken for cancelling the task</param>
         /// <param Name="fileSystem">The filesystem to query</param>
