@@ -247,9 +247,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
             try
             {
                 await PerformConnectionCheck(cancellationToken);
-                // The cast assumes the connection's GetProperty returns a Task<object>; any other
-                // type throws and is reported as CommandFailedException.
-                object property = await (Task<object>)_connection.GetProperty(cancellationToken, propertyName);
+                object property = await _connection.GetProperty(cancellationToken, propertyName);
                 return property;
             }
             catch (Exception e)

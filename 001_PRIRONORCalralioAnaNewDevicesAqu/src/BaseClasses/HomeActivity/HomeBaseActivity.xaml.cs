@@ -238,10 +238,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity
                     this.InstrumentInfo = await this._deviceCommunication.GetInstrumentInfoAsync(cancellationToken);
                     await this.StatusAndStatistics.Initialize(cancellationToken);
                     await this.SystemOverviewSection.Initialize(cancellationToken);
-                    this.LastServiceDate = (DateTime) await (Task<object>) this._deviceCommunication.GetProperty(
+                    this.LastServiceDate = (DateTime) await this._deviceCommunication.GetProperty(
                                                cancellationToken,
                                                AquariusConstants.LastServiceDatePropertyAddress);
-                    this.NextServiceDate = (DateTime) await (Task<object>) this._deviceCommunication.GetProperty(
+                    this.NextServiceDate = (DateTime) await this._deviceCommunication.GetProperty(
                                                cancellationToken,
                                                AquariusConstants.NextServiceDatePropertyAddress);
                     // Set only after every read succeeded; any exception other than
@@ -281,7 +281,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.HomeActivity
         private async Task UpdateLastServiceDate(CancellationToken cancellationToken)
         {
             DateTime lastServiceDate =
-                (DateTime) await (Task<object>) this._deviceCommunication.GetProperty(
+                (DateTime) await this._deviceCommunication.GetProperty(
                     cancellationToken,
                     AquariusConstants.LastServiceDatePropertyAddress);
 

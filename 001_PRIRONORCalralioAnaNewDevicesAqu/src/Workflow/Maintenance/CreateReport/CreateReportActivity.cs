@@ -1,7 +1,6 @@
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Workflow.CreateReport;
 using PRIRONOR.Calralio.AnaNewDevices.Aquarius.CustomerReportFileHandler;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Certification.CertificateReport.CreateCertificate;
-using PRIRONOR.Calralio.WorkflowBase.Report.CreateCertificate;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.CreateReport
 {
@@ -35,7 +34,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.Maintenance.CreateRe
             var parent = maintenanceReport.GetNextServiceDateSection();
             if (parent.getNoOfChildren() > 0)
             {
-                ((CreateCertificateBaseActivity)this).Settings.NextServiceDate = parent.getChild(0).getValue();
+                Settings.NextServiceDate = parent.getChild(0).getValue();
             }
         }
     }
