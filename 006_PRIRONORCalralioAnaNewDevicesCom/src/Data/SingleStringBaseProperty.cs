@@ -95,8 +95,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.Data
                     int minuteValue = (totalSeconds % 3600) / 60;
                     int secondValue = totalSeconds % 60;
 
-                    string returnString = $"{dayValue}:{hourValue}:{minuteValue}:{secondValue}";
-                    return returnString;
+                    return $"{dayValue}:{hourValue}:{minuteValue}:{secondValue}";
                 }
                 
             }

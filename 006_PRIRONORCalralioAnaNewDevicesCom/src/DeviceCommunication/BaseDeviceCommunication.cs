@@ -165,8 +165,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
             try
             {
                 await PerformConnectionCheck(cancellationToken);
-                IInstrumentInfo instrumentInfo = await _connection.GetInstrumentInfoAsync(cancellationToken);
-                return instrumentInfo;
+                return await _connection.GetInstrumentInfoAsync(cancellationToken);
             }
             catch (Exception e)
             {
@@ -192,8 +191,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
             try
             {
                 await PerformConnectionCheck(cancellationToken);
-                IMethod result = await _connection.ExecuteMethodAsync(cancellationToken, method, comment);
-                return result;
+                return await _connection.ExecuteMethodAsync(cancellationToken, method, comment);
             }
             catch (Exception e)
             {
@@ -233,8 +231,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
             try
             {
                 await PerformConnectionCheck(cancellationToken);
-                IEnumerable<string> properties = await _connection.GetListOfProperties(cancellationToken);
-                return properties;
+                return await _connection.GetListOfProperties(cancellationToken);
             }
             catch (Exception e)
             {
@@ -247,8 +244,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
             try
             {
                 await PerformConnectionCheck(cancellationToken);
-                object property = await _connection.GetProperty(cancellationToken, propertyName);
-                return property;
+                return await _connection.GetProperty(cancellationToken, propertyName);
             }
             catch (Exception e)
             {
@@ -274,8 +270,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.DeviceCommunication
             try
             {
                 await PerformConnectionCheck(cancellationToken);
-                IEnumerable<string> files = await _connection.GetListOfFiles(cancellationToken, fileSystem);
-                return files;
+                return await _connection.GetListOfFiles(cancellationToken, fileSystem);
             }
             catch (Exception e)
             {

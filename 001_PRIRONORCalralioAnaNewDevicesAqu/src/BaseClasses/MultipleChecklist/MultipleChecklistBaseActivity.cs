@@ -53,8 +53,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.MultipleChecklist
             {
                 if (!ChecklistList.Any())
                 {
-                    IEnumerable<IChecklistItemOption> emptyChecklistOptions = new List<IChecklistItemOption>();
-                    return emptyChecklistOptions;
+                    return new List<IChecklistItemOption>();
                 }
 
                 return ChecklistList.First().ChecklistOptions;

@@ -622,9 +622,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.BaseClasses.Calibration.Buret
             // throws.
             var calibration = (LarsBuretteCalibrationRecord)pdkdb.resources[0];
             var testItemData = calibration.sequence_main_result[0];
-            var testPoints = testItemData.test_point;
 
-            return testPoints;
+            return testItemData.test_point;
         }
 
         /// <summary>

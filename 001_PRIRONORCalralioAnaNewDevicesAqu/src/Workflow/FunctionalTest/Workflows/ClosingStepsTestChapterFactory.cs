@@ -36,8 +36,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.FunctionalTest.Workf
     /// </summary>
     public override Chapter CreateTestChapter(Dictionary<object, ExecutorResult> finishedResults)
     {
-      Chapter chapter = new AquariusChapter();      
-      return chapter;
+      return new AquariusChapter();
     }
   }
 }

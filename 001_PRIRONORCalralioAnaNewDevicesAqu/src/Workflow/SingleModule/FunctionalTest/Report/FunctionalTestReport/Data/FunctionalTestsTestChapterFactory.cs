@@ -50,9 +50,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Workflow.SingleModule.Functio
         {
             // This chapter is always empty; the real test items come from
             // CreateTestChapterFromDefinedModules, once the modules are known.
-            var chapter = new AquariusChapter() {Name = AquariusText.FunctionalTestsTitle};
-
-            return chapter;
+            return new AquariusChapter() {Name = AquariusText.FunctionalTestsTitle};
         }
 
         /// <summary>
