@@ -89,17 +89,17 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.ServiceTools.Calibration
                var data = (CalibrationToolBaseStringProperty)((CalibrationToolSingleStringProperty)item).Property;
                // Looks the record property up by the field's XmlAttributeName; an unmatched name
                // yields null and the field is set to null.
-               var test1 = micrometerAdaptorRecord.GetType().GetProperty(data.XmlAttributeName);
-               var test2 = test1?.GetValue(micrometerAdaptorRecord);
-               data.UpdateValues((string)test2);
+               var recordProperty = micrometerAdaptorRecord.GetType().GetProperty(data.XmlAttributeName);
+               var recordValue = recordProperty?.GetValue(micrometerAdaptorRecord);
+               data.UpdateValues((string)recordValue);
                ((CalibrationToolSingleStringProperty)item).Reset();
             }
             else if(item is SingleDateWithNameKeyProperty)
             {
                var data = (CalibrationToolCertificateDateProperty)((SingleDateWithNameKeyProperty)item).Property;
-               var test1 = micrometerAdaptorRecord.GetType().GetProperty(data.XmlAttributeName);
-               var test2 = test1?.GetValue(micrometerAdaptorRecord);
-               data.UpdateValues((System.DateTime?)test2);
+               var recordProperty = micrometerAdaptorRecord.GetType().GetProperty(data.XmlAttributeName);
+               var recordValue = recordProperty?.GetValue(micrometerAdaptorRecord);
+               data.UpdateValues((System.DateTime?)recordValue);
                ((SingleDateWithNameKeyProperty)item).Reset();
             }
          }
