@@ -284,38 +284,38 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Aquarius.Data.MainDevice.DataExport
 				foreach (ModuleType module in _dataExportData.AdjustmentDataModuleTypes)
 				{
 					// First throws if a listed module type has no adjustment data.
-					var unDel = _dataExportData.AdjustmentData.First(x => x.ModuleData.ModuleType == module).List.Select(x => x.PropertyName);
+					var propertyNames = _dataExportData.AdjustmentData.First(x => x.ModuleData.ModuleType == module).List.Select(x => x.PropertyName);
 					List<string> outputAttributName = new List<string>();
 
-					foreach (var tttt in unDel)
+					foreach (var propertyName in propertyNames)
 					{
-						foreach (IDevicePropertiesList ttt in _dataExportData.AdjustmentData)
+						foreach (IDevicePropertiesList propertiesList in _dataExportData.AdjustmentData)
 						{
-							var s1 = AquariusTableHelper.GetEnumStringName(ttt.ModuleData.ModuleType);
+							var moduleTypeName = AquariusTableHelper.GetEnumStringName(propertiesList.ModuleData.ModuleType);
 							// The second word of the list name, if any, fills the serial-number
 							// column.
-							var s2 = ttt.Name.Split(' ');
-							var s3 = string.Empty;
+							var listNameWords = propertiesList.Name.Split(' ');
+							var serialNumber = string.Empty;
 
-							if (s2.Length > 1)
+							if (listNameWords.Length > 1)
 							{
-								s3 = s2[1];
+								serialNumber = listNameWords[1];
 							}
 
-							foreach (SingleStringBaseDeviceProperty singleStringBaseDeviceProperty in ttt.List)
+							foreach (SingleStringBaseDeviceProperty singleStringBaseDeviceProperty in propertiesList.List)
 							{
-								if (singleStringBaseDeviceProperty.PropertyName == tttt)
+								if (singleStringBaseDeviceProperty.PropertyName == propertyName)
 								{
-									var s4 = string.Empty;
-									if (!outputAttributName.Contains(tttt))
+									var propertyLabel = string.Empty;
+									if (!outputAttributName.Contains(propertyName))
 									{
-										s4 = singleStringBaseDeviceProperty.PropertyNameKey;
-										outputAttributName.Add(tttt);
+										propertyLabel = singleStringBaseDeviceProperty.PropertyNameKey;
+										outputAttributName.Add(propertyName);
 									}
 
 									recordData.AppendTableRow(new TableRowFixedEqualWidth
 									{
-										Values = new[] { s4, s1, s3, singleStringBaseDeviceProperty.CurrentValue }
+										Values = new[] { propertyLabel, moduleTypeName, serialNumber, singleStringBaseDeviceProperty.CurrentValue }
 									});
 								}
 							}
