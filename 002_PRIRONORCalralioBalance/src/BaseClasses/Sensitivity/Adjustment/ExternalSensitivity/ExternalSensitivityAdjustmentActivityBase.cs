@@ -184,8 +184,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
     {
       RecordService.StartRecord(GetType().FullName);
       RecordService.AddConversionDictionary(RecordHelper.ConversionDictionary);
-      RecordService.AppendPart((object)StartCondition);
-      RecordService.AppendPart((object)StartAdjustmentCondition);
+      RecordService.AppendPart(StartCondition);
+      RecordService.AppendPart(StartAdjustmentCondition);
       PRIRONOR.Calralio.Record.IRecordService recordService = RecordService;
       object part = await RecordHelper.GetBalanceStatusAtEndAsync(Balance, cancellationToken);
       recordService.AppendPart(part);
@@ -207,8 +207,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
         record.AppendParameter(new Parameter { Key = "Balance:Difference", Value = ResultString });
       }
       record.AppendParameter(new TranslatableParameter { Key = "Balance:Result", Value = EnumToTranslatableKey.GetKey(Result) });
-      RecordService.AppendPart((object)record);
-      RecordService.FinishRecord((string)null);
+      RecordService.AppendPart(record);
+      RecordService.FinishRecord(null);
     }
 
     private string FormatWeight(Weight weight)
