@@ -205,8 +205,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Standard
             try
             {
                 // The callback maps the mode manager's Success to InProgress and every other state
-                // to CommunicationIssues. The two enums are compared by their integer values.
-                await _balanceModeManager.EnsureModeAsync(BalanceMode.Service, delegate(BalanceModeManagerState state) { State = (StandardAdjustmentState)((int)state == (int)BalanceModeManagerState.Success ? StandardAdjustmentState.InProgress : StandardAdjustmentState.CommunicationIssues); }, cancellationToken);
+                // to CommunicationIssues.
+                await _balanceModeManager.EnsureModeAsync(BalanceMode.Service, delegate(BalanceModeManagerState state) { State = state == BalanceModeManagerState.Success ? StandardAdjustmentState.InProgress : StandardAdjustmentState.CommunicationIssues; }, cancellationToken);
             }
             catch (Exception e)
             {
