@@ -22,7 +22,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test {
         /// <summary>
         /// Logger
         /// </summary>
-        protected static readonly ILogger Logger = (ILogger) new PRIRONOR.Calralio.Logging.Logger();
+        protected static readonly ILogger Logger = new PRIRONOR.Calralio.Logging.Logger();
         protected LinearityBaseTestSettings _testSettings;
         protected LinearityBaseTestResult LTestResult;
         private ErrorState _errorState;
@@ -81,7 +81,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test {
             }
             // The record is always finished, even when building a part threw. An error therefore
             // yields a record holding only the parts appended before it.
-            this.RecordService.FinishRecord((string) null);
+            this.RecordService.FinishRecord(null);
         }
 
         public abstract ILinearityTestResult LinTestResult { get; }
@@ -90,7 +90,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test {
         {
             get
             {
-                return (ILinearityTestSettings) this.Testsettings;
+                return this.Testsettings;
             }
         }
 
