@@ -299,7 +299,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
         /// re-queried here.
         /// </summary>
         private void LinearityTestActivityViewModel_Issues_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
-        { ((DelegateCommandBase)ProceedCommand).RaiseCanExecuteChanged(); }
+        { ProceedCommand.RaiseCanExecuteChanged(); }
 
         /// <summary>
         /// Commands do not observe the activity, so every state or error change has to refresh all
@@ -311,10 +311,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test
             {
                 case nameof(LinearityBaseTestActivity.State):
                 case nameof(LinearityBaseTestActivity.ErrorState):
-                    ((DelegateCommandBase)ProceedCommand).RaiseCanExecuteChanged();
-                    ((DelegateCommandBase)UndoCommand).RaiseCanExecuteChanged();
-                    ((DelegateCommandBase)ResetCommand).RaiseCanExecuteChanged();
-                    ((DelegateCommandBase)RepeatCommand).RaiseCanExecuteChanged();
+                    ProceedCommand.RaiseCanExecuteChanged();
+                    UndoCommand.RaiseCanExecuteChanged();
+                    ResetCommand.RaiseCanExecuteChanged();
+                    RepeatCommand.RaiseCanExecuteChanged();
                     RaisePropertyChanged(nameof(Instruction));
                     RaisePropertyChanged(nameof(State));
                     RaisePropertyChanged(nameof(ProceedLabel));

@@ -141,10 +141,10 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Linearity.Test.Differential
                 case nameof(LinearityBaseTestActivity.State):
                 case nameof(LinearityBaseTestActivity.ErrorState):
                     #region reevaluate command status
-                    ((DelegateCommandBase)ProceedCommand).RaiseCanExecuteChanged();
-                    ((DelegateCommandBase)UndoCommand).RaiseCanExecuteChanged();
-                    ((DelegateCommandBase)ResetCommand).RaiseCanExecuteChanged();
-                    ((DelegateCommandBase)RepeatCommand).RaiseCanExecuteChanged();
+                    ProceedCommand.RaiseCanExecuteChanged();
+                    UndoCommand.RaiseCanExecuteChanged();
+                    ResetCommand.RaiseCanExecuteChanged();
+                    RepeatCommand.RaiseCanExecuteChanged();
 
                     #endregion
                     // The pan picture is recomputed only in the loading and confirmation states;

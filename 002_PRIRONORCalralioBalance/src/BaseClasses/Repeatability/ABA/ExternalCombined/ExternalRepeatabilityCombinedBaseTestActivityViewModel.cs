@@ -149,7 +149,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.ABA.ExternalCombin
                 // The tolerance text takes part in validation, so Next is re-evaluated on every
                 // change.
                 SetProperty(nameof(Tolerance), value);
-                ((DelegateCommandBase)ProceedCommand).RaiseCanExecuteChanged();
+                ProceedCommand.RaiseCanExecuteChanged();
             }
         }
         
