@@ -104,7 +104,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                     case RepeatabilityState.ReadyToFinish:
                         // A failed activity result at this point is reported as zeroing failure,
                         // before the test verdict is checked.
-                        if (((BaseActivity)Activity).Result == ExecutorResult.Failure)
+                        if (Activity.Result == ExecutorResult.Failure)
                         {
                             return new Instruction(Text.ZeroingFailed, Text.RemoveCauseAndRestartTest, InstructionCharacter.Error);
                         }
@@ -125,7 +125,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                                     }
                                     return new Instruction(Text.CannotPerformInternalWeightTest, InstructionCharacter.Error);
                                 }
-                                if (((BaseActivity)Activity).Result == ExecutorResult.Cancel)
+                                if (Activity.Result == ExecutorResult.Cancel)
                                 {
                                     return new Instruction(Text.TestCanceledInstruction, Text.FinishTestInstruction, InstructionCharacter.Error);
                                 }
@@ -266,7 +266,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
                     // Only a State change into a successful finish with a busy instrument requests
                     // a new connection, so the event is published once per transition.
                     if ( (e.PropertyName == "State") &&
-                        (Activity.State == RepeatabilityState.Finished && ((BaseActivity)Activity).Result == ExecutorResult.Success && Activity.ErrorState == BaseClasses.Repeatability.ErrorState.InstrumentBusy) )
+                        (Activity.State == RepeatabilityState.Finished && Activity.Result == ExecutorResult.Success && Activity.ErrorState == BaseClasses.Repeatability.ErrorState.InstrumentBusy) )
                     {
                         EventNotifier.Publish(new ConnectionRequiredEvent());
                     }
