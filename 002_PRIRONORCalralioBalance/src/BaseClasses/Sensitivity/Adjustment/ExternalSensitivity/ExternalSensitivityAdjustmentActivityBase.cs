@@ -118,9 +118,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
 
     protected virtual async Task OnInitializeSpecificationAsync(CancellationToken cancellationToken)
     {
-      ExternalSensitivityAdjustmentSettings settings = Settings;
-      ISensitivitySpecification specification = await _testSpecificationProvider.GetSensitivitySpecification(cancellationToken);
-      settings.Specification = specification;
+      Settings.Specification = await _testSpecificationProvider.GetSensitivitySpecification(cancellationToken);
     }
 
     protected override async Task RunAsync(CancellationToken cancellationToken)
@@ -186,12 +184,8 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Sensitivity.Adjustment.ExternalS
       RecordService.AddConversionDictionary(RecordHelper.ConversionDictionary);
       RecordService.AppendPart(StartCondition);
       RecordService.AppendPart(StartAdjustmentCondition);
-      PRIRONOR.Calralio.Record.IRecordService recordService = RecordService;
-      object part = await RecordHelper.GetBalanceStatusAtEndAsync(Balance, cancellationToken);
-      recordService.AppendPart(part);
-      recordService = RecordService;
-      part = await RecordHelper.GetAdjustmentStatusAtEndAsync(Balance, cancellationToken);
-      recordService.AppendPart(part);
+      RecordService.AppendPart(await RecordHelper.GetBalanceStatusAtEndAsync(Balance, cancellationToken));
+      RecordService.AppendPart(await RecordHelper.GetAdjustmentStatusAtEndAsync(Balance, cancellationToken));
       FormattedResult record = new FormattedResult();
       record.AppendTitle(new Title { Key = "Balance:TestSettingsTitle" });
       record.AppendParameter(new Parameter { Key = "Balance:NominalWeight", Value = FormatWeight(Settings.ReferenceWeight) });
