@@ -409,8 +409,7 @@ namespace PRIRONOR.Calralio.Balance.BaseClasses.Repeatability.Internal
 
         protected virtual async Task<IWeightSample> GetCurrentWeight(CancellationToken cancellationToken)
         {
-            var currentWeightSample = await WeightProvider.GetCurrentWeight(cancellationToken);
-            return currentWeightSample;
+            return await WeightProvider.GetCurrentWeight(cancellationToken);
         }
 
         /// <summary>
