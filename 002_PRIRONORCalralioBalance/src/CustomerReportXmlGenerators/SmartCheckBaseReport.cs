@@ -25,7 +25,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators
 
         public void GenerateSmartCheckBaseReport(string path)
         {
-            int numChildren = (int)_customerReport.getNoOfChildren();
+            int numChildren = _customerReport.getNoOfChildren();
             int i;
             ICustomerReportItem mainContent = null;
             bool mainContentFound;
@@ -51,7 +51,7 @@ namespace PRIRONOR.Calralio.Balance.CustomerReportXmlGenerators
             // non-null check
             if (mainContent != null)
             {
-                numChildren = (int)mainContent.getNoOfChildren();
+                numChildren = mainContent.getNoOfChildren();
 
                 // As-found scan: this loop stops at the first CleaningActivity, leaving i there
                 // for the as-left scan.
