@@ -1,5 +1,3 @@
-using System.Collections.Generic;
-using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data;
 using PRIRONOR.Calralio.AnaNewDevices.CommonBaseClasses.PdkDb.Data.Osmanthus;
 
 namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.Data
@@ -13,13 +11,5 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
         DiagnosisBaseValues Values { get; }
 
         void InitializeWithNewValues(IReferenceBaseRecord[] referenceBaseRecord);
-    }
-
-    /// <summary>
-    /// Maps each filter position to its display text.
-    /// </summary>
-    public interface IFilterPositionEnumTexts
-    {
-        IReadOnlyDictionary<EDiagFilterPos, string> EnumTexts { get; }
     }
 }
