@@ -314,7 +314,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.ConnectorBaseClasses
             await _semaphore.WaitAsync(cancellationToken);
             try
             {
-                return await Task.Run(() => (object)_device.GetProperty(path), cancellationToken);
+                return await Task.Run(() => _device.GetProperty(path), cancellationToken);
             }
             finally
             {

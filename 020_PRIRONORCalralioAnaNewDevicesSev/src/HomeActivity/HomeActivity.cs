@@ -154,7 +154,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.HomeActivity
                 // Reads the instrument info and the main processor's serial number, then takes the
                 // software version of the module whose serial number matches.
                 var instrumentInfo = await _deviceCommunication.GetInstrumentInfoAsync(cancellationToken);
-                var serialNumber = await (Task<object>)_deviceCommunication.GetProperty(cancellationToken, SevenDirectConstants.SerialNumberPropertyAddress);
+                var serialNumber = await _deviceCommunication.GetProperty(cancellationToken, SevenDirectConstants.SerialNumberPropertyAddress);
 
                 // First throws when no module matches and new Version throws on a malformed
                 // string. The empty catch below swallows both, so the exclusion list is then left

@@ -364,30 +364,30 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.HomeActivity
                 // The awaited object must be a boxed int. Any other boxed type throws
                 // InvalidCastException, which the catch below does not handle, so it reaches the
                 // caller. The connect record is then not written on that pass.
-                this.FilterInitialization = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.FilterInitializationPropertyAddress);
-                this.GratingInitialization = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.GratingInitializationPropertyAddress);
-                this.WavelengthCalibration = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.WavelengthCalibrationPropertyAddress);
-                this.LightSourceInitialization = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.LightSourceInitializationPropertyAddress);
+                this.FilterInitialization = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.FilterInitializationPropertyAddress);
+                this.GratingInitialization = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.GratingInitializationPropertyAddress);
+                this.WavelengthCalibration = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.WavelengthCalibrationPropertyAddress);
+                this.LightSourceInitialization = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.LightSourceInitializationPropertyAddress);
 
                 // The raw string is kept next to the parsed date.
-                this.LastServiceDateString = (string)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.LastServiceDatePropertyAddress);
+                this.LastServiceDateString = (string)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.LastServiceDatePropertyAddress);
                 // The string must match exactly, for example "2021-06-30 14:05:00", in the
                 // invariant culture. Any other layout, or null, throws and leaves the remaining
                 // properties unchanged.
                 this.LastServiceDate = DateTime.ParseExact(this.LastServiceDateString, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
                 
-                this.NextServiceDateString = (string)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.NextServiceDatePropertyAddress);
+                this.NextServiceDateString = (string)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.NextServiceDatePropertyAddress);
                 this.NextServiceDate = DateTime.ParseExact(this.NextServiceDateString, "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
 
                 // The int is cast straight to the enum, so a number with no named member is kept
                 // as is, without an error.
-                this.LidStatus = (ELidStatus)(int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.LidStatusPropertyAddress);
-                this.BarcodeStatus = (EBarcodeStatus)(int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.BarcodePropertyAddress);
-                this.SampleHolderPosition = (string)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.SampleHolderPositionPropertyAddress);
-                this.FilterPosition = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.FilterPositionPropertyAddress);
-                this.CurrentWavelength = (string)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.CurrentWavelengthPropertyAddress);
-                this.CurrentSampleEnergy = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.CurrentSampleEnergyPropertyAddress);
-                this.CurrentReferenceEnergy = (int)await (Task<object>)this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.CurrentReferenceEnergyPropertyAddress);
+                this.LidStatus = (ELidStatus)(int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.LidStatusPropertyAddress);
+                this.BarcodeStatus = (EBarcodeStatus)(int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.BarcodePropertyAddress);
+                this.SampleHolderPosition = (string)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.SampleHolderPositionPropertyAddress);
+                this.FilterPosition = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.FilterPositionPropertyAddress);
+                this.CurrentWavelength = (string)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.CurrentWavelengthPropertyAddress);
+                this.CurrentSampleEnergy = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.CurrentSampleEnergyPropertyAddress);
+                this.CurrentReferenceEnergy = (int)await this._deviceCommunication.GetProperty(cancellationToken, OsmanthusConstants.CurrentReferenceEnergyPropertyAddress);
 
                 this.IsUpdated = true;
             }

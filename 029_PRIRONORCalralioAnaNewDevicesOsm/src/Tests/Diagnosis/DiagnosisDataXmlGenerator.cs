@@ -131,7 +131,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
                     // When parsing fails on a property that is not decfloat, the raw string is
                     // assigned; a type mismatch throws and is swallowed, which leaves the property
                     // unchanged.
-                    t.GetProperty(pair.Key)?.SetValue(record, parseSuccessful ? decFloatValue : (object)pair.Value);
+                    t.GetProperty(pair.Key)?.SetValue(record, parseSuccessful ? decFloatValue : pair.Value);
                 }
                 catch
                 {
