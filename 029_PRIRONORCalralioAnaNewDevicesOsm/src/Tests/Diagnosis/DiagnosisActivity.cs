@@ -67,12 +67,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Tests.Diagnosis
 
         /// <summary>
         /// Work counts as unsaved when parameters changed, or when the executor has moved past the
-        /// initial, zero, parameter-selection and cancelled states.
+        /// initial, ready, parameter-selection and cancelled states.
         /// </summary>
         public override bool HasUnsavedData =>
             DiagnosisData.Values.HasUnsavedData ||
                 OsmanthusExecutorState != OsmanthusExecutorState.InitializeState &&
-                (int)OsmanthusExecutorState != 0 &&
+                OsmanthusExecutorState != OsmanthusExecutorState.ReadyState &&
                 OsmanthusExecutorState != OsmanthusExecutorState.SelectConfigFileState &&
                 OsmanthusExecutorState != OsmanthusExecutorState.MethodCancelledState;
 
