@@ -164,12 +164,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.Certification.ReferenceMater
                     evisTable.AddWavelength();
                 }
 
-                var ev = (PhotometricWavelengthValue) euvTable.RemovableTableValues[i].Property;
-                var et = (PhotometricWavelengthValue) evisTable.RemovableTableValues[i].Property;
+                var euvValue = (PhotometricWavelengthValue) euvTable.RemovableTableValues[i].Property;
+                var evisValue = (PhotometricWavelengthValue) evisTable.RemovableTableValues[i].Property;
 
-                et.InitializeWithNewValues(ev, true);
+                evisValue.InitializeWithNewValues(euvValue, true);
                 // Applies the copied values as the row's current values.
-                et.ResetValues();
+                evisValue.ResetValues();
             }
         }
         #endregion public interface
