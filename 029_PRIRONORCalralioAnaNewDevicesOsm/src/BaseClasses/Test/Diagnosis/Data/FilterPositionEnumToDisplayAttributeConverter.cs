@@ -55,12 +55,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Test.Diagnosis.D
                 // The cast assumes the bound enum is EDiagFilterPos; any other enum type passes
                 // the IsEnum check above and fails here.
                 EDiagFilterPos filterPosition = (EDiagFilterPos)values[0];
-                var temp = values[1] as IFilterPositionEnumTexts;
+                var filterPositionEnumTexts = values[1] as IFilterPositionEnumTexts;
                 string filterPositionText = string.Empty;
                 // The extra label in parentheses is added only when the table has an entry for
                 // this position; otherwise the display name stands alone.
-                if (temp != null && temp.EnumTexts.ContainsKey(filterPosition))
-                    filterPositionText = string.Format(" ({0})", LocalizationManager.Translate(temp.EnumTexts[filterPosition]));
+                if (filterPositionEnumTexts != null && filterPositionEnumTexts.EnumTexts.ContainsKey(filterPosition))
+                    filterPositionText = string.Format(" ({0})", LocalizationManager.Translate(filterPositionEnumTexts.EnumTexts[filterPosition]));
 
                 return $"{resourceText}{filterPositionText}";
             }
