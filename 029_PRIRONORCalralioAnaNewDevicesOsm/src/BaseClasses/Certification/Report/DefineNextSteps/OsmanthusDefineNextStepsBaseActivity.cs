@@ -112,8 +112,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Osmanthus.BaseClasses.Certification.Re
                                     string title = WorkflowSection == CertificateWorkflowSection.AsFound ? LARSProperties.OsmanthusText.AsFound : LARSProperties.OsmanthusText.AsLeft;
                                     string description = "";
                                     string format = "emf";
-                                    var temp = SvgToEmfConverter.ConvertSvgFileToEmf(Path.Combine(OsmanthusConstants.GetCertificateTempChartPath(item.Key), chartListFileName),imageSize);
-                                    pictureDataList.Add(new PictureData(title, description, temp, format));
+                                    var emfData = SvgToEmfConverter.ConvertSvgFileToEmf(Path.Combine(OsmanthusConstants.GetCertificateTempChartPath(item.Key), chartListFileName),imageSize);
+                                    pictureDataList.Add(new PictureData(title, description, emfData, format));
                                 }
                             }
                         }
