@@ -57,11 +57,10 @@ namespace PRIRONOR.Calralio.Ana.Connector
             {
                 foreach (var connectorInfo in deviceInfo.ConnectorInfos)
                 {
-                    var httpConnector = connectorInfo;
                     IConnection connection = null;
 
-                    var vid = httpConnector.GetParameter("VID");
-                    var pid = httpConnector.GetParameter("PID");
+                    var vid = connectorInfo.GetParameter("VID");
+                    var pid = connectorInfo.GetParameter("PID");
                     var dps = new List<Usb.DeviceProperties>();
                     // VID and PID are hex text without a prefix, for example "0403" gives 1027. A
                     // missing or non-hex value throws FormatException.
