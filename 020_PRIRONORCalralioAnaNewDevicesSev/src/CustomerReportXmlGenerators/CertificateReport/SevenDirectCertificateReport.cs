@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using PRIRONOR.Calralio.CustomerReportFunctions;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.BaseClasses.CustomerReportXmlGenerators;
 using PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.Properties;
 using PRIRONOR.Calralio.CustomerReportFunctions.CustomerReportItems;
@@ -233,9 +234,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.SevenDirect.Activities.CustomerReportX
         /// </summary>
         protected override void PerformAdditionalTaskAfterGeneratingReport(string path, ICustomerReport inReport)
         {
-            if (inReport.getNoOfChildren() > 2)
+            if (inReport.getNoOfChildren() > CustomerReport.Contentindex)
             {
-                var mainContentSection = inReport.getChild(2);
+                var mainContentSection = inReport.getChild(CustomerReport.Contentindex);
 
                 if (mainContentSection.getItemId() == "MainContent_Id" && mainContentSection.getNoOfChildren() > 3)
                 {
