@@ -341,7 +341,7 @@ namespace jalraRio
                             }
 
                             // set rack type to different value
-                            device.setRackType((int)secondType);
+                            device.setRackType(secondType);
                             // Gives the device time to write the tag before reading it back.
                             // Messages produced by the write are then discarded so they cannot
                             // satisfy later waits.

@@ -206,8 +206,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
-          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
+          rackHomingPos = getAbsPosition(motors.rack) - getMotorAdjustmentValue(motors.rack);
+          armHomingPos = getAbsPosition(motors.armA) - getMotorAdjustmentValue(motors.armA);
         }
         // Tower moves happen after the positions are stored, so they cannot change the rack and
         // arm reference values.
@@ -263,7 +263,7 @@ namespace jalraRio
           // Used to fold the rack offset into the shortest signed distance.
           int cycleLength = isSize250 ? 5220 : 12840;
 
-          int calRackValue = getAbsPosition((uint)motors.rack) - rackHomingPos;
+          int calRackValue = getAbsPosition(motors.rack) - rackHomingPos;
 
           // Wraps the raw difference into the range of half a revolution either way, so a position
           // just past the home point is not read as almost a whole turn. Example with 12840: a raw
@@ -290,7 +290,7 @@ namespace jalraRio
           }
 
           // save adjustment
-          DrabeBexError rackErr = saveMotorAdjustment((uint)motors.rack, calRackValue);
+          DrabeBexError rackErr = saveMotorAdjustment(motors.rack, calRackValue);
           if (rackErr.isSet())
             return rackErr;
         }
@@ -303,7 +303,7 @@ namespace jalraRio
         // drive S1; arm B is therefore judged relative to the arm A reference.
         if (diagResults.PCA9575_Y1_available)
         {
-          int calArmAValue = getAbsPosition((uint)motors.armA) - armHomingPos;
+          int calArmAValue = getAbsPosition(motors.armA) - armHomingPos;
 
           // The limit depends on bLars: the LARS path uses its own tolerance, the other path the
           // regular average XY tolerance.
@@ -313,13 +313,13 @@ namespace jalraRio
             armAAdjLimitErr.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Arm A", "Adjustment value: " + calArmAValue + " (Limit: " + maxAvrgArmAdjustment + ")");
             return armAAdjLimitErr;
           }
-          DrabeBexError armErr = saveMotorAdjustment((uint)motors.armA, calArmAValue);
+          DrabeBexError armErr = saveMotorAdjustment(motors.armA, calArmAValue);
           if (armErr.isSet())
             return armErr;
         }
         if (diagResults.PCA9575_Y2_available)
         {
-          int calArmBValue = getAbsPosition((uint)motors.armB) - armHomingPos;
+          int calArmBValue = getAbsPosition(motors.armB) - armHomingPos;
 
           if (Math.Abs(calArmBValue) > maxAvrgArmAdjustment)
           {
@@ -327,7 +327,7 @@ namespace jalraRio
             armBAdjLimitErr.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Arm B", "Adjustment value: " + calArmBValue + " (Limit: " + maxAvrgArmAdjustment + ")");
             return armBAdjLimitErr;
           }
-          DrabeBexError armErr = saveMotorAdjustment((uint)motors.armB, calArmBValue);
+          DrabeBexError armErr = saveMotorAdjustment(motors.armB, calArmBValue);
           if (armErr.isSet())
             return armErr;
         }
@@ -351,8 +351,8 @@ namespace jalraRio
         // update homing positions
         if (hwConfig.deviceFamily != EDrabeBexDeviceFamily.GT)
         {
-          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
-          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
+          rackHomingPos = getAbsPosition(motors.rack) - getMotorAdjustmentValue(motors.rack);
+          armHomingPos = getAbsPosition(motors.armA) - getMotorAdjustmentValue(motors.armA);
         }
       }
       catch (CDeviceAdapterException e) { err.handleException(e.Message); e.finalize(); }
@@ -408,8 +408,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
-          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
+          rackHomingPos = getAbsPosition(motors.rack) - getMotorAdjustmentValue(motors.rack);
+          armHomingPos = getAbsPosition(motors.armA) - getMotorAdjustmentValue(motors.armA);
         }
 
       }
@@ -447,12 +447,12 @@ namespace jalraRio
         if ((rack.family == EModernTimes_RackFamily.eModernTimesRackFamily_PX) && (rack.nrOfRows > 1))
         {
           // move to an outer edge of the rack
-          beakerNumb = (int)rack.nrOfReachableBeakers;
+          beakerNumb = rack.nrOfReachableBeakers;
 
         }
         else
         {
-          beakerNumb = (int)rack.nrOfReachableBeakers - 1;
+          beakerNumb = rack.nrOfReachableBeakers - 1;
         }
         // reset mechanics
         err = resetMechanics();
@@ -483,8 +483,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
-          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
+          rackHomingPos = getAbsPosition(motors.rack) - getMotorAdjustmentValue(motors.rack);
+          armHomingPos = getAbsPosition(motors.armA) - getMotorAdjustmentValue(motors.armA);
         }
       }
       catch (CDeviceAdapterException e) { err.handleException(e.Message); e.finalize(); }
@@ -543,8 +543,8 @@ namespace jalraRio
         }
         else
         {
-          rackHomingPos = getAbsPosition((uint)motors.rack) - getMotorAdjustmentValue((uint)motors.rack);
-          armHomingPos = getAbsPosition((uint)motors.armA) - getMotorAdjustmentValue((uint)motors.armA);
+          rackHomingPos = getAbsPosition(motors.rack) - getMotorAdjustmentValue(motors.rack);
+          armHomingPos = getAbsPosition(motors.armA) - getMotorAdjustmentValue(motors.armA);
         }
       }
       catch (CDeviceAdapterException e) { err.handleException(e.Message); e.finalize(); }
@@ -571,15 +571,15 @@ namespace jalraRio
       {
         // The rack drive is always reset; arm drives only when diagnostics report them. Stops at
         // the first failed save, leaving later motors unchanged.
-        List<uint> xyAdjStepperMotors = new List<uint>() { (uint)motors.rack };
+        List<uint> xyAdjStepperMotors = new List<uint>() { motors.rack };
         DrabeBexDiagnosticsResults diagResults = runDiagnostics();
         if (diagResults.PCA9575_Y1_available)
         {
-          xyAdjStepperMotors.Add((uint)motors.armA);
+          xyAdjStepperMotors.Add(motors.armA);
         }
         if (diagResults.PCA9575_Y2_available)
         {
-          xyAdjStepperMotors.Add((uint)motors.armB);
+          xyAdjStepperMotors.Add(motors.armB);
         }
 
         // save reset to all available motors
@@ -619,11 +619,11 @@ namespace jalraRio
       try
       {
         // get stepper motors
-        List<uint> zStepperMotors = new List<uint>() { (uint)motors.towerA };
+        List<uint> zStepperMotors = new List<uint>() { motors.towerA };
         DrabeBexDiagnosticsResults diagResults = runDiagnostics();
         if (diagResults.PCA9575_Z2_available)
         {
-          zStepperMotors.Add((uint)motors.towerB);
+          zStepperMotors.Add(motors.towerB);
         }
 
         // save reset to all available motors
@@ -870,8 +870,8 @@ namespace jalraRio
 
     private DrabeBexError setMaxAllowedZAdjustment_PX()
     {
-      oldCalValueZ1 = getMotorAdjustmentValue((uint)motors.towerA);
-      return saveMotorAdjustment((uint)motors.towerA, TOL.maxAvrgPXTowerAdjustmentLARS);
+      oldCalValueZ1 = getMotorAdjustmentValue(motors.towerA);
+      return saveMotorAdjustment(motors.towerA, TOL.maxAvrgPXTowerAdjustmentLARS);
     }
 
     private DrabeBexError restoreOldZAdjustment_PX(bool bLars)
@@ -1113,7 +1113,7 @@ namespace jalraRio
         stepsZatBeaker = getLiftSteps_PXVial();
       }
 
-      int absZAdjValueTowerA = getAbsPosition((uint)motors.towerA);
+      int absZAdjValueTowerA = getAbsPosition(motors.towerA);
       // cal value is always difference between absolut and steps
       calValuesTowerA[beaker] = absZAdjValueTowerA - stepsZatBeaker;
       defaultSamplePos = stepsZatBeaker;
@@ -1131,7 +1131,7 @@ namespace jalraRio
       // calculate current adjustment value regarding to beaker height on Tower B
       if (towerB_available)
       {
-        int absZAdjValueTowerB = getAbsPosition((uint)motors.towerB);
+        int absZAdjValueTowerB = getAbsPosition(motors.towerB);
         // cal value is always difference between absolut and steps
         calValuesTowerB[beaker] = absZAdjValueTowerB - stepsZatBeaker;
         // store values for z adjustment plots
@@ -1201,14 +1201,14 @@ namespace jalraRio
         stepsZatBeaker = getLiftSteps_PXVial();
       }
 
-      int absZAdjValueTowerA = getAbsPosition((uint)motors.towerA);
+      int absZAdjValueTowerA = getAbsPosition(motors.towerA);
       // cal value is always difference between absolut and steps
       manualCalValueZ1 = absZAdjValueTowerA - stepsZatBeaker;
 
       // calculate manual adjustment value regarding to beaker height on Tower B
       if (towerB_available)
       {
-        int absZAdjValueTowerB = getAbsPosition((uint)motors.towerB);
+        int absZAdjValueTowerB = getAbsPosition(motors.towerB);
         // cal value is always difference between absolut and steps
         manualCalValueZ2 = absZAdjValueTowerB - stepsZatBeaker;
       }

@@ -1128,12 +1128,12 @@ namespace jalraRio
                     case (1):
                         // Steps 1 and 2 only set the flow to the two adjustment points; any other
                         // step value is rejected.
-                        err = setGasFlowRate((Single)flowAdjustPointA);
+                        err = setGasFlowRate(flowAdjustPointA);
                         break;
 
                     // Flow adjustment Point 2
                     case (2):
-                        err = setGasFlowRate((Single)flowAdjustPointB);
+                        err = setGasFlowRate(flowAdjustPointB);
                         break;
 
                     default:

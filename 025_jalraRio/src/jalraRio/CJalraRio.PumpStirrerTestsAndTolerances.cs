@@ -1040,7 +1040,7 @@ namespace jalraRio
             // line1 is the heating tube
             // line2 can be used for any oven! this mech supports any physical oven!
             EModernTimes_Channel heatingTubeChannel 
-                = (EModernTimes_Channel)((true == isHeatingTube2) 
+                = ((true == isHeatingTube2) 
                                              ? EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube2 
                                              : EModernTimes_Channel.eModernTimes_ChannelKF_HeatingTube1);
             

@@ -917,7 +917,7 @@ namespace jalraRio
                         res.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NotPresent, "Arm A", "");
                         return res;
                     }
-                    motorId = (uint)motors.armA;
+                    motorId = motors.armA;
                 }
 
                 if (towerId == EDrabeBexTower.eDrabeBexTower_TowerB)
@@ -929,7 +929,7 @@ namespace jalraRio
                         res.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NotPresent, "Arm B", "");
                         return res;
                     }
-                    motorId = (uint)motors.armB;
+                    motorId = motors.armB;
                 }
                 if (motorId == 0)
                 {

@@ -268,7 +268,7 @@ namespace jalraRio
                     return ifail;
                 }
                 // get old absolute position
-                this.rotationHomePosition = this.getAbsPosition((uint)motors.towerA);
+                this.rotationHomePosition = this.getAbsPosition(motors.towerA);
                 // isRotationAdjInitialized treats this value as set once it is above
                 // INVALID_VALUE_INT.
                 this.rotationDefaultPositionSteps = this.rotationHomePosition - this.rotationOldAdjustValue;
@@ -306,7 +306,7 @@ namespace jalraRio
                     return results;
                 }
                 // rotationAdj move rotation
-                int newPosition = this.getAbsPosition((uint)motors.towerA);
+                int newPosition = this.getAbsPosition(motors.towerA);
                 // This check is always true here, because any other family has already returned.
                 if (df == EDrabeBexDeviceFamily.KF)
                 {
@@ -322,7 +322,7 @@ namespace jalraRio
                     // When the move fails, a fatal error reported by the receiver thread takes
                     // precedence. Otherwise a timeout is reported, but pos is still filled from
                     // the actual position.
-                    if (this.gotoTestPosition((uint)motors.towerA, newPosition, true, true, ref shortTimeout).isSet())
+                    if (this.gotoTestPosition(motors.towerA, newPosition, true, true, ref shortTimeout).isSet())
                     {
                         // was last msg fatalError
                         if (this.receiverThread.isFatalError() == true)
@@ -336,7 +336,7 @@ namespace jalraRio
                     // This must use the same formula as the KF branch of
                     // saveRotationAdjustmentFromLARS, so that the displayed value matches the
                     // stored one.
-                    results.pos = this.getAbsPosition((uint)motors.towerA) - rotationHomePosition + rotationOldAdjustValue;
+                    results.pos = this.getAbsPosition(motors.towerA) - rotationHomePosition + rotationOldAdjustValue;
                 }
             }
             catch (CDeviceAdapterException ex)
@@ -376,7 +376,7 @@ namespace jalraRio
                 if (df == EDrabeBexDeviceFamily.KF)
                 {
                     // get new absolute position
-                    newAdjValue = this.getAbsPosition((uint)motors.towerA) - this.rotationHomePosition + this.rotationOldAdjustValue;
+                    newAdjValue = this.getAbsPosition(motors.towerA) - this.rotationHomePosition + this.rotationOldAdjustValue;
                 }
                 else if (df == EDrabeBexDeviceFamily.PX)
                 {
@@ -385,7 +385,7 @@ namespace jalraRio
                     {
                         return error;
                     }
-                    newAdjValue = this.getAbsPosition((uint)motors.towerA) - this.rotationDefaultPositionSteps;
+                    newAdjValue = this.getAbsPosition(motors.towerA) - this.rotationDefaultPositionSteps;
                 }
                 // set newAdjValue valid within limits
                 error = checkLimitsRotationAdj(newAdjValue, df);
@@ -473,7 +473,7 @@ namespace jalraRio
             }
             try
             {
-                int newPosition = this.getAbsPosition((uint)motors.towerA);
+                int newPosition = this.getAbsPosition(motors.towerA);
                 if (up == true)
                 {
                     newPosition -= 6;// rotationAdjustUp
@@ -486,7 +486,7 @@ namespace jalraRio
 
                 // Unlike the KF step, a failed move returns at once with pos and adjOffset set to
                 // 0.
-                results.error = this.gotoTestPosition((uint)motors.towerA, newPosition, false, true, ref shortTimeout);
+                results.error = this.gotoTestPosition(motors.towerA, newPosition, false, true, ref shortTimeout);
                 if (results.error.isSet())
                 {
                     results.pos = 0;
@@ -549,7 +549,7 @@ namespace jalraRio
                 pxRaRes.rotateOffsetFromHomeDMM = pxRaRes.rotateAbsPosFromHomeDMM - this.pxRaRes.defaultRotatePosFromHomeDMM;
                 // The step position is recorded now, before determinePXRotateOffsetSteps moves the
                 // tower away.
-                pxRaRes.rotateAbsPosFromHomeSteps = this.getAbsPosition((uint)motors.towerA);
+                pxRaRes.rotateAbsPosFromHomeSteps = this.getAbsPosition(motors.towerA);
 
                 // true selects the DMM limits, because this offset is measured in lift DMM.
                 pxRaRes.error = this.checkLimitsRotationAdj_PX(pxRaRes.rotateOffsetFromHomeDMM, true);
@@ -611,7 +611,7 @@ namespace jalraRio
             {
                 return error;
             }
-            this.pxRaRes.defaultRotatePosSteps = this.getAbsPosition((uint)motors.towerA) + this.getMotorAdjustment(206);
+            this.pxRaRes.defaultRotatePosSteps = this.getAbsPosition(motors.towerA) + this.getMotorAdjustment(206);
             this.pxRaRes.rotateOffsetSteps = this.pxRaRes.defaultRotatePosSteps - pxRaRes.rotateAbsPosFromHomeSteps;
             this.pxRaRes.rotateOffsetAbsPosSteps = pxRaRes.defaultRotatePosSteps + pxRaRes.rotateOffsetSteps;
             // false selects the step limits, since this offset is in motor steps.
@@ -946,7 +946,7 @@ namespace jalraRio
                 }
                 // getMotorAdjustmentValue returns -999999 if the read fails, and that value would
                 // go into the default position.
-                rsaRes.defaultPosition = this.getAbsPosition((uint)motors.armA) - this.getMotorAdjustmentValue(204);
+                rsaRes.defaultPosition = this.getAbsPosition(motors.armA) - this.getMotorAdjustmentValue(204);
             }
             catch (CDeviceAdapterException ex)
             {
@@ -982,7 +982,7 @@ namespace jalraRio
                     this.rsaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_WrongType, EDrabeBexErrorSource.eDrabeBexErrorSource_HwConfig, EDrabeBexErrorDetail.eDrabeBexErrorDetail_DetectPXFunctionBoard);
                     return this.rsaRes;
                 }
-                rsaRes.absPosition = this.getAbsPosition((uint)motors.armA);
+                rsaRes.absPosition = this.getAbsPosition(motors.armA);
                 rsaRes.adjValue = rsaRes.absPosition - rsaRes.defaultPosition;
                 this.rsaRes.error = this.checkLimitsRinsingStationAdj(this.rsaRes.adjValue);
                 if (this.rsaRes.error.isSet())
