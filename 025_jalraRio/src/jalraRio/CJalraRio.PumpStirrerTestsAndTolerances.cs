@@ -1035,7 +1035,6 @@ namespace jalraRio
         {
             DrabeBexError err = new DrabeBexError();
 
-            // bug 83736 - additional feature
             // channel 65 is used as line1 and channel 66 is used as line2
             // line1 is the heating tube
             // line2 can be used for any oven! this mech supports any physical oven!
@@ -1093,7 +1092,6 @@ namespace jalraRio
 
             try
             {
-                // bug 83736 - additional feature
                 // channel 65 is used as line1 and channel 66 is used as line2
                 // line1 is the heating tube
                 // line2 can be used for any oven! this mech supports any physical oven!
