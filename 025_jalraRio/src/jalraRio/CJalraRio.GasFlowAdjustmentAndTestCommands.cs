@@ -146,16 +146,16 @@ namespace jalraRio
                 // Both coefficients are sent scaled by 1000 and truncated toward zero. Example:
                 // internal 1.0/3.0 against external 1.1/3.2 gives m = 1.05 and b = 0.05, so 50 is
                 // sent to id 202 and 1050 to id 201. The offset is written before the slope.
-                device.saveMotorAdjustment(202, (int)(b * 1000));
+                device.saveMotorAdjustment(motors.KF_GasFlowOffset, (int)(b * 1000));
                 // The acknowledgement for each write is awaited before the next one is sent, so
                 // the two replies cannot be mixed up.
-                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos, new uint[] { 202, IGNORE_PARAM }, ref err))
+                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos, new uint[] { motors.KF_GasFlowOffset, IGNORE_PARAM }, ref err))
                 {
                     return err;
                 }
 
-                device.saveMotorAdjustment(201, (int)(m * 1000));
-                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos, new uint[] { 201, IGNORE_PARAM }, ref err))
+                device.saveMotorAdjustment(motors.KF_GasFlowFactor, (int)(m * 1000));
+                if (!waitForDeviceMsg(EModernTimes_MsgIdCode.eModernTimes_MsgIdSaveMotorAdjustment, rackTestPos, new uint[] { motors.KF_GasFlowFactor, IGNORE_PARAM }, ref err))
                 {
                     return err;
                 }
@@ -201,10 +201,10 @@ namespace jalraRio
 
             try
             {
-                device.getAbsPosition(2);
+                device.getAbsPosition(motors.towerA);
                 DeviceAdapter.ModernTimesMessage msg = receiverThread.waitForMessage(EModernTimes_MsgIdCode.eModernTimes_MsgIdGetAbsPosition, rackTestPos);
                 // The reply must name motor 2. Its second field is not compared.
-                uint[] param = new uint[]{ 2, IGNORE_PARAM };
+                uint[] param = new uint[]{ motors.towerA, IGNORE_PARAM };
                 if (!checkReceivedMsg(msg, (uint)EModernTimes_MsgIdCode.eModernTimes_MsgIdGetAbsPosition, param))
                 {
                     // check if we received fatal error message

@@ -66,7 +66,7 @@ namespace jalraRio
             {
                 // Tower A is written before tower B's value is checked. If tower B then fails its
                 // limit or its save, tower A's new value is already stored in the device.
-                error = saveMotorAdjustment(2, this.calValueZ1);
+                error = saveMotorAdjustment(motors.towerA, this.calValueZ1);
                 if (error.isSet())
                 {
                     return error;
@@ -79,7 +79,7 @@ namespace jalraRio
                         error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, "Tower B", Math.Abs(this.calValueZ2).ToString() + " (Limit: " + maxAdjValue.ToString() + ")");
                         return error;
                     }
-                    error = saveMotorAdjustment(4, this.calValueZ2);
+                    error = saveMotorAdjustment(motors.towerB, this.calValueZ2);
                     if (error.isSet())
                     {
                         return error;
@@ -394,7 +394,7 @@ namespace jalraRio
                     return error;
                 }
                 // save value
-                DrabeBexError iret = saveMotorAdjustment(200, newAdjValue);
+                DrabeBexError iret = saveMotorAdjustment(motors.RotationKF_TowerA, newAdjValue);
                 if (iret.isSet())
                 {
                     return iret;
@@ -436,7 +436,7 @@ namespace jalraRio
                 {
                     return pxRaRes.error;
                 }
-                pxRaRes.defaultRotatePosFromHomeDMM = (int)this.getLiftPosDMM(EDrabeBexTower.eDrabeBexTower_TowerA) - this.getMotorAdjustment(205);
+                pxRaRes.defaultRotatePosFromHomeDMM = (int)this.getLiftPosDMM(EDrabeBexTower.eDrabeBexTower_TowerA) - this.getMotorAdjustment(motors.PX_Z_RotatePosDMM);
             }
             catch (CDeviceAdapterException ex)
             {
@@ -564,7 +564,7 @@ namespace jalraRio
                     pxRaRes.error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_AdjustmentValue, EDrabeBexErrorSource.eDrabeBexErrorSource_RotationAdjustment, EDrabeBexErrorDetail.eDrabeBexErrorDetail_LightBarrierNotInterrupted);
                     return pxRaRes;
                 }
-                pxRaRes.error = this.saveMotorAdjustment(205, pxRaRes.rotateOffsetFromHomeDMM);
+                pxRaRes.error = this.saveMotorAdjustment(motors.PX_Z_RotatePosDMM, pxRaRes.rotateOffsetFromHomeDMM);
                 if (pxRaRes.error.isSet())
                 {
                     return pxRaRes;
@@ -611,7 +611,7 @@ namespace jalraRio
             {
                 return error;
             }
-            this.pxRaRes.defaultRotatePosSteps = this.getAbsPosition(motors.towerA) + this.getMotorAdjustment(206);
+            this.pxRaRes.defaultRotatePosSteps = this.getAbsPosition(motors.towerA) + this.getMotorAdjustment(motors.PX_Z_RotateOffsetSteps);
             this.pxRaRes.rotateOffsetSteps = this.pxRaRes.defaultRotatePosSteps - pxRaRes.rotateAbsPosFromHomeSteps;
             this.pxRaRes.rotateOffsetAbsPosSteps = pxRaRes.defaultRotatePosSteps + pxRaRes.rotateOffsetSteps;
             // false selects the step limits, since this offset is in motor steps.
@@ -620,7 +620,7 @@ namespace jalraRio
             {
                 return this.pxRaRes.error;
             }
-            this.pxRaRes.error = saveMotorAdjustment(206, this.pxRaRes.rotateOffsetSteps);
+            this.pxRaRes.error = saveMotorAdjustment(motors.PX_Z_RotateOffsetSteps, this.pxRaRes.rotateOffsetSteps);
             return this.pxRaRes.error;
         }
 
@@ -697,13 +697,13 @@ namespace jalraRio
                 switch (this.detectDeviceFamily())
                 {
                     case EDrabeBexDeviceFamily.KF:
-                        error = this.saveMotorAdjustment(200, 0);
+                        error = this.saveMotorAdjustment(motors.RotationKF_TowerA, 0);
                         break;
                     case EDrabeBexDeviceFamily.PX:
-                        error = this.saveMotorAdjustment(205, 50);
+                        error = this.saveMotorAdjustment(motors.PX_Z_RotatePosDMM, 50);
                         if (error.isSet() == false)
                         {
-                            error = this.saveMotorAdjustment(206, 0);
+                            error = this.saveMotorAdjustment(motors.PX_Z_RotateOffsetSteps, 0);
                         }
                         break;
                     default:
@@ -804,7 +804,7 @@ namespace jalraRio
         private DrabeBexError resetPXVialDetectionAdj(bool resetMech)
         {
             // Resets motor 207 to 215.
-            return this.resetPXAdj(207, 215, resetMech);
+            return this.resetPXAdj(motors.PX_Z_VialDetectPosDMM, 215, resetMech);
         }
 
         /// <summary>
@@ -869,7 +869,7 @@ namespace jalraRio
                 {
                     return res;
                 }
-                res.error = saveMotorAdjustment(207, res.absPositionDMM);
+                res.error = saveMotorAdjustment(motors.PX_Z_VialDetectPosDMM, res.absPositionDMM);
                 if (res.error.isSet())
                 {
                     return res;
@@ -946,7 +946,7 @@ namespace jalraRio
                 }
                 // getMotorAdjustmentValue returns -999999 if the read fails, and that value would
                 // go into the default position.
-                rsaRes.defaultPosition = this.getAbsPosition(motors.armA) - this.getMotorAdjustmentValue(204);
+                rsaRes.defaultPosition = this.getAbsPosition(motors.armA) - this.getMotorAdjustmentValue(motors.PX_Y_WasteOffset);
             }
             catch (CDeviceAdapterException ex)
             {
@@ -989,7 +989,7 @@ namespace jalraRio
                 {
                     return this.rsaRes;
                 }
-                this.rsaRes.error = saveMotorAdjustment(204, this.rsaRes.adjValue);
+                this.rsaRes.error = saveMotorAdjustment(motors.PX_Y_WasteOffset, this.rsaRes.adjValue);
                 if (this.rsaRes.error.isSet())
                 {
                     return this.rsaRes;
@@ -1015,7 +1015,7 @@ namespace jalraRio
 
         private DrabeBexError resetRinsingStationAdj(bool resetMech)
         {
-            return this.resetPXAdj(204, 0, resetMech);
+            return this.resetPXAdj(motors.PX_Y_WasteOffset, 0, resetMech);
         }
 
         private DrabeBexError checkLimitsRinsingStationAdj(int adjValue)

@@ -31,7 +31,7 @@ namespace jalraRio
             try
             {
                 // Index 0 addresses the rack drive; the arms use 1 and 3, the towers 2 and 4.
-                int nCurrPos = getAbsPosition(0);
+                int nCurrPos = getAbsPosition(motors.rack);
                 if(back == true)
                 {
                     nCurrPos -= nAdjStepSize;
@@ -45,7 +45,7 @@ namespace jalraRio
                 // A failed move does not return here unless the receiver thread saw a fatal error;
                 // otherwise the timeout is recorded and pos and offset are still filled with the
                 // target position.
-                if (gotoTestPosition(0, nCurrPos, false, true, ref nStepsToGo).isSet())
+                if (gotoTestPosition(motors.rack, nCurrPos, false, true, ref nStepsToGo).isSet())
                 {
                     // return it, if it was the receiver thread that received the error
                     if (receiverThread.isFatalError())
