@@ -259,13 +259,13 @@ namespace jalraRio
 
         public bool isKFProDetected()
         {
-            bool isProAllowed = true;
+            bool oneWireEmpty = true;
 
-            DrabeBexError err = checkRackSensorDriverBoardOneWireEmpty(ref isProAllowed);
+            DrabeBexError err = checkRackSensorDriverBoardOneWireEmpty(ref oneWireEmpty);
 
             // Pro is reported only when the check both cleared the flag and set no error, so a
             // failed check gives the non-Pro answer.
-            if ((isProAllowed == false) && (err.isSet() == false))
+            if ((oneWireEmpty == false) && (err.isSet() == false))
             {
                 return true;
             }
@@ -531,17 +531,17 @@ namespace jalraRio
 
         private bool isKFProAllowed(ref DrabeBexError err)
         {
-            bool isProAllowed = true;
+            bool oneWireEmpty = true;
             // The wanted flag starts at true and must come back false for Pro to be allowed; the
             // returned error is overwritten with WrongType when it does not.
-            err = checkRackSensorDriverBoardOneWireEmpty(ref isProAllowed);
+            err = checkRackSensorDriverBoardOneWireEmpty(ref oneWireEmpty);
 
-            if (isProAllowed)
+            if (oneWireEmpty)
             {
                 err.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_WrongType, "Invalid type for this configuration!", "KF Flex vs. KF Pro");
             }
 
-            return !isProAllowed;
+            return !oneWireEmpty;
         }
 
         private bool isKFFlexAllowed(ref DrabeBexError err)
