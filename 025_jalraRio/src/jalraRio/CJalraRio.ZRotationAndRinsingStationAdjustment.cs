@@ -22,16 +22,14 @@ namespace jalraRio
             EDrabeBexTOL_TypeSpecific tos = (bLars == true)? EDrabeBexTOL_TypeSpecific.maxTowerAdjustmentLARS : EDrabeBexTOL_TypeSpecific.maxTowerAdjustment;
 
             int maxAdjValue = getTypeSpecificTOL(tos, getDeviceFamilyFromRackType(this.rack));
-            // Despite its name, this flag stays true only when every one of the first four entries
-            // of zAdjustmentBeakersDone is true.
-            bool atLeastOneBeakerDone = true;
+            bool allBeakersDone = true;
             for (int i = 0; i < 4; i++)
             {
-                atLeastOneBeakerDone = atLeastOneBeakerDone && zAdjustmentBeakersDone[i];
+                allBeakersDone = allBeakersDone && zAdjustmentBeakersDone[i];
             }
             // Only the automatic path needs the per-beaker results. A manual adjustment skips this
             // gate and goes straight to the limit checks.
-            if (manualAdj == false && atLeastOneBeakerDone == false)
+            if (manualAdj == false && allBeakersDone == false)
             {
                 error.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NotExecuted, "Adjustment not executed completely. Restart Adjustment.", "Missing Adjustment Values from one or more beakers");
                 return error;
