@@ -232,8 +232,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
             int loopCounter = 1;
             foreach (var stirrer in stirrerList)
             {
-                var stirr = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, stirrer);
-                if (stirr)
+                var isStirrerPresent = await _drabeBexCommunication.IsStirrerPresentAsync(CancellationTokenSource.Token, stirrer);
+                if (isStirrerPresent)
                 {
                     var deviceStatus = new DeviceStatusValue()
                     {
@@ -249,8 +249,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
             loopCounter = 1;
             foreach (var pump in pumpList)
             {
-                var pum = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, pump);
-                if (pum)
+                var isPumpPresent = await _drabeBexCommunication.IsNormalPumpPresentAsync(CancellationTokenSource.Token, pump);
+                if (isPumpPresent)
                 {
                     var deviceStatus = new DeviceStatusValue()
                     {
@@ -284,8 +284,8 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.HomeActivity
                 OptionalDeviceStatusList.Add(deviceStatus);
             }
 
-            var pump1 = await _drabeBexCommunication.IsAirPumpKfAvailable(CancellationTokenSource.Token);
-            if (pump1)
+            var isAirPumpAvailable = await _drabeBexCommunication.IsAirPumpKfAvailable(CancellationTokenSource.Token);
+            if (isAirPumpAvailable)
             {
                 var deviceStatus = new DeviceStatusValue()
                 {
