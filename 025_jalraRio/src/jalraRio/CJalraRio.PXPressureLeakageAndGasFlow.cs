@@ -510,8 +510,7 @@ namespace jalraRio
         private DrabeBexError deinitPXPLT()
         {
             // error handling has been performed in called function already if necessary
-            var e = this.deinitPXFillPumpTest();
-            return e;
+            return this.deinitPXFillPumpTest();
         }
 
         private bool finishPXPLT(ref DrabeBexPXPressureLeakageResults res)
