@@ -515,12 +515,10 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.ArmRack
         private async Task<object> ExecuteMethod(DrabeBexMethods drabeBexMethod)
         {
 
-            var result = await Task.Run(async () =>
+            return await Task.Run(async () =>
             {
                 return await new SynchronousExecutor(_drabeBexCommunication, drabeBexMethod, CancellationTokenSource).Execute(0u);
             }, CancellationTokenSource.Token);
-
-            return result;
         }
 
         /// <summary>

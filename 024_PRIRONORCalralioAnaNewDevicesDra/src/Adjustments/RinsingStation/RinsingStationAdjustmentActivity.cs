@@ -322,13 +322,11 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RinsingStation
         /// </summary>
         private async Task<object> ExecuteMethod(DrabeBexMethods drabeBexMethod)
         {
-            object output = await Task.Run(async () =>
+            return await Task.Run(async () =>
             {
-                var result = await
+                return await
                     new SynchronousExecutor(_drabeBexCommunication,drabeBexMethod, CancellationTokenSource).Execute(0u);
-                return result;
             }, this.CancellationTokenSource.Token);
-            return output;
         }
 
         /// <summary>

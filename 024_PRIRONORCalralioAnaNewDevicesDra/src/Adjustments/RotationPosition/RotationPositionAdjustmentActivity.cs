@@ -479,8 +479,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Adjustments.RotationPosition
             // The synchronous executor runs on a thread-pool thread so the caller does not block.
             // Passing the token to Task.Run only stops the task from starting if cancellation was
             // already requested.
-            var result = await Task.Run(async () => await new SynchronousExecutor(_drabeBexCommunication, drabeBexMethod, CancellationTokenSource).Execute(0), CancellationTokenSource.Token);
-            return result;
+            return await Task.Run(async () => await new SynchronousExecutor(_drabeBexCommunication, drabeBexMethod, CancellationTokenSource).Execute(0), CancellationTokenSource.Token);
         }
 
         #endregion

@@ -365,14 +365,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Mechanics
 		/// </summary>
 		private async Task<object> ExecuteMethod(DrabeBexMethods drabeBexMethod)
 		{
-			var result = await Task.Run(async () =>
+			return await Task.Run(async () =>
 			{
 				var synchronousExecutor = new SynchronousExecutor(new DrabeBexCommunication(_core), drabeBexMethod, CancellationTokenSource);
 
-				var result1 = await synchronousExecutor.Execute(0u);
-				return result1;
+				return await synchronousExecutor.Execute(0u);
 			}, CancellationTokenSource.Token);
-			return result;
 		}
 		#endregion
 

@@ -687,15 +687,12 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PumpStirrerManTest.Stirrers
         {
             // The executor runs on a pool thread so the UI is not blocked. If the token is already
             // cancelled, the task does not start and the await throws.
-            var output = await Task.Run(async () =>
+            return await Task.Run(async () =>
                                         {
-                                            var result =
+                                            return
                                                 await new SynchronousExecutor(new DrabeBexCommunication(_core),
                                                                               drabeBexMethod, this.CancellationTokenSource).Execute(speed);
-                                            return result;
                                         }, CancellationTokenSource.Token);
-
-            return output;
         }
         
         private void DeleteResult(string testIdentifier)

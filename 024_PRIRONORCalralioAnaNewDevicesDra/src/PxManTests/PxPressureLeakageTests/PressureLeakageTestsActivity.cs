@@ -401,10 +401,9 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.PxManTests.PxPressureLeakageT
         /// </summary>
         private async Task<object> ExecuteMethod(DrabeBexMethods drabeBexMethod)
         {
-            var result = await Task.Run(async () =>
+            return await Task.Run(async () =>
                 await new SynchronousExecutor(new DrabeBexCommunication(_core), drabeBexMethod,
                     CancellationTokenSource).Execute(0), CancellationTokenSource.Token);
-            return result;
         }
 
         /// <summary>

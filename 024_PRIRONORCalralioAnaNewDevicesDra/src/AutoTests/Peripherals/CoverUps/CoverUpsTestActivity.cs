@@ -296,8 +296,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.AutoTests.Peripherals.CoverUp
         {
             return await Task.Run(async () =>
             {
-                var result = await new SynchronousExecutor(new DrabeBexCommunication(_core), drabeBexMethod, CancellationTokenSource).Execute();
-                return result;
+                return await new SynchronousExecutor(new DrabeBexCommunication(_core), drabeBexMethod, CancellationTokenSource).Execute();
             }, CancellationTokenSource.Token);
         }
 
