@@ -453,8 +453,7 @@ namespace ServiceInterface
                 return _provider(type);
             }
 
-            var logger = new NullLogger();
-            return logger;
+            return new NullLogger();
         }
 
         private static LoggerProvider _provider;

@@ -47,8 +47,7 @@ namespace ServiceInterface.Proto
         {
             // The private key is not embedded in the assembly: it is read from server.key beside it.
             var keyCertPair = new KeyCertificatePair(GetCaFromResource("ServiceInterface.Proto.server.csr"), File.ReadAllText(Path.Combine(Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().CodeBase).LocalPath), "server.key")));
-            var sslServerCredentias = new SslServerCredentials(new[] { keyCertPair });
-            return sslServerCredentias;
+            return new SslServerCredentials(new[] { keyCertPair });
         }
 
         /// <summary>
