@@ -88,7 +88,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
                         if ((guid_class.ToString().ToUpper() != "{28A57F37-88BD-4753-BAA0-B013AA31C51B}" &&
                              guid_class.ToString().ToUpper() != "{4D36E978-E325-11CE-BFC1-08002BE10318}") == false)
                         {
-                            string deviceProps = managementObject.GetPropertyValue("Caption").ToString();
+                            string caption = managementObject.GetPropertyValue("Caption").ToString();
                             string pnpDeviceId = managementObject.GetPropertyValue("PnpDeviceID").ToString();
                                                         
                             // The port name is read from the registry key under the entity's PnP
@@ -97,7 +97,7 @@ namespace PRIRONOR.Calralio.AnaNewDevices.Connectors.JalraRioRs232Connector
 
                             // Only ports whose caption names the ELTIMA virtual serial port are
                             // collected.
-                            if (deviceProps.Contains("ELTIMA Virtual Serial Port"))
+                            if (caption.Contains("ELTIMA Virtual Serial Port"))
                             {                                
                                 comportlist.Add(portName);
                             }
