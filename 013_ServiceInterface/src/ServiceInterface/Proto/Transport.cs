@@ -91,10 +91,10 @@ namespace ServiceInterface.Proto
         /// </summary>
         public byte[] ReceiveFrame()
         {
-            bool flag = false;
+            bool frameStartFound = false;
 
             // look for start 0x00, 0xa1
-            while (!flag)
+            while (!frameStartFound)
             {
                 // Collects at least two bytes before the header can be checked.
                 if (_readBufferIndex < 2)
@@ -116,7 +116,7 @@ namespace ServiceInterface.Proto
                 }
                 else
                 {
-                    flag = true;
+                    frameStartFound = true;
                 }
             }
             do
