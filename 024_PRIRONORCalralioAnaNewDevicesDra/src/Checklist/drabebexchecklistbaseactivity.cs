@@ -109,14 +109,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.Checklist
 
                 //When adding new parts to the section, then it is necessary to add it in the list
                 //to replace the element with the Name and not with NameOnReport
-                var test = new EnumToDisplayAttributeConverter();
+                var converter = new EnumToDisplayAttributeConverter();
 
                 // The enum value name, not the display name, becomes the section title, so each
                 // reportable activity needs a matching DrabeBexActivity member whose "Name"
                 // display attribute equals its NameOnReport.
                 foreach(DrabeBexActivity eachActivity in Enum.GetValues(typeof(DrabeBexActivity)))
                 {
-                    string activityName = (string)test.Convert(eachActivity, typeof(DrabeBexActivity), "Name", CultureInfo.InvariantCulture);
+                    string activityName = (string)converter.Convert(eachActivity, typeof(DrabeBexActivity), "Name", CultureInfo.InvariantCulture);
                     if(NameOnReport == activityName)
                     {
                         sectionForReport = new Section(eachActivity.ToString(), string.Empty, Result.ToString());

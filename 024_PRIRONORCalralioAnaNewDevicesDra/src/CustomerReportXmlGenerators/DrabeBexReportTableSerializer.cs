@@ -15,14 +15,14 @@ namespace PRIRONOR.Calralio.AnaNewDevices.DrabeBex.CustomerReportXmlGenerators
             TableElementName = "";
             RowElementName = "";
 
-            var test = customerReportItem as Table;
+            var table = customerReportItem as Table;
 
-            if (test != null)
+            if (table != null)
             {
-                NoOfColumns = TableBuilder.getNoOfColumns(test);
+                NoOfColumns = TableBuilder.getNoOfColumns(table);
                 // An exact type-name check excludes subclasses of Table, which keep the
                 // unsupported defaults.
-                if (test.GetType().Name.Equals("Table"))
+                if (table.GetType().Name.Equals("Table"))
                 {
                     // Column counts other than 1, 2 and 3 leave the table unsupported.
                     switch (NoOfColumns)
