@@ -57,15 +57,15 @@ namespace jalraRio
                 // not moved and tower A's error is reported.
                 if (!bLars)
                 {
-                    int pos = getAbsPosition((int)motors.towerA);
+                    int pos = getAbsPosition(motors.towerA);
                     if (pos > POS.moveTowerUpBeforeRackDrive)
-                        res.error = gotoTestPosition((int)motors.towerA, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
+                        res.error = gotoTestPosition(motors.towerA, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
 
                     if (!res.error.isSet() && device.getTowerType((uint)EDrabeBexTower.eDrabeBexTower_TowerB).m_bTowerAvailable)
                     {
-                        pos = getAbsPosition((int)motors.towerB);
+                        pos = getAbsPosition(motors.towerB);
                         if (pos > POS.moveTowerUpBeforeRackDrive)
-                            res.error = gotoTestPosition((int)motors.towerB, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
+                            res.error = gotoTestPosition(motors.towerB, pos - POS.moveTowerUpBeforeRackDrive, false, true, ref tmp);
                     }
 
 
@@ -81,7 +81,7 @@ namespace jalraRio
                 }
 
                 // 1. get Absolute Position of Motor 
-                int pos1 = res.pos1 = getAbsPosition((int)motors.rack);
+                int pos1 = res.pos1 = getAbsPosition(motors.rack);
                 // -999999 is the value getAbsPosition returns when it could not read the position.
                 // A device-reported error takes precedence; an internal GetAbsPosition error is
                 // recorded only when the device reported none.
@@ -112,7 +112,7 @@ namespace jalraRio
                 clearBuffer();
 
                 // 2. first drive rack to forth row (with correct direction)
-                res.error = gotoTestPosition((int)motors.rack, rackTestPos, bLars, false, ref tmp);  // rack pos 1000
+                res.error = gotoTestPosition(motors.rack, rackTestPos, bLars, false, ref tmp);  // rack pos 1000
                 res.pos2 = tmp;
                 if (res.error.isSet()) // soft stop received
                 {
@@ -170,7 +170,7 @@ namespace jalraRio
                         break;
                 }
 
-                res.error = gotoTestPosition((int)motors.rack, rackPosFullturn, bLars, false, ref tmp);
+                res.error = gotoTestPosition(motors.rack, rackPosFullturn, bLars, false, ref tmp);
                 res.pos3 = tmp;
                 if (res.error.isSet()) // soft stop received
                 {
@@ -206,7 +206,7 @@ namespace jalraRio
                         break;
                 }
 
-                res.error = gotoTestPosition((int)motors.rack, rackPosFullturn, bLars, false, ref tmp);
+                res.error = gotoTestPosition(motors.rack, rackPosFullturn, bLars, false, ref tmp);
                 res.pos4 = tmp;
                 if (res.error.isSet()) // soft stop received
                 {
@@ -356,7 +356,7 @@ namespace jalraRio
                 res.slowSpeed = false;
                 return res;
             }
-            res.pos4 = getAbsPosition((int)motors.rack);
+            res.pos4 = getAbsPosition(motors.rack);
             // goto first position
             res.error = moveRackToPosition(1, dir);
             if (res.error.isSet())
@@ -368,7 +368,7 @@ namespace jalraRio
                 res.slowSpeed = false;
                 return res;
             }
-            res.pos3 = getAbsPosition((int)motors.rack);
+            res.pos3 = getAbsPosition(motors.rack);
             // goto fourth position
             res.error = moveRackToPosition(2, EModernTimes_Direction.eModernTimes_Forward);
             if (res.error.isSet())
@@ -390,7 +390,7 @@ namespace jalraRio
             }
             #endregion
 
-            res.pos1 = getAbsPosition((int)motors.rack);
+            res.pos1 = getAbsPosition(motors.rack);
 
             device.sendMotorTestCommand(0, 1, 7, posFI);// set position feedback interval for eModernTimes_MotorId.eModernTimes_RackMotor
             // give device some time to set correct position feedback ...
@@ -398,7 +398,7 @@ namespace jalraRio
             clearBuffer();
             // The target is pos1 plus rackTestPosFI, relative to row 3. gotoTestPosition writes
             // the position it actually reached into res.pos2.
-            res.error = gotoTestPosition((int)motors.rack, res.pos1 + rackTestPosFI, false, true, ref res.pos2);
+            res.error = gotoTestPosition(motors.rack, res.pos1 + rackTestPosFI, false, true, ref res.pos2);
             if (res.error.isSet()) // soft stop received
             {
                 res.success = false;
@@ -427,7 +427,7 @@ namespace jalraRio
                 res.homeSensor = false;
                 return res;
             }
-            res.pos5 = getAbsPosition((int)motors.rack);
+            res.pos5 = getAbsPosition(motors.rack);
             // After the reset to home, the rack home sensor must read 0. This is the opposite of
             // the 1 expected at the test position.
             if (device.getSensorValueTest((int)EModernTimes_SensorId.eModernTimes_RackHomePositionSensor) != 0)
