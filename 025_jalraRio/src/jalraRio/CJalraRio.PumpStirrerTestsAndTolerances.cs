@@ -1082,7 +1082,7 @@ namespace jalraRio
         {
             // -999.9 marks a temperature that could not be read. The exception path returns -999
             // instead.
-            double res = -999.9f;          
+            double res = INVALID_VALUE;          
 
             if (!connectionstate.connected)
             {
@@ -1108,7 +1108,7 @@ namespace jalraRio
                 else
                 {
                     err.setError(EDrabeBexErrorCode.eDrabeBexErrorCode_NotPresent, "Heating Tube", "not available");
-                    return -999.9f;
+                    return INVALID_VALUE;
                 }
 
                 // return value in degree celsius instead of milli degrees
@@ -1120,7 +1120,7 @@ namespace jalraRio
             {
                 err.handleException(ex.Message);
                 ex.finalize();
-                return -999;
+                return INVALID_VALUE_INT;
             }
         }
 

@@ -417,7 +417,7 @@ namespace jalraRio
 		public AutoResetEvent evtContinueTest = new AutoResetEvent(false);
 		private EventWaitHandle waitHandlePressureNotifReceived =
 				new AutoResetEvent(false);
-		private  int rotationDefaultPositionSteps = -999;
+		private  int rotationDefaultPositionSteps = INVALID_VALUE_INT;
 		private int[] calValuesTowerA = new int[9];
 		private int[] calValuesTowerB = new int[9];
 		private int [] absPositionsTowerA = new int[9];
