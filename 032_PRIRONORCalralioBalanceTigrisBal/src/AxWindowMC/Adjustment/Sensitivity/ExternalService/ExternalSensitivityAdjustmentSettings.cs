@@ -23,12 +23,12 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
         // unit.
         if (value.Decimals > 9)
           throw new ArgumentException(string.Format(Text.ArgumentExceptionMaxDecimals,
-                                                    (object) Weight.DecimalsInUnit(9, this.MeasurementUnit)));
+                                                    Weight.DecimalsInUnit(9, this.MeasurementUnit)));
         if (value <= Weight.Zero)
           throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
         if (value > (this._specification.Capacity2 ?? this._specification.Capacity1))
           throw new BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,
-                                                           (object) ((this._specification.Capacity2 ?? this._specification.Capacity1).ToString(this._specification.Unit,
+                                                           ((this._specification.Capacity2 ?? this._specification.Capacity1).ToString(this._specification.Unit,
                                                                                                             true)
                                                                      + this._specification.Unit
                                                                           .LocaleInvariantAbbreviation())));
@@ -53,12 +53,12 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxWindowMC.Adjustment.Sensiti
           return;
         if (value.Decimals > 9)
           throw new ArgumentException(string.Format(Text.ArgumentExceptionMaxDecimals,
-                                                    (object) Weight.DecimalsInUnit(9, this.MeasurementUnit)));
+                                                    Weight.DecimalsInUnit(9, this.MeasurementUnit)));
         if (value <= Weight.Zero)
           throw new ArgumentException(Text.ValueCannotBeZeroOrNegative);
         if (value > (this._specification.Capacity2 ?? this._specification.Capacity1))
           throw new BalanceCapacityException(string.Format(Text.BalanceCapacityExceptionWeightCannotExceedCapacity,
-                                                           (object) ((this._specification.Capacity2 ?? this._specification.Capacity1).ToString(this._specification.Unit,
+                                                           ((this._specification.Capacity2 ?? this._specification.Capacity1).ToString(this._specification.Unit,
                                                                                                             true)
                                                                      + this._specification.Unit
                                                                           .LocaleInvariantAbbreviation())));
