@@ -458,7 +458,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.LoadMinWeigh
                 // The three writes run in this order. Any exception returns to value entry with
                 // the user's values kept, and writes that already succeeded are not undone.
                 await _balance.SaveMinWeighParametersAsync(minEntry, minParams, CancellationTokenSource.Token);
-                await _balance.SaveMinWeighSettingsAsync((decimal)SmallestNetWeight, CancellationTokenSource.Token);
+                await _balance.SaveMinWeighSettingsAsync(SmallestNetWeight, CancellationTokenSource.Token);
                 await _balance.SaveDueDateAsync(NextMinWeighTestDate, CancellationTokenSource.Token);
             }
             catch (Exception)

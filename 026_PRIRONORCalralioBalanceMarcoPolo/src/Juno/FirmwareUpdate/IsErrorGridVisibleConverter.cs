@@ -15,7 +15,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.FirmwareUpdate
             {
                 var viewState = (FirmwareUpdateState)value;
                 return viewState == FirmwareUpdateState.DownloadErrorState
-                    ? (object)"Visible"
+                    ? "Visible"
                     : "Collapsed";
             }
             return "Collapsed";

@@ -17,7 +17,7 @@ namespace PRIRONOR.Calralio.Balance.MarcoPolo.Juno.FirmwareUpdate
                 var viewState = (FirmwareUpdateState)value;
                 return viewState == FirmwareUpdateState.WaitFirmwareSelectionState
                     || viewState == FirmwareUpdateState.FirmWareSelectedState
-                    ? (object)"true"
+                    ? "true"
                     : "false";
             }
             return "false";
