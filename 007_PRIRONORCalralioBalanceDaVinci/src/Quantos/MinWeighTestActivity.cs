@@ -590,7 +590,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
             // weighs again and then lifts the pin back.
             for (var mp = 0; mp < (int) SelectedNumberOfMeasurements; mp++)
             {
-                var minWeighMeasurement = new MinWeighMeasurement {Measurement = (int)mp + 1};
+                var minWeighMeasurement = new MinWeighMeasurement {Measurement = mp + 1};
 
                 try
                 {
