@@ -64,8 +64,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.AxMxUmx
             // I14Reader is tried first; any exception, including a timeout, falls back to I4.
             try
             {
-                var commandResult = await I14Reader.GetSerialNumberAsync(SicsClient, cancellationToken);
-                return commandResult;
+                return await I14Reader.GetSerialNumberAsync(SicsClient, cancellationToken);
             }
             catch (Exception)
             {

@@ -47,8 +47,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.Eccentricit
 
         protected override async Task<IWeightSample> GetCurrentWeight(CancellationToken cancellationToken)
         {
-            IWeightSample ret = await _getCurrentWeight(cancellationToken);
-            return ret;
+            return await _getCurrentWeight(cancellationToken);
         }
         /// <summary>
         /// Rebuilds the sample so the unit shown is the terminal's display unit, keeping reading,
@@ -66,8 +65,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.Eccentricit
         /// </summary>
         private async Task<IWeightSample> GetCurrentWeightWithoutTerminal(CancellationToken cancellationToken)
         {
-            IWeightSample ret = await WeightProvider.GetCurrentSiWeight(cancellationToken,500);
-            return ret;
+            return await WeightProvider.GetCurrentSiWeight(cancellationToken,500);
         }
     }
 }

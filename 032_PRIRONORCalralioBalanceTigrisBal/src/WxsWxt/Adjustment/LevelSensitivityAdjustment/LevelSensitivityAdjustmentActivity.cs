@@ -52,13 +52,11 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.LevelSensit
         /// </summary>
         protected override async Task<IWeightSample> GetCurrentWeight(CancellationToken cancellationToken)
         {
-            IWeightSample ret = await _getCurrentWeight(cancellationToken);
-            return ret;
+            return await _getCurrentWeight(cancellationToken);
         }
         private async Task<IWeightSample> GetCurrentWeightWithTerminal(CancellationToken cancellationToken)
         {
-            IWeightSample ret = await ((WeightProvider)WeightProvider).GetCurrentSiuWeight(cancellationToken);
-            return ret;
+            return await ((WeightProvider)WeightProvider).GetCurrentSiuWeight(cancellationToken);
         }
 
         /// <summary>
@@ -67,8 +65,7 @@ namespace PRIRONOR.Calralio.Balance.TigrisBalances.WxsWxt.Adjustment.LevelSensit
         /// </summary>
         private async Task<IWeightSample> GetCurrentWeightWithoutTerminal(CancellationToken cancellationToken)
         {
-            IWeightSample ret = await WeightProvider.GetCurrentSiWeight(cancellationToken,500);
-            return ret;
+            return await WeightProvider.GetCurrentSiWeight(cancellationToken,500);
         }
     }
 }
