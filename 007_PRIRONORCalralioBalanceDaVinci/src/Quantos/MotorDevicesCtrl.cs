@@ -544,8 +544,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Quantos
         /// <returns></returns>
         private async Task<string> GetSampleChangerRadius()
         {
-            var result = await GetLowestPosition(AutoSamplerDeviceId);
-            return result;
+            return await GetLowestPosition(AutoSamplerDeviceId);
         }
 
         /// <summary>

@@ -108,8 +108,7 @@ namespace PRIRONOR.Calralio.Balance.DaVinci.Narfi.Diagnostics.Hoover
 
         public string GetAppSetting(string key)
         {
-            string result = _hooverIniFile.Read(key);
-            return result;
+            return _hooverIniFile.Read(key);
         }
 
         protected override async Task RunAsync(CancellationToken cancellationToken)
