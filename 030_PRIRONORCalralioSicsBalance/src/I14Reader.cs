@@ -458,8 +458,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
         public async Task<List<string>> GetBridgeTerminalOptionSoftwareVersionAsync(ISicsClient sicsClient, CancellationToken cancellationToken)
         {
             // Returns argument 3, the software versions, in row order with no role mapping.
-            var swVersionI14Numbers = await GetParameterListAsync(3, sicsClient, cancellationToken);
-            return swVersionI14Numbers;
+            return await GetParameterListAsync(3, sicsClient, cancellationToken);
         }
 
         /// <summary>
@@ -471,8 +470,7 @@ namespace PRIRONOR.Calralio.Sics.Balance
         public async Task<List<string>> GetDeviceIdentifiersAsync(ISicsClient sicsClient, CancellationToken cancellationToken)
         {
             // Returns argument 0, the role names per row, in row order.
-            var deviceIdentifiersI14Numbers = await GetParameterListAsync(0, sicsClient, cancellationToken);
-            return deviceIdentifiersI14Numbers;
+            return await GetParameterListAsync(0, sicsClient, cancellationToken);
         }
 
         private async Task<List<string>> GetParameterListAsync(int argument, ISicsClient sicsClient, CancellationToken cancellationToken)
