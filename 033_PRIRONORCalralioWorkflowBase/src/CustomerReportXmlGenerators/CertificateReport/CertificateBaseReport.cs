@@ -678,15 +678,15 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
 
             var summaryTable = TableBuilder.createTable(string.Empty, string.Empty, Calralio.Properties.Text.AsFound, Calralio.Properties.Text.AsLeft);
 
-            foreach (var asLeftTest in asFoundResults)
+            foreach (var asFoundTest in asFoundResults)
             {
                 // A test type gets a summary row only if at least one phase is Pass or Fail. Types
                 // that are NA, Na or Service in both phases are left out.
-                if (asLeftTest.Value == ExecutorResult.Pass || asLeftTest.Value == ExecutorResult.Fail
-                || asLeftResults[asLeftTest.Key] == ExecutorResult.Pass || asLeftResults[asLeftTest.Key] == ExecutorResult.Fail)
+                if (asFoundTest.Value == ExecutorResult.Pass || asFoundTest.Value == ExecutorResult.Fail
+                || asLeftResults[asFoundTest.Key] == ExecutorResult.Pass || asLeftResults[asFoundTest.Key] == ExecutorResult.Fail)
                 {
                     var summaryAsFoundDisplayName = new EnumToDisplayAttributeConverter().Convert(
-                        asLeftTest.Key, TestTypeEnum, "Name", CultureInfo.InvariantCulture);
+                        asFoundTest.Key, TestTypeEnum, "Name", CultureInfo.InvariantCulture);
 
                     using (var stringWriter = new StringWriter())
                     {
@@ -707,14 +707,14 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
                         (Table)summaryTable,
                         string.Empty,
                         (string)summaryAsFoundDisplayName,
-                        asFoundResults[asLeftTest.Key] == ExecutorResult.Pass
+                        asFoundResults[asFoundTest.Key] == ExecutorResult.Pass
                             ? WorkflowBaseText.ChecklistResultPass
-                            : asFoundResults[asLeftTest.Key] == ExecutorResult.Fail
+                            : asFoundResults[asFoundTest.Key] == ExecutorResult.Fail
                                 ? WorkflowBaseText.ChecklistResultFail
                                 : WorkflowBaseText.NA,
-                        asLeftResults[asLeftTest.Key] == ExecutorResult.Pass
+                        asLeftResults[asFoundTest.Key] == ExecutorResult.Pass
                             ? WorkflowBaseText.ChecklistResultPass
-                            : asLeftResults[asLeftTest.Key] == ExecutorResult.Fail
+                            : asLeftResults[asFoundTest.Key] == ExecutorResult.Fail
                                 ? WorkflowBaseText.ChecklistResultFail
                                 : WorkflowBaseText.NA);
                 }
