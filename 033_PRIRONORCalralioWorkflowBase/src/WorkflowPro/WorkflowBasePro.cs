@@ -20,8 +20,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
     {
         #region Variables
         /// <summary>
-        /// Marker value for "no chapter"; the index helpers below return the literal -1 with the
-        /// same meaning.
+        /// Marker value for "no chapter", which the index helpers below return.
         /// </summary>
         public const int NO_CHAPTER_INDEX = -1;
         protected IMediaManager _MediaManager;
@@ -221,7 +220,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
                     return index;
                 }
             }
-            return -1;
+            return NO_CHAPTER_INDEX;
         }
 
         /// <summary>
@@ -241,7 +240,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
                     return index;
                 }
             }
-            return -1;
+            return NO_CHAPTER_INDEX;
         }
 
         /// <summary>
@@ -260,7 +259,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
                 updateProceedButton(Text.Cancel, false);
                 return
                     UpdateIsNext_Postprocess(
-                        indexOfOpenChapter: -1,
+                        indexOfOpenChapter: NO_CHAPTER_INDEX,
                         chapterWasactivated: false,
                         workflowIsCompleted: true);
             }
@@ -271,28 +270,28 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
             {
                 // No chapter, there there can be no final results
                 return UpdateIsNext_Postprocess(
-                    indexOfOpenChapter: -1,
+                    indexOfOpenChapter: NO_CHAPTER_INDEX,
                     chapterWasactivated: false,
                     workflowIsCompleted: true);
             }
 
             #region load the information about the workflow state
-            int indexOfClosingChapter = getIndexOfNextActiveChapter(-1);
+            int indexOfClosingChapter = getIndexOfNextActiveChapter(NO_CHAPTER_INDEX);
             int indexOfUpcommingChapter = getIndexFirstUpcommingChapter();
 
             // Neither an active nor an upcoming chapter is left, so all chapters are finalized.
-            if ((indexOfClosingChapter == -1) &&
-                (indexOfUpcommingChapter == -1)) 
+            if ((indexOfClosingChapter == NO_CHAPTER_INDEX) &&
+                (indexOfUpcommingChapter == NO_CHAPTER_INDEX)) 
             {
                 return UpdateIsNext_Postprocess(
-                    indexOfOpenChapter: -1,
+                    indexOfOpenChapter: NO_CHAPTER_INDEX,
                     chapterWasactivated: false,
                     workflowIsCompleted: true);
             }
 
             // No chapter is active yet, so the first upcoming chapter is opened. If it opens right
             // away the method returns; if it is only active, it goes on to the closing loop below.
-            if (indexOfClosingChapter == -1)
+            if (indexOfClosingChapter == NO_CHAPTER_INDEX)
             {
                 #region Chapters are Only Upcomming
                 var chapter = Chapters[indexOfUpcommingChapter] as ChapterBasePro;
@@ -325,7 +324,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
             }
             #endregion load the information about the workflow state
 
-            while (indexOfClosingChapter != -1)
+            while (indexOfClosingChapter != NO_CHAPTER_INDEX)
             {
                 #region loopbody Close Active Chapters
                 ChapterBasePro closingChapter = Chapters[indexOfClosingChapter] as ChapterBasePro;
@@ -368,7 +367,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
                 // the instruction is updated in the activeChapters
                 rollbackWorkflowInstruction();
                 indexOfUpcommingChapter = getIndexFirstUpcommingChapter();
-                if (indexOfUpcommingChapter == -1)
+                if (indexOfUpcommingChapter == NO_CHAPTER_INDEX)
                 {
                     break;
                 }
@@ -400,7 +399,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
             
             // no open chapter and no upcomming chapter
             return UpdateIsNext_Postprocess(
-                indexOfOpenChapter: -1,
+                indexOfOpenChapter: NO_CHAPTER_INDEX,
                 chapterWasactivated: false,
                 workflowIsCompleted: true);
         }
@@ -423,7 +422,7 @@ namespace PRIRONOR.Calralio.WorkflowBase.WorkflowPro
             int indexOfNexthapter = IndexOfClosedChapter + 1;
             if (indexOfNexthapter > (Chapters.Count - 1))
             {
-                return -1;
+                return NO_CHAPTER_INDEX;
             }
             return indexOfNexthapter;
         }
