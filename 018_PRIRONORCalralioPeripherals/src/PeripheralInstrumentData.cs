@@ -63,8 +63,7 @@ namespace PRIRONOR.Calralio.Peripherals
         {
             // I2 is sent with the same arguments as GetModelNameAsync, so both always return the
             // same reply.
-            string res = await new SingleStringReadCommand(this._sicsClient, "I2").ExecuteAsync(cancellationToken, true);
-            return res;
+            return await new SingleStringReadCommand(this._sicsClient, "I2").ExecuteAsync(cancellationToken, true);
         }
 
         /// <summary>
@@ -112,15 +111,13 @@ namespace PRIRONOR.Calralio.Peripherals
         /// <inheritdoc />
         public async Task<string> GetModelNameAsync(CancellationToken cancellationToken)
         {
-            string res = await new SingleStringReadCommand(this._sicsClient, "I2").ExecuteAsync(cancellationToken, true);
-            return res;
+            return await new SingleStringReadCommand(this._sicsClient, "I2").ExecuteAsync(cancellationToken, true);
         }
 
         /// <inheritdoc />
         public async Task<string> GetSerialNumberAsync(CancellationToken cancellationToken)
         {
-            string res = await new SingleStringReadCommand(this._sicsClient, "I4").ExecuteAsync(cancellationToken, true);
-            return res;
+            return await new SingleStringReadCommand(this._sicsClient, "I4").ExecuteAsync(cancellationToken, true);
         }
 
         /// <inheritdoc />
