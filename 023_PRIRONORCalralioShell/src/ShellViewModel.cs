@@ -1165,8 +1165,8 @@ namespace PRIRONOR.Calralio.Shell
                             if (current != null && !viewModel.Equals(current))
                             {
                                 viewModel.SetIsNotExecuting();
-                                MenuItemViewModel<Activity.IActivity> temp = (MenuItemViewModel<Activity.IActivity>)current;
-                                if (temp.IsExecuting)
+                                MenuItemViewModel<Activity.IActivity> currentMenuItem = (MenuItemViewModel<Activity.IActivity>)current;
+                                if (currentMenuItem.IsExecuting)
                                 {
                                     // Items for the miscellaneous group go into miscItems, not
                                     // into a new group in groups, so its expansion must be set on
@@ -1184,7 +1184,7 @@ namespace PRIRONOR.Calralio.Shell
                                         groups.Last().IsExpanded = true;
                                     }
                                 }
-                                groupItem.Add(temp);
+                                groupItem.Add(currentMenuItem);
                                 break;
                             }
                             groupItem.Add(viewModel);
@@ -1204,9 +1204,9 @@ namespace PRIRONOR.Calralio.Shell
                                 if (current != null && !viewModel.Equals(current))
                                 {
                                     viewModel.SetIsNotExecuting();
-                                    var temp = (MenuItemViewModel<IExecutable>)current;
+                                    var currentMenuItem = (MenuItemViewModel<IExecutable>)current;
 
-                                    if (temp.IsExecuting)
+                                    if (currentMenuItem.IsExecuting)
                                     {
                                       if (ReferenceEquals(groupItem, miscGroup.Items))
                                       {
@@ -1217,7 +1217,7 @@ namespace PRIRONOR.Calralio.Shell
                                           groups.Last().IsExpanded = true;
                                       }
                                     }
-                                    groupItem.Add(temp);
+                                    groupItem.Add(currentMenuItem);
                                 }
                                 else
                                 {
