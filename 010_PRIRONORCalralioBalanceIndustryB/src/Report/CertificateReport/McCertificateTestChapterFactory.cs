@@ -49,13 +49,13 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Report.CertificateReport
             // Order of AddItem calls fixes the order of the items in the chapter: the two
             // mandatory repeatability tests come first, then the optional ones, then eccentricity,
             // linearity and sensitivity.
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaMandatoryTestActivity), result, true, (string)null));
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedMandatoryTestActivity), result, true, (string)null));
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaOptionalTestActivity), result, false, (string)null));
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedOptionalTestActivity), result, false, (string)null));
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateEccentricityTestActivity), result, false, (string)null));
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateLinearityDifferentialTestActivity), result, false, (string)null));
-            result.AddItem(base.GetWorkflowItem(typeof(McCertificateSensitivityTestActivity), result, false, (string)null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaMandatoryTestActivity), result, true, null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedMandatoryTestActivity), result, true, null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityAbaOptionalTestActivity), result, false, null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateExternalRepeatabilityCombinedOptionalTestActivity), result, false, null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateEccentricityTestActivity), result, false, null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateLinearityDifferentialTestActivity), result, false, null));
+            result.AddItem(base.GetWorkflowItem(typeof(McCertificateSensitivityTestActivity), result, false, null));
 
             return result;
         }
