@@ -117,8 +117,7 @@ namespace PRIRONOR.Calralio.Balance.IndustryBalances.Report.CertificateReport
         {
             // The finished result is handed to the item, so the item carries the data of the
             // completed test, not just its activity type.
-            var result = new CertificateActivityWorkflowItem(_activityFactory, type, chapter, finishedResult) { IsMandatory = isMandatory };
-            return result;
+            return new CertificateActivityWorkflowItem(_activityFactory, type, chapter, finishedResult) { IsMandatory = isMandatory };
         }
 
 
