@@ -207,14 +207,14 @@ namespace PRIRONOR.Calralio.Core.Record
         {
           // Only an explicit device supplies a serial number here; otherwise processors get an
           // empty string.
-          string s = device == null
+          string serialNumber = device == null
             ? string.Empty
             : device.SerialNumber;
 
           // The task is not awaited; with several processors the flag is cleared by whichever
           // finishes first. The catch only sees exceptions thrown before the task is returned.
           _isProcessing = true;
-          processor.ProcessAsync(record, s)
+          processor.ProcessAsync(record, serialNumber)
           .ContinueWith(task =>
           {
             if (task.IsFaulted)
