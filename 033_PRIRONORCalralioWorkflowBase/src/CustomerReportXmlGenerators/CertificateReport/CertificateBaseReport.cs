@@ -796,16 +796,16 @@ namespace PRIRONOR.Calralio.WorkflowBase.CustomerReportXmlGenerators.Certificate
             {
                 var numberOfRows = ContentItem.getNoOfChildren();
                 int i = 0;
-                var tmpIndex = -1;
+                var lastIndex = -1;
                 for (; i < numberOfRows; i++)
                 {
                     if (ContentItem.getChild(i).getItemId() == typeOfControl.ToString())
                     {
-                        tmpIndex = i;
+                        lastIndex = i;
                     }
                 }
 
-                return tmpIndex;
+                return lastIndex;
             }
 
             return -1;
